@@ -1,0 +1,46 @@
+using System.Threading;
+
+namespace DeviceLib
+{
+	public class InitThread
+	{
+		IDevSerialSession	m_pIDSA;
+		int					m_nDevNum;
+		Thread				m_thread;
+		bool				m_bInitSuccess;
+
+		public InitThread(int nDevNum, IDevSerialSession pIDSA)
+		{
+			m_pIDSA = pIDSA;
+			m_nDevNum = nDevNum;
+		}
+
+		public int	DevNum
+		{ 
+			get { return(m_nDevNum);}
+		}
+
+		public bool	InitSuccess
+		{ 
+			get { return(m_bInitSuccess);}
+		}
+
+		public void	Start()
+		{
+			m_thread = new Thread(new ThreadStart(Run));
+			m_thread.Name = "InitThread";
+			m_thread.Start();
+		}
+
+		private void Run()
+		{
+			m_pIDSA.Init(0);
+			m_bInitSuccess = true;
+		}
+
+		public void Join()
+		{
+			m_thread.Join();
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Collections;
+
+namespace Upgrade2E3
+{
+	/// <summary>
+	/// Tracks migrated accounts keyed by account number concatenated with its prefix, so "12"+"3"
+	/// and "1"+"23" collide on the same key "123".
+	/// </summary>
+	public class Accounts
+	{
+		private Hashtable m_accounts;
+
+		public Accounts()
+		{
+			m_accounts = new Hashtable();
+		}
+
+		public void Add(string account, string accntpre, int Enterprise3AccountPKID, int E3PanelTypeID)
+		{
+			Account a = new Account();
+			a.AccountNumber = account;
+			a.AccountPre = accntpre;
+			a.Enterprise3AccountPkid = Enterprise3AccountPKID;
+			a.E3PanelTypeID = E3PanelTypeID;
+			// Hashtable.Add throws if the same account and prefix pair is added twice.
+			m_accounts.Add(account+accntpre, a);
+		}
+
+		public bool Contains(string account, string accntpre)
+		{
+			return m_accounts.ContainsKey(account+accntpre);
+		}
+
+		public int Lookup(string account, string accntpre)
+		{
+			if(m_accounts.ContainsKey(account+accntpre))
+				return ((Account)m_accounts[account+accntpre]).Enterprise3AccountPkid;
+
+			// Every lookup throws rather than returning a default when the pair is missing.
+			throw new Exception("Unable to find account: " + account + " " + accntpre);
+		}
+
+		public bool IsSimonConverted(string account, string accntpre)
+		{
+			if(m_accounts.ContainsKey(account+accntpre))
+				return ((Account)m_accounts[account+accntpre]).SimonConverted;
+
+			throw new Exception("Unable to find account: " + account + " " + accntpre);
+		}
+
+		/// <summary>
+		/// Account is reassigned to the table after the flag is set, which only matters if Account
+		/// is a value type.
+		/// </summary>
+		public void SetSimonConverted(string account, string accntpre)
+		{
+			if(m_accounts.ContainsKey(account+accntpre))
+			{		
+				Account a = (Account)m_accounts[account+accntpre];
+				a.SimonConverted=true;
+				m_accounts[account+accntpre] = a;
+			}
+			else
+				throw new Exception("Unable to find account: " + account + " " + accntpre);
+		}
+		public int GetE3PanelTypeId( string account, string accntpre )
+		{
+			if(m_accounts.ContainsKey(account+accntpre))
+				return ((Account)m_accounts[account+accntpre]).E3PanelTypeID;
+
+			throw new Exception("Unable to find account: " + account + " " + accntpre);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace E4CommServer
+{
+	/// <summary>
+	/// A named user of a communicator; the name is writable.
+	/// </summary>
+	public interface ICommUser
+	{
+		string Name {get; set;}
+	}
+}

@@ -1,0 +1,7 @@
+namespace E4CommServer
+{
+	/// <summary>
+	/// OnProgressChanged
+	/// </summary>
+	public delegate void OnProgressChanged();
+}

@@ -1,0 +1,7 @@
+namespace E4CommServer
+{
+	/// <summary>
+	/// OnSendUIMessage
+	/// </summary>
+	public delegate void OnSendUIMessageDelegate();
+}

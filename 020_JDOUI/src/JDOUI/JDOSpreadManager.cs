@@ -1,0 +1,315 @@
+using Microsoft.VisualBasic;
+using System;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using System.Runtime.CompilerServices;
+
+namespace JDOUI.JDOUI
+{
+	public class JDOSpreadManager
+	{
+		
+		/// <summary>
+		/// Event data carrying the sheet a help request came from and the identifier of what help
+		/// is wanted.
+		/// </summary>
+		public class HelpDataSend : EventArgs
+		{
+			
+			protected JDOSheetManager m_JobSheet;
+			
+			protected object m_HelpID;
+			
+			public HelpDataSend(JDOSheetManager jobSheet, object HelpID)
+			{
+				this.m_JobSheet = jobSheet;
+				this.m_HelpID = RuntimeHelpers.GetObjectValue(HelpID);
+			}
+			
+			public JDOSheetManager JobSheet
+			{
+				get
+				{
+					return this.m_JobSheet;
+				}
+			}
+			
+			public object HelpID
+			{
+				get
+				{
+					return this.m_HelpID;
+				}
+			}
+		}
+		
+		public delegate void JDOHelpRequestedOnSpread(object sender, JDOSpreadManager.HelpDataSend HelpDataSend);
+		
+		protected Font m_LabelFont;
+		
+		[AccessedThroughProperty("m_SheetManager")]
+		private JDOSheetManager _m_SheetManager;
+		
+		public JDOSpreadManager()
+		{
+			this.m_LabelFont = new Font("Tahoma", 10f);
+		}
+		
+		protected virtual JDOSheetManager m_SheetManager
+		{
+			get
+			{
+				return this._m_SheetManager;
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			set
+			{
+				this._m_SheetManager = value;
+			}
+		}
+		
+		protected JDOSheetManager SheetManager
+		{
+			// Created on first use. The node-changed handler is attached only here, so every sheet
+			// manager event passes through this class's JobNodeChanged.
+			get
+			{
+				bool flag = Information.IsNothing(this.m_SheetManager);
+				if (flag)
+				{
+					this.m_SheetManager = new JDOSheetManager();
+					this.m_SheetManager.JobNodeChanged += new JobNodeChanged_EventHandler(this.JobNodeChangedEventHandler);
+				}
+				return this.m_SheetManager;
+			}
+		}
+		private JobNodeChanged_EventHandler JobNodeChangedEvent;
+		
+		internal event JobNodeChanged_EventHandler JobNodeChanged
+		{
+			add
+			{
+				JobNodeChanged_EventHandler jobNodeChanged_EventHandler = this.JobNodeChangedEvent;
+				JobNodeChanged_EventHandler jobNodeChanged_EventHandler2;
+				do
+				{
+					jobNodeChanged_EventHandler2 = jobNodeChanged_EventHandler;
+					JobNodeChanged_EventHandler value2 = (JobNodeChanged_EventHandler)Delegate.Combine(jobNodeChanged_EventHandler2, value);
+					jobNodeChanged_EventHandler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, value2, jobNodeChanged_EventHandler2);
+				}
+				while (jobNodeChanged_EventHandler != jobNodeChanged_EventHandler2);
+			}
+			remove
+			{
+				JobNodeChanged_EventHandler jobNodeChanged_EventHandler = this.JobNodeChangedEvent;
+				JobNodeChanged_EventHandler jobNodeChanged_EventHandler2;
+				do
+				{
+					jobNodeChanged_EventHandler2 = jobNodeChanged_EventHandler;
+					JobNodeChanged_EventHandler value2 = (JobNodeChanged_EventHandler)Delegate.Remove(jobNodeChanged_EventHandler2, value);
+					jobNodeChanged_EventHandler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, value2, jobNodeChanged_EventHandler2);
+				}
+				while (jobNodeChanged_EventHandler != jobNodeChanged_EventHandler2);
+			}
+		}
+		
+		private JDOSpreadManager.JDOHelpRequestedOnSpread HelpRequestedEventEvent;
+		
+		public event JDOSpreadManager.JDOHelpRequestedOnSpread HelpRequestedEvent
+		{
+			add
+			{
+				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread = this.HelpRequestedEventEvent;
+				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread2;
+				do
+				{
+					jDOHelpRequestedOnSpread2 = jDOHelpRequestedOnSpread;
+					JDOSpreadManager.JDOHelpRequestedOnSpread value2 = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Combine(jDOHelpRequestedOnSpread2, value);
+					jDOHelpRequestedOnSpread = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, value2, jDOHelpRequestedOnSpread2);
+				}
+				while (jDOHelpRequestedOnSpread != jDOHelpRequestedOnSpread2);
+			}
+			remove
+			{
+				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread = this.HelpRequestedEventEvent;
+				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread2;
+				do
+				{
+					jDOHelpRequestedOnSpread2 = jDOHelpRequestedOnSpread;
+					JDOSpreadManager.JDOHelpRequestedOnSpread value2 = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Remove(jDOHelpRequestedOnSpread2, value);
+					jDOHelpRequestedOnSpread = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, value2, jDOHelpRequestedOnSpread2);
+				}
+				while (jDOHelpRequestedOnSpread != jDOHelpRequestedOnSpread2);
+			}
+		}
+		
+		/// <summary>
+		/// Re-raises a child's help request as this object's own HelpRequestedEvent.
+		/// </summary>
+		public void Child_HelpRequestedEventHander(object sender, JDOSpreadManager.HelpDataSend ive)
+		{
+			this.OnHelpRequestedEvent(ive.JobSheet, RuntimeHelpers.GetObjectValue(ive.HelpID));
+		}
+		
+		public void OnHelpRequestedEvent(JDOSheetManager gridObject, object HelpID)
+		{
+			JDOSpreadManager.HelpDataSend helpDataSend = new JDOSpreadManager.HelpDataSend(gridObject, RuntimeHelpers.GetObjectValue(HelpID));
+			// Copies the delegate to a local so a handler removed on another thread between the
+			// null check and the call cannot cause a null call.
+			JDOSpreadManager.JDOHelpRequestedOnSpread helpRequestedEventEvent = this.HelpRequestedEventEvent;
+			if (helpRequestedEventEvent != null)
+			{
+				helpRequestedEventEvent(this, helpDataSend);
+			}
+		}
+		
+		/// <summary>
+		/// Attaches the sheet manager's editing handlers and this class's resize and help handlers.
+		/// Calling it twice without detaching first subscribes each handler twice, which is why
+		/// JobSpread_Clear removes them before calling it again. Always returns 0.
+		/// </summary>
+		protected int JobSpread_Initialize(DataGridView spread)
+		{
+			spread.Rows.Clear();
+			this.SheetManager.JobSheet_Initialize(spread);
+			spread.Resize += new EventHandler(fpDelegate_Resize);
+			spread.CellClick += new DataGridViewCellEventHandler(this.SheetManager.CellClickedEventHandler);
+			spread.CurrentCellDirtyStateChanged += new EventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
+			spread.CellValueChanged += new DataGridViewCellEventHandler(this.SheetManager.CellValueChangedEventHandler);
+			spread.HelpRequested += new HelpEventHandler(fpDelegate_HelpRequested);
+			spread.SelectionMode = DataGridViewSelectionMode.CellSelect;
+			spread.MultiSelect = false;
+			int result = default(int);
+			return result;
+		}
+		
+		public void JobSpread_AddObject(DataGridView spread, IJobTreeNode node, bool bExpand)
+		{
+			this.SheetManager.JobSheet_AddObject(spread, node, bExpand);
+			// Re-spreads the columns at once, because adding an object can change the column count
+			// without any resize occurring.
+			this.fpDelegate_Resize(spread, new EventArgs());
+		}
+		
+		/// <summary>
+		/// Detaches every handler that JobSpread_Initialize attached, so re-initialising does not
+		/// double-subscribe them; removal only works because the same instance methods are named.
+		/// Always returns 0.
+		/// </summary>
+		public int JobSpread_Clear(DataGridView spread)
+		{
+			spread.Resize -= new EventHandler(fpDelegate_Resize);
+			spread.CellClick -= new DataGridViewCellEventHandler(this.SheetManager.CellClickedEventHandler);
+			spread.CurrentCellDirtyStateChanged -= new EventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
+			spread.CellValueChanged -= new DataGridViewCellEventHandler(this.SheetManager.CellValueChangedEventHandler);
+			spread.HelpRequested -= new HelpEventHandler(fpDelegate_HelpRequested);
+			this.JobSpread_Initialize(spread);
+			int result = default(int);
+			return result;
+		}
+		
+		public int JobSpread_Complete(DataGridView spread)
+		{
+			this.SheetManager.JobSheet_Complete(spread);
+			int result = default(int);
+			return result;
+		}
+		
+		public void JobNodeChangedEventHandler(object sender, CJobNodeChangedEventArgs e)
+		{
+			JobNodeChanged_EventHandler jobNodeChangedEvent = this.JobNodeChangedEvent;
+			if (jobNodeChangedEvent != null)
+			{
+				jobNodeChangedEvent(RuntimeHelpers.GetObjectValue(sender), e);
+			}
+		}
+		
+		/// <summary>
+		/// Shows the description of the IJobTreeNode stored in the cell's Tag; a cell without a Tag
+		/// gets an empty tooltip. A Tag of any other type makes the cast throw, and that is not
+		/// caught.
+		/// </summary>
+		protected void fpDelegate_TextTipFetch(object sender, DataGridViewCellToolTipTextNeededEventArgs e)
+		{
+			DataGridView spread = (DataGridView)sender;
+			string emptyText = "";
+			try
+			{
+				e.ToolTipText = "";
+				bool flag = !Information.IsNothing(RuntimeHelpers.GetObjectValue(spread[e.ColumnIndex, e.RowIndex].Tag));
+				if (flag)
+				{
+					IJobTreeNode jobTreeNode = (IJobTreeNode)spread[e.ColumnIndex, e.RowIndex].Tag;
+					e.ToolTipText = jobTreeNode.Description;
+				}
+			}
+			catch (NullReferenceException)
+			{
+				e.ToolTipText = emptyText;
+			}
+		}
+		
+		protected void fpDelegate_Resize(object sender, EventArgs e)
+		{
+			DataGridView spread = (DataGridView)sender;
+			int startColNo = 20;
+			int width = spread.Width;
+			// With no columns the loop below does nothing, but the division yields infinity or NaN
+			// first, and the checked conversion of that throws an OverflowException.
+			int num = spread.Columns.Count;
+			width = checked(width - 2 * SystemInformation.Border3DSize.Width);
+			// Caps visible row headers at 250 pixels so they cannot take most of the width away
+			// from the data columns.
+			bool flag = spread.RowHeadersVisible & spread.RowHeadersWidth > 250;
+			if (flag)
+			{
+				spread.RowHeadersWidth = 250;
+			}
+			bool rowHeadersVisible = spread.RowHeadersVisible;
+			if (rowHeadersVisible)
+			{
+				width = checked(width - spread.RowHeadersWidth);
+			}
+			width = checked(width - SystemInformation.VerticalScrollBarWidth);
+			// Width left after the 3D borders, any row header and the vertical scroll bar, split
+			// evenly and less one pixel per column. Example: 600 wide, 2-pixel borders, 40-pixel
+			// headers, 17-pixel scroll bar and 4 columns give 539 / 4, rounded to 135, then 134
+			// each.
+			int num2 = checked((int)Math.Round((double)width / (double)num));
+			num2 = checked(num2 - 1);
+			int num3 = checked(num - 1);
+			int i = 0;
+			while (i <= num3)
+			{
+				// Never narrower than 20 pixels, so on a narrow grid the columns can together
+				// exceed the visible width.
+				spread.Columns[i].Width = Math.Max(num2, startColNo);
+				i = checked(i + 1);
+			}
+		}
+		
+		/// <summary>
+		/// Each time the visibility changes, another tooltip subscription is added.
+		/// </summary>
+		protected void fpDelegate_VisibleChanged(object sender, EventArgs e)
+		{
+			((DataGridView)sender).CellToolTipTextNeeded += new DataGridViewCellToolTipTextNeededEventHandler(this.fpDelegate_TextTipFetch);
+		}
+		
+		/// <summary>
+		/// Raises help only when the current row's Tag is a CJobTreeNode. The sheet passed on is
+		/// null, and the HelpID passed is the grid itself.
+		/// </summary>
+		protected void fpDelegate_HelpRequested(object sender, HelpEventArgs hlpevent)
+		{
+			JDOSheetManager gridObject = null;
+			object objectValue = RuntimeHelpers.GetObjectValue(((DataGridView)sender).CurrentCell.OwningRow.Tag);
+			bool flag = !Information.IsNothing(RuntimeHelpers.GetObjectValue(objectValue)) && objectValue is CJobTreeNode;
+			if (flag)
+			{
+				this.OnHelpRequestedEvent(gridObject, RuntimeHelpers.GetObjectValue(sender));
+			}
+		}
+	}
+}

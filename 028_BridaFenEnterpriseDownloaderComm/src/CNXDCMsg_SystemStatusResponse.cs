@@ -1,0 +1,115 @@
+using System;
+using CommonTools;
+using CommonTools.Collections;
+using BridaFen.Enterprise.Downloader.Procedures;
+using BridaFen.Enterprise.Downloader.Procedures.NXDC_Procedures;
+
+namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
+{
+    /// <summary>
+    /// Handles the panel's system status reply; it is receive-only, and CreateMsg always returns
+    /// false.
+    /// </summary>
+    public class CNXDCMsg_SystemStatusResponse : CNXDCMsg, IMsgHandler
+    {
+        protected const byte FIELD_OFFSET_DATA = 3;
+
+        private const byte BLOCK_LENGTH_DEFAULT = 12;
+
+        private IByteArray m_Data;
+
+        public CNXDCMsg_SystemStatusResponse()
+        {
+        }
+
+        protected override byte DefaultBlockLength
+        {
+            get { return BLOCK_LENGTH_DEFAULT; }
+        }
+
+        protected override Boolean HasDCMessageNumber
+        {
+            get { return true; }
+        }
+
+        protected override DirectConnectMessage DCMessageNumber
+        {
+            get { return DirectConnectMessage.SystemStatus; }
+        }
+
+        protected IByteArray Data
+        {
+            get
+            {
+                if (m_Data == null)
+                {
+                    m_Data = new CByteArray();
+                }
+                return m_Data;
+            }
+            set { m_Data = value; }
+        }
+
+        #region IMsgHandler Members
+
+        public override bool CanBeReceived
+        {
+            get { return true; }
+        }
+
+        public override bool CanBeTransmitted
+        {
+            get { return false; }
+        }
+
+        public override MSG_RESULT CreateResponse(IByteArray msg, IProcedureRequest request, out IProcedureResponse response)
+        {
+            response = null;
+
+            MSG_RESULT ret = MSG_RESULT.MSG_ERR;
+
+            // Only a system status request may take this reply; any other request leaves the
+            // result MSG_ERR with a null response.
+            if (request as CNXDCProc_SystemStatusRequest != null)
+            {
+                ret = ParseMsg(msg);
+
+                if (ret == MSG_RESULT.MSG_OK)
+                {
+                    response = new CNXDCProc_SystemStatusResponse();
+                    // Data is added only after a successful parse, so the caller never gets a
+                    // stale or empty payload here.
+                    response.Add(Data);
+                }
+            }
+            return (ret);
+        }
+
+        public override MSG_RESULT ParseMsg(IByteArray msg)
+        {
+            // Remove PDG message byte stuffing, if there is any 0xFF within the response block.
+            UnByteStuff(msg);
+
+            // Unstuffing comes first so the block length is read from the restored bytes, and
+            // validation then checks against that length.
+            SetVariableBlockLength(msg);
+
+            MSG_RESULT ret = ValidateDefault(msg);
+
+            if (ret == MSG_RESULT.MSG_OK)
+            {
+                // The payload starts at offset 3 and spans BlockLength - 1 bytes; with the default
+                // length of 12 that is 11 bytes.
+                Data = msg.SubArray(FIELD_OFFSET_DATA, BlockLength - 1);
+            }
+            return (ret);
+        }
+
+        public override bool CreateMsg(IProcedureRequest request, IByteArray msg)
+        {
+            return (false);
+        }
+
+        #endregion
+    }
+}

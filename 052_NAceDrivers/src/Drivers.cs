@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace NAceDrivers
+{
+	public static class Drivers
+	{
+		static Dictionary<string, System.WeakReference> drivers = new Dictionary<string, System.WeakReference>();
+		static Dictionary<string, string> nmp_versions = new Dictionary<string, string>();
+
+		static Drivers()
+		{
+			nmp_versions.Add("RC_001.33", "RC_001.33");
+			nmp_versions.Add("RC_001.34", "RC_001.34");
+			nmp_versions.Add("RC_001.35", "RC_001.35");
+			nmp_versions.Add("RC_001.36", "RC_001.36");
+			// Releases without their own driver reuse an earlier one, so RC_001.37 loads the
+			// RC_001.36 driver.
+			nmp_versions.Add("RC_001.37", "RC_001.36");
+			nmp_versions.Add("RC_001.38", "RC_001.38");
+			nmp_versions.Add("RC_001.39", "RC_001.38");
+			nmp_versions.Add("RC_001.40", "RC_001.40");
+			nmp_versions.Add("RC_001.41", "RC_001.41");
+			nmp_versions.Add("RC_001.42", "RC_001.42");
+			nmp_versions.Add("RC_001.43", "RC_001.43");
+			nmp_versions.Add("RC_001.44", "RC_001.44");
+			nmp_versions.Add("RC_001.45", "RC_001.45");
+			nmp_versions.Add("RC_001.46", "RC_001.46");
+			nmp_versions.Add("RC_001.47", "RC_001.47");
+			nmp_versions.Add("RC_001.48", "RC_001.48");
+			nmp_versions.Add("RC_001.49", "RC_001.49");
+			nmp_versions.Add("RC_001.50", "RC_001.50");
+
+		}
+
+		public static string[] SupportedVersions
+		{
+			get
+			{
+				return nmp_versions.Keys.ToArray();
+			}
+		}
+
+		public static Ace.IMessageDriver LoadDriver(string name, string version)
+		{
+			foreach (string key in nmp_versions.Keys)
+			{
+				// Prefix match, so a reported "RC_001.36.2" uses key "RC_001.36".
+				if (version.StartsWith(key))
+				{
+					return LoadDriver(nmp_versions[key] + "." + name);
+				}
+			}
+			// Null when no supported release prefixes the reported version.
+			return null;
+		}
+
+		public static Ace.IMessageDriver LoadDriver(string name)
+		{
+			WeakReference reference = null;
+			if (drivers.ContainsKey(name))
+			{
+				reference = drivers[name];
+			}
+			else
+			{
+				reference = new WeakReference(null);
+			}
+			// The target may have been collected, in which case the driver is loaded again.
+			Ace.IMessageDriver driver = reference.Target as Ace.IMessageDriver;
+			if (driver == null)
+			{
+				lock (reference)
+				{
+					// Checked again inside the lock so that a caller who waited does not load a
+					// second copy.
+					driver = reference.Target as Ace.IMessageDriver;
+					if (driver == null)
+					{
+						// For example, "RC_001.36.name" is read from resource
+						// "NAceDrivers.Drivers.RC_001.36.name".
+						Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("NAceDrivers.Drivers." + name);
+						reference.Target = driver = global::Ace.Messages.MessageDriverLoader.LoadDriver(stream);
+					}
+				}
+			}
+			if (!drivers.ContainsKey(name))
+			{
+				drivers.Add(name, reference);
+			}
+			return driver;
+		}
+	}
+}

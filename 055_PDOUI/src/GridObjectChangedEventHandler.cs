@@ -1,0 +1,7 @@
+namespace PDOUI
+{
+    /// <summary>
+    /// Signature for events about a changed grid object.
+    /// </summary>
+    public delegate void GridObjectChangedEventHandler(object sender, GridObjectEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace PDOUI2
+{
+    /// <summary>
+    /// Value changed
+    /// </summary>
+    public delegate void ValueChangedEventHandler(object sender, ValueChangedEventArgs e);
+}

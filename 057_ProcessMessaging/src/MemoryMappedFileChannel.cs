@@ -1,0 +1,176 @@
+using System;
+using System.Linq;
+using System.IO.MemoryMappedFiles;
+using System.IO;
+using System.Threading;
+using System.Diagnostics;
+using System.Security;
+using System.Security.Principal;
+using System.Security.AccessControl;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace ProcessMessaging {
+    public class MemoryMappedFileChannel {
+        enum ChannelStatus : Byte {
+            None = 0,
+            Reading = 1,
+            Read = 2,
+            Writing = 3,
+            Written = 4
+        }
+        
+        MemoryMappedFile file;
+        MemoryMappedViewAccessor accessor;
+        int size = 1 * 1024 * 1024;
+
+
+        public MemoryMappedFileChannel(string name) {
+            if (String.IsNullOrEmpty(name))
+                throw new ArgumentNullException("name");
+            
+            Name = name;
+            mutex = new Mutex(false, "Global\\" + MutexName);
+            initializeFile();
+        }
+
+        void initializeFile() {
+            bool invokerAdmin = false;
+            try {
+                WindowsIdentity id = WindowsIdentity.GetCurrent();
+                invokerAdmin = new WindowsPrincipal(id).IsInRole(WindowsBuiltInRole.Administrator);
+            } catch (Exception e) {
+                /* Couldn't determine adminstrative status, will default to false. */
+            }
+
+            MemoryMappedFileSecurity security = new MemoryMappedFileSecurity();
+            security.AddAccessRule(new AccessRule<System.IO.MemoryMappedFiles.MemoryMappedFileRights>(new
+                System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid,null), MemoryMappedFileRights.FullControl,
+                System.Security.AccessControl.AccessControlType.Allow));
+
+            if (invokerAdmin) {
+                file = MemoryMappedFile.CreateOrOpen("Global\\" + FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);
+            } else {
+                file = MemoryMappedFile.CreateOrOpen(FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);
+            }
+
+            accessor = file.CreateViewAccessor(0, size, MemoryMappedFileAccess.ReadWrite);
+        }
+
+        void ensureSize(int length) {
+            if (length > size) {
+                size = length + 1024 * 4;
+                initializeFile();
+            }
+        }
+        
+        public string Name { get; private set; }
+        
+        string FileName {
+            get { return Name + ".MemoryMappedFile.Channel"; }
+        }
+
+        string MutexName {
+            get { return FileName + ".Mutex"; }
+        }
+        
+        Mutex mutex;
+
+        public void Send(Object item) {
+            Send(item, TimeSpan.MaxValue);
+        }
+
+        public void Send(Object item, TimeSpan timeout) {
+            /* This class handles waiting on its own, so we have to cap the Timeout at -1 */
+            if (timeout.Equals(TimeSpan.MaxValue) ||
+                timeout.TotalMilliseconds > Int32.MaxValue ||
+                timeout.TotalMilliseconds < (Double)(-1))
+                timeout = TimeSpan.FromMilliseconds(-1);
+
+            if (!mutex.WaitOne(timeout)) {
+                return;
+            }
+
+            try {
+                accessor.Write(0, (Byte)ChannelStatus.Writing);
+
+                BinaryFormatter b = new BinaryFormatter();
+                MemoryStream ms = new MemoryStream();
+                b.Serialize(ms, item);
+
+                ms.Seek(0, System.IO.SeekOrigin.Begin);
+                
+                ensureSize((int)ms.Length);
+                accessor.Write(4, (int)ms.Length);
+                accessor.WriteArray(16, ms.ToArray(), 0, (int)ms.Length);
+
+                accessor.Write(0, (Byte)ChannelStatus.Written);
+            } catch (Exception eee) {
+                System.Diagnostics.Trace.WriteLine(eee.Message);
+            } finally {
+                mutex.ReleaseMutex();
+            }
+        }
+
+        public object Receive() {
+            return Receive(TimeSpan.MaxValue);
+        }
+
+        public object Receive(TimeSpan timeout) {
+            /* This class handles waiting on its own, so we have to cap the Timeout at -1 */
+            if (timeout.Equals(TimeSpan.MaxValue) ||
+                timeout.TotalMilliseconds > Int32.MaxValue ||
+                timeout.TotalMilliseconds < (Double)(-1))
+                timeout = TimeSpan.FromMilliseconds(-1);
+
+            if (!WaitForStatus(timeout, ChannelStatus.Written)) {
+                return null;
+            }
+
+            if (!mutex.WaitOne(timeout)) {
+                return null;
+            }
+
+            try {
+                accessor.Write(0, (Byte)ChannelStatus.Reading);
+
+                Int32 size = accessor.ReadInt32(4);
+                ensureSize(size);
+                Byte[] bytes = new Byte[size];
+                accessor.ReadArray(16, bytes, 0, size);
+
+                accessor.Write(0, (Byte)ChannelStatus.Read);
+
+                MemoryStream ms = new MemoryStream(bytes);
+                BinaryFormatter b = new BinaryFormatter();
+                return b.Deserialize(ms);
+            } catch (Exception eee) {
+                System.Diagnostics.Trace.WriteLine(eee.Message);
+            } finally {
+                mutex.ReleaseMutex();
+            }
+
+            return null;
+        }
+
+        bool WaitForStatus(TimeSpan timeout, ChannelStatus wait) {
+            return WaitForStatus(timeout, new[] {wait});
+        }
+        bool WaitForStatus(TimeSpan timeout, ChannelStatus[] wait) {
+            DateTime start = DateTime.Now;
+
+            while (true) {
+                ChannelStatus status = (ChannelStatus)accessor.ReadByte(0);
+                if (wait.Contains(status))
+                    return true;
+
+                if (timeout.TotalMilliseconds >= 0 &&
+                    start.Add(timeout).CompareTo(DateTime.Now) <= 0)
+                    break;
+
+                Thread.Sleep(20);
+            }
+
+            return false;
+        }
+    }
+}
