@@ -8,12 +8,28 @@ namespace Ace
 	{
 		/// <summary>Value exists and can be used.</summary>
 		Ok = 0,
+		Present = Ok,
+		Valid = Ok,
+		Correct = Ok,
+		Ready = Ok,
+		Normal = Ok,
+		IsSupported = Ok,
 
 		/// <summary>Value exists but can't be used. The reason depends on driver's implementation.</summary>
 		Disabled = 1,
+		NotEnabled = Disabled,
 		
 		/// <summary>Value doesn't exist.</summary>
 		Invalid = 2,
+		NotValid = Invalid,
+		Incorrect = Invalid,
+		Conditional = Invalid,
+		Incomplete = Invalid,
+		Absent = Invalid,
+		NotFound = Invalid,
+		Empty = Invalid,
+		NoData = Invalid,
+		Unavailable = Invalid,
 	}
 	
 	/// <summary>Represents a message. Can only be created by the associated factory.</summary>

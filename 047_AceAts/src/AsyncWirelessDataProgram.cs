@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Ace.Utilities;
-using WeldeLin;
 
 namespace Ace.Ats
 {

@@ -56,6 +56,7 @@ namespace Ace.Ats
 		/// No polling and queue remains active.
 		/// </summary>
 		Ping,
+		None = Ping,
 
 		/// <summary>
 		/// Only alarm messages are polled.

@@ -1,6 +1,5 @@
 using System;
 using Ace.Utilities;
-using WeldeLin;
 
 namespace Ace.Ats
 {

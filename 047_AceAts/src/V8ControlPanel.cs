@@ -1,4 +1,3 @@
-using WeldeLin;
 
 namespace Ace.Ats
 {

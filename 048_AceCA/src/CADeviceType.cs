@@ -14,10 +14,12 @@ namespace Ace.CA
         /// CXK all in on device.
         /// </summary>
         AllInOne,
+        AIO = AllInOne,
 
         /// <summary>
         /// Concord 5 series.
         /// </summary>
-        Concord5
+        Concord5,
+        MCM = Concord5
     }
 }

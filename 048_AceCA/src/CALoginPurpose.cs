@@ -34,6 +34,14 @@ namespace Ace.CA {
         /// <summary>
         /// Used for viewing logs.
         /// </summary>
-        LogView = 0x20
+        LogView = 0x20,
+        /// <summary>
+        /// Used for identifying the panel and reading its configuration.
+        /// </summary>
+        DeviceDetection = Upload,
+        /// <summary>
+        /// Used by the installer or downloader for reading and writing the panel configuration.
+        /// </summary>
+        InstallerDownloaderAccess = Upload | Download
     }
 }

@@ -6,7 +6,7 @@ namespace Ace.CA {
     using System.Threading;
     using Ace.Messages;
     using Ace.Utilities;
-    using Message = Ace.Messages.IMessage;
+    using Message = Ace.IMessage;
 
     /// <summary>
     /// Static helpers for framing panel commands with a CRC, validating replies and decoding them

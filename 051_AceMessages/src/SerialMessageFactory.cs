@@ -225,5 +225,10 @@ namespace Ace.Messages
             var metadata = driver.GetReader(when);
             return context.Check(metadata);
         }
+
+        internal decimal CallTest(int test, SerialData data)
+        {
+            return context.Calculate(driver.GetReader(test), data);
+        }
     }
 }

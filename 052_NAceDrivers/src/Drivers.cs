@@ -82,8 +82,15 @@ namespace NAceDrivers
 					{
 						// For example, "RC_001.36.name" is read from resource
 						// "NAceDrivers.Drivers.RC_001.36.name".
-						Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("NAceDrivers.Drivers." + name);
-						reference.Target = driver = global::Ace.Messages.MessageDriverLoader.LoadDriver(stream);
+						using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("NAceDrivers.Drivers." + name))
+						{
+							// A driver that is not embedded has no stream.
+							if (stream == null)
+							{
+								throw new FileNotFoundException("The message driver is not embedded in NAceDrivers.", name);
+							}
+							reference.Target = driver = global::Ace.Messages.MessageDriverLoader.LoadDriver(stream);
+						}
 					}
 				}
 			}

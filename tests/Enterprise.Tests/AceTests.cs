@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Ace;
+using Ace.Messages;
+using Ace.Utilities;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class AceTests
+    {
+        [Fact]
+        public void CrcOfTheCheckString()
+        {
+            byte[] data = Encoding.ASCII.GetBytes("123456789");
+            // Polynomial 0xA001 starts from 0xFFFF with no final XOR: the CRC-16/MODBUS check value.
+            Assert.Equal(0x4B37, CrcCalc.Calculate(0xA001, data));
+            Assert.Throws<ArgumentException>(() => CrcCalc.Calculate(0, data));
+        }
+
+        [Fact]
+        public void SlipFrameEscapesAndRestoresEndAndEscapeBytes()
+        {
+            byte[] data = { 0x01, 0xC0, 0xDB, 0x02 };
+            byte[] frame = SlipFrame.Format(data, true);
+            Assert.Equal(new byte[] { 0xC0, 0x01, 0xDB, 0xDC, 0xDB, 0xDD, 0x02, 0xC0 }, frame);
+
+            SlipFrame slip = new SlipFrame();
+            foreach (byte b in frame)
+                slip.PutByte(b);
+            Assert.True(slip.Completed);
+            Assert.Equal(data, slip.ToArray());
+        }
+
+        [Fact]
+        public void TwofishMatchesTheReferenceVectorAndCtrRoundTrips()
+        {
+            IBlockCipher twofish = new TwofishCipher(new byte[16]);
+            byte[] block = new byte[16];
+            twofish.EncryptBlock(block);
+            Assert.Equal("9F589F5CF6122C32B6BFEC2F2AE8C35A", BitConverter.ToString(block).Replace("-", ""));
+            twofish.DecryptBlock(block);
+            Assert.Equal(new byte[16], block);
+
+            byte[] plain = Encoding.ASCII.GetBytes("twenty bytes of txt");
+            byte[] sealed_ = new byte[plain.Length];
+            byte[] opened = new byte[plain.Length];
+            byte[] key = new byte[16] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16 };
+            ((ICipher)new CtrCipher(new AesCipher(key), new byte[] { 7 })).Encrypt(plain.Length, plain, 0, sealed_, 0);
+            ((ICipher)new CtrCipher(new AesCipher(key), new byte[] { 7 })).Decrypt(plain.Length, sealed_, 0, opened, 0);
+            Assert.NotEqual(plain, sealed_);
+            Assert.Equal(plain, opened);
+        }
+
+        [Fact]
+        public void SerialMessageIsStoredAndLoadedBack()
+        {
+            IMessageFactory factory = MessageDriverLoader.LoadDriver(new MemoryStream(SerialDriverImage())).CreateFactory();
+            IMessage message = factory.CreateMessage("ping");
+            // A negative value takes the sign bit of the variable-length number.
+            message.SetProperty("value", 0, -300);
+            Assert.Throws<ArgumentException>(() => message.SetProperty("value", 0, 200000));
+
+            MemoryStream stream = new MemoryStream();
+            factory.StoreMessage(stream, message);
+            stream.Position = 0;
+            IMessage loaded = factory.LoadMessage(stream);
+
+            Assert.Equal("ping", loaded.Info.Id);
+            Assert.True(loaded.Valid);
+            Assert.Equal(-300, loaded.GetProperty("value", 0, typeof(int)));
+        }
+
+        [Fact]
+        public void DriversThatCannotBeLoadedAreRefused()
+        {
+            Assert.Throws<FileNotFoundException>(() => NAceDrivers.Drivers.LoadDriver("missing.drv"));
+
+            byte[] image = SerialDriverImage();
+            image[image.Length - 10] ^= 0x55;
+            Assert.Throws<ArgumentException>(() => MessageDriverLoader.LoadDriver(new MemoryStream(image)));
+        }
+
+        /// <summary>
+        /// A serial ("ACES") driver with one message "ping" (serialization id 7): a record with the
+        /// integer field "value" (id 1, range -100000..100000). Offsets are written as 3-byte numbers.
+        /// </summary>
+        private static byte[] SerialDriverImage()
+        {
+            var d = new List<byte>(new byte[16]);
+            Action<long> num = v => { var s = new MemoryStream(); WriteNumber(s, v); d.AddRange(s.ToArray()); };
+            Action<int> off = v => d.AddRange(new[] { (byte)(0x80 | (v >> 14)), (byte)(0x80 | ((v >> 7) & 0x7F)), (byte)(v & 0x7F) });
+            Func<int> here = () => d.Count;
+            Action<int, int> patch = (at, v) => { d[at] = (byte)(0x80 | (v >> 14)); d[at + 1] = (byte)(0x80 | ((v >> 7) & 0x7F)); d[at + 2] = (byte)(v & 0x7F); };
+
+            int root = here(); off(4); off(0); off(0); off(0); off(0);
+            int ping = here(); d.AddRange(Encoding.UTF8.GetBytes("ping\0"));
+            int value = here(); d.AddRange(Encoding.UTF8.GetBytes("value\0"));
+            patch(root + 3, here()); num(1); d.AddRange(Encoding.UTF8.GetBytes("1.0\0"));
+            patch(root + 6, here()); num(2); off(ping); off(value);
+            patch(root + 9, here()); d.Add(0);
+            int intType = here(); num(4); off(intType + 6); num(0); num(0);
+            num(1); num(-100000); num(100000); num(0);
+            int field = here(); num(1); off(value); off(intType); num(0);
+            int fieldIndex = here(); off(field);
+            int recordType = here(); num(8); off(recordType + 6); num(0); num(0);
+            num(1); off(fieldIndex); off(fieldIndex); num(0);
+            int message = here(); num(3); off(recordType); off(ping); num(0); num(7);
+            int messageIndex = here(); off(message);
+            int ranges = here(); num(7); num(7); num(0);
+            patch(root + 12, here()); num(1); off(messageIndex); off(ranges); off(messageIndex);
+
+            int size = d.Count + 4;
+            byte[] stub = { (byte)'A', (byte)'C', (byte)'E', (byte)'S', 0x54, 0x45, 0x53, 0x54,
+                (byte)(size >> 24), (byte)(size >> 16), (byte)(size >> 8), (byte)size, 0, (byte)root, 0, 0 };
+            stub[15] = (byte)CrcCalc.Calculate(0xE0, stub, 0, 15);
+            for (int i = 0; i < 16; i++)
+                d[i] = stub[i];
+            int crc = CrcCalc.Calculate(unchecked((int)0xEDB88320), d.ToArray());
+            d.AddRange(BitConverter.GetBytes(crc));
+            return d.ToArray();
+        }
+
+        /// <summary>The drivers' number form: sign bit 0x40 and 6 bits first, then 7 bits a byte.</summary>
+        private static void WriteNumber(Stream s, long v)
+        {
+            int n = 1;
+            while (v >= (1L << (7 * n - 1)) || v < -(1L << (7 * n - 1)))
+                n++;
+            for (int i = n - 1; i >= 0; i--)
+                s.WriteByte((byte)((int)((v >> (7 * i)) & 0x7F) | (i > 0 ? 0x80 : 0)));
+        }
+    }
+}
