@@ -120,8 +120,9 @@ namespace CommonObjects
         /// extended, so a later save without ReadSettings in between would drop this modem.
         /// Duplicate names are not checked.
         /// </summary>
-        public static bool SaveUserDefinedModems(Modem NewModem, ref string errormsg)
+        public static bool SaveUserDefinedModems(Modem NewModem, out string errormsg)
         {
+            errormsg = null;
             try
             {
                 // This throws, and the call returns false, if UserDefinedModems is null.
@@ -148,8 +149,9 @@ namespace CommonObjects
         /// Replaces every entry whose name matches case-insensitively, then rewrites the file. The
         /// call still returns true when nothing matched.
         /// </summary>
-        public static bool EditUserDefinedModems(Modem NewModem, ref string errormsg)
+        public static bool EditUserDefinedModems(Modem NewModem, out string errormsg)
         {
+            errormsg = null;
             try
             {
                 for (int i = 0; i < UserDefinedModems.Length; i++)
@@ -176,8 +178,9 @@ namespace CommonObjects
         /// Only the first entry with an exact, case-sensitive name match is removed, and only the
         /// file is updated. UserDefinedModems keeps the entry.
         /// </summary>
-        public static bool DeleteUserDefinedModem(string modemName, ref string errormsg)
+        public static bool DeleteUserDefinedModem(string modemName, out string errormsg)
         {
+            errormsg = null;
             bool ret = false;
             try
             {

@@ -1028,6 +1028,14 @@ namespace CommonTools.Collections
 			return this;
 		}
 
+		/// <summary>
+		/// Sets the bits of the range (the callers' form of SetBitRange(startbit, bitcount, true)).
+		/// </summary>
+		public IByteArray SetBitRange(int startbit, int bitcount)
+		{
+			return SetBitRange(startbit, bitcount, true);
+		}
+
 		public IByteArray SetAllBits(bool value)
 		{
 			byte bvalue = 0;
