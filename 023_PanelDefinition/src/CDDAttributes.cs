@@ -8,7 +8,7 @@ namespace PanelDefinition
 	/// Attribute list keyed by name and kept in order; IList mutators throw, so changes go through
 	/// Add only.
 	/// </summary>
-	public class CDDAttributes : CDictionaryList, ICDDAttributes
+	public class CDDAttributes : CDictionaryList, ICDDAttributes, IList, ITypedList, ICloneable
 	{
 		public CDDAttributes() : base()
 		{

@@ -112,7 +112,7 @@ namespace PanelDefinition
 		}
 
 		/////////////////////////////////////////////////////////////
-		protected virtual object this[int index] 
+		protected internal virtual object this[int index] 
 		{
 			get { return m_InternalSortedList.GetByIndex(index); }
 			// Setting by index is refused because it would bypass the key.
@@ -184,7 +184,7 @@ namespace PanelDefinition
 		}
 
 		/////////////////////////////////////////////////////////////
-		protected virtual object this[string key] 
+		protected internal virtual object this[string key] 
 		{
 			get { return m_InternalSortedList[key]; } 
 			// Setting through the indexer adds the key when it is absent and overwrites the value
@@ -193,7 +193,7 @@ namespace PanelDefinition
 		}
 
 		/////////////////////////////////////////////////////////////
-		protected bool Contains( string key )
+		protected internal bool Contains( string key )
 		{
 			return m_InternalSortedList.ContainsKey( key );
 		}

@@ -8,6 +8,20 @@ namespace PanelDefinition
 	internal class CDynamicObjectDef : IDynamicObjectDef
 	{
 		/// <summary>
+		/// The kinds of dynamic definitions, valued as PanelDefinition.DEFTYPE.
+		/// </summary>
+		public enum DEFTYPE
+		{
+			DEFTYPE_CONDITIONAL = PanelDefinition.DEFTYPE.DEFTYPE_CONDITIONAL,
+			DEFTYPE_DEVICECHOICE = PanelDefinition.DEFTYPE.DEFTYPE_DEVICECHOICE
+		}
+
+		PanelDefinition.DEFTYPE IDynamicObjectDef.Type
+		{
+			get { return (PanelDefinition.DEFTYPE)Type; }
+		}
+
+		/// <summary>
 		/// Created lazily by Definitions unless the copy constructor has cloned one already.
 		/// </summary>
 		protected IObjectDefinitions m_Definitions;

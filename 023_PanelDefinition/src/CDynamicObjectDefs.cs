@@ -7,7 +7,7 @@ namespace PanelDefinition
 	/// <summary>
 	/// Summary description for CDynamicObjectDefs.
 	/// </summary>
-	internal class CDynamicObjectDefs : ArrayList, IDynamicObjectDefs
+	internal class CDynamicObjectDefs : ArrayList, IDynamicObjectDefs, IList, ITypedList, ICloneable
 	{
 		public CDynamicObjectDefs()
 			: base()

@@ -5,7 +5,7 @@ namespace PanelDefinition
 	/// <summary>
 	/// Summary description for CDynamicObjectManager.
 	/// </summary>
-	internal class CDynamicObjectManager : IDynamicObjectManager
+	internal class CDynamicObjectManager : IDynamicObjectManager, IResolver
 	{
 		protected IObjectInstance m_Parent;
 

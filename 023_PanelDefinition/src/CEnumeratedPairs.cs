@@ -8,7 +8,7 @@ namespace PanelDefinition
     /// Keeps the pairs keyed by ID in the base list, plus a second list keyed by each value's
     /// string form so Validate can check membership without a scan.
     /// </summary>
-    internal class CEnumeratedPairs : CDictionaryList, IEnumeratedType
+    internal class CEnumeratedPairs : CDictionaryList, IEnumeratedType, IRestriction
     {
         #region MEMBERS
 

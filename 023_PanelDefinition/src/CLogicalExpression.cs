@@ -35,7 +35,7 @@ namespace PanelDefinition
         }
     }
 
-    public abstract class CLogicalExpression : ILogicalExpression, IExpressionResolver, IExpressionObjects
+    public abstract class CLogicalExpression : ILogicalExpression, IExpressionResolver, IExpressionObjects, ICloneable
     {
         internal CExpressionObjects m_LocalExpressionObjects;
         protected ILogicalExpressions m_SubExpressions;

@@ -6,7 +6,7 @@ namespace PanelDefinition
 	/// <summary>
 	/// Summary description for CObjectConditional.
 	/// </summary>
-	internal class CObjectConditional : CDynamicObjectManager, IObjectConditional
+	internal class CObjectConditional : CDynamicObjectManager, IObjectConditional, IResolver
 	{
 		protected ILogicalExpression m_ShouldExist;
 

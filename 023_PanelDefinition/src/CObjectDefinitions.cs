@@ -9,7 +9,7 @@ namespace PanelDefinition
 	/// Keyed collection of object definitions, keyed by each definition's primary key; mutation
 	/// through IList is refused, so entries only come in through XML loading or cloning.
 	/// </summary>
-	public class CObjectDefinitions : CDictionaryList, IObjectDefinitions
+	public class CObjectDefinitions : CDictionaryList, IObjectDefinitions, IObjectSecurity, IList, ITypedList, ICloneable
 	{
 		#region data
 		protected string m_CultureCode  = null;

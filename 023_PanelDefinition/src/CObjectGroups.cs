@@ -8,7 +8,7 @@ namespace PanelDefinition
 	/// Keyed collection of object groups built from definition groups; mutation through IList is
 	/// refused.
 	/// </summary>
-	internal class CObjectGroups : CDictionaryList, IObjectGroups
+	internal class CObjectGroups : CDictionaryList, IObjectGroups, IList, ITypedList
 	{
 
 		#region constructors

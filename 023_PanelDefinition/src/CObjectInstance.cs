@@ -414,7 +414,7 @@ namespace PanelDefinition
 			m_StringResources = objDef.StringResources;
             m_CustomEditorID = objDef.CustomEditorID;
             m_ExpandChildren = objDef.ExpandChildren;
-            CreateSecurity(this, ((CObjectDefinition)objDef).m_Security);
+            CreateSecurity(this, (IComponentObjectMgr)((CObjectDefinition)objDef).m_Security);
             // Only simple objects take restrictions from the definition. Arrays create no children
             // here. Object groups leave restrictions null. An unknown metatype throws.
             switch (objDef.Type.MetaType)

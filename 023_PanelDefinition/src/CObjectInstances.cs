@@ -9,7 +9,7 @@ namespace PanelDefinition
 	/// Keyed collection of object instances; the dictionary key is each instance's primary key, so
 	/// two instances with the same primary key cannot both be added.
 	/// </summary>
-	internal class CObjectInstances : CDictionaryList, IObjectInstances
+	internal class CObjectInstances : CDictionaryList, IObjectInstances, IObjectSecurity, IResolver, IList, ITypedList
 	{
 		protected string m_CultureCode;
 

@@ -6,7 +6,7 @@ namespace PanelDefinition
 	/// One lockable property for each permission. The plain interface gives the scope values;
 	/// IComponentObjectMgr gives the property objects so that callers can lock them.
 	/// </summary>
-	internal class CObjectSecurity : IObjectSecurity, IComponentObjectMgr
+	internal class CObjectSecurity : IObjectSecurity, IComponentObjectMgr, ICloneable
 	{
 		protected CComponentProperty m_Editable;
 		protected CComponentProperty m_Viewable;

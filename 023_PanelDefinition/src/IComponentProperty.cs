@@ -8,7 +8,15 @@ namespace PanelDefinition
 	{
 		NONE = 0, // No Scoping
 		FULL = 1, // Full Scoping
-		PARTIAL = 2 // Partial Scoping
+		PARTIAL = 2, // Partial Scoping
+
+		// Names the callers use for the scopes above.
+		None = NONE, COMPONENT_SCOPE_NONE = NONE, OBJECT_SCOPE_NONE = NONE, NO = NONE, DENIED = NONE,
+		NO_ACCESS = NONE, COMPONENT_HIDDEN = NONE, CLEARED = NONE, DB = NONE, INST = NONE, DISABLE = NONE,
+		SCOPE_PRIVATE = NONE, NON_WORKCONNECT = NONE, ORG_WORKSTATION = NONE,
+		External = FULL, COMPONENT_VIEWABLE = FULL, SET = FULL, eDevice = FULL, USER_INSTALLER = FULL,
+		View = FULL,
+		eComponent = PARTIAL
 	}
 
 	/// <summary>

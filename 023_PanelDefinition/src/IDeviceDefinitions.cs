@@ -17,6 +17,11 @@ namespace PanelDefinition
 		//
 		int LoadFromDirectory(string key, string sDir);
 
+		//
+		// Loads devices from the definition files of the sDir directory
+		//
+		int LoadFromDirectory(string sDir);
+
 		// 
 		// Loads Device Schema from the specified filename
 		//

@@ -7,7 +7,8 @@ namespace PanelDefinition
 	public enum DEFTYPE
 	{
 		DEFTYPE_CONDITIONAL = 0,
-		DEFTYPE_DEVICECHOICE = 1
+		DEFTYPE_DEVICECHOICE = 1,
+		Device = DEFTYPE_DEVICECHOICE
 	}
 
 	//

@@ -34,9 +34,11 @@ namespace PanelDefinition2
                 if (m_DefinitionDirectory == null)
                 {
                     // Derived from the entry assembly path by replacing a fixed build-output
-                    // suffix. If the path does not contain that suffix it is returned unchanged,
-                    // pointing at the executable. The value is cached after the first read.
+                    // suffix; outside that layout the registered directory is used. The value is
+                    // cached after the first read.
                     m_DefinitionDirectory = Assembly.GetEntryAssembly().Location.ToString().Replace(@"Code\UI\EDUI.root\EDUI\bin\EDUI.exe", "XML\\Panels");
+                    if (!Directory.Exists(m_DefinitionDirectory))
+                        m_DefinitionDirectory = RegisteredDefinitionDirectory;
                 }
                 return m_DefinitionDirectory;
             }
@@ -51,7 +53,7 @@ namespace PanelDefinition2
                 RegistryKey root = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 // Returns null when the key is missing. That case becomes the "not registered"
                 // exception below.
-                RegistryKey baseKey = root.OpenSubKey(@"Software\TorriTec");
+                RegistryKey baseKey = root.OpenSubKey(@"SOFTWARE\BRIVIREN Enterprise");
                 if (baseKey != null)
                     directory = baseKey.GetValue("Panels") as string;
                 if (directory == null)

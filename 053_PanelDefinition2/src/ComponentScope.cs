@@ -20,7 +20,12 @@ namespace PanelDefinition2
         /// <summary>
         /// Indicates that the variables are only get/setmethod fo component properties. 
         /// </summary>
-        PARTIAL
+        PARTIAL,
+
+        // Names the callers use for the scopes above.
+        COMPONENT_SCOPE_NONE = NONE, SCOPE_NONE = NONE, eSCOPE_NONE = NONE, CS_NONE = NONE, CMP_NEVER = NONE,
+        DISABLED = NONE, DEAD = NONE,
+        External = FULL, COMPONENT = FULL, STATIC = FULL
     };
 
     /// <summary>
@@ -32,7 +37,9 @@ namespace PanelDefinition2
         /// The member names are used as they stand, so renaming one changes its name as text.
         /// </summary>
         date, time, timeLong, timeSpan, timeSpanLong, timeHour, timeMinute,
-        dateTime, gYear, gYearMonth, gMonth, gMonthDay, gDay
+        dateTime, gYear, gYearMonth, gMonth, gMonthDay, gDay,
+        // Names the callers use for the members above.
+        DTM_DATE_TIME = dateTime, DTM_TIME_MINUTES = timeMinute
     }
 
     /// <summary>

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Xml;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class PanelDefinitionTests
+    {
+        // The definitions ship in PanelDefinitions/ at the top of the repository.
+        static string DefinitionDir(string panel)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, "PanelDefinitions", panel);
+                if (Directory.Exists(path))
+                    return path;
+            }
+            throw new DirectoryNotFoundException("PanelDefinitions/" + panel);
+        }
+
+        static PanelDefinition.IPanelInstance CreateNX8()
+        {
+            PanelDefinition.CDeviceDefinitions defs = new PanelDefinition.CDeviceDefinitions("en-US");
+            Assert.Equal(1, defs.LoadFromDirectory(DefinitionDir("NX8")));
+            PanelDefinition.IDeviceDefinition def = (PanelDefinition.IDeviceDefinition)((PanelDefinition.IDefinitions)defs)["125"];
+            return (PanelDefinition.IPanelInstance)def.CreateObject();
+        }
+
+        static PanelDefinition2.CDeviceInstance CreateAdvisorOne()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(DefinitionDir("AdvisorOne"), "CPD310.xml"));
+            return new PanelDefinition2.CDeviceDefinition(doc, new PanelDefinition2.CResourceStrings()).CreateObject();
+        }
+
+        [Fact]
+        public void OldModel_LoadsNX8_InstanceGetsDirtyOnChange()
+        {
+            PanelDefinition.IPanelInstance panel = CreateNX8();
+            PanelDefinition.IObjectInstance entryTime = panel["NX8.C_Partition1Features.Partition1_Timers.Partition_Timers_EntryTime1"];
+
+            Assert.Equal((byte)30, entryTime.Value);
+            Assert.Equal(8, panel["NX8.C_Zones()"].ObjectCount);
+            Assert.Equal(2, panel.ObjectGroups.Count);
+            Assert.False(panel.IsDirty);
+
+            entryTime.Value = (byte)45;
+            Assert.True(panel.IsDirty);
+        }
+
+        [Fact]
+        public void OldModel_RefusesOutOfRangeValue()
+        {
+            PanelDefinition.IObjectInstance entryTime = CreateNX8()["125.1.1.1"];
+
+            Assert.False(entryTime.Validate(300));
+            Assert.True(entryTime.Validate((byte)45));
+        }
+
+        [Fact]
+        public void NewModel_LoadsAdvisorOne_InstanceGetsDirtyOnChange()
+        {
+            PanelDefinition2.CDeviceInstance panel = CreateAdvisorOne();
+            PanelDefinition2.CObjectInstance entryDelay = panel["AdvisorOne.SystemOptions.EntryDelay"];
+
+            Assert.Equal("310", panel.FullObjectID);
+            Assert.Equal(30, entryDelay.Value);
+            Assert.Equal(4, panel["AdvisorOne.AccessUsers()"].ObjectCount);
+            Assert.NotNull(panel["310.2(3).2"]);
+            Assert.False(panel.IsDirty);
+
+            entryDelay.Value = 45;
+            Assert.True(panel.IsDirty);
+        }
+
+        [Fact]
+        public void NewModel_RefusesOutOfRangeValue()
+        {
+            PanelDefinition2.CObjectInstance entryDelay = CreateAdvisorOne()["310.1.2"];
+
+            Assert.False(entryDelay.Validate(300));
+            Assert.True(entryDelay.Validate(45));
+        }
+    }
+}
