@@ -47,7 +47,15 @@ namespace ProcessMessaging {
                 System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid,null), MemoryMappedFileRights.FullControl,
                 System.Security.AccessControl.AccessControlType.Allow));
 
-            if (invokerAdmin) {
+            if (Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX) {
+                // Mono keeps a named map inside the process that created it, so on Unix both ends
+                // map the same file in the temp folder instead. A file another end has already
+                // grown is opened at its full length.
+                string path = Path.Combine(Path.GetTempPath(), FileName);
+                if (File.Exists(path) && new FileInfo(path).Length > size)
+                    size = (int)new FileInfo(path).Length;
+                file = MemoryMappedFile.CreateFromFile(path, FileMode.OpenOrCreate, null, size, MemoryMappedFileAccess.ReadWrite);
+            } else if (invokerAdmin) {
                 file = MemoryMappedFile.CreateOrOpen("Global\\" + FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);
             } else {
                 file = MemoryMappedFile.CreateOrOpen(FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);

@@ -195,5 +195,13 @@ namespace RemotingJobServer
                     return null;
             }   
         }
+
+        /// <summary>
+        /// Type and value for trace output, for example "VT_UI1 5".
+        /// </summary>
+        public static string VariantToDebugString(object var)
+        {
+            return VariantTypeToString(var) + " " + VariantValToString(var);
+        }
 	}
 }
