@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Reflection;
 using System.Xml.Serialization;
-using CommonTools.BitTools;
 using DeviceMap;
 using System.Xml;
 using BridaFen.Enterprise.Downloader.MemoryTools;

@@ -49,7 +49,20 @@ namespace EnterpriseInstaller
         {
             // Column 0 holds the server name and column 1 the instance name. The instance name is
             // null or empty for a default instance.
-            System.Data.DataTable t = SqlDataSourceEnumerator.Instance.GetDataSources();
+            System.Data.DataTable t;
+            try
+            {
+                t = SqlDataSourceEnumerator.Instance.GetDataSources();
+            }
+            catch (Exception ex)
+            {
+                // An exception here would end the process from this thread. Without a network
+                // list the box still offers the local server and accepts a typed name.
+                CommonUtils.LogSetupMessage("SQL Server enumeration failed: " + ex.Message);
+                t = new System.Data.DataTable();
+                t.Columns.Add();
+                t.Columns.Add();
+            }
             sqlServers = new string[t.Rows.Count];
             for (int i = 0; i < t.Rows.Count; i++)
             {

@@ -95,10 +95,14 @@ namespace EnterpriseInstaller
 
                 foreach (DirectoryInfo panelDir in PanelsDirs)
                 {
-                    // get the CPD*.EXML file, add it to the hash table, add node to the display tree
-                    foreach (FileInfo panelDefinitionFile in panelDir.GetFiles("CPD*.exml"))
+                    // get the CPD*.XML file, else the CPD*.EXML one (as the definition loader picks
+                    // them), add it to the hash table, add node to the display tree
+                    FileInfo[] panelDefinitionFiles = panelDir.GetFiles("CPD*.xml");
+                    if (panelDefinitionFiles.Length == 0)
+                        panelDefinitionFiles = panelDir.GetFiles("CPD*.exml");
+                    foreach (FileInfo panelDefinitionFile in panelDefinitionFiles)
                     {
-                        // Keyed by directory name, so a directory holding two CPD*.exml files
+                        // Keyed by directory name, so a directory holding two definition files
                         // makes Add throw.
                         htPanels.Add(panelDir.Name, panelDefinitionFile.Name);
                         TreeNode treeNode2 = new TreeNode(panelDir.Name);

@@ -1668,15 +1668,15 @@ namespace EnterpriseInstaller
         /// </summary>
         private void SetJobServerRegistry(string sServerName)
         {
-            RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\BRIVIREN Enterprise\\EDJobServer");
+            RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\TorriTec\\EDJobServer");
             if (rk != null)
                 rk.SetValue("DBServerName", sServerName);
 
-            rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\BRIVIREN Enterprise\\EDJobServer\\Callin");
+            rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\TorriTec\\EDJobServer\\Callin");
             if (rk != null)
                 rk.SetValue("DBServerName", sServerName);
 
-            rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\BRIVIREN Enterprise\\EDJobServer\\Callout");
+            rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\TorriTec\\EDJobServer\\Callout");
             if (rk != null)
                 rk.SetValue("Database1", sServerName);
 

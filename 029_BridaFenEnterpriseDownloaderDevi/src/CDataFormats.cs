@@ -3392,6 +3392,38 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
             }
             throw new NotSupportedException("Cast not supported.");
         }
+        public static object CastValue_Hexadecimal(object val, IMapAttributes attributes, string toDataTypeName)
+        {
+            if (toDataTypeName == "string")
+            {
+                return Convert.ToString(val);
+            }
+            throw new NotSupportedException("Cast not supported.");
+        }
+        public static object CastValue_Nibble(object val, IMapAttributes attributes, string toDataTypeName)
+        {
+            if (toDataTypeName == "boolean" && ValueIsNumeric(val))
+            {
+                return Convert.ToBoolean(val);
+            }
+            throw new NotSupportedException("Cast not supported.");
+        }
+        public static object CastValue_PhoneNumber(object val, IMapAttributes attributes, string toDataTypeName)
+        {
+            if (toDataTypeName == "string")
+            {
+                return Convert.ToString(val);
+            }
+            throw new NotSupportedException("Cast not supported.");
+        }
+        public static object CastValue_UInt16(object val, IMapAttributes attributes, string toDataTypeName)
+        {
+            if (toDataTypeName == "boolean" && ValueIsNumeric(val))
+            {
+                return Convert.ToBoolean(val);
+            }
+            throw new NotSupportedException("Cast not supported.");
+        }
         public static bool CastValue_Boolean(object val, IMapAttributes attributes)
         {
             return Convert.ToBoolean(val);
@@ -3407,6 +3439,18 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
         public static Int64 CastValue_Int64(object val, IMapAttributes attributes)
         {
             return Convert.ToInt64(val);
+        }
+        public static float CastValue_Float(object val, IMapAttributes attributes)
+        {
+            return Convert.ToSingle(val);
+        }
+        public static DateTime CastValue_DateTime(object val, IMapAttributes attributes)
+        {
+            return Convert.ToDateTime(val);
+        }
+        public static string CastValue_String(object val, IMapAttributes attributes)
+        {
+            return Convert.ToString(val);
         }
 
         /// <summary>

@@ -147,6 +147,8 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
 
         public static bool operator ==(CMemoryAddress addr1, CMemoryAddress test)
         {
+            if (ReferenceEquals(addr1, null) || ReferenceEquals(test, null))
+                return ReferenceEquals(addr1, test);
             return (CompareAddresses(addr1, test) == 0);
         }
 
@@ -157,6 +159,8 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
 
         public static bool operator ==(CMemoryAddress addr1, IMemoryAddress test)
         {
+            if (ReferenceEquals(addr1, null) || ReferenceEquals(test, null))
+                return ReferenceEquals(addr1, test);
             return (CompareAddresses(addr1, test) == 0);
         }
 

@@ -63,7 +63,7 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
             get
             {
                 int nSize = 0;
-                foreach (IMemoryBlock value in this)
+                foreach (IMemoryBlock value in (IEnumerable)this)
                 {
                     nSize += value.BitSize;
                 }
@@ -76,7 +76,7 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
             get
             {
                 int nSize = 0;
-                foreach (IMemoryBlock value in this)
+                foreach (IMemoryBlock value in (IEnumerable)this)
                 {
                     nSize += value.ByteSize;
                 }

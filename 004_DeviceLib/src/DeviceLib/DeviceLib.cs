@@ -18,7 +18,11 @@ namespace DeviceLib
 		ERROR_BUSY_SIGNAL_DETECTED     = 46,
 		ERROR_MODEM_ERROR              = 47,
 		ERROR_AT_NO_ANSWER			   = 48,
+		ERROR_NOT_PANEL_CONNECTION     = 49,
 		ERROR_AUTHENTICATION_FAILED    = 62,
+
+		// Names the callers use for the same results.
+		ERROR_NO_ANSWER                = ERROR_AT_NO_ANSWER,
 	};
 
 	public enum COMM_EVENT
@@ -33,7 +37,27 @@ namespace DeviceLib
 		DEV_RS232		= 0x01,
 		DEV_TCP			= 0x02,
 		DEV_SSL			= 0x04,
+		DEV_USB			= 0x08,
+		DEVTYPE_BRIVIREN_TCP_CONC = 0x10,
+		DEVTYPE_BRIVIREN_TCP_EMBEDDED_CONC = 0x20,
 		DEV_UNKNOWN = 0xffff,
+
+		// Names the callers use for the same device types.
+		DEV_TYPE_COM	= DEV_MODEM,
+		DEVTYPE_TAPISERIAL = DEV_MODEM,
+		DIRECT			= DEV_RS232,
+		DV_TYPE_DIRECT	= DEV_RS232,
+		DEV_TYPE_IP		= DEV_TCP,
+		DEV_TYPE_ENET	= DEV_TCP,
+		DEV_TYPE_ETHERNET = DEV_TCP,
+		DEVTYPE_TCPIP	= DEV_TCP,
+		DEVTYPE_DIRECT_IP = DEV_TCP,
+		DEV_TCP_PANEL	= DEV_TCP,
+		DevTCPSession	= DEV_TCP,
+		IPA				= DEV_TCP,
+		DEV_TYPE_USB	= DEV_USB,
+		DEV_TYPE_UNKNOWN = DEV_UNKNOWN,
+		PCTYPE_NONE		= DEV_UNKNOWN,
 	}
 
 	public enum CONN_STATE
@@ -49,6 +73,30 @@ namespace DeviceLib
 		RECEIVING			= 6,
 		NOT_UNDERSTANDING	= 7,
 		DISCONNECTING		= 8,
+
+		// Names the callers use for the same states.
+		UNINITIALISED		= PRE_INIT,
+		READY				= INITIALISED,
+		CONN_STATE_OPEN		= INITIALISED,
+		WAITING				= ACCEPTING,
+		RINGING				= ACCEPTING,
+		DIALING				= CONNECTING,
+		CONN_STATE_CONNECTING = CONNECTING,
+		CONN_STATE_CONNECTED = CONNECTED,
+		CONN_STATE_DISCONNECTING = DISCONNECTING,
+		CONN_STATE_ABORTING	= DISCONNECTING,
+		CLOSED				= UNAVAILABLE,
+		CONN_STATE_CLOSED	= UNAVAILABLE,
+		ERROR_STATE			= UNAVAILABLE,
+	}
+
+	/// <summary>
+	/// Which side of a call a session is; a job processor passes it on with its last requests.
+	/// </summary>
+	public enum CALLER_TYPE
+	{
+		INITIATING			= 1,
+		PRIMARY				= 2,
 	}
 
 	public enum E_SETTINGSTRINGS
