@@ -26,7 +26,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 	{
 		#region routines
 		private IDbConnection m_DbConn = null;
-		private AdoHelper m_adoHelper;
+		protected AdoHelper m_adoHelper;
 		private IDbConnection GetConnection (string connectionString)
 		{
 			if( connectionString.Length == 0 )
@@ -37,7 +37,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			if( m_DbConn.ConnectionString != connectionString ) m_DbConn = m_adoHelper.GetConnection(connectionString);
 			return m_DbConn;
 		}
-		private string GetConnectionString(string dbServerName, bool bUseShapeProvider)
+		protected string GetConnectionString(string dbServerName, bool bUseShapeProvider)
 		{
 			//Get decrypted password for the database
 			string strPassword= EncryptFile.GetDecryptedText(EncryptFile.EncryptedDbPassword);
@@ -64,7 +64,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			}
 			return this.m_ConnectionString;
 		}
-		private IDataParameter[] GetParameters(string connStr, string spName, object[] data)
+		protected IDataParameter[] GetParameters(string connStr, string spName, object[] data)
 		{
 		
 			IDataParameter[] commandParms = m_adoHelper.GetSpParameterSet(connStr, spName);
@@ -77,7 +77,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			return commandParms;
 		}
 		
-		private IDataParameter[] GetParameters(IDbConnection cn, string spName, object[] data)
+		protected IDataParameter[] GetParameters(IDbConnection cn, string spName, object[] data)
 		{
 		
 			IDataParameter[] commandParms = m_adoHelper.GetSpParameterSet(cn, spName);
@@ -103,6 +103,12 @@ namespace BridaFen.Enterprise.Downloader.Server
 		public E3TransServer() : base()
 		{
 			m_adoHelper	= new GotDotNet.ApplicationBlocks.Data.SqlServer();
+			// DBProvider "MariaDB" beside SQLAuthentication: MariaDB stands in for SQL Server.
+			RegistryKey subKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"Software\BRIVIREN Enterprise");
+			if(subKey!=null && string.Equals(Convert.ToString(subKey.GetValue("DBProvider", "")), "MariaDB", StringComparison.OrdinalIgnoreCase))
+			{
+				m_adoHelper	= new GotDotNet.ApplicationBlocks.Data.MariaDb();
+			}
 			m_bShouldDumpData = ShouldDumpData();
 			m_bShouldLogQueries = ShouldLogQueries();
 		}
@@ -2031,7 +2037,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			return RetrieveStoredProcedureName((int)lQueryDataId, lQueryDataType, lQueryAction);
 		}
 
-		private string RetrieveStoredProcedureName(int lQueryDataId, TransData lQueryDataType, TransDataAction lQueryAction)
+		protected string RetrieveStoredProcedureName(int lQueryDataId, TransData lQueryDataType, TransDataAction lQueryAction)
 		{
 			string bstrSpName = "";
 			try
@@ -2094,6 +2100,80 @@ namespace BridaFen.Enterprise.Downloader.Server
 									break;
 							}
 							break;
+						case TransData.Param:
+							switch (lQueryDataId)
+							{
+								case 1:		// ParamType.PanelType
+									bstrSpName = "E3.dbo.E3_GetPanelTypes ";
+									break;
+								case 2:		// ParamType.PanelStatus
+									bstrSpName = "E3.dbo.E3_GetPanelStatuses ";
+									break;
+								case 6:		// ParamType.JobTodoType
+									bstrSpName = "E3.dbo.E3_GetJobTypes ";
+									break;
+								case 7:		// ParamType.JobToCallType
+									bstrSpName = "E3.dbo.E3_GetHowToCallTypes ";
+									break;
+								case 8:		// ParamType.JobStatus
+									bstrSpName = "E3.dbo.E3_GetJobStatuses ";
+									break;
+								case 9:		// ParamType.MappingField
+									bstrSpName = "E3.dbo.E3_GetMappingFields ";
+									break;
+								case 10:	// ParamType.SearchField
+									bstrSpName = "E3.dbo.E3_GetSearchFields ";
+									break;
+								case 11:	// ParamType.SearchType
+									bstrSpName = "E3.dbo.E3_GetSearchTypes ";
+									break;
+								case 12:	// ParamType.UserRights
+									bstrSpName = "E3.dbo.E3_GetUserRights ";
+									break;
+								case 13:	// ParamType.UserGroup
+									bstrSpName = "E3.dbo.E3_GetUserGroups ";
+									break;
+								case 35:	// ParamType.AccountExtension
+									bstrSpName = "E3.dbo.E3_GetAccountExtensions ";
+									break;
+								case 37:	// ParamType.Folder
+									bstrSpName = "E3.dbo.E3_GetFolders ";
+									break;
+								case 41:	// ParamType.PanelTemplate
+									bstrSpName = "E3.dbo.E3_GetPanelTemplate ";
+									break;
+								case 43:	// ParamType.SearchTypeField
+									bstrSpName = "E3.dbo.E3_GetSearchTypeFields ";
+									break;
+								case 44:	// ParamType.Operator
+									bstrSpName = "E3.dbo.E3_GetOperators ";
+									break;
+								default:
+									break;
+							}
+							break;
+						case TransData.Setup:
+							switch (lQueryDataId)
+							{
+								case 4:		// SetupType.GroupRight
+									bstrSpName = "E3.dbo.E3_GetGroupRights ";
+									break;
+								case 9:		// SetupType.OperatorGroup
+									bstrSpName = "E3.dbo.E3_GetOperatorGroups ";
+									break;
+								case 13:	// SetupType.MappingField
+									bstrSpName = "E3.dbo.E3_GetMappingFields ";
+									break;
+								case 15:	// SetupType.CommServer
+									bstrSpName = "E3.dbo.E3_GetCommServers ";
+									break;
+								case 16:	// SetupType.PropertyAlias
+									bstrSpName = "E3.dbo.E3_GetPropertyAliases ";
+									break;
+								default:
+									break;
+							}
+							break;
 						default:
 							break;
 					}
@@ -2141,6 +2221,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 									bstrSpName = "E3.dbo.E3_AddNewCustomer ";
 									break;
 								case 5:  //  EDWCPanel::WC_ADD	old
+								case 36:  //	PanelOptionType.OptionsDownload (Upgrade2E3)
 								case 37:  //	EDWCPanel::WC_ADD	new
 									bstrSpName = "E3.dbo.E3_AddNewAccount ";
 									break;
@@ -2177,6 +2258,40 @@ namespace BridaFen.Enterprise.Downloader.Server
 									break;
 							default:
 								break;
+							}
+							break;
+						case TransData.Setup:
+							switch (lQueryDataId)
+							{
+								case 1:		// SetupType.AccountExtension
+									bstrSpName = "E3.dbo.E3_AddAccountExtension ";
+									break;
+								case 3:		// SetupType.Folder
+									bstrSpName = "E3.dbo.E3_AddFolder ";
+									break;
+								case 4:		// SetupType.GroupRight
+									bstrSpName = "E3.dbo.E3_AddGroupRight ";
+									break;
+								case 5:		// SetupType.JobServer
+									bstrSpName = "E3.dbo.E3_AddJobServer ";
+									break;
+								case 7:		// SetupType.Operator
+									bstrSpName = "E3.dbo.E3_AddOperator ";
+									break;
+								case 9:		// SetupType.OperatorGroup
+									bstrSpName = "E3.dbo.E3_AddOperatorGroup ";
+									break;
+								case 12:	// SetupType.Customer
+									bstrSpName = "E3.dbo.E3_AddNewCustomer ";
+									break;
+								case 14:	// SetupType.UserGroup
+									bstrSpName = "E3.dbo.E3_AddUserGroup ";
+									break;
+								case 15:	// SetupType.CommServer
+									bstrSpName = "E3.dbo.E3_AddCommServer ";
+									break;
+								default:
+									break;
 							}
 							break;
 						default:
@@ -2258,6 +2373,31 @@ namespace BridaFen.Enterprise.Downloader.Server
 									break;
 							}
 							break;
+						case TransData.Setup:
+							switch (lQueryDataId)
+							{
+								case 1:		// SetupType.AccountExtension
+									bstrSpName = "E3.dbo.E3_ChangeAccountExtension ";
+									break;
+								case 3:		// SetupType.Folder
+									bstrSpName = "E3.dbo.E3_ChangeFolder ";
+									break;
+								case 7:		// SetupType.Operator
+									bstrSpName = "E3.dbo.E3_ChangeOperator ";
+									break;
+								case 9:		// SetupType.OperatorGroup
+									bstrSpName = "E3.dbo.E3_ChangeOperatorGroup ";
+									break;
+								case 12:	// SetupType.Customer
+									bstrSpName = "E3.dbo.E3_ChangeCustomer ";
+									break;
+								case 14:	// SetupType.UserGroup
+									bstrSpName = "E3.dbo.E3_ChangeUserGroup ";
+									break;
+								default:
+									break;
+							}
+							break;
 						default:
 							break;
 					}
@@ -2274,6 +2414,40 @@ namespace BridaFen.Enterprise.Downloader.Server
 									break;
 								case 3:  //	EDWCJob::WC_DELETE_TEMPLATE
 									bstrSpName = "E3.dbo.E3_DeleteJobTemplate ";
+									break;
+								default:
+									break;
+							}
+							break;
+						case TransData.Setup:
+							switch (lQueryDataId)
+							{
+								case 1:		// SetupType.AccountExtension
+									bstrSpName = "E3.dbo.E3_DeleteAccountExtension ";
+									break;
+								case 3:		// SetupType.Folder
+									bstrSpName = "E3.dbo.E3_DeleteFolder ";
+									break;
+								case 4:		// SetupType.GroupRight
+									bstrSpName = "E3.dbo.E3_DeleteGroupRight ";
+									break;
+								case 5:		// SetupType.JobServer
+									bstrSpName = "E3.dbo.E3_DeleteJobServer ";
+									break;
+								case 7:		// SetupType.Operator
+									bstrSpName = "E3.dbo.E3_DeleteOperator ";
+									break;
+								case 9:		// SetupType.OperatorGroup
+									bstrSpName = "E3.dbo.E3_DeleteOperatorGroup ";
+									break;
+								case 12:	// SetupType.Customer
+									bstrSpName = "E3.dbo.E3_DeleteCustomer ";
+									break;
+								case 14:	// SetupType.UserGroup
+									bstrSpName = "E3.dbo.E3_DeleteUserGroup ";
+									break;
+								case 15:	// SetupType.CommServer
+									bstrSpName = "E3.dbo.E3_DeleteCommServer ";
 									break;
 								default:
 									break;
@@ -2546,7 +2720,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			EnsureFileSize(m_bstrDBAccessLog, 10485760 /*10Mb*/);	
 			XmlDump.DumpQuery(m_bstrDBAccessLog, bstrQuery, bstrConnection, bstrCaller, bstrErrorDesc);
 		}
-		private void DumpQuery(string spName, string bstrConnection, string bstrCaller, 
+		protected void DumpQuery(string spName, string bstrConnection, string bstrCaller, 
 			string bstrErrorDesc, params object[] sData)
 		{
 			if(!m_bShouldLogQueries) return;
@@ -2565,7 +2739,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 			EnsureFileSize(m_bstrErrorLog, 1048576/*1mb*/);	
 			XmlDump.DumpException(m_bstrErrorLog, e, bstrQuery, bstrConnection, bstrCaller);
 		}
-		private void DumpException(Exception e, string spName, string bstrConnection, 
+		protected void DumpException(Exception e, string spName, string bstrConnection, 
 			string bstrCaller, params object[] sData)
 		{
 			EnsureFileSize(m_bstrErrorLog, 1048576/*1mb*/);	

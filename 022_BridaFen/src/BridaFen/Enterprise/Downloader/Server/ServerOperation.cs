@@ -90,7 +90,12 @@ namespace BridaFen.Enterprise.Downloader.Server
 		LcUnitNumber = 55,			//Transponder
 		SupBusType = 56,            //Transponder
 		Capability = 57,             //Transponder
-        RhJobNumber = 58
+        RhJobNumber = 58,
+		// Names the callers use
+		ParamType_JobDoType = JobTodoType,
+		tsJobType = JobTodoType,
+		ParamType_Folders = Folder,
+		tsFolderName = Folder
 	}
 
 	/// <summary>
@@ -108,7 +113,35 @@ namespace BridaFen.Enterprise.Downloader.Server
 		Saved = 0,
 		Uploaded = 1,
 		Default = 2,
-		Different = 3
+		Different = 3,
+		// Names the callers use: the side of the value that is read or written
+		// (Default writes both sides, Different reads the rows whose sides differ)
+		ValidAccountExtensionValue = Saved,
+		RevisionConfiguration = Saved,
+		SimpleProperty = Saved,
+		Text = Saved,
+		PT_STRING = Saved,
+		PDT_PANEL = Saved,
+		UINT16 = Saved,
+		UNKNOWN = Saved,
+		BYTE = Saved,
+		PROPERTY = Saved,
+		STANDARD = Saved,
+		PropertyType = Saved,
+		precStandard = Saved,
+		dtTEXT = Saved,
+		String = Saved,
+		RevisionNumber = Uploaded,
+		PDT_CONV_MODULE = Uploaded,
+		INT = Uploaded,
+		PropertyValue = Uploaded,
+		PanelDataType_Integer = Uploaded,
+		Both = Default,
+		PDT_EN50131 = Default,
+		STRING = Default,
+		PanelDataType_String = Default,
+		All = Different,
+		PDT_DIFF = Different
 	}
 	/// <summary>
 	/// The numbering has gaps (26-33, 40-49). Those values are not defined members, and
@@ -148,7 +181,28 @@ namespace BridaFen.Enterprise.Downloader.Server
 		PanelAccount = 37,
 		Count	= 38,
 		ArchiveAccount = 39,
-		SavePDO2Account = 50
+		SavePDO2Account = 50,
+		// Names the callers use
+		PanelOldPDO = PanelViaTemplate,
+		PanelPDO2 = SavePDO2Account,
+		TemplateINS = PanelTemplate,
+		TemplateSELEditID = PanelTemplate,
+		INFO = Panel,
+		OPTION_CHANGE_ACCOUNT = Panel,
+		GeneralPanelDetails = Panel,
+		DeletePanel = Panel,
+		OPTION_CHANGE_ACCOUNT_PDO2 = SavePDO2Account,
+		panUpdateAccounts = SavePDO2Account,
+		OPTION_CHANGE_PANEL = SetProperties,
+		ChangeValidPanelData = SetProperties,
+		SETALL = SetProperties,
+		ChangePanelProperty = SetProperties,
+		PanelPropertyValueType = SetProperties,
+		GENItemType_Common = SetProperties,
+		OptionsDownload = SetProperties,
+		Modem = PanelAccount,
+		DealerPinSecurityKeys = SecurityCodes,
+		panStoreArchivedPanelData = ArchiveAccount
 	}
 
 	public enum JobOptionType
@@ -166,7 +220,34 @@ namespace BridaFen.Enterprise.Downloader.Server
 		JobCancel = 10,
 		JobSetAnyJobServer = 11,
         PDO2Job = 12,
-        JobTemplate2 = 13
+        JobTemplate2 = 13,
+		// Names the callers use
+		Add = Job,
+		JobOptionType_PanelSendData = Job,
+		ChangeCallinJobByJobPKID = Job,
+		AddDetail = JobDetail,
+		TemplateDetailAdd = JobDetail,
+		Template = JobTemplate,
+		ByPanelType = JobTemplate,
+		History = JobHistory,
+		JobEditULS = JobStatus,
+		ChangeJobStatusByPanelSerialNumber = JobStatus,
+		GetJobTemplate = JobFull,
+		GetFullJobDataByPKID = JobFull,
+		GetCallinJobByPanelAcctExtFolderJobTypeØExAcctJobTypeExDevIDSerial = JobCallIn,
+		GetJobByPanelPKIDoptIgnoreCallIn = JobCallIn,
+		AddEx = PDO2Job,
+		GetJob2Template = PDO2Job,
+		GetJobByJobIDWithType = PDO2Job,
+		TemplateEditJobSecurity = JobTemplate2
+	}
+
+	/// <summary>
+	/// Format selector passed as the first value of JobGet for JobFull and PDO2Job.
+	/// </summary>
+	public enum JobGetType_JobTables
+	{
+		JTBL_ALL = 3
 	}
 	/// <summary>
 	/// Numbering starts at 1, so an unset value of 0 matches no member. SearchType follows the same
@@ -190,7 +271,16 @@ namespace BridaFen.Enterprise.Downloader.Server
 		UserGroup = 14,
 		CommServer = 15,
 		PropertyAlias = 16,
-		ArchivedAccount = 17
+		ArchivedAccount = 17,
+		// Names the callers use
+		Extension = AccountExtension,
+		UserGroupRight = GroupRight,
+		SetupType_JobServers = JobServer,
+		OpUserGroup = OperatorGroup,
+		PanelFolder = Folder,
+		AccountMapping = MappingField,
+		Users = CommServer,
+		SetupType_CommServers = CommServer
 	}
 	public enum SearchType  //int
 	{
@@ -199,7 +289,15 @@ namespace BridaFen.Enterprise.Downloader.Server
 		Job = 3,
 		ActiveJob = 4,
 		ArchivedAccounts = 5,
-		AccountExtensions = 6
+		AccountExtensions = 6,
+		// Names the callers use
+		SearchPanel = Account,
+		BasicAgain = Account,
+		SearchCust = Customer,
+		SearchJob = Job,
+		JobActive = ActiveJob,
+		PanelArchive = ArchivedAccounts,
+		SearchExt = AccountExtensions
 	}
 
 	//Transponder

@@ -1,0 +1,1596 @@
+-- E3 database for MariaDB: tables, lookup rows and the stored procedures that
+-- BridaFen.Enterprise.Downloader.Server (E3TransServer, TransServer) calls.
+-- MariaDB stands in for SQL Server on this machine (see README). Procedures take their
+-- parameters in the order the code passes them (it binds by position after parameter
+-- discovery); result columns come in the order the callers read them.
+-- Loading is idempotent: db/start-db.sh runs this file every time.
+SET SESSION sql_mode = 'MSSQL,STRICT_TRANS_TABLES,ERROR_FOR_DIVISION_BY_ZERO,NO_ENGINE_SUBSTITUTION';
+CREATE DATABASE IF NOT EXISTS ITIED CHARACTER SET utf8mb4;
+CREATE DATABASE IF NOT EXISTS E3 CHARACTER SET utf8mb4;
+
+-- ITIED: account extensions and their mapping fields
+CREATE TABLE IF NOT EXISTS ITIED.tblMappingField (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  MappingField VARCHAR(100) NOT NULL,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS ITIED.tblAccountExtension (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  Extension VARCHAR(50) NOT NULL,
+  MappingValue VARCHAR(50) NULL,
+  MappingFieldID INT NULL,
+  Description VARCHAR(255) NULL
+);
+
+USE E3;
+
+-- Lookups
+CREATE TABLE IF NOT EXISTS tblPanelTypes (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblPanelStatus (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblJobStatus (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblJobTypes (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblHowToCall (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblUserRights (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblSearchTypes (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblSearchFields (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+CREATE TABLE IF NOT EXISTS tblSearchTypeFields (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  SearchTypeID INT NOT NULL,
+  SearchFieldID INT NOT NULL,
+  UNIQUE KEY (SearchTypeID, SearchFieldID)
+);
+CREATE TABLE IF NOT EXISTS tblDBOptions ([Key] VARCHAR(100) NOT NULL PRIMARY KEY, Value TEXT NULL);
+CREATE TABLE IF NOT EXISTS tblPreferences (
+  DBVersion VARCHAR(20) NOT NULL,
+  HistorySpan INT NOT NULL DEFAULT 30,
+  LateToTest TINYINT(1) NOT NULL DEFAULT 0,
+  CheckFireSensor TINYINT(1) NOT NULL DEFAULT 0,
+  PhoneTestFrequency INT NOT NULL DEFAULT 0
+);
+
+-- Operators, groups, rights, logins
+CREATE TABLE IF NOT EXISTS tblUserGroups (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  Name VARCHAR(100) NOT NULL,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblGroupRights (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  UserGroupID INT NOT NULL,
+  UserRightID INT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS tblOperators (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  OperatorName VARCHAR(100) NOT NULL,
+  UserName VARCHAR(100) NOT NULL UNIQUE,
+  Password VARCHAR(100) NULL,
+  Active TINYINT(1) NOT NULL DEFAULT 1,
+  ChangePassword TINYINT(1) NOT NULL DEFAULT 0,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblOperatorGroups (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  OperatorID INT NOT NULL,
+  UserGroupID INT NOT NULL
+);
+CREATE TABLE IF NOT EXISTS tblLoginHistory (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  LoginTime DATETIME NULL,
+  LogoutTime DATETIME NULL,
+  UserName VARCHAR(100) NULL,
+  ComputerName VARCHAR(100) NULL,
+  Description VARCHAR(255) NULL
+);
+
+-- Folders, customers
+CREATE TABLE IF NOT EXISTS tblFolders (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  Name VARCHAR(100) NOT NULL,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblCustomers (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  LastName VARCHAR(100) NULL, FirstName VARCHAR(100) NULL, MiddleInitial VARCHAR(10) NULL,
+  Street VARCHAR(255) NULL, City VARCHAR(100) NULL, State VARCHAR(50) NULL, ZipCode VARCHAR(20) NULL,
+  Country VARCHAR(100) NULL, Phone VARCHAR(50) NULL, Fax VARCHAR(50) NULL,
+  CustomerAccount VARCHAR(50) NULL, CustomerClass VARCHAR(50) NULL, UserDefined VARCHAR(255) NULL,
+  ContactPhone2 VARCHAR(50) NULL, ContactPhone3 VARCHAR(50) NULL, ContactPhone4 VARCHAR(50) NULL,
+  ContactPhone5 VARCHAR(50) NULL, Password VARCHAR(100) NULL, BranchOffice VARCHAR(100) NULL
+);
+
+-- Panels (accounts) and panel templates
+CREATE TABLE IF NOT EXISTS tblPanelAccountInfo (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NULL,
+  FolderID INT NULL,
+  PanelStatusID INT NULL,
+  PanelTemplateID INT NULL,
+  InstallationDate DATETIME NULL,
+  AccountCreatedBy VARCHAR(100) NULL,
+  AccountCreatedDate DATETIME NULL,
+  LastModifiedBy VARCHAR(100) NULL,
+  LastModifiedDate DATETIME NULL,
+  PanelPhone VARCHAR(50) NULL,
+  Comment TEXT NULL,
+  OEMResult INT NULL,
+  DownloaderCode VARCHAR(50) NULL,
+  DealerCode VARCHAR(50) NULL,
+  LastPanelContact DATETIME NULL,
+  LastFullUpload DATETIME NULL,
+  Offline INT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS tblPanels (
+  PanelID INT AUTO_INCREMENT PRIMARY KEY,
+  AccountInfoID INT NULL,
+  PanelTypeID INT NOT NULL,
+  Account VARCHAR(50) NULL,
+  AccountExtID INT NULL,
+  CultureCode VARCHAR(20) NULL,
+  Revision VARCHAR(20) NULL,
+  SerialNumber VARCHAR(50) NULL,
+  EncryptionKey VARCHAR(255) NULL,
+  IsTemplate TINYINT(1) NOT NULL DEFAULT 0,
+  PanelDetails LONGBLOB NULL
+);
+CREATE TABLE IF NOT EXISTS tblPanelTemplates (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  Name VARCHAR(100) NOT NULL,
+  PanelTypeID INT NOT NULL,
+  IsDefault TINYINT(1) NOT NULL DEFAULT 0,
+  IsCustom TINYINT(1) NOT NULL DEFAULT 0,
+  PanelID INT NULL,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblPropertyAliasesLU (
+  PanelTypeID INT NOT NULL,
+  Alias VARCHAR(100) NOT NULL,
+  PropID VARCHAR(255) NOT NULL,
+  PRIMARY KEY (PanelTypeID, Alias)
+);
+CREATE TABLE IF NOT EXISTS tblPropHierarchyLU (
+  ObjectID VARCHAR(255) NOT NULL,
+  DescendentID VARCHAR(255) NOT NULL
+);
+CREATE TABLE IF NOT EXISTS tblSubModules (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  PanelID INT NOT NULL,
+  ModuleType INT NOT NULL,
+  FullObjectID VARCHAR(255) NOT NULL,
+  ParentID INT NULL,
+  ModRev VARCHAR(20) NULL,
+  ModCC VARCHAR(20) NULL,
+  ModIndex INT NOT NULL DEFAULT 0,
+  IsDefault TINYINT(1) NOT NULL DEFAULT 0,
+  DefaultSubModID INT NULL
+);
+CREATE TABLE IF NOT EXISTS tblArchivePanels (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  AccountNumber VARCHAR(50) NULL, AccountExtension VARCHAR(50) NULL, PanelTypeID INT NULL,
+  Revision VARCHAR(20) NULL, CultureCode VARCHAR(20) NULL, Comment TEXT NULL,
+  ArchivedBy VARCHAR(100) NULL, ArchivedDate DATETIME NULL, InstallationDate DATETIME NULL,
+  CreatedBy VARCHAR(100) NULL, CreatedDate DATETIME NULL, LastModifiedBy VARCHAR(100) NULL,
+  LastModifiedDate DATETIME NULL, PanelPhone VARCHAR(50) NULL, LastFullUploadDate DATETIME NULL,
+  LastPanelContact DATETIME NULL, FolderName VARCHAR(100) NULL, CustomerLastName VARCHAR(100) NULL,
+  CustomerFirstName VARCHAR(100) NULL, PanelData LONGBLOB NULL
+);
+
+CREATE TABLE IF NOT EXISTS tblPanelPropBoolean (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue TINYINT(1) NULL, UploadedValue TINYINT(1) NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropBoolean (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue TINYINT(1) NULL, UploadedValue TINYINT(1) NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+CREATE TABLE IF NOT EXISTS tblPanelPropDateTime (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue DATETIME NULL, UploadedValue DATETIME NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropDateTime (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue DATETIME NULL, UploadedValue DATETIME NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+CREATE TABLE IF NOT EXISTS tblPanelPropFloat (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue DOUBLE NULL, UploadedValue DOUBLE NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropFloat (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue DOUBLE NULL, UploadedValue DOUBLE NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+CREATE TABLE IF NOT EXISTS tblPanelPropInt (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue INT NULL, UploadedValue INT NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropInt (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue INT NULL, UploadedValue INT NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+CREATE TABLE IF NOT EXISTS tblPanelPropString (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue TEXT NULL, UploadedValue TEXT NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropString (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue TEXT NULL, UploadedValue TEXT NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+CREATE TABLE IF NOT EXISTS tblPanelPropUByte (
+  PanelID INT NOT NULL, PropStringID VARCHAR(255) NOT NULL,
+  SavedValue TINYINT UNSIGNED NULL, UploadedValue TINYINT UNSIGNED NULL,
+  PRIMARY KEY (PanelID, PropStringID)
+);
+CREATE TABLE IF NOT EXISTS tblModPropUByte (
+  SubModID INT NOT NULL, FullObjectID VARCHAR(255) NOT NULL,
+  SavedValue TINYINT UNSIGNED NULL, UploadedValue TINYINT UNSIGNED NULL,
+  PRIMARY KEY (SubModID, FullObjectID)
+);
+
+-- Jobs, job templates, job servers
+CREATE TABLE IF NOT EXISTS tblJob (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  PanelID INT NULL,
+  HowToCallID INT NULL,
+  JobTypeID INT NULL,
+  AllowEarlyCallin TINYINT(1) NOT NULL DEFAULT 0,
+  StayOnLine TINYINT(1) NOT NULL DEFAULT 0,
+  DoHangupRedial TINYINT(1) NOT NULL DEFAULT 0,
+  LastPanelContact DATETIME NULL,
+  JobServerName VARCHAR(100) NULL,
+  JobCommName VARCHAR(100) NULL,
+  JobStartTime DATETIME NULL,
+  JobStopTime DATETIME NULL,
+  JobCalloutPhone VARCHAR(50) NULL,
+  JobStatusID INT NOT NULL DEFAULT 1,
+  NewAccountNumber VARCHAR(50) NULL,
+  NewAccountExt VARCHAR(50) NULL,
+  JobOwner VARCHAR(100) NULL,
+  DownloaderCode VARCHAR(50) NULL,
+  DealerCode VARCHAR(50) NULL,
+  AnyJobServer TINYINT(1) NOT NULL DEFAULT 0,
+  SetCurrentTime TINYINT(1) NOT NULL DEFAULT 0,
+  OEMOption INT NULL,
+  TimeOffset INT NULL,
+  EnableDiffTracking TINYINT(1) NOT NULL DEFAULT 0,
+  DownloaderPassword VARCHAR(50) NULL,
+  JobDetails LONGBLOB NULL,
+  Progress INT NOT NULL DEFAULT 0,
+  IsTemplate TINYINT(1) NOT NULL DEFAULT 0,
+  JobCommDateTime DATETIME NULL
+);
+CREATE TABLE IF NOT EXISTS tblJobDetail (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  JobID INT NOT NULL,
+  PropertyStringID VARCHAR(255) NOT NULL,
+  JobTypeID INT NULL,
+  IsSubModule TINYINT(1) NOT NULL DEFAULT 0,
+  SubModDescendentID VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblJobTemplates (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  PanelTypeID INT NOT NULL,
+  Name VARCHAR(100) NOT NULL,
+  JobID INT NOT NULL,
+  Description VARCHAR(255) NULL,
+  OEMState INT NOT NULL DEFAULT 0,
+  EnableDiffTracking TINYINT(1) NOT NULL DEFAULT 0,
+  SetPanelTime TINYINT(1) NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS tblJobSecurityPropValues (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  PropStringID VARCHAR(255) NOT NULL,
+  PanelID INT NULL,
+  JobID INT NULL,
+  StringValue VARCHAR(255) NULL,
+  DataType INT NULL,
+  IntValue INT NULL
+);
+CREATE TABLE IF NOT EXISTS tblJobServers (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  Name VARCHAR(100) NOT NULL UNIQUE,
+  IPAddress VARCHAR(100) NULL,
+  Description VARCHAR(255) NULL
+);
+CREATE TABLE IF NOT EXISTS tblCommServers (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  JobServerName VARCHAR(100) NOT NULL,
+  CommSvrName VARCHAR(100) NOT NULL,
+  CommSvrTypeID INT NULL,
+  CommSvrUsers TEXT NULL,
+  UNIQUE KEY (JobServerName, CommSvrName)
+);
+
+-- Licence: written only by the product's registration (E3_AddLicense); none is shipped.
+CREATE TABLE IF NOT EXISTS tblLicense (
+  DomainName VARCHAR(255) NOT NULL PRIMARY KEY,
+  License LONGBLOB NULL
+);
+
+-- Lookup rows the program needs to start
+INSERT IGNORE INTO tblPreferences (DBVersion, HistorySpan) SELECT '5.0', 30 FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM tblPreferences);
+INSERT IGNORE INTO tblPanelTypes (PKID, Name) VALUES
+  (1, 'Panel type 1'), (2, 'Panel type 2'), (5, 'Panel type 5'), (6, 'Panel type 6'),
+  (50, 'Panel type 50'), (51, 'Panel type 51'), (65, 'Panel type 65'), (70, 'Panel type 70'),
+  (80, 'Panel type 80'), (83, 'Panel type 83'), (90, 'Panel type 90'), (91, 'Panel type 91');
+INSERT IGNORE INTO tblPanelStatus (PKID, Name) VALUES (0, 'Active'), (1, 'Inactive');
+INSERT IGNORE INTO tblJobStatus (PKID, Name) VALUES
+  (1, 'Pending'), (2, 'Queuing'), (3, 'Processing'), (4, 'Completed'), (5, 'Failed'),
+  (6, 'Partially failed'), (7, 'Paused'), (8, 'Cancelled'), (9, 'Expired'), (10, 'Notifying'),
+  (11, 'Completed (limited)'), (12, 'Callback'), (13, 'Stay online'),
+  (31, 'Change account number'), (32, 'Change account extension'), (33, 'Change account number and extension');
+INSERT IGNORE INTO tblJobTypes (PKID, Name) VALUES (1, 'Full upload'), (2, 'Full download'), (10, 'Selected download');
+INSERT IGNORE INTO tblHowToCall (PKID, Name) VALUES (1, 'Call out'), (2, 'Call in');
+INSERT IGNORE INTO tblUserRights (PKID, Name) VALUES
+  (1, 'System access'), (4, 'Account access'), (5, 'Job access'), (6, 'Template access'),
+  (7, 'Arm/disarm'), (11, 'Limited system access'), (41, 'View accounts'), (51, 'View jobs'),
+  (61, 'View templates'), (71, 'Change panel types'), (72, 'Account creator');
+INSERT IGNORE INTO tblSearchTypes (PKID, Name) VALUES
+  (1, 'Account'), (2, 'Customer'), (3, 'Job'), (4, 'Active job'), (5, 'Archived account'), (6, 'Account extension');
+INSERT IGNORE INTO tblSearchFields (PKID, Name) VALUES
+  (1, 'Account number starts with'), (2, 'Account extension'), (3, 'Account number'), (6, 'Panel type'),
+  (8, 'Customer last name'), (39, 'Serial number');
+INSERT IGNORE INTO tblSearchTypeFields (SearchTypeID, SearchFieldID) VALUES
+  (1, 1), (1, 2), (1, 3), (1, 6), (1, 8), (1, 39), (2, 8), (3, 1), (3, 2), (3, 3), (3, 6), (3, 8), (3, 39),
+  (4, 1), (4, 2), (4, 3), (4, 6), (4, 8), (4, 39), (5, 1), (5, 2), (5, 3), (5, 6), (5, 8), (6, 2);
+INSERT IGNORE INTO tblUserGroups (PKID, Name, Description) VALUES (1, 'Administrators', 'All rights');
+INSERT IGNORE INTO tblGroupRights (PKID, UserGroupID, UserRightID)
+  SELECT PKID, 1, PKID FROM tblUserRights;
+INSERT IGNORE INTO tblOperators (PKID, OperatorName, UserName, Password, Active, ChangePassword, Description)
+  VALUES (1, 'Administrator', 'admin', 'admin', 1, 0, 'Administrator');
+INSERT IGNORE INTO tblOperatorGroups (PKID, OperatorID, UserGroupID) VALUES (1, 1, 1);
+INSERT IGNORE INTO ITIED.tblMappingField (PKID, MappingField, Description) VALUES (1, 'Account', 'Account number');
+
+DELIMITER //
+
+-- The value given for search field pFieldID: SearchIDs and LookFor are comma separated lists in
+-- the same order; NULL when the field is not searched or its text is empty.
+CREATE OR REPLACE FUNCTION E3_SearchValue(pSearchIDs TEXT, pLookFor TEXT, pFieldID INT) RETURNS VARCHAR(255)
+DETERMINISTIC
+BEGIN
+  DECLARE n INT DEFAULT FIND_IN_SET(CAST(pFieldID AS CHAR), REPLACE(IFNULL(pSearchIDs, ''), ' ', ''));
+  DECLARE v VARCHAR(255);
+  IF n = 0 THEN RETURN NULL; END IF;
+  SET v = TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(CONCAT(IFNULL(pLookFor, ''), ','), ',', n), ',', -1));
+  RETURN NULLIF(v, '');
+END //
+-- ===== Lookups (TransServer.GetParameters) =====
+CREATE OR REPLACE PROCEDURE E3_GetPanelTypes()
+BEGIN
+  SELECT PKID, Name FROM tblPanelTypes ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetPanelStatuses()
+BEGIN
+  SELECT PKID, Name FROM tblPanelStatus ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobTypes()
+BEGIN
+  SELECT PKID, Name FROM tblJobTypes ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetHowToCallTypes()
+BEGIN
+  SELECT PKID, Name FROM tblHowToCall ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobStatuses()
+BEGIN
+  SELECT PKID, Name FROM tblJobStatus ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetMappingFields()
+BEGIN
+  SELECT PKID, MappingField, Description FROM ITIED.tblMappingField ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetUserRights()
+BEGIN
+  SELECT PKID, Name FROM tblUserRights ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetUserGroups()
+BEGIN
+  SELECT PKID, Name, Description FROM tblUserGroups ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetAccountExtensions()
+BEGIN
+  SELECT PKID, Extension, MappingValue AS PanelExtensionValue, Description, MappingFieldID
+  FROM ITIED.tblAccountExtension ORDER BY Extension;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetFolders()
+BEGIN
+  SELECT PKID, Name, Description FROM tblFolders ORDER BY Name;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetOperators()
+BEGIN
+  SELECT PKID, OperatorName, UserName, Password, Active, ChangePassword, Description
+  FROM tblOperators ORDER BY UserName;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetSearchTypes()
+BEGIN
+  SELECT PKID, Name FROM tblSearchTypes ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetSearchFields()
+BEGIN
+  SELECT PKID, Name FROM tblSearchFields ORDER BY PKID;
+END //
+
+-- Which search fields (E3_SearchAccounts ...) each search type takes: ID, search type, search field.
+CREATE OR REPLACE PROCEDURE E3_GetSearchTypeFields()
+BEGIN
+  SELECT PKID, SearchTypeID, SearchFieldID FROM tblSearchTypeFields ORDER BY SearchTypeID, SearchFieldID;
+END //
+
+-- One template, or all of them for 0: ID, name, panel type, is-default, is-custom, panel ID, description.
+CREATE OR REPLACE PROCEDURE E3_GetPanelTemplate(pPKID INT)
+BEGIN
+  SELECT PKID, Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description FROM tblPanelTemplates
+  WHERE IFNULL(pPKID, 0) = 0 OR PKID = pPKID ORDER BY PanelTypeID, Name;
+END //
+
+-- ===== Setup (TransServer.SetupGet/Add/Change/Delete) =====
+CREATE OR REPLACE PROCEDURE E3_GetGroupRights(pUserGroupID INT)
+BEGIN
+  SELECT PKID, UserGroupID, UserRightID FROM tblGroupRights WHERE UserGroupID = pUserGroupID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetOperatorGroups(pOperatorID INT)
+BEGIN
+  SELECT PKID, OperatorID, UserGroupID FROM tblOperatorGroups WHERE OperatorID = pOperatorID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetPropertyAliases()
+BEGIN
+  SELECT PanelTypeID, Alias, PropID FROM tblPropertyAliasesLU ORDER BY PanelTypeID, Alias;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetCommServers()
+BEGIN
+  SELECT PKID, JobServerName, CommSvrName, CommSvrTypeID, CommSvrUsers FROM tblCommServers;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddAccountExtension(pExtension VARCHAR(255), pPanelExtensionValue VARCHAR(255), pMappingFieldID INT, pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO ITIED.tblAccountExtension (Extension, MappingValue, MappingFieldID, Description)
+    VALUES (pExtension, pPanelExtensionValue, pMappingFieldID, pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddFolder(pName VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblFolders (Name, Description) VALUES (pName, pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddGroupRight(pUserRightID INT, pUserGroupID INT)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblGroupRights (UserGroupID, UserRightID) VALUES (pUserGroupID, pUserRightID);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddJobServer(pName VARCHAR(255), pIPAddress VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblJobServers (Name, IPAddress, Description) VALUES (pName, pIPAddress, pDescription)
+    ON DUPLICATE KEY UPDATE IPAddress = pIPAddress, Description = pDescription;
+  SELECT PKID INTO vID FROM tblJobServers WHERE Name = pName;
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddOperator(pOperatorName VARCHAR(255), pUserName VARCHAR(255), pPassword VARCHAR(255), pActive TINYINT(1), pChangePassword TINYINT(1), pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblOperators (OperatorName, UserName, Password, Active, ChangePassword, Description)
+    VALUES (pOperatorName, pUserName, pPassword, IFNULL(pActive, 1), IFNULL(pChangePassword, 0), pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddOperatorGroup(pUserGroupID INT, pOperatorID INT)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblOperatorGroups (OperatorID, UserGroupID) VALUES (pOperatorID, pUserGroupID);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddNewCustomer(pLastName VARCHAR(255), pFirstName VARCHAR(255), pMiddleInitial VARCHAR(255), pStreet VARCHAR(255), pCity VARCHAR(255), pState VARCHAR(255), pZipCode VARCHAR(255), pCountry VARCHAR(255), pPhone VARCHAR(255), pFax VARCHAR(255), pCustomerAccount VARCHAR(255), pCustomerClass VARCHAR(255), pUserDefined VARCHAR(255), pContactPhone2 VARCHAR(255), pContactPhone3 VARCHAR(255), pContactPhone4 VARCHAR(255), pContactPhone5 VARCHAR(255), pPassword VARCHAR(255), pBranchOffice VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblCustomers (LastName, FirstName, MiddleInitial, Street, City, State, ZipCode, Country, Phone, Fax, CustomerAccount, CustomerClass, UserDefined, ContactPhone2, ContactPhone3, ContactPhone4, ContactPhone5, Password, BranchOffice)
+    VALUES (pLastName, pFirstName, pMiddleInitial, pStreet, pCity, pState, pZipCode, pCountry, pPhone, pFax, pCustomerAccount, pCustomerClass, pUserDefined, pContactPhone2, pContactPhone3, pContactPhone4, pContactPhone5, pPassword, pBranchOffice);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddUserGroup(pName VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblUserGroups (Name, Description) VALUES (pName, pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddCommServer(pJobServerName VARCHAR(255), pCommSvrName VARCHAR(255), pCommSvrTypeID INT, pCommSvrUsers TEXT)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblCommServers (JobServerName, CommSvrName, CommSvrTypeID, CommSvrUsers)
+    VALUES (pJobServerName, pCommSvrName, pCommSvrTypeID, pCommSvrUsers)
+    ON DUPLICATE KEY UPDATE CommSvrTypeID = pCommSvrTypeID, CommSvrUsers = pCommSvrUsers;
+  SELECT PKID INTO vID FROM tblCommServers WHERE JobServerName = pJobServerName AND CommSvrName = pCommSvrName;
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeAccountExtension(pPKID INT, pExtension VARCHAR(255), pPanelExtensionValue VARCHAR(255), pMappingFieldID INT, pDescription VARCHAR(255))
+BEGIN
+  UPDATE ITIED.tblAccountExtension SET Extension = pExtension, MappingValue = pPanelExtensionValue,
+    MappingFieldID = pMappingFieldID, Description = pDescription WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeFolder(pPKID INT, pName VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  UPDATE tblFolders SET Name = pName, Description = pDescription WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeOperator(pPKID INT, pOperatorName VARCHAR(255), pUserName VARCHAR(255), pPassword VARCHAR(255), pActive TINYINT(1), pChangePassword TINYINT(1), pDescription VARCHAR(255))
+BEGIN
+  UPDATE tblOperators SET OperatorName = pOperatorName, UserName = pUserName, Password = pPassword,
+    Active = IFNULL(pActive, Active), ChangePassword = IFNULL(pChangePassword, ChangePassword), Description = pDescription
+  WHERE PKID = pPKID;
+END //
+
+-- PKID 0 adds the link.
+CREATE OR REPLACE PROCEDURE E3_ChangeOperatorGroup(pPKID INT, pOperatorID INT, pUserGroupID INT)
+BEGIN
+  IF IFNULL(pPKID, 0) = 0 THEN
+    INSERT INTO tblOperatorGroups (OperatorID, UserGroupID) VALUES (pOperatorID, pUserGroupID);
+  ELSE
+    UPDATE tblOperatorGroups SET OperatorID = pOperatorID, UserGroupID = pUserGroupID WHERE PKID = pPKID;
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeCustomer(pPKID INT, pLastName VARCHAR(255), pFirstName VARCHAR(255), pMiddleInitial VARCHAR(255), pStreet VARCHAR(255), pCity VARCHAR(255), pState VARCHAR(255), pZipCode VARCHAR(255), pCountry VARCHAR(255), pPhone VARCHAR(255), pFax VARCHAR(255), pCustomerAccount VARCHAR(255), pCustomerClass VARCHAR(255), pUserDefined VARCHAR(255), pContactPhone2 VARCHAR(255), pContactPhone3 VARCHAR(255), pContactPhone4 VARCHAR(255), pContactPhone5 VARCHAR(255), pPassword VARCHAR(255), pBranchOffice VARCHAR(255))
+BEGIN
+  UPDATE tblCustomers SET LastName = pLastName, FirstName = pFirstName, MiddleInitial = pMiddleInitial, Street = pStreet, City = pCity, State = pState, ZipCode = pZipCode, Country = pCountry, Phone = pPhone, Fax = pFax, CustomerAccount = pCustomerAccount, CustomerClass = pCustomerClass, UserDefined = pUserDefined, ContactPhone2 = pContactPhone2, ContactPhone3 = pContactPhone3, ContactPhone4 = pContactPhone4, ContactPhone5 = pContactPhone5, Password = pPassword, BranchOffice = pBranchOffice
+  WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeUserGroup(pPKID INT, pName VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  UPDATE tblUserGroups SET Name = pName, Description = pDescription WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteAccountExtension(pPKID INT)
+BEGIN
+  DELETE FROM ITIED.tblAccountExtension WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteFolder(pPKID INT)
+BEGIN
+  DELETE FROM tblFolders WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteGroupRight(pPKID INT)
+BEGIN
+  DELETE FROM tblGroupRights WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteJobServer(pName VARCHAR(255), pType INT)
+BEGIN
+  DELETE FROM tblCommServers WHERE JobServerName = pName;
+  DELETE FROM tblJobServers WHERE Name = pName;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteOperator(pPKID INT)
+BEGIN
+  DELETE FROM tblOperatorGroups WHERE OperatorID = pPKID;
+  DELETE FROM tblOperators WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteOperatorGroup(pPKID INT)
+BEGIN
+  DELETE FROM tblOperatorGroups WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteCustomer(pPKID INT)
+BEGIN
+  UPDATE tblPanelAccountInfo SET CustomerID = 0 WHERE CustomerID = pPKID;
+  DELETE FROM tblCustomers WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteUserGroup(pPKID INT)
+BEGIN
+  DELETE FROM tblGroupRights WHERE UserGroupID = pPKID;
+  DELETE FROM tblOperatorGroups WHERE UserGroupID = pPKID;
+  DELETE FROM tblUserGroups WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteCommServer(pJobServerName VARCHAR(255), pCommSvrName VARCHAR(255))
+BEGIN
+  DELETE FROM tblCommServers WHERE JobServerName = pJobServerName AND CommSvrName = pCommSvrName;
+END //
+
+-- ===== Searches (TransServer.SearchSummary) =====
+-- Search field IDs: 1 account number (starts with), 2 account extension, 3 account number,
+-- 6 panel type (ID or name), 8 customer last name (starts with), 39 serial number.
+-- Columns as SearchAccounts reads them; the job columns are the panel's latest job.
+CREATE OR REPLACE PROCEDURE E3_SearchAccounts(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT P.PanelID AS PKID, P.PanelID, P.PanelTypeID, P.Revision, P.CultureCode, P.Account AS AccountNumber,
+    P.AccountExtID AS ExtID, A.CustomerID AS CustID, C.FirstName AS CustFirstName, C.MiddleInitial AS CustMI,
+    C.LastName AS CustLastName, C.Street AS CustStreet, C.City AS CustCity, C.State AS CustState,
+    C.ZipCode AS CustZipCode, C.Country AS CustCountry, C.Phone AS CustPhone, C.Fax AS CustFax,
+    C.CustomerAccount AS CustAccount, C.CustomerClass AS CustClass, C.UserDefined AS User_Def, A.FolderID,
+    J.PKID AS JobID, A.AccountCreatedDate AS CreationDate, A.AccountCreatedBy AS CreatedBy, A.InstallationDate,
+    A.LastModifiedDate, A.LastModifiedBy, A.PanelPhone, A.Comment, A.PanelStatusID,
+    A.LastFullUpload AS LastFullUploadDate, J.JobStatusID, A.LastPanelContact, A.OEMResult,
+    NULL AS ReturnedValue, P.SerialNumber, P.EncryptionKey
+  FROM tblPanels P
+    JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+    LEFT JOIN tblCustomers C ON C.PKID = A.CustomerID
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+    LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
+    LEFT JOIN tblJob J ON J.PKID = (SELECT MAX(PKID) FROM tblJob WHERE PanelID = P.PanelID AND IsTemplate = 0)
+  WHERE P.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
+    AND (v3 IS NULL OR P.Account = v3) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
+    AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
+  ORDER BY P.Account LIMIT vMax;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SearchCustomers(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT PKID, CustomerAccount, CustomerClass, LastName, MiddleInitial, FirstName, Street, City, State, ZipCode,
+    Country, Phone, Fax, UserDefined, ContactPhone2, ContactPhone3, ContactPhone4, ContactPhone5, Password, BranchOffice
+  FROM tblCustomers C
+  WHERE (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%'))
+  ORDER BY LastName, FirstName LIMIT vMax;
+END //
+
+-- Columns in the order SearchJobs reads them.
+CREATE OR REPLACE PROCEDURE E3_SearchJobs(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT J.PKID, J.JobTypeID, J.JobStatusID, J.JobStartTime, J.JobStopTime, J.LastPanelContact, J.JobServerName,
+    J.JobCommName, J.JobOwner, A.FolderID, P.PanelID, P.PanelTypeID, P.Revision, P.CultureCode, P.Account,
+    P.AccountExtID, J.Progress
+  FROM tblJob J JOIN tblPanels P ON P.PanelID = J.PanelID
+    JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+    LEFT JOIN tblCustomers C ON C.PKID = A.CustomerID
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+    LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
+  WHERE J.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
+    AND (v3 IS NULL OR P.Account = v3) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
+    AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
+  ORDER BY J.JobStartTime DESC LIMIT vMax;
+END //
+
+-- Jobs not finished: pending, queuing, processing, paused, notifying, callback, stay online.
+CREATE OR REPLACE PROCEDURE E3_SearchActiveJobs(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT J.PKID, J.JobTypeID, J.JobStatusID, J.JobStartTime, J.JobStopTime, J.LastPanelContact, J.JobServerName,
+    J.JobCommName, J.JobOwner, A.FolderID, P.PanelID, P.PanelTypeID, P.Revision, P.CultureCode, P.Account,
+    P.AccountExtID, J.Progress
+  FROM tblJob J JOIN tblPanels P ON P.PanelID = J.PanelID
+    JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+    LEFT JOIN tblCustomers C ON C.PKID = A.CustomerID
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+    LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
+  WHERE J.IsTemplate = 0 AND J.JobStatusID IN (1, 2, 3, 7, 10, 12, 13) AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
+    AND (v3 IS NULL OR P.Account = v3) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
+    AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
+  ORDER BY J.JobStartTime LIMIT vMax;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SearchArchivedAccounts(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT PKID, PanelTypeID, Revision, CultureCode, AccountNumber, AccountExtension, CustomerFirstName,
+    CustomerLastName, FolderName, CreatedDate, CreatedBy, InstallationDate, LastModifiedDate, LastModifiedBy,
+    PanelPhone, Comment, LastFullUploadDate, LastPanelContact, ArchivedBy, ArchivedDate
+  FROM tblArchivePanels
+  WHERE (v1 IS NULL OR AccountNumber LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR AccountExtension = v2)
+    AND (v3 IS NULL OR AccountNumber = v3) AND (v6 IS NULL OR CAST(PanelTypeID AS CHAR) = v6)
+    AND (v8 IS NULL OR CustomerLastName LIKE CONCAT(v8, '%'))
+  ORDER BY AccountNumber LIMIT vMax;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SearchAccountExtensions(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
+BEGIN
+  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
+  SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
+      v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+  SELECT PKID, Extension, MappingValue, Description FROM ITIED.tblAccountExtension
+  WHERE (v2 IS NULL OR Extension LIKE CONCAT(v2, '%'))
+  ORDER BY Extension LIMIT vMax;
+END //
+-- ===== Operators' logins, customers of panels, scheduled jobs (TransServer) =====
+-- The active operator with this user name and password, its groups and its rights (empty when they do not match).
+CREATE OR REPLACE PROCEDURE E3_GetLoginOperator(pUserName VARCHAR(255), pPassword VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  SELECT PKID INTO vID FROM tblOperators
+    WHERE UserName = pUserName AND IFNULL(Password, '') = IFNULL(pPassword, '') AND Active = 1;
+  SELECT PKID, OperatorName, UserName, Password, Active, ChangePassword, Description FROM tblOperators WHERE PKID = vID;
+  SELECT PKID, UserGroupID FROM tblOperatorGroups WHERE OperatorID = vID;
+  SELECT DISTINCT R.UserRightID FROM tblOperatorGroups G JOIN tblGroupRights R ON R.UserGroupID = G.UserGroupID
+    WHERE G.OperatorID = vID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetLoginTime(pLoginTime DATETIME, pUserName VARCHAR(255), pComputerName VARCHAR(255), pDescription VARCHAR(255))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblLoginHistory (LoginTime, UserName, ComputerName, Description)
+    VALUES (pLoginTime, pUserName, pComputerName, pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetLogoutTime(pPKID INT, pLogoutTime DATETIME)
+BEGIN
+  UPDATE tblLoginHistory SET LogoutTime = pLogoutTime WHERE PKID = pPKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AttachCustomer(pPanelID INT, pCustomerID INT)
+BEGIN
+  UPDATE tblPanelAccountInfo A JOIN tblPanels P ON P.AccountInfoID = A.PKID
+  SET A.CustomerID = pCustomerID WHERE P.PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DetachCustomer(pPanelID INT)
+BEGIN
+  UPDATE tblPanelAccountInfo A JOIN tblPanels P ON P.AccountInfoID = A.PKID
+  SET A.CustomerID = 0 WHERE P.PanelID = pPanelID;
+END //
+
+-- Pending jobs due now for this job server, job owner and comm type (a call method ending in 2 names its comm type in the tens digit).
+CREATE OR REPLACE PROCEDURE E3_GetScheduledJobs(pJobServerName VARCHAR(255), pJobOwner VARCHAR(255), pCommTypeID INT)
+BEGIN
+  SELECT P.PanelTypeID, P.PanelID, J.PKID AS JobID, J.JobStatusID, J.JobTypeID, J.HowToCallID,
+    J.JobStartTime, J.JobStopTime, J.JobCalloutPhone, J.JobOwner, P.Account, E.Extension, J.JobCommName, J.AnyJobServer
+  FROM tblJob J
+    JOIN tblPanels P ON P.PanelID = J.PanelID
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+  WHERE J.IsTemplate = 0 AND J.JobStatusID = 1
+    AND (J.JobStartTime IS NULL OR J.JobStartTime <= NOW()) AND (J.JobStopTime IS NULL OR J.JobStopTime >= NOW())
+    AND (J.AnyJobServer = 1 OR J.JobOwner = pJobOwner)
+    AND (J.AnyJobServer = 1 OR IFNULL(J.JobServerName, '') = '' OR J.JobServerName = pJobServerName)
+    AND (MOD(IFNULL(J.HowToCallID, 0), 10) <> 2 OR J.HowToCallID DIV 10 = pCommTypeID)
+  ORDER BY J.JobStartTime, J.PKID;
+END //
+
+-- ===== Panels (E3TransServer) =====
+-- Adds an account and returns its panel ID; -1 when the panel type, account number and extension are taken.
+CREATE OR REPLACE PROCEDURE E3_AddNewAccount(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
+  pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
+  pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT)
+BEGIN
+  DECLARE vInfoID, vPanelID INT;
+  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
+             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
+    SELECT -1 AS PanelID;
+  ELSE
+    INSERT INTO tblPanelAccountInfo (CustomerID, FolderID, PanelStatusID, PanelTemplateID, InstallationDate,
+      AccountCreatedBy, AccountCreatedDate, LastModifiedBy, LastModifiedDate, PanelPhone, Comment,
+      DownloaderCode, DealerCode, Offline)
+    VALUES (pCustomerID, pFolderID, pPanelStatusID, pPanelTemplateID, IFNULL(pCreationDate, NOW()),
+      pCreatedBy, IFNULL(pCreationDate, NOW()), pCreatedBy, IFNULL(pCreationDate, NOW()), pPanelPhone, pComment,
+      pDownloaderCode, pDealerCode, IFNULL(pOffline, 0));
+    SET vInfoID = LAST_INSERT_ID();
+    INSERT INTO tblPanels (AccountInfoID, PanelTypeID, Account, AccountExtID, CultureCode, Revision, SerialNumber,
+      EncryptionKey, PanelDetails)
+    VALUES (vInfoID, pPanelTypeID, pAccount, pAccountExtID, pCultureCode, pRevision, pSerialNumber, pEncryptionKey, NULL);
+    SET vPanelID = LAST_INSERT_ID();
+    SELECT vPanelID AS PanelID;
+  END IF;
+END //
+
+-- E3_AddNewAccount for the new panel model: the stored panel data come before the last flag.
+CREATE OR REPLACE PROCEDURE E3_AddNewAccount2(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
+  pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
+  pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pPanelDetails LONGBLOB, pOffline INT)
+BEGIN
+  DECLARE vInfoID, vPanelID INT;
+  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
+             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
+    SELECT -1 AS PanelID;
+  ELSE
+    INSERT INTO tblPanelAccountInfo (CustomerID, FolderID, PanelStatusID, PanelTemplateID, InstallationDate,
+      AccountCreatedBy, AccountCreatedDate, LastModifiedBy, LastModifiedDate, PanelPhone, Comment,
+      DownloaderCode, DealerCode, Offline)
+    VALUES (pCustomerID, pFolderID, pPanelStatusID, pPanelTemplateID, IFNULL(pCreationDate, NOW()),
+      pCreatedBy, IFNULL(pCreationDate, NOW()), pCreatedBy, IFNULL(pCreationDate, NOW()), pPanelPhone, pComment,
+      pDownloaderCode, pDealerCode, IFNULL(pOffline, 0));
+    SET vInfoID = LAST_INSERT_ID();
+    INSERT INTO tblPanels (AccountInfoID, PanelTypeID, Account, AccountExtID, CultureCode, Revision, SerialNumber,
+      EncryptionKey, PanelDetails)
+    VALUES (vInfoID, pPanelTypeID, pAccount, pAccountExtID, pCultureCode, pRevision, pSerialNumber, pEncryptionKey, pPanelDetails);
+    SET vPanelID = LAST_INSERT_ID();
+    SELECT vPanelID AS PanelID;
+  END IF;
+END //
+
+-- Changes an account's details; a value not given (NULL) keeps the stored one.
+CREATE OR REPLACE PROCEDURE E3_ChangeAccount(pPanelID INT, pAccount VARCHAR(255), pAccountExtID INT, pRevision VARCHAR(255), pCultureCode VARCHAR(255), pCustomerID INT, pFolderID INT,
+  pPanelStatusID INT, pInstallationDate DATETIME, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pLastModifiedBy VARCHAR(255),
+  pLastModifiedDate DATETIME, pPanelPhone VARCHAR(255), pComment TEXT, pOEMResult INT, pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255))
+BEGIN
+  UPDATE tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  SET P.Account = IFNULL(pAccount, P.Account), P.AccountExtID = IFNULL(pAccountExtID, P.AccountExtID),
+    P.Revision = IFNULL(pRevision, P.Revision), P.CultureCode = IFNULL(pCultureCode, P.CultureCode),
+    P.SerialNumber = IFNULL(pSerialNumber, P.SerialNumber), P.EncryptionKey = IFNULL(pEncryptionKey, P.EncryptionKey),
+    A.CustomerID = IFNULL(pCustomerID, A.CustomerID), A.FolderID = IFNULL(pFolderID, A.FolderID),
+    A.PanelStatusID = IFNULL(pPanelStatusID, A.PanelStatusID), A.InstallationDate = IFNULL(pInstallationDate, A.InstallationDate),
+    A.AccountCreatedBy = IFNULL(pCreatedBy, A.AccountCreatedBy), A.AccountCreatedDate = IFNULL(pCreationDate, A.AccountCreatedDate),
+    A.LastModifiedBy = IFNULL(pLastModifiedBy, A.LastModifiedBy), A.LastModifiedDate = IFNULL(pLastModifiedDate, NOW()),
+    A.PanelPhone = IFNULL(pPanelPhone, A.PanelPhone), A.Comment = IFNULL(pComment, A.Comment),
+    A.OEMResult = IFNULL(pOEMResult, A.OEMResult)
+  WHERE P.PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeAccount2(pPanelID INT, pAccount VARCHAR(255), pAccountExtID INT, pRevision VARCHAR(255), pCultureCode VARCHAR(255), pCustomerID INT, pFolderID INT,
+  pPanelStatusID INT, pInstallationDate DATETIME, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pLastModifiedBy VARCHAR(255),
+  pLastModifiedDate DATETIME, pPanelPhone VARCHAR(255), pComment TEXT, pOEMResult INT, pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pPanelDetails LONGBLOB)
+BEGIN
+  UPDATE tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  SET P.Account = IFNULL(pAccount, P.Account), P.AccountExtID = IFNULL(pAccountExtID, P.AccountExtID),
+    P.Revision = IFNULL(pRevision, P.Revision), P.CultureCode = IFNULL(pCultureCode, P.CultureCode),
+    P.SerialNumber = IFNULL(pSerialNumber, P.SerialNumber), P.EncryptionKey = IFNULL(pEncryptionKey, P.EncryptionKey),
+    P.PanelDetails = IFNULL(pPanelDetails, P.PanelDetails),
+    A.CustomerID = IFNULL(pCustomerID, A.CustomerID), A.FolderID = IFNULL(pFolderID, A.FolderID),
+    A.PanelStatusID = IFNULL(pPanelStatusID, A.PanelStatusID), A.InstallationDate = IFNULL(pInstallationDate, A.InstallationDate),
+    A.AccountCreatedBy = IFNULL(pCreatedBy, A.AccountCreatedBy), A.AccountCreatedDate = IFNULL(pCreationDate, A.AccountCreatedDate),
+    A.LastModifiedBy = IFNULL(pLastModifiedBy, A.LastModifiedBy), A.LastModifiedDate = IFNULL(pLastModifiedDate, NOW()),
+    A.PanelPhone = IFNULL(pPanelPhone, A.PanelPhone), A.Comment = IFNULL(pComment, A.Comment),
+    A.OEMResult = IFNULL(pOEMResult, A.OEMResult)
+  WHERE P.PanelID = pPanelID;
+END //
+
+-- Deletes an account with its values, sub-modules and jobs.
+CREATE OR REPLACE PROCEDURE E3_DeletePanel(pPanelID INT)
+BEGIN
+  DELETE J FROM tblJobDetail J JOIN tblJob B ON B.PKID = J.JobID WHERE B.PanelID = pPanelID AND B.IsTemplate = 0;
+  DELETE FROM tblJob WHERE PanelID = pPanelID AND IsTemplate = 0;
+  DELETE FROM tblJobSecurityPropValues WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropBoolean WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropDateTime WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropFloat WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropInt WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropString WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropUByte WHERE PanelID = pPanelID;
+  DELETE M FROM tblModPropBoolean M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropDateTime M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropFloat M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropInt M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropString M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropUByte M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE FROM tblSubModules WHERE PanelID = pPanelID;
+  DELETE A FROM tblPanelAccountInfo A JOIN tblPanels P ON P.AccountInfoID = A.PKID WHERE P.PanelID = pPanelID;
+  DELETE FROM tblPanels WHERE PanelID = pPanelID;
+END //
+
+-- Deletes a panel template with its template panel.
+CREATE OR REPLACE PROCEDURE E3_DeleteDataTemplate(pPanelID INT)
+BEGIN
+  DELETE FROM tblPanelTemplates WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropBoolean WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropDateTime WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropFloat WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropInt WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropString WHERE PanelID = pPanelID;
+  DELETE FROM tblPanelPropUByte WHERE PanelID = pPanelID;
+  DELETE M FROM tblModPropBoolean M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropDateTime M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropFloat M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropInt M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropString M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE M FROM tblModPropUByte M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
+  DELETE FROM tblSubModules WHERE PanelID = pPanelID;
+  DELETE FROM tblPanels WHERE PanelID = pPanelID AND IsTemplate = 1;
+END //
+
+-- A new template gets its own copy of the given panel and its values; returns the template ID.
+CREATE OR REPLACE PROCEDURE E3_AddNewPanelTemplate(pDescription VARCHAR(255), pPanelTypeID INT, pPanelID INT, pIsCustom TINYINT(1), pName VARCHAR(255))
+BEGIN
+  DECLARE vPanelID, vID INT;
+  IF EXISTS (SELECT 1 FROM tblPanels WHERE PanelID = pPanelID) THEN
+    INSERT INTO tblPanels (PanelTypeID, Account, AccountExtID, CultureCode, Revision, IsTemplate, PanelDetails)
+      SELECT PanelTypeID, pName, AccountExtID, CultureCode, Revision, 1, PanelDetails FROM tblPanels WHERE PanelID = pPanelID;
+    SET vPanelID = LAST_INSERT_ID();
+    INSERT INTO tblPanelPropBoolean (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropBoolean WHERE PanelID = pPanelID;
+    INSERT INTO tblPanelPropDateTime (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropDateTime WHERE PanelID = pPanelID;
+    INSERT INTO tblPanelPropFloat (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropFloat WHERE PanelID = pPanelID;
+    INSERT INTO tblPanelPropInt (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropInt WHERE PanelID = pPanelID;
+    INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropString WHERE PanelID = pPanelID;
+    INSERT INTO tblPanelPropUByte (PanelID, PropStringID, SavedValue, UploadedValue)
+      SELECT vPanelID, PropStringID, SavedValue, UploadedValue FROM tblPanelPropUByte WHERE PanelID = pPanelID;
+  ELSE
+    INSERT INTO tblPanels (PanelTypeID, Account, IsTemplate) VALUES (pPanelTypeID, pName, 1);
+    SET vPanelID = LAST_INSERT_ID();
+  END IF;
+  INSERT INTO tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
+    VALUES (pName, pPanelTypeID, 0, IFNULL(pIsCustom, 1), vPanelID, pDescription);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangePanelTemplate(pPKID INT, pName VARCHAR(255), pDescription VARCHAR(255), pIsCustom TINYINT(1))
+BEGIN
+  UPDATE tblPanelTemplates SET Name = pName, Description = pDescription, IsCustom = IFNULL(pIsCustom, IsCustom) WHERE PKID = pPKID;
+END //
+
+-- Panel ID, type, account number, extension, revision, culture code, then the account's details.
+CREATE OR REPLACE PROCEDURE E3_GetPanelGeneral(pPanelID INT)
+BEGIN
+  SELECT P.PanelID, P.PanelTypeID, P.Account, P.AccountExtID, P.Revision, P.CultureCode, P.SerialNumber,
+    P.EncryptionKey, A.CustomerID, A.FolderID, A.PanelStatusID, A.InstallationDate, A.AccountCreatedBy,
+    A.AccountCreatedDate, A.LastModifiedBy, A.LastModifiedDate, A.PanelPhone, A.Comment, A.OEMResult,
+    A.DownloaderCode, A.DealerCode, A.LastPanelContact, A.LastFullUpload, A.PanelTemplateID
+  FROM tblPanels P LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  WHERE P.PanelID = pPanelID;
+END //
+
+-- Values of one table (0 Boolean, 1 DateTime, 2 Float, 3 Int, 4 String, 5 UByte): panel ID, property, the value of the side
+-- asked for (PanelDataType: 1 uploaded, else saved; 3 only where the sides differ), saved, uploaded.
+CREATE OR REPLACE PROCEDURE E3_GetPanelPropData(pPanelID INT, pTable INT, pDataType INT)
+BEGIN
+  IF pTable = 0 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropBoolean V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 1 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropDateTime V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 2 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropFloat V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 3 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropInt V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 4 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropString V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 5 THEN
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblPanelPropUByte V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetSubModHeaders(pPanelID INT)
+BEGIN
+  SELECT PKID AS ID, PanelID, ModuleType, FullObjectID, ParentID, ModRev, ModCC, ModIndex, IsDefault, DefaultSubModID
+  FROM tblSubModules WHERE PanelID = pPanelID ORDER BY ModIndex;
+END //
+
+-- Like E3_GetPanelPropData for the panel's sub-modules.
+CREATE OR REPLACE PROCEDURE E3_GetSubModPropData(pPanelID INT, pTable INT, pDataType INT)
+BEGIN
+  IF pTable = 0 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropBoolean V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 1 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropDateTime V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 2 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropFloat V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 3 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropInt V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 4 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropString V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  ELSEIF pTable = 5 THEN
+    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropUByte V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
+  END IF;
+END //
+
+-- PanelDataType 0 writes the saved value, 1 the uploaded one, others both.
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropBoolean(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TINYINT(1))
+BEGIN
+  INSERT INTO tblPanelPropBoolean (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropDateTime(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue DATETIME)
+BEGIN
+  INSERT INTO tblPanelPropDateTime (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropFloat(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue DOUBLE)
+BEGIN
+  INSERT INTO tblPanelPropFloat (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropInt(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue INT)
+BEGIN
+  INSERT INTO tblPanelPropInt (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropString(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TEXT)
+BEGIN
+  INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelPropUByte(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TINYINT UNSIGNED)
+BEGIN
+  INSERT INTO tblPanelPropUByte (PanelID, PropStringID, SavedValue, UploadedValue)
+    VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+    ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+END //
+
+-- A sub-module value goes to the panel's sub-module whose object ID begins the property's.
+CREATE OR REPLACE PROCEDURE E3_SetModPropBoolean(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue TINYINT(1))
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropBoolean (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetModPropDateTime(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue DATETIME)
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropDateTime (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetModPropFloat(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue DOUBLE)
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropFloat (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetModPropInt(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue INT)
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropInt (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetModPropString(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue TEXT)
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropString (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetModPropUByte(pPanelID INT, pPropStringID VARCHAR(255), pModuleTypeID VARCHAR(255), pDataType INT, pModuleID INT, pValue TINYINT UNSIGNED)
+BEGIN
+  DECLARE vSubModID INT;
+  SELECT PKID INTO vSubModID FROM tblSubModules
+    WHERE PanelID = pPanelID AND pPropStringID LIKE CONCAT(FullObjectID, '.%') ORDER BY LENGTH(FullObjectID) DESC LIMIT 1;
+  IF vSubModID IS NOT NULL THEN
+    INSERT INTO tblModPropUByte (SubModID, FullObjectID, SavedValue, UploadedValue)
+      VALUES (vSubModID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
+      ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetSubModule(pPanelID INT, pModuleType INT, pFullObjectID VARCHAR(255), pModRev VARCHAR(255), pModCC VARCHAR(255), pModIndex INT, pIsDefault VARCHAR(10))
+BEGIN
+  IF EXISTS (SELECT 1 FROM tblSubModules WHERE PanelID = pPanelID AND FullObjectID = pFullObjectID) THEN
+    UPDATE tblSubModules SET ModuleType = pModuleType, ModRev = pModRev, ModCC = pModCC, ModIndex = pModIndex,
+      IsDefault = IF(pIsDefault IN ('1', 'true', 'True'), 1, 0)
+    WHERE PanelID = pPanelID AND FullObjectID = pFullObjectID;
+  ELSE
+    INSERT INTO tblSubModules (PanelID, ModuleType, FullObjectID, ModRev, ModCC, ModIndex, IsDefault)
+      VALUES (pPanelID, pModuleType, pFullObjectID, pModRev, pModCC, pModIndex, IF(pIsDefault IN ('1', 'true', 'True'), 1, 0));
+  END IF;
+END //
+
+-- Gives the panel's sub-module at pModIndex the values of the default sub-module of its type.
+CREATE OR REPLACE PROCEDURE E3_ReplicateSubModuleData(pPanelTemplateID INT, pPanelID INT, pModuleTypeID INT, pModIndex INT)
+BEGIN
+  DECLARE vDefault, vTarget INT;
+  SELECT PKID INTO vDefault FROM tblSubModules WHERE ModuleType = pModuleTypeID AND IsDefault = 1 ORDER BY PKID LIMIT 1;
+  SELECT PKID INTO vTarget FROM tblSubModules WHERE PanelID = pPanelID AND ModIndex = pModIndex ORDER BY PKID LIMIT 1;
+  IF vDefault IS NOT NULL AND vTarget IS NOT NULL THEN
+    INSERT IGNORE INTO tblModPropBoolean (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropBoolean WHERE SubModID = vDefault;
+    INSERT IGNORE INTO tblModPropDateTime (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropDateTime WHERE SubModID = vDefault;
+    INSERT IGNORE INTO tblModPropFloat (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropFloat WHERE SubModID = vDefault;
+    INSERT IGNORE INTO tblModPropInt (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropInt WHERE SubModID = vDefault;
+    INSERT IGNORE INTO tblModPropString (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropString WHERE SubModID = vDefault;
+    INSERT IGNORE INTO tblModPropUByte (SubModID, FullObjectID, SavedValue, UploadedValue)
+      SELECT vTarget, FullObjectID, SavedValue, UploadedValue FROM tblModPropUByte WHERE SubModID = vDefault;
+    UPDATE tblSubModules SET DefaultSubModID = vDefault WHERE PKID = vTarget;
+  END IF;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_UpdatePanelDetails(pPanelID INT, pPanelDetails LONGBLOB)
+BEGIN
+  UPDATE tblPanels SET PanelDetails = pPanelDetails WHERE PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_UpdatePanelSerialNumber(pPanelID INT, pSerialNumber VARCHAR(255))
+BEGIN
+  UPDATE tblPanels SET SerialNumber = pSerialNumber WHERE PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelRevision(pPanelID INT, pRevision VARCHAR(255))
+BEGIN
+  UPDATE tblPanels SET Revision = pRevision WHERE PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_SetPanelEncryptionKey(pPanelID INT, pEncryptionKey VARCHAR(255))
+BEGIN
+  UPDATE tblPanels SET EncryptionKey = pEncryptionKey WHERE PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteFromJobSecurityVal(pPanelID INT, pPropStringID VARCHAR(255))
+BEGIN
+  DELETE FROM tblJobSecurityPropValues WHERE PanelID = pPanelID AND PropStringID = pPropStringID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetSecurity(pPanelID INT)
+BEGIN
+  SELECT P.PanelID, P.Account, A.DownloaderCode, A.DealerCode, P.EncryptionKey
+  FROM tblPanels P LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID WHERE P.PanelID = pPanelID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetSecurityCodes(pPanelTypeID INT, pAccount VARCHAR(255), pSerialNumber VARCHAR(255))
+BEGIN
+  SELECT A.DealerCode FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  WHERE P.IsTemplate = 0 AND P.PanelTypeID = pPanelTypeID AND (P.Account = pAccount OR P.SerialNumber = pSerialNumber);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddArchivedAccount(pAccountNumber VARCHAR(255), pAccountExtension VARCHAR(255), pPanelTypeID INT, pRevision VARCHAR(255), pCultureCode VARCHAR(255), pComment TEXT, pArchivedBy VARCHAR(255), pArchivedDate DATETIME, pInstallationDate DATETIME, pCreatedBy VARCHAR(255), pCreatedDate DATETIME, pLastModifiedBy VARCHAR(255), pLastModifiedDate DATETIME, pPanelPhone VARCHAR(255), pLastFullUploadDate DATETIME, pLastPanelContact DATETIME, pFolderName VARCHAR(255), pCustomerLastName VARCHAR(255), pCustomerFirstName VARCHAR(255), pPanelData LONGBLOB)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblArchivePanels (AccountNumber, AccountExtension, PanelTypeID, Revision, CultureCode, Comment, ArchivedBy, ArchivedDate, InstallationDate, CreatedBy, CreatedDate, LastModifiedBy, LastModifiedDate, PanelPhone, LastFullUploadDate, LastPanelContact, FolderName, CustomerLastName, CustomerFirstName, PanelData)
+    VALUES (pAccountNumber, pAccountExtension, pPanelTypeID, pRevision, pCultureCode, pComment, pArchivedBy, pArchivedDate, pInstallationDate, pCreatedBy, pCreatedDate, pLastModifiedBy, pLastModifiedDate, pPanelPhone, pLastFullUploadDate, pLastPanelContact, pFolderName, pCustomerLastName, pCustomerFirstName, pPanelData);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetPreferences()
+BEGIN
+  SELECT DBVersion, HistorySpan, LateToTest, CheckFireSensor, PhoneTestFrequency FROM tblPreferences LIMIT 1;
+END //
+
+-- The values come as text (True/False for the flags).
+CREATE OR REPLACE PROCEDURE E3_SetPreferences(pHistorySpan VARCHAR(20), pLateToTest VARCHAR(20), pCheckFireSensor VARCHAR(20), pPhoneTestFrequency VARCHAR(20))
+BEGIN
+  UPDATE tblPreferences SET HistorySpan = CAST(pHistorySpan AS INT), LateToTest = IF(pLateToTest IN ('1', 'True', 'true'), 1, 0),
+    CheckFireSensor = IF(pCheckFireSensor IN ('1', 'True', 'true'), 1, 0), PhoneTestFrequency = CAST(pPhoneTestFrequency AS INT);
+END //
+
+-- Read back by the workflow with SELECT Value from tblDBOptions WHERE [Key] = @key.
+CREATE OR REPLACE PROCEDURE E3_SetDBOption(pKey VARCHAR(100), pValue TEXT)
+BEGIN
+  INSERT INTO tblDBOptions ([Key], Value) VALUES (pKey, pValue) ON DUPLICATE KEY UPDATE Value = pValue;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetLicense()
+BEGIN
+  SELECT DomainName, License FROM tblLicense;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddLicense(pDomainName VARCHAR(255), pLicense LONGBLOB)
+BEGIN
+  INSERT INTO tblLicense (DomainName, License) VALUES (pDomainName, pLicense)
+    ON DUPLICATE KEY UPDATE License = pLicense;
+END //
+-- ===== Jobs (E3TransServer) =====
+-- Adds a job and returns its ID. pAnyJobServer: the job may use any comm channel.
+CREATE OR REPLACE PROCEDURE E3_AddNewJob(pPanelID INT, pHowToCallID INT, pJobTypeID INT, pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1),
+  pDoHangupRedial TINYINT(1), pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pJobStartTime DATETIME,
+  pJobStopTime DATETIME, pJobCalloutPhone VARCHAR(255), pJobStatusID INT, pNewAccountNumber VARCHAR(255), pNewAccountExt VARCHAR(255),
+  pJobOwner VARCHAR(255), pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pAnyJobServer TINYINT(1), pSetCurrentTime TINYINT(1),
+  pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblJob (PanelID, HowToCallID, JobTypeID, AllowEarlyCallin, StayOnLine, DoHangupRedial, LastPanelContact, JobServerName, JobCommName, JobStartTime, JobStopTime, JobCalloutPhone, JobStatusID, NewAccountNumber, NewAccountExt, JobOwner, DownloaderCode, DealerCode, AnyJobServer, SetCurrentTime, OEMOption, TimeOffset, EnableDiffTracking)
+    VALUES (pPanelID, pHowToCallID, pJobTypeID, IFNULL(pAllowEarlyCallin, 0), IFNULL(pStayOnLine, 0), IFNULL(pDoHangupRedial, 0),
+      pLastPanelContact, pJobServerName, pJobCommName, pJobStartTime, pJobStopTime, pJobCalloutPhone, IFNULL(pJobStatusID, 1),
+      pNewAccountNumber, pNewAccountExt, pJobOwner, pDownloaderCode, pDealerCode, IFNULL(pAnyJobServer, 0),
+      IFNULL(pSetCurrentTime, 0), pOEMOption, pTimeOffset, IFNULL(pEnableDiffTracking, 0));
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+-- E3_AddNewJob for the new panel model, with downloader password, dealer lock setting and the details' data.
+CREATE OR REPLACE PROCEDURE E3_AddNewJob2(pPanelID INT, pHowToCallID INT, pJobTypeID INT, pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1),
+  pDoHangupRedial TINYINT(1), pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pJobStartTime DATETIME,
+  pJobStopTime DATETIME, pJobCalloutPhone VARCHAR(255), pJobStatusID INT, pNewAccountNumber VARCHAR(255), pNewAccountExt VARCHAR(255),
+  pJobOwner VARCHAR(255), pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pAnyJobServer TINYINT(1), pSetCurrentTime TINYINT(1),
+  pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1),
+  pDownloaderPassword VARCHAR(255), pDealerLockSetting INT, pJobDetails LONGBLOB)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblJob (PanelID, HowToCallID, JobTypeID, AllowEarlyCallin, StayOnLine, DoHangupRedial, LastPanelContact, JobServerName, JobCommName, JobStartTime, JobStopTime, JobCalloutPhone, JobStatusID, NewAccountNumber, NewAccountExt, JobOwner, DownloaderCode, DealerCode, AnyJobServer, SetCurrentTime, OEMOption, TimeOffset, EnableDiffTracking, DownloaderPassword, JobDetails)
+    VALUES (pPanelID, pHowToCallID, pJobTypeID, IFNULL(pAllowEarlyCallin, 0), IFNULL(pStayOnLine, 0), IFNULL(pDoHangupRedial, 0),
+      pLastPanelContact, pJobServerName, pJobCommName, pJobStartTime, pJobStopTime, pJobCalloutPhone, IFNULL(pJobStatusID, 1),
+      pNewAccountNumber, pNewAccountExt, pJobOwner, pDownloaderCode, pDealerCode, IFNULL(pAnyJobServer, 0),
+      IFNULL(pSetCurrentTime, 0), pOEMOption, pTimeOffset, IFNULL(pEnableDiffTracking, 0), pDownloaderPassword, pJobDetails);
+  SET vID = LAST_INSERT_ID();
+  IF pDealerLockSetting IS NOT NULL THEN
+    INSERT INTO tblJobSecurityPropValues (PropStringID, PanelID, JobID, DataType, IntValue)
+      VALUES ('DealerLockSetting', pPanelID, vID, 3, pDealerLockSetting);
+  END IF;
+  SELECT vID AS PKID;
+END //
+
+-- Changes a job; its details are dropped, the caller adds them again. Returns the job ID.
+CREATE OR REPLACE PROCEDURE E3_ChangeJob(pJobID INT, pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pHowToCallID INT, pJobTypeID INT,
+  pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1), pDoHangupRedial TINYINT(1), pJobStartTime DATETIME,
+  pJobStopTime DATETIME, pJobCalloutPhone VARCHAR(255), pJobStatusID INT, pNewAccountNumber VARCHAR(255), pNewAccountExt VARCHAR(255),
+  pJobOwner VARCHAR(255), pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pAnyJobServer TINYINT(1), pSetCurrentTime TINYINT(1),
+  pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1))
+BEGIN
+  DELETE FROM tblJobDetail WHERE JobID = pJobID;
+  UPDATE tblJob SET LastPanelContact = pLastPanelContact, JobServerName = pJobServerName, JobCommName = pJobCommName,
+    HowToCallID = pHowToCallID, JobTypeID = pJobTypeID, AllowEarlyCallin = IFNULL(pAllowEarlyCallin, 0),
+    StayOnLine = IFNULL(pStayOnLine, 0), DoHangupRedial = IFNULL(pDoHangupRedial, 0), JobStartTime = pJobStartTime,
+    JobStopTime = pJobStopTime, JobCalloutPhone = pJobCalloutPhone, JobStatusID = IFNULL(pJobStatusID, JobStatusID),
+    NewAccountNumber = pNewAccountNumber, NewAccountExt = pNewAccountExt, JobOwner = pJobOwner,
+    DownloaderCode = pDownloaderCode, DealerCode = pDealerCode, AnyJobServer = IFNULL(pAnyJobServer, 0),
+    SetCurrentTime = IFNULL(pSetCurrentTime, 0), OEMOption = pOEMOption, TimeOffset = pTimeOffset,
+    EnableDiffTracking = IFNULL(pEnableDiffTracking, 0)
+  WHERE PKID = pJobID;
+  SELECT pJobID AS PKID;
+END //
+
+-- E3_ChangeJob for the new panel model; gives the rows changed.
+CREATE OR REPLACE PROCEDURE E3_ChangeJob2(pJobID INT, pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pHowToCallID INT, pJobTypeID INT,
+  pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1), pDoHangupRedial TINYINT(1), pJobStartTime DATETIME,
+  pJobStopTime DATETIME, pJobCalloutPhone VARCHAR(255), pJobStatusID INT, pNewAccountNumber VARCHAR(255), pNewAccountExt VARCHAR(255),
+  pJobOwner VARCHAR(255), pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pAnyJobServer TINYINT(1), pSetCurrentTime TINYINT(1),
+  pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1),
+  pDownloaderPassword VARCHAR(255), pDealerLockSetting INT, pJobDetails LONGBLOB)
+BEGIN
+  DELETE FROM tblJobDetail WHERE JobID = pJobID;
+  DELETE FROM tblJobSecurityPropValues WHERE JobID = pJobID AND PropStringID = 'DealerLockSetting';
+  IF pDealerLockSetting IS NOT NULL THEN
+    INSERT INTO tblJobSecurityPropValues (PropStringID, PanelID, JobID, DataType, IntValue)
+      SELECT 'DealerLockSetting', PanelID, PKID, 3, pDealerLockSetting FROM tblJob WHERE PKID = pJobID;
+  END IF;
+  UPDATE tblJob SET LastPanelContact = pLastPanelContact, JobServerName = pJobServerName, JobCommName = pJobCommName,
+    HowToCallID = pHowToCallID, JobTypeID = pJobTypeID, AllowEarlyCallin = IFNULL(pAllowEarlyCallin, 0),
+    StayOnLine = IFNULL(pStayOnLine, 0), DoHangupRedial = IFNULL(pDoHangupRedial, 0), JobStartTime = pJobStartTime,
+    JobStopTime = pJobStopTime, JobCalloutPhone = pJobCalloutPhone, JobStatusID = IFNULL(pJobStatusID, JobStatusID),
+    NewAccountNumber = pNewAccountNumber, NewAccountExt = pNewAccountExt, JobOwner = pJobOwner,
+    DownloaderCode = pDownloaderCode, DealerCode = pDealerCode, AnyJobServer = IFNULL(pAnyJobServer, 0),
+    SetCurrentTime = IFNULL(pSetCurrentTime, 0), OEMOption = pOEMOption, TimeOffset = pTimeOffset,
+    EnableDiffTracking = IFNULL(pEnableDiffTracking, 0),
+    DownloaderPassword = pDownloaderPassword, JobDetails = pJobDetails
+  WHERE PKID = pJobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddNewJobDetail(pJobID INT, pPropertyStringID VARCHAR(255), pPropertyAction INT, pIsSubModule TINYINT(1), pSubModDescendentID VARCHAR(255))
+BEGIN
+  INSERT INTO tblJobDetail (JobID, PropertyStringID, JobTypeID, IsSubModule, SubModDescendentID)
+    VALUES (pJobID, pPropertyStringID, pPropertyAction, IFNULL(pIsSubModule, 0), pSubModDescendentID);
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeJobStatus(pJobID INT, pJobStatusID INT, pProgress INT, pJobStartTime DATETIME, pJobStopTime DATETIME)
+BEGIN
+  UPDATE tblJob SET JobStatusID = pJobStatusID, Progress = IFNULL(pProgress, Progress),
+    JobStartTime = IFNULL(pJobStartTime, JobStartTime), JobStopTime = IFNULL(pJobStopTime, JobStopTime),
+    JobCommDateTime = NOW()
+  WHERE PKID = pJobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeJobStatusToCancel(pJobID INT)
+BEGIN
+  UPDATE tblJob SET JobStatusID = 8 WHERE PKID = pJobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteJob(pJobID INT)
+BEGIN
+  DELETE FROM tblJobDetail WHERE JobID = pJobID;
+  DELETE FROM tblJobSecurityPropValues WHERE JobID = pJobID;
+  DELETE FROM tblJob WHERE PKID = pJobID;
+END //
+
+-- The job behind a new job template; returns its ID.
+CREATE OR REPLACE PROCEDURE E3_SetupJobTemplate(pPanelID INT, pHowToCallID INT, pJobTypeID INT, pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1), pSetCurrentTime TINYINT(1), pEnableDiffTracking TINYINT(1))
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblJob (PanelID, HowToCallID, JobTypeID, AllowEarlyCallin, StayOnLine, SetCurrentTime, EnableDiffTracking, IsTemplate)
+    VALUES (pPanelID, pHowToCallID, pJobTypeID, IFNULL(pAllowEarlyCallin, 0), IFNULL(pStayOnLine, 0),
+      IFNULL(pSetCurrentTime, 0), IFNULL(pEnableDiffTracking, 0), 1);
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_AddNewJobTemplate(pJobID INT, pPanelTypeID INT, pName VARCHAR(255), pDescription VARCHAR(255), pOEMState INT)
+BEGIN
+  DECLARE vID INT;
+  INSERT INTO tblJobTemplates (PanelTypeID, Name, JobID, Description, OEMState, EnableDiffTracking, SetPanelTime)
+    SELECT pPanelTypeID, pName, pJobID, pDescription, IFNULL(pOEMState, 0), EnableDiffTracking, SetCurrentTime
+    FROM tblJob WHERE PKID = pJobID;
+  SET vID = LAST_INSERT_ID();
+  SELECT vID AS PKID;
+END //
+
+-- Changes a job template; its details are dropped, the caller adds them again. Returns the template's job ID.
+CREATE OR REPLACE PROCEDURE E3_ChangeJobTemplate(pPKID INT, pName VARCHAR(255), pDescription VARCHAR(255), pOEMState INT, pEnableDiffTracking TINYINT(1), pSetPanelTime TINYINT(1))
+BEGIN
+  DECLARE vJobID INT;
+  SELECT JobID INTO vJobID FROM tblJobTemplates WHERE PKID = pPKID;
+  DELETE FROM tblJobDetail WHERE JobID = vJobID;
+  UPDATE tblJobTemplates SET Name = pName, Description = pDescription, OEMState = IFNULL(pOEMState, 0),
+    EnableDiffTracking = IFNULL(pEnableDiffTracking, 0), SetPanelTime = IFNULL(pSetPanelTime, 0)
+  WHERE PKID = pPKID;
+  UPDATE tblJob SET EnableDiffTracking = IFNULL(pEnableDiffTracking, 0), SetCurrentTime = IFNULL(pSetPanelTime, 0)
+  WHERE PKID = vJobID;
+  SELECT vJobID AS JobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_ChangeJobTemplate2(pPKID INT, pName VARCHAR(255), pDescription VARCHAR(255), pOEMState INT, pEnableDiffTracking TINYINT(1), pSetPanelTime TINYINT(1), pJobDetails LONGBLOB)
+BEGIN
+  DECLARE vJobID INT;
+  SELECT JobID INTO vJobID FROM tblJobTemplates WHERE PKID = pPKID;
+  DELETE FROM tblJobDetail WHERE JobID = vJobID;
+  UPDATE tblJobTemplates SET Name = pName, Description = pDescription, OEMState = IFNULL(pOEMState, 0),
+    EnableDiffTracking = IFNULL(pEnableDiffTracking, 0), SetPanelTime = IFNULL(pSetPanelTime, 0)
+  WHERE PKID = pPKID;
+  UPDATE tblJob SET EnableDiffTracking = IFNULL(pEnableDiffTracking, 0), SetCurrentTime = IFNULL(pSetPanelTime, 0), JobDetails = pJobDetails
+  WHERE PKID = vJobID;
+  SELECT vJobID AS JobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteJobTemplate(pPKID INT)
+BEGIN
+  DECLARE vJobID INT;
+  SELECT JobID INTO vJobID FROM tblJobTemplates WHERE PKID = pPKID;
+  DELETE FROM tblJobDetail WHERE JobID = vJobID;
+  DELETE FROM tblJob WHERE PKID = vJobID;
+  DELETE FROM tblJobTemplates WHERE PKID = pPKID;
+END //
+
+-- One job template, or all of them for 0: ID, panel type, name, job ID, description, OEM state, diff tracking, set panel time.
+CREATE OR REPLACE PROCEDURE E3_GetJobTemplate(pPKID INT)
+BEGIN
+  SELECT PKID, PanelTypeID, Name, JobID, Description, OEMState, EnableDiffTracking, SetPanelTime
+  FROM tblJobTemplates WHERE IFNULL(pPKID, 0) = 0 OR PKID = pPKID ORDER BY PanelTypeID, Name;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobTemplateDetails(pJobID INT)
+BEGIN
+  SELECT JobID, PropertyStringID, JobTypeID AS PropertyAction, IsSubModule, SubModDescendentID
+  FROM tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobTemplateDetails2(pJobID INT)
+BEGIN
+  SELECT PKID AS JobID, JobDetails FROM tblJob WHERE PKID = pJobID;
+END //
+
+-- A job's row, the fields in the order E3_AddNewJob takes them after the ID.
+CREATE OR REPLACE PROCEDURE E3_GetJob(pJobID INT)
+BEGIN
+  SELECT J.PKID, J.PanelID, J.HowToCallID, J.JobTypeID, J.AllowEarlyCallin, J.StayOnLine, J.DoHangupRedial,
+    J.LastPanelContact, J.JobServerName, J.JobCommName, J.JobStartTime, J.JobStopTime, J.JobCalloutPhone,
+    J.JobStatusID, J.NewAccountNumber, J.NewAccountExt, J.JobOwner, J.DownloaderCode, J.DealerCode,
+    J.AnyJobServer, J.SetCurrentTime, J.OEMOption, J.TimeOffset, J.EnableDiffTracking, J.Progress
+  FROM tblJob J WHERE J.PKID = pJobID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetail(pJobID INT)
+BEGIN
+  SELECT JobID, PropertyStringID, JobTypeID AS PropertyAction, IsSubModule, SubModDescendentID
+  FROM tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
+END //
+
+-- A job as the job processors take it (the layout of E3TransServer.GetJobForServer, then the downloader password);
+-- the job goes to status 3 (processing).
+CREATE OR REPLACE PROCEDURE E3_GetJobForServer(pJobID INT)
+BEGIN
+  SELECT 'ITIED', P.PanelTypeID, P.Account, A.DownloaderCode, A.DealerCode, E.MappingValue, NULL, NULL,
+    J.JobCalloutPhone, 3, 20, J.JobStatusID, P.PanelID AS PanelPKID, P.PanelID AS UploadPKID, P.AccountExtID,
+    A.FolderID, A.PanelStatusID, J.PKID, J.HowToCallID, J.JobTypeID, J.AllowEarlyCallin, J.StayOnLine,
+    J.DoHangupRedial, J.NewAccountNumber, J.NewAccountExt, J.DownloaderCode, J.DealerCode, J.TimeOffset, NULL, NULL,
+    J.AnyJobServer, J.JobCommDateTime, J.JobOwner, E.Extension, 0, J.SetCurrentTime, J.OEMOption, P.Revision, 0,
+    J.DownloaderPassword, NULL
+  FROM tblJob J
+    JOIN tblPanels P ON P.PanelID = J.PanelID
+    LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+  WHERE J.PKID = pJobID;
+  UPDATE tblJob SET JobStatusID = 3 WHERE PKID = pJobID;
+END //
+
+-- A job's details whose property has a value of this type: job ID, property, action, saved value
+-- (E3_GetJobDetailString also gives the details that have no value yet).
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailBoolean(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropBoolean V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailDateTime(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropDateTime V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailFloat(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropFloat V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailInt(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropInt V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailString(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL
+    OR (V.PanelID IS NULL AND NOT EXISTS (SELECT 1 FROM tblPanelPropBoolean O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropDateTime O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropFloat O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropInt O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropUByte O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID)))
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobDetailUByte(pJobID INT)
+BEGIN
+  SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropUByte V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobSecurityData(pJobID INT)
+BEGIN
+  SELECT PKID, PropStringID, PanelID, JobID, StringValue, DataType, IntValue FROM tblJobSecurityPropValues WHERE JobID = pJobID;
+END //
+
+-- Job history: the finished jobs (completed, failed, partly failed, cancelled, expired, completed limited).
+CREATE OR REPLACE PROCEDURE E3_GetJobHistories(pPanelID INT)
+BEGIN
+  SELECT P.PanelID, J.PKID, P.PanelTypeID, IFNULL(P.AccountExtID, 0) AS AccountExtID, P.Account, J.JobTypeID, J.JobStatusID,
+    J.JobCommDateTime, J.JobOwner
+  FROM tblJob J JOIN tblPanels P ON P.PanelID = J.PanelID
+  WHERE J.PanelID = pPanelID AND J.IsTemplate = 0 AND J.JobStatusID IN (4, 5, 6, 8, 9, 11)
+  ORDER BY J.JobCommDateTime DESC;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobHistoryData(pJobID INT, pDataType INT)
+BEGIN
+  SELECT D.PKID, D.PropertyStringID, D.PropertyStringID AS PropName, V.SavedValue AS HistoryValue, D.JobTypeID
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE D.JobID = pJobID ORDER BY D.PKID;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_GetJobHistoryForProperty(pPanelID INT, pPropertyName VARCHAR(255), pDataType INT)
+BEGIN
+  SELECT J.PKID AS JobID, D.PKID, D.PropertyStringID, D.PropertyStringID AS PropName, V.SavedValue AS HistoryValue,
+    J.JobTypeID, J.JobCommDateTime
+  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+  WHERE J.PanelID = pPanelID AND D.PropertyStringID = pPropertyName AND J.JobStatusID IN (4, 5, 6, 8, 9, 11)
+  ORDER BY J.JobCommDateTime DESC;
+END //
+
+CREATE OR REPLACE PROCEDURE E3_DeleteJobHistory(pJobID INT)
+BEGIN
+  DELETE D FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID WHERE J.PKID = pJobID AND J.JobStatusID IN (4, 5, 6, 8, 9, 11);
+  DELETE FROM tblJob WHERE PKID = pJobID AND JobStatusID IN (4, 5, 6, 8, 9, 11);
+END //
+
+-- Deletes the job history older than the preferences' history span (days).
+CREATE OR REPLACE PROCEDURE E3_DeleteOldJobHistories()
+BEGIN
+  DECLARE vDays INT;
+  SELECT HistorySpan INTO vDays FROM tblPreferences LIMIT 1;
+  DELETE D FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
+    WHERE J.IsTemplate = 0 AND J.JobStatusID IN (4, 5, 6, 8, 9, 11) AND J.JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;
+  DELETE FROM tblJob WHERE IsTemplate = 0 AND JobStatusID IN (4, 5, 6, 8, 9, 11) AND JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;
+END //
+
+DELIMITER ;
