@@ -127,7 +127,7 @@ namespace PanelDefinition {
             sValue = xmlRdr.GetAttribute( sName );
             // "members" is required: a missing attribute or a name not in DATETIME_MEMBERS makes
             // Enum.Parse throw.
-            DATETIME_MEMBERS enumMembers = (DATETIME_MEMBERS)Enum.Parse( typeof( DATETIME_MEMBERS ), sValue );
+            DATETIME_MEMBERS enumMembers = (DATETIME_MEMBERS)System.Enum.Parse( typeof( DATETIME_MEMBERS ), sValue );
             members = enumMembers;
             sName = "nillable";
             sValue = xmlRdr.GetAttribute( sName );

@@ -153,7 +153,7 @@ namespace PanelDefinition {
             sName = "type";
             sValue = xmlRdr.GetAttribute( sName );
             // "type" is required and must be a RESTRICTION_TYPE member name, or Enum.Parse throws.
-            m_RestrictionType = (RESTRICTION_TYPE)Enum.Parse( typeof( RESTRICTION_TYPE ), sValue );
+            m_RestrictionType = (RESTRICTION_TYPE)System.Enum.Parse( typeof( RESTRICTION_TYPE ), sValue );
         }
         protected void LoadXmlRestrictionDateTime( System.Xml.XmlTextReader xmlRdr )
         {

@@ -2,8 +2,7 @@ using System;
 
 using PanelDefinition;
 
-using SELDEVOWorkflowInterfaces;
-using SELDEVORes;
+using EDUIWorkflowInterfaces;
 
 using System.Windows.Forms;
 

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 
 using System.Windows.Forms;
 using PanelDefinition;
-using EDUIInterfaces;
 
 namespace Validation
 {
@@ -13,7 +12,7 @@ namespace Validation
     /// Setting names must match the panel definition exactly; an unmatched name falls through with
     /// no change.
     /// </summary>
-    class Simon3v5Validation
+    partial class Simon3v5Validation
     {
         static void VerifyRanges(IObjectInstance obj, IPanelInstance panel)
         {

@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Forms;
-using EDUIWorkflowFramework;
 using EDUIWorkflowInterfaces;
 
-using ValidationData;
 using PanelDefinition;
 
-using PanelSpecific;
 
 
 

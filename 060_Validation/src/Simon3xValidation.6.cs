@@ -1,7 +1,4 @@
-using Common.Validators;
-using Common.Validators.CUSTOM;
 using EDUIRes;
-using LanguageLib;
 using PanelDefinition;
 using System;
 using System.Windows.Forms;

@@ -516,6 +516,19 @@ namespace EDUIWorkflowInterfaces
     /// <summary>
     /// Values of IPanelAccount.OemResult.
     /// </summary>
+    /// <summary>
+    /// The OEM results that each panel family's validation accepts, under that family's names: the first
+    /// of each pair is 0 and the second 1 (the values other validators compare OemResult with).
+    /// </summary>
+    public static class EDUIProviderResult { public const int OK = 0; public const int OEM_RESULT_OFFLINE = 1; }
+    public static class OEM_RESULT { public const int OemSupported = 0; public const int UnknownOem = 1; }
+    public static class OemResult { public const int Allowed = 0; public const int Mixed = 1; }
+    public static class OEMResultCode { public const int Match = 0; public const int PartitionMatch = 1; }
+    public static class OEM_RESULT_CODES { public const int SUCCESS = 0; public const int CONNECTION_LOST = 1; }
+    public static class OemValidationResult { public const int Ok = 0; public const int Warning = 1; }
+    public static class OemAccountRegistration { public const int NewSession = 0; public const int ContinuedSession = 1; }
+    public static class OemCallCenterResult { public const int BasicLevelAccess = 0; public const int Ok = 1; }
+
     public static class PANEL_OEM_RESULT
     {
         public const int _OEM_MISMATCH = 2;
