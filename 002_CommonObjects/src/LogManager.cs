@@ -10,7 +10,7 @@ namespace CommonObjects
     {
         Debug, Info, Warning, Error, Fatal, AlwaysWrite,
         // Names the callers use for the same levels.
-        DEBUG = Debug, DEBUG_LEVEL = Debug,
+        DEBUG = Debug, DEBUG_LEVEL = Debug, DEBUG1 = Debug,
         INFO = Info, INFORMATION = Info, Informational = Info, MSG_BASIC = Info,
         WARN = Warning, WARNING = Warning,
         ERROR = Error, Error_ = Error, LOGERROR = Error, LOG_ERROR = Error, Exception = Error, Violation = Error,

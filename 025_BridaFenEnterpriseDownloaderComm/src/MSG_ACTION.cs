@@ -7,5 +7,9 @@ namespace BridaFen.Enterprise.Downloader.Communications
 	{
 		Receive  = 0,  // Receive only
 		Transmit = 1,  // Transmit only
+
+		// Names the protocols use for the receive direction.
+		ACT_READ = Receive,
+		RECEIVED = Receive,
 	}
 }

@@ -51,7 +51,13 @@ namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
 			NX_584_PROTOCOL_RESPONSE = 66,
 			NX_EXTENDED_PROTOCOL_RESPONSE = 67,
 			LOAD_PATCH = 91,
-			LOAD_FIRMWARE = 92
+			LOAD_FIRMWARE = 92,
+
+			// Names the commands use for the replies above.
+			POKE_RESPONSE = ACK,
+			EXEC_COMPLETE = ACK,
+			BAD_MSG_CRC = NAK,
+			PEEK_RESPONSE_ENHANCED = PEEK_RESPONSE
 		}
 
 		public CDL_Protocol()

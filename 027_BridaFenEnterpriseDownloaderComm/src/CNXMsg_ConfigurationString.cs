@@ -1,4 +1,5 @@
 using System;
+using NX_Procedures = BridaFen.Enterprise.Downloader.Procedures.NX_Procedures;
 using System.Globalization;
 using System.Diagnostics;
 

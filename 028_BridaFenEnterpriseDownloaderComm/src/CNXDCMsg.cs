@@ -248,7 +248,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
         {
             get
             {
-                return (byte)((byte)(FIELD_LEN.START_CHARACTER + FIELD_LEN.MESSAGE_LENGTH) + this.BlockLength);
+                return (byte)((byte)FIELD_LEN.START_CHARACTER + (byte)FIELD_LEN.MESSAGE_LENGTH + this.BlockLength);
             }
         }
 

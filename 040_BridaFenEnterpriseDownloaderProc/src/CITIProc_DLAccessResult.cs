@@ -19,7 +19,13 @@ namespace BridaFen.Enterprise.Downloader.Procedures
             RESULT_DISALLOWED = 80,
             RESULT_WRONGCODE = 81,
             RESULT_CALLBACK = 82,
-            RESULT_GRANTED = 83
+            RESULT_GRANTED = 83,
+            DL_ACCESSLIMITED = 84,
+
+            // Names the job processors use for the results above.
+            DL_NOACCESS = RESULT_DISALLOWED,
+            DL_WRONGCODE = RESULT_WRONGCODE,
+            DL_ACCESSLOCKED = RESULT_GRANTED
         }
         #endregion
 

@@ -18,7 +18,8 @@ namespace BridaFen.Enterprise.Downloader.Procedures
         public enum GOODBYECALLBACKCODES : int
         {
             WILLNOTCALLBACK = 0,
-            WILLCALLBACK = 1
+            WILLCALLBACK = 1,
+            CALLBACKCODE_ALREADYONLINE = 2
         }
         #endregion
 

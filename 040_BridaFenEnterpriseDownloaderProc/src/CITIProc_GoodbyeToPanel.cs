@@ -24,7 +24,10 @@ namespace BridaFen.Enterprise.Downloader.Procedures
         public enum GOODBYECALLBACKCODES : int
         {
             WILLNOTCALLBACK = 0,
-            WILLCALLBACK = 1
+            WILLCALLBACK = 1,
+
+            // The name the job processors use when they end the session.
+            CLOSE_CONNECTION = WILLNOTCALLBACK
         }
         #endregion
 

@@ -40,5 +40,13 @@ namespace BridaFen.Enterprise.Downloader.Procedures
                 return m_ProcedureRequest;
             }
         }
+
+        /// <summary>
+        /// Builds the message a derived exception keeps in m_MessageOverride.
+        /// </summary>
+        protected virtual string GenerateMessage()
+        {
+            return base.Message;
+        }
     }
 }

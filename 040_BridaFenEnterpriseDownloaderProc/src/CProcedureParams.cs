@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using CommonTools.Collections;
-using CommonTools.Collections.Generic;
 
 namespace BridaFen.Enterprise.Downloader.Procedures
 {

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Reflection;
 
 using CommonTools.Collections;
-using CommonTools.Collections.Generic;
 
 namespace BridaFen.Enterprise.Downloader.Procedures
 {

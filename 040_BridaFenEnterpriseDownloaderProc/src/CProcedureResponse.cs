@@ -94,12 +94,12 @@ namespace BridaFen.Enterprise.Downloader.Procedures
                 }
                 else
                 {
-                    strSig.Append(this.SignatureNoParams);
+                    strSig.Append(SignatureNoParams);
                 }
                 return strSig.ToString();
             }
         }
-        protected string SignatureNoParams
+        protected internal static string SignatureNoParams
         {
             get
             {

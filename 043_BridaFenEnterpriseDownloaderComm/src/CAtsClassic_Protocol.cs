@@ -100,6 +100,33 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
         }
 
 
+		/// <summary>
+		/// The panel speaks first on this protocol, so there is nothing to send.
+		/// </summary>
+		public bool CreateFirstMessage(CommonTools.Collections.IByteArray msg)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Messages are built by id through CreateMessage(string); procedure requests have no
+		/// form on this protocol.
+		/// </summary>
+		public int CreateMessage(IProcedureRequest procedureRequest, CommonTools.Collections.IByteArray msg)
+		{
+			throw new NotSupportedException(String.Format("{0} builds no procedure requests : {1}", this.GetType().Name, procedureRequest.Name));
+		}
+
+		/// <summary>
+		/// Matches as IsMsg does; the reply is read through the message factory, not as a
+		/// procedure response.
+		/// </summary>
+		public CATRIB_PM CreateResponse(CommonTools.Collections.IByteArray pbyRespMsg, IProcedureRequest procedureRequest, out IProcedureResponse procedureResponse)
+		{
+			procedureResponse = null;
+			return IsMsg(pbyRespMsg);
+		}
+
 		public bool WaitForSyncOnRetry
 		{
 			get { return false; }

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using CommonTools.Collections;
+using DeviceLib;
+using BridaFen.Enterprise.Downloader.Security;
+
+namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
+{
+	/// <summary>
+	/// Finds the protocol a panel speaks on a new connection. Receive-first protocols are asked,
+	/// through IsFirstMsg, about what the panel sends on its own; if none matches, each
+	/// transmit-first protocol sends its first message and is asked about the reply.
+	/// </summary>
+	public class Recognizer
+	{
+		/// <summary>
+		/// The protocols a job processor exists for, loaded by name like the job processors are.
+		/// </summary>
+		private static readonly string[] ProtocolTypeNames = new string[]
+		{
+			"BridaFen.Enterprise.Downloader.Communications.NX_Protocol.CNX_Protocol, BridaFen.Enterprise.Downloader.Communications.NX_Protocol",
+			"BridaFen.Enterprise.Downloader.Communications.DL_Protocol.CDL_Protocol, BridaFen.Enterprise.Downloader.Communications.DL_Protocol",
+			"BridaFen.Enterprise.Downloader.Communications.ATS_Protocol.CCA_Protocol, BridaFen.Enterprise.Downloader.Communications.ATS_Protocol",
+			"BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol.CNXDC_Protocol, BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol"
+		};
+
+		private const int FIRST_MESSAGE_TIMEOUT = 3000;
+		private const int REPLY_TIMEOUT = 2000;
+		private const int READ_TIMEOUT = 500;
+		private const int WRITE_TIMEOUT = 3000;
+		/// <summary>
+		/// More bytes than any first message without a match is taken as noise.
+		/// </summary>
+		private const int MAX_FIRST_MESSAGE_SIZE = 512;
+
+		private List<IProtocol> m_Protocols = new List<IProtocol>();
+		private IProtocol m_RecognizedProtocol;
+
+		public Recognizer()
+		{
+		}
+
+		/// <summary>
+		/// The protocol of the last Recognize that returned true.
+		/// </summary>
+		public IProtocol RecognizedProtocol
+		{
+			get { return m_RecognizedProtocol; }
+		}
+
+		/// <summary>
+		/// The session key of a secured connection; null when the connection is not secured.
+		/// </summary>
+		public byte[] SecurityKey { get; set; }
+
+		/// <summary>
+		/// Set by Recognize when the panel's first message only reads with the old key.
+		/// </summary>
+		public bool UseOldEncryption { get; set; }
+
+		/// <summary>
+		/// Loads the protocols. settingsSource is the comm server's settings key; the protocol
+		/// list does not depend on it. False when no protocol could be loaded.
+		/// </summary>
+		public bool Initialize(string settingsSource)
+		{
+			m_Protocols.Clear();
+			foreach (string typeName in ProtocolTypeNames)
+			{
+				try
+				{
+					Type type = Type.GetType(typeName);
+					if (type != null)
+					{
+						m_Protocols.Add((IProtocol)Activator.CreateInstance(type));
+					}
+				}
+				catch (Exception e)
+				{
+					Trace.WriteLine(String.Format("Recognizer.Initialize(): {0} not loaded: {1}", typeName, e.Message));
+				}
+			}
+			return (m_Protocols.Count > 0);
+		}
+
+		/// <summary>
+		/// A callout: the job's session does not change how the protocol is found.
+		/// </summary>
+		public bool Recognize(object sessionInfo, IDevSession devSession)
+		{
+			return Recognize(devSession);
+		}
+
+		public bool Recognize(IDevSession devSession)
+		{
+			m_RecognizedProtocol = null;
+			IByteArray received = new CByteArray();
+
+			if (ReadUntilRecognized(devSession, received, FIRST_MESSAGE_TIMEOUT, typeof(CProtocol_RecvFirst)))
+			{
+				return true;
+			}
+
+			foreach (IProtocol protocol in m_Protocols)
+			{
+				if (protocol is CProtocol_XmitFirst)
+				{
+					IByteArray msg = new CByteArray();
+					if (protocol.CreateFirstMessage(msg) == false)
+					{
+						continue;
+					}
+					int result = 0;
+					devSession.Write(WRITE_TIMEOUT, msg.ToArray(), 0, msg.Count, ref result);
+
+					received.Clear();
+					if (ReadUntilRecognized(devSession, received, REPLY_TIMEOUT, protocol.GetType()))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Reads until one of the protocols of the given kind takes the bytes as its first message,
+		/// the time is up, or more bytes came than a first message has.
+		/// </summary>
+		private bool ReadUntilRecognized(IDevSession devSession, IByteArray received, int timeout, Type kind)
+		{
+			byte[] buffer = new byte[256];
+			DateTime start = DateTime.Now;
+
+			while ((DateTime.Now - start).TotalMilliseconds < timeout && received.Count <= MAX_FIRST_MESSAGE_SIZE)
+			{
+				int result = 0;
+				int count = devSession.Read(READ_TIMEOUT, buffer, 0, buffer.Length, ref result);
+				if (count <= 0)
+				{
+					continue;
+				}
+				received.AddRange(buffer, 0, count);
+
+				foreach (IProtocol protocol in m_Protocols)
+				{
+					if (kind.IsInstanceOfType(protocol) && IsFirstMsg(protocol, received))
+					{
+						m_RecognizedProtocol = protocol;
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Tries the bytes as they came, then, on a secured connection, decrypted with the session
+		/// key and with the old key.
+		/// </summary>
+		private bool IsFirstMsg(IProtocol protocol, IByteArray received)
+		{
+			if (Matches(protocol, new CByteArray(received)))
+			{
+				return true;
+			}
+			if (SecurityKey != null)
+			{
+				IByteArray decrypted = new CByteArray(received);
+				EncryptionWrapper.Decrypt(decrypted.InternalByteArray, decrypted.InternalByteArray, decrypted.Count, SecurityKey);
+				if (Matches(protocol, decrypted))
+				{
+					UseOldEncryption = false;
+					return true;
+				}
+				decrypted = new CByteArray(received);
+				EncryptionWrapper.DecryptOldKey(decrypted.InternalByteArray, decrypted.InternalByteArray, decrypted.Count, SecurityKey);
+				if (Matches(protocol, decrypted))
+				{
+					UseOldEncryption = true;
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static bool Matches(IProtocol protocol, IByteArray msg)
+		{
+			try
+			{
+				return (protocol.IsFirstMsg(msg) == PROTOCOL_MATCH.protoMatch);
+			}
+			catch (Exception e)
+			{
+				Trace.WriteLine(String.Format("Recognizer: {0}.IsFirstMsg failed: {1}", protocol.Name, e.Message));
+				return false;
+			}
+		}
+	}
+}
