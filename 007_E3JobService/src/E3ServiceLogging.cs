@@ -179,7 +179,7 @@ namespace E3JobService
 		/// Only one backup is kept: an older backup is deleted before the full file is moved, so at
 		/// most about twice maxSize stays on disk.
 		/// </summary>
-		private void EnsureFileSize(string path, long maxSize)
+		internal static void EnsureFileSize(string path, long maxSize)
 		{
             if (File.Exists(path))
             {

@@ -5,6 +5,7 @@ using System.Collections;
 using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.Server;
 using E3Load;
+using E3Job;
 using RemotingJobServer;
 using System.Runtime.Remoting;
 using Microsoft.Win32;
@@ -381,7 +382,7 @@ namespace E3JobService
 				
 				DataSet pDSCollection = null;
                 
-				IGLoad.GetScheduledJobs(scDBName, E3JobManager.m_szJobSvrName, scUserName, lCommTypeID, out pDSCollection);
+				IGLoad.GetScheduledJobs(scDBName, E3JobManager.m_szJobSvrName, scUserName, lCommTypeID, ref pDSCollection);
 				if ((pDSCollection != null) && (pDSCollection.Tables.Count > 0) && (pDSCollection.Tables[0].Rows.Count > 0))
 				{
 					LogManager.Write(LogLevel.Info, "<== IGlobalLoad::GetScheduledJobs [NEW JOB]");

@@ -6,6 +6,7 @@ using System.ServiceProcess;
 using System.Data;
 using System.ServiceModel;
 using System.Threading;
+using E3Job;
 
 namespace E3JobService
 {

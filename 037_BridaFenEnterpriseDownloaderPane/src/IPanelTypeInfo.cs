@@ -39,5 +39,17 @@ namespace BridaFen.Enterprise.Downloader.Panels
         CultureCode = 3,
         DownloaderCode = 4,
         DealerCode = 5,
+
+        // Names the callers use for the aliases above.
+        PANEL_ACCT = AccountNumber,
+        PANEL_LETTER = AccountNumber,
+        ACCOUNT_EXT = AccountExtension,
+        ACCOUNT_EXTENSION = AccountExtension,
+        MAIN_FW = Revision,
+        COMM_FW = Revision,
+        XMT_FW = Revision,
+        DOWNLOAD_CODE = DownloaderCode,
+        DL_ENTRY = DownloaderCode,
+        DEALER_CODE = DealerCode,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CommonTools.Collections.Interfaces;
-using CommonTools.Interfaces;
 
 namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 {

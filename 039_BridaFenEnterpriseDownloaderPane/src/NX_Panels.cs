@@ -5,7 +5,6 @@ using System.Diagnostics;
 using CommonTools;
 using CommonTools.Collections;
 using CommonTools.Collections.Interfaces;
-using CommonTools.Interfaces;
 
 namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 {
@@ -573,6 +572,18 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 		Missing,
 		AlarmMemoryFaulted,
 		AlarmMemoryShunted,
+
+		// Names the callers use for the conditions above.
+		FAULTED = Faulted,
+		SHUNTED = Shunted,
+		INHIBITED = Inhibited,
+		TAMPER = Tamper,
+		TROUBLE = Trouble,
+		LOW_BATTERY = LowBattery,
+		LOST = Lost,
+		MISSING = Missing,
+		ALARM_MEMORY_FAULT = AlarmMemoryFaulted,
+		ALARM_MEMORY_SHUNTED = AlarmMemoryShunted,
 	}
 
 	public class NX_PartitionStatusList : List<INXPartitionStatus>, INXPartitionStatuses

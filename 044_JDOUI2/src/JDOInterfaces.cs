@@ -175,7 +175,10 @@ namespace JDOUI2
 		JOBACTION_SET_ALL,
 		JOBACTION_GETANDSET_PARTIAL,
 		JOBACTION_GET_PARTIAL,
-		JOBACTION_SET_PARTIAL
+		JOBACTION_SET_PARTIAL,
+		// Names the job template editor uses for a read (upload) and a write (download) detail.
+		READ = JOBACTION_GET_ALL,
+		WRITE = JOBACTION_SET_ALL
 	}
 	#endregion
 

@@ -136,6 +136,10 @@ namespace JDOUI2
 
         }
 
+        public void JobSpread_AddObject(DataGridView spread, IJobTreeNode node)
+        {
+            JobSpread_AddObject(spread, node, false);
+        }
         public void JobSpread_AddObject(DataGridView spread, IJobTreeNode node, Boolean bExpand)
         {
             // Add the row

@@ -1,11 +1,7 @@
 using PanelDefinition;
 using System;
 using System.Windows.Forms;
-using EDUIRes.GetFormattedText;
-using EDUIRes.Formatters;
-using EDUIRes.Validators;
 using MelraRio;
-using EDUIRes.Constants;
 using Validation;
 
 

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using ConfigurationUtilities;
-using MelraRio.Utilities;
 using System.Drawing;
 using System.Windows.Forms;
 using MelraRio;

@@ -8,6 +8,9 @@ public enum JOBACTION {
     JOBACTION_SET_ALL = 2,
     JOBACTION_GETANDSET_PARTIAL = 3,
     JOBACTION_GET_PARTIAL = 4,
-    JOBACTION_SET_PARTIAL = 5
+    JOBACTION_SET_PARTIAL = 5,
+    // Names the job template editor uses: a set detail downloads, a clear detail uploads.
+    JOBACTION_SET = JOBACTION_SET_ALL,
+    JOBACTION_CLEAR = JOBACTION_GET_ALL
 }
 }

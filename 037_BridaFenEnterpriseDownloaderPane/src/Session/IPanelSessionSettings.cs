@@ -18,7 +18,28 @@ namespace BridaFen.Enterprise.Downloader.Panels.Session
     {
         OEMRESULT_NONE,
         OEMRESULT_MATCH,
-        OEMRESULT_NONMATCH
+        OEMRESULT_NONMATCH,
+
+        // Names the callers use for the results above. No OEM code to check; an OEM code that
+        // matched (an OEM account opened the panel, so its protected items are left out); an
+        // OEM code that did not match.
+        Success = OEMRESULT_NONE,
+        OEMRESULT_NOTPROGRAMMED = OEMRESULT_NONE,
+        SuccessMatch = OEMRESULT_MATCH,
+        OEMRESULT_SET = OEMRESULT_MATCH,
+        OEMRESULT_PROGRAMMED = OEMRESULT_MATCH,
+        OEM_ACCOUNT = OEMRESULT_MATCH,
+        OEMRESULT_OEM_CODE = OEMRESULT_MATCH,
+        OEMProtected = OEMRESULT_MATCH,
+        OEMCODE_SUCCESS_PROTECTED = OEMRESULT_MATCH,
+        OEMVALID = OEMRESULT_MATCH,
+        OEMRESULT_LEVEL1_PASSED = OEMRESULT_MATCH,
+        OEMRESULT_UNLOCKED = OEMRESULT_MATCH,
+        ANALYZE_EQUAL = OEMRESULT_MATCH,
+        Failure = OEMRESULT_NONMATCH,
+        FAIL = OEMRESULT_NONMATCH,
+        NO = OEMRESULT_NONMATCH,
+        OEKCODE_ERROR = OEMRESULT_NONMATCH
     };
 
     /// <summary>
