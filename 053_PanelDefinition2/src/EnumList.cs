@@ -36,15 +36,11 @@ namespace PanelDefinition2
 		}
 
 
-		/// <summary>
-		/// Compares with == on object, which is reference equality, so boxed values equal in
-		/// content do not match.
-		/// </summary>
 		public bool ContainsValue(object value)
 		{
 			foreach(EnumPair p in this)
 			{
-				if(p.value == value)
+				if(object.Equals((object)p.value, value))
 					return true;
 			}
 			return false;
@@ -64,7 +60,7 @@ namespace PanelDefinition2
 		{
 			for(int i=0; i<Count; i++)
 			{
-				if(this[i].value == value)
+				if(object.Equals((object)this[i].value, value))
 					return i;
 			}
 			return -1;

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class EditorTests
+    {
+        static string DefinitionDir(string panel)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string path = Path.Combine(dir.FullName, "PanelDefinitions", panel);
+                if (Directory.Exists(path))
+                    return path;
+            }
+            throw new DirectoryNotFoundException("PanelDefinitions/" + panel);
+        }
+
+        static PanelDefinition.IPanelInstance CreateNX8()
+        {
+            PanelDefinition.CDeviceDefinitions defs = new PanelDefinition.CDeviceDefinitions("en-US");
+            defs.LoadFromDirectory(DefinitionDir("NX8"));
+            return (PanelDefinition.IPanelInstance)((PanelDefinition.IDeviceDefinition)((PanelDefinition.IDefinitions)defs)["125"]).CreateObject();
+        }
+
+        static PanelDefinition2.CDeviceInstance CreateAdvisorOne()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(DefinitionDir("AdvisorOne"), "CPD310.xml"));
+            return new PanelDefinition2.CDeviceDefinition(doc, new PanelDefinition2.CResourceStrings()).CreateObject();
+        }
+
+        static DataGridViewCell FindCell(DataGridView grid, Func<DataGridViewCell, bool> match)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(match);
+        }
+
+        [Fact]
+        public void OldModelEditor_ShowsValueAndWritesEditBack()
+        {
+            PanelDefinition.IPanelInstance panel = CreateNX8();
+            PanelDefinition.IObjectInstance entryTime = panel["125.1.1.1"];
+            PDOUI.Controls.TabControl_PDODeviceEditor editor = new PDOUI.Controls.TabControl_PDODeviceEditor();
+            editor.CreateControl();
+            int changes = 0;
+            editor.ValueChangedEvent += (s, e) => changes++;
+
+            editor.DeviceDetails = panel;
+            DataGridViewCell cell = editor.SpreadManager.Spreads.SelectMany(s => s.Sheets)
+                .Select(sheet => sheet.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>())
+                    .FirstOrDefault(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "125.1.1.1"))
+                .First(c => c != null);
+
+            Assert.Equal(30, Convert.ToInt32(cell.Value));
+            cell.Value = 45m;
+            Assert.Equal((byte)45, entryTime.Value);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
+        public void NewModelEditor_ShowsValueAndWritesEditBack()
+        {
+            PanelDefinition2.CDeviceInstance panel = CreateAdvisorOne();
+            panel["310.2(1).1"].Value = "Ann";
+            PDOUI2.TreeView_DeviceEditor editor = new PDOUI2.TreeView_DeviceEditor();
+            editor.CreateControl();
+            int changes = 0;
+            editor.ValueChangedEvent += (s, e) => changes++;
+
+            editor.DeviceDetails = panel;
+            TreeView tree = editor.Controls[0].Controls.Cast<Control>().SelectMany(p => p.Controls.OfType<TreeView>()).Single();
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Users");
+            DataGridViewCell cell = FindCell(editor.Grid, c => c.Tag is PDOUI2.CGridObject && ((PDOUI2.CGridObject)c.Tag).Key == "310.2(1).1");
+
+            Assert.Equal("Ann", cell.Value);
+            changes = 0;
+            cell.Value = "Bob";
+            Assert.Equal("Bob", panel["310.2(1).1"].Value);
+            Assert.Equal(1, changes);
+            editor.Dispose();
+        }
+
+        [Fact]
+        public void OldModelJobTree_ListsTemplateActions()
+        {
+            JDOUI.JDOUI.CJobTree tree = new JDOUI.JDOUI.CJobTree(CreateNX8());
+            JDOUI.JDOUI.IJobTreeNodes nodes = tree.AllNodes;
+            nodes["125.1.1.1"].Action = JDOUI.JDOUI.JOBACTION.JOBACTION_SET;
+            nodes["125.1.1.2"].Action = JDOUI.JDOUI.JOBACTION.JOBACTION_SET;
+            nodes["125.1.2"].Action = JDOUI.JDOUI.JOBACTION.JOBACTION_CLEAR;
+
+            JDOUI.JDOUI.CJobTreeNodes actions = new JDOUI.JDOUI.CJobTreeNodes();
+            tree.GetMinimumNodes(actions);
+
+            // Both timers downloaded: their parent carries the action for them.
+            Assert.Equal(new[] { "125.1.1", "125.1.2" }, actions.Cast<JDOUI.JDOUI.IJobTreeNode>().Select(n => n.ID));
+            Assert.Equal(JDOUI.JDOUI.JOBACTION.JOBACTION_SET, actions[0].Action);
+            Assert.Equal(JDOUI.JDOUI.JOBACTION.JOBACTION_CLEAR, actions[1].Action);
+            Assert.Equal(JDOUI.JDOUI.JOBACTION.JOBACTION_GETANDSET_PARTIAL, tree.RootNode.Action);
+        }
+
+        [Fact]
+        public void NewModelJobTree_ListsTemplateActions()
+        {
+            JDOUI2.CJobTree tree = new JDOUI2.CJobTree(CreateAdvisorOne());
+            tree.AllNodes["310.1.2"].Action = JDOUI2.JOBACTION.WRITE;
+            tree.AllNodes["310.2(1).2"].Action = JDOUI2.JOBACTION.READ;
+
+            JDOUI2.CJobTreeNodes actions = new JDOUI2.CJobTreeNodes();
+            tree.GetMinimumNodes(actions);
+
+            Assert.Equal(new[] { "310.1.2", "310.2(1).2" }, actions.Cast<JDOUI2.IJobTreeNode>().Select(n => n.ID));
+            Assert.Equal(JDOUI2.JOBACTION.WRITE, actions[0].Action);
+            Assert.Equal(JDOUI2.JOBACTION.READ, actions[1].Action);
+        }
+    }
+}
