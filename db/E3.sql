@@ -464,20 +464,26 @@ BEGIN
   SELECT PKID, JobServerName, CommSvrName, CommSvrTypeID, CommSvrUsers FROM tblCommServers;
 END //
 
+-- Returns -1 when the extension is taken.
 CREATE OR REPLACE PROCEDURE E3_AddAccountExtension(pExtension VARCHAR(255), pPanelExtensionValue VARCHAR(255), pMappingFieldID INT, pDescription VARCHAR(255))
 BEGIN
-  DECLARE vID INT;
-  INSERT INTO ITIED.tblAccountExtension (Extension, MappingValue, MappingFieldID, Description)
-    VALUES (pExtension, pPanelExtensionValue, pMappingFieldID, pDescription);
-  SET vID = LAST_INSERT_ID();
+  DECLARE vID INT DEFAULT -1;
+  IF NOT EXISTS (SELECT 1 FROM ITIED.tblAccountExtension WHERE Extension = pExtension) THEN
+    INSERT INTO ITIED.tblAccountExtension (Extension, MappingValue, MappingFieldID, Description)
+      VALUES (pExtension, pPanelExtensionValue, pMappingFieldID, pDescription);
+    SET vID = LAST_INSERT_ID();
+  END IF;
   SELECT vID AS PKID;
 END //
 
+-- Returns -1 when the name is taken.
 CREATE OR REPLACE PROCEDURE E3_AddFolder(pName VARCHAR(255), pDescription VARCHAR(255))
 BEGIN
-  DECLARE vID INT;
-  INSERT INTO tblFolders (Name, Description) VALUES (pName, pDescription);
-  SET vID = LAST_INSERT_ID();
+  DECLARE vID INT DEFAULT -1;
+  IF NOT EXISTS (SELECT 1 FROM tblFolders WHERE Name = pName) THEN
+    INSERT INTO tblFolders (Name, Description) VALUES (pName, pDescription);
+    SET vID = LAST_INSERT_ID();
+  END IF;
   SELECT vID AS PKID;
 END //
 
@@ -515,12 +521,18 @@ BEGIN
   SELECT vID AS PKID;
 END //
 
+-- Returns -1 when a customer with the same name, address, phone and fax exists.
 CREATE OR REPLACE PROCEDURE E3_AddNewCustomer(pLastName VARCHAR(255), pFirstName VARCHAR(255), pMiddleInitial VARCHAR(255), pStreet VARCHAR(255), pCity VARCHAR(255), pState VARCHAR(255), pZipCode VARCHAR(255), pCountry VARCHAR(255), pPhone VARCHAR(255), pFax VARCHAR(255), pCustomerAccount VARCHAR(255), pCustomerClass VARCHAR(255), pUserDefined VARCHAR(255), pContactPhone2 VARCHAR(255), pContactPhone3 VARCHAR(255), pContactPhone4 VARCHAR(255), pContactPhone5 VARCHAR(255), pPassword VARCHAR(255), pBranchOffice VARCHAR(255))
 BEGIN
-  DECLARE vID INT;
-  INSERT INTO tblCustomers (LastName, FirstName, MiddleInitial, Street, City, State, ZipCode, Country, Phone, Fax, CustomerAccount, CustomerClass, UserDefined, ContactPhone2, ContactPhone3, ContactPhone4, ContactPhone5, Password, BranchOffice)
-    VALUES (pLastName, pFirstName, pMiddleInitial, pStreet, pCity, pState, pZipCode, pCountry, pPhone, pFax, pCustomerAccount, pCustomerClass, pUserDefined, pContactPhone2, pContactPhone3, pContactPhone4, pContactPhone5, pPassword, pBranchOffice);
-  SET vID = LAST_INSERT_ID();
+  DECLARE vID INT DEFAULT -1;
+  IF NOT EXISTS (SELECT 1 FROM tblCustomers WHERE IFNULL(LastName, '') = IFNULL(pLastName, '') AND IFNULL(FirstName, '') = IFNULL(pFirstName, '')
+      AND IFNULL(MiddleInitial, '') = IFNULL(pMiddleInitial, '') AND IFNULL(Street, '') = IFNULL(pStreet, '') AND IFNULL(City, '') = IFNULL(pCity, '')
+      AND IFNULL(State, '') = IFNULL(pState, '') AND IFNULL(ZipCode, '') = IFNULL(pZipCode, '') AND IFNULL(Country, '') = IFNULL(pCountry, '')
+      AND IFNULL(Phone, '') = IFNULL(pPhone, '') AND IFNULL(Fax, '') = IFNULL(pFax, '')) THEN
+    INSERT INTO tblCustomers (LastName, FirstName, MiddleInitial, Street, City, State, ZipCode, Country, Phone, Fax, CustomerAccount, CustomerClass, UserDefined, ContactPhone2, ContactPhone3, ContactPhone4, ContactPhone5, Password, BranchOffice)
+      VALUES (pLastName, pFirstName, pMiddleInitial, pStreet, pCity, pState, pZipCode, pCountry, pPhone, pFax, pCustomerAccount, pCustomerClass, pUserDefined, pContactPhone2, pContactPhone3, pContactPhone4, pContactPhone5, pPassword, pBranchOffice);
+    SET vID = LAST_INSERT_ID();
+  END IF;
   SELECT vID AS PKID;
 END //
 
@@ -935,7 +947,8 @@ BEGIN
 END //
 
 -- A new template gets its own copy of the given panel and its values; returns the template ID.
-CREATE OR REPLACE PROCEDURE E3_AddNewPanelTemplate(pDescription VARCHAR(255), pPanelTypeID INT, pPanelID INT, pIsCustom TINYINT(1), pName VARCHAR(255))
+-- AddNewPanel puts the ID of the panel added before it (0 here) in front of the values.
+CREATE OR REPLACE PROCEDURE E3_AddNewPanelTemplate(pAddedPanelID INT, pDescription VARCHAR(255), pPanelTypeID INT, pPanelID INT, pIsCustom TINYINT(1), pName VARCHAR(255))
 BEGIN
   DECLARE vPanelID, vID INT;
   IF EXISTS (SELECT 1 FROM tblPanels WHERE PanelID = pPanelID) THEN
@@ -970,12 +983,14 @@ BEGIN
 END //
 
 -- Panel ID, type, account number, extension, revision, culture code, then the account's details.
+-- The workflow (GetAccount) reads columns 0-5, 19 (last full upload), 22 (downloader code) and
+-- 23 (dealer code) by position, the others by name; PKID is the panel's ID, as in the searches.
 CREATE OR REPLACE PROCEDURE E3_GetPanelGeneral(pPanelID INT)
 BEGIN
   SELECT P.PanelID, P.PanelTypeID, P.Account, P.AccountExtID, P.Revision, P.CultureCode, P.SerialNumber,
-    P.EncryptionKey, A.CustomerID, A.FolderID, A.PanelStatusID, A.InstallationDate, A.AccountCreatedBy,
-    A.AccountCreatedDate, A.LastModifiedBy, A.LastModifiedDate, A.PanelPhone, A.Comment, A.OEMResult,
-    A.DownloaderCode, A.DealerCode, A.LastPanelContact, A.LastFullUpload, A.PanelTemplateID
+    P.EncryptionKey, P.PanelID AS PKID, A.CustomerID, A.FolderID, A.PanelStatusID, A.InstallationDate, A.AccountCreatedBy,
+    A.AccountCreatedDate, A.LastModifiedBy, A.LastModifiedDate, A.PanelPhone, A.Comment, A.LastFullUpload,
+    A.OEMResult, A.LastPanelContact, A.DownloaderCode, A.DealerCode, A.PanelTemplateID
   FROM tblPanels P LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
   WHERE P.PanelID = pPanelID;
 END //
@@ -1591,6 +1606,75 @@ BEGIN
   DELETE D FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     WHERE J.IsTemplate = 0 AND J.JobStatusID IN (4, 5, 6, 8, 9, 11) AND J.JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;
   DELETE FROM tblJob WHERE IsTemplate = 0 AND JobStatusID IN (4, 5, 6, 8, 9, 11) AND JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;
+END //
+
+DELIMITER ;
+
+-- ===== Upgrade2E3 (009) =====
+-- The converter's queries name these tables in capitals; SQL Server matches table names without
+-- regard to case, MariaDB here does not. It finds folders and customers that exist already by
+-- the BRIVIREN 2.2 column names.
+CREATE OR REPLACE VIEW E3.TBLPROPERTYALIASESLU AS SELECT PanelTypeID, Alias, PropID FROM E3.tblPropertyAliasesLU;
+CREATE OR REPLACE VIEW ITIED.TBLACCOUNTEXTENSION AS SELECT PKID, Extension, MappingValue, MappingFieldID, Description FROM ITIED.tblAccountExtension;
+CREATE OR REPLACE VIEW ITIED.TBLFOLDER AS SELECT PKID, Name AS FolderName, Description FROM E3.tblFolders;
+CREATE OR REPLACE VIEW ITIED.TBLCUSTOMER AS SELECT PKID, LastName, FirstName, MiddleInitial AS MiddleInit, Street, City, State, ZipCode, Country, Phone, Fax FROM E3.tblCustomers;
+
+-- ===== Workflow (001) =====
+-- Ring-hang-ring choices of a job (IJob.DoHangupRedial), read through ParamType.RingHangNumber.
+CREATE TABLE IF NOT EXISTS E3.tblRingHangRing (PKID INT PRIMARY KEY, Name VARCHAR(100) NOT NULL);
+INSERT IGNORE INTO E3.tblRingHangRing (PKID, Name) VALUES (0, 'Off'), (1, 'Ring-hang-ring');
+
+-- A default panel template for each shipped definition (PanelDefinitions/): new accounts and the
+-- new-model panel values start from it. Its template panel holds no values yet.
+INSERT INTO E3.tblPanels (PanelTypeID, Account, IsTemplate) SELECT 125, 'NX-8 default', 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 125 AND IsDefault = 1);
+INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
+  SELECT 'NX-8 default', 125, 1, 0, LAST_INSERT_ID(), 'Default NX-8 template' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 125 AND IsDefault = 1);
+INSERT INTO E3.tblPanels (PanelTypeID, Account, IsTemplate) SELECT 310, 'Advisor One default', 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 310 AND IsDefault = 1);
+INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
+  SELECT 'Advisor One default', 310, 1, 0, LAST_INSERT_ID(), 'Default Advisor One template' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 310 AND IsDefault = 1);
+
+-- GetPanelWithBlob reads "P.*, A.*"; the workflow takes the panel's ID, type, account number,
+-- extension, revision and culture from its first six columns.
+ALTER TABLE E3.tblPanels MODIFY COLUMN Revision VARCHAR(20) NULL AFTER AccountExtID,
+  MODIFY COLUMN AccountInfoID INT NULL AFTER CultureCode;
+
+-- A new-model template panel holds its values as a gzip-compressed XML document (here one with
+-- no values: <Account><Panel><PanelTypeID>310</PanelTypeID></Panel><Properties /></Account>).
+UPDATE E3.tblPanels P JOIN E3.tblPanelTemplates T ON T.PanelID = P.PanelID SET P.PanelDetails = X'1F8B08000000000002FFB3B1AFC8CD51284B2D2ACECCCFB35532D433505248CD4BCE4FC9CC4BB7552A2D49D3B550B2B7B3714C4ECE2FCD2BB1B30948CC4BCD8152219505A99E2E76C6860636FAC802501E5055517E416A5149666AB1823E5014660800580F89C074000000'
+  WHERE T.PanelTypeID = 310 AND T.IsDefault = 1 AND P.PanelDetails IS NULL;
+
+-- The workflow reads an account's OEM result as a number; a new account has none (0).
+UPDATE E3.tblPanelAccountInfo SET OEMResult = 0 WHERE OEMResult IS NULL;
+ALTER TABLE E3.tblPanelAccountInfo MODIFY COLUMN OEMResult INT NOT NULL DEFAULT 0;
+
+-- The properties the workflow reads by alias (firmware revision, downloader code) in the shipped
+-- definitions.
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
+  (125, 'Revision', '125.4'), (125, 'DownloaderCode', '125.5'),
+  (310, 'Revision', '310.1.6'), (310, 'DownloaderCode', '310.1.7');
+
+DELIMITER //
+
+CREATE OR REPLACE PROCEDURE E3.E3_GetRingHangRingTypes()
+BEGIN
+  SELECT PKID, Name FROM E3.tblRingHangRing ORDER BY PKID;
+END //
+
+-- One job for the client (JobOptionType.JobDetail): the job row, then its details.
+CREATE OR REPLACE PROCEDURE E3.E3_GetJobWithDetails(pOption INT, pJobID INT)
+BEGIN
+  SELECT J.PKID, J.JobTypeID, J.JobStartTime, J.JobStopTime, J.JobStatusID, J.JobOwner, J.PanelID, A.FolderID,
+    J.AllowEarlyCallin, J.AnyJobServer, J.StayOnLine, J.SetCurrentTime, J.LastPanelContact, J.HowToCallID,
+    J.JobCalloutPhone, J.DoHangupRedial, IFNULL(J.OEMOption, 0) AS OEMOption, IFNULL(J.TimeOffset, 0) AS TimeOffset,
+    J.EnableDiffTracking, NULL AS ReturnedValue
+  FROM E3.tblJob J LEFT JOIN E3.tblPanels P ON P.PanelID = J.PanelID
+    LEFT JOIN E3.tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  WHERE J.PKID = pJobID;
+  SELECT PKID, PropertyStringID, JobTypeID AS PropertyAction FROM E3.tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
 END //
 
 DELIMITER ;

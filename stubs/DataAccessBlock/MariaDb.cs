@@ -161,15 +161,18 @@ namespace GotDotNet.ApplicationBlocks.Data
 		/// <summary>
 		/// Procedure names lose their dbo schema (E3.dbo.X is E3.X); text gets the same, with
 		/// EXEC/EXECUTE name args as CALL name(args), one statement each, and GETDATE() as NOW().
-		/// Stream values are sent as their bytes.
+		/// Stream values are sent as their bytes; a date given as text is read as SQL Server reads it.
 		/// </summary>
 		public override void CleanParameterSyntax(IDbCommand command)
 		{
 			command.CommandText = ToMariaDbSql(command.CommandText, command.CommandType);
 			foreach (IDataParameter p in command.Parameters)
 			{
+				DateTime date;
 				if (p.Value is MemoryStream)
 					p.Value = ((MemoryStream)p.Value).ToArray();
+				else if (p.Value is string && (p.DbType == DbType.DateTime || p.DbType == DbType.Date) && DateTime.TryParse((string)p.Value, out date))
+					p.Value = date;
 			}
 		}
 

@@ -2767,7 +2767,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 		{
 			//Check for registry on local machine here
 			RegistryKey rKey;
-			rKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SOFTWARE\BRIVIREN Enterprise\EDJobServer", false);
+			rKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SOFTWARE\TorriTec\EDJobServer", false);
 			if (rKey != null)
 			{
 				//check "DumpData" value in registry
