@@ -90,6 +90,10 @@ namespace __UIWorkFlow
 
     #region IDevice Members
 
+    public string AccountNumber { get; set; }
+
+    public EDUIWorkflowInterfaces.IAccountExtension AccountExtension { get; set; }
+
     public bool IsPanel
     {
       get { return false; }

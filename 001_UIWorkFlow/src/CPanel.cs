@@ -141,12 +141,12 @@ namespace __UIWorkFlow
             get { return null; }
         }
 
-        public IDeviceType Type1
+        public EDUIWorkflowInterfaces.IDeviceType Type1
         {
             get { return m_Type; }
             set { m_Type = (IPanelType)value; }
         }
-        IDeviceType IDevice.Type
+        EDUIWorkflowInterfaces.IDeviceType IDevice.Type
         {
             get { return Type1; }
             set { Type1 = value; }

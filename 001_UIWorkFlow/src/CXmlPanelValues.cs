@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.Xml;
 using __UIError;
 using PanelDefinition2;
+using CSimpleDataType = PanelDefinition2.CSimpleDataType;
 using Validation;
 using System.Globalization;
 using BridaFen.Enterprise.Downloader.Server;

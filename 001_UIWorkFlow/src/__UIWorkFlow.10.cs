@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using EDUIWorkflowInterfaces;
 using BridaFen.Enterprise.Downloader.Server;
 using PanelDefinition;
+using IDeviceType = EDUIWorkflowInterfaces.IDeviceType;
 using Validation;
 
 namespace __UIWorkFlow

@@ -9,6 +9,7 @@ using EDUIWorkflowInterfaces;
 using System.Collections.Generic;
 using CommonTools;
 using PanelDefinition;
+using IDeviceType = EDUIWorkflowInterfaces.IDeviceType;
 
 namespace __UIWorkFlow
 {

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using BridaFen.Enterprise.Downloader.Server;
 using PanelDefinition;
 using PanelDefinition2;
+using CSimpleDataType = PanelDefinition2.CSimpleDataType;
 using CommonTools;
 using System.Linq;
 using System.Linq.Expressions;
@@ -432,7 +433,7 @@ namespace __UIWorkFlow
             count = 0;
             try
             {
-                if (panelDetails == null)
+                if (panelDetails == null || panelDetails.CriticalObjects == null)
                     return count;
                 
                 string propertyString = null;

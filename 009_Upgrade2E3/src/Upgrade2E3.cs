@@ -229,8 +229,40 @@ namespace Upgrade2E3
         /// This is the Win32 INI reader. It copies at most size minus one characters into retVal
         /// and returns the default when the key or file is missing.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
+        [System.Runtime.InteropServices.DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
+        private static extern int GetPrivateProfileStringWin32(string section, string key, string def, StringBuilder retVal, int size, string filePath);
+
+        /// <summary>
+        /// The Win32 reader on Windows; where there is no kernel32 (Mono on Linux) the INI file is
+        /// read here the same way: section and key without regard to case, the value trimmed.
+        /// </summary>
+        private static int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                return GetPrivateProfileStringWin32(section, key, def, retVal, size, filePath);
+
+            string value = def;
+            string path = filePath.Replace('\\', Path.DirectorySeparatorChar);
+            string current = null;
+            foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : new string[0])
+            {
+                string text = line.Trim();
+                int equals = text.IndexOf('=');
+                if (text.StartsWith("[") && text.EndsWith("]"))
+                    current = text.Substring(1, text.Length - 2).Trim();
+                else if (equals > 0 && string.Equals(current, section, StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(text.Substring(0, equals).Trim(), key, StringComparison.OrdinalIgnoreCase))
+                {
+                    value = text.Substring(equals + 1).Trim();
+                    break;
+                }
+            }
+            if (value.Length > size - 1)
+                value = value.Substring(0, size - 1);
+            retVal.Length = 0;
+            retVal.Append(value);
+            return value.Length;
+        }
         
         /// Validate ini config data
         /// <returns>valid or not</returns>

@@ -36,8 +36,9 @@ namespace PanelDefinition2
                     // Derived from the entry assembly path by replacing a fixed build-output
                     // suffix; outside that layout the registered directory is used. The value is
                     // cached after the first read.
-                    m_DefinitionDirectory = Assembly.GetEntryAssembly().Location.ToString().Replace(@"Code\UI\EDUI.root\EDUI\bin\EDUI.exe", "XML\\Panels");
-                    if (!Directory.Exists(m_DefinitionDirectory))
+                    Assembly entry = Assembly.GetEntryAssembly();
+                    m_DefinitionDirectory = entry == null ? null : entry.Location.ToString().Replace(@"Code\UI\EDUI.root\EDUI\bin\EDUI.exe", "XML\\Panels");
+                    if (m_DefinitionDirectory == null || !Directory.Exists(m_DefinitionDirectory))
                         m_DefinitionDirectory = RegisteredDefinitionDirectory;
                 }
                 return m_DefinitionDirectory;

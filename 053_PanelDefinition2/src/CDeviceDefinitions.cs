@@ -143,7 +143,7 @@ namespace PanelDefinition2
                                 demo = true;
                         }
                         //Allow device definition managern to show all panels even if PDO2 is set to false
-                        if (System.Reflection.Assembly.GetEntryAssembly().GetName().Name.Contains("PanelDefinitionManager"))
+                        if (System.Reflection.Assembly.GetEntryAssembly() != null && System.Reflection.Assembly.GetEntryAssembly().GetName().Name.Contains("PanelDefinitionManager"))
                             demo = true;
                         if(demo)
                         {

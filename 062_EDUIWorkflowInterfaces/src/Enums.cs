@@ -339,6 +339,7 @@ namespace EDUIWorkflowInterfaces
 
         Extension = 1,
         PA_AccountExtension = Extension,
+        AccountExtension = Extension,
         ACCOUNT_EXT = Extension,
         ACCOUNTEXT = Extension,
         ACCT_EXT = Extension,
@@ -533,6 +534,31 @@ namespace EDUIWorkflowInterfaces
     {
         public const int _OEM_MISMATCH = 2;
     }
+
+    /// <summary>
+    /// Outcome of comparing a panel's OEM code with the database (IPanelAccount.OemResult).
+    /// </summary>
+    public static class OemComparisonResult { public const int Failed = PANEL_OEM_RESULT._OEM_MISMATCH; }
+
+    /// <summary>
+    /// Restore result kept in IArchivedPanelAccount.Status.
+    /// </summary>
+    public static class ArchiveStatus { public const int Success = 0; public const int Failed = 1; }
+
+    public static class EDUIObjectStatus
+    {
+        public static class ArchivedPanelAccountStatus { public const int eStatePanelAccReStoredWithError = ArchiveStatus.Failed; }
+    }
+
+    /// <summary>
+    /// Built-in user groups (tblUserGroups IDs), which cannot be deleted.
+    /// </summary>
+    public static class eUserGroup { public const int Administrators = 1; public const int Everyone = 2; public const int Users = 3; }
+
+    /// <summary>
+    /// User right IDs by role; Install is the limited system access right (11).
+    /// </summary>
+    public static class UserRole { public const int Install = 11; }
 
     public static class WF_CONSTANTS
     {

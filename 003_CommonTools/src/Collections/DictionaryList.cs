@@ -14,5 +14,13 @@ namespace CommonTools.Collections
         {
             return Contains(key);
         }
+
+        /// <summary>
+        /// The item with this key; default (null) when there is none.
+        /// </summary>
+        public new V this[K key]
+        {
+            get { return Contains(key) ? base[key] : default(V); }
+        }
     }
 }

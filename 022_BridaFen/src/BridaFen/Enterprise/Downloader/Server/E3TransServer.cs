@@ -2049,6 +2049,9 @@ namespace BridaFen.Enterprise.Downloader.Server
 						case TransData.Job:
 							switch (lQueryDataId)
 							{
+								case 2:		//	JobOptionType.JobDetail: one job and its details
+									bstrSpName = "E3.dbo.E3_GetJobWithDetails ";
+									break;
 								case 3:		//	EDWCJob::WC_GET_PANELTEMPLATE	
 									bstrSpName = "E3.dbo.E3_GetJobTemplate ";
 									break;
@@ -2132,6 +2135,9 @@ namespace BridaFen.Enterprise.Downloader.Server
 									break;
 								case 13:	// ParamType.UserGroup
 									bstrSpName = "E3.dbo.E3_GetUserGroups ";
+									break;
+								case 29:	// ParamType.RingHangNumber
+									bstrSpName = "E3.dbo.E3_GetRingHangRingTypes ";
 									break;
 								case 35:	// ParamType.AccountExtension
 									bstrSpName = "E3.dbo.E3_GetAccountExtensions ";

@@ -192,6 +192,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 		GeneralPanelDetails = Panel,
 		DeletePanel = Panel,
 		OPTION_CHANGE_ACCOUNT_PDO2 = SavePDO2Account,
+		ChangePanel = SavePDO2Account,
 		panUpdateAccounts = SavePDO2Account,
 		OPTION_CHANGE_PANEL = SetProperties,
 		ChangeValidPanelData = SetProperties,
