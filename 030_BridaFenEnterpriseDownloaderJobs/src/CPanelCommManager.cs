@@ -1176,7 +1176,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs
             return response;
         }
 
-        public IProcedureResponse CallProcedure(IProcedureRequest request, string[] expectedResponse)
+        public IProcedureResponse CallProcedure(IProcedureRequest request, params string[] expectedResponse)
         {
             return CallProcedure(request, expectedResponse, NumberOfTries, "");
         }

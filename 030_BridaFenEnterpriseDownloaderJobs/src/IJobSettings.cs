@@ -6,6 +6,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs
     public interface IJobSettings
     {
         IJobSetting this[JOBSETTING_ID settingID] { get; }
+        IJobSetting this[int settingID] { get; }
         void SetJobStatus(RemotingJobServer.JOBSTATUS status, int resultCode);
         int JobStatus { get; }
         BridaFen.Enterprise.Downloader.Panels.IPanelTypeInfo PanelType { get; }

@@ -19,7 +19,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs
 		IProcedureResponse CallProcedure(IProcedureRequest request, string expectedResponse, int numberOfTries);
 		IProcedureResponse CallProcedure(IProcedureRequest request, string expectedResponse, int numberOfTries,
 			string retryIfResponse);
-		IProcedureResponse CallProcedure(IProcedureRequest request, string[] expectedResponse);
+		IProcedureResponse CallProcedure(IProcedureRequest request, params string[] expectedResponse);
 		/// <summary>
 		/// Any one of the expected responses is accepted; retryIfResponse names a reply that
 		/// triggers another attempt.

@@ -62,6 +62,44 @@ namespace BridaFen.Enterprise.Downloader.Jobs
 		/// after it.
 		/// </summary>
 		JS_DealerLockSetting = 42,
+
+		// Names the callers use for the settings above.
+		JS_PanelNumberName = JS_PanelTypeID,
+		JS_CPConfigPanelType = JS_PanelVersion,
+		JS_WrongVerify = JS_ReturnValue,
+		JOBSETTING_ACCOUNT = JS_PanelAccount,
+		HARDWARE_ID = JS_PanelAccount,
+		VERIFICATION_CODE_OFF = JS_PanelAccount,
+		VERIFICATION_CODE_ON = JS_NewPanelAccount,
+		ID_INSTALLERCODE = JS_PanelAccessCode,
+		SETTING_DLINSTALLERCODE = JS_PanelAccessCode,
+		JS_A_LOGINID = JS_PanelAccessCode,
+		JS_I_INSTALLERCODELENGTH = JS_PanelAccessCode,
+		SETTING_INSTALLERCODELEN = JS_PanelAccessCode,
+		ID_JOBSTATUS = JS_JobStatusID,
+		JOBSETTING_JOBSTATUS = JS_JobStatusID,
+		JOBSETTING_STATUS = JS_JobStatusID,
+		JS_L_JOB_STATUS = JS_JobStatusID,
+		SETTING_JOBSTATUS = JS_JobStatusID,
+		TIME_ZONE = JS_TimeZone,
+		JOBSETTING_PRODUCT_SERVER = JS_OpenCommServer,
+		// The OEM code check's result (an OEMRESULT) as UpdateResultJobSettings stores it.
+		OEMCODE = JS_OEMCodeResult,
+		OEMCODE_USED = JS_OEMCodeResult,
+		OEMRESULT = JS_OEMCodeResult,
+		OEM_RESULT = JS_OEMCodeResult,
+		ID_OEMRESULT = JS_OEMCodeResult,
+		JOBSETTING_OEMCODERESULT = JS_OEMCodeResult,
+		JOBSETTING_OEM_RESULT = JS_OEMCodeResult,
+		JOBPROPERTY_OEMCODERESPONSE = JS_OEMCodeResult,
+		JS_K_OEM_CODE_RESULT = JS_OEMCodeResult,
+		SETTING_PANELOEMRESULT = JS_OEMCodeResult,
+		// Firmware revisions read from the panel and the revision shown for the panel.
+		MAIN_FIRMWARE_REV_ON = JS_PanelVersion,
+		COMM_FIRWARE_REV_ON = JS_PanelVersion,
+		XMT_FIRWARE_REV_ON = JS_PanelVersion,
+		HARDWARE_VERSION = JS_PanelVersion,
+		CallsBackStatus = JS_PanelVersion,
 	}
 
 	/// <summary>

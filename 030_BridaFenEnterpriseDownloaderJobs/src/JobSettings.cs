@@ -87,6 +87,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs
          }
       }
 
+      public IJobSetting this[int settingID]
+      {
+         get { return this[(JOBSETTING_ID)settingID]; }
+      }
+
       public void SetJobStatus(JOBSTATUS status, int resultCode)
       {
          // Cancel, remove, or any non-none result (except on a handle request) packs status into

@@ -5,7 +5,6 @@ using System.Threading;
 
 using CommonObjects;
 using CommonTools;
-using CommonTools.Timer;
 
 using DMap = DeviceMap;
 using RemotingJobServer;

@@ -1918,9 +1918,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 					else
 					{
 						//Search through the IMessages for the name we want...
-						foreach (IPropertyInfo mi in message.Info.Properties)
+						foreach (IPropertyInfo pi in message.Info.Properties)
 						{
-							object value = message.GetProperty(mi.Id, 0, null);		//use 0-based index for external properties
+							object value = message.GetProperty(pi.Id, 0, null);		//use 0-based index for external properties
 							if (value is IMessage)
 							{
 								bFound = GetMessageProperty(value as IMessage, prop, setActionResult, actionResult);

@@ -5,11 +5,7 @@ using System.Diagnostics;
 using System.Reflection;
 using Ace;
 using System.Timers;
-using NAce;
-using Ace.NAceDriver;
-using Ace.TransSvc;
 using Ace.CA;
-using Ace.Tools;
 using System.Resources;
 
 using CommonObjects;
@@ -23,7 +19,6 @@ using BridaFen.Enterprise.Downloader.Jobs.JobParser;
 
 using DeviceMap;
 
-using GARVANEX.Atsi.ClientProtocol;
 
 
 namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor

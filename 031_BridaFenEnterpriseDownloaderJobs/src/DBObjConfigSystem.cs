@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NAce.Api;
 namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 {
     /// <summary>

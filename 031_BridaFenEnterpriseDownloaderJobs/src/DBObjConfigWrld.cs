@@ -1,23 +1,9 @@
 using System;
 using System.Collections.Generic;
-using NAce.kernel;
-using NAceDrivers.Components;
 using BridaFen.Enterprise.Downloader.DeviceData;
-using BridaFen.Enterprise.Downloader.DataBuilders;
-using BridaFen.Enterprise.Downloader.JobProcessing;
-using DBClient;
-using NAce;
-using ATS_Client;
 using DeviceLib;
 using DeviceMap;
-using BridaFen.Enterprise.Trader;
-using GARVANEX.Communications.CMP_Protocol;
-using GARVANEX.Communications.AID3_Protocol;
-using BridaFen.Enterprise.Downloader.JobProcessing.Jobs;
-using BridaFen.Enterprise.Downloader.Communications.Communications;
-using GARVANEX.Communications.PPM_Protocol;
-using BridaFen.Framework.Drivers;
-using BridaFen.Framework.Drivers.ATSDriver;
+using Ace;
 
 namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 {

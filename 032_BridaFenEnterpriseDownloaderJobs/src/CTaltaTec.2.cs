@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using RemotingJobServer;
 
 using DeviceLib;
-using DeviceLib.Enumerations;
-using DeviceLib.Structures;
 
 using BridaFen.Enterprise.Downloader.Communications;
 using BridaFen.Enterprise.Downloader.DeviceData;
@@ -16,18 +14,13 @@ using BridaFen.Enterprise.Downloader.Panels.Session;
 using BridaFen.Enterprise.Downloader.Procedures;
 using BridaFen.Enterprise.Downloader.MemoryTools;
 
-using BridaFen.Enterprise.Downloader.Jobs.Events;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
-using BridaFen.Enterprise.Downloader.Jobs.Result;
-using BridaFen.Enterprise.Downloader.Jobs.Properties;
-using BridaFen.Enterprise.Downloader.Jobs.CommManager;
 
 
 
 using DeviceMap;
 
 using CommonTools.Collections;
-using CommonTools.Math;
 
 using CommonObjects;
 using System.Diagnostics;

@@ -1,7 +1,6 @@
 using CommonObjects;
 using CommonTools.Collections;
 using BridaFen.Enterprise.Downloader.Communications;
-using BridaFen.Enterprise.Downloader.Communications.BRIVIREN_Protocol;
 using BridaFen.Enterprise.Downloader.DeviceData;
 using BridaFen.Enterprise.Downloader.Jobs.JobParser;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
 using BridaFen.Enterprise.Downloader.DeviceData;
 using BridaFen.Enterprise.Downloader.Procedures;
-using BridaFen.Enterprise.Downloader.Communications.BRIVIREN_Protocol;
 using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.Panels.ElvaZa;
 using BridaFen.Enterprise.Downloader.MemoryTools;
@@ -94,7 +93,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 			// must allow for a null array.
 			if (Callbacks != null && Callbacks.GetDownloaderAccessCodes != null)
 			{
-				Callbacks.GetDownloaderAccessCodes(PanelSession.Results.PanelID, out lDLs);
+				Callbacks.GetDownloaderAccessCodes(PanelSession.Results.PanelID, ref lDLs);
 			}
 			else
 			{
@@ -304,7 +303,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
 							// Read the program block to confirm out connect sequence was accepted
 							object value = null;
-							prop.ValueFromMemory(memAction, out value);
+							prop.ValueFromMemory(memAction, ref value);
 							prop.Value = value;
 
 							// power down programming mode
@@ -626,7 +625,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 						this.WriteMemory(OptMemoryBlockAction);
 						OptMemoryBlockAction.TransferDataToContainedBlocks();
 
-						bReadValue = prop.ValueFromMemory(action, out oValue);
+						bReadValue = prop.ValueFromMemory(action, ref oValue);
 						prop.Value = oValue;
 						prop.ActionResult = action.ActionResult;
 

@@ -68,7 +68,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                     CMemoryBlockAction action = new CMemoryBlockAction(map, map.BitSize, "EEPROM", MemoryAction.READ);
                     bRetrieve = (ReadMemory(action) == 1);
                     object data = null;
-                    bRetrieve = prop.ValueFromMemory(action, out data);
+                    bRetrieve = prop.ValueFromMemory(action, ref data);
                     prop.Value = data;
                     prop.ActionResult = action.ActionResult;
 

@@ -2,18 +2,16 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CommonTools.Collections;
-using CommonTools.Conversion;
 using BridaFen.Enterprise.Downloader.DeviceData;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
 using BridaFen.Enterprise.Downloader.Panels.ElvaZa;
 using CommonObjects;
-using BridaFen.Enterprise.Downloader.Jobs.Procedure.BRIVIRENCommands;
 using BridaFen.Enterprise.Downloader.Panels;
 using RemotingJobServer;
 using BridaFen.Enterprise.Downloader.Panels.NX_Panels;
-using BridaFen.Enterprise.Downloader.Jobs.Procedure.FlashCommands;
 using BridaFen.Enterprise.Downloader.Procedures;
 using BridaFen.Enterprise.Downloader.Procedures.Session;
+using BridaFen.Enterprise.Downloader.Panels.Session;
 
 
 namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec

@@ -331,7 +331,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             // The zone-status block address comes from the device map entry for zone 0's
             // low-battery flag at this panel revision; only its byte address is used, and a
             // missing entry would throw here.
-            prop = m_DeviceMapLoader.DeviceMapDefinitions[(ushort)this.PanelSession.Results.PanelID.Type.ID].ExternalProperties.FindByVersion("SimonXT.C_ZoneStatus(0).ZoneLowBattery", this.BRIVIRENPanelInfo.PanelType.Revision);
+            prop = m_DeviceMapLoader.DeviceMapDefinitions[this.PanelSession.Results.PanelID.Type.ID].ExternalProperties.FindByVersion("SimonXT.C_ZoneStatus(0).ZoneLowBattery", this.BRIVIRENPanelInfo.PanelType.Revision);
             IMemoryAddress mAddr = new CMemoryAddress(0x0E);
             mAddr.ByteAddress = prop.MemoryMaps.GetByIndex(0).ByteAddress;
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using BridaFen.Enterprise.Downloader.Communications;
 using BridaFen.Enterprise.Downloader.Communications.DL_Protocol;
-using BridaFen.Enterprise.Downloader.Communications.BRIVIREN_Protocol;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
 using BridaFen.Enterprise.Downloader.Jobs.JobParser;
 using BridaFen.Enterprise.Downloader.Procedures;
@@ -204,7 +203,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             //Get the EEPROM address of the patch info
             int init_addr = GetMemoryAddressFromPropertyID(string.Format("{0}.37(0).310(1)", BRIVIRENPanelInfo.PanelType.ID), BRIVIRENPanelInfo.PanelType.ID);
             IMemoryBlockAction memAction = new CMemoryBlockAction(0xE, init_addr * 8, 0, @"EEPROM", MemoryAction.Write);
-            if (this.TransferMemory(memAction) > 0)
+            if (this.TransferMemory(memAction))
             {
                 //Patch the panel
                 (prop as IDeviceDataProperty).ActionResult = ACTIONRESULT.SUCCESS;
@@ -235,7 +234,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
                 int writtenBytes = 0;
 
-                switch (m_DevSession.Write(10000, encryptedKey, 0, encryptedKey.Length, ref writtenBytes))
+                m_DevSession.Write(10000, encryptedKey, 0, encryptedKey.Length, ref writtenBytes);
+                switch (writtenBytes)
                 {
                     default:
                         Trace.WriteLine("Successfully send 24 Byte Key to panel");

@@ -22,8 +22,6 @@ using BridaFen.Enterprise.Downloader.Panels.Session;
 using BridaFen.Enterprise.Downloader.Panels.ElvaZa;
 using BridaFen.Enterprise.Downloader.Procedures;
 
-using BridaFen.Enterprise.Downloader.Communications.BRIVIREN_Protocol;
-using BridaFen.Enterprise.Downloader.Communications.BRIVIREN_Protocol.Protocol17;
 using BridaFen.Enterprise.Downloader.Communications.DL_Protocol;
 using System.IO;
 using System.Text;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using BridaFen.Enterprise.Downloader.Panels;
+using Session = BridaFen.Enterprise.Downloader.Panels.Session;
 
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using RemotingJobServer;
 using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.DeviceData;
+using Session = BridaFen.Enterprise.Downloader.Panels.Session;
 
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 {

@@ -14,6 +14,7 @@ using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 
 using devData = BridaFen.Enterprise.Downloader.DeviceData;
+using SerializableErrorWrapper = RemotingJobServer.SerializableErrorWrapper;
 
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 {

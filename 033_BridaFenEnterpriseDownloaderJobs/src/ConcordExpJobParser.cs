@@ -7,12 +7,10 @@ using RemotingJobServer;
 using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Panels.Session;
-using BridaFen.Enterprise.Downloader.Panels.Events;
 using Microsoft.Win32;
 using CommonObjects;
 
 
-using PanelEvents = BridaFen.Enterprise.Downloader.Panels.Events;
 #endregion
 
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser

@@ -5,7 +5,6 @@ using CommonTools.Collections.Interfaces;
 
 using RemotingJobServer;
 using CommonObjects;
-using E4CommRes;
 using BridaFen.Enterprise.Downloader.DeviceData;
 using BridaFen.Enterprise.Downloader.Jobs.JobParser;
 using BridaFen.Enterprise.Downloader.Panels;

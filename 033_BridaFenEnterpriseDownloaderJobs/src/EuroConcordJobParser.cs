@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using CommonObjects;
 using RemotingJobServer;
-using RemotingJobServer.Interfaces;
-using BridaFen.Enterprise.Downloader.Panels.Interfaces;
-using BridaFen.Enterprise.Downloader.Panels.OEM;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 using CommonTools.Collections.Interfaces;
 

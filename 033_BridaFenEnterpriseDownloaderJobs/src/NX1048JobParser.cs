@@ -1,7 +1,6 @@
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 {
     using CommonTools.Collections.Interfaces;
-    using CommonObjects.Device;
 
     using BridaFen.Enterprise.Downloader.Panels.NX_Panels;
 

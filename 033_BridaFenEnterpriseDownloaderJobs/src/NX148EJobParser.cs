@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using CommonTools.Collections;
 using CommonTools.Collections.Interfaces;
-using CommonTools.Types;
 using DeviceMap;
 using RemotingJobServer;
 

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 
 using CommonTools.Collections;
 using CommonTools.Collections.Interfaces;
-using CommonTools.Types;
 using RemotingJobServer;
 
 using BridaFen.Enterprise.Downloader.DeviceData;

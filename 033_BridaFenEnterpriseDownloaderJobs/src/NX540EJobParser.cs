@@ -1,6 +1,5 @@
 using CommonTools.Collections;
 using CommonTools.Collections.Interfaces;
-using CommonTools.Types;
 using RemotingJobServer;
 
 using BridaFen.Enterprise.Downloader.DeviceData;

@@ -5,7 +5,6 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
     using BridaFen.Enterprise.Downloader.Panels.NX_Panels;
     using CommonTools.Collections.Interfaces;
     using RemotingJobServer;
-    using CommonObjects.Device;
 
 
     /// <summary>

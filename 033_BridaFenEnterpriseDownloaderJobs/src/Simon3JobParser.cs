@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
 using CommonTools.Collections.Interfaces;
+using SerializableErrorWrapper = RemotingJobServer.SerializableErrorWrapper;
 
 namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 {
@@ -1110,7 +1111,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				if (m_ErrorPhoneModeProps[i])
 				{
-					swError = new SerializableErrorWrapper(BridaFen.Enterprise.Downloader.Panels.Session.ERROR_PHONEMODE);
+					swError = new SerializableErrorWrapper((int)REQUESTSERRORCODES.ERROR_PHONEMODE);
 					cErrProp = new JobProperty("Test", swError, PROPERTYACTION.PROPACTION_DOWNLOADPANELVALUETOCLIENT);
 
 					// Errors change the job status only while the job is pending or active. This
@@ -1120,7 +1121,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 					{
 						//Set some flags to know where in the upload sequence the errors should be set
 						bAnyErrors = true;
-						JobSettings.SetJobStatus(JOBSTATUS.JS_F_ERRORRESPONSE, BridaFen.Enterprise.Downloader.Panels.Session.ERROR_PHONEMODE);
+						JobSettings.SetJobStatus(JOBSTATUS.JS_F_ERRORRESPONSE, (int)REQUESTSERRORCODES.ERROR_PHONEMODE);
 						JobSettings.UpdateReturnValForDisplay(E4CSRes.ResourceStrings.LoadString("WrongVerifyVal_RPTCHANNELS"));
 					}
 
@@ -1135,7 +1136,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				if (m_ErrorSensorProps[i])
 				{
-					swError = new SerializableErrorWrapper(BridaFen.Enterprise.Downloader.Panels.Session.ERROR_PHONEMODE);
+					swError = new SerializableErrorWrapper((int)REQUESTSERRORCODES.ERROR_PHONEMODE);
 					cErrProp = new JobProperty("Test", swError, PROPERTYACTION.PROPACTION_DOWNLOADPANELVALUETOCLIENT);
 					// Sensor errors are also reported once a phone mode error has already set the
 					// status, and the message then covers both channels and sensors.
@@ -1144,7 +1145,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 						|| bAnyErrors)
 					{
 						//Set some flags to know where in the upload sequence the errors should be set
-						JobSettings.SetJobStatus(JOBSTATUS.JS_F_ERRORRESPONSE, BridaFen.Enterprise.Downloader.Panels.Session.ERROR_PHONEMODE);
+						JobSettings.SetJobStatus(JOBSTATUS.JS_F_ERRORRESPONSE, (int)REQUESTSERRORCODES.ERROR_PHONEMODE);
 						if (bAnyErrors)
 						{
 							JobSettings.UpdateReturnValForDisplay(E4CSRes.ResourceStrings.LoadString("WrongVerifyVal_RPTCHANNELSANDSENSORS"));

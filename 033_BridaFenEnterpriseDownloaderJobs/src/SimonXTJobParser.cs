@@ -233,6 +233,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
       // Sensor Class to manage Community JobParser Sensor Conversion
       protected class CSimonXTSensor : Simon3JobParser.CSimon3Sensor
       {
+         // First character of the panel's sensor ID string, which tells its layout.
+         protected const string SENSOR_NULL_AND_WEAK_ENCRYPTED_ONEWAY = "0";
+         protected const string SENSOR_WEAKLY_ENCRYPTED_ONEWAY_EMEA = "1";
+         protected const string SENSOR_WEAKLY_ENCRYPTED_ONEWAY = "2";
+         protected const string SENSOR_NULL_AND_WEAK_ENCRYPTED_TWOWAY = "3";
+         protected const string SENSOR_ENCRYPTED_9DIGITS_ONEWAY = "4";
+
          public CSimonXTSensor()
          {
             m_TriggerValue = SENSOR_NULL_DEVICETYPE;
@@ -462,6 +469,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
       {
          protected const byte SENSORXT_EVENTDESCAUXPANIC_BYTE = 41;
          protected const byte SENSORXT_EVENTDESCALARMCANCEL_BYTE = 45;
+         // Channel data event type of an alarm restore (1110 shifted == 0011).
+         protected const byte CSEVENT_ALARMRESTORE = 3;
 
          public DaylightSavingsInfo DaylightSavingsTimeStart;
          public DaylightSavingsInfo DaylightSavingsTimeEnd;

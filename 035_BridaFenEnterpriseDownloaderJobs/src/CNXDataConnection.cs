@@ -10,7 +10,6 @@ using BridaFen.Enterprise.Downloader.Communications;
 using BridaFen.Enterprise.Downloader.MemoryTools;
 using DeviceMap;
 using CommonTools;
-using CommonTools.Dispatching;
 using CommonTools.DataTypes;
 using CommonTools.Collections;
 using DeviceLib;

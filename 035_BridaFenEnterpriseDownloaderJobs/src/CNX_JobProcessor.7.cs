@@ -70,7 +70,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
                     m_NXDataConnection = new CNXDataConnection();
                     // The TransferMemory handler is attached once, when the connection is first
                     // created, so all memory traffic for user codes goes through this processor.
-                    m_NXDataConnection.TransferMemory += TransferMemory;
+                    m_NXDataConnection.TransferMemory = TransferMemory;
                 }
                 return m_NXDataConnection;
             }

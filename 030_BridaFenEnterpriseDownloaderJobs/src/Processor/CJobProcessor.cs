@@ -662,7 +662,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
         /// </summary>
         /// <param name="bytesReceived"></param>
         /// <param name="totalBytesToReceive"></param>
-        protected virtual void UpdateJobProgress(int bytesReceived, int totalBytesToReceive)
+        protected virtual void UpdateJobProgress(int bytesReceived, int totalBytesToReceive = 0)
         {
             this.CommStatistics.AddBytesReceived(bytesReceived);
             this.CommStatistics.AddTotalBytesToReceive(totalBytesToReceive);

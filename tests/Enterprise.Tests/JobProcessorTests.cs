@@ -1,0 +1,110 @@
+using BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Jobs.Processor;
+using BridaFen.Enterprise.Downloader.Panels;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using DeviceLib;
+using DeviceMap.Loader;
+using NXPanel;
+using RemotingJobServer;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// NX-8 jobs through the factory's processor over DeviceLib's TCP session against the
+    /// stand-in panel (stubs/NXPanel), with the job data built as the comm server builds it.
+    /// </summary>
+    public class JobProcessorTests
+    {
+        private const string Account = "125.1000.1020";
+        private const string DownloaderCode = "125.2120.2130";
+
+        private static JobDetail[] RunJob(NXPanelStandIn panel, string accessCode, out IPanelJob job, params JobDetail[] details)
+        {
+            CPanelSessionSettings settings = new CPanelSessionSettings();
+            settings.PanelID.Type = new CPanelTypeInfo("125", "1.07", null);
+            settings.PanelID.AccountNumber = "1234";
+            settings.PanelAccessCode = accessCode;
+            settings.PhoneNumber = "127.0.0.1:" + panel.Port;
+            settings.SupportedOEMCodes = new int[] { 0 };
+            JobData jobData = new JobData(new JobSettings(settings).RawData, details);
+
+            // Communicator.ParseJobFromDatabase
+            CDeviceMapLoader loader = new CDeviceMapLoader();
+            IJobSettings jobSettings = new JobSettings();
+            jobSettings.RawData = jobData.Settings;
+            job = new PanelJob(jobSettings, loader.DeviceMapDefinitions);
+
+            DevTCPSession session = new DevTCPSession();
+            session.Init(0);
+            Assert.Equal(ERROR_RESULTS.ERROR_SUCCESS, session.Connect(settings.PhoneNumber, ""));
+            CJobProcessor processor = (CJobProcessor)new CJobProcessorFactory().CreateInstance(
+                session, new CNXDC_Protocol(), new CJobProcessorCallbacks(), loader);
+            try
+            {
+                processor.DoJob(job, jobData);
+                return processor.ConvertPanelValuesToDatabaseValues(job).Details;
+            }
+            finally
+            {
+                processor.Dispose();
+                session.Disconnect();
+            }
+        }
+
+        private static object Value(JobDetail[] details, string id)
+        {
+            foreach (JobDetail detail in details)
+                if (detail.id == id)
+                    return detail.value;
+            return null;
+        }
+
+        [Fact]
+        public void UploadReturnsThePanelsValues()
+        {
+            using (NXPanelStandIn panel = new NXPanelStandIn(0))
+            {
+                panel.Start();
+                IPanelJob job;
+                JobDetail[] result = RunJob(panel, "12345678", out job,
+                    new JobDetail(Account, PROPERTYACTION.GET, null),
+                    new JobDetail(DownloaderCode, PROPERTYACTION.GET, null));
+
+                Assert.Equal(COMMRESULT.SUCCESS, job.SessionInfo.Results.SessionResult);
+                Assert.Equal("1234", Value(result, Account));
+                Assert.Equal("12345678", Value(result, DownloaderCode));
+            }
+        }
+
+        [Fact]
+        public void DownloadChangesThePanelsValue()
+        {
+            using (NXPanelStandIn panel = new NXPanelStandIn(0))
+            {
+                panel.Start();
+                IPanelJob job;
+                RunJob(panel, "12345678", out job, new JobDetail(Account, PROPERTYACTION.SET, "4321"));
+
+                Assert.Equal(COMMRESULT.SUCCESS, job.SessionInfo.Results.SessionResult);
+                Assert.Equal("4321", panel.AccountNumber);
+            }
+        }
+
+        [Fact]
+        public void WrongDownloaderCodeIsRefused()
+        {
+            using (NXPanelStandIn panel = new NXPanelStandIn(0))
+            {
+                panel.Start();
+                IPanelJob job;
+                JobDetail[] result = RunJob(panel, "11111111", out job, new JobDetail(Account, PROPERTYACTION.SET, "4321"));
+
+                Assert.Equal(COMMRESULT.FAILED_NO_USER_KEYPAD_CODE, job.SessionInfo.Results.SessionResult);
+                Assert.IsType<SerializableErrorWrapper>(Value(result, Account));
+                Assert.Equal("1234", panel.AccountNumber);
+            }
+        }
+    }
+}
