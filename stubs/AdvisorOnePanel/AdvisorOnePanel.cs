@@ -1,0 +1,310 @@
+// Stand-in for an AdvisorOne (CA, panel type 310) device on TCP loopback. It is not the device: it
+// answers the CA link's discovery, panel id, login with PIN, logoff and ping, and the NMP calls the
+// CA job processor makes (system info, object list, select/insert/delete of user records, COS
+// flags), from values it keeps. Frames are read and written with the project's Ace classes
+// (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
+// RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
+//
+//   mono AdvisorOnePanel.exe --port N [--account A] [--pin P] [--idle SECONDS]
+//
+// Prints one line when listening; stops when stdin closes or after --idle seconds (default 120)
+// without a connection or a message.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Ace;
+using Ace.Messages;
+using Ace.Utilities;
+
+namespace AdvisorOnePanel
+{
+    public class AdvisorOneStandIn : IDisposable
+    {
+        // CA fault codes (031 CAFaultResponses).
+        private const int E_NMP_AUTHORITY_DENIED = 0x40000002;
+        private const int E_NMP_NO_OBJECT = 0x40000004;
+        private const int UserSlots = 16;
+
+        private readonly IMessageFactory link;
+        private readonly IMessageFactory nmp;
+        private readonly TcpListener listener;
+        private DateTime lastActivity = DateTime.Now;
+        private volatile bool stopped;
+
+        public string AccountNumber = "5678";
+        public string Pin = "1234";
+        public string Version = "RC_001.50";
+        public string SerialNumber = "0123456789ABCDEF";
+
+        /// <summary>User records by panel index (1-based): name and code.</summary>
+        public readonly Dictionary<int, string[]> Users = new Dictionary<int, string[]>();
+
+        public AdvisorOneStandIn(int port)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            link = LoadFactory(typeof(Ace.CA.CAPanel).Assembly.GetManifestResourceStream("Ace.CA.ca.internal.drv"));
+            nmp = LoadFactory(typeof(NAceDrivers.Drivers).Assembly.GetManifestResourceStream("NAceDrivers.Drivers.RC_001.50.ca.aious.nmp.drv"));
+        }
+
+        private static IMessageFactory LoadFactory(Stream driver)
+        {
+            using (driver)
+            {
+                IMessageFactory factory = MessageDriverLoader.LoadDriver(driver).CreateFactory();
+                factory.Encoding = Encoding.UTF8;
+                return factory;
+            }
+        }
+
+        public int Port
+        {
+            get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+        }
+
+        public TimeSpan Idle
+        {
+            get { return DateTime.Now - lastActivity; }
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            stopped = true;
+            listener.Stop();
+        }
+
+        private void AcceptLoop()
+        {
+            while (!stopped)
+            {
+                TcpClient client;
+                try { client = listener.AcceptTcpClient(); }
+                catch (Exception) { return; }
+                lastActivity = DateTime.Now;
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            var slip = new SlipFrame();
+            var buffer = new byte[1024];
+            using (client)
+            using (var stream = client.GetStream())
+            {
+                try
+                {
+                    int n;
+                    while (!stopped && (n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        lastActivity = DateTime.Now;
+                        for (int i = 0; i < n; i++)
+                        {
+                            slip.PutByte(buffer[i]);
+                            if (!slip.Completed) continue;
+                            byte[] frame = slip.ToArray();
+                            slip.Reset();
+                            byte[] packet = Unframe(frame);
+                            if (packet == null) continue;
+                            byte[] answer = SlipFrame.Format(Frame(Pack(Answer(Load(link, packet)))), true);
+                            stream.Write(answer, 0, answer.Length);
+                        }
+                    }
+                }
+                catch (IOException) { }
+            }
+        }
+
+        /// <summary>Answers one link message; calls carry an NMP message that gets an NMP answer.</summary>
+        private IMessage Answer(IMessage request)
+        {
+            switch (request.Info.Id)
+            {
+                case "device.discover":
+                    IMessage discovery = link.CreateMessage("return.discovery");
+                    discovery.SetProperty("name", 0, AccountNumber);
+                    discovery.SetProperty("model", 0, "AIOUS");
+                    discovery.SetProperty("version", 0, Version);
+                    discovery.SetProperty("serial", 0, SerialNumber);
+                    discovery.SetProperty("encryption", 0, 0);
+                    return discovery;
+                case "device.panelId":
+                    IMessage panelId = link.CreateMessage("return.panelId");
+                    panelId.SetProperty("id", 0, AccountNumber);
+                    return panelId;
+                case "device.login":
+                    if ((string)request.GetProperty("pin", 0, typeof(string)) != Pin)
+                        return Fault(E_NMP_AUTHORITY_DENIED, "E_NMP_AUTHORITY_DENIED");
+                    return link.CreateMessage("return.void");
+                case "call":
+                    IMessage call = Load(nmp, (byte[])request.GetProperty("data", 0, typeof(byte[])));
+                    IMessage result = Call(call);
+                    if (result == null)
+                        return link.CreateMessage("return.void");
+                    if (result.Info.Id == "fault")
+                        return result;
+                    IMessage shell = link.CreateMessage("return.shell");
+                    shell.SetProperty("data", 0, Pack(result));
+                    return shell;
+                default:
+                    // device.logoff, ping
+                    return link.CreateMessage("return.void");
+            }
+        }
+
+        private IMessage Call(IMessage call)
+        {
+            switch (call.Info.Id)
+            {
+                case "getSystemInfo":
+                    IMessage info = nmp.CreateMessage("systemInfo");
+                    info.SetProperty("FirmwareVersion", 0, Version);
+                    return info;
+                case "getDBObjList":
+                    // Every class's list is given; the caller reads the one it asked for.
+                    IMessage list = nmp.CreateMessage("dbObjList");
+                    list.SetProperty("PART", 1, true);
+                    lock (Users)
+                        foreach (int index in Users.Keys)
+                            list.SetProperty("USER", index, true);
+                    return list;
+                case "select":
+                    int selected = UserIndex(call);
+                    string[] user;
+                    lock (Users)
+                        if (selected < 0 || !Users.TryGetValue(selected, out user))
+                            return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+                    IMessage record = nmp.CreateMessage("DBObjConfigUser");
+                    record.SetProperty("UserName", 0, user[0]);
+                    record.SetProperty("UserCode", 0, user[1]);
+                    IMessage config = nmp.CreateMessage("ObjConfig");
+                    config.SetProperty("USER", 0, record);
+                    IMessage objId = nmp.CreateMessage("ObjId");
+                    objId.SetProperty("USER", 0, selected);
+                    IMessage selectResult = nmp.CreateMessage("selectResult");
+                    selectResult.SetProperty("ObjId", 0, objId);
+                    selectResult.SetProperty("ObjConfig", 0, config);
+                    return selectResult;
+                case "insert":
+                    int inserted = UserIndex((IMessage)call.GetProperty("ObjId", 0, null));
+                    var values = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("USER", 0, null);
+                    if (inserted < 1 || inserted >= UserSlots || values == null)
+                        return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+                    lock (Users)
+                        Users[inserted] = new[] { (string)values.GetProperty("UserName", 0, null), (string)values.GetProperty("UserCode", 0, null) };
+                    return nmp.CreateMessage("dbSynchStamp");
+                case "delete":
+                    int deleted = UserIndex(call);
+                    lock (Users)
+                        if (!Users.Remove(deleted))
+                            return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+                    return nmp.CreateMessage("dbSynchStamp");
+                case "cosGetObjectFlags":
+                    // Partition 1 is disarmed (flag 1 set), so the processor may log in to write.
+                    IMessage flags = nmp.CreateMessage("cosObjectFlags");
+                    flags.SetProperty("PART", 1, true);
+                    return flags;
+                default:
+                    // cosStart, cosStop
+                    return null;
+            }
+        }
+
+        private static int UserIndex(IMessage objId)
+        {
+            object index = objId.GetProperty("USER", 0, typeof(int));
+            return index == null ? -1 : (int)index;
+        }
+
+        private IMessage Fault(int code, string text)
+        {
+            IMessage fault = link.CreateMessage("fault");
+            fault.SetProperty("code", 0, code);
+            fault.SetProperty("text", 0, text);
+            return fault;
+        }
+
+        private static byte[] Pack(IMessage message)
+        {
+            using (var stream = new MemoryStream())
+            {
+                message.Factory.StoreMessage(stream, message);
+                stream.Position = 0;
+                return DataStreamer.Load(stream, message.Factory.Driver.ProtocolType);
+            }
+        }
+
+        private static IMessage Load(IMessageFactory factory, byte[] packet)
+        {
+            using (var stream = new MemoryStream())
+            {
+                DataStreamer.Store(stream, factory.Driver.ProtocolType, packet);
+                stream.Position = 0;
+                return factory.LoadMessage(stream);
+            }
+        }
+
+        /// <summary>The CA link's frame check: a CRC-16 (0xA001), high byte first, after the packet.</summary>
+        private static byte[] Frame(byte[] packet)
+        {
+            var frame = new byte[packet.Length + 2];
+            Buffer.BlockCopy(packet, 0, frame, 0, packet.Length);
+            int crc = CrcCalc.Calculate(0xA001, packet);
+            frame[packet.Length] = (byte)(crc >> 8);
+            frame[packet.Length + 1] = (byte)crc;
+            return frame;
+        }
+
+        private static byte[] Unframe(byte[] frame)
+        {
+            if (frame.Length < 3) return null;
+            int crc = CrcCalc.Calculate(0xA001, frame, 0, frame.Length - 2);
+            if (crc != (frame[frame.Length - 2] << 8 | frame[frame.Length - 1])) return null;
+            var packet = new byte[frame.Length - 2];
+            Buffer.BlockCopy(frame, 0, packet, 0, packet.Length);
+            return packet;
+        }
+
+        public static int Main(string[] args)
+        {
+            int port = -1, idle = 120;
+            string account = null, pin = null;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--port": port = int.Parse(args[i + 1]); break;
+                    case "--account": account = args[i + 1]; break;
+                    case "--pin": pin = args[i + 1]; break;
+                    case "--idle": idle = int.Parse(args[i + 1]); break;
+                }
+            }
+            if (port < 0)
+            {
+                Console.Error.WriteLine("usage: AdvisorOnePanel --port N [--account A] [--pin P] [--idle SECONDS]");
+                return 2;
+            }
+            using (var panel = new AdvisorOneStandIn(port))
+            {
+                if (account != null) panel.AccountNumber = account;
+                if (pin != null) panel.Pin = pin;
+                panel.Users[1] = new[] { "Master", panel.Pin };
+                panel.Start();
+                Console.WriteLine("AdvisorOnePanel listening on 127.0.0.1:{0} (account {1})", panel.Port, panel.AccountNumber);
+                var stdinClosed = new ManualResetEvent(false);
+                new Thread(() => { while (Console.In.ReadLine() != null) { } stdinClosed.Set(); }) { IsBackground = true }.Start();
+                while (!stdinClosed.WaitOne(1000) && panel.Idle.TotalSeconds < idle) { }
+            }
+            return 0;
+        }
+    }
+}
