@@ -590,7 +590,7 @@ namespace E3JobServerUI
             // 
             // errWarning
             // 
-            this.errWarning.BlinkRate = 0;
+            // BlinkRate keeps its default: NeverBlink does not blink, and Mono's ErrorProvider refuses a rate of 0.
             this.errWarning.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
             this.errWarning.ContainerControl = this;
             this.errWarning.Icon = ((System.Drawing.Icon)(resources.GetObject("errWarning.Icon")));

@@ -346,25 +346,31 @@ namespace E3Job
 			while (g_CompletedJobQueue.Count > 0)
 			{
 				CompletedJob pDone = g_CompletedJobQueue[0];
-				object[] settings = pDone.cmpJobData.Settings;
-				string sDBName = Convert.ToString(settings[0]);
-				int lPanelTypeID = Convert.ToInt32(settings[1]);
-				int lJobID = Convert.ToInt32(settings[17]);
-
-				g_CompletedJobQueue.SaveCompletedJob(lPanelTypeID, 0);
-				g_CompletedJobQueue.CreateSubModuleJob(sDBName);
-				UpdateJobStatusInDB(sDBName, lPanelTypeID, lJobID, Convert.ToInt32(settings[(int)JOBVALUES.STATUS]), 100, "", "");
-
-				JobInfo pJob = pDone.jobInfo;
-				if (pJob != null)
+				try
 				{
-					g_CommList.UpdateActiveJobCount(pJob.dwCommCookie, -1);
-					CommInfo pComm = g_CommList.EDCommExists(pJob.dwCommCookie) ? g_CommList.GetEDComm(pJob.dwCommCookie) : null;
-					if (pDone.m_bStayOnline && pComm != null && g_StayOnlineQueue.AddJob(pJob))
-						g_StayOnlineQueue.CheckForNewSolJob(sDBName, pJob.sJobOwner, pComm.lCommTypeID);
+					object[] settings = pDone.cmpJobData.Settings;
+					string sDBName = Convert.ToString(settings[0]);
+					int lPanelTypeID = Convert.ToInt32(settings[1]);
+					int lJobID = Convert.ToInt32(settings[17]);
+
+					g_CompletedJobQueue.SaveCompletedJob(lPanelTypeID, 0);
+					g_CompletedJobQueue.CreateSubModuleJob(sDBName);
+					UpdateJobStatusInDB(sDBName, lPanelTypeID, lJobID, Convert.ToInt32(settings[(int)JOBVALUES.STATUS]), 100, "", "");
+
+					JobInfo pJob = pDone.jobInfo;
+					if (pJob != null)
+					{
+						g_CommList.UpdateActiveJobCount(pJob.dwCommCookie, -1);
+						CommInfo pComm = g_CommList.EDCommExists(pJob.dwCommCookie) ? g_CommList.GetEDComm(pJob.dwCommCookie) : null;
+						if (pDone.m_bStayOnline && pComm != null && g_StayOnlineQueue.AddJob(pJob))
+							g_StayOnlineQueue.CheckForNewSolJob(sDBName, pJob.sJobOwner, pComm.lCommTypeID);
+					}
+					g_JobQueue.RemoveJob(sDBName, lPanelTypeID, lJobID);
 				}
-				g_JobQueue.RemoveJob(sDBName, lPanelTypeID, lJobID);
-				g_CompletedJobQueue.RemoveJobAt(0);
+				finally
+				{
+					g_CompletedJobQueue.RemoveJobAt(0);
+				}
 			}
 		}
 
@@ -458,6 +464,8 @@ namespace E3Job
 			try
 			{
 				CreateLoad(pJob.lPanelTypeID).FormatJob(pJob.sDBName, pJob.lPanelPKID, pJob.lJobPKID, new object[] { pJob.lPanelTypeID, "", "" }, 0, ref pvData);
+				if (pvData.Settings == null || pvData.Settings.Length == 0)
+					throw new Exception("Job " + pJob.lJobPKID + " not found in " + pJob.sDBName);
 			}
 			catch (Exception e)
 			{

@@ -34,7 +34,7 @@ namespace E3JobService
 		/// <summary>
 		/// Adds the rows of E3_GetScheduledJobs (PanelTypeID, PanelID, JobID, JobStatusID, JobTypeID,
 		/// HowToCallID, JobStartTime, JobStopTime, JobCalloutPhone, JobOwner, Account, Extension,
-		/// JobCommName, AnyJobServer) that are not queued yet.
+		/// JobCommName, AnyJobServer) that are not queued yet; HowToCallID is kept as the comm type.
 		/// </summary>
 		public void AddJobs(string sDBName, DataSet ds)
 		{

@@ -29,13 +29,14 @@ namespace RemotingJobServer
     }
 
     /// <summary>
-    /// Passed as int through UICommand.CommandType and ExecUICommand.
+    /// Passed as int through UICommand.CommandType and ExecUICommand; the manager window sends
+    /// 10, 20 and 30.
     /// </summary>
     public enum UICOMMAND : int
     {
-        UICOMMAND_JOBCANCEL = 1,
-        UICOMMAND_JOBPAUSE = 2,
-        UICOMMAND_JOBRESUME = 3
+        UICOMMAND_JOBCANCEL = 10,
+        UICOMMAND_JOBPAUSE = 20,
+        UICOMMAND_JOBRESUME = 30
     }
 
     /// <summary>

@@ -1,0 +1,186 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.ServiceModel;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BridaFen.Enterprise.Downloader.Server;
+using E3Job;
+using E3JobServerUI;
+using Microsoft.Win32;
+using RemotingJobServer;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// Runs the job manager of the job service (007) in this process on a port of its own, with
+	/// the MariaDB stand-in (db/start-db.sh) as its call-out database.
+	/// </summary>
+	public class JobServiceFixture : IDisposable
+	{
+		public readonly int Port = 20000 + System.Diagnostics.Process.GetCurrentProcess().Id % 10000;
+		private readonly object m_savedPort;
+
+		public JobServiceFixture()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+			{
+				key.SetValue("DBProvider", "MariaDB");
+				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+			}
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\Callout"))
+				key.SetValue("Database1", "localhost");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer"))
+			{
+				m_savedPort = key.GetValue("Port");
+				key.SetValue("Port", Port);
+			}
+			E3JobManager.StartManager();
+		}
+
+		public void Dispose()
+		{
+			E3JobManager.StopManager();
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer"))
+			{
+				if (m_savedPort == null) key.DeleteValue("Port", false);
+				else key.SetValue("Port", m_savedPort);
+			}
+		}
+	}
+
+	[Collection("Registry")]
+	public class JobServiceTests : IClassFixture<JobServiceFixture>
+	{
+		private const string Server = "localhost";
+		private readonly JobServiceFixture m_service;
+
+		public JobServiceTests(JobServiceFixture service)
+		{
+			m_service = service;
+		}
+
+		/// <summary>Adds a panel and a call-out job of this owner, due now, as the client does.</summary>
+		private static int AddJob(string owner, out int panelId)
+		{
+			TransServer server = new TransServer();
+			PanelOperation panel = new PanelOperation(PanelOptionType.PanelOldPDO);
+			foreach (object value in new object[] { 5, owner, 0, "en-US", "2.1", 0, 0, 0, 0, "admin",
+				DateTime.Now, "5551234", "test", "1234", "5678", "SN" + owner, "", 0 })
+				panel.AddParameter(value);
+			panelId = server.AddNewPanel(Server, new[] { panel });
+			JobOperation job = new JobOperation(JobOptionType.Add);
+			foreach (object value in new object[] { panelId, 1, 1, false, false, false, DateTime.Now, "", "",
+				DateTime.Now.AddMinutes(-1), DateTime.Now.AddDays(1), "5551234", 1, DBNull.Value, DBNull.Value,
+				owner, DBNull.Value, DBNull.Value, false, false, 0, 0, false })
+				job.AddParameter(value);
+			int templateId = 0;
+			return server.JobAdd(Server, new[] { job }, ref templateId);
+		}
+
+		/// <summary>Logs a comm server of this job owner on over WCF, as E4CommServer's Communicator does.</summary>
+		private IJobServer LogOn(string owner, ManualResetEvent newJob, out uint cookie)
+		{
+			CommServer sink = new CommServer();
+			sink.OnNewJob += () => newJob.Set();
+			DuplexChannelFactory<IJobServer> factory = new DuplexChannelFactory<IJobServer>(new InstanceContext(sink),
+				new NetTcpBinding(SecurityMode.Transport, true), "net.tcp://localhost:" + m_service.Port + "/RemoteJobServer");
+			// On a thread of its own: Mono's channel factory leaves an ambient transaction on the
+			// thread that opens it, which this thread's database calls would then join.
+			IJobServer server = null;
+			Thread thread = new Thread(() => server = factory.CreateChannel());
+			thread.Start();
+			thread.Join();
+			string[] users = { owner };
+			cookie = 0;
+			server.EDCommLogon("Comm" + owner, 1, ref users, ref cookie);
+			return server;
+		}
+
+		private static string NewName()
+		{
+			return "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+		}
+
+		private static int StatusInDB(int jobId)
+		{
+			DataSet ds = new E3TransServer().ExecuteDataset(Server, "SELECT JobStatusID FROM tblJob WHERE PKID = @id", new[] { "id" }, jobId);
+			return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
+		}
+
+		[Fact]
+		public void LoggedOnCommServerIsNotifiedAndGetsTheQueuedJob()
+		{
+			string owner = NewName();
+			int jobId = AddJob(owner, out int panelId);
+			ManualResetEvent newJob = new ManualResetEvent(false);
+
+			IJobServer server = LogOn(owner, newJob, out uint cookie);
+
+			Assert.True(newJob.WaitOne(30000));
+			JobData data = new JobData();
+			server.GetJob(cookie, out string dbName, out int panelTypeId, out int id, ref data);
+			Assert.Equal(new object[] { Server, 5, jobId }, new object[] { dbName, panelTypeId, id });
+			Assert.Equal(panelId, Convert.ToInt32(data.Settings[12]));
+			Assert.Equal(3, StatusInDB(jobId));
+			server.EDCommLogoff(cookie);
+		}
+
+		[Fact]
+		public void CompletedJobIsSavedAndGetsItsStatus()
+		{
+			string owner = NewName();
+			int jobId = AddJob(owner, out int panelId);
+			ManualResetEvent newJob = new ManualResetEvent(false);
+			IJobServer server = LogOn(owner, newJob, out uint cookie);
+			Assert.True(newJob.WaitOne(30000));
+			JobData data = new JobData();
+			server.GetJob(cookie, out string dbName, out int panelTypeId, out int id, ref data);
+
+			data.Settings[(int)JOBVALUES.STATUS] = (int)JOBSTATUS.icJOBSTATUS_COMPLETED;
+			data.Details = new[] { new JobDetail("Panel.Zone(1).Name", PROPERTYACTION.PROPERTYACTION_GET, "Back door") };
+			server.CompletedJob(data);
+
+			for (int i = 0; i < 100 && StatusInDB(jobId) != 4; i++)
+				Thread.Sleep(200);
+			Assert.Equal(4, StatusInDB(jobId));
+			DataSet ds = new E3TransServer().GetPanelWithDataType(Server, panelId, PanelDataType.Saved);
+			Assert.Equal("Back door", ds.Tables[1 + 4].Rows.Cast<DataRow>().Single(r => (string)r[1] == "Panel.Zone(1).Name")["UploadedValue"]);
+			server.EDCommLogoff(cookie);
+		}
+
+		[Fact]
+		public void PauseFromTheManagerWindowReachesTheService()
+		{
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+				new InstallerTests();		// starts a private Xvfb for WinForms
+			string owner = NewName();
+			int jobId = AddJob(owner, out int panelId);
+			IJobServer server = LogOn(owner, new ManualResetEvent(false), out uint cookie);
+			using (frmJobServiceManager form = new frmJobServiceManager())
+			{
+				form.Show();
+				// The job list fills from the service's messages.
+				ListView jobs = (ListView)typeof(frmJobServiceManager).GetField("lvJobQueue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+				ListViewItem item = null;
+				for (int i = 0; i < 200 && item == null; i++, Thread.Sleep(100))
+				{
+					Application.DoEvents();
+					item = jobs.Items.Cast<ListViewItem>().FirstOrDefault(it => it.SubItems[7].Text == jobId.ToString());
+				}
+				Assert.NotNull(item);
+				item.Selected = true;
+
+				typeof(frmJobServiceManager).GetMethod("mnuPauseJob_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+
+				for (int i = 0; i < 100 && StatusInDB(jobId) != 7; i++)
+					Thread.Sleep(100);
+				Assert.Equal(7, StatusInDB(jobId));
+				Assert.Equal(7, E3JobManager.g_JobQueue.GetJob(Server, 5, jobId).lJobStatusID);
+			}
+			server.EDCommLogoff(cookie);
+		}
+	}
+}
