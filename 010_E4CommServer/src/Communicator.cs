@@ -8,6 +8,7 @@ using BridaFen.Enterprise.Downloader.Communications;
 using BridaFen.Enterprise.Downloader.Communications.RemoteCommunications;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
+using BridaFen.Enterprise.Downloader.Panels.Session;
 using DeviceLib;
 using CommonObjects;
 using DeviceMap.Loader;
@@ -39,7 +40,7 @@ namespace E4CommServer
 	/// may not be able to be hung up through the IDevSession abstraction) and the communication
 	/// for callin and callout jobs with the database. 
 	/// </summary>
-	public class Communicator : CommonObjects.ICommunicator, IDisposable
+	public class Communicator : ICommunicator, IDisposable
 	{
 		#region Member Variables
 
@@ -293,7 +294,7 @@ namespace E4CommServer
 			return "";
 		}
 
-		public bool Initialize( string sSetSource, CommonObjects.CommunicatorSetting setting, object[] devSessionArgs)
+		public bool Initialize( string sSetSource, CommonObjects.CommunicatorSetting setting, params object[] devSessionArgs)
 		{
 			m_CommSetting = setting;
 			string sDevSessionType = setting.DevSessionType;
@@ -819,7 +820,8 @@ namespace E4CommServer
 				// session and receives idle out after 30 minutes; sends time out after 3.
 				NetTcpBinding tcpBindingJobAndUpload = new NetTcpBinding(SecurityMode.Transport, true);
 				tcpBindingJobAndUpload.MaxReceivedMessageSize = 2147483647;
-				tcpBindingJobAndUpload.ReliableSession.InactivityTimeout = new System.TimeSpan(0, 30, 0);
+				if (tcpBindingJobAndUpload.ReliableSession != null)	// Mono's binding has no reliable session
+					tcpBindingJobAndUpload.ReliableSession.InactivityTimeout = new System.TimeSpan(0, 30, 0);
 				tcpBindingJobAndUpload.ReceiveTimeout = new System.TimeSpan(0, 30, 0); ;
 				tcpBindingJobAndUpload.SendTimeout = new System.TimeSpan(0, 3, 0); ;
 				
@@ -1398,6 +1400,8 @@ namespace E4CommServer
 		}
 
 		protected string m_sDBName = "";
+		// Set when the completed job has been sent, so HandleEvCallout sends it only once.
+		protected bool m_bJobReported = false;
 		/// <summary>
 		///		Get a job from the SQL Server. The function will parse the data into an IPanelJob object
 		///		which will then be passed into DoJob along with the pData or Variant with panel job
@@ -1437,6 +1441,7 @@ namespace E4CommServer
 				LogManager.Write( LogLevel.INFORMATION, string.Format("Communicator.HandleEvCallout(): Accepted Job.") );
 				State = COMMUNICATOR_STATE.PENDING_JOB;
 				FireCommunicatorInfoChanged();
+				m_bJobReported = false;
 
 				RemotingJobServer.JobData jobData = GetJobData();
 
@@ -1460,7 +1465,8 @@ namespace E4CommServer
 						}
 
 						ERROR_RESULTS erResult = (ERROR_RESULTS)Result;
-						while (nRetryAttempts > 0 )
+						// A job that could not be parsed (null) is not dialled; it is reported below.
+						while (nRetryAttempts > 0 && currentJob != null)
 						{
 							nRetryAttempts--;
 							m_CommInfo.Phone = currentJob.SessionInfo.Settings.PhoneNumber;
@@ -1601,15 +1607,16 @@ namespace E4CommServer
 							}
 						}
 
-						// Send job status based on state of job or processor for terminal cases.
-						if (m_JobProcessor != null)
+						// Send job status based on state of job or processor for terminal cases;
+						// a job the processor ran was reported when it completed.
+						if (m_JobProcessor != null && !m_bJobReported)
 						{
 							// With a processor, the completion handler converts the job through
 							// it. Without one, a parser-based job is rebuilt below so the handler
 							// can convert it through m_JobParser instead.
 							m_JobProcessor_PanelJobCompletedEvent( currentJob);
 						}
-						else
+						else if (!m_bJobReported)
 						{
 							COMMRESULT cr = (COMMRESULT) ((byte) erResult);
 							RemotingJobServer.JOBSTATUS status = RemotingJobServer.JOBSTATUS.FAILED;
@@ -1922,6 +1929,7 @@ namespace E4CommServer
 		protected virtual void m_JobProcessor_PanelJobCompletedEvent(BridaFen.Enterprise.Downloader.Jobs.IPanelJob job)
 		{
 			Trace.WriteLine(string.Format("Communicator  m_JobProcessor_PanelJobCompletedEvent()"));
+			m_bJobReported = true;
 
 			// The state is held at IN_USE while results are converted and sent. HangUp and
 			// SetCurrentCommState below recompute the actual state.

@@ -404,6 +404,9 @@ namespace E4CommServer
 			commSetting.SessionSettings.ModemName = "TCPIP";
 			commSetting.SessionSettings.Users = new string[0];
 			commSetting.SessionSettings.InitCommServer = false;
+			// Opens the session on the accepted connection and logs the communicator on to the job
+			// server, which the call-in job is asked for.
+			commSetting.SessionSettings.PortStateIsOpen = true;
 			commSetting.AllowCallin = true;
 			commSetting.AllowCallout = false;
 

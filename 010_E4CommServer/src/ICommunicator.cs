@@ -7,10 +7,6 @@ using RemotingJobServer;
 
 namespace E4CommServer
 {
-	/// <summary>
-	/// Given a communicator's Guid; returns a bool result of the close request.
-	/// </summary>
-	public delegate bool OnCloseCommPort(string guid);
 	public delegate void OnCommunicatorInfoChangedDelegate();
 
 	/// <summary>

@@ -476,7 +476,7 @@ private System.Windows.Forms.Label lblInitString;
 			string strError = "";
 			Modem[] list = new Modem[cboModem.Items.Count];
 			cboModem.Items.CopyTo( list, 0 );
-			Modem detectedModem = ModemDiagnostics.AutoDetect( cboPort.Text, m_SerialPortSettings, list, ref strCommunicationInLog, ref strError );
+			Modem detectedModem = ModemDiagnostics.AutoDetect( cboPort.Text, m_SerialPortSettings, list, out strCommunicationInLog, out strError );
 
 			if ( detectedModem == null )
 			{

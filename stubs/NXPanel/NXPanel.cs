@@ -117,6 +117,14 @@ namespace NXPanel
             thread.Start();
         }
 
+        public void CallIn(int port)
+        {
+            TcpClient client = new TcpClient("127.0.0.1", port);
+            Thread thread = new Thread(() => { try { Serve(client.Client); } catch (Exception e) { Console.WriteLine("NXPanel: call ended: " + e.Message); } client.Close(); });
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
         public void Dispose()
         {
             m_Stopping = true;
@@ -165,10 +173,14 @@ namespace NXPanel
                 while (received.Count > 0)
                 {
                     byte[] raw = received.ToArray();
+                    byte[] plain = received.ToArray();
                     if (key != null)
                         EncryptionWrapper.Decrypt(raw, raw, raw.Length, key);
                     int used;
                     byte[] frame = TakeFrame(raw, out used);
+                    byte[] replyKey = key;
+                    if (frame == null && key != null) { frame = TakeFrame(plain, out used); replyKey = null; if (frame != null) raw = plain; }
+                    if (frame == null && plain.Length >= KeyLength + 1 && plain[0] == StartByte) { raw = plain; key = null; }
                     if (frame == null && key == null && raw.Length >= KeyLength + 1 && raw[0] == StartByte)
                     {
                         // Not a frame: the session key the processor sends first.
@@ -181,7 +193,7 @@ namespace NXPanel
                     if (frame == null)
                         break;
                     received.RemoveRange(0, used);
-                    Answer(socket, key, frame);
+                    Answer(socket, replyKey, frame);
                 }
             }
         }
@@ -256,6 +268,7 @@ namespace NXPanel
                     break;
                 }
 
+                case 33:
                 case SecondaryKeypadFunction:
                     Send(socket, key, PositiveAcknowledge, new byte[0]);
                     break;

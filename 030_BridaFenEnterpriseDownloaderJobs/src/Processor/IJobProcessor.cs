@@ -98,9 +98,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
 	/// </summary>
 	public interface IJobProcessorCallbacks
 	{
-		GetDownloaderAccessCodesDelegate GetDownloaderAccessCodes {get;}
-		GetEncryptionKeyDelegate GetEncryptionKey {get;}
-		GetDBOptionDelegate GetDBOption{get;}
+		GetDownloaderAccessCodesDelegate GetDownloaderAccessCodes {get; set;}
+		GetEncryptionKeyDelegate GetEncryptionKey {get; set;}
+		GetDBOptionDelegate GetDBOption{get; set;}
 	}
 
 }
