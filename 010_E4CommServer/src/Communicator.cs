@@ -831,6 +831,11 @@ namespace E4CommServer
 					tcpBindingJobAndUpload,
 					string.Format ("net.tcp://{0}:{1}/RemoteJobServer", sServerIP, nJobServerPort));
 				m_pIJobServer = pJobServerFactory.CreateChannel(m_context);
+				// Mono's net.tcp channel leaves a transaction scope on the thread that opens it, which
+				// later database calls on that thread would join: open it on a thread of its own.
+				Thread opener = new Thread(() => ((ICommunicationObject)m_pIJobServer).Open());
+				opener.Start();
+				opener.Join();
 
 				string[] userStringArray = null;
 

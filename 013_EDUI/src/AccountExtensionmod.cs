@@ -3,12 +3,8 @@ using System.Windows.Forms;
 using System.Web;
 using System.IO.Compression;
 using BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor;
-using edDataObject;
-using Common;
-using Common.Windows.Forms;
 using System.Management;
 using System.Linq;
-using Common.Extensions;
 using EDUIRes;
 
 namespace EDUI

@@ -305,27 +305,27 @@ namespace EDUI
 		protected void SetSecurityEnabledState()
 		{
 			WinAuth.CSecurityObject sp = null;
-			sp = new WinAuth.CSecurityObject(isButtonControl: true, isCheckControl: false, 
-				isDateTimePickerControl: false, isFormularComboControl: false, 
-				isTextEntryControl: true, isStrategyCombo: false, 
-				isChkBox: false, isTextRegExpControl: false, isTextRightControl: false, 
-				formControlName: "tsbAdd");
+			sp = new WinAuth.CSecurityObject(true, false, 
+				false, false, 
+				true, false, 
+				false, false, false, 
+				"tsbAdd");
 			SecurityExtender1.SetHasSecurityProperty(tsbAdd, "True");
 			SecurityExtender1.SetPropertyVal(tsbAdd, sp);
 
-			sp = new WinAuth.CSecurityObject(isButtonControl: true, isCheckControl: false,
-				isDateTimePickerControl: false, isFormularComboControl: false,
-				isTextEntryControl: true, isStrategyCombo: false,
-				isChkBox: false, isTextRegExpControl: false, isTextRightControl: false,
-				formControlName: "tsbEdit");
+			sp = new WinAuth.CSecurityObject(true, false,
+				false, false,
+				true, false,
+				false, false, false,
+				"tsbEdit");
 			SecurityExtender1.SetHasSecurityProperty(tsbEdit, "True");
 			SecurityExtender1.SetPropertyVal(tsbEdit, sp);
 
-			sp = new WinAuth.CSecurityObject(isButtonControl: true, isCheckControl: false,
-				isDateTimePickerControl: false, isFormularComboControl: false,
-				isTextEntryControl: false, isStrategyCombo: false,
-				isChkBox: false, isTextRegExpControl: false, isTextRightControl: false,
-				formControlName: "tsbDelete");
+			sp = new WinAuth.CSecurityObject(true, false,
+				false, false,
+				false, false,
+				false, false, false,
+				"tsbDelete");
 			SecurityExtender1.SetHasSecurityProperty(tsbDelete, "True");
 			SecurityExtender1.SetPropertyVal(tsbDelete, sp);
 

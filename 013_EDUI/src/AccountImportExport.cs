@@ -23,6 +23,7 @@ using EDUIConfig;
 using EDUIRes;
 using __UIError;
 using __UIWorkFlow;
+using CDevice = __UIWorkFlow.CDevice;
 using Microsoft.CSharp;
 
 

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using System.Linq;
 using PanelDefinition;
 using PanelDefinition2;
+using RESTRICTION_TYPE = PanelDefinition2.RESTRICTION_TYPE;
+using CSimpleDataType = PanelDefinition2.CSimpleDataType;
 using __UIWorkFlow;
 using Validation2;
 using CommonTools;

@@ -1015,7 +1015,7 @@ namespace EDUI
 
             if (__UIWorkFlow.__UIWorkFlow.Instance.IsPDO2(account.Panel))
             {
-                PDOUI2.Differences2 objFrmDifferences = new PDOUI2.Differences2(m_Workflow, account);
+                Differences2 objFrmDifferences = new Differences2(m_Workflow, account);
                 {
                     objFrmDifferences.ShowDialog();
                 }
@@ -1023,7 +1023,7 @@ namespace EDUI
             else
             {
                 {
-                    PDOUI.Differences objFrmDifferences = new PDOUI.Differences(m_Workflow, account);
+                    Differences objFrmDifferences = new Differences(m_Workflow, account);
                     objFrmDifferences.ShowDialog();
                 }
             }

@@ -8,7 +8,6 @@ using EDUIWorkflowInterfaces;
 using EDUIConfig;
 using EDUIHelp;
 using ErrUtil = __UIError.CError;
-using Util = __UIWorkFlow.CUtilities;
 using __UIWorkFlow;
 using CommonTools.Collections;
 using Microsoft.VisualBasic;
@@ -990,11 +989,11 @@ namespace EDUI
                 xmlOrigDoc.XmlResolver = null;
                 xmlNewDoc.XmlResolver = null;
                 //Load each panel data into an xml doc
-                using (MemoryStream msPanelData = MelraRio.ZipHelper.Decompress(accounts[0].PanelData, 0, accounts[0].PanelData.Length))
+                using (MemoryStream msPanelData = CommonTools.ZipHelper.Decompress(accounts[0].PanelData, 0, accounts[0].PanelData.Length))
                 {
                 xmlOrigDoc.Load(msPanelData);
                 }
-                using (MemoryStream msPanelData = MelraRio.ZipHelper.Decompress(accounts[1].PanelData, 0, accounts[1].PanelData.Length))
+                using (MemoryStream msPanelData = CommonTools.ZipHelper.Decompress(accounts[1].PanelData, 0, accounts[1].PanelData.Length))
                 {
                     xmlNewDoc.Load( msPanelData);
                 }

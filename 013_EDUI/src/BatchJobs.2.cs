@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using CommonObjects;
 using CommonTools;
 using CommonTools.Collections;
-using CommonTools.TextAndList;
 
 using EDUIWorkflowInterfaces;
 using __UIWorkFlow;
@@ -347,7 +346,7 @@ namespace EDUI
                     if (objCPanelAccount.JobID > 0)
                     {
                         CurrentJob.ID = objCPanelAccount.JobID;
-                        CurrentJob.Status = ((IDictionaryList<string, ILookupString>)((IWFSystem)m_Workflow).JobStatuses)[System.Convert.ToString(jobStatus)];
+                        CurrentJob.Status = ((IDictionaryList<string, ILookupString>)((IWFSystem)m_Workflow).JobStatuses)[System.Convert.ToString((int)jobStatus)];
                         ((IWFJob)m_Workflow).ChangeJobStatus(CurrentJob);
                     }
                 }

@@ -5,8 +5,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using UIWorkflowCommon;
-using UIWorkflowCommon.InterfaceEnhancements;
 
 namespace EDUI
 {

@@ -7,11 +7,9 @@ public partial class BatchJobs : System.Windows.Forms.UserControl
 {
     public event CloseControlEventHandler CloseControl;
 
-    public delegate void CloseControlEventHandler();
 
     public event OpenSearchEventHandler OpenSearch;
 
-    public delegate void OpenSearchEventHandler();
 
     #region "Declarations"
 

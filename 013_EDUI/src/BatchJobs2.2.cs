@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using EDUI.My;
-using GE.Common;
 using PanelDefinition2;
 using EDUIWorkflowInterfaces;
 using EDUIConfig;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using BridaFen.Enterprise.Downloader.Jobs;
 using EDUIWorkflowInterfaces;
+using PROPERTY_ALIAS = EDUIWorkflowInterfaces.PROPERTY_ALIAS;
 using __UIWorkFlow;
 using PanelTemplateCtl;
 using PanelDefinition2;
@@ -13,7 +14,7 @@ using DeviceMap;
 using BridaFen.Enterprise.Downloader.Panels;
 using EDUIConfig;
 using MelraRio;
-using BatchJobsMod;
+using static EDUI.BatchJobsMod;
 using Microsoft.VisualBasic;
 using BridaFen.Enterprise.Downloader.Communications;
 using BridaFen.Enterprise.Downloader.Server;
@@ -615,7 +616,7 @@ namespace EDUI
                     if (CurrentAccount.JobID > 0)
                     {
                         CurrentJob.ID = CurrentAccount.JobID;
-                        CurrentJob.Status = m_Workflow.JobStatuses[Convert.ToString(jobStatus)];
+                        CurrentJob.Status = m_Workflow.JobStatuses[Convert.ToString((int)jobStatus)];
                         m_Workflow.ChangeJobStatus(CurrentJob);
                     }
                 }

@@ -10,6 +10,8 @@ using EDUIWorkflowInterfaces;
 using BridaFen.Enterprise.Downloader.Server;
 using PanelDefinition;
 using PanelDefinition2;
+using RESTRICTION_TYPE = PanelDefinition2.RESTRICTION_TYPE;
+using CSimpleDataType = PanelDefinition2.CSimpleDataType;
 using Validation2;
 
 namespace EDUI

@@ -7,10 +7,7 @@ using EDUIWorkflowInterfaces;
 using CommonObjects;
 using __UIWorkFlow;
 using System.Diagnostics;
-using PDOWrapper;
 using PDOUI2;
-using PDOUI2.My.Resources;
-using PDOUI2.PDOAppdataUtility;
 
 namespace EDUI
 {

@@ -279,11 +279,9 @@ namespace EDUI
 
         #region " Public Events "
 
-        public delegate void CloseControlEventHandler();
 
         public event CloseControlEventHandler CloseControl;
 
-        public delegate void OpenSearchEventHandler();
 
 		public event OpenSearchEventHandler OpenSearch;
 
@@ -363,7 +361,7 @@ namespace EDUI
 		#region " Common Functions "
 
 		const string CONST_CSPHONE1 = "CS Phone 1";
-        const string CONST_DISPLAYITEM_NAME = "Name";
+        readonly string CONST_DISPLAYITEM_NAME = "Name";
         const string CONST_IMP_ACCOUNT = "ACCOUNT";
         const string CONST_IMP_EXT = "EXT";
         const string CONST_IMP_PANELTYPE = "PANEL TYPE";

@@ -225,7 +225,7 @@ namespace EDUI
 			}
 			catch (Exception ex)
 			{
-				new EDUI.__UIError.CError().AddErrorToEventLog("PrepareJob", ex, EDUIWorkflowInterfaces.ErrorStatus.ERROR_PROCESS,EDUIWorkflowInterfaces.ErrorSkip.ERROR_SKIP_SEVERE_MESSAGE);
+				new __UIError.CError().AddErrorToEventLog("PrepareJob", ex, EDUIWorkflowInterfaces.ErrorStatus.ERROR_PROCESS,EDUIWorkflowInterfaces.ErrorSkip.ERROR_SKIP_SEVERE_MESSAGE);
 				// The import log is written, and false is set explicitly, only when an import
 				// logger exists. In every other case the error goes only to the event log.
 				if (m_LogImportData != null)
@@ -672,13 +672,13 @@ namespace EDUI
 
 			if (objJobs == null)
 			{
-				objJobs = new EDUI.__UIWorkFlow.CJobs();
+				objJobs = new __UIWorkFlow.CJobs();
 			}
 
 			//This is to search for only ClientId 1 jobs
 			if (m_ImportFields != null)
 			{ 
-				ISearchCriteria objSearchCriteria = new EDUI.__UIWorkFlow.CSearchCriteria();
+				ISearchCriteria objSearchCriteria = new __UIWorkFlow.CSearchCriteria();
 				
 				//to search for only ClientId 1 jobs
 				objSearchCriteria.SearchIDs = "1";

@@ -7,7 +7,6 @@ using EDUIRes;
 using CommonObjects;
 using __UIWorkFlow;
 using PDOUI2;
-using PDOUI2.PDOAppdataUtility;
 using System.Collections.Generic;
 using Validation;
 

@@ -59,7 +59,7 @@ namespace EDUI
             {
                 // The "Panels" value holds the folder of PanelUpgradeSettings.xml. A missing key
                 // or any read error ends in the catch below.
-                RegistryKey key = Registry64Bit.LocalMachine.OpenSubKey(@"SOFTWARE\TorriTec", false);
+                RegistryKey key = Registry64Bit.LocalMachine.OpenSubKey(@"SOFTWARE\BRIVIREN Enterprise", false);
                 _filename = Convert.ToString(key.GetValue("Panels", ""));
                 key.Close();
                 if (System.IO.File.Exists(_filename + @"\" + "PanelUpgradeSettings.xml"))

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using PanelDefinition2;
 using PanelTemplateCtl;
+using EDUIWorkflowInterfaces;
 
 namespace EDUI
 {

@@ -6,7 +6,6 @@ using System.Web;
 using System.Runtime.Remoting;
 using System.Data;
 using BridaFen.Enterprise.Downloader.Panels;
-using BridaFen.Enterprise.Downloader.Communications.Services;
 using Microsoft.VisualBasic;
 using System.Data.OleDb;
 
@@ -47,6 +46,8 @@ namespace EDUI
            
             try
             {
+                m_DataConn.ConnectionString = strCon;
+                m_DataConn.Open();
                 return true;
             }
             catch (Exception ex)
@@ -54,6 +55,20 @@ namespace EDUI
                 m_DataConn = null;
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Opens the workbook and takes its first sheet as the table the other queries read; false
+        /// when the file cannot be opened or has no sheet.
+        /// </summary>
+        public bool ValidateInputFile()
+        {
+            if (!Connect())
+            {
+                return false;
+            }
+            m_MainTable = GetMainSheet();
+            return !string.IsNullOrEmpty(m_MainTable);
         }
 
 

@@ -17,6 +17,7 @@ using MelraRio;
 using EDUIHelp;
 using EDUIRes;
 using EDUIWorkflowInterfaces;
+using PROPERTY_ALIAS = EDUIWorkflowInterfaces.PROPERTY_ALIAS;
 using E4CommServer;
 using PanelDefinition;
 using PDOUI;
@@ -1294,7 +1295,7 @@ namespace EDUI
 		{
 			CommunicatorSetting oSettings = new CommunicatorSetting();
 			AllModems.ReadSettings();
-			AllModems oAllModems = AllModems.Modems;
+			Modem[] oAllModems = AllModems.Modems;
 			if (EDUIConfigManager.EDUIConfig.CommunicatorSetting == null || EDUIConfigManager.EDUIConfig.CommunicatorSetting.ModemName.Length == 0)
 			{
 				MessageBox.Show(ResourceStrings.LoadString("PANELEDIT_CONFIGURE_MODEM"), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -1326,20 +1327,20 @@ namespace EDUI
 					if (modMain.gbl_Communicator.DeviceType != DEV_TYPE.DevTCPSession | oSettings.DevSessionType != "DeviceLib.DevTCPSession")
 					{
 						oSettings.DevSessionType = "DeviceLib.DevTCPSession";
-						modMain.gbl_Communicator.Initialize("SOFTWARE\\TorriTec\\E4CommServer", oSettings);
+						modMain.gbl_Communicator.Initialize("SOFTWARE\\BRIVIREN Enterprise\\E4CommServer", oSettings);
 					}
 				}
 				else
 				{
 					if (modMain.gbl_Communicator.DeviceType == DEV_TYPE.DevTCPSession)
 					{
-						modMain.gbl_Communicator.Initialize("SOFTWARE\\TorriTec\\E4CommServer", oSettings);
+						modMain.gbl_Communicator.Initialize("SOFTWARE\\BRIVIREN Enterprise\\E4CommServer", oSettings);
 					}
 				}
 				if (modMain.gbl_Communicator.CommunicatorInfo.State != COMMUNICATOR_STATE.STATE_READY)
 				{
 					UpdateStatus(ResourceStrings.LoadString("PANELEDIT_INITIALIZING_MODEM"), 0);
-					if (modMain.gbl_Communicator.Initialize("SOFTWARE\\TorriTec\\E4CommServer", oSettings))
+					if (modMain.gbl_Communicator.Initialize("SOFTWARE\\BRIVIREN Enterprise\\E4CommServer", oSettings))
 					{
 						if (modMain.gbl_Communicator.CommunicatorInfo.State == COMMUNICATOR_STATE.STATE_PORT_OPEN)
 						{

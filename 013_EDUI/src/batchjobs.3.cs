@@ -4,7 +4,6 @@ using System.Data;
 using System.Windows.Forms;
 using BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor;
 using BridaFen.Enterprise.Downloader.Panels;
-using CommonTools.Log;
 
 using CommonObjects;
 using BridaFen.Enterprise.Downloader.Server;

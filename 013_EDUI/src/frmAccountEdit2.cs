@@ -16,6 +16,7 @@ using EDUIConfig;
 using EDUIWorkflowInterfaces;
 using __UIWorkFlow;
 using PanelTemplateCtl;
+using JobEdit2;
 using Validation;
 using Validation2;
 namespace EDUI
@@ -1649,7 +1650,7 @@ namespace EDUI
 			if (RemotingJobServer.VariantTools.VariantIsVariantArray(varJobData.Details) && JobDetailsHasErrors(varJobData.Details))
 			{
 				string id = null;
-				byte action = 0;
+				int action = 0;
 				object value = null;
 				int goodCount = 0;
 				RemotingJobServer.JobDetail[] goodDetails;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Configuration;             // System.Configuration.dll
 
-using Utilities;
 
 using CommonTools.Collections;
 
@@ -13,8 +12,6 @@ using PanelDefinition2;
 using DeviceLib;
 
 using EDUIWorkflowInterfaces;
-using EDUIWorkflowInterfaces.Enum;
-using IApp;
 
 namespace EDUI
 {
@@ -344,7 +341,8 @@ namespace EDUI
                 oPalObject = PanelDetails(oPropertyAlias.PropID);
 
             cboVersion.Items.Clear();
-            SetVersionEnum(oPalObject);
+            if (oPalObject != null)
+                SetVersionEnum(oPalObject);
             this.txtVersion.Visible = false;
             this.txtVersion.Enabled = false;
 
@@ -365,7 +363,8 @@ namespace EDUI
             if (oPropertyAlias != null)
                 oPalObject = PanelDetails(oPropertyAlias.PropID);
 
-            SetMaxLength(oPalObject, this.txtAccountNumber);
+            if (oPalObject != null)
+                SetMaxLength(oPalObject, this.txtAccountNumber);
             // Upper-casing applies only when the account row accepts 'E' and does not accept 'V'.
             if (ValidateObjectKeyChar(ROWIDS.ROWID_PANEL_ACCOUNT, 'E') && !ValidateObjectKeyChar(ROWIDS.ROWID_PANEL_ACCOUNT, 'V'))
             {

@@ -6,7 +6,6 @@ namespace EDUI {
     using BridaFen.Enterprise.Downloader.Communications;
     using BridaFen.Enterprise.Downloader.Jobs;
     using BridaFen.Enterprise.Downloader.Panels;
-    using BridaFen.Enterprise.Downloader.Support;
     using JobEdit;
     using PanelDefinition2;
 

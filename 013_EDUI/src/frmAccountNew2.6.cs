@@ -8,31 +8,6 @@ namespace EDUI
     public partial class frmAccountNew2
     {
         /// <summary>
-        /// Casts the shared workflow to the concrete type, so PropertyAliases and GetTaskCache can
-        /// be used.
-        /// </summary>
-        protected __UIWorkFlow.__UIWorkFlow Workflow
-        {
-            get
-            {
-                return (__UIWorkFlow.__UIWorkFlow)WorkflowForm.Instance.Workflow;
-            }
-        }
-
-        /// <summary>
-        /// Reads the account under construction from the workflow task cache under the key
-        /// "NewAccount". If the entry is missing or null, the panel cases below throw, the
-        /// exception is caught, and the character is accepted.
-        /// </summary>
-        protected IPanelAccount NewAccount
-        {
-            get
-            {
-                return (IPanelAccount)Workflow.GetTaskCache("NewAccount");
-            }
-        }
-
-        /// <summary>
         /// Returns whether one typed character may be accepted for the field given by intVal. Only
         /// the character itself is tested, never the text already in the field. Fields with no case
         /// here, and any exception raised while checking, leave the result at true.

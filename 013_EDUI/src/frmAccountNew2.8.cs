@@ -2,15 +2,12 @@
 
 using System;
 using System.Windows.Forms;
-using DEParsers;
 using EDUIConfig;
 using RemotingJobServer;
 using MelraRio;
 using EDUIWorkflowInterfaces;
-using NAce.Web;
 using System.Web;
 using System.Management;
-using NAce.IO;
 using System.Net.NetworkInformation;
 using Validation2;
 using BridaFen.Enterprise.Downloader.Jobs;
@@ -43,7 +40,7 @@ namespace EDUI
 					{
                         // An empty account number skips the panel-rule check and stays valid; the
                         // other panel rows below have no such length guard.
-                        PropertyAlias = this.Workflow.get_PropertyAliases(PROPERTY_ALIAS.ACCOUNT_NUMBER, NewAccount.Panel.Type);
+                        PropertyAlias = this.Workflow.PropertyAliases[PROPERTY_ALIAS.ACCOUNT_NUMBER, NewAccount.Panel.Type];
                         if (PropertyAlias != null) PanelDetailsTest = PanelDetails(PropertyAlias.PropID);
                         // With no alias or no panel details for this panel type, the field is
                         // accepted as entered.
@@ -57,7 +54,7 @@ namespace EDUI
                    rtnVal = true; 
                     break;
                 case ROWIDS.ROWID_PANEL_DOWNLOADER_CODE:
-                    PropertyAlias = this.Workflow.get_PropertyAliases(PROPERTY_ALIAS.DL_ACCESS_CODE, NewAccount.Panel.Type);
+                    PropertyAlias = this.Workflow.PropertyAliases[PROPERTY_ALIAS.DL_ACCESS_CODE, NewAccount.Panel.Type];
                     if (PropertyAlias != null) PanelDetailsTest = PanelDetails(PropertyAlias.PropID);
                     if (PanelDetailsTest != null)
                         {
@@ -67,7 +64,7 @@ namespace EDUI
                 case ROWIDS.ROWID_PANEL_DEALER_CODE:
                     // The dealer code row is checked against the ACCOUNT_NAME alias, not a dealer
                     // code alias.
-                    PropertyAlias = this.Workflow.get_PropertyAliases(PROPERTY_ALIAS.ACCOUNT_NAME, NewAccount.Panel.Type);
+                    PropertyAlias = this.Workflow.PropertyAliases[PROPERTY_ALIAS.ACCOUNT_NAME, NewAccount.Panel.Type];
                     if (PropertyAlias != null) PanelDetailsTest = PanelDetails(PropertyAlias.PropID);
                     if (PanelDetailsTest != null)
                         {
@@ -125,7 +122,7 @@ namespace EDUI
                     rtnVal = System.Text.RegularExpressions.Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,24}$");
                     break;
                 case ROWIDS.ROWID_PANEL_REVISION:
-                    PropertyAlias = this.Workflow.get_PropertyAliases(PROPERTY_ALIAS.REVISION, NewAccount.Panel.Type);
+                    PropertyAlias = this.Workflow.PropertyAliases[PROPERTY_ALIAS.REVISION, NewAccount.Panel.Type];
                     if (PropertyAlias != null) PanelDetailsTest = PanelDetails(PropertyAlias.PropID);
                     if (PanelDetailsTest != null)
                         {

@@ -12,7 +12,6 @@ using System.Data.Odbc;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using EDUI.Panels;
 using EDUIWorkflowInterfaces;
 using BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor;
 

@@ -80,7 +80,7 @@ namespace EDUI
         protected __UIError.CError m_UIError = new __UIError.CError();
         protected Ace.CA.ICADeviceDiscovery m_discovery = null;
         protected string m_deviceId = null;
-        protected object m_PanelDetails = null;
+        protected dynamic m_PanelDetails = null;
 
         /// <summary>
         /// Modules are kept ordered by their integer key. SortedList.Add throws ArgumentException

@@ -17,6 +17,8 @@ using BridaFen.Enterprise.Downloader.Panels;
 using __UIWorkFlow;
 using PDOUI2;
 using PanelDefinition2;
+using IRestriction = PanelDefinition.IRestriction;
+using RESTRICTION_TYPE = PanelDefinition.RESTRICTION_TYPE;
 using System.Xml;
 
 namespace EDUI

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using EDUIWorkflowInterfaces;
 
 namespace EDUI
 {

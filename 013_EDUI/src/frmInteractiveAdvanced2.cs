@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using EDUIWorkflowInterfaces;
+using PROPERTY_ALIAS = EDUIWorkflowInterfaces.PROPERTY_ALIAS;
 using __UIWorkFlow;
 using CommonTools;
 using EDUIRes;
@@ -18,6 +19,7 @@ using CommonObjects;
 using Validation2;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 using IWFSystem = EDUIWorkflowInterfaces.IWFSystem;
+using PROPERTYACTION = RemotingJobServer.PROPERTYACTION;
 
 namespace EDUI
 {

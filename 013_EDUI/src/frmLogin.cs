@@ -759,9 +759,9 @@ namespace EDUI
         private void frmLogin_FormClosing(object sender, FormClosingEventArgs e)
         {
             // A close started by the user, such as the title-bar close button, ends the whole
-            // application. Closes from setting DialogResult arrive as CloseReason.None and are let
-            // through.
-            if (e.CloseReason != CloseReason.None)
+            // application. The close that follows a successful login (DialogResult OK) is let
+            // through; it arrives as CloseReason.None on .NET and as UserClosing on Mono.
+            if (e.CloseReason != CloseReason.None && DialogResult != DialogResult.OK)
             {
                 OK = false;
                 DialogResult = DialogResult.Cancel;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Web;
 using System.Reflection;
-using EdErrorClasses;
 
 namespace EDUI
 {

@@ -16,9 +16,7 @@ using System.Text;
 using System.IO;
 using System.Web.UI;
 using DeviceLib;
-using NAce.Communication;
 
-using EDUI.Special;
 
 namespace EDUI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
-using E4RemotingWrapper;
 using E4Server = BridaFen.Enterprise.Downloader.Server;
 using EDUIHelp;
 using EDUIWorkflowInterfaces;
@@ -40,8 +39,8 @@ namespace EDUI
 		private System.Web.UI.HtmlTextWriter writer;
 		private System.IO.StringWriter strStringWriter;
 		internal System.Windows.Forms.RadioButton rbHtml;
-		private Object wordApp = null;
-		private Object wordDoc = null;
+		private dynamic wordApp = null;
+		private dynamic wordDoc = null;
 		private int iNumGroups;
 		private frmPrintingStatus m_frmStatus;
 		private bool m_bOwnsPanelDetails;

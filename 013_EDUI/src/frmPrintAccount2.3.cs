@@ -1,19 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BridaFen.ADO;
-using NAce.Api.Queries;
-using NAce.CA.Data.BOBrokers;
-using NAce.CA.Data.BOs;
-using NAce.Communication.AccountBroker;
-using NAce.Communication.AccountBroker.SpecializedObjects;
-using NAce.Communication.CommandBroker.SpecializedObjects;
-using NAce.Communication.Shared;
-using NAce.Core;
-using BridaFen.Communications;
 using PanelDefinition;
-using Validations;
-using UI;
 using CommonTools;
 
 namespace EDUI

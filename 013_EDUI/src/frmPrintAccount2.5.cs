@@ -4,10 +4,7 @@ using System.Windows.Forms;
 using System.Xml.Xsl;
 using System.Management;
 using CommonTools;
-using EntryDataUI.DataSet;
 using Microsoft.VisualBasic;
-using Common;
-using NAce;
 namespace EDUI
 {
 public	partial class frmPrintAccount2	:	System.Windows.Forms.Form

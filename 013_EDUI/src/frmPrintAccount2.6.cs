@@ -5,13 +5,6 @@ using BridaFen.Enterprise.Downloader.Panels;
 using EDUI;
 using DeviceLib;
 using CommonObjects;
-using CODE7700;
-using DEVICEMAPLib;
-using JOBEdit;
-using PowerOpt_II;
-using PXV_II;
-using AMS220;
-using PDOLib;
 
 namespace EDUI
 {

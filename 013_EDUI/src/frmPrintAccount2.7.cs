@@ -2,11 +2,7 @@ using System.Windows.Forms;
 #if V6_HACKS
 using System.Management;
 #endif
-using EDCore;
 using PanelDefinition;
-using EDCore.Controllers;
-using Workflow;
-using Debuginfo = DebugInformationLib.DebugInformation;
 using Xml = System.Xml;
 using Microsoft.VisualBasic;
 using BridaFen.Enterprise.Downloader.Jobs;

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Data.OleDb;
 
-using BridaFen.Enterprise.EDMSystemSettings;
 
-using BridaFen.Enterprise.EDMLogSettings;
 using MelraRio;
 
 

@@ -28,8 +28,8 @@ namespace EDUI
 		
 		#region Members
 		#region Word members
-        private object wordApp = null;
-        private object wordDoc = null;
+        private dynamic wordApp = null;
+        private dynamic wordDoc = null;
         private int iNumGroups = 0;
 		#endregion
 		private frmPrintingStatus m_frmStatus;

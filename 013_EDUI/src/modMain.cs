@@ -45,6 +45,19 @@ namespace EDUI
         }
         #endregion
 
+        /// <summary>
+        /// Search types of the search dialog (frmSearch2.SearchAcct), the IDs of tblSearchTypes.
+        /// </summary>
+        public enum SUMMARY
+        {
+            SUMMARY_ACCOUNT = 1,
+            SUMMARY_CUSTOMER = 2,
+            SUMMARY_JOB = 3,
+            SUMMARY_ACTIVE_JOBS = 4,
+            SUMMARY_ARCHIVE_ACCT = 5,
+            SUMMARY_ACCTXTN = 6
+        }
+
         #region Const/Variables Declaration
 
         //enhancement for job in progress displaying
@@ -259,7 +272,7 @@ namespace EDUI
                         // licence path in DoRegistration.
                         if (System.IO.File.Exists(savePath))
                         {
-                            string sUIConfigPath = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "BRIVIREN Enterprise\\EDUI");
+                            string sUIConfigPath = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "TorriTec\\EDUI");
                             sUIConfigPath = System.IO.Path.Combine(sUIConfigPath, System.IO.Path.GetFileName(savePath));
 
                             // Deleted first because File.Copy without overwrite throws when the

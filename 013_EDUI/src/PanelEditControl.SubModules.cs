@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace EDUI
+{
+	public partial class PanelEditControl : UserControl
+	{
+		/// <summary>
+		/// Records the sub-modules that values returned by a job belong to and that the account
+		/// does not have yet, e.g. "Pnl.5480(2).5510.Zone" adds module type 5510 at index 2 as
+		/// "Pnl.5480(2).5510".
+		/// </summary>
+		private void SaveSubModules(RemotingJobServer.JobDetail[] details)
+		{
+			List<string> added = new List<string>();
+			foreach (RemotingJobServer.JobDetail detail in details)
+			{
+				string moduleTypeID = GetModuleTypeID(detail.id);
+				if (string.IsNullOrEmpty(moduleTypeID))
+					continue;
+
+				int end = detail.id.IndexOf(")." + moduleTypeID);
+				int start = detail.id.LastIndexOf("(", end);
+				if (end < 0 || start < 0)
+					continue;
+
+				string fullModuleID = detail.id.Substring(0, end + moduleTypeID.Length + 2);
+				if (added.Contains(fullModuleID))
+					continue;
+				if (CurrentAccount.Panel.SubDevices != null && CurrentAccount.Panel.SubDevices[fullModuleID] != null)
+					continue;
+
+				int moduleIndex;
+				if (!int.TryParse(detail.id.Substring(start + 1, end - start - 1), out moduleIndex))
+					continue;
+
+				if (Workflow.SetSubModule(CurrentAccount, Convert.ToInt32(moduleTypeID), fullModuleID, "", "", moduleIndex))
+					added.Add(fullModuleID);
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace EDUI
+{
+    /// <summary>
+    /// Outcome of restoring one archived account.
+    /// </summary>
+    internal enum RestoreMessage
+    {
+        Restored,
+        AccountExists,
+        DBVersionMismatch,
+        AccountExtensionMismatch
+    }
+}
