@@ -70,12 +70,20 @@ namespace Enterprise.Tests
 			m_JobServer.OnGetDBOption += (string key, ref string value) => { };
 			m_Host = new ServiceHost(m_JobServer, new Uri("net.tcp://localhost:" + m_JobServerPort + "/"));
 			m_Host.AddServiceEndpoint(typeof(IJobServer), new NetTcpBinding(SecurityMode.Transport, true), "RemoteJobServer");
-			m_Host.Open();
+			// Mono's net.tcp leaves a transaction scope on the thread that opens or closes a host; keep it off the test thread.
+			OnOwnThread(m_Host.Open);
+		}
+
+		private static void OnOwnThread(ThreadStart action)
+		{
+			Thread thread = new Thread(action);
+			thread.Start();
+			thread.Join();
 		}
 
 		public void Dispose()
 		{
-			m_Host.Close();
+			OnOwnThread(m_Host.Close);
 			m_Panel.Dispose();
 		}
 
