@@ -47,6 +47,9 @@ namespace GotDotNet.ApplicationBlocks.Data
 			DbConnectionStringBuilder source = new DbConnectionStringBuilder();
 			source.ConnectionString = connectionString;
 			MySqlConnectionStringBuilder target = new MySqlConnectionStringBuilder();
+			// The code uses no distributed transactions; Mono's net.tcp leaves an ambient transaction on
+			// threads that open WCF channels, which connections must not join.
+			target.AutoEnlist = false;
 
 			string server = Value(source, "Data Source", "Server", "Address", "Addr") ?? "";
 			if (server.StartsWith("tcp:", StringComparison.OrdinalIgnoreCase))
