@@ -645,7 +645,8 @@ END //
 
 -- ===== Searches (TransServer.SearchSummary) =====
 -- Search field IDs: 1 account number (starts with), 2 account extension, 3 account number,
--- 6 panel type (ID or name), 8 customer last name (starts with), 39 serial number.
+-- 6 panel type (ID or name), 8 customer last name (starts with), 39 serial number;
+-- for account extensions also 37 mapping value (contains).
 -- Columns as SearchAccounts reads them; the job columns are the panel's latest job.
 CREATE OR REPLACE PROCEDURE E3_SearchAccounts(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
 BEGIN
@@ -742,7 +743,7 @@ BEGIN
       v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
   SELECT PKID, PanelTypeID, Revision, CultureCode, AccountNumber, AccountExtension, CustomerFirstName,
     CustomerLastName, FolderName, CreatedDate, CreatedBy, InstallationDate, LastModifiedDate, LastModifiedBy,
-    PanelPhone, Comment, LastFullUploadDate, LastPanelContact, ArchivedBy, ArchivedDate
+    PanelPhone, Comment, LastFullUploadDate, LastPanelContact, ArchivedBy, ArchivedDate, PanelData AS PanelDetails
   FROM tblArchivePanels
   WHERE (v1 IS NULL OR AccountNumber LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR AccountExtension = v2)
     AND (v3 IS NULL OR AccountNumber = v3) AND (v6 IS NULL OR CAST(PanelTypeID AS CHAR) = v6)
@@ -752,13 +753,14 @@ END //
 
 CREATE OR REPLACE PROCEDURE E3_SearchAccountExtensions(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
 BEGIN
-  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE v1, v2, v3, v6, v8, v37, v39 VARCHAR(255);
   DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
   SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
       v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
-      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39),
+      v37 = E3_SearchValue(pSearchIDs, pLookFor, 37);
   SELECT PKID, Extension, MappingValue, Description FROM ITIED.tblAccountExtension
-  WHERE (v2 IS NULL OR Extension LIKE CONCAT(v2, '%'))
+  WHERE (v2 IS NULL OR Extension LIKE CONCAT(v2, '%')) AND (v37 IS NULL OR MappingValue LIKE CONCAT('%', v37, '%'))
   ORDER BY Extension LIMIT vMax;
 END //
 -- ===== Operators' logins, customers of panels, scheduled jobs (TransServer) =====
@@ -943,14 +945,19 @@ BEGIN
   DELETE M FROM tblModPropString M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
   DELETE M FROM tblModPropUByte M JOIN tblSubModules S ON S.PKID = M.SubModID WHERE S.PanelID = pPanelID;
   DELETE FROM tblSubModules WHERE PanelID = pPanelID;
+  DELETE A FROM tblPanelAccountInfo A JOIN tblPanels P ON P.AccountInfoID = A.PKID WHERE P.PanelID = pPanelID AND P.IsTemplate = 1;
   DELETE FROM tblPanels WHERE PanelID = pPanelID AND IsTemplate = 1;
 END //
 
 -- A new template gets its own copy of the given panel and its values; returns the template ID.
 -- AddNewPanel puts the ID of the panel added before it (0 here) in front of the values.
+-- Without a panel (a template made in the template editor) it copies the type's default template.
 CREATE OR REPLACE PROCEDURE E3_AddNewPanelTemplate(pAddedPanelID INT, pDescription VARCHAR(255), pPanelTypeID INT, pPanelID INT, pIsCustom TINYINT(1), pName VARCHAR(255))
 BEGIN
   DECLARE vPanelID, vID INT;
+  IF NOT EXISTS (SELECT 1 FROM tblPanels WHERE PanelID = pPanelID) THEN
+    SELECT PanelID INTO pPanelID FROM tblPanelTemplates WHERE PanelTypeID = pPanelTypeID AND IsDefault = 1 LIMIT 1;
+  END IF;
   IF EXISTS (SELECT 1 FROM tblPanels WHERE PanelID = pPanelID) THEN
     INSERT INTO tblPanels (PanelTypeID, Account, AccountExtID, CultureCode, Revision, IsTemplate, PanelDetails)
       SELECT PanelTypeID, pName, AccountExtID, CultureCode, Revision, 1, PanelDetails FROM tblPanels WHERE PanelID = pPanelID;
@@ -971,6 +978,9 @@ BEGIN
     INSERT INTO tblPanels (PanelTypeID, Account, IsTemplate) VALUES (pPanelTypeID, pName, 1);
     SET vPanelID = LAST_INSERT_ID();
   END IF;
+  -- The template panel has an account row: the workflow reads and saves a new-model template as an account.
+  INSERT INTO tblPanelAccountInfo (AccountCreatedDate) VALUES (NOW());
+  UPDATE tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelID = vPanelID;
   INSERT INTO tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
     VALUES (pName, pPanelTypeID, 0, IFNULL(pIsCustom, 1), vPanelID, pDescription);
   SET vID = LAST_INSERT_ID();
@@ -996,26 +1006,31 @@ BEGIN
 END //
 
 -- Values of one table (0 Boolean, 1 DateTime, 2 Float, 3 Int, 4 String, 5 UByte): panel ID, property, the value of the side
--- asked for (PanelDataType: 1 uploaded, else saved; 3 only where the sides differ), saved, uploaded.
+-- asked for (PanelDataType: 1 uploaded, else saved; 3 only where the sides differ), uploaded, saved
+-- (the differences are read as saved = column 2, uploaded = column 3).
 CREATE OR REPLACE PROCEDURE E3_GetPanelPropData(pPanelID INT, pTable INT, pDataType INT)
 BEGIN
-  IF pTable = 0 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+  -- A CASE over the flags would come back as a number, not a flag, so each side is its own select.
+  IF pTable = 0 AND pDataType = 1 THEN
+    SELECT V.PanelID, V.PropStringID, V.UploadedValue AS Value, V.UploadedValue, V.SavedValue
+      FROM tblPanelPropBoolean V WHERE V.PanelID = pPanelID;
+  ELSEIF pTable = 0 THEN
+    SELECT V.PanelID, V.PropStringID, V.SavedValue AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropBoolean V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 1 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropDateTime V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 2 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropFloat V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 3 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropInt V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 4 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropString V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 5 THEN
-    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+    SELECT V.PanelID, V.PropStringID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.UploadedValue, V.SavedValue
       FROM tblPanelPropUByte V WHERE V.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   END IF;
 END //
@@ -1029,8 +1044,12 @@ END //
 -- Like E3_GetPanelPropData for the panel's sub-modules.
 CREATE OR REPLACE PROCEDURE E3_GetSubModPropData(pPanelID INT, pTable INT, pDataType INT)
 BEGIN
-  IF pTable = 0 THEN
-    SELECT V.SubModID, V.FullObjectID, CASE pDataType WHEN 1 THEN V.UploadedValue ELSE V.SavedValue END AS Value, V.SavedValue, V.UploadedValue
+  IF pTable = 0 AND pDataType = 1 THEN
+    SELECT V.SubModID, V.FullObjectID, V.UploadedValue AS Value, V.SavedValue, V.UploadedValue
+      FROM tblModPropBoolean V JOIN tblSubModules S ON S.PKID = V.SubModID
+      WHERE S.PanelID = pPanelID;
+  ELSEIF pTable = 0 THEN
+    SELECT V.SubModID, V.FullObjectID, V.SavedValue AS Value, V.SavedValue, V.UploadedValue
       FROM tblModPropBoolean V JOIN tblSubModules S ON S.PKID = V.SubModID
       WHERE S.PanelID = pPanelID AND (pDataType <> 3 OR NOT (V.SavedValue <=> V.UploadedValue));
   ELSEIF pTable = 1 THEN
@@ -1232,9 +1251,10 @@ BEGIN
   DELETE FROM tblJobSecurityPropValues WHERE PanelID = pPanelID AND PropStringID = pPropStringID;
 END //
 
+-- The workflow reads the downloader code (column 0) and the dealer code (column 1).
 CREATE OR REPLACE PROCEDURE E3_GetSecurity(pPanelID INT)
 BEGIN
-  SELECT P.PanelID, P.Account, A.DownloaderCode, A.DealerCode, P.EncryptionKey
+  SELECT A.DownloaderCode, A.DealerCode, P.PanelID, P.Account, P.EncryptionKey
   FROM tblPanels P LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID WHERE P.PanelID = pPanelID;
 END //
 
@@ -1375,6 +1395,9 @@ END //
 
 CREATE OR REPLACE PROCEDURE E3_ChangeJobStatus(pJobID INT, pJobStatusID INT, pProgress INT, pJobStartTime DATETIME, pJobStopTime DATETIME)
 BEGIN
+  IF pJobStatusID IN (4, 6, 11) THEN
+    CALL E3_SaveJobHistoryValues(pJobID);
+  END IF;
   UPDATE tblJob SET JobStatusID = pJobStatusID, Progress = IFNULL(pProgress, Progress),
     JobStartTime = IFNULL(pJobStartTime, JobStartTime), JobStopTime = IFNULL(pJobStopTime, JobStopTime),
     JobCommDateTime = NOW()
@@ -1463,9 +1486,10 @@ BEGIN
   FROM tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
 END //
 
+-- The details of a new-model template as GetJobTemplate reads them: job ID, property, action.
 CREATE OR REPLACE PROCEDURE E3_GetJobTemplateDetails2(pJobID INT)
 BEGIN
-  SELECT PKID AS JobID, JobDetails FROM tblJob WHERE PKID = pJobID;
+  SELECT JobID, PropertyStringID, JobTypeID AS PropertyAction FROM tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
 END //
 
 -- A job's row, the fields in the order E3_AddNewJob takes them after the ID.
@@ -1574,22 +1598,26 @@ BEGIN
   ORDER BY J.JobCommDateTime DESC;
 END //
 
+-- A job's history values of one data type (tblJobHistoryValues): detail ID, property, name, value, action.
 CREATE OR REPLACE PROCEDURE E3_GetJobHistoryData(pJobID INT, pDataType INT)
 BEGIN
-  SELECT D.PKID, D.PropertyStringID, D.PropertyStringID AS PropName, V.SavedValue AS HistoryValue, D.JobTypeID
-  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
-    LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID ORDER BY D.PKID;
+  -- The value column of the data type keeps the value's own type.
+  PREPARE stmt FROM CONCAT('SELECT H.DetailID AS PKID, H.PropStringID, H.PropStringID AS PropName, H.',
+    ELT(pDataType + 1, 'BooleanValue', 'DateTimeValue', 'FloatValue', 'IntValue', 'StringValue', 'UByteValue'),
+    ' AS HistoryValue, H.JobTypeID FROM E3.tblJobHistoryValues H WHERE H.JobID = ? AND H.DataType = ? ORDER BY H.DetailID');
+  EXECUTE stmt USING pJobID, pDataType;
+  DEALLOCATE PREPARE stmt;
 END //
 
+-- One property's history values of one data type over the panel's jobs, newest first.
 CREATE OR REPLACE PROCEDURE E3_GetJobHistoryForProperty(pPanelID INT, pPropertyName VARCHAR(255), pDataType INT)
 BEGIN
-  SELECT J.PKID AS JobID, D.PKID, D.PropertyStringID, D.PropertyStringID AS PropName, V.SavedValue AS HistoryValue,
-    J.JobTypeID, J.JobCommDateTime
-  FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
-    LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE J.PanelID = pPanelID AND D.PropertyStringID = pPropertyName AND J.JobStatusID IN (4, 5, 6, 8, 9, 11)
-  ORDER BY J.JobCommDateTime DESC;
+  PREPARE stmt FROM CONCAT('SELECT J.PKID AS JobID, H.DetailID AS PKID, H.PropStringID, H.PropStringID AS PropName, H.',
+    ELT(pDataType + 1, 'BooleanValue', 'DateTimeValue', 'FloatValue', 'IntValue', 'StringValue', 'UByteValue'),
+    ' AS HistoryValue, J.JobTypeID, J.JobCommDateTime FROM E3.tblJobHistoryValues H JOIN E3.tblJob J ON J.PKID = H.JobID',
+    ' WHERE J.PanelID = ? AND H.PropStringID = ? AND H.DataType = ? AND J.JobStatusID IN (4, 5, 6, 8, 9, 11) ORDER BY J.JobCommDateTime DESC');
+  EXECUTE stmt USING pPanelID, pPropertyName, pDataType;
+  DEALLOCATE PREPARE stmt;
 END //
 
 CREATE OR REPLACE PROCEDURE E3_DeleteJobHistory(pJobID INT)
@@ -1678,3 +1706,121 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- ===== issue 15: administration jobs =====
+-- The shipped default templates' panels get a revision and culture (the new-model validation
+-- reads the revision of every panel it loads), and, like the templates E3_AddNewPanelTemplate
+-- makes, an account row.
+UPDATE E3.tblPanels P JOIN E3.tblPanelTemplates T ON T.PanelID = P.PanelID
+  SET P.Revision = IFNULL(P.Revision, '1.0'), P.CultureCode = IFNULL(P.CultureCode, 'en-US')
+  WHERE T.IsDefault = 1;
+-- The operators window keeps the built-in groups 1-3 (eUserGroup: Administrators, Everyone,
+-- Users) from being deleted; the two besides Administrators come with view rights (Everyone)
+-- and account, job and template access (Users).
+INSERT IGNORE INTO E3.tblUserGroups (PKID, Name, Description) VALUES
+  (2, 'Everyone', 'View accounts, jobs and templates'), (3, 'Users', 'Account, job and template access');
+INSERT INTO E3.tblGroupRights (UserGroupID, UserRightID)
+  SELECT G.PKID, R.PKID FROM E3.tblUserGroups G JOIN E3.tblUserRights R
+    ON (G.PKID = 2 AND R.PKID IN (41, 51, 61)) OR (G.PKID = 3 AND R.PKID IN (4, 5, 6, 41, 51, 61))
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblGroupRights X WHERE X.UserGroupID = G.PKID);
+DELIMITER //
+BEGIN NOT ATOMIC
+  FOR t IN (SELECT PanelID FROM E3.tblPanels WHERE IsTemplate = 1 AND AccountInfoID IS NULL) DO
+    INSERT INTO E3.tblPanelAccountInfo (AccountCreatedDate) VALUES (NOW());
+    UPDATE E3.tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelID = t.PanelID;
+  END FOR;
+END //
+DELIMITER ;
+-- ===== end of issue 15 =====
+
+-- issue 16: job jobs
+-- The NX-8's account extension value is its central station phone number (ChangeBatchJobProps
+-- finds it by this alias).
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (125, 'AccountExtension', '125.3.1');
+-- The account number the live connection asks the panel for (the NX-8 definition and device map share it).
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (125, 'AccountNumber', '125.1000.1020');
+
+-- The job's to-do type: the job forms (frmJobEdit, BatchJobs, BatchJobs2) look the type up by a
+-- name containing Upload, Download or Merge (upload and download in one job).
+UPDATE E3.tblJobTypes SET Name = 'Upload' WHERE PKID = 1;
+UPDATE E3.tblJobTypes SET Name = 'Download' WHERE PKID = 2;
+INSERT IGNORE INTO E3.tblJobTypes (PKID, Name) VALUES (3, 'Merge');
+
+-- Job history values: the values of a job's details as they stood when the job completed, so that
+-- the history keeps them after later jobs change the panel. DataType as E3_GetPanelPropData's table
+-- (0 Boolean, 1 DateTime, 2 Float, 3 Int, 4 String, 5 UByte); JobTypeID is the detail's action.
+CREATE TABLE IF NOT EXISTS E3.tblJobHistoryValues (
+  PKID INT AUTO_INCREMENT PRIMARY KEY,
+  JobID INT NOT NULL,
+  DetailID INT NOT NULL,
+  PropStringID VARCHAR(255) NOT NULL,
+  DataType INT NOT NULL,
+  JobTypeID INT NULL,
+  BooleanValue TINYINT(1) NULL, DateTimeValue DATETIME NULL, FloatValue DOUBLE NULL,
+  IntValue INT NULL, StringValue TEXT NULL, UByteValue TINYINT UNSIGNED NULL,
+  KEY (JobID),
+  FOREIGN KEY (JobID) REFERENCES E3.tblJob (PKID) ON DELETE CASCADE
+);
+
+DELIMITER //
+
+-- Called by E3_ChangeJobStatus when a job completes: for a get the value read from the panel,
+-- for a set the value written to it.
+CREATE OR REPLACE PROCEDURE E3.E3_SaveJobHistoryValues(pJobID INT)
+BEGIN
+  DELETE FROM E3.tblJobHistoryValues WHERE JobID = pJobID;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, BooleanValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 0, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropBoolean V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, DateTimeValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 1, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropDateTime V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, FloatValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 2, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropFloat V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, IntValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 3, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropInt V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, StringValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 4, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+  INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, UByteValue)
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 5, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
+      JOIN E3.tblPanelPropUByte V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
+    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+END //
+
+DELIMITER ;
+
+-- issue 14: account jobs
+-- The client uses the ID of a type's default template also as the ID of its template panel (the
+-- import, archive restore and compare load that panel by it; a new account names the template by
+-- it), so a default template's ID is its panel's ID.
+UPDATE E3.tblPanelAccountInfo A JOIN E3.tblPanelTemplates T ON T.PKID = A.PanelTemplateID
+  SET A.PanelTemplateID = T.PanelID WHERE T.IsDefault = 1 AND T.PKID <> T.PanelID;
+UPDATE E3.tblPanelTemplates SET PKID = PanelID WHERE IsDefault = 1 AND PKID <> PanelID;
+-- The new-model account window reads the account number and extension by alias.
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
+  (310, 'AccountNumber', '310.1.8'), (310, 'AccountExtension', '310.1.9');
+-- The shipped definitions' panel types: the search window looks accounts up by type name.
+INSERT IGNORE INTO E3.tblPanelTypes (PKID, Name) VALUES (125, 'NX-8'), (310, 'Advisor One');
+-- "No folder" and the standard extension: rows with ID 0 (accounts without one store 0; the
+-- client lists them first as the empty choice and leaves them out of the folder and extension
+-- windows).
+SET @i14_mode = @@SESSION.sql_mode;
+SET SESSION sql_mode = CONCAT(@@SESSION.sql_mode, ',NO_AUTO_VALUE_ON_ZERO');
+INSERT IGNORE INTO E3.tblFolders (PKID, Name, Description) VALUES (0, '', '');
+INSERT IGNORE INTO ITIED.tblAccountExtension (PKID, Extension, MappingValue, MappingFieldID, Description) VALUES (0, '', '', 1, '');
+SET SESSION sql_mode = @i14_mode;
+-- end of issue 14

@@ -88,7 +88,7 @@ namespace __UIWorkFlow
                             if (oProp.IsDirty)
                             {
                                 //if the value does not end with the account extension, replace it with the extension - FREE UL Method
-                                if (oProp.FullObjectID == alias.PropID)
+                                if (alias != null && oProp.FullObjectID == alias.PropID)
                                 {
                                     // Only a non-empty extension triggers a replacement. A null
                                     // value, or one not ending in the extension, is replaced by
@@ -107,7 +107,7 @@ namespace __UIWorkFlow
                                     }
                                 }
                                 //if this is the SystemFlags property, save it to different list as well
-                                else if (oProp.FullObjectID == aliasBaseType.PropID)
+                                else if (aliasBaseType != null && oProp.FullObjectID == aliasBaseType.PropID)
                                 {
                                     // The system flags property goes into both lists: as a string
                                     // with the other properties, and with data type 3 in a

@@ -499,7 +499,9 @@ namespace __UIWorkFlow
 
                     try
                     {
-                        if (panelDetails.Contains(propertyString))
+                        // A value so far only uploaded has no saved side (NULL); the property
+                        // keeps its default.
+                        if (panelDetails.Contains(propertyString) && !(savedValue is DBNull))
                         {
                             panelDetails[propertyString].SavedValue = savedValue;
                         }
@@ -627,7 +629,7 @@ namespace __UIWorkFlow
                     {
                         IObjectInstance prop = null;
                         prop = panelDetails[propertyString];
-                        criticalProperty = panelDetails.CriticalObjects.Contains(propertyString);
+                        criticalProperty = panelDetails.CriticalObjects != null && panelDetails.CriticalObjects.Contains(propertyString);
                         panelDifference = new CPanelDifference();
                         panelDifference = new CPanelDifference();
                         panelDifference.ID = propertyString;

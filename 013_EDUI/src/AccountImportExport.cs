@@ -379,7 +379,8 @@ namespace EDUI
         private int ParseRetrievedCriticalDataProperties(ref Account curAcnt, PanelDefinition.IPanelInstance panelDetails)
         {
             int iRetCount = 0;
-            if (panelDetails == null) { return 0; }
+            // A definition without dynamic objects has no critical objects (null).
+            if (panelDetails == null || panelDetails.CriticalObjects == null) { return 0; }
 
             CultureInfo culture = null;
             if (string.IsNullOrEmpty(curAcnt.CultureCodeName) == false)

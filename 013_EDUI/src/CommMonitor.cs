@@ -5,8 +5,9 @@ using EDUIWorkflowInterfaces;
 namespace EDUI
 {
     /// <summary>
-    /// The jobs summary shown as the comm monitor tab: the same grid and tool bar, refreshed every
-    /// few seconds while the tab is shown so that running jobs show their progress.
+    /// The jobs summary shown as the comm monitor tab: the same grid and tool bar over the active
+    /// jobs (not yet finished), refreshed every few seconds while the tab is shown so that running
+    /// jobs show their progress.
     /// </summary>
     public class CommMonitor : JobSummary
     {
@@ -19,6 +20,11 @@ namespace EDUI
             m_RefreshTimer.Interval = 5000;
             m_RefreshTimer.Tick += new EventHandler(RefreshTimer_Tick);
             m_RefreshTimer.Start();
+        }
+
+        protected override int SearchJobs(out IJobs jobs, ISearchCriteria criteria)
+        {
+            return __UIWorkFlow.__UIWorkFlow.Instance.SearchActiveJobs(out jobs, criteria);
         }
 
         private void RefreshTimer_Tick(object sender, EventArgs e)

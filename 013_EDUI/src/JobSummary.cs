@@ -865,12 +865,12 @@ namespace EDUI
                     // of 500, both 0 and 900 become 500, and 300 is kept.
                     if (m_SearchCriteria.MaxRecords < 1 | m_SearchCriteria.MaxRecords > EDUIConfigManager.EDUIConfig.MaxDisplayAccounts)
                         m_SearchCriteria.MaxRecords = EDUIConfigManager.EDUIConfig.MaxDisplayAccounts;
-                    m_Workflow.SearchJobs(out m_oJobSums, m_SearchCriteria);
+                    SearchJobs(out m_oJobSums, m_SearchCriteria);
                 }
                 else
                 {
                     m_SearchCriteria.MaxRecords = EDUIConfigManager.EDUIConfig.MaxDisplayAccounts;
-                    m_Workflow.SearchJobs(out m_oJobSums, m_SearchCriteria);
+                    SearchJobs(out m_oJobSums, m_SearchCriteria);
                     lblFilterInfo.Text = ResourceStrings.LoadString("1150");
                 }
 
@@ -887,6 +887,14 @@ namespace EDUI
             {
                 m_ErrorClassObject.AddErrorToEventLog("NO RESOURCE",ex.TargetSite.Name, ex, ErrorStatus.Continue, ErrorSkip.SkipTwo, DisplayButtons.OK, MessageBoxType.Critical, DefaultButton.Button1, MessageAlignment.Center);
             }
+        }
+
+        /// <summary>
+        /// The search behind the grid: every job of the criteria here, the active ones in the comm monitor.
+        /// </summary>
+        protected virtual int SearchJobs(out IJobs jobs, ISearchCriteria criteria)
+        {
+            return m_Workflow.SearchJobs(out jobs, criteria);
         }
 
         private string FormatSearchString(string sSearchFor)

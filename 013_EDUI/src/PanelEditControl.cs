@@ -820,7 +820,9 @@ namespace EDUI
 		/// </summary>
 		private bool IsDirty()
 		{
-			return (m_PanelTabs.AccountInfoCtl != null && (this.CurrentAccount.Panel.PanelDetails.Properties.IsDirty | m_PanelTabs.AccountInfoCtl.IsDirty | this.CurrentAccount.Panel.PanelDetails.SubDevices.IsDirty));
+			// OK releases the details before the form closes; a control validated on closing
+			// (Mono validates the focused control then) still asks.
+			return (m_PanelTabs.AccountInfoCtl != null && this.CurrentAccount.Panel.PanelDetails != null && (this.CurrentAccount.Panel.PanelDetails.Properties.IsDirty | m_PanelTabs.AccountInfoCtl.IsDirty | this.CurrentAccount.Panel.PanelDetails.SubDevices.IsDirty));
 		}
 
 		private bool PanelIsDirty()
@@ -2085,7 +2087,8 @@ namespace EDUI
 			string sKey = null;
 			object varValue = null;
 
-			if (varJobDetails == null)
+			// A definition without object choices has no critical objects (null).
+			if (varJobDetails == null || m_CurrentAccount.Panel.PanelDetails.CriticalObjects == null)
 				return;
 
 			foreach (PanelDefinition.IObjectInstance oCritical in m_CurrentAccount.Panel.PanelDetails.CriticalObjects)
@@ -3117,7 +3120,9 @@ namespace EDUI
 			//tslStatus
 			//
 			this.tslStatus.Name = "tslStatus";
-			this.tslStatus.Overflow = ToolStripItemOverflow.Never;
+			// Left to fit like the buttons: a spring label that had to be placed first (Never) took
+			// the whole row under Mono, and the strip, which cannot overflow, then hid the buttons.
+			this.tslStatus.Overflow = ToolStripItemOverflow.AsNeeded;
 			this.tslStatus.Size = new System.Drawing.Size(228, 22);
 			this.tslStatus.Text = "Status";
 			this.tslStatus.TextAlign = ContentAlignment.MiddleLeft;

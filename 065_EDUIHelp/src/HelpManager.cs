@@ -25,20 +25,28 @@ namespace EDUIHelp
         }
 
         /// <summary>
-        /// Help file of the panel type given to the constructor.
+        /// Help file of the panel type given to the constructor. A missing file throws
+        /// FileNotFoundException, which the callers that open help report to the user.
         /// </summary>
         public string FileName
         {
-            get { return Path.Combine(HelpFolder(), m_PanelTypeName + ".chm"); }
+            get { return Existing(Path.Combine(HelpFolder(), m_PanelTypeName + ".chm")); }
         }
 
         /// <summary>
         /// Help file of the user interface; topics are paths inside it such as
-        /// "EDUI\User_Interface_Overview.htm".
+        /// "EDUI\User_Interface_Overview.htm". A missing file throws FileNotFoundException.
         /// </summary>
         public string UIFileName
         {
-            get { return Path.Combine(HelpFolder(), UIHelpFile); }
+            get { return Existing(Path.Combine(HelpFolder(), UIHelpFile)); }
+        }
+
+        private static string Existing(string helpFile)
+        {
+            if (!File.Exists(helpFile))
+                throw new FileNotFoundException("The help file was not found: " + helpFile, helpFile);
+            return helpFile;
         }
 
         internal static string ProgramFolder()

@@ -592,7 +592,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 
 			//Check the operation and split accordingly
 			//Sub mods are being sent separately
-			if(varQueryDataID == PanelOptionType.SetProperties)
+			if(varQueryDataID == PanelOptionType.SetProperties || varQueryDataID == PanelOptionType.PanelAccount)
 			{
 				//to Get the time taken for these operation
 				DateTime beginTime = DateTime.Now;

@@ -1,0 +1,400 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BridaFen.Enterprise.Downloader.Server;
+using EDUIWorkflowInterfaces;
+using Microsoft.Win32;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The account jobs of the desktop client (issue 14) through its own classes (013) and the
+	/// workflow (001) as its forms call it, against the MariaDB stand-in: needs db/start-db.sh to
+	/// have run. Adding, reading, deleting and searching accounts and folder basics are in
+	/// WorkflowTests.
+	/// </summary>
+	[Collection("Registry")]
+	public class AccountJobsTests
+	{
+		private const int NX8 = 125;			// old panel model
+		private const int AdvisorOne = 310;	// new panel model (PDO2)
+
+		private readonly WF.__UIWorkFlow wf;
+
+		public AccountJobsTests()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+			{
+				key.SetValue("DBProvider", "MariaDB");
+				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+				key.SetValue("Panels", DefinitionFolder());
+			}
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+				new InstallerTests();		// starts a private Xvfb for WinForms
+			wf = WF.__UIWorkFlow.Instance;
+			wf.DBConnect = "localhost";
+			IOperator op;
+			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
+		}
+
+		private static string DefinitionFolder()
+		{
+			for (DirectoryInfo dir = new FileInfo(typeof(AccountJobsTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
+			{
+				string path = Path.Combine(dir.FullName, "PanelDefinitions");
+				if (Directory.Exists(path))
+					return path;
+			}
+			throw new DirectoryNotFoundException("PanelDefinitions");
+		}
+
+		private static string NewName()
+		{
+			return "A" + Guid.NewGuid().ToString("N").Substring(0, 10);
+		}
+
+		/// <summary>
+		/// An account as the new-account form saves it: a new customer (ID -1), a new folder and
+		/// extension, the downloader code and fresh panel details.
+		/// </summary>
+		private IPanelAccount AddAccount(int panelTypeID)
+		{
+			IAccountFolder folder = new WF.CAccountFolder();
+			folder.Name = NewName();
+			Assert.True(wf.AddAccountFolder(folder) > 0);
+			IAccountExtension extension = new WF.CAccountExtension();
+			extension.Extension = NewName();
+			extension.PanelExtensionValue = "77";
+			Assert.True(wf.AddAccountExtension(extension) > 0);
+
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = panelTypeID;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = NewName();
+			account.Panel.AccountExtension = wf.AccountExtensions[extension.ID.ToString()];
+			account.Folder = wf.Folders[folder.ID.ToString()];
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.PanelPhone = "5551234";
+			account.DownloaderCode = "12345678";
+			account.Customer.LastName = NewName();
+			account.Customer.FirstName = "Ann";
+			if (panelTypeID == AdvisorOne)
+				account.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
+			else
+				account.Panel.PanelDetails = wf.CreatePanelDetails(panelTypeID.ToString());
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+			Release(account);
+			return account;
+		}
+
+		private void Release(IPanelAccount account)
+		{
+			if (account.Panel.PanelDetails != null)
+				wf.ReleasePanelDetails(account.Panel);
+			account.Panel.PanelDetails = null;
+			account.Panel.PanelDetails2 = null;
+		}
+
+		/// <summary>The account as the account summary lists it.</summary>
+		private IPanelAccount Find(string accountNumber)
+		{
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = accountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);
+			return accounts.SingleOrDefault();
+		}
+
+		/// <summary>The account with its panel values, as the edit forms open it.</summary>
+		private IPanelAccount Open(string accountNumber)
+		{
+			IPanelAccount account = Find(accountNumber);
+			if (wf.IsPDO2(account.Panel))
+				account.Panel.PanelDetails2 = wf.CreatePanelDetails2(account.Panel.Type.ID.ToString());
+			else
+				account.Panel.PanelDetails = wf.CreatePanelDetails(account.Panel.Type.ID.ToString());
+			Assert.True(wf.GetAccount(account));
+			return account;
+		}
+
+		private static object Value(IPanelAccount account, string propertyID)
+		{
+			return account.Panel.PanelDetails != null ? account.Panel.PanelDetails[propertyID].Value : account.Panel.PanelDetails2[propertyID].Value;
+		}
+
+		private static void SetValue(IPanelAccount account, string propertyID, object value)
+		{
+			if (account.Panel.PanelDetails != null)
+				account.Panel.PanelDetails[propertyID].Value = value;
+			else
+				account.Panel.PanelDetails2[propertyID].Value = value;
+		}
+
+		// An entry delay in each shipped definition
+		private static string EntryDelay(int panelTypeID)
+		{
+			return panelTypeID == NX8 ? "125.1.1.1" : "310.1.2";
+		}
+
+		private static object DelayValue(int panelTypeID, int value)
+		{
+			return panelTypeID == NX8 ? (object)(byte)value : value;
+		}
+
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void NewAccount_KeepsCustomerFolderExtensionAndCodes(int panelTypeID)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);
+
+			IPanelAccount listed = Find(account.Panel.AccountNumber);
+			Assert.Equal(account.Customer.LastName, listed.Customer.LastName);
+			Assert.Equal(account.Folder.Name, listed.Folder.Name);
+			Assert.Equal("77", listed.AccountExtension.PanelExtensionValue);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			Release(opened);
+			Assert.Equal("12345678", opened.DownloaderCode);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void EditPanelValue_SavesAndReadsBack(int panelTypeID)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			SetValue(opened, EntryDelay(panelTypeID), DelayValue(panelTypeID, 42));
+			Assert.True(wf.ChangeAccount(opened));
+			Release(opened);
+
+			opened = Open(account.Panel.AccountNumber);
+			Assert.Equal(42, Convert.ToInt32(Value(opened, EntryDelay(panelTypeID))));
+			Release(opened);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Fact]
+		public void MoveAccountToFolder_FromTheSummary()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			IAccountFolder folder = new WF.CAccountFolder();
+			folder.Name = NewName();
+			wf.AddAccountFolder(folder);
+
+			IPanelAccount listed = Find(account.Panel.AccountNumber);
+			listed.Folder = wf.Folders[folder.ID.ToString()];
+			Assert.True(wf.ChangeAccount(listed));
+			Assert.Equal(folder.Name, Find(account.Panel.AccountNumber).Folder.Name);
+			wf.DeleteAccount(account.Panel.ID);
+			wf.DeleteAccountFolder(folder.ID);
+		}
+
+		[Fact]
+		public void AccountExtension_FindByMappingValueAndChange()
+		{
+			IAccountExtension extension = new WF.CAccountExtension();
+			extension.Extension = NewName();
+			extension.PanelExtensionValue = NewName();
+			wf.AddAccountExtension(extension);
+
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = "37,";		// the extension window's find box: mapping value contains
+			criteria.LookFor = extension.PanelExtensionValue.Substring(2) + ",";
+			IAccountExtensions found;
+			wf.SearchExtensions(out found, criteria);
+			Assert.Equal(extension.ID, Assert.Single(found).ID);
+
+			extension.Description = "changed";
+			Assert.True(wf.ChangeAccountExtension(extension));
+			Assert.Equal("changed", wf.AccountExtensions[extension.ID.ToString()].Description);
+			wf.DeleteAccountExtension(extension.ID);
+		}
+
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void Differences_ListUploadedValueAndTakeIt(int panelTypeID)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);
+			string delay = EntryDelay(panelTypeID);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			// A value the panel reported (an upload job stores it on the uploaded side)
+			if (panelTypeID == NX8)
+				wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.SetProperties, account.Panel.ID,
+					new[] { new ChangePanelProperty(delay, PanelDataType.Uploaded, DelayValue(panelTypeID, 7)) });
+			else
+				wf.UpdatePanelProperties(opened, new List<ChangePanelProperty> { new ChangePanelProperty(delay, PanelDataType.Uploaded, 7) });
+			Release(opened);
+
+			opened = Open(account.Panel.AccountNumber);
+			IPanelDifferences differences = new WF.CPanelDifferences();
+			differences.PanelID = account.Panel.ID;
+			if (panelTypeID == NX8)
+				Assert.True(wf.GetPanelDifferences(opened.Panel, differences));
+			else
+				Assert.True(wf.GetPanelDifferences2(opened.Panel, differences));
+			WF.CPanelDifference difference = (WF.CPanelDifference)Assert.Single(differences);
+			Assert.Equal(delay, difference.ID);
+			Assert.Equal(7, Convert.ToInt32(difference.UploadValue));
+
+			// Differences form: the old model writes the marked values, the new one saves the account
+			difference.Marked = true;
+			if (panelTypeID == NX8)
+				Assert.True(wf.UpdatePanelDifferences(differences));
+			else
+			{
+				SetValue(opened, delay, difference.UploadValue);
+				Assert.True(wf.ChangeAccount(opened));
+			}
+			Release(opened);
+			opened = Open(account.Panel.AccountNumber);
+			Assert.Equal(7, Convert.ToInt32(Value(opened, delay)));
+			Release(opened);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>Answers the archive/restore question (frmArchiveMessage) with Yes once it shows.</summary>
+		private static void AnswerYes(bool deleteAccounts)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += (sender, e) =>
+			{
+				Form question = Application.OpenForms.OfType<EDUI.frmArchiveMessage>().FirstOrDefault();
+				if (question == null)
+					return;
+				timer.Stop();
+				((CheckBox)question.Controls["chkDelete"]).Checked = deleteAccounts;
+				((Button)question.Controls["btnYes"]).PerformClick();
+			};
+			timer.Start();
+		}
+
+		private static void Invoke(object target, string method, params object[] args)
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+
+		private static void SetField(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		private IPanelAccount AddAccountWithDelay(int panelTypeID, int value)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			SetValue(opened, EntryDelay(panelTypeID), DelayValue(panelTypeID, value));
+			Assert.True(wf.ChangeAccount(opened));
+			Release(opened);
+			return account;
+		}
+
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void ExportThenImport_GivesTheSameAccount(int panelTypeID)
+		{
+			IPanelAccount account = AddAccountWithDelay(panelTypeID, 42);
+			string file = Path.Combine(Path.GetTempPath(), account.Panel.AccountNumber + ".xml");
+			Assert.True(wf.ExportAccountToXml(Find(account.Panel.AccountNumber), file));
+			Assert.True(wf.DeleteAccount(account.Panel.ID));
+
+			new EDUI.AccountImportExport(wf).ImportAccountFromXML(file);
+			File.Delete(file);
+			IPanelAccount imported = Find(account.Panel.AccountNumber);
+			Assert.NotEqual(account.Panel.ID, imported.Panel.ID);
+			Assert.Equal(account.Customer.LastName, imported.Customer.LastName);
+			Assert.Equal(account.Folder.Name, imported.Folder.Name);
+			Assert.Equal(account.AccountExtension.Extension, imported.AccountExtension.Extension);
+			imported = Open(account.Panel.AccountNumber);
+			object delay = Value(imported, EntryDelay(panelTypeID));
+			Release(imported);
+			Assert.Equal(42, Convert.ToInt32(delay));
+			Assert.Equal("12345678", imported.DownloaderCode);
+			wf.DeleteAccount(imported.Panel.ID);
+		}
+
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void ArchiveListRestore_KeepsTheAccount(int panelTypeID)
+		{
+			IPanelAccount account = AddAccountWithDelay(panelTypeID, 42);
+			IPanelAccounts selected = new WF.CPanelAccounts();
+			selected.Add(Find(account.Panel.AccountNumber));
+			AnswerYes(true);
+			Assert.True(new EDUI.AccountImportExport(wf).ArchiveAccounts(selected));
+			Assert.Null(Find(account.Panel.AccountNumber));
+
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IArchivedPanelAccounts archived;
+			wf.SearchArchivedAccounts(out archived, criteria);
+			Assert.Equal(account.Customer.LastName, Assert.Single(archived).Customer.LastName);
+
+			AnswerYes(true);
+			new EDUI.AccountImportExport(wf).RestoreArchivedAccounts(archived);
+			IPanelAccount restored = Open(account.Panel.AccountNumber);
+			object delay = Value(restored, EntryDelay(panelTypeID));
+			Release(restored);
+			Assert.Equal(42, Convert.ToInt32(delay));
+			Assert.Equal(account.Folder.Name, Find(account.Panel.AccountNumber).Folder.Name);
+			wf.SearchArchivedAccounts(out archived, criteria);
+			Assert.Empty(archived);
+			wf.DeleteAccount(restored.Panel.ID);
+		}
+
+		[Fact]
+		public void CompareTwoAccounts_ListsTheDifferingValue()
+		{
+			IPanelAccount first = AddAccountWithDelay(NX8, 42);
+			IPanelAccount second = AddAccount(NX8);
+			using (EDUI.frmCompare form = new EDUI.frmCompare(wf, Find(first.Panel.AccountNumber), Find(second.Panel.AccountNumber)))
+			{
+				DataGridView grid = (DataGridView)form.Controls.Find("dgvDiffCompare", true).Single();
+				DataGridViewRow row = Assert.Single(grid.Rows.Cast<DataGridViewRow>());
+				Assert.Equal("42", Convert.ToString(row.Cells[1].Value));
+				Assert.Equal("30", Convert.ToString(row.Cells[2].Value));
+			}
+			wf.DeleteAccount(first.Panel.ID);
+			wf.DeleteAccount(second.Panel.ID);
+		}
+
+		[Theory]
+		[InlineData(AdvisorOne)]
+		public void PrintAccount_WritesTheValuesAsHtml(int panelTypeID)
+		{
+			IPanelAccount account = AddAccountWithDelay(panelTypeID, 42);
+			string file = Path.Combine(Path.GetTempPath(), account.Panel.AccountNumber + ".htm");
+			IPanelAccount listed = Find(account.Panel.AccountNumber);
+			using (Form form = panelTypeID == NX8 ? (Form)new EDUI.frmPrintAccount(wf, listed) : new EDUI.frmPrintAccount2(wf, listed))
+			{
+				form.Show();
+				Invoke(form, "btnSelectAll_Click", null, EventArgs.Empty);
+				// The form's save-to-file destination (its archive button) without the file dialog;
+				// the print destination opens the page in the desktop's browser.
+				SetField(form, "m_bArchivePropsOnly", true);
+				SetField(form, "m_strArchivePath", file);
+				Invoke(form, "btnPrint_Click", null, EventArgs.Empty);
+				form.Close();
+			}
+			string html = File.ReadAllText(file);
+			Assert.Contains(account.Panel.AccountNumber, html);
+			Assert.Contains("42", html);
+			File.Delete(file);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+	}
+}

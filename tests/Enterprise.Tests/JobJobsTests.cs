@@ -1,0 +1,303 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using BridaFen.Enterprise.Downloader.Server;
+using CommonObjects;
+using DeviceMap.Loader;
+using NXPanel;
+using EDUIWorkflowInterfaces;
+using Microsoft.Win32;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// EDUI's job jobs (issue 16) through the classes its screens call: the job form (017), the
+	/// workflow (001) against the MariaDB stand-in. Needs db/start-db.sh to have run; sets the
+	/// registry values the README sets and logs in as the administrator.
+	/// </summary>
+	[Collection("Registry")]
+	public class JobJobsTests
+	{
+		private const int NX8 = 125;			// old panel model
+		private const int AdvisorOne = 310;	// new panel model (PDO2)
+		private const string CSPhone = "125.3.1";
+		private const string EntryTime = "125.1.1.1";
+
+		private readonly WF.__UIWorkFlow wf;
+
+		public JobJobsTests()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+			{
+				key.SetValue("DBProvider", "MariaDB");
+				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+				key.SetValue("Panels", DefinitionFolder());
+			}
+			wf = WF.__UIWorkFlow.Instance;
+			wf.DBConnect = "localhost";
+			IOperator op;
+			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
+		}
+
+		private static string DefinitionFolder()
+		{
+			for (DirectoryInfo dir = new FileInfo(typeof(JobJobsTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
+			{
+				string path = Path.Combine(dir.FullName, "PanelDefinitions");
+				if (Directory.Exists(path))
+					return path;
+			}
+			throw new DirectoryNotFoundException("PanelDefinitions");
+		}
+
+		private IPanelAccount AddAccount(int panelTypeID)
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = panelTypeID;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.PanelPhone = "127.0.0.1:5050";
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+			return account;
+		}
+
+		/// <summary>A pending upload job of the account, as the batch jobs screen adds it.</summary>
+		private IJob AddJob(IPanelAccount account, params string[] properties)
+		{
+			IJob job = new WF.CJob();
+			job.Panel = account.Panel;
+			job.PanelSecurity = new WF.CPanelSecurity();
+			job.HowToCallID = HowToCall.IpCall;
+			job.TypeID = 1;
+			job.Status = wf.JobStatuses[((int)JOBSTATUS.STARTED).ToString()];
+			job.StartTime = DateTime.Now;
+			job.StopTime = DateTime.Now.AddDays(1);
+			job.Owner = "admin";
+			job.PanelPhone = account.PanelPhone;
+			job.Details = new WF.CJobDetails();
+			foreach (string property in properties)
+				job.Details.Add(new WF.CJobDetail(0, property, PROPERTYACTION.GET));
+			if (wf.IsPDO2(job.Panel))
+				job.Panel.PanelDetails2 = wf.CreatePanelDetails2(job.Panel.Type.ID.ToString());	// as BatchJobs2 saves a job
+			job.ID = wf.AddJob(job);
+			Assert.True(job.ID > 0);
+			return job;
+		}
+
+		private static ISearchCriteria ByAccount(IPanelAccount account)
+		{
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			criteria.MaxRecords = 100;
+			return criteria;
+		}
+
+		private IJobs SearchJobs(IPanelAccount account)
+		{
+			IJobs jobs;
+			wf.SearchJobs(out jobs, ByAccount(account));
+			return jobs;
+		}
+
+		[Fact]
+		public void JobFromTemplate_IsAddedForTheAccountAsUpload()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = NX8;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, CSPhone, PROPERTYACTION.GET));
+			int templateID = wf.AddJobTemplate(template);
+			IPanelAccount account = AddAccount(NX8);
+
+			using (JobEdit.frmJobEdit form = new JobEdit.frmJobEdit(wf, account, null))
+			{
+				form.Show();
+				ComboBox templates = form.Controls.OfType<ComboBox>().Single();
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
+				((Button)form.AcceptButton).PerformClick();
+			}
+
+			IJob job = Assert.Single(SearchJobs(account));
+			Assert.Equal((int)JOBSTATUS.STARTED, job.Status.ID);
+			Assert.Equal("Upload", wf.JobToDoTypes[job.TypeID.ToString()].Name);
+			wf.DeleteJobTemplate(templateID);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>The job IDs the summary grid of a jobs tab shows, once the tab is loaded.</summary>
+		private static int[] GridJobs(EDUI.JobSummary summary)
+		{
+			DataGridView grid = summary.Controls.OfType<DataGridView>().Single();
+			return grid.Rows.Cast<DataGridViewRow>().Select(r => ((IJob)r.Tag).ID).ToArray();
+		}
+
+		[Fact]
+		public void JobsSummary_ListsTheAccountsJob_DeletedJobLeavesIt()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			IJob job = AddJob(account, CSPhone);
+			using (Form form = new Form())
+			using (EDUI.JobSummary summary = new EDUI.JobSummary(wf, wf.GetLoginOperator()))
+			{
+				summary.SearchCriteria = ByAccount(account);
+				form.Controls.Add(summary);
+				form.Show();
+				Assert.Equal(new[] { job.ID }, GridJobs(summary));
+
+				// What the tab's delete does for each selected job (JobSummarymod).
+				Assert.True(wf.DeleteJob(job.ID));
+				summary.RefreshAccounts();
+				Assert.Empty(GridJobs(summary));
+			}
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Fact]
+		public void CommMonitor_ListsOnlyTheActiveJob_CancelledJobLeavesIt()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			IJob done = AddJob(account, CSPhone);
+			done.Status = wf.JobStatuses[((int)JOBSTATUS.COMPLETED).ToString()];
+			Assert.True(wf.ChangeJobStatus(done));
+			IJob job = AddJob(account, CSPhone);
+			using (Form form = new Form())
+			using (EDUI.CommMonitor monitor = new EDUI.CommMonitor(wf, wf.GetLoginOperator()))
+			{
+				monitor.SearchCriteria = ByAccount(account);
+				form.Controls.Add(monitor);
+				form.Show();
+				Assert.Equal(new[] { job.ID }, GridJobs(monitor));
+
+				// What the monitor's cancel does for each selected job.
+				Assert.True(wf.CancelBatchJob(job));
+				monitor.RefreshAccounts();
+				Assert.Empty(GridJobs(monitor));
+			}
+			Assert.Equal((int)JOBSTATUS.C_JOBSTATUS_JOB_CANCELED, SearchJobs(account).Single(j => j.ID == job.ID).Status.ID);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Theory]
+		[InlineData(NX8, EntryTime, (byte)45)]
+		[InlineData(AdvisorOne, "310.1.7", "5550101")]
+		public void BatchJobs_AddJobsForSeveralAccounts_ChangeTheirProperties(int panelTypeID, string property, object value)
+		{
+			IPanelAccount[] accounts = { AddAccount(panelTypeID), AddAccount(panelTypeID) };
+			foreach (IPanelAccount account in accounts)
+			{
+				AddJob(account, property);
+				ChangePanelProperty[] change = { new ChangePanelProperty(property, PanelDataType.ValidAccountExtensionValue, value) };
+				Assert.True(wf.ChangeBatchJobProps(account, change, 0));
+			}
+
+			foreach (IPanelAccount account in accounts)
+			{
+				Assert.Single(SearchJobs(account));
+				IPanelAccount read = new WF.CPanelAccount();
+				read.Panel.ID = account.Panel.ID;
+				read.Panel.Type.ID = panelTypeID;
+				Assert.True(wf.GetAccount(read));
+				Assert.Equal(Convert.ToString(value), Convert.ToString(panelTypeID == NX8 ? read.Panel.PanelDetails[property].Value : read.Panel.PanelDetails2[property].Value));
+				wf.ReleasePanelDetails(read.Panel);
+				wf.DeleteAccount(account.Panel.ID);
+			}
+		}
+
+		[Fact]
+		public void JobHistory_KeepsTheValuesACompletedJobRead_DeleteRemovesIt()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			IJob job = AddJob(account, CSPhone, EntryTime);
+			// What the job service's loader saves from the panel, then the job's final status.
+			wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.PanelPropertyValueType, account.Panel.ID,
+				new[] { new ChangePanelProperty(CSPhone, PanelDataType.PropertyValue, "5551212"), new ChangePanelProperty(EntryTime, PanelDataType.PropertyValue, (byte)45) });
+			job.Status = wf.JobStatuses[((int)JOBSTATUS.COMPLETED).ToString()];
+			Assert.True(wf.ChangeJobStatus(job));
+			// A later job changes the panel; the history keeps what this job read.
+			wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.PanelPropertyValueType, account.Panel.ID,
+				new[] { new ChangePanelProperty(CSPhone, PanelDataType.PropertyValue, "5559999") });
+
+			IJobHistories histories = new WF.CJobHistories();
+			wf.GetJobHistories(account.Panel.ID, histories);
+			Assert.Equal(job.ID, Assert.Single(histories).PKID);
+			IJobHistoriesData data = new WF.CHistoriesData();
+			wf.GetJobHistData(job.ID, data);
+			Assert.Equal(new object[] { (byte)45, "5551212" }, data.OrderBy(d => d.PropStringID).Select(d => d.HistoryValue));
+			IJobHistPropertiesData propertyHistory = new WF.CJobHistPropertiesData();
+			wf.GetJobHistPropData(account.Panel.ID, CSPhone, propertyHistory);
+			Assert.Equal("5551212", Assert.Single(propertyHistory).HistoryValue);
+
+			Assert.True(wf.DeleteJobHistory(job.ID));
+			histories = new WF.CJobHistories();
+			wf.GetJobHistories(account.Panel.ID, histories);
+			Assert.Empty(histories);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>
+		/// The account screen's live connection (PanelEditControl): the communicator connects to the
+		/// stand-in NX-8 asking for the account number property, reads the screen's entry time, writes
+		/// a changed one and hangs up.
+		/// </summary>
+		[Fact]
+		public void LiveConnection_ReadsAndWritesTheScreensValue_HangsUp()
+		{
+			using (NXPanelStandIn panel = new NXPanelStandIn(0))
+			{
+				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x170] = 30;	// entry time 1 in the device map
+				panel.Start();
+				E4CommServer.EDUICommunicator communicator = new E4CommServer.EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
+				RemotingJobServer.JobData completed = null;
+				AutoResetEvent completedEvent = new AutoResetEvent(false);
+				communicator.CompletedJob += data => { completed = data; completedEvent.Set(); };
+				CommunicatorSetting setting = new CommunicatorSetting();
+				setting.Guid = Guid.Empty.ToString();
+				setting.DevSessionType = "DeviceLib.DevTCPSession";
+				setting.SessionSettings = new DevSessionSettings();
+				setting.SessionSettings.PortStateIsOpen = true;
+				Assert.True(communicator.Initialize(@"SOFTWARE\BRIVIREN Enterprise\E4CommServer", setting));
+
+				CPanelSessionSettings session = new CPanelSessionSettings();
+				session.HowToCallID = 2;
+				session.PanelAccessCode = "12345678";
+				session.PanelID.AccountExtension = "";
+				session.PanelID.AccountNumber = "1234";
+				session.PanelID.Type.ID = NX8.ToString();
+				session.PhoneNumber = "127.0.0.1:" + panel.Port;
+				session.StayOnline = true;
+				session.SupportedOEMCodes = new int[] { 0 };
+				string accountProperty = wf.PropertyAliases[PROPERTY_ALIAS.ACCOUNTNUMBER, new WF.CPanelType { ID = NX8 }].PropID;
+				Assert.True(communicator.Connect(session, accountProperty));
+				Assert.True(communicator.IsConnected);
+
+				completedEvent.Reset();
+				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
+					new[] { new RemotingJobServer.JobDetail(EntryTime, RemotingJobServer.PROPERTYACTION.GET, null) }));
+				Assert.True(completedEvent.WaitOne(60000));
+				Assert.Equal("30", Convert.ToString(completed.Details.Single(d => d.id == EntryTime).value));
+
+				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
+					new[] { new RemotingJobServer.JobDetail(EntryTime, RemotingJobServer.PROPERTYACTION.SET, (byte)45) }));
+				Assert.True(completedEvent.WaitOne(60000));
+				Assert.Equal(45, panel.Eeprom(NXPanelStandIn.PanelDevice)[0x170]);
+
+				// The communicator drops the job's processor after reporting the job; the user hangs up later.
+				Thread.Sleep(2000);
+				communicator.Disconnect();
+				Assert.False(communicator.IsConnected);
+			}
+		}
+	}
+}
