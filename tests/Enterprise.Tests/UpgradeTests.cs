@@ -69,7 +69,8 @@ namespace Enterprise.Tests
 				+ "WHERE P.Account IN ('22001', '22002') ORDER BY P.Account").Tables[0].Rows.Cast<DataRow>().ToArray();
 			Assert.Equal(2, panels.Length);
 			Assert.Equal(new object[] { 90, "3.6", "Sample", "North", "R1" }, panels[0].ItemArray.Skip(1));
-			Assert.Equal(new object[] { 90, "3.4", DBNull.Value, "South", DBNull.Value }, panels[1].ItemArray.Skip(1));
+			// No extension: the account keeps extension 0, the empty standard one.
+			Assert.Equal(new object[] { 90, "3.4", DBNull.Value, "South", "" }, panels[1].ItemArray.Skip(1));
 			// Codes from the security row; the extension value is the extension's, else the panel's primary phone.
 			string ids = panels[0][0] + ", " + panels[1][0];
 			DataTable values = e3.ExecuteDataset(Server, "SELECT PanelID, PropStringID, SavedValue FROM tblPanelPropString WHERE PanelID IN (" + ids
