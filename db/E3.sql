@@ -1258,10 +1258,12 @@ BEGIN
   FROM tblPanels P LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID WHERE P.PanelID = pPanelID;
 END //
 
+-- A call-in's downloader access codes (E3Load.GetSecurityKeys adds the AdvisorOne dealer PIN after them).
 CREATE OR REPLACE PROCEDURE E3_GetSecurityCodes(pPanelTypeID INT, pAccount VARCHAR(255), pSerialNumber VARCHAR(255))
 BEGIN
-  SELECT A.DealerCode FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
-  WHERE P.IsTemplate = 0 AND P.PanelTypeID = pPanelTypeID AND (P.Account = pAccount OR P.SerialNumber = pSerialNumber);
+  SELECT A.DownloaderCode FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
+  WHERE P.IsTemplate = 0 AND P.PanelTypeID = pPanelTypeID
+    AND (P.Account = pAccount OR (IFNULL(pSerialNumber, '') <> '' AND P.SerialNumber = pSerialNumber));
 END //
 
 CREATE OR REPLACE PROCEDURE E3_AddArchivedAccount(pAccountNumber VARCHAR(255), pAccountExtension VARCHAR(255), pPanelTypeID INT, pRevision VARCHAR(255), pCultureCode VARCHAR(255), pComment TEXT, pArchivedBy VARCHAR(255), pArchivedDate DATETIME, pInstallationDate DATETIME, pCreatedBy VARCHAR(255), pCreatedDate DATETIME, pLastModifiedBy VARCHAR(255), pLastModifiedDate DATETIME, pPanelPhone VARCHAR(255), pLastFullUploadDate DATETIME, pLastPanelContact DATETIME, pFolderName VARCHAR(255), pCustomerLastName VARCHAR(255), pCustomerFirstName VARCHAR(255), pPanelData LONGBLOB)
@@ -1515,8 +1517,8 @@ BEGIN
   SELECT 'ITIED', P.PanelTypeID, P.Account, A.DownloaderCode, A.DealerCode, E.MappingValue, NULL, NULL,
     J.JobCalloutPhone, 3, 20, J.JobStatusID, P.PanelID AS PanelPKID, P.PanelID AS UploadPKID, P.AccountExtID,
     A.FolderID, A.PanelStatusID, J.PKID, J.HowToCallID, J.JobTypeID, J.AllowEarlyCallin, J.StayOnLine,
-    J.DoHangupRedial, J.NewAccountNumber, J.NewAccountExt, J.DownloaderCode, J.DealerCode, J.TimeOffset, NULL, NULL,
-    J.AnyJobServer, J.JobCommDateTime, J.JobOwner, E.Extension, 0, J.SetCurrentTime, J.OEMOption, P.Revision, 0,
+    J.DoHangupRedial, J.NewAccountNumber, J.NewAccountExt, J.DownloaderCode, J.DealerCode, IFNULL(J.TimeOffset, 0), NULL, NULL,
+    J.AnyJobServer, J.JobCommDateTime, J.JobOwner, E.Extension, 0, J.SetCurrentTime, IFNULL(J.OEMOption, 0), P.Revision, 0,
     J.DownloaderPassword, NULL
   FROM tblJob J
     JOIN tblPanels P ON P.PanelID = J.PanelID
@@ -1524,6 +1526,29 @@ BEGIN
     LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
   WHERE J.PKID = pJobID;
   UPDATE tblJob SET JobStatusID = 3 WHERE PKID = pJobID;
+END //
+
+-- The job of a panel that called in (E3Load.GetCallinJob): the panel of this type found by account (and the value of its
+-- extension, when it has one) or serial number, and its pending job that is due, or not yet due but allows an early call-in.
+-- Gives the job ID (0: none) and the panel ID (0: none). It makes no account or job, so the call-in options (folder, job types,
+-- template) go unused.
+CREATE OR REPLACE PROCEDURE E3_HandleCallinJob(pPanelTypeID INT, pAccount VARCHAR(255), pExtFieldValue VARCHAR(255), pFolderID INT,
+  pJobTypeID INT, pExistingAcctJobTypeID INT, pNewPanelTemplateID INT, pPanelVersion VARCHAR(255), pCultureCode VARCHAR(255),
+  pSerialNumber VARCHAR(255))
+BEGIN
+  DECLARE vJobID, vPanelID INT;
+  SELECT J.PKID, P.PanelID INTO vJobID, vPanelID
+  FROM tblPanels P
+    LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
+    LEFT JOIN tblJob J ON J.PanelID = P.PanelID AND J.IsTemplate = 0 AND J.JobStatusID = 1
+      AND (J.JobStartTime IS NULL OR J.JobStartTime <= NOW() OR J.AllowEarlyCallin = 1)
+      AND (J.JobStopTime IS NULL OR J.JobStopTime >= NOW())
+  WHERE P.IsTemplate = 0 AND P.PanelTypeID = pPanelTypeID
+    AND ((P.Account = pAccount AND (IFNULL(E.MappingValue, '') = '' OR IFNULL(pExtFieldValue, '') = '' OR E.MappingValue = pExtFieldValue))
+      OR (IFNULL(pSerialNumber, '') <> '' AND P.SerialNumber = pSerialNumber))
+  ORDER BY J.PKID IS NULL, J.JobStartTime, J.PKID
+  LIMIT 1;
+  SELECT IFNULL(vJobID, 0) AS JobID, IFNULL(vPanelID, 0) AS PanelID;
 END //
 
 -- A job's details whose property has a value of this type: job ID, property, action, saved value

@@ -88,7 +88,7 @@ namespace E3Load
 					}
 				}
 			}
-			object o = new object[3] { lPanelTypeID, scPanelAccount, serialNumber };
+			object[] o = new object[3] { lPanelTypeID, scPanelAccount, serialNumber };
 			DataSet ds = server.GetPanelOptions(scConnect, PanelOptionType.DealerPinSecurityKeys, o);
 			if (IsValidDataSet(ds))
 			{

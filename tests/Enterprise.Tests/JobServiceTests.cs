@@ -151,6 +151,32 @@ namespace Enterprise.Tests
 			server.EDCommLogoff(cookie);
 		}
 
+		/// <summary>A panel calls in: the service gives its downloader code and its pending job, here one with no OEM option or time offset.</summary>
+		[Fact]
+		public void CallinGetsTheDownloaderCodeAndThePanelsJob()
+		{
+			string owner = NewName();
+			int jobId = AddJob(owner, out int panelId);
+			new E3TransServer().ExecuteDataset(Server, "UPDATE tblJob SET OEMOption = NULL, TimeOffset = NULL WHERE PKID = @id", new[] { "id" }, jobId);
+			IJobServer server = LogOn(NewName(), new ManualResetEvent(false), out uint cookie);
+			try
+			{
+				string[] keys = null;
+				server.GetSecurityKeys(5, owner, "", ref keys);
+				Assert.Equal(new[] { "1234" }, keys);
+				JobData data = new JobData();
+				server.CallinJob(cookie, 5, owner, "", "", out string dbName, out int id, ref data);
+				Assert.Equal(jobId, id);
+				// The time zone and OEM set/clear settings (JOBSETTING_ID 27 and 36) are read as numbers.
+				Assert.Equal(0, Convert.ToInt32(data.Settings[27]) + Convert.ToInt32(data.Settings[36]));
+			}
+			finally
+			{
+				server.EDCommLogoff(cookie);
+				new E3TransServer().DeletePanelFully(Server, PanelOptionType.Panel, panelId);
+			}
+		}
+
 		[Fact]
 		public void PauseFromTheManagerWindowReachesTheService()
 		{
