@@ -45,6 +45,7 @@ namespace PDOUI
             m_CellManager = new PDOCellManager(this, m_LabelFont, gridObjects);
             m_SheetManager = new PDOSheetManager(m_CellManager, gridObjects);
             m_SheetManager.HeaderFont = m_LabelFont;
+            m_GridObjects.GridObjectChangedEvent += GridObjects_GridObjectChangedEvent;
         }
 
         /// <summary>
@@ -245,6 +246,27 @@ namespace PDOUI
         {
             if (InvalidValueEvent != null)
                 InvalidValueEvent(this, new InvalidPDOValueEventArgs(gridObject, invalidValue));
+        }
+
+        /// <summary>
+        /// Shows an object's new value (one a panel read set, for instance) in the cell bound to
+        /// it, on the spread's own thread; a spread without a window (a closed popup) takes it
+        /// directly.
+        /// </summary>
+        private void GridObjects_GridObjectChangedEvent(object sender, GridObjectEventArgs e)
+        {
+            CGridLocation location = e.ChangedObject.EditorLocation;
+            if (IsPopulating || !m_Spreads.Contains(location.GridID))
+                return;
+            DataGridViewSpread spread = m_Spreads[location.GridID];
+            if (spread.IsHandleCreated && spread.InvokeRequired)
+            {
+                spread.BeginInvoke(new Action(() => GridObjects_GridObjectChangedEvent(sender, e)));
+                return;
+            }
+            m_bIsPopulating = true;
+            try { PDOCell.SetValue(spread.Sheets[location.SheetID][location.ColID, location.RowID], e.ChangedObject.ObjectInstance.Value); }
+            finally { m_bIsPopulating = false; }
         }
 
         protected void OnValueChangedEvent(CGridObject gridObject, object newValue)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -40,7 +41,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void OldModelEditor_ShowsValueAndWritesEditBack()
+        public void OldModelEditor_ShowsValueAndWritesEditBack_ShowsAReadValue()
         {
             PanelDefinition.IPanelInstance panel = CreateNX8();
             PanelDefinition.IObjectInstance entryTime = panel["125.1.1.1"];
@@ -59,6 +60,15 @@ namespace Enterprise.Tests
             cell.Value = 45m;
             Assert.Equal((byte)45, entryTime.Value);
             Assert.Equal(1, changes);
+
+            // A live read sets the value on the communicator's thread; the cell shows it.
+            Exception error = null;
+            Thread reader = new Thread(() => { try { entryTime.Value = (byte)60; } catch (Exception ex) { error = ex; } });
+            reader.Start();
+            reader.Join();
+            Application.DoEvents();
+            Assert.Null(error);
+            Assert.Equal(60, Convert.ToInt32(cell.Value));
         }
 
         [Fact]
