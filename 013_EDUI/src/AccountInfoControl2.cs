@@ -587,6 +587,10 @@ namespace EDUI
             string currentControlName = "";
             #endregion
 
+            // Mono validates every child as the form closes, also after Cancel has emptied the details.
+            if (CurrentAccount.Panel.Details2 == null || CurrentAccount.Panel.Details2.Descendents.Count == 0)
+                return;
+
             currentControl = (Control)sender;
             currentControlName = currentControl.Name;
 

@@ -37,8 +37,8 @@ namespace EDUI
 
 			this.Text = EDUIRes.ResourceStrings.LoadString("FRMACCEXTN_ACCEXTN");
 			lblExtension.Text = EDUIRes.ResourceStrings.LoadString("2438");
-			lblDescription.Text = EDUIRes.ResourceStrings.LoadString("2439");
-			lblMapping.Text = EDUIRes.ResourceStrings.LoadString("2440");
+			lblDescription.Text = EDUIRes.ResourceStrings.LoadString("2440");
+			lblMapping.Text = EDUIRes.ResourceStrings.LoadString("2439");
 
 			txtExtension.Text = m_Extension.Extension;
 			txtDescription.Text = m_Extension.Description;
@@ -92,11 +92,11 @@ namespace EDUI
 			//
 			this.lblExtension.Location = new System.Drawing.Point(12, 15);
 			this.lblExtension.Name = "lblExtension";
-			this.lblExtension.Size = new System.Drawing.Size(110, 20);
+			this.lblExtension.Size = new System.Drawing.Size(160, 20);
 			//
 			// txtExtension
 			//
-			this.txtExtension.Location = new System.Drawing.Point(128, 12);
+			this.txtExtension.Location = new System.Drawing.Point(178, 12);
 			this.txtExtension.MaxLength = 50;
 			this.txtExtension.Name = "txtExtension";
 			this.txtExtension.Size = new System.Drawing.Size(200, 20);
@@ -106,11 +106,11 @@ namespace EDUI
 			//
 			this.lblDescription.Location = new System.Drawing.Point(12, 45);
 			this.lblDescription.Name = "lblDescription";
-			this.lblDescription.Size = new System.Drawing.Size(110, 20);
+			this.lblDescription.Size = new System.Drawing.Size(160, 20);
 			//
 			// txtDescription
 			//
-			this.txtDescription.Location = new System.Drawing.Point(128, 42);
+			this.txtDescription.Location = new System.Drawing.Point(178, 42);
 			this.txtDescription.MaxLength = 255;
 			this.txtDescription.Name = "txtDescription";
 			this.txtDescription.Size = new System.Drawing.Size(200, 20);
@@ -120,11 +120,11 @@ namespace EDUI
 			//
 			this.lblMapping.Location = new System.Drawing.Point(12, 75);
 			this.lblMapping.Name = "lblMapping";
-			this.lblMapping.Size = new System.Drawing.Size(110, 20);
+			this.lblMapping.Size = new System.Drawing.Size(160, 20);
 			//
 			// txtMapping
 			//
-			this.txtMapping.Location = new System.Drawing.Point(128, 72);
+			this.txtMapping.Location = new System.Drawing.Point(178, 72);
 			this.txtMapping.MaxLength = 50;
 			this.txtMapping.Name = "txtMapping";
 			this.txtMapping.Size = new System.Drawing.Size(200, 20);
@@ -132,7 +132,7 @@ namespace EDUI
 			//
 			// btnOK
 			//
-			this.btnOK.Location = new System.Drawing.Point(172, 106);
+			this.btnOK.Location = new System.Drawing.Point(222, 106);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(75, 23);
 			this.btnOK.TabIndex = 3;
@@ -142,7 +142,7 @@ namespace EDUI
 			// btnCancel
 			//
 			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.btnCancel.Location = new System.Drawing.Point(253, 106);
+			this.btnCancel.Location = new System.Drawing.Point(303, 106);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
 			this.btnCancel.TabIndex = 4;
@@ -152,7 +152,7 @@ namespace EDUI
 			//
 			this.AcceptButton = this.btnOK;
 			this.CancelButton = this.btnCancel;
-			this.ClientSize = new System.Drawing.Size(340, 141);
+			this.ClientSize = new System.Drawing.Size(390, 141);
 			this.Controls.Add(this.lblExtension);
 			this.Controls.Add(this.txtExtension);
 			this.Controls.Add(this.lblDescription);

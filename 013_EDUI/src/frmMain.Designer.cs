@@ -36,6 +36,8 @@ namespace EDUI
                 this.Width = Convert.ToInt32(Convert.ToSingle(Interaction.GetSetting(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name, "Settings", "MainWidth", Convert.ToString(430))));
                 this.Height = Convert.ToInt32(Convert.ToSingle(Interaction.GetSetting(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name, "Settings", "MainHeight", Convert.ToString(430))));
             }
+            // Mono does not hold a form to its MinimumSize when Width and Height are set.
+            this.Size = new Size(Math.Max(this.Width, this.MinimumSize.Width), Math.Max(this.Height, this.MinimumSize.Height));
 
             this.mnuAccountNew.Enabled = false;
             this.mnuFileSearch.Enabled = false;

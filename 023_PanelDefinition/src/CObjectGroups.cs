@@ -79,9 +79,7 @@ namespace PanelDefinition
 
 				if (parentDef.Parent != null)
 				{
-					// Unlike the per-parent constructor, no dot is inserted between the parent ID
-					// and the key.
-					this.Add(parentDef.Parent.FullObjectID + parentDef.Keys.PrimaryKey, objGroup);
+					this.Add(objGroup.Key, objGroup);
 				}
 				else
 				{

@@ -170,6 +170,8 @@ namespace PDOUI2
         private void LoadTree()
         {
             m_Tree.BeginUpdate();
+            // Mono selects a neighbour while clearing, which would show the old device's grid.
+            m_Tree.SelectedNode = null;
             m_Tree.Nodes.Clear();
             ShowControl(null);
             if (m_Control1 != null)

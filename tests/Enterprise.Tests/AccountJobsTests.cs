@@ -19,12 +19,13 @@ namespace Enterprise.Tests
 	/// WorkflowTests.
 	/// </summary>
 	[Collection("Registry")]
-	public class AccountJobsTests
+	public class AccountJobsTests : IDisposable
 	{
 		private const int NX8 = 125;			// old panel model
 		private const int AdvisorOne = 310;	// new panel model (PDO2)
 
 		private readonly WF.__UIWorkFlow wf;
+		private readonly List<Action> cleanup = new List<Action>();	// rows AddAccount made beside the account
 
 		public AccountJobsTests()
 		{
@@ -91,7 +92,17 @@ namespace Enterprise.Tests
 				account.Panel.PanelDetails = wf.CreatePanelDetails(panelTypeID.ToString());
 			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
 			Release(account);
+			int customerID = Convert.ToInt32(Find(account.Panel.AccountNumber).Customer.ID);
+			cleanup.Add(() => wf.DeleteCustomer(customerID));
+			cleanup.Add(() => wf.DeleteAccountFolder(folder.ID));
+			cleanup.Add(() => wf.DeleteAccountExtension(extension.ID));
 			return account;
+		}
+
+		public void Dispose()
+		{
+			foreach (Action delete in cleanup)
+				delete();
 		}
 
 		private void Release(IPanelAccount account)
@@ -372,7 +383,31 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(second.Panel.ID);
 		}
 
+		/// <summary>
+		/// Cancel in the new-model account window empties the details, then closing empties the
+		/// tree while its first node (the account info) is selected.
+		/// </summary>
+		[Fact]
+		public void CancelEdit_EmptiesTheTreeOfClearedDetails()
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
+			using (Form form = new Form())
+			{
+				PDOUI2.TreeView_DeviceEditor editor = new PDOUI2.TreeView_DeviceEditor();
+				form.Controls.Add(editor);
+				form.Show();
+				editor.Control1 = new Panel();
+				editor.Control1Name = "Account Info";
+				editor.DeviceDetails = account.Panel.PanelDetails2;
+				editor.SelectFirstNode();
+				account.Panel.ClearDetails();
+				editor.DeviceDetails = null;
+			}
+		}
+
 		[Theory]
+		[InlineData(NX8)]
 		[InlineData(AdvisorOne)]
 		public void PrintAccount_WritesTheValuesAsHtml(int panelTypeID)
 		{
