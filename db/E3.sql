@@ -335,12 +335,20 @@ INSERT IGNORE INTO tblUserRights (PKID, Name) VALUES
   (61, 'View templates'), (71, 'Change panel types'), (72, 'Account creator');
 INSERT IGNORE INTO tblSearchTypes (PKID, Name) VALUES
   (1, 'Account'), (2, 'Customer'), (3, 'Job'), (4, 'Active job'), (5, 'Archived account'), (6, 'Account extension');
-INSERT IGNORE INTO tblSearchFields (PKID, Name) VALUES
-  (1, 'Account number starts with'), (2, 'Account extension'), (3, 'Account number'), (6, 'Panel type'),
-  (8, 'Customer last name'), (39, 'Serial number');
+INSERT INTO tblSearchFields (PKID, Name) VALUES
+  (1, 'All'), (2, 'Account extension'), (3, 'Account number'), (5, 'Panel status'), (6, 'Panel type'),
+  (7, 'Folder'), (8, 'Customer last name'), (11, 'Created by'), (12, 'Created date'), (13, 'Last modified by'),
+  (14, 'Last modified date'), (39, 'Serial number')
+  ON DUPLICATE KEY UPDATE Name = VALUES(Name);
 INSERT IGNORE INTO tblSearchTypeFields (SearchTypeID, SearchFieldID) VALUES
-  (1, 1), (1, 2), (1, 3), (1, 6), (1, 8), (1, 39), (2, 8), (3, 1), (3, 2), (3, 3), (3, 6), (3, 8), (3, 39),
+  (2, 8), (3, 1), (3, 2), (3, 3), (3, 6), (3, 8), (3, 39),
   (4, 1), (4, 2), (4, 3), (4, 6), (4, 8), (4, 39), (5, 1), (5, 2), (5, 3), (5, 6), (5, 8), (6, 2);
+-- The search window lists a type's fields in this order (by PKID) and selects the 9th account field,
+-- Account number, by default: account fields keep their ID order with Account number moved to 9th.
+DELETE FROM tblSearchTypeFields WHERE SearchTypeID = 1 AND PKID < 101;
+INSERT IGNORE INTO tblSearchTypeFields (PKID, SearchTypeID, SearchFieldID) VALUES
+  (101, 1, 1), (102, 1, 2), (103, 1, 5), (104, 1, 6), (105, 1, 7), (106, 1, 8), (107, 1, 11), (108, 1, 12),
+  (109, 1, 3), (110, 1, 13), (111, 1, 14), (112, 1, 39);
 INSERT IGNORE INTO tblUserGroups (PKID, Name, Description) VALUES (1, 'Administrators', 'All rights');
 INSERT IGNORE INTO tblGroupRights (PKID, UserGroupID, UserRightID)
   SELECT PKID, 1, PKID FROM tblUserRights;
@@ -361,6 +369,14 @@ BEGIN
   IF n = 0 THEN RETURN NULL; END IF;
   SET v = TRIM(SUBSTRING_INDEX(SUBSTRING_INDEX(CONCAT(IFNULL(pLookFor, ''), ','), ',', n), ',', -1));
   RETURN NULLIF(v, '');
+END //
+
+-- One end (1 from, 2 to) of a date range search value "from*to" (the client's short dates, month/day/year).
+CREATE OR REPLACE FUNCTION E3_SearchDate(pRange VARCHAR(255), pPart INT) RETURNS DATE
+DETERMINISTIC
+BEGIN
+  DECLARE v VARCHAR(255) DEFAULT TRIM(IF(pPart = 1, SUBSTRING_INDEX(pRange, '*', 1), SUBSTRING_INDEX(pRange, '*', -1)));
+  RETURN IFNULL(STR_TO_DATE(v, '%m/%d/%Y'), STR_TO_DATE(v, '%Y-%m-%d'));
 END //
 -- ===== Lookups (TransServer.GetParameters) =====
 CREATE OR REPLACE PROCEDURE E3_GetPanelTypes()
@@ -433,7 +449,7 @@ END //
 -- Which search fields (E3_SearchAccounts ...) each search type takes: ID, search type, search field.
 CREATE OR REPLACE PROCEDURE E3_GetSearchTypeFields()
 BEGIN
-  SELECT PKID, SearchTypeID, SearchFieldID FROM tblSearchTypeFields ORDER BY SearchTypeID, SearchFieldID;
+  SELECT PKID, SearchTypeID, SearchFieldID FROM tblSearchTypeFields ORDER BY SearchTypeID, PKID;
 END //
 
 -- One template, or all of them for 0: ID, name, panel type, is-default, is-custom, panel ID, description.
@@ -644,17 +660,22 @@ BEGIN
 END //
 
 -- ===== Searches (TransServer.SearchSummary) =====
--- Search field IDs: 1 account number (starts with), 2 account extension, 3 account number,
--- 6 panel type (ID or name), 8 customer last name (starts with), 39 serial number;
+-- Search field IDs: 1 all (account number starts with, empty from the window), 2 account extension,
+-- 3 account number, 5 panel status ID, 6 panel type (ID or name), 7 folder name,
+-- 8 customer last name (starts with), 11 created by, 12 created date (from*to), 13 last modified by,
+-- 14 last modified date (from*to), 39 serial number;
 -- for account extensions also 37 mapping value (contains).
 -- Columns as SearchAccounts reads them; the job columns are the panel's latest job.
 CREATE OR REPLACE PROCEDURE E3_SearchAccounts(pSearchIDs TEXT, pLookFor TEXT, pMaxRecords INT)
 BEGIN
-  DECLARE v1, v2, v3, v6, v8, v39 VARCHAR(255);
+  DECLARE v1, v2, v3, v5, v6, v7, v8, v11, v12, v13, v14, v39 VARCHAR(255);
   DECLARE vMax INT DEFAULT IF(IFNULL(pMaxRecords, 0) > 0, pMaxRecords, 2147483647);
   SET v1 = E3_SearchValue(pSearchIDs, pLookFor, 1), v2 = E3_SearchValue(pSearchIDs, pLookFor, 2),
       v3 = E3_SearchValue(pSearchIDs, pLookFor, 3), v6 = E3_SearchValue(pSearchIDs, pLookFor, 6),
-      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39);
+      v8 = E3_SearchValue(pSearchIDs, pLookFor, 8), v39 = E3_SearchValue(pSearchIDs, pLookFor, 39),
+      v5 = E3_SearchValue(pSearchIDs, pLookFor, 5), v7 = E3_SearchValue(pSearchIDs, pLookFor, 7),
+      v11 = E3_SearchValue(pSearchIDs, pLookFor, 11), v12 = E3_SearchValue(pSearchIDs, pLookFor, 12),
+      v13 = E3_SearchValue(pSearchIDs, pLookFor, 13), v14 = E3_SearchValue(pSearchIDs, pLookFor, 14);
   SELECT P.PanelID AS PKID, P.PanelID, P.PanelTypeID, P.Revision, P.CultureCode, P.Account AS AccountNumber,
     P.AccountExtID AS ExtID, A.CustomerID AS CustID, C.FirstName AS CustFirstName, C.MiddleInitial AS CustMI,
     C.LastName AS CustLastName, C.Street AS CustStreet, C.City AS CustCity, C.State AS CustState,
@@ -670,9 +691,14 @@ BEGIN
     LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
     LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
     LEFT JOIN tblJob J ON J.PKID = (SELECT MAX(PKID) FROM tblJob WHERE PanelID = P.PanelID AND IsTemplate = 0)
+    LEFT JOIN tblFolders F ON F.PKID = A.FolderID
   WHERE P.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
     AND (v3 IS NULL OR P.Account = v3) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
     AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
+    AND (v5 IS NULL OR CAST(A.PanelStatusID AS CHAR) = v5) AND (v7 IS NULL OR F.Name = v7)
+    AND (v11 IS NULL OR A.AccountCreatedBy = v11) AND (v13 IS NULL OR A.LastModifiedBy = v13)
+    AND (v12 IS NULL OR DATE(A.AccountCreatedDate) BETWEEN E3_SearchDate(v12, 1) AND E3_SearchDate(v12, 2))
+    AND (v14 IS NULL OR DATE(A.LastModifiedDate) BETWEEN E3_SearchDate(v14, 1) AND E3_SearchDate(v14, 2))
   ORDER BY P.Account LIMIT vMax;
 END //
 

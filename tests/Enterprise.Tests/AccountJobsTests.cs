@@ -211,6 +211,14 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void SearchWindow_DefaultAccountFieldIsAccountNumber()
+		{
+			// frmSearch2 selects the 9th field of search type 1 (Account) as its default
+			ISearchTypeField field = ((IEnumerable<ISearchTypeField>)wf.SearchTypeFields).Where(f => f.TypeID == 1).ElementAt(8);
+			Assert.Equal((int)ACCOUNT_FIELD.ACCOUNT_NUMBER, field.FieldID);
+		}
+
+		[Fact]
 		public void AccountExtension_FindByMappingValueAndChange()
 		{
 			IAccountExtension extension = new WF.CAccountExtension();
