@@ -1677,11 +1677,13 @@ BEGIN
   DELETE FROM tblJob WHERE PKID = pJobID AND JobStatusID IN (4, 5, 6, 8, 9, 11);
 END //
 
--- Deletes the job history older than the preferences' history span (days).
+-- Deletes the job history older than the preferences' history span (days). The span is read
+-- with SET, not SELECT INTO, which would count as a row affected: the caller reports "none
+-- deleted" from a count of 0.
 CREATE OR REPLACE PROCEDURE E3_DeleteOldJobHistories()
 BEGIN
   DECLARE vDays INT;
-  SELECT HistorySpan INTO vDays FROM tblPreferences LIMIT 1;
+  SET vDays = (SELECT HistorySpan FROM tblPreferences LIMIT 1);
   DELETE D FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     WHERE J.IsTemplate = 0 AND J.JobStatusID IN (4, 5, 6, 8, 9, 11) AND J.JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;
   DELETE FROM tblJob WHERE IsTemplate = 0 AND JobStatusID IN (4, 5, 6, 8, 9, 11) AND JobCommDateTime < NOW() - INTERVAL IFNULL(vDays, 30) DAY;

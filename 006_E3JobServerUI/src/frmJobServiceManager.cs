@@ -1407,9 +1407,16 @@ namespace E3JobServerUI
 
         private void ShowHTMLHelp(string HelpID)
         {
-            EDUIHelp.HelpManager objHC = new EDUIHelp.HelpManager();
+            try
+            {
+                EDUIHelp.HelpManager objHC = new EDUIHelp.HelpManager();
 
-            Help.ShowHelp(this, objHC.UIFileName, HelpID);
+                Help.ShowHelp(this, objHC.UIFileName, HelpID);
+            }
+            catch (System.IO.FileNotFoundException ex)
+            {
+                MessageBox.Show(ex.Message, E3JobRes.ResourceStrings.LoadString("MSG_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
         }
 	}
 }

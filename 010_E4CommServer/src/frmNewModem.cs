@@ -877,8 +877,15 @@ namespace E4CommServer
 
         private void ShowHTMLHelp(string HelpID)
         {
-            EDUIHelp.HelpManager hm = new EDUIHelp.HelpManager();
-            Help.ShowHelp(this, hm.UIFileName, HelpID);
+            try
+            {
+                EDUIHelp.HelpManager hm = new EDUIHelp.HelpManager();
+                Help.ShowHelp(this, hm.UIFileName, HelpID);
+            }
+            catch (System.IO.FileNotFoundException ex)
+            {
+                MessageBox.Show(ex.Message, E4CSRes.ResourceStrings.LoadString("MSG_COMMSERVER"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
         }//ShowHTMLHelp
 #endregion  // Other Events
 

@@ -547,6 +547,18 @@ namespace EDUI
 		#region "Panel Properties Control Events"
 		private void PanelTabs_HelpRequestedEvent(object sender, HelpDataSend HelpDataSend)
 		{
+			try
+			{
+				ShowPanelHelp(HelpDataSend);
+			}
+			catch (System.IO.FileNotFoundException exHH)
+			{
+				CError uiError = new CError();
+				uiError.DisplayMessageOnly(exHH, ErrorStatus.STANDARD, ErrorSkip.SHOW_NOTHING, DisplayButtons.OK, MessageBoxType.INFORMATION, DefaultButton.BUTTON1, MessageAlignment.DEFAULT);
+			}
+		}
+		private void ShowPanelHelp(HelpDataSend HelpDataSend)
+		{
 			string sHelpID = null;
 			string[] sTmp = null;
 			int i = 0;

@@ -36,7 +36,7 @@ namespace EDUI
             colAccount.HeaderText = m_Workflow.LoadString("700");
             colLastName.HeaderText = m_Workflow.LoadString("702");
             colFirstName.HeaderText = m_Workflow.LoadString("703");
-            colCity.HeaderText = m_Workflow.LoadString("705");
+            colCity.HeaderText = m_Workflow.LoadString("706");
 
             foreach (ICustomer customer in m_Workflow.Customers)
             {

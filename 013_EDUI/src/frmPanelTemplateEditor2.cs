@@ -130,6 +130,11 @@ namespace EDUI
 
 		private void cboTemplates_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			// Items.Clear in PopulatePanelTemplates resets the selection to -1 and raises this
+			// event, so that case has to be ignored.
+			if (cboTemplates.SelectedIndex == -1)
+				return;
+
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
 			// Changing the selection reloads the editor from the stored template. Edits that were

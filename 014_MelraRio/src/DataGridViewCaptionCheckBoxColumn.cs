@@ -36,8 +36,10 @@ namespace MelraRio
             }
             set
             {
-                // Null is rejected too, since it is not a caption cell.
-                if (!(value is DataGridViewCaptionCheckBoxCell))
+                // Null is rejected too, since it is not a caption cell. Mono's base constructor
+                // sets a plain checkbox template here (before any is set); the constructors above
+                // replace it.
+                if (!(value is DataGridViewCaptionCheckBoxCell) && base.CellTemplate != null)
                 {
                     throw new ArgumentException();
                 }

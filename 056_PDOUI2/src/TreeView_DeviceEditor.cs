@@ -231,7 +231,8 @@ namespace PDOUI2
             m_ButtonPanel.Visible = ctrl is DataGridView;
             if (ctrl == null)
                 return;
-            if (ctrl is DataGridView)
+            // Host controls belong to the host: only grids made here are kept (and later disposed).
+            if (ctrl is DataGridView && ctrl != m_Control1 && ctrl != m_Control2)
                 m_Grid = (DataGridView)ctrl;
             ctrl.Dock = DockStyle.Fill;
             m_ViewPanel.Controls.Add(ctrl);
