@@ -413,7 +413,15 @@ namespace EDUI
         /// </summary>
         private void GetAliasIDsForCodes(ref string strMasterCode, ref string strCodeLength)
         {
-            switch (((PanelDefinition.IPanelDefinition)tsCboPanelType.SelectedItem).BaseObjectID)
+            GetAliasIDsForCodes(((PanelDefinition.IPanelDefinition)tsCboPanelType.SelectedItem).BaseObjectID, ref strMasterCode, ref strCodeLength);
+        }
+
+        /// <summary>
+        /// The same for a panel type ID; BatchJobs2 calls it with its new-model panel type.
+        /// </summary>
+        internal static void GetAliasIDsForCodes(int panelTypeID, ref string strMasterCode, ref string strCodeLength)
+        {
+            switch (panelTypeID)
             {
                 case 50:
                     strMasterCode = "50.20049.20048";

@@ -157,25 +157,7 @@ namespace EDUI
         /// </summary>
         private void GetAliasIDsForCodes(ref string strMasterCode, ref string strCodeLength)
         {
-            switch (((CDeviceDefinition)tsCboPanelType.SelectedItem).BaseObjectID)
-            {
-                case 50:
-                    strMasterCode = "50.20049.20048";
-                    strCodeLength = "50.20049.74";
-                    break;
-                case 51:
-                    strMasterCode = "51.20049.20048";
-                    strCodeLength = "51.20049.74";
-                    break;
-                case 65:
-                    strMasterCode = "65.41";
-                    strCodeLength = "65.40";
-                    break;
-                case 90:
-                    strMasterCode = "90.20049.20048";
-                    strCodeLength = "90.20049.74";
-                    break;
-            }
+            BatchJobs.GetAliasIDsForCodes(((CDeviceDefinition)tsCboPanelType.SelectedItem).BaseObjectID, ref strMasterCode, ref strCodeLength);
         }
 
         /// <summary>

@@ -2018,7 +2018,7 @@ namespace EDUI
 							}
 						}
 
-						SaveSubModules(pvData.Details);
+						SubModules.Save(Workflow, CurrentAccount, pvData.Details, GetModuleTypeID);
 					}
 					// Save order: the returned values, then the account number, then saved values,
 					// then module values.

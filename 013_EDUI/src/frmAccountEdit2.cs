@@ -1363,7 +1363,7 @@ namespace EDUI
 							}
 						}
 						// save any new submodules
-						SaveSubModules(pvData.Details);
+						SubModules.Save(Workflow, CurrentAccount, pvData.Details, GetModuleTypeID);
 					}
 					__UIWorkFlow.__UIWorkFlow.Instance.UpdatePanelProperties(CurrentAccount, jobProperties);
 

@@ -1,22 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
+using EDUIWorkflowInterfaces;
 
 namespace EDUI
 {
-	public partial class frmAccountEdit2 : Form
+	internal static class SubModules
 	{
 		/// <summary>
 		/// Records the sub-modules that values returned by a job belong to and that the account
 		/// does not have yet, e.g. "Pnl.5480(2).5510.Zone" adds module type 5510 at index 2 as
-		/// "Pnl.5480(2).5510".
+		/// "Pnl.5480(2).5510". Both account windows (old and new model) call it with their own
+		/// GetModuleTypeID.
 		/// </summary>
-		private void SaveSubModules(RemotingJobServer.JobDetail[] details)
+		internal static void Save(__UIWorkFlow.__UIWorkFlow workflow, IPanelAccount account, RemotingJobServer.JobDetail[] details, Func<string, string> getModuleTypeID)
 		{
 			List<string> added = new List<string>();
 			foreach (RemotingJobServer.JobDetail detail in details)
 			{
-				string moduleTypeID = GetModuleTypeID(detail.id);
+				string moduleTypeID = getModuleTypeID(detail.id);
 				if (string.IsNullOrEmpty(moduleTypeID))
 					continue;
 
@@ -28,14 +29,14 @@ namespace EDUI
 				string fullModuleID = detail.id.Substring(0, end + moduleTypeID.Length + 2);
 				if (added.Contains(fullModuleID))
 					continue;
-				if (CurrentAccount.Panel.SubDevices != null && CurrentAccount.Panel.SubDevices[fullModuleID] != null)
+				if (account.Panel.SubDevices != null && account.Panel.SubDevices[fullModuleID] != null)
 					continue;
 
 				int moduleIndex;
 				if (!int.TryParse(detail.id.Substring(start + 1, end - start - 1), out moduleIndex))
 					continue;
 
-				if (Workflow.SetSubModule(CurrentAccount, Convert.ToInt32(moduleTypeID), fullModuleID, "", "", moduleIndex))
+				if (workflow.SetSubModule(account, Convert.ToInt32(moduleTypeID), fullModuleID, "", "", moduleIndex))
 					added.Add(fullModuleID);
 			}
 		}
