@@ -327,6 +327,35 @@ INSERT IGNORE INTO tblJobStatus (PKID, Name) VALUES
   (6, 'Partially failed'), (7, 'Paused'), (8, 'Cancelled'), (9, 'Expired'), (10, 'Notifying'),
   (11, 'Completed (limited)'), (12, 'Callback'), (13, 'Stay online'),
   (31, 'Change account number'), (32, 'Change account extension'), (33, 'Change account number and extension');
+-- A failed job's status as the comm server reports it: JobSettings.SetJobStatus packs the result
+-- (COMMRESULT) with it, (5 << 8) | result; EDUI takes 1281 to 1480 as failed and looks these up.
+INSERT IGNORE INTO tblJobStatus (PKID, Name) VALUES
+  (1281, 'Failed: unexpected termination'), (1282, 'Failed: not online'), (1283, 'Failed: invalid data exchange action'),
+  (1284, 'Failed: no session information'), (1285, 'Failed: session start timeout'), (1286, 'Failed: unsupported panel type'),
+  (1287, 'Failed: unknown job processor'), (1289, 'Failed: unregistered call-in panel type'),
+  (1291, 'Failed: no panel information yet'), (1292, 'Failed: no type holder'), (1295, 'Failed: unexpected message'),
+  (1296, 'Failed: message of another protocol'), (1297, 'Failed: panel did not answer in time'), (1299, 'Failed: session not started'),
+  (1300, 'Failed: no phone number'), (1301, 'Failed: no downloader code'), (1302, 'Failed: no downloader sessions allowed'),
+  (1303, 'Failed: wrong downloader code'), (1304, 'Failed: panel will call back'), (1305, 'Failed: unexpected session error'),
+  (1306, 'Failed: wait on line timeout'), (1307, 'Failed: no more start attempts'), (1308, 'Failed: session ended unexpectedly'),
+  (1309, 'Failed: hung up'), (1310, 'Failed: incompatible panel type'), (1311, 'Failed: serial number does not match'),
+  (1312, 'Failed: invalid encryption key'), (1313, 'Failed: account does not match'), (1314, 'Failed: value does not match'),
+  (1315, 'Failed: aborted'), (1316, 'Failed: dealer code does not match'), (1317, 'Failed: account extension does not match'),
+  (1318, 'Failed: limited job completed'), (1319, 'Failed: panel cancelled the session'), (1320, 'Failed: no carrier'),
+  (1321, 'Failed: no dial tone'), (1322, 'Failed: modem does not respond'), (1323, 'Failed: modem command not allowed'),
+  (1324, 'Failed: protocol not installed'), (1325, 'Failed: serial port control not installed'), (1326, 'Failed: busy'),
+  (1327, 'Failed: modem error'), (1328, 'Failed: no answer'), (1330, 'Failed: bad message'), (1331, 'Failed: bad message size'),
+  (1332, 'Failed: bad message ID'), (1333, 'Failed: unsupported command'), (1334, 'Failed: unsupported token'),
+  (1335, 'Failed: protocol error'), (1336, 'Failed: unsupported parameter'), (1337, 'Failed: bad checksum'),
+  (1338, 'Failed: flash programming error'), (1339, 'Failed: block mode error'), (1340, 'Failed: value out of range'),
+  (1341, 'Failed: value invalid for the panel version'), (1342, 'Failed: armed not ready (forced)'),
+  (1343, 'Failed: armed not ready (forced, PIN)'), (1344, 'Failed: disarmed not ready'), (1345, 'Failed: disarmed not ready (PIN)'),
+  (1346, 'Failed: panel in service programming'), (1347, 'Failed: zero partition length'), (1348, 'Failed: device is not primary'),
+  (1349, 'Failed: unsupported OEM code'), (1350, 'Failed: restoring optimized memory failed'),
+  (1351, 'Failed: transfers completed, reboot failed'), (1352, 'Failed: I/O expander configuration mismatch'),
+  (1380, 'Failed: parser aborted'), (1381, 'Failed: parser error'), (1430, 'Failed: modem not found'),
+  (1431, 'Failed: package aborted'), (1440, 'Failed: unresolved type'), (1441, 'Failed: no package'),
+  (1480, 'Failed: private termination');
 INSERT IGNORE INTO tblJobTypes (PKID, Name) VALUES (1, 'Full upload'), (2, 'Full download'), (10, 'Selected download');
 INSERT IGNORE INTO tblHowToCall (PKID, Name) VALUES (1, 'Call out'), (2, 'Call in');
 INSERT IGNORE INTO tblUserRights (PKID, Name) VALUES
@@ -1135,6 +1164,12 @@ BEGIN
   INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue, UploadedValue)
     VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
     ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  -- A saved downloader code (the type's DownloaderCode alias) is the account's, which jobs and call-ins log in with.
+  IF pDataType <> 1 THEN
+    UPDATE tblPanelAccountInfo A JOIN tblPanels P ON P.AccountInfoID = A.PKID
+      JOIN tblPropertyAliasesLU L ON L.PanelTypeID = P.PanelTypeID AND L.Alias = 'DownloaderCode' AND L.PropID = pPropStringID
+    SET A.DownloaderCode = pValue WHERE P.PanelID = pPanelID;
+  END IF;
 END //
 
 CREATE OR REPLACE PROCEDURE E3_SetPanelPropUByte(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TINYINT UNSIGNED)
@@ -1423,7 +1458,7 @@ END //
 
 CREATE OR REPLACE PROCEDURE E3_ChangeJobStatus(pJobID INT, pJobStatusID INT, pProgress INT, pJobStartTime DATETIME, pJobStopTime DATETIME)
 BEGIN
-  IF pJobStatusID IN (4, 6, 11) THEN
+  IF pJobStatusID IN (4, 5, 6, 8, 9, 11) THEN
     CALL E3_SaveJobHistoryValues(pJobID);
   END IF;
   UPDATE tblJob SET JobStatusID = pJobStatusID, Progress = IFNULL(pProgress, Progress),

@@ -355,7 +355,10 @@ namespace E3Job
 
 					g_CompletedJobQueue.SaveCompletedJob(lPanelTypeID, 0);
 					g_CompletedJobQueue.CreateSubModuleJob(sDBName);
-					UpdateJobStatusInDB(sDBName, lPanelTypeID, lJobID, Convert.ToInt32(settings[(int)JOBVALUES.STATUS]), 100, "", "");
+					// A failure comes with its result packed in ((status << 8) | result, JobSettings.SetJobStatus);
+					// the job keeps the status, which its readers look up and filter by.
+					int lStatus = Convert.ToInt32(settings[(int)JOBVALUES.STATUS]);
+					UpdateJobStatusInDB(sDBName, lPanelTypeID, lJobID, lStatus > 0xFF ? lStatus >> 8 : lStatus, 100, "", "");
 
 					JobInfo pJob = pDone.jobInfo;
 					if (pJob != null)

@@ -1,0 +1,226 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Threading;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using BridaFen.Enterprise.Downloader.Server;
+using CommonObjects;
+using DeviceMap.Loader;
+using E3Job;
+using E4CommServer;
+using EDUIWorkflowInterfaces;
+using PanelDefinition;
+using Microsoft.Win32;
+using NXPanel;
+using RemotingJobServer;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>Issue 28's jobs: the job service (007) in this process on port 52010, as the README's services.</summary>
+	public class NXJobService : IDisposable
+	{
+		public const int Port = 52010;
+
+		public NXJobService()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\Callout"))
+				key.SetValue("Database1", "localhost");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer"))
+				key.SetValue("Port", Port);
+			E3JobManager.StartManager();
+		}
+
+		public void Dispose()
+		{
+			E3JobManager.StopManager();
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer"))
+				key.DeleteValue("Port", false);
+		}
+	}
+
+	/// <summary>
+	/// NX-8 jobs through the program's chain: an account and its job made with the workflow (001) as
+	/// EDUI makes them, the job service, the comm server (010) and the stand-in NX-8 (stubs/NXPanel).
+	/// </summary>
+	[Collection("Registry")]
+	public class NXJobTests : IClassFixture<NXJobService>
+	{
+		private const int NX8 = 125;
+		private const string Code = "125.5", ZoneName = "125.2(2).1", ZoneType = "125.2(2).2", Bypass = "125.2(2).3", Chime = "125.1.2", EntryTime = "125.1.1.1";
+		private const string PanelCode = "24681357";
+		private readonly WF.__UIWorkFlow wf;
+		private readonly string m_Account = new Random().Next(100000, 999999).ToString();
+
+		public NXJobTests()
+		{
+			new JobJobsTests();		// sets the README's registry values and logs in as the administrator
+			wf = WF.__UIWorkFlow.Instance;
+		}
+
+		/// <summary>An NX-8 account whose Codes tab got this downloader code, and its upload job, as EDUI saves them.</summary>
+		private IPanelAccount AddAccountAndJob(string code, string owner, int port)
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = NX8;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = m_Account;
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.PanelPhone = "127.0.0.1:" + port;
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(NX8), account) > 0);
+			account.Panel.PanelDetails = wf.CreatePanelDetails(NX8.ToString());
+			Assert.True(wf.GetAccount(account));
+			account.Panel.PanelDetails[Code].Value = code;
+			account.Panel.PanelDetails[EntryTime].Value = (byte)45;
+			Assert.True(wf.ChangeAccount(account));
+			wf.ReleasePanelDetails(account.Panel);
+
+			IJob job = new WF.CJob();
+			job.Panel = account.Panel;
+			job.PanelSecurity = new WF.CPanelSecurity();
+			job.HowToCallID = HowToCall.IpCall;
+			job.TypeID = 1;
+			job.Status = wf.JobStatuses[((int)EDUIWorkflowInterfaces.JOBSTATUS.STARTED).ToString()];
+			job.StartTime = DateTime.Now.AddMinutes(-1);
+			job.StopTime = DateTime.Now.AddDays(1);
+			job.Owner = owner;
+			job.PanelPhone = account.PanelPhone;
+			job.Details = new WF.CJobDetails();
+			job.Details.Add(new WF.CJobDetail(0, EntryTime, EDUIWorkflowInterfaces.PROPERTYACTION.GET));
+			Assert.True(wf.AddJob(job) > 0);
+			return account;
+		}
+
+		/// <summary>Runs the account's job on a comm server logged on for its owner; the job's history entry.</summary>
+		private IJobHistory RunJob(string code)
+		{
+			string owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+			using (NXPanelStandIn panel = new NXPanelStandIn(52011))
+			{
+				panel.DownloaderCode = PanelCode;
+				panel.AccountNumber = m_Account;
+				panel.Start();
+				IPanelAccount account = AddAccountAndJob(code, owner, panel.Port);
+				CommunicatorSetting setting = new CommunicatorSetting();
+				setting.Guid = Guid.NewGuid().ToString().ToUpper();
+				setting.DevSessionType = "DeviceLib.DevTCPSession";
+				setting.JobServer = "localhost";
+				setting.JobServerPort = NXJobService.Port;
+				setting.AllowCallout = true;
+				setting.SessionSettings = new DevSessionSettings();
+				setting.SessionSettings.PortStateIsOpen = true;
+				setting.SessionSettings.Users = new[] { owner };
+				IJobHistories histories = new WF.CJobHistories();
+				using (Communicator communicator = new Communicator(new CDeviceMapLoader(), setting.Guid))
+				{
+					communicator.Initialize(@"Software\BRIVIREN Enterprise\E4CommServer", setting);
+					for (int i = 0; i < 300 && histories.Count == 0; i++, Thread.Sleep(200))
+						wf.GetJobHistories(account.Panel.ID, histories);
+				}
+				return Assert.Single(histories);
+			}
+		}
+
+		[Fact]
+		public void CalloutAndCallin_LogInWithTheCodeEnteredOnTheCodesTab()
+		{
+			IJobHistory history = RunJob(PanelCode);
+
+			Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
+			string[] keys = null;
+			new E3Load.NXLoad().GetSecurityKeys("localhost", history.Account, "", new object[] { NX8, "", "" }, ref keys);
+			Assert.Contains(PanelCode, keys);
+			wf.DeleteAccount(history.PanelID);
+		}
+
+		[Fact]
+		public void FailedJob_ShowsItsStatusName_AndKeepsItsHistory()
+		{
+			IJobHistory history = RunJob("11111111");
+
+			Assert.Equal("Failed", wf.JobStatuses[history.StatusID.ToString()].Name);
+			IJobHistoriesData data = new WF.CHistoriesData();
+			wf.GetJobHistData(history.PKID, data);
+			Assert.Equal(new object[] { EntryTime, (byte)45 }, data.Select(d => new[] { d.PropStringID, d.HistoryValue }).Single());
+			wf.DeleteAccount(history.PanelID);
+		}
+
+		/// <summary>The account screen's live connection (PanelEditControl) to the stand-in, with this code.</summary>
+		private static EDUICommunicator Connect(NXPanelStandIn panel, CPanelSessionSettings session, Action<JobData> completed)
+		{
+			EDUICommunicator communicator = new EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
+			communicator.CompletedJob += data => completed(data);
+			CommunicatorSetting setting = new CommunicatorSetting();
+			setting.Guid = Guid.Empty.ToString();
+			setting.DevSessionType = "DeviceLib.DevTCPSession";
+			setting.SessionSettings = new DevSessionSettings();
+			setting.SessionSettings.PortStateIsOpen = true;
+			Assert.True(communicator.Initialize(@"SOFTWARE\BRIVIREN Enterprise\E4CommServer", setting));
+			session.HowToCallID = 2;
+			session.PanelID.AccountExtension = "";
+			session.PanelID.AccountNumber = "1234";
+			session.PanelID.Type.ID = NX8.ToString();
+			session.PhoneNumber = "127.0.0.1:" + panel.Port;
+			session.StayOnline = true;
+			session.SupportedOEMCodes = new int[] { 0 };
+			return communicator;
+		}
+
+		[Fact]
+		public void LiveConnection_WrongCode_ShowsTheStatusName()
+		{
+			using (NXPanelStandIn panel = new NXPanelStandIn(52012))
+			{
+				panel.Start();
+				JobData completed = null;
+				CPanelSessionSettings session = new CPanelSessionSettings { PanelAccessCode = "11111111" };
+				EDUICommunicator communicator = Connect(panel, session, data => completed = data);
+
+				Assert.False(communicator.Connect(session, "125.1000.1020"));
+				int status = Convert.ToInt32(completed.Settings[(int)JOBVALUES.STATUS]);
+				Assert.Equal("Failed: wrong downloader code", wf.JobStatuses[status.ToString()].Name);
+			}
+		}
+
+		[Fact]
+		public void LiveConnection_ZonesChimeAndCodes_AreWrittenAndReadBack()
+		{
+			using (NXPanelStandIn panel = new NXPanelStandIn(52013))
+			{
+				panel.Start();
+				JobData completed = null;
+				AutoResetEvent completedEvent = new AutoResetEvent(false);
+				CPanelSessionSettings session = new CPanelSessionSettings { PanelAccessCode = "12345678" };
+				EDUICommunicator communicator = Connect(panel, session, data => { completed = data; completedEvent.Set(); });
+				Assert.True(communicator.Connect(session, "125.1000.1020"));
+				completedEvent.Reset();
+
+				object[] values = { "Back door", (byte)1, true, true };
+				string[] ids = { ZoneName, ZoneType, Bypass, Chime };
+				communicator.DoJob(new JobData(new JobSettings(session).RawData,
+					ids.Select((id, i) => new JobDetail(id, RemotingJobServer.PROPERTYACTION.SET, values[i])).ToArray()));
+				Assert.True(completedEvent.WaitOne(60000));
+				Assert.Equal("Back door", System.Text.Encoding.ASCII.GetString(panel.Eeprom(NXPanelStandIn.PanelDevice), 0x1C0, 9));
+
+				// Every tab's Read Page: each property of the NX-8 definition is read from the panel.
+				IPanelInstance details = wf.CreatePanelDetails(NX8.ToString());
+				string[] all = details.Properties.Cast<IObjectInstance>().Select(p => p.FullObjectID).ToArray();
+				wf.ReleasePanelDetails(details);
+				communicator.DoJob(new JobData(new JobSettings(session).RawData,
+					all.Select(id => new JobDetail(id, RemotingJobServer.PROPERTYACTION.GET, null)).ToArray()));
+				Assert.True(completedEvent.WaitOne(60000));
+				Assert.Equal(31, all.Length);
+				Assert.All(all, id => Assert.NotNull(completed.Details.Single(d => d.id == id).value));
+				Assert.Equal(values.Concat(new object[] { "12345678" }).Select(Convert.ToString),
+					ids.Concat(new[] { Code }).Select(id => Convert.ToString(completed.Details.Single(d => d.id == id).value)));
+				Thread.Sleep(2000);
+				communicator.Disconnect();
+			}
+		}
+	}
+}
