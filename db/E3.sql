@@ -850,7 +850,7 @@ CREATE OR REPLACE PROCEDURE E3_AddNewAccount(pPanelTypeID INT, pAccount VARCHAR(
   pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
   pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT)
 BEGIN
-  DECLARE vInfoID, vPanelID INT;
+  DECLARE vInfoID, vPanelID, vTemplatePanelID INT;
   IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
              AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
     SELECT -1 AS PanelID;
@@ -866,6 +866,20 @@ BEGIN
       EncryptionKey, PanelDetails)
     VALUES (vInfoID, pPanelTypeID, pAccount, pAccountExtID, pCultureCode, pRevision, pSerialNumber, pEncryptionKey, NULL);
     SET vPanelID = LAST_INSERT_ID();
+    -- The account starts with the saved values of its template's panel.
+    SELECT PanelID INTO vTemplatePanelID FROM tblPanelTemplates WHERE PKID = pPanelTemplateID;
+    INSERT INTO tblPanelPropBoolean (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropBoolean WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    INSERT INTO tblPanelPropDateTime (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropDateTime WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    INSERT INTO tblPanelPropFloat (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropFloat WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    INSERT INTO tblPanelPropInt (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropInt WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropString WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    INSERT INTO tblPanelPropUByte (PanelID, PropStringID, SavedValue)
+      SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropUByte WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
     SELECT vPanelID AS PanelID;
   END IF;
 END //
@@ -1130,11 +1144,14 @@ BEGIN
     ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
 END //
 
+-- The batch jobs screen sends one empty property (no ID, no value) when it only uploads: it sets nothing.
 CREATE OR REPLACE PROCEDURE E3_SetPanelPropString(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TEXT)
 BEGIN
+  IF pPropStringID IS NOT NULL THEN
   INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue, UploadedValue)
     VALUES (pPanelID, pPropStringID, IF(pDataType = 1, NULL, pValue), IF(pDataType = 0, NULL, pValue))
     ON DUPLICATE KEY UPDATE SavedValue = IF(pDataType = 1, SavedValue, pValue), UploadedValue = IF(pDataType = 0, UploadedValue, pValue);
+  END IF;
 END //
 
 CREATE OR REPLACE PROCEDURE E3_SetPanelPropUByte(pPanelID INT, pPropStringID VARCHAR(255), pDataType INT, pValue TINYINT UNSIGNED)
@@ -1737,6 +1754,11 @@ ALTER TABLE E3.tblPanelAccountInfo MODIFY COLUMN OEMResult INT NOT NULL DEFAULT 
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
   (125, 'Revision', '125.4'), (125, 'DownloaderCode', '125.5'),
   (310, 'Revision', '310.1.6'), (310, 'DownloaderCode', '310.1.7');
+-- The account creator checks each new account number against the property of the
+-- DefaultPassword alias (the account number); the new-model account window keeps the
+-- encryption key in 310.30100.
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
+  (125, 'DefaultPassword', '125.1000.1020'), (310, 'DefaultPassword', '310.1.8'), (310, 'EncryptionKey', '310.30100');
 
 DELIMITER //
 
@@ -1867,7 +1889,8 @@ UPDATE E3.tblPanelTemplates SET PKID = PanelID WHERE IsDefault = 1 AND PKID <> P
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
   (310, 'AccountNumber', '310.1.8'), (310, 'AccountExtension', '310.1.9');
 -- The shipped definitions' panel types: the search window looks accounts up by type name.
-INSERT IGNORE INTO E3.tblPanelTypes (PKID, Name) VALUES (125, 'NX-8'), (310, 'Advisor One');
+INSERT INTO E3.tblPanelTypes (PKID, Name) VALUES (125, 'NX-8'), (310, 'AdvisorOne')
+  ON DUPLICATE KEY UPDATE Name = VALUES(Name);
 -- "No folder" and the standard extension: rows with ID 0 (accounts without one store 0; the
 -- client lists them first as the empty choice and leaves them out of the folder and extension
 -- windows).

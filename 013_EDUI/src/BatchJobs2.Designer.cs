@@ -193,7 +193,9 @@ namespace EDUI
             this.ToolStrip1.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             this.ToolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.tsbSelectAllAcc,
-            this.tsbSelectNoneAcc});
+            this.tsbSelectNoneAcc,
+            this.tspbProgress,
+            this.tslblProgressInfo});
             this.ToolStrip1.Name = "ToolStrip1";
             //
             // ToolStrip3
@@ -257,8 +259,6 @@ namespace EDUI
             this.tsbRun,
             this.tsbCancel,
             this.ToolStripSeparator8,
-            this.tspbProgress,
-            this.tslblProgressInfo,
             this.tsbClose,
             this.tsbHelp});
             this.ToolStrip2.Name = "ToolStrip2";

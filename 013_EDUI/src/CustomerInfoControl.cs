@@ -466,11 +466,11 @@ namespace EDUI
         public void SetErrorProvider()
         {
             // Whitespace-only counts as missing. The icon goes on the label, not the box, and
-            // BlinkRate 0 keeps it steady. Clear removes every error this provider shows.
+            // it does not blink. Clear removes every error this provider shows.
             if (string.IsNullOrEmpty((this.txtLast.Text.Trim())))
             {
                 errorProvider1.SetError((Control)this.lblLastName, EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_CUSTOMER"));
-                errorProvider1.BlinkRate = 0;
+                errorProvider1.BlinkStyle = ErrorBlinkStyle.NeverBlink;
                 errorProvider1.SetIconAlignment(this.lblLastName, ErrorIconAlignment.BottomLeft);
             }
             else

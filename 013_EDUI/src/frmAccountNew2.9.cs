@@ -75,8 +75,8 @@ namespace EDUI
                     if (string.IsNullOrEmpty(txtLastname.Text.Trim()))
                     {
                         ErrorProvider1.SetError(btnSelectCustomer, EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_CUSTOMER"));
-                        // A blink rate of zero keeps the error icon steady instead of flashing.
-                        ErrorProvider1.BlinkRate = 0;
+                        // The error icon stays steady instead of flashing.
+                        ErrorProvider1.BlinkStyle = ErrorBlinkStyle.NeverBlink;
                         ErrorProvider1.SetIconAlignment(btnSelectCustomer, ErrorIconAlignment.TopRight);
                     }
                     else

@@ -63,7 +63,7 @@ namespace Enterprise.Tests
 		/// An account as the new-account form saves it: a new customer (ID -1), a new folder and
 		/// extension, the downloader code and fresh panel details.
 		/// </summary>
-		private IPanelAccount AddAccount(int panelTypeID)
+		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0)
 		{
 			IAccountFolder folder = new WF.CAccountFolder();
 			folder.Name = NewName();
@@ -90,7 +90,7 @@ namespace Enterprise.Tests
 				account.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
 			else
 				account.Panel.PanelDetails = wf.CreatePanelDetails(panelTypeID.ToString());
-			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+			Assert.True(wf.AddAccount(templateID > 0 ? templateID : wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
 			Release(account);
 			int customerID = Convert.ToInt32(Find(account.Panel.AccountNumber).Customer.ID);
 			cleanup.Add(() => wf.DeleteCustomer(customerID));
@@ -438,6 +438,125 @@ namespace Enterprise.Tests
 			Assert.Contains("42", html);
 			File.Delete(file);
 			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Fact]
+		public void NewAccountFromTemplate_TakesTheTemplatesSavedValues()
+		{
+			IPanelTemplate template = new WF.CPanelTemplate();
+			template.PanelTypeID = NX8;
+			template.Name = NewName();
+			template.Description = "";
+			int id = ((IWFPanelTemplate)wf).AddPanelTemplate(template);
+			wf.RefreshPanelTemplates();
+			template = wf.PanelTemplates[id.ToString()];
+			IPanelAccount templatePanel = new WF.CPanelAccount();
+			templatePanel.Panel.PanelDetails = wf.CreatePanelDetails(NX8.ToString());
+			templatePanel.Panel.Type.ID = NX8;
+			templatePanel.Panel.ID = template.PanelID;
+			Assert.True(wf.GetPanelTemplate(templatePanel.Panel));
+			SetValue(templatePanel, EntryDelay(NX8), (byte)42);
+			Assert.True(wf.ChangePanelTemplate(templatePanel, template));
+			Release(templatePanel);
+
+			IPanelAccount account = AddAccount(NX8, id);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			object delay = Value(opened, EntryDelay(NX8));
+			Release(opened);
+			Assert.Equal(42, Convert.ToInt32(delay));
+			wf.DeleteAccount(account.Panel.ID);
+			wf.DeletePanelTemplate(template.PanelID);
+		}
+
+		/// <summary>The account info tab of the new-model account window: a 24-character encryption key is kept in the panel's values.</summary>
+		[Fact]
+		public void AdvisorOneAccountInfo_EncryptionKeyIsSavedWithTheAccount()
+		{
+			IPanelAccount account = AddAccount(AdvisorOne);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			using (Form form = new Form())
+			{
+				EDUI.AccountInfoControl2 info = new EDUI.AccountInfoControl2(opened);
+				form.Controls.Add(info);
+				form.Show();
+				TextBox key = (TextBox)info.Controls.Find("txtEncryptionKey", true).Single();
+				key.Text = "0123456789ABCDEF01234567";
+				Invoke(info, "Delegate_CellValidating", key, new System.ComponentModel.CancelEventArgs());
+			}
+			Assert.True(wf.ChangeAccount(opened));
+			Release(opened);
+			opened = Open(account.Panel.AccountNumber);
+			Release(opened);
+			Assert.Equal("0123456789ABCDEF01234567", opened.EncryptionKey);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		[Fact]
+		public void FirmwareUpgrade_ListsTheAdvisorOneAccount()
+		{
+			IPanelAccount account = AddAccount(AdvisorOne);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			// The tab first says that this installation is not registered with the cloud; OK goes on.
+			Timer ok = new Timer { Interval = 100 };
+			ok.Tick += (sender, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) box.Close(); };
+			ok.Start();
+			using (EDUI.FirmwareUpgradeSummary summary = EDUI.modMain.ctlUpgradeSummary = new EDUI.FirmwareUpgradeSummary())
+			{
+				ok.Stop();
+				ISearchCriteria criteria = new WF.CSearchCriteria();
+				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+				criteria.LookFor = account.Panel.AccountNumber;
+				criteria.MaxRecords = 100;
+				summary.SearchCriteria = criteria;
+				summary.RefreshAccounts();
+				System.Collections.IList listed = (System.Collections.IList)summary.GetType().GetField("m_panelUpgradeGridDataSrc", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(summary);
+				Assert.Equal(1, listed.Count);
+			}
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>Leaving a customer box of the new account window while the last name is empty flags the customer button and keeps the text.</summary>
+		[Fact]
+		public void NewAccountWindow_CustomerBoxWithoutLastName_FlagsTheCustomerButton()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			using (EDUI.frmAccountNew2 form = new EDUI.frmAccountNew2(wf))
+			{
+				form.Show();
+				TextBox first = (TextBox)form.Controls.Find("txtFirstname", true).Single();
+				first.Text = "Ann";
+				Invoke(form, "txtFirstname_Validating", first, new System.ComponentModel.CancelEventArgs());
+				ErrorProvider flag = (ErrorProvider)form.GetType().GetField("ErrorProvider1", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+				Assert.NotEmpty(flag.GetError(form.Controls.Find("btnSelectCustomer", true).Single()));
+				Assert.Equal("Ann", first.Text);
+			}
+		}
+
+		/// <summary>The account creator (Lite-gated in the window): two accounts from the type's default template.</summary>
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void AccountCreator_CreatesTheNumberedAccounts(int panelTypeID)
+		{
+			int start = new Random().Next(100000, 899999);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			using (EDUI.AccountSheet sheet = new EDUI.AccountSheet(wf))
+			{
+				sheet.Show();
+				ComboBox types = (ComboBox)sheet.Controls.Find("cboPanelTypes", true).Single();
+				types.SelectedItem = types.Items.Cast<object>().Single(d => (d is PanelDefinition2.CDeviceDefinition ? ((PanelDefinition2.CDeviceDefinition)d).BaseObjectID : ((PanelDefinition.IPanelDefinition)d).BaseObjectID) == panelTypeID);
+				ComboBox templates = (ComboBox)sheet.Controls.Find("cmbPanelTemplates", true).Single();
+				templates.SelectedItem = templates.Items.Cast<IPanelTemplate>().Single(t => t.IsDefault);
+				sheet.Controls.Find("txtStartAccountNumber", true).Single().Text = start.ToString();
+				((NumericUpDown)sheet.Controls.Find("txtAccountCount", true).Single()).Value = 2;
+				Invoke(sheet, "btnCreate_Click", null, EventArgs.Empty);
+			}
+			foreach (int number in new[] { start, start + 1 })
+			{
+				IPanelAccount created = Find(number.ToString());
+				Assert.Equal(panelTypeID, created.Panel.Type.ID);
+				wf.DeleteAccount(created.Panel.ID);
+			}
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BridaFen.Enterprise.Downloader.Jobs;
@@ -213,6 +214,70 @@ namespace Enterprise.Tests
 				wf.ReleasePanelDetails(read.Panel);
 				wf.DeleteAccount(account.Panel.ID);
 			}
+		}
+
+		/// <summary>
+		/// The batch jobs tab as the account summary opens it for the ticked accounts (BatchJobsMod):
+		/// a job template, every account ticked, Run Jobs; the run's thread reports its progress on
+		/// the tab's tool strip.
+		/// </summary>
+		[Fact]
+		public void BatchJobs_RunMakesAJobForEachTickedAccount()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = NX8;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, EntryTime, PROPERTYACTION.GET));
+			int templateID = wf.AddJobTemplate(template);
+			IPanelAccount[] accounts = { AddAccount(NX8), AddAccount(NX8) };
+			IPanelAccounts listed = new WF.CPanelAccounts();
+			foreach (IPanelAccount account in accounts)
+			{
+				IPanelAccounts found;
+				wf.SearchAccounts(out found, ByAccount(account));
+				listed.Add(found.Single());
+			}
+
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			EDUI.modMain.gbl_AcctSearchCriteria = ByAccount(accounts[0]);	// the summary's search
+			using (Form form = new Form())
+			{
+				EDUI.BatchJobs batch = new EDUI.BatchJobs(wf) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = NX8 };
+				form.Controls.Add(batch);
+				form.Show();
+				DataGridView grid = (DataGridView)Field(batch, "dgvAccounts");
+				Assert.Equal(2, grid.Rows.Count);
+				ToolStripComboBox templates = (ToolStripComboBox)Field(batch, "tsCboJobTemplate");
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
+				foreach (DataGridViewRow row in grid.Rows)
+					row.Cells[0].Value = true;
+				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
+				Thread run = (Thread)Field(batch, "JobThread");
+				while (run.IsAlive)
+				{
+					// Each job warns that no comm server takes it (none runs here); OK goes on.
+					try
+					{
+						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+							box.BeginInvoke((Action)box.Close);
+					}
+					catch (InvalidOperationException) { }	// the run's thread opened one meanwhile
+					Application.DoEvents();
+				}
+			}
+
+			foreach (IPanelAccount account in accounts)
+			{
+				Assert.Single(SearchJobs(account));
+				wf.DeleteAccount(account.Panel.ID);
+			}
+			wf.DeleteJobTemplate(templateID);
+		}
+
+		private static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}
 
 		[Fact]
