@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using CommonTools.Collections;
 using DeviceLib;
+using BridaFen.Enterprise.Downloader.Panels;
+using BridaFen.Enterprise.Downloader.Panels.Session;
 using BridaFen.Enterprise.Downloader.Security;
 
 namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
@@ -10,7 +12,8 @@ namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
 	/// <summary>
 	/// Finds the protocol a panel speaks on a new connection. Receive-first protocols are asked,
 	/// through IsFirstMsg, about what the panel sends on its own; if none matches, each
-	/// transmit-first protocol sends its first message and is asked about the reply.
+	/// transmit-first protocol sends its first message and is asked about the reply. On a call-out
+	/// the job's panel family may name the protocol instead.
 	/// </summary>
 	public class Recognizer
 	{
@@ -20,10 +23,13 @@ namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
 		private static readonly string[] ProtocolTypeNames = new string[]
 		{
 			"BridaFen.Enterprise.Downloader.Communications.NX_Protocol.CNX_Protocol, BridaFen.Enterprise.Downloader.Communications.NX_Protocol",
-			"BridaFen.Enterprise.Downloader.Communications.DL_Protocol.CDL_Protocol, BridaFen.Enterprise.Downloader.Communications.DL_Protocol",
-			"BridaFen.Enterprise.Downloader.Communications.ATS_Protocol.CCA_Protocol, BridaFen.Enterprise.Downloader.Communications.ATS_Protocol",
+			CDL_PROTOCOL + ", BridaFen.Enterprise.Downloader.Communications.DL_Protocol",
+			CCA_PROTOCOL + ", BridaFen.Enterprise.Downloader.Communications.ATS_Protocol",
 			"BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol.CNXDC_Protocol, BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol"
 		};
+
+		private const string CDL_PROTOCOL = "BridaFen.Enterprise.Downloader.Communications.DL_Protocol.CDL_Protocol";
+		private const string CCA_PROTOCOL = "BridaFen.Enterprise.Downloader.Communications.ATS_Protocol.CCA_Protocol";
 
 		private const int FIRST_MESSAGE_TIMEOUT = 3000;
 		private const int REPLY_TIMEOUT = 2000;
@@ -85,11 +91,31 @@ namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
 		}
 
 		/// <summary>
-		/// A callout: the job's session does not change how the protocol is found.
+		/// On a call-out a panel of these families waits for the downloader: the job's family names
+		/// the receive-first protocol that sends its first message.
+		/// </summary>
+		private static readonly Dictionary<string, string> CalloutProtocolNames = new Dictionary<string, string>
+		{
+			{ CPanelTypeInfo.FAMILYTYPEID_BRIVIREN, CDL_PROTOCOL },
+			{ CPanelTypeInfo.FAMILYTYPEID_ATS, CCA_PROTOCOL }
+		};
+
+		/// <summary>
+		/// A callout: a panel of a family in CalloutProtocolNames is asked with its protocol's first
+		/// message; any other is found as on a new connection.
 		/// </summary>
 		public bool Recognize(object sessionInfo, IDevSession devSession)
 		{
-			return Recognize(devSession);
+			IPanelSession session = sessionInfo as IPanelSession;
+			string protocolName;
+			if (session == null || session.Settings.PanelID.Type == null || session.Settings.PanelID.Type.Family == null
+				|| !CalloutProtocolNames.TryGetValue(session.Settings.PanelID.Type.Family, out protocolName))
+			{
+				return Recognize(devSession);
+			}
+			m_RecognizedProtocol = null;
+			IProtocol protocol = m_Protocols.Find(p => p.GetType().FullName == protocolName);
+			return protocol != null && SendFirstMessage(devSession, protocol);
 		}
 
 		public bool Recognize(IDevSession devSession)
@@ -104,24 +130,28 @@ namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
 
 			foreach (IProtocol protocol in m_Protocols)
 			{
-				if (protocol is CProtocol_XmitFirst)
+				if (protocol is CProtocol_XmitFirst && SendFirstMessage(devSession, protocol))
 				{
-					IByteArray msg = new CByteArray();
-					if (protocol.CreateFirstMessage(msg) == false)
-					{
-						continue;
-					}
-					int result = 0;
-					devSession.Write(WRITE_TIMEOUT, msg.ToArray(), 0, msg.Count, ref result);
-
-					received.Clear();
-					if (ReadUntilRecognized(devSession, received, REPLY_TIMEOUT, protocol.GetType()))
-					{
-						return true;
-					}
+					return true;
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The protocol sends its first message and is asked about the reply.
+		/// </summary>
+		private bool SendFirstMessage(IDevSession devSession, IProtocol protocol)
+		{
+			IByteArray msg = new CByteArray();
+			if (protocol.CreateFirstMessage(msg) == false)
+			{
+				return false;
+			}
+			int result = 0;
+			devSession.Write(WRITE_TIMEOUT, msg.ToArray(), 0, msg.Count, ref result);
+
+			return ReadUntilRecognized(devSession, new CByteArray(), REPLY_TIMEOUT, protocol.GetType());
 		}
 
 		/// <summary>
