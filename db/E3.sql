@@ -1723,10 +1723,12 @@ INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelI
 ALTER TABLE E3.tblPanels MODIFY COLUMN Revision VARCHAR(20) NULL AFTER AccountExtID,
   MODIFY COLUMN AccountInfoID INT NULL AFTER CultureCode;
 
--- A new-model template panel holds its values as a gzip-compressed XML document (here one with
--- no values: <Account><Panel><PanelTypeID>310</PanelTypeID></Panel><Properties /></Account>).
-UPDATE E3.tblPanels P JOIN E3.tblPanelTemplates T ON T.PanelID = P.PanelID SET P.PanelDetails = X'1F8B08000000000002FFB3B1AFC8CD51284B2D2ACECCCFB35532D433505248CD4BCE4FC9CC4BB7552A2D49D3B550B2B7B3714C4ECE2FCD2BB1B30948CC4BCD8152219505A99E2E76C6860636FAC802501E5055517E416A5149666AB1823E5014660800580F89C074000000'
-  WHERE T.PanelTypeID = 310 AND T.IsDefault = 1 AND P.PanelDetails IS NULL;
+-- A new-model template panel holds its values as a gzip-compressed XML document, here the
+-- definition's defaults (<Device TypeID="310"><DeviceProperty PropStringID="310.1.2" ...><SimpleValue
+-- dataType="int">30</SimpleValue></DeviceProperty>...), one for each property, which the job
+-- service's loader joins a job's properties to (a template of the earlier seed, with no values, is replaced).
+UPDATE E3.tblPanels P JOIN E3.tblPanelTemplates T ON T.PanelID = P.PanelID SET P.PanelDetails = X'1F8B0800000000000203C5D5D14AC3301480E15729B9D20BBB2571BA415B914D411015A6BBCFD6E30CB4C948D36D7D7BDB6EC294242BB2B577254DD38F9F531ADC6DD3C45B83CAB81421C27E1F79201632E66219A25C7F5E0DD15D144C60CD17E0BD172B78612984E83E5EF34CAA5701A85E7D9A8488E23EFAD9FAA6E40A942EBCEAE2EF23FEB4C834A4AF2B5DBE34F3A75CD7A7226FF76C7516AA1FDC9FEA631FEF16A65A95B0C3E52898F27495C08C25397831D3ACE28428AB77224FF024445AE5E5E9BD28E8FDD6FD47FB20B42A2690B0C2E525662FB17AB9D028A2FDA07770FB34DE2DD747B9D4CCA5ED739F9958E66CE91C866BB3F6DAAD3D0376FCC5DD633B304B0756E95CCA049838C3DC3E72956E9882D9EE5B77A96FCCEA9BF63FB689DC8844B218D458C6CED2B766F36DFBE6FBC542E642BFE4E91C948B3C3493879D911FB61AC4B1E11899D5A336D4A513B2EC232B47F8A27FE95717EE1F07A9B619FF1DFB3BDDA0DDC35CD388154DDA46E366A5B1B534EEA0346E561A5B4BE30E4A9366A589B534E9A03469569A584B930E4AD366A5A9B534EDA0346D569A5A4BD31394DE2F44DF5198B8773A0C0000'
+  WHERE T.PanelTypeID = 310 AND T.IsDefault = 1 AND (P.PanelDetails IS NULL OR P.PanelDetails = X'1F8B08000000000002FFB3B1AFC8CD51284B2D2ACECCCFB35532D433505248CD4BCE4FC9CC4BB7552A2D49D3B550B2B7B3714C4ECE2FCD2BB1B30948CC4BCD8152219505A99E2E76C6860636FAC802501E5055517E416A5149666AB1823E5014660800580F89C074000000');
 
 -- The workflow reads an account's OEM result as a number; a new account has none (0).
 UPDATE E3.tblPanelAccountInfo SET OEMResult = 0 WHERE OEMResult IS NULL;
@@ -1877,3 +1879,26 @@ INSERT IGNORE INTO E3.tblFolders (PKID, Name, Description) VALUES (0, '', '');
 INSERT IGNORE INTO ITIED.tblAccountExtension (PKID, Extension, MappingValue, MappingFieldID, Description) VALUES (0, '', '', 1, '');
 SET SESSION sql_mode = @i14_mode;
 -- end of issue 14
+
+-- ===== issue 27: Concord 4 and AdvisorOne call-out jobs =====
+-- The shipped Concord 4 definition (PanelDefinitions/Concord4): its type name, the properties the
+-- workflow finds by alias, and a default template whose ID is its panel's ID (as above).
+UPDATE E3.tblPanelTypes SET Name = 'Concord 4' WHERE PKID = 70;
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
+  (70, 'AccountNumber', '70.1000.1020'), (70, 'Revision', '70.4'), (70, 'DownloaderCode', '70.20200.20035');
+INSERT INTO E3.tblPanels (PanelTypeID, Account, IsTemplate) SELECT 70, 'Concord 4 default', 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 70 AND IsDefault = 1);
+INSERT INTO E3.tblPanelTemplates (PKID, Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
+  SELECT LAST_INSERT_ID(), 'Concord 4 default', 70, 1, 0, LAST_INSERT_ID(), 'Default Concord 4 template' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 70 AND IsDefault = 1);
+INSERT INTO E3.tblPanelAccountInfo (AccountCreatedDate)
+  SELECT NOW() FROM E3.tblPanels WHERE PanelTypeID = 70 AND IsTemplate = 1 AND AccountInfoID IS NULL;
+UPDATE E3.tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelTypeID = 70 AND IsTemplate = 1 AND AccountInfoID IS NULL;
+-- The job service's loader (008 E3Load) reads the Advisor One defaults as panel 310, the ID its
+-- default template has (accounts are numbered after it).
+SET @a1 = (SELECT PanelID FROM E3.tblPanelTemplates WHERE PanelTypeID = 310 AND IsDefault = 1 LIMIT 1);
+UPDATE E3.tblPanels SET PanelID = 310 WHERE PanelID = @a1 AND @a1 <> 310;
+UPDATE E3.tblPanelAccountInfo SET PanelTemplateID = 310 WHERE PanelTemplateID = @a1 AND @a1 <> 310;
+UPDATE E3.tblPanelTemplates SET PKID = 310, PanelID = 310 WHERE PanelID = @a1 AND @a1 <> 310;
+ALTER TABLE E3.tblPanels AUTO_INCREMENT = 312;
+-- ===== end of issue 27 =====

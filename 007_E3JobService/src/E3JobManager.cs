@@ -445,7 +445,7 @@ namespace E3Job
 			}
 		}
 
-		/// <summary>Formats the job the comm server was notified of; no job leaves the outputs empty.</summary>
+		/// <summary>Formats the job the comm server was notified of; no job, or one that does not format, leaves the outputs empty.</summary>
 		private static void OnGetJob(uint dwCookie, out string psDBName, out int plPanelTypeID, out int plJobID, ref JobData pvData)
 		{
 			psDBName = "";
@@ -470,6 +470,7 @@ namespace E3Job
 			catch (Exception e)
 			{
 				LogManager.Write(LogLevel.Error, "E3JobManager.OnGetJob FormatJob: " + e.ToString());
+				pvData = new JobData();
 				g_JobQueue.RemoveJob(pJob.sDBName, pJob.lPanelTypeID, pJob.lJobPKID);
 				UpdateJobStatusInDB(pJob.sDBName, pJob.lPanelTypeID, pJob.lJobPKID, (int)JOBSTATUS.icJOBSTATUS_FAILED, 0, "", "");
 				g_CommList.COMM_UpdateStatus(pComm, COMMSTATUS.Waiting);

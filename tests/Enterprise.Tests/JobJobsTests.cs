@@ -45,7 +45,7 @@ namespace Enterprise.Tests
 			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
 		}
 
-		private static string DefinitionFolder()
+		internal static string DefinitionFolder()
 		{
 			for (DirectoryInfo dir = new FileInfo(typeof(JobJobsTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
 			{

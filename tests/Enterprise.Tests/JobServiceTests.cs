@@ -20,11 +20,16 @@ namespace Enterprise.Tests
 	/// </summary>
 	public class JobServiceFixture : IDisposable
 	{
-		public readonly int Port = 20000 + System.Diagnostics.Process.GetCurrentProcess().Id % 10000;
+		public readonly int Port;
 		private readonly object m_savedPort;
 
-		public JobServiceFixture()
+		public JobServiceFixture() : this(20000 + System.Diagnostics.Process.GetCurrentProcess().Id % 10000)
 		{
+		}
+
+		protected JobServiceFixture(int port)
+		{
+			Port = port;
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
 			{
 				key.SetValue("DBProvider", "MariaDB");

@@ -1,0 +1,207 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Threading;
+using AdvisorOnePanel;
+using BridaFen.Enterprise.Downloader.Server;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using CommonObjects;
+using DeviceMap.Loader;
+using DLPanel;
+using E4CommServer;
+using EDUIWorkflowInterfaces;
+using Microsoft.Win32;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// Concord 4 (DL) and AdvisorOne (CA) call-out jobs made through the workflow (001), queued by
+	/// the job service (007, in this process on port 51001) and run by a comm server's communicator
+	/// (010) on the stand-ins (stubs/DLPanel, stubs/AdvisorOnePanel), found by its recognition.
+	/// </summary>
+	[Collection("Registry")]
+	public class CalloutFamilyTests : IClassFixture<CalloutFamilyTests.Service>
+	{
+		public class Service : JobServiceFixture
+		{
+			public Service() : base(51001) { }
+		}
+
+		private const int Concord4 = 70, AdvisorOne = 310;
+		private readonly JobServiceFixture m_Service;
+		private readonly WF.__UIWorkFlow wf;
+
+		public CalloutFamilyTests(Service service)
+		{
+			m_Service = service;
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+				key.SetValue("Panels", JobJobsTests.DefinitionFolder());
+			wf = WF.__UIWorkFlow.Instance;
+			wf.DBConnect = "localhost";
+			IOperator op;
+			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
+		}
+
+		/// <summary>
+		/// An account of this type whose panel is the stand-in at this port, and its job of the
+		/// property. An AdvisorOne account holds the dealer PIN the loader gives the job (user 3's code).
+		/// </summary>
+		private IJob AddJob(int panelTypeID, string accountNumber, int port, PROPERTYACTION action, string property, object value)
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = panelTypeID;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = accountNumber;
+			account.DownloaderCode = "12345678";
+			account.DealerCode = "1234";
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.PanelPhone = "127.0.0.1:" + port;
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+			// What the account window's Apply does with the values entered.
+			IPanelAccount edit = new WF.CPanelAccount();
+			edit.Panel.ID = account.Panel.ID;
+			edit.Panel.Type.ID = panelTypeID;
+			Assert.True(wf.GetAccount(edit));
+			if (panelTypeID == AdvisorOne)
+				edit.Panel.PanelDetails2["310.2(2).2"].Value = "1234";
+			if (action == PROPERTYACTION.SET && panelTypeID == AdvisorOne)
+				edit.Panel.PanelDetails2[property].Value = value;
+			else if (action == PROPERTYACTION.SET)
+				edit.Panel.PanelDetails[property].Value = value;
+			Assert.True(wf.ChangeAccount(edit));
+			wf.ReleasePanelDetails(edit.Panel);
+
+			IJob job = new WF.CJob();
+			job.Panel = account.Panel;
+			job.PanelSecurity = new WF.CPanelSecurity();
+			job.HowToCallID = HowToCall.IpCall;
+			job.TypeID = action == PROPERTYACTION.SET ? 2 : 1;
+			job.Status = wf.JobStatuses[((int)JOBSTATUS.STARTED).ToString()];
+			job.StartTime = DateTime.Now.AddMinutes(-1);
+			job.StopTime = DateTime.Now.AddDays(1);
+			job.Owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+			job.PanelPhone = account.PanelPhone;
+			job.Details = new WF.CJobDetails();
+			job.Details.Add(new WF.CJobDetail(0, property, action));
+			if (wf.IsPDO2(job.Panel))
+				job.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
+			job.ID = wf.AddJob(job);
+			Assert.True(job.ID > 0);
+			return job;
+		}
+
+		/// <summary>
+		/// Runs the job on a communicator of its owner until the workflow's job list shows it
+		/// completed; gives the account's uploaded value of the property then.
+		/// </summary>
+		private object Run(IJob job, string property)
+		{
+			CommunicatorSetting setting = new CommunicatorSetting();
+			setting.Guid = Guid.NewGuid().ToString().ToUpper();
+			setting.DevSessionType = "DeviceLib.DevTCPSession";
+			setting.JobServer = "localhost";
+			setting.JobServerPort = m_Service.Port;
+			setting.AllowCallout = true;
+			setting.SessionSettings = new DevSessionSettings();
+			setting.SessionSettings.PortStateIsOpen = true;
+			setting.SessionSettings.Users = new[] { job.Owner };
+			IJob listed = null;
+			try
+			{
+				using (Communicator communicator = new Communicator(new CDeviceMapLoader(), setting.Guid))
+				{
+					communicator.Initialize(@"Software\BRIVIREN Enterprise\E4CommServer", setting);
+					for (int i = 0; i < 600 && (listed == null || listed.Status.ID != (int)JOBSTATUS.COMPLETED); i++, Thread.Sleep(100))
+					{
+						IJobs jobs;
+						ISearchCriteria criteria = new WF.CSearchCriteria();
+						criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+						criteria.LookFor = job.Panel.AccountNumber;
+						criteria.MaxRecords = 1000;
+						wf.SearchJobs(out jobs, criteria);
+						listed = jobs.SingleOrDefault(j => j.ID == job.ID);
+					}
+				}
+				Assert.Equal((int)JOBSTATUS.COMPLETED, listed.Status.ID);
+				if (!wf.IsPDO2(job.Panel))
+				{
+					DataSet ds = new E3TransServer().GetPanelWithDataType("localhost", job.Panel.ID, PanelDataType.Saved);
+					return ds.Tables.Cast<DataTable>().Skip(1).SelectMany(t => t.Rows.Cast<DataRow>()).Single(r => Convert.ToString(r[1]) == property)["UploadedValue"];
+				}
+				IPanelAccount read = new WF.CPanelAccount();
+				read.Panel.ID = job.Panel.ID;
+				read.Panel.Type.ID = job.Panel.Type.ID;
+				Assert.True(wf.GetAccount(read));
+				object value = read.Panel.PanelDetails2[property].UploadedValue;
+				wf.ReleasePanelDetails(read.Panel);
+				return value;
+			}
+			finally
+			{
+				wf.DeleteAccount(job.Panel.ID);
+			}
+		}
+
+		private static string Number()
+		{
+			return new Random().Next(100000, 999999).ToString();
+		}
+
+		[Fact]
+		public void ConcordUpload_ReadsTheEntryDelay()
+		{
+			using (DLPanelStandIn panel = new DLPanelStandIn(51010))
+			{
+				panel.AccountNumber = Number();
+				panel[0x20] = 25;
+				panel.Start();
+				object value = Run(AddJob(Concord4, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "70.1100", null), "70.1100");
+				Assert.Equal("25", Convert.ToString(value));
+			}
+		}
+
+		[Fact]
+		public void ConcordDownload_WritesTheExitDelay()
+		{
+			using (DLPanelStandIn panel = new DLPanelStandIn(51011))
+			{
+				panel.AccountNumber = Number();
+				panel.Start();
+				Run(AddJob(Concord4, panel.AccountNumber, panel.Port, PROPERTYACTION.SET, "70.1110", (byte)45), "70.1110");
+				Assert.Equal(45, panel[0x21]);
+			}
+		}
+
+		[Fact]
+		public void AdvisorOneUpload_ReadsAUser()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(51012))
+			{
+				panel.AccountNumber = Number();
+				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.Start();
+				object value = Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "310.2(1).1", null), "310.2(1).1");
+				Assert.Equal("Bob", Convert.ToString(value));
+			}
+		}
+
+		[Fact]
+		public void AdvisorOneDownload_WritesAUser()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(51013))
+			{
+				panel.AccountNumber = Number();
+				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.Start();
+				Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.SET, "310.2(1).1", "Carol"), "310.2(1).1");
+				Assert.Equal("Carol", panel.Users[2][0]);
+			}
+		}
+	}
+}
