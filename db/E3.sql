@@ -1536,8 +1536,8 @@ BEGIN
   FROM tblJobDetail WHERE JobID = pJobID ORDER BY PKID;
 END //
 
--- A job as the job processors take it (the layout of E3TransServer.GetJobForServer, then the downloader password);
--- the job goes to status 3 (processing).
+-- A job as the job processors take it (the layout of E3TransServer.GetJobForServer, then the downloader password
+-- and whether the job tracks differences, which the new-model loader reads); the job goes to status 3 (processing).
 CREATE OR REPLACE PROCEDURE E3_GetJobForServer(pJobID INT)
 BEGIN
   SELECT 'ITIED', P.PanelTypeID, P.Account, A.DownloaderCode, A.DealerCode, E.MappingValue, NULL, NULL,
@@ -1545,7 +1545,7 @@ BEGIN
     A.FolderID, A.PanelStatusID, J.PKID, J.HowToCallID, J.JobTypeID, J.AllowEarlyCallin, J.StayOnLine,
     J.DoHangupRedial, J.NewAccountNumber, J.NewAccountExt, J.DownloaderCode, J.DealerCode, IFNULL(J.TimeOffset, 0), NULL, NULL,
     J.AnyJobServer, J.JobCommDateTime, J.JobOwner, E.Extension, 0, J.SetCurrentTime, IFNULL(J.OEMOption, 0), P.Revision, 0,
-    J.DownloaderPassword, NULL
+    J.DownloaderPassword, J.EnableDiffTracking
   FROM tblJob J
     JOIN tblPanels P ON P.PanelID = J.PanelID
     LEFT JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID
