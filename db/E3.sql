@@ -1795,7 +1795,8 @@ INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
 -- DefaultPassword alias (the account number); the new-model account window keeps the
 -- encryption key in 310.30100.
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
-  (125, 'DefaultPassword', '125.1000.1020'), (310, 'DefaultPassword', '310.1.8'), (310, 'EncryptionKey', '310.30100');
+  (125, 'DefaultPassword', '125.1000.1020'), (70, 'DefaultPassword', '70.1000.1020'),
+  (310, 'DefaultPassword', '310.1.8'), (310, 'EncryptionKey', '310.30100');
 
 DELIMITER //
 

@@ -535,6 +535,7 @@ namespace Enterprise.Tests
 		/// <summary>The account creator (Lite-gated in the window): two accounts from the type's default template.</summary>
 		[Theory]
 		[InlineData(NX8)]
+		[InlineData(70)]		// Concord 4
 		[InlineData(AdvisorOne)]
 		public void AccountCreator_CreatesTheNumberedAccounts(int panelTypeID)
 		{
