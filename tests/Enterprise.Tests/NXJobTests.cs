@@ -46,18 +46,25 @@ namespace Enterprise.Tests
 	/// EDUI makes them, the job service, the comm server (010) and the stand-in NX-8 (stubs/NXPanel).
 	/// </summary>
 	[Collection("Registry")]
-	public class NXJobTests : IClassFixture<NXJobService>
+	public class NXJobTests : IClassFixture<NXJobService>, IDisposable
 	{
 		private const int NX8 = 125;
 		private const string Code = "125.5", ZoneName = "125.2(2).1", ZoneType = "125.2(2).2", Bypass = "125.2(2).3", Chime = "125.1.2", EntryTime = "125.1.1.1";
 		private const string PanelCode = "24681357";
 		private readonly WF.__UIWorkFlow wf;
 		private readonly string m_Account = new Random().Next(100000, 999999).ToString();
+		private int m_PanelID;
 
 		public NXJobTests()
 		{
 			new JobJobsTests();		// sets the README's registry values and logs in as the administrator
 			wf = WF.__UIWorkFlow.Instance;
+		}
+
+		public void Dispose()
+		{
+			if (m_PanelID > 0)
+				wf.DeleteAccount(m_PanelID);
 		}
 
 		/// <summary>An NX-8 account whose Codes tab got this downloader code, and its upload job, as EDUI saves them.</summary>
@@ -72,7 +79,7 @@ namespace Enterprise.Tests
 			account.CreationDate = DateTime.Now;
 			account.PanelPhone = "127.0.0.1:" + port;
 			account.Customer.ID = 0;
-			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(NX8), account) > 0);
+			Assert.True((m_PanelID = wf.AddAccount(wf.GetPanelTemplateDefaultID(NX8), account)) > 0);
 			account.Panel.PanelDetails = wf.CreatePanelDetails(NX8.ToString());
 			Assert.True(wf.GetAccount(account));
 			account.Panel.PanelDetails[Code].Value = code;
@@ -135,7 +142,6 @@ namespace Enterprise.Tests
 			string[] keys = null;
 			new E3Load.NXLoad().GetSecurityKeys("localhost", history.Account, "", new object[] { NX8, "", "" }, ref keys);
 			Assert.Contains(PanelCode, keys);
-			wf.DeleteAccount(history.PanelID);
 		}
 
 		[Fact]
@@ -147,7 +153,6 @@ namespace Enterprise.Tests
 			IJobHistoriesData data = new WF.CHistoriesData();
 			wf.GetJobHistData(history.PKID, data);
 			Assert.Equal(new object[] { EntryTime, (byte)45 }, data.Select(d => new[] { d.PropStringID, d.HistoryValue }).Single());
-			wf.DeleteAccount(history.PanelID);
 		}
 
 		/// <summary>The account screen's live connection (PanelEditControl) to the stand-in, with this code.</summary>
