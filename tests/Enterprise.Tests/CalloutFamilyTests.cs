@@ -129,23 +129,32 @@ namespace Enterprise.Tests
 					}
 				}
 				Assert.Equal((int)JOBSTATUS.COMPLETED, listed.Status.ID);
-				if (!wf.IsPDO2(job.Panel))
-				{
-					DataSet ds = new E3TransServer().GetPanelWithDataType("localhost", job.Panel.ID, PanelDataType.Saved);
-					return ds.Tables.Cast<DataTable>().Skip(1).SelectMany(t => t.Rows.Cast<DataRow>()).Single(r => Convert.ToString(r[1]) == property)["UploadedValue"];
-				}
-				IPanelAccount read = new WF.CPanelAccount();
-				read.Panel.ID = job.Panel.ID;
-				read.Panel.Type.ID = job.Panel.Type.ID;
-				Assert.True(wf.GetAccount(read));
-				object value = read.Panel.PanelDetails2[property].UploadedValue;
-				wf.ReleasePanelDetails(read.Panel);
+				// The comm server reports the status before the job service has saved the values.
+				object value = Uploaded(job, property);
+				for (int i = 0; i < 100 && job.TypeID == 1 && string.IsNullOrEmpty(Convert.ToString(value)); i++, Thread.Sleep(100))
+					value = Uploaded(job, property);
 				return value;
 			}
 			finally
 			{
 				wf.DeleteAccount(job.Panel.ID);
 			}
+		}
+
+		private object Uploaded(IJob job, string property)
+		{
+			if (!wf.IsPDO2(job.Panel))
+			{
+				DataSet ds = new E3TransServer().GetPanelWithDataType("localhost", job.Panel.ID, PanelDataType.Saved);
+				return ds.Tables.Cast<DataTable>().Skip(1).SelectMany(t => t.Rows.Cast<DataRow>()).Single(r => Convert.ToString(r[1]) == property)["UploadedValue"];
+			}
+			IPanelAccount read = new WF.CPanelAccount();
+			read.Panel.ID = job.Panel.ID;
+			read.Panel.Type.ID = job.Panel.Type.ID;
+			Assert.True(wf.GetAccount(read));
+			object value = read.Panel.PanelDetails2[property].UploadedValue;
+			wf.ReleasePanelDetails(read.Panel);
+			return value;
 		}
 
 		private static string Number()
