@@ -1877,3 +1877,27 @@ INSERT IGNORE INTO E3.tblFolders (PKID, Name, Description) VALUES (0, '', '');
 INSERT IGNORE INTO ITIED.tblAccountExtension (PKID, Extension, MappingValue, MappingFieldID, Description) VALUES (0, '', '', 1, '');
 SET SESSION sql_mode = @i14_mode;
 -- end of issue 14
+
+-- issue 31: Read Entire Panel takes its type's "Full upload" job template
+-- A "Full upload" job template for each shipped definition: a template job (job type 1, full
+-- upload) whose details read (action 1) each property the type's device map reads.
+CREATE TEMPORARY TABLE E3.i31FullUpload (PanelTypeID INT, PropertyStringID VARCHAR(255));
+INSERT INTO E3.i31FullUpload VALUES (125, '125.1000.1020'), (125, '125.1.1.1'), (125, '125.1.1.2'),
+  (310, '310.2(0).1'), (310, '310.2(0).2'), (310, '310.2(1).1'), (310, '310.2(1).2'),
+  (310, '310.2(2).1'), (310, '310.2(2).2'), (310, '310.2(3).1'), (310, '310.2(3).2');
+INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 125 AND Name = 'Full upload');
+INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
+  SELECT 125, 'Full upload', LAST_INSERT_ID(), 'Reads every property of the panel' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 125 AND Name = 'Full upload');
+INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 310 AND Name = 'Full upload');
+INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
+  SELECT 310, 'Full upload', LAST_INSERT_ID(), 'Reads every property of the panel' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 310 AND Name = 'Full upload');
+INSERT INTO E3.tblJobDetail (JobID, PropertyStringID, JobTypeID)
+  SELECT T.JobID, F.PropertyStringID, 1 FROM E3.i31FullUpload F JOIN E3.tblJobTemplates T
+    ON T.PanelTypeID = F.PanelTypeID AND T.Name = 'Full upload'
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobDetail D WHERE D.JobID = T.JobID AND D.PropertyStringID = F.PropertyStringID);
+DROP TEMPORARY TABLE E3.i31FullUpload;
+-- end of issue 31

@@ -2606,6 +2606,7 @@ namespace EDUI
 					CommonObjects.CommunicatorSetting cs = new CommonObjects.CommunicatorSetting();
 					cs.DevSessionType = "DeviceLib.DevTCPSession";
 					cs.Guid = Guid.Empty.ToString();
+					cs.AllowCallin = true;
 					cs.SessionSettings = EDUIConfigManager.EDUIConfig.CommunicatorSetting;
 					cs.SessionSettings.PortStateIsOpen = true;
 					cs.SessionSettings.InitCommServer = false;

@@ -5,7 +5,10 @@
 // (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
 // RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
 //
-//   mono AdvisorOnePanel.exe --port N [--account A] [--pin P] [--idle SECONDS]
+//   mono AdvisorOnePanel.exe --port N [--account A] [--pin P] [--idle SECONDS] [--call HOST:PORT]
+//
+// --call: it also calls that listener once (a call-in), announces itself with a ping and then answers
+// as when called.
 //
 // Prints one line when listening; stops when stdin closes or after --idle seconds (default 120)
 // without a connection or a message.
@@ -74,6 +77,16 @@ namespace AdvisorOnePanel
         {
             listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
+        }
+
+        /// <summary>A call-in: connects to the listener, sends a ping, then answers as when called.</summary>
+        public void CallIn(string host, int port)
+        {
+            var client = new TcpClient(host, port);
+            byte[] ping = SlipFrame.Format(Frame(Pack(link.CreateMessage("ping"))), true);
+            client.GetStream().Write(ping, 0, ping.Length);
+            lastActivity = DateTime.Now;
+            new Thread(() => Serve(client)) { IsBackground = true }.Start();
         }
 
         public void Dispose()
@@ -277,7 +290,7 @@ namespace AdvisorOnePanel
         public static int Main(string[] args)
         {
             int port = -1, idle = 120;
-            string account = null, pin = null;
+            string account = null, pin = null, call = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -286,11 +299,12 @@ namespace AdvisorOnePanel
                     case "--account": account = args[i + 1]; break;
                     case "--pin": pin = args[i + 1]; break;
                     case "--idle": idle = int.Parse(args[i + 1]); break;
+                    case "--call": call = args[i + 1]; break;
                 }
             }
             if (port < 0)
             {
-                Console.Error.WriteLine("usage: AdvisorOnePanel --port N [--account A] [--pin P] [--idle SECONDS]");
+                Console.Error.WriteLine("usage: AdvisorOnePanel --port N [--account A] [--pin P] [--idle SECONDS] [--call HOST:PORT]");
                 return 2;
             }
             using (var panel = new AdvisorOneStandIn(port))
@@ -300,6 +314,8 @@ namespace AdvisorOnePanel
                 panel.Users[1] = new[] { "Master", panel.Pin };
                 panel.Start();
                 Console.WriteLine("AdvisorOnePanel listening on 127.0.0.1:{0} (account {1})", panel.Port, panel.AccountNumber);
+                if (call != null)
+                    panel.CallIn(call.Split(':')[0], int.Parse(call.Split(':')[1]));
                 var stdinClosed = new ManualResetEvent(false);
                 new Thread(() => { while (Console.In.ReadLine() != null) { } stdinClosed.Set(); }) { IsBackground = true }.Start();
                 while (!stdinClosed.WaitOne(1000) && panel.Idle.TotalSeconds < idle) { }

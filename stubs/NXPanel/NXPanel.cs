@@ -18,8 +18,10 @@
 //   62 secondary keypad function        -> positive acknowledge
 //   anything else                       -> message rejected
 //
-// Start: mono NXPanel.exe [port] [account] [downloader code]   (defaults 5050 1234 12345678)
+// Start: mono NXPanel.exe [port] [account] [downloader code] [--call host:port]   (defaults 5050 1234 12345678;
+// --call: it also calls that listener once, as a panel calling in)
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -117,9 +119,9 @@ namespace NXPanel
             thread.Start();
         }
 
-        public void CallIn(int port)
+        public void CallIn(int port, string host = "127.0.0.1")
         {
-            TcpClient client = new TcpClient("127.0.0.1", port);
+            TcpClient client = new TcpClient(host, port);
             Thread thread = new Thread(() => { try { Serve(client.Client); } catch (Exception e) { Console.WriteLine("NXPanel: call ended: " + e.Message); } client.Close(); });
             thread.IsBackground = true;
             thread.Start();
@@ -361,6 +363,11 @@ namespace NXPanel
 
         public static void Main(string[] args)
         {
+            // --call host:port: the panel also calls that listener once (a call-in).
+            int call = Array.IndexOf(args, "--call");
+            string[] target = call >= 0 && call + 1 < args.Length ? args[call + 1].Split(':') : null;
+            if (call >= 0)
+                args = args.Take(call).Concat(args.Skip(call + 2)).ToArray();
             using (NXPanelStandIn panel = new NXPanelStandIn(args.Length > 0 ? int.Parse(args[0]) : 5050))
             {
                 if (args.Length > 1)
@@ -370,6 +377,8 @@ namespace NXPanel
                 panel.Start();
                 Console.WriteLine("NXPanel: NX-8 stand-in listening on 127.0.0.1:{0} (account {1}, downloader code {2}); Ctrl+C ends it",
                     panel.Port, panel.AccountNumber, panel.DownloaderCode);
+                if (target != null)
+                    panel.CallIn(int.Parse(target[1]), target[0]);
                 Thread.Sleep(Timeout.Infinite);
             }
         }

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using CommonObjects;
+using DeviceMap.Loader;
+using EDUIWorkflowInterfaces;
+using Microsoft.Win32;
+using NXPanel;
+using RemotingJobServer;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The account windows' panel jobs (issue 31) through their own classes (013) and the live
+	/// communicator, against the stand-ins and the MariaDB stand-in (db/start-db.sh must have run).
+	/// </summary>
+	[Collection("Registry")]
+	public class AccountWindowTests
+	{
+		private const int NX8 = 125;
+		private const string EntryTime = "125.1.1.1";
+		private const string Account = "125.1000.1020";
+
+		private readonly WF.__UIWorkFlow wf;
+
+		public AccountWindowTests()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+			{
+				key.SetValue("DBProvider", "MariaDB");
+				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+				key.SetValue("Panels", DefinitionFolder());
+			}
+			wf = WF.__UIWorkFlow.Instance;
+			wf.DBConnect = "localhost";
+			IOperator op;
+			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
+		}
+
+		private static string DefinitionFolder()
+		{
+			for (DirectoryInfo dir = new FileInfo(typeof(AccountWindowTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
+				if (Directory.Exists(Path.Combine(dir.FullName, "PanelDefinitions")))
+					return Path.Combine(dir.FullName, "PanelDefinitions");
+			throw new DirectoryNotFoundException("PanelDefinitions");
+		}
+
+		private static object Invoke(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+				.Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
+		}
+
+		/// <summary>A job on the communicator; the job as it comes back.</summary>
+		private static JobData Run(E4CommServer.EDUICommunicator communicator, CPanelSessionSettings session, JobDetail[] details)
+		{
+			JobData completed = null;
+			ManualResetEvent done = new ManualResetEvent(false);
+			OnCompletedJobDelegate handler = data => { completed = data; done.Set(); };
+			communicator.CompletedJob += handler;
+			communicator.DoJob(new JobData(new JobSettings(session).RawData, details));
+			Assert.True(done.WaitOne(60000));
+			communicator.CompletedJob -= handler;
+			return completed;
+		}
+
+		private static E4CommServer.EDUICommunicator Communicator(bool callin)
+		{
+			E4CommServer.EDUICommunicator communicator = new E4CommServer.EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
+			CommunicatorSetting setting = new CommunicatorSetting();
+			setting.Guid = Guid.Empty.ToString();
+			setting.DevSessionType = "DeviceLib.DevTCPSession";
+			setting.AllowCallin = callin;
+			setting.SessionSettings = new DevSessionSettings();
+			setting.SessionSettings.PortStateIsOpen = true;
+			Assert.True(communicator.Initialize(@"SOFTWARE\BRIVIREN Enterprise\E4CommServer", setting));
+			return communicator;
+		}
+
+		/// <summary>
+		/// Read Entire Panel on the NX-8 account window: the job lists the type's Full Upload
+		/// template and reads the stand-in's values.
+		/// </summary>
+		[Fact]
+		public void ReadEntirePanel_ReadsTheTemplatesPropertiesFromThePanel()
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = NX8;
+			account.Panel.PanelDetails = wf.CreatePanelDetails(NX8.ToString());
+			EDUI.PanelEditControl control = new EDUI.PanelEditControl(wf, account, null);
+			JobDetail[] details = (JobDetail[])Invoke(control, "GetJobDetails", EDUI.PanelEditControl.GETJOBTYPE.READ_PANEL, null);
+			Assert.Contains(details, d => d.id == Account);
+
+			using (NXPanelStandIn panel = new NXPanelStandIn(0))
+			using (E4CommServer.EDUICommunicator communicator = Communicator(false))
+			{
+				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x170] = 30;	// entry time 1 in the device map
+				panel.Start();
+				CPanelSessionSettings session = new CPanelSessionSettings();
+				session.HowToCallID = 2;
+				session.PanelAccessCode = "12345678";
+				session.PanelID.AccountNumber = "1234";
+				session.PanelID.Type.ID = NX8.ToString();
+				session.PhoneNumber = "127.0.0.1:" + panel.Port;
+				session.StayOnline = true;
+				session.SupportedOEMCodes = new int[] { 0 };
+				Assert.True(communicator.Connect(session, Account));
+
+				JobData read = Run(communicator, session, details);
+				Assert.Equal("30", Convert.ToString(read.Details.Single(d => d.id == EntryTime).value));
+				Assert.Equal("1234", read.Details.Single(d => d.id == Account).value);
+				communicator.Disconnect();
+			}
+		}
+	}
+}
