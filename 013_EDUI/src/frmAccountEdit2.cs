@@ -2602,6 +2602,7 @@ namespace EDUI
 				{
 					TcpClient tcpClient = m_TcpListener.EndAcceptTcpClient(ar);
 					
+					modMain.LoadDeviceMaps();
 					CreateCommunicator();
 					CommonObjects.CommunicatorSetting cs = new CommonObjects.CommunicatorSetting();
 					cs.DevSessionType = "DeviceLib.DevTCPSession";

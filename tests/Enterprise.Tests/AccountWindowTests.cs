@@ -9,8 +9,10 @@ using CommonObjects;
 using DeviceMap.Loader;
 using EDUIWorkflowInterfaces;
 using Microsoft.Win32;
+using AdvisorOnePanel;
 using NXPanel;
 using RemotingJobServer;
+using PROPERTYACTION = RemotingJobServer.PROPERTYACTION;
 using Xunit;
 using WF = __UIWorkFlow;
 
@@ -24,6 +26,9 @@ namespace Enterprise.Tests
 	public class AccountWindowTests
 	{
 		private const int NX8 = 125;
+		private const int AdvisorOne = 310;
+		private const string User2Name = "310.2(1).1";
+		private const string User3Name = "310.2(2).1";
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";
 
@@ -117,6 +122,57 @@ namespace Enterprise.Tests
 				Assert.Equal("1234", read.Details.Single(d => d.id == Account).value);
 				communicator.Disconnect();
 			}
+		}
+
+		/// <summary>
+		/// The AdvisorOne account window's TCP server: the stand-in calls it and is read and
+		/// written like a panel the window called.
+		/// </summary>
+		[Fact]
+		public void TcpServer_APanelThatCallsInIsReadAndWritten()
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = AdvisorOne;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "RC_001.50";
+			account.Panel.AccountNumber = new Random().Next(100000, 999999).ToString();
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.DownloaderCode = "1234";
+			account.Customer.ID = 0;
+			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(AdvisorOne), account) > 0);
+			// The account as the account summary lists it and the window opens it.
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);
+			account = accounts.Single();
+			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
+			EDUIConfig.EDUIConfigManager.EDUIConfig.TcpListeningPort = 54031;
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+			using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
+			{
+				panel.AccountNumber = account.Panel.AccountNumber;
+				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.Users[3] = new[] { "Dan", "3333" };
+				panel.CallIn("127.0.0.1", 54031);
+				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
+				for (int i = 0; i < 300 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnecting); i++)
+					Thread.Sleep(100);
+				E4CommServer.EDUICommunicator communicator = EDUI.modMain.gbl_Communicator;
+				for (int i = 0; i < 600 && communicator.IsConnecting; i++)
+					Thread.Sleep(100);
+				Assert.True(communicator.IsConnected);
+
+				CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
+				JobData job = Run(communicator, session, new[] { new JobDetail(User3Name, PROPERTYACTION.GET, null), new JobDetail(User2Name, PROPERTYACTION.SET, "Carol") });
+				Assert.Equal("Dan", job.Details.Single(d => d.id == User3Name).value);
+				Assert.Equal("Carol", panel.Users[2][0]);
+				communicator.Disconnect();
+			}
+			wf.DeleteAccount(account.Panel.ID);
 		}
 	}
 }
