@@ -1,7 +1,7 @@
 // Stand-in for an AdvisorOne (CA, panel type 310) device on TCP loopback. It is not the device: it
 // answers the CA link's discovery, panel id, login with PIN, logoff and ping, and the NMP calls the
-// CA job processor makes (system info, object list, select/insert/delete of user records, COS
-// flags), from values it keeps. Frames are read and written with the project's Ace classes
+// CA job processor makes (system info, object list, select/insert/delete of user records, select/
+// insert of partition records (arm state), COS flags), from values it keeps. Frames are read and written with the project's Ace classes
 // (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
 // RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
 //
@@ -45,6 +45,9 @@ namespace AdvisorOnePanel
 
         /// <summary>User records by panel index (1-based): name and code.</summary>
         public readonly Dictionary<int, string[]> Users = new Dictionary<int, string[]>();
+
+        /// <summary>Arm state by partition index (1-based): 0 disarmed, 1 armed away, 2 armed stay.</summary>
+        public readonly Dictionary<int, int> Partitions = new Dictionary<int, int> { { 1, 0 } };
 
         public AdvisorOneStandIn(int port)
         {
@@ -185,12 +188,16 @@ namespace AdvisorOnePanel
                 case "getDBObjList":
                     // Every class's list is given; the caller reads the one it asked for.
                     IMessage list = nmp.CreateMessage("dbObjList");
-                    list.SetProperty("PART", 1, true);
+                    lock (Partitions)
+                        foreach (int index in Partitions.Keys)
+                            list.SetProperty("PART", index, true);
                     lock (Users)
                         foreach (int index in Users.Keys)
                             list.SetProperty("USER", index, true);
                     return list;
                 case "select":
+                    if (Index(call, "PART") >= 0)
+                        return SelectPartition(Index(call, "PART"));
                     int selected = UserIndex(call);
                     string[] user;
                     lock (Users)
@@ -208,6 +215,9 @@ namespace AdvisorOnePanel
                     selectResult.SetProperty("ObjConfig", 0, config);
                     return selectResult;
                 case "insert":
+                    var partition = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("PART", 0, null);
+                    if (partition != null)
+                        return ArmDisarm(Index((IMessage)call.GetProperty("ObjId", 0, null), "PART"), (int)partition.GetProperty("PrtArmState", 0, typeof(int)));
                     int inserted = UserIndex((IMessage)call.GetProperty("ObjId", 0, null));
                     var values = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("USER", 0, null);
                     if (inserted < 1 || inserted >= UserSlots || values == null)
@@ -222,9 +232,10 @@ namespace AdvisorOnePanel
                             return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
                     return nmp.CreateMessage("dbSynchStamp");
                 case "cosGetObjectFlags":
-                    // Partition 1 is disarmed (flag 1 set), so the processor may log in to write.
+                    // Flag 1 of a partition is set while it is disarmed (the processor then logs in to write).
                     IMessage flags = nmp.CreateMessage("cosObjectFlags");
-                    flags.SetProperty("PART", 1, true);
+                    lock (Partitions)
+                        flags.SetProperty("PART", 1, !Partitions.ContainsKey(Index(call, "PART")) || Partitions[Index(call, "PART")] == 0);
                     return flags;
                 default:
                     // cosStart, cosStop
@@ -234,8 +245,44 @@ namespace AdvisorOnePanel
 
         private static int UserIndex(IMessage objId)
         {
-            object index = objId.GetProperty("USER", 0, typeof(int));
+            return Index(objId, "USER");
+        }
+
+        private static int Index(IMessage objId, string objClass)
+        {
+            object index = objId.GetProperty(objClass, 0, typeof(int));
             return index == null ? -1 : (int)index;
+        }
+
+        private IMessage SelectPartition(int index)
+        {
+            int state;
+            lock (Partitions)
+                if (!Partitions.TryGetValue(index, out state))
+                    return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+            IMessage record = nmp.CreateMessage("DBObjConfigPartition");
+            record.SetProperty("PrtArmState", 0, state);
+            IMessage config = nmp.CreateMessage("ObjConfig");
+            config.SetProperty("PART", 0, record);
+            IMessage objId = nmp.CreateMessage("ObjId");
+            objId.SetProperty("PART", 0, index);
+            IMessage selectResult = nmp.CreateMessage("selectResult");
+            selectResult.SetProperty("ObjId", 0, objId);
+            selectResult.SetProperty("ObjConfig", 0, config);
+            return selectResult;
+        }
+
+        /// <summary>A partition record written: arms (1 away, 2 stay) or disarms (0) the partition.</summary>
+        private IMessage ArmDisarm(int index, int state)
+        {
+            lock (Partitions)
+            {
+                if (!Partitions.ContainsKey(index))
+                    return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+                Partitions[index] = state;
+            }
+            Console.WriteLine("AdvisorOnePanel: partition {0} {1}", index, state == 0 ? "disarmed" : state == 1 ? "armed away" : "armed stay");
+            return nmp.CreateMessage("dbSynchStamp");
         }
 
         private IMessage Fault(int code, string text)
