@@ -122,6 +122,7 @@ namespace Enterprise.Tests
 				Assert.Equal("1234", read.Details.Single(d => d.id == Account).value);
 				communicator.Disconnect();
 			}
+			wf.ReleasePanelDetails(account.Panel.PanelDetails);
 		}
 
 		/// <summary>
@@ -159,11 +160,9 @@ namespace Enterprise.Tests
 				panel.Users[3] = new[] { "Dan", "3333" };
 				panel.CallIn("127.0.0.1", 54031);
 				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
-				for (int i = 0; i < 300 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnecting); i++)
+				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
 					Thread.Sleep(100);
 				E4CommServer.EDUICommunicator communicator = EDUI.modMain.gbl_Communicator;
-				for (int i = 0; i < 600 && communicator.IsConnecting; i++)
-					Thread.Sleep(100);
 				Assert.True(communicator.IsConnected);
 
 				CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
