@@ -2555,8 +2555,7 @@ namespace EDUI
 						if (obj != null)
 						{
 							this.AddDetails(ref jobDetails, true, obj, false);
-							CurrentAccount.Panel.PanelDetails[obj.FullObjectID].Value = obj.Value;
-							CurrentAccount.Panel.Details[obj.FullObjectID].Value = obj.Value;
+							CurrentAccount.Panel.PanelDetails2[obj.FullObjectID].Value = obj.Value;
 						}
 					}
 					details = this.GetSafeArrayFromDetails(jobDetails);
