@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 using CommonObjects;
@@ -29,6 +30,7 @@ namespace Enterprise.Tests
 		private const int AdvisorOne = 310;
 		private const string User2Name = "310.2(1).1";
 		private const string User3Name = "310.2(2).1";
+		private const string ArmDisarm = "310.3(0).1";
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";
 
@@ -67,7 +69,8 @@ namespace Enterprise.Tests
 		{
 			JobData completed = null;
 			ManualResetEvent done = new ManualResetEvent(false);
-			OnCompletedJobDelegate handler = data => { completed = data; done.Set(); };
+			// The job of these details (a call-in's own job may still be reporting).
+			OnCompletedJobDelegate handler = data => { if (data.Details != null && data.Details.Any(d => d.id == details[0].id)) { completed = data; done.Set(); } };
 			communicator.CompletedJob += handler;
 			communicator.DoJob(new JobData(new JobSettings(session).RawData, details));
 			Assert.True(done.WaitOne(60000));
@@ -126,11 +129,10 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// The AdvisorOne account window's TCP server: the stand-in calls it and is read and
-		/// written like a panel the window called.
+		/// A new AdvisorOne account opened in its window, as the account summary lists it; the
+		/// stand-in calls the window's TCP server and the window handles the call.
 		/// </summary>
-		[Fact]
-		public void TcpServer_APanelThatCallsInIsReadAndWritten()
+		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = AdvisorOne;
@@ -139,11 +141,10 @@ namespace Enterprise.Tests
 			account.Panel.AccountNumber = new Random().Next(100000, 999999).ToString();
 			account.CreatedBy = "admin";
 			account.CreationDate = DateTime.Now;
-			account.DownloaderCode = "1234";
+			account.DownloaderCode = panel.Pin;
 			account.Customer.ID = 0;
 			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
 			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(AdvisorOne), account) > 0);
-			// The account as the account summary lists it and the window opens it.
 			ISearchCriteria criteria = new WF.CSearchCriteria();
 			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
 			criteria.LookFor = account.Panel.AccountNumber;
@@ -152,26 +153,71 @@ namespace Enterprise.Tests
 			account = accounts.Single();
 			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
 			EDUIConfig.EDUIConfigManager.EDUIConfig.TcpListeningPort = 54031;
-			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
 			using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
 			{
 				panel.AccountNumber = account.Panel.AccountNumber;
-				panel.Users[2] = new[] { "Bob", "2222" };
-				panel.Users[3] = new[] { "Dan", "3333" };
 				panel.CallIn("127.0.0.1", 54031);
 				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
 				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
 					Thread.Sleep(100);
-				E4CommServer.EDUICommunicator communicator = EDUI.modMain.gbl_Communicator;
-				Assert.True(communicator.IsConnected);
-
-				CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
-				JobData job = Run(communicator, session, new[] { new JobDetail(User3Name, PROPERTYACTION.GET, null), new JobDetail(User2Name, PROPERTYACTION.SET, "Carol") });
-				Assert.Equal("Dan", job.Details.Single(d => d.id == User3Name).value);
-				Assert.Equal("Carol", panel.Users[2][0]);
-				communicator.Disconnect();
+				Assert.True(EDUI.modMain.gbl_Communicator.IsConnected);
+				use(window, EDUI.modMain.gbl_Communicator);
+				EDUI.modMain.gbl_Communicator.Disconnect();
+				Invoke(window, "frmAccountEdit2_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
 			}
 			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>
+		/// The AdvisorOne account window's TCP server: the stand-in calls it and is read and
+		/// written like a panel the window called.
+		/// </summary>
+		[Fact]
+		public void TcpServer_APanelThatCallsInIsReadAndWritten()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+			{
+				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.Users[3] = new[] { "Dan", "3333" };
+				InCalledWindow(panel, (window, communicator) =>
+				{
+					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
+					JobData job = Run(communicator, session, new[] { new JobDetail(User3Name, PROPERTYACTION.GET, null), new JobDetail(User2Name, PROPERTYACTION.SET, "Carol") });
+					Assert.Equal("Dan", job.Details.Single(d => d.id == User3Name).value);
+					Assert.Equal("Carol", panel.Users[2][0]);
+				});
+			}
+		}
+
+		/// <summary>
+		/// Arm/Disarm on the AdvisorOne account window: the dialog's choice (arm away) reaches the
+		/// stand-in's partition.
+		/// </summary>
+		[Fact]
+		public void ArmDisarm_TheWindowsChoiceReachesThePanel()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InCalledWindow(panel, (window, communicator) =>
+				{
+					ManualResetEvent done = new ManualResetEvent(false);
+					communicator.CompletedJob += data => { if (data.Details != null && data.Details.Any(d => d.id == ArmDisarm)) done.Set(); };
+					// The user picks "Arm away" in the dialog and presses OK.
+					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+					user.Tick += (s, e) =>
+					{
+						Form dialog = Application.OpenForms.OfType<JobEdit2.frmArmDisarm2>().FirstOrDefault();
+						if (dialog == null)
+							return;
+						user.Stop();
+						DataGridView grid = (DataGridView)dialog.GetType().GetField("m_Grid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+						grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Tag is PDOUI2.CGridObject).Value = "Arm away";
+						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+					};
+					user.Start();
+					Invoke(window, "AccountInfoCtl2_btnArmDisarm_Click", null, EventArgs.Empty);
+					Assert.True(done.WaitOne(60000));
+					Assert.Equal(1, panel.Partitions[1]);
+				});
 		}
 	}
 }

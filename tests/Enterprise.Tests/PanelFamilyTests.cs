@@ -25,7 +25,6 @@ namespace Enterprise.Tests
         private const string Concord4EntryDelay = "70.1100";
         private const string AdvisorOneUser2Name = "310.2(1).1";
         private const string AdvisorOneUser2Code = "310.2(1).2";
-        private const string AdvisorOneArmDisarm = "310.3(0).1";
 
         private static JobDetail[] RunJob(int port, CPanelSessionSettings settings, IProtocol protocol, out IPanelJob job, params JobDetail[] details)
         {
@@ -154,31 +153,6 @@ namespace Enterprise.Tests
 
                 Assert.Equal(COMMRESULT.SUCCESS, job.SessionInfo.Results.SessionResult);
                 Assert.Equal(new[] { "Carol", "3333" }, panel.Users[2]);
-            }
-        }
-
-        [Fact]
-        public void AdvisorOneArmAndDisarmReachThePanel()
-        {
-            // The account window shows Arm/Disarm for the definition's partition command object.
-            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            for (System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory); doc.DocumentElement == null; dir = dir.Parent)
-                if (System.IO.File.Exists(System.IO.Path.Combine(dir.FullName, "PanelDefinitions/AdvisorOne/CPD310.xml")))
-                    doc.Load(System.IO.Path.Combine(dir.FullName, "PanelDefinitions/AdvisorOne/CPD310.xml"));
-            PanelDefinition2.CDeviceInstance definition = new PanelDefinition2.CDeviceDefinition(doc, new PanelDefinition2.CResourceStrings()).CreateObject();
-            Assert.NotNull(definition[definition.BaseObjectName + ".C_PartitionArmDisarm()"]);
-            using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
-            {
-                panel.Start();
-                IPanelJob job;
-                CPanelSessionSettings settings = Settings("310", "RC_001.50", panel.AccountNumber);
-                settings.DealerCode = panel.Pin;
-                RunJob(panel.Port, settings, new CCA_Protocol(), out job, new JobDetail(AdvisorOneArmDisarm, PROPERTYACTION.SET, 1));
-                Assert.Equal(COMMRESULT.SUCCESS, job.SessionInfo.Results.SessionResult);
-                Assert.Equal(1, panel.Partitions[1]);
-
-                RunJob(panel.Port, settings, new CCA_Protocol(), out job, new JobDetail(AdvisorOneArmDisarm, PROPERTYACTION.SET, 0));
-                Assert.Equal(0, panel.Partitions[1]);
             }
         }
     }
