@@ -152,7 +152,13 @@ namespace Enterprise.Tests
 			wf.SearchAccounts(out accounts, criteria);
 			account = accounts.Single();
 			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
-			EDUIConfig.EDUIConfigManager.EDUIConfig.TcpListeningPort = 54031;
+			// The shared client settings: the window's port here, and what the call changes, are put back after.
+			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+			int port = config.TcpListeningPort;
+			bool portOpen = config.CommunicatorSetting.PortStateIsOpen, initCommServer = config.CommunicatorSetting.InitCommServer;
+			config.TcpListeningPort = 54031;
+			try
+			{
 			using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
 			{
 				panel.AccountNumber = account.Panel.AccountNumber;
@@ -164,6 +170,13 @@ namespace Enterprise.Tests
 				use(window, EDUI.modMain.gbl_Communicator);
 				EDUI.modMain.gbl_Communicator.Disconnect();
 				Invoke(window, "frmAccountEdit2_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
+			}
+			}
+			finally
+			{
+				config.TcpListeningPort = port;
+				config.CommunicatorSetting.PortStateIsOpen = portOpen;
+				config.CommunicatorSetting.InitCommServer = initCommServer;
 			}
 			wf.DeleteAccount(account.Panel.ID);
 		}
