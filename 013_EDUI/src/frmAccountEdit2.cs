@@ -2555,8 +2555,7 @@ namespace EDUI
 						if (obj != null)
 						{
 							this.AddDetails(ref jobDetails, true, obj, false);
-							CurrentAccount.Panel.PanelDetails[obj.FullObjectID].Value = obj.Value;
-							CurrentAccount.Panel.Details[obj.FullObjectID].Value = obj.Value;
+							CurrentAccount.Panel.PanelDetails2[obj.FullObjectID].Value = obj.Value;
 						}
 					}
 					details = this.GetSafeArrayFromDetails(jobDetails);
@@ -2602,10 +2601,12 @@ namespace EDUI
 				{
 					TcpClient tcpClient = m_TcpListener.EndAcceptTcpClient(ar);
 					
+					modMain.LoadDeviceMaps();
 					CreateCommunicator();
 					CommonObjects.CommunicatorSetting cs = new CommonObjects.CommunicatorSetting();
 					cs.DevSessionType = "DeviceLib.DevTCPSession";
 					cs.Guid = Guid.Empty.ToString();
+					cs.AllowCallin = true;
 					cs.SessionSettings = EDUIConfigManager.EDUIConfig.CommunicatorSetting;
 					cs.SessionSettings.PortStateIsOpen = true;
 					cs.SessionSettings.InitCommServer = false;
