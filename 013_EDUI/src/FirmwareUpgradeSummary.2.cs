@@ -229,7 +229,8 @@ namespace EDUI
             // getter. tsbFindAccount_Click later uses the field directly.
             this.LoadAccounts();
             this.ProductKey = Workflow.GetDBOption("ProductKey");
-            this.InstallationId = Workflow.GetDBOption("InstallationId");
+            // No installation id is stored unless set; RemoveUpgrade sends it and cannot send null.
+            this.InstallationId = Workflow.GetDBOption("InstallationId") ?? "";
             // A missing or non-numeric option leaves CloudRegistered at 0, which counts as not
             // registered.
             Int32.TryParse(Workflow.GetDBOption("CloudRegistered"), out CloudRegistered);

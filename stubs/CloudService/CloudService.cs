@@ -342,10 +342,11 @@ namespace CloudService
                 byte[] rest = ReadExactly(stream, ((head[2] << 8) | head[3]) - 4);
                 if (rest == null || ((rest[0] << 8) | rest[1]) != 5)
                     return;
-                // The serial field is 8 bytes, longer when the serial number has more than 16 digits.
-                int serialLength = 8;
-                while (2 + serialLength < rest.Length && 2 + serialLength + 1 + rest[2 + serialLength] + 2 != rest.Length)
-                    serialLength++;
+                // The serial field is 8 bytes, longer when the serial number has more than 16 digits:
+                // the longest field whose auth code length byte ends the frame at its trailer.
+                int serialLength = rest.Length - 5;
+                while (serialLength > 8 && 2 + serialLength + 1 + rest[2 + serialLength] + 2 != rest.Length)
+                    serialLength--;
                 string serial = BitConverter.ToString(rest, 2, serialLength).Replace("-", "");
                 string code = Encoding.ASCII.GetString(rest, 3 + serialLength, Math.Max(0, rest.Length - 5 - serialLength));
 

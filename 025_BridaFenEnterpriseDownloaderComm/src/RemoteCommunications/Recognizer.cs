@@ -115,6 +115,13 @@ namespace BridaFen.Enterprise.Downloader.Communications.RemoteCommunications
 			}
 			m_RecognizedProtocol = null;
 			IProtocol protocol = m_Protocols.Find(p => p.GetType().FullName == protocolName);
+			// Through the cloud relay (call method x3) the panel answers only after the processor's
+			// panel-locate frame, so the protocol is taken without its first message.
+			if (protocol != null && session.Settings.HowToCallID % 10 == 3)
+			{
+				m_RecognizedProtocol = protocol;
+				return true;
+			}
 			return protocol != null && SendFirstMessage(devSession, protocol);
 		}
 

@@ -1,0 +1,239 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AdvisorOnePanel;
+using BridaFen.Enterprise.Downloader.Jobs;
+using BridaFen.Enterprise.Downloader.Panels;
+using BridaFen.Enterprise.Downloader.Panels.Session;
+using CloudService;
+using CommonObjects;
+using DeviceMap.Loader;
+using EDUIWorkflowInterfaces;
+using Microsoft.Win32;
+using Xunit;
+using WF = __UIWorkFlow;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// EDUI's cloud jobs (issue 30) against the cloud stand-in (stubs/CloudService) and the
+	/// AdvisorOne stand-in behind its relay, through the windows' own code. EDUI's settings are set
+	/// in this process only (ports 53001-53003). Needs db/start-db.sh to have run.
+	/// </summary>
+	[Collection("Registry")]
+	public class CloudTests
+	{
+		private const int HttpPort = 53001, RelayPort = 53002, PanelPort = 53003;
+		private const string User2Name = "310.2(1).1";
+		private readonly WF.__UIWorkFlow wf;
+
+		public CloudTests()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\BRIVIREN Enterprise"))
+			{
+				key.SetValue("DBProvider", "MariaDB");
+				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+			}
+			wf = WF.__UIWorkFlow.Instance;
+			wf.DBConnect = "localhost";
+			IOperator op;
+			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
+			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+			config.PingRestServer = "http://127.0.0.1:" + HttpPort;
+			config.FirmwareServer = "http://127.0.0.1:" + HttpPort + "/firmware/Upgrades";
+			config.PingServer = "127.0.0.1:" + RelayPort;
+		}
+
+		private static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+
+		private static object Field(object target, string field)
+		{
+			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>Runs the test with DB options set, and puts them back after.</summary>
+		private void WithOptions(Action test, params string[] keysAndValues)
+		{
+			string[] before = new string[keysAndValues.Length / 2];
+			for (int i = 0; i < keysAndValues.Length; i += 2)
+			{
+				before[i / 2] = wf.GetDBOption(keysAndValues[i]);
+				wf.SetDBOption(keysAndValues[i], keysAndValues[i + 1]);
+			}
+			try { test(); }
+			finally
+			{
+				for (int i = 0; i < keysAndValues.Length; i += 2)
+					wf.SetDBOption(keysAndValues[i], before[i / 2] ?? "");
+			}
+		}
+
+		[Fact]
+		public void CloudRegistration_StoresCloudRegistered()
+		{
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				cloud.Start();
+				WithOptions(() =>
+				{
+					using (EDUI.frmCloudRegistration form = new EDUI.frmCloudRegistration())
+					{
+						Call(form, "btnRegister_Click", null, EventArgs.Empty);
+						Assert.StartsWith("Registration failed: Error:", form.lblStatus.Text);	// no cloud login given
+						Assert.Equal("0", wf.GetDBOption("CloudRegistered"));
+
+						form.txtUsername.Text = "installer";
+						form.txtPassword.Text = "secret";
+						Call(form, "btnRegister_Click", null, EventArgs.Empty);
+						Assert.Equal("This installation is registered.", form.lblStatus.Text);
+					}
+					Assert.Equal("1", wf.GetDBOption("CloudRegistered"));
+					Assert.Single(cloud.Registrations);
+				}, "CloudRegistered", "0");
+			}
+		}
+
+		[Fact]
+		public void DiscoverViaCloud_FillsSerialVersionAndAccountFromThePanel()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel.AccountNumber = "4321";
+				panel.Start();
+				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
+				cloud.Start();
+				using (EDUI.frmAccountNew2 form = new EDUI.frmAccountNew2(wf))
+				{
+					Call(form, "DiscoverViaCloud", serial);
+					Assert.Equal(serial, ((TextBox)Field(form, "txtSerialNumber")).Text);
+					Assert.StartsWith(form.cboVersion.Text, panel.Version);
+					Assert.Equal("4321", form.txtAccountNumber.Text);
+				}
+			}
+		}
+
+		/// <summary>The account screen's Connect via cloud: HowToCallID 23 to the relay, then a CA read.</summary>
+		[Fact]
+		public void ConnectViaCloud_RunsACARead()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.Start();
+				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
+				cloud.Start();
+				E4CommServer.EDUICommunicator communicator = new E4CommServer.EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
+				RemotingJobServer.JobData completed = null;
+				AutoResetEvent completedEvent = new AutoResetEvent(false);
+				communicator.CompletedJob += data => { completed = data; completedEvent.Set(); };
+				CommunicatorSetting setting = new CommunicatorSetting();
+				setting.Guid = Guid.Empty.ToString();
+				setting.DevSessionType = "DeviceLib.DevTCPSession";
+				setting.SessionSettings = new DevSessionSettings();
+				setting.SessionSettings.PortStateIsOpen = true;
+				Assert.True(communicator.Initialize(@"SOFTWARE\BRIVIREN Enterprise\E4CommServer", setting));
+
+				CPanelSessionSettings session = new CPanelSessionSettings();
+				session.HowToCallID = 23;
+				session.DealerCode = panel.Pin;
+				session.PanelID.AccountNumber = panel.AccountNumber;
+				session.PanelID.SerialNumber = serial;
+				session.PanelID.Type = new CPanelTypeInfo("310", panel.Version, null);
+				session.PhoneNumber = EDUIConfig.EDUIConfigManager.EDUIConfig.PingServer;
+				session.StayOnline = true;
+				session.SupportedOEMCodes = new int[] { 0 };
+				string accountProperty = wf.PropertyAliases[PROPERTY_ALIAS.ACCT_NUM, new WF.CPanelType { ID = 310 }].PropID;
+				Assert.True(communicator.Connect(session, accountProperty));
+
+				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
+					new[] { new RemotingJobServer.JobDetail(User2Name, RemotingJobServer.PROPERTYACTION.GET, null) }));
+				Assert.True(completedEvent.WaitOne(60000));
+				Assert.Equal("Bob", Convert.ToString(completed.Details.Single(d => d.id == User2Name).value));
+				communicator.Disconnect();
+			}
+		}
+
+		/// <summary>
+		/// Behind the product-key check (the test sets that row), the Upgrade Summary lists the
+		/// AdvisorOne account with the upgrade the firmware list offers, pushes it and polls it to
+		/// Completed.
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_PushesAnAvailableUpgradeToCompleted()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel.Start();
+				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
+				cloud.FirmwareList.Add(new CloudStandIn.Firmware { Package = "aio-advisor", Version = panel.Version, UpgradeVersion = "RC_001.51", Description = "test firmware" });
+				cloud.Registrations[wf.GetDBOption("InstallationId") ?? ""] = "TESTKEY";
+				cloud.Start();
+
+				IPanelAccount account = new WF.CPanelAccount();
+				account.Panel.Type.ID = 310;
+				account.Panel.Type.CultureCode = "en-US";
+				account.Panel.Type.Revision = "1.0";
+				account.Panel.AccountNumber = "C" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+				account.SerialNumber = serial;
+				account.CreatedBy = "admin";
+				account.CreationDate = DateTime.Now;
+				account.Customer.ID = 0;
+				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(310), account) > 0);
+				try
+				{
+					WithOptions(() =>
+					{
+						using (Form host = new Form())
+						{
+							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+							EDUI.modMain.ctlUpgradeSummary = summary;	// as FirmwareUpgradeMod opens it
+							host.Controls.Add(summary);
+							host.Show();
+							summary.tstxAccount.Text = account.Panel.AccountNumber;
+							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
+							object row = Assert.Single(rows.Cast<object>());
+							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
+							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							Pump(() => Value(row, "Upgrade").Equals(true));
+							Assert.Equal("Upgrade available: test firmware", Value(row, "Status"));
+							Assert.Equal("RC_001.51", Value(row, "UpgradeVersion"));
+
+							Call(summary, "tsbUpgrade_Click", null, EventArgs.Empty);
+							Pump(() => Value(row, "UpgradeStatus").ToString() == "Completed");
+							Assert.Equal("RC_001.51", Value(row, "Version"));
+							Pump(() => cloud.Panels[serial].UpgradeTo == null);	// the completed upgrade is removed
+						}
+					}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+				}
+				finally
+				{
+					wf.DeleteAccount(account.Panel.ID);
+				}
+			}
+		}
+
+		private static object Value(object row, string property)
+		{
+			return row.GetType().GetProperty(property).GetValue(row);
+		}
+
+		private static void Pump(Func<bool> done)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(60); !done(); Thread.Sleep(50))
+			{
+				Assert.True(DateTime.Now < end, "timed out");
+				Application.DoEvents();
+			}
+		}
+	}
+}
