@@ -112,6 +112,8 @@ namespace EDUI
                     Trace.WriteLine(string.Format("HTTP/{0} {1} {2}", Response.ProtocolVersion.ToString(2), (int)Response.StatusCode, Response.StatusDescription));
                     Trace.WriteLine(LastMessage);
                     Trace.WriteLine("<<<<<<<<<<<<<<<<<<<<<<<<<<<<");
+                    // Closed once read, so its connection goes back to the pool (two per server).
+                    Response.Close();
 
                     // Returns true only for the exact expected code; for example, 201 does not
                     // match an expected 200.

@@ -162,7 +162,7 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// Behind the product-key check (the test sets that row), the Upgrade Summary lists the
+		/// Registered behind the product-key check (the test sets that row), the Upgrade Summary lists the
 		/// AdvisorOne account with the upgrade the firmware list offers, pushes it and polls it to
 		/// Completed.
 		/// </summary>
@@ -175,7 +175,6 @@ namespace Enterprise.Tests
 				panel.Start();
 				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
 				cloud.FirmwareList.Add(new CloudStandIn.Firmware { Package = "aio-advisor", Version = panel.Version, UpgradeVersion = "RC_001.51", Description = "test firmware" });
-				cloud.Registrations[wf.GetDBOption("InstallationId") ?? ""] = "TESTKEY";
 				cloud.Start();
 
 				IPanelAccount account = new WF.CPanelAccount();
@@ -192,6 +191,12 @@ namespace Enterprise.Tests
 				{
 					WithOptions(() =>
 					{
+						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
+						{
+							registration.txtUsername.Text = "installer";
+							registration.txtPassword.Text = "secret";
+							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
+						}
 						using (Form host = new Form())
 						{
 							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
