@@ -224,7 +224,7 @@ namespace CloudService
             if (serial == null || !Panels.TryGetValue(serial, out panel))
                 return Text("No such panel: " + serial, 404, out body);
             TouchScreen screen = mac == null ? null : panel.TouchScreens.FirstOrDefault(t => t.Mac == mac);
-            if (mac != null && screen == null)
+            if ((mac != null || touch && resource != "remove") && screen == null)
                 return Text("No such touch screen: " + mac, 404, out body);
 
             switch (resource)
@@ -242,12 +242,11 @@ namespace CloudService
                             new XElement("Package", new XElement("Name", "cpx-advisor"), new XElement("Version", t.Version))))))), 200, out body);
                 case "upgrade":
                     if (touch)
-                        return Push(screen == null ? null : screen.Version, "cpx-advisor", screen == null || screen.UpgradeTo != null,
-                            to => { screen.UpgradeTo = to; screen.UpgradePolls = 0; }, out body);
+                        return Push(screen.Version, "cpx-advisor", screen.UpgradeTo != null, to => { screen.UpgradeTo = to; screen.UpgradePolls = 0; }, out body);
                     return Push(panel.Version, "aio-advisor", panel.UpgradeTo != null, to => { panel.UpgradeTo = to; panel.UpgradePolls = 0; }, out body);
                 case "status":
                     if (touch)
-                        return screen == null || screen.UpgradeTo == null ? Text("No upgrade pushed", 404, out body)
+                        return screen.UpgradeTo == null ? Text("No upgrade pushed", 404, out body)
                             : Progress(ref screen.UpgradePolls, ref screen.Version, screen.UpgradeTo, out body);
                     return panel.UpgradeTo == null ? Text("No upgrade pushed", 404, out body)
                         : Progress(ref panel.UpgradePolls, ref panel.Version, panel.UpgradeTo, out body);
