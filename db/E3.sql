@@ -1926,6 +1926,8 @@ UPDATE E3.tblPanelTemplates SET PKID = PanelID WHERE IsDefault = 1 AND PKID <> P
 -- The new-model account window reads the account number and extension by alias.
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
   (310, 'AccountNumber', '310.1.8'), (310, 'AccountExtension', '310.1.9');
+-- Its Connect logs in with the dealer PIN, user 3's code.
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (310, 'DealerCode', '310.2(2).2');
 -- The shipped definitions' panel types: the search window looks accounts up by type name.
 INSERT INTO E3.tblPanelTypes (PKID, Name) VALUES (125, 'NX-8'), (310, 'AdvisorOne')
   ON DUPLICATE KEY UPDATE Name = VALUES(Name);

@@ -1,7 +1,7 @@
 // Stand-in for an AdvisorOne (CA, panel type 310) device on TCP loopback. It is not the device: it
 // answers the CA link's discovery, panel id, login with PIN, logoff and ping, and the NMP calls the
 // CA job processor makes (system info, object list, select/insert/delete of user records, select/
-// insert of partition records (arm state), COS flags), from values it keeps. Frames are read and written with the project's Ace classes
+// insert of partition records (arm state) and of the system record (options), COS flags), from values it keeps. Frames are read and written with the project's Ace classes
 // (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
 // RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
 //
@@ -48,6 +48,13 @@ namespace AdvisorOnePanel
 
         /// <summary>Arm state by partition index (1-based): 0 disarmed, 1 armed away, 2 armed stay.</summary>
         public readonly Dictionary<int, int> Partitions = new Dictionary<int, int> { { 1, 0 } };
+
+        /// <summary>The system record's options by field name; its AccountNumber and FirmwareVersion are the fields above.</summary>
+        public readonly Dictionary<string, object> SystemOptions = new Dictionary<string, object>
+        {
+            { "SysName", "" }, { "EntryDelay", 30 }, { "ExitDelay", 60 }, { "Language", 0 }, { "Chime", 0 },
+            { "DownloaderCode", "" }, { "AccountExtension", "" }
+        };
 
         public AdvisorOneStandIn(int port)
         {
@@ -194,10 +201,13 @@ namespace AdvisorOnePanel
                     lock (Users)
                         foreach (int index in Users.Keys)
                             list.SetProperty("USER", index, true);
+                    list.SetProperty("SYS", 1, true);
                     return list;
                 case "select":
                     if (Index(call, "PART") >= 0)
                         return SelectPartition(Index(call, "PART"));
+                    if (Index(call, "SYS") >= 0)
+                        return SelectSystem(Index(call, "SYS"));
                     int selected = UserIndex(call);
                     string[] user;
                     lock (Users)
@@ -218,6 +228,9 @@ namespace AdvisorOnePanel
                     var partition = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("PART", 0, null);
                     if (partition != null)
                         return ArmDisarm(Index((IMessage)call.GetProperty("ObjId", 0, null), "PART"), (int)partition.GetProperty("PrtArmState", 0, typeof(int)));
+                    var system = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("SYS", 0, null);
+                    if (system != null)
+                        return WriteSystem(Index((IMessage)call.GetProperty("ObjId", 0, null), "SYS"), system);
                     int inserted = UserIndex((IMessage)call.GetProperty("ObjId", 0, null));
                     var values = (IMessage)((IMessage)call.GetProperty("ObjConfig", 0, null)).GetProperty("USER", 0, null);
                     if (inserted < 1 || inserted >= UserSlots || values == null)
@@ -270,6 +283,40 @@ namespace AdvisorOnePanel
             selectResult.SetProperty("ObjId", 0, objId);
             selectResult.SetProperty("ObjConfig", 0, config);
             return selectResult;
+        }
+
+        private IMessage SelectSystem(int index)
+        {
+            if (index != 1)
+                return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+            IMessage record = nmp.CreateMessage("DBObjConfigSystem");
+            lock (SystemOptions)
+                foreach (var option in SystemOptions)
+                    record.SetProperty(option.Key, 0, option.Value);
+            record.SetProperty("AccountNumber", 0, AccountNumber);
+            record.SetProperty("FirmwareVersion", 0, Version);
+            IMessage config = nmp.CreateMessage("ObjConfig");
+            config.SetProperty("SYS", 0, record);
+            IMessage objId = nmp.CreateMessage("ObjId");
+            objId.SetProperty("SYS", 0, index);
+            IMessage selectResult = nmp.CreateMessage("selectResult");
+            selectResult.SetProperty("ObjId", 0, objId);
+            selectResult.SetProperty("ObjConfig", 0, config);
+            return selectResult;
+        }
+
+        /// <summary>The system record written: the options it carries (the firmware version stays the panel's).</summary>
+        private IMessage WriteSystem(int index, IMessage record)
+        {
+            if (index != 1)
+                return Fault(E_NMP_NO_OBJECT, "E_NMP_NO_OBJECT");
+            lock (SystemOptions)
+                foreach (string name in new List<string>(SystemOptions.Keys))
+                    if (record.GetProperty(name, 0, null) != null)
+                        SystemOptions[name] = record.GetProperty(name, 0, null);
+            if (record.GetProperty("AccountNumber", 0, null) != null)
+                AccountNumber = (string)record.GetProperty("AccountNumber", 0, typeof(string));
+            return nmp.CreateMessage("dbSynchStamp");
         }
 
         /// <summary>A partition record written: arms (1 away, 2 stay) or disarms (0) the partition.</summary>

@@ -31,6 +31,10 @@ namespace Enterprise.Tests
 		private const string User2Name = "310.2(1).1";
 		private const string User3Name = "310.2(2).1";
 		private const string ArmDisarm = "310.3(0).1";
+		private const string SiteName = "310.1.1";
+		private const string EntryDelay = "310.1.2";
+		private const string A1Account = "310.1.8";
+		private const string DealerPin = "310.2(2).2";
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";
 
@@ -128,11 +132,8 @@ namespace Enterprise.Tests
 			wf.ReleasePanelDetails(account.Panel.PanelDetails);
 		}
 
-		/// <summary>
-		/// A new AdvisorOne account opened in its window, as the account summary lists it; the
-		/// stand-in calls the window's TCP server and the window handles the call.
-		/// </summary>
-		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
+		/// <summary>A new AdvisorOne account for the stand-in, as the account summary lists it.</summary>
+		private IPanelAccount NewAccount(AdvisorOneStandIn panel, out IPanelAccounts accounts)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = AdvisorOne;
@@ -148,10 +149,20 @@ namespace Enterprise.Tests
 			ISearchCriteria criteria = new WF.CSearchCriteria();
 			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
 			criteria.LookFor = account.Panel.AccountNumber;
-			IPanelAccounts accounts;
 			wf.SearchAccounts(out accounts, criteria);
 			account = accounts.Single();
 			account.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
+			return account;
+		}
+
+		/// <summary>
+		/// The new account opened in its window; the stand-in calls the window's TCP server and the
+		/// window handles the call.
+		/// </summary>
+		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
+		{
+			IPanelAccounts accounts;
+			IPanelAccount account = NewAccount(panel, out accounts);
 			// The shared client settings: the window's port here, and what the call changes, are put back after.
 			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
 			int port = config.TcpListeningPort;
@@ -231,6 +242,42 @@ namespace Enterprise.Tests
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(1, panel.Partitions[1]);
 				});
+		}
+
+		/// <summary>
+		/// Connect on the AdvisorOne account window (called out, as its Connect does): the System page
+		/// is read and written on the stand-in; a PIN the panel does not know is refused.
+		/// </summary>
+		[Fact]
+		public void Connect_ReadsAndWritesTheSystemPage_AWrongPinIsRefused()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+			using (E4CommServer.EDUICommunicator communicator = Communicator(false))
+			{
+				panel.SystemOptions["SysName"] = "Shop";
+				panel.Start();
+				IPanelAccounts accounts;
+				IPanelAccount account = NewAccount(panel, out accounts);
+				panel.AccountNumber = account.Panel.AccountNumber;
+				using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
+				{
+					// The dealer PIN entered on the window's Users page (user 3's code).
+					((IPanelAccount)window.GetType().GetProperty("CurrentAccount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).Panel.PanelDetails2[DealerPin].Value = panel.Pin;
+					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
+					session.HowToCallID = 2;
+					session.PhoneNumber = "127.0.0.1:" + panel.Port;
+					Assert.True(communicator.Connect(session, A1Account));
+					// Read Page, then Write Page (the options are one record: a job reads or writes it).
+					Assert.Equal("Shop", Run(communicator, session, new[] { new JobDetail(SiteName, PROPERTYACTION.GET, null) }).Details.Single().value);
+					Run(communicator, session, new[] { new JobDetail(EntryDelay, PROPERTYACTION.SET, 45) });
+					Assert.Equal(45, Convert.ToInt32(panel.SystemOptions["EntryDelay"]));
+					communicator.Disconnect();
+
+					panel.Pin = "9999";
+					Assert.False(communicator.Connect(session, A1Account));
+				}
+				wf.DeleteAccount(account.Panel.ID);
+			}
 		}
 	}
 }
