@@ -1965,11 +1965,22 @@ ALTER TABLE E3.tblPanels AUTO_INCREMENT = 312;
 -- ===== end of issue 27 =====
 -- issue 31: Read Entire Panel takes its type's "Full upload" job template
 -- A "Full upload" job template for each shipped definition: a template job (job type 1, full
--- upload) whose details read (action 1) each property the type's device map reads.
+-- upload) whose details read (action 1) each property of the definition that the type's device map
+-- reads (NX-8 125, AdvisorOne 310, Concord 4 70).
 CREATE TEMPORARY TABLE E3.i31FullUpload (PanelTypeID INT, PropertyStringID VARCHAR(255));
-INSERT INTO E3.i31FullUpload VALUES (125, '125.1000.1020'), (125, '125.1.1.1'), (125, '125.1.1.2'),
-  (310, '310.2(0).1'), (310, '310.2(0).2'), (310, '310.2(1).1'), (310, '310.2(1).2'),
-  (310, '310.2(2).1'), (310, '310.2(2).2'), (310, '310.2(3).1'), (310, '310.2(3).2');
+INSERT INTO E3.i31FullUpload VALUES
+  (125, '125.1000.1020'), (125, '125.1.1.1'), (125, '125.1.1.2'), (125, '125.1.2'), (125, '125.2(0).1'),
+  (125, '125.2(0).2'), (125, '125.2(0).3'), (125, '125.2(1).1'), (125, '125.2(1).2'), (125, '125.2(1).3'),
+  (125, '125.2(2).1'), (125, '125.2(2).2'), (125, '125.2(2).3'), (125, '125.2(3).1'), (125, '125.2(3).2'),
+  (125, '125.2(3).3'), (125, '125.2(4).1'), (125, '125.2(4).2'), (125, '125.2(4).3'), (125, '125.2(5).1'),
+  (125, '125.2(5).2'), (125, '125.2(5).3'), (125, '125.2(6).1'), (125, '125.2(6).2'), (125, '125.2(6).3'),
+  (125, '125.2(7).1'), (125, '125.2(7).2'), (125, '125.2(7).3'), (125, '125.3.1'), (125, '125.4'),
+  (125, '125.5'),
+  (310, '310.1.1'), (310, '310.1.2'), (310, '310.1.3'), (310, '310.1.4'), (310, '310.1.5'), (310, '310.1.6'),
+  (310, '310.1.7'), (310, '310.1.8'), (310, '310.1.9'), (310, '310.2(0).1'), (310, '310.2(0).2'),
+  (310, '310.2(1).1'), (310, '310.2(1).2'), (310, '310.2(2).1'), (310, '310.2(2).2'), (310, '310.2(3).1'),
+  (310, '310.2(3).2'),
+  (70, '70.1000.1020'), (70, '70.1100'), (70, '70.1110');
 INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 125 AND Name = 'Full upload');
 INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
@@ -1980,6 +1991,11 @@ INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
 INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
   SELECT 310, 'Full upload', LAST_INSERT_ID(), 'Reads every property of the panel' FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 310 AND Name = 'Full upload');
+INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 70 AND Name = 'Full upload');
+INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
+  SELECT 70, 'Full upload', LAST_INSERT_ID(), 'Reads every property of the panel' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 70 AND Name = 'Full upload');
 INSERT INTO E3.tblJobDetail (JobID, PropertyStringID, JobTypeID)
   SELECT T.JobID, F.PropertyStringID, 1 FROM E3.i31FullUpload F JOIN E3.tblJobTemplates T
     ON T.PanelTypeID = F.PanelTypeID AND T.Name = 'Full upload'
