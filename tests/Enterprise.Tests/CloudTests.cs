@@ -121,7 +121,7 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>The account screen's Connect via cloud: HowToCallID 23 to the relay, then a CA read.</summary>
-		[Fact(Skip = "Connect checks the account number 310.1.8, which DeviceMaps/DMAP_A1.xml maps once issue 27 lands")]
+		[Fact]
 		public void ConnectViaCloud_RunsACARead()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
@@ -153,6 +153,7 @@ namespace Enterprise.Tests
 				session.SupportedOEMCodes = new int[] { 0 };
 				string accountProperty = wf.PropertyAliases[PROPERTY_ALIAS.ACCT_NUM, new WF.CPanelType { ID = 310 }].PropID;
 				Assert.True(communicator.Connect(session, accountProperty));
+				completedEvent.Reset();
 
 				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
 					new[] { new RemotingJobServer.JobDetail(User2Name, RemotingJobServer.PROPERTYACTION.GET, null) }));
