@@ -156,30 +156,22 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// The new account opened in its window; the stand-in calls the window's TCP server and the
-		/// window handles the call.
+		/// The new account opened in its window (its TCP server on the given port); the shared client
+		/// settings that the window or a call changes are put back after.
 		/// </summary>
-		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
+		private void InWindow(AdvisorOneStandIn panel, int tcpPort, Action<IPanelAccount, EDUI.frmAccountEdit2> use)
 		{
 			IPanelAccounts accounts;
 			IPanelAccount account = NewAccount(panel, out accounts);
-			// The shared client settings: the window's port here, and what the call changes, are put back after.
 			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
 			int port = config.TcpListeningPort;
 			bool portOpen = config.CommunicatorSetting.PortStateIsOpen, initCommServer = config.CommunicatorSetting.InitCommServer;
-			config.TcpListeningPort = 54031;
+			config.TcpListeningPort = tcpPort;
 			try
 			{
 			using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
 			{
-				panel.AccountNumber = account.Panel.AccountNumber;
-				panel.CallIn("127.0.0.1", 54031);
-				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
-				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
-					Thread.Sleep(100);
-				Assert.True(EDUI.modMain.gbl_Communicator.IsConnected);
-				use(window, EDUI.modMain.gbl_Communicator);
-				EDUI.modMain.gbl_Communicator.Disconnect();
+				use(account, window);
 				Invoke(window, "frmAccountEdit2_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
 			}
 			}
@@ -190,6 +182,22 @@ namespace Enterprise.Tests
 				config.CommunicatorSetting.InitCommServer = initCommServer;
 			}
 			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>The stand-in calls the window's TCP server and the window handles the call.</summary>
+		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
+		{
+			InWindow(panel, 54031, (account, window) =>
+			{
+				panel.AccountNumber = account.Panel.AccountNumber;
+				panel.CallIn("127.0.0.1", 54031);
+				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
+				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
+					Thread.Sleep(100);
+				Assert.True(EDUI.modMain.gbl_Communicator.IsConnected);
+				use(window, EDUI.modMain.gbl_Communicator);
+				EDUI.modMain.gbl_Communicator.Disconnect();
+			});
 		}
 
 		/// <summary>
@@ -256,11 +264,9 @@ namespace Enterprise.Tests
 			{
 				panel.SystemOptions["SysName"] = "Shop";
 				panel.Start();
-				IPanelAccounts accounts;
-				IPanelAccount account = NewAccount(panel, out accounts);
-				panel.AccountNumber = account.Panel.AccountNumber;
-				using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
+				InWindow(panel, 51150, (account, window) =>
 				{
+					panel.AccountNumber = account.Panel.AccountNumber;
 					// The dealer PIN entered on the window's Users page (user 3's code).
 					((IPanelAccount)window.GetType().GetProperty("CurrentAccount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).Panel.PanelDetails2[DealerPin].Value = panel.Pin;
 					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
@@ -275,8 +281,7 @@ namespace Enterprise.Tests
 
 					panel.Pin = "9999";
 					Assert.False(communicator.Connect(session, A1Account));
-				}
-				wf.DeleteAccount(account.Panel.ID);
+				});
 			}
 		}
 	}
