@@ -133,7 +133,8 @@ namespace Enterprise.Tests
 				E4CommServer.EDUICommunicator communicator = new E4CommServer.EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
 				RemotingJobServer.JobData completed = null;
 				AutoResetEvent completedEvent = new AutoResetEvent(false);
-				communicator.CompletedJob += data => { completed = data; completedEvent.Set(); };
+				// The read job's completion (Connect's own read of the account number completes too).
+				communicator.CompletedJob += data => { if (data.Details != null && data.Details.Any(d => d.id == User2Name)) { completed = data; completedEvent.Set(); } };
 				CommunicatorSetting setting = new CommunicatorSetting();
 				setting.Guid = Guid.Empty.ToString();
 				setting.DevSessionType = "DeviceLib.DevTCPSession";
