@@ -154,7 +154,6 @@ namespace Enterprise.Tests
 				session.SupportedOEMCodes = new int[] { 0 };
 				string accountProperty = wf.PropertyAliases[PROPERTY_ALIAS.ACCT_NUM, new WF.CPanelType { ID = 310 }].PropID;
 				Assert.True(communicator.Connect(session, accountProperty));
-				completedEvent.Reset();
 
 				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
 					new[] { new RemotingJobServer.JobDetail(User2Name, RemotingJobServer.PROPERTYACTION.GET, null) }));
