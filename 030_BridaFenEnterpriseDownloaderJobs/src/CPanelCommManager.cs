@@ -105,8 +105,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs
                     
 
                     // Wait up to 12 s for a send in progress to release the lock before the
-                    // handles are closed.
-                    m_mMessageSendLockMutex.WaitOne(12 * 1000, false);
+                    // handles are closed. A lock left by a thread that ended is taken all the same.
+                    try { m_mMessageSendLockMutex.WaitOne(12 * 1000, false); }
+                    catch (AbandonedMutexException) { }
 
                     if (m_hThread[1] != null && m_hThread[1].ThreadState != System.Threading.ThreadState.Unstarted)
                     {
