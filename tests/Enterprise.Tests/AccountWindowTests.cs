@@ -185,12 +185,12 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>The stand-in calls the window's TCP server and the window handles the call.</summary>
-		private void InCalledWindow(AdvisorOneStandIn panel, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
+		private void InCalledWindow(AdvisorOneStandIn panel, int tcpPort, Action<EDUI.frmAccountEdit2, E4CommServer.EDUICommunicator> use)
 		{
-			InWindow(panel, 54031, (account, window) =>
+			InWindow(panel, tcpPort, (account, window) =>
 			{
 				panel.AccountNumber = account.Panel.AccountNumber;
-				panel.CallIn("127.0.0.1", 54031);
+				panel.CallIn("127.0.0.1", tcpPort);
 				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
 				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
 					Thread.Sleep(100);
@@ -211,7 +211,7 @@ namespace Enterprise.Tests
 			{
 				panel.Users[2] = new[] { "Bob", "2222" };
 				panel.Users[3] = new[] { "Dan", "3333" };
-				InCalledWindow(panel, (window, communicator) =>
+				InCalledWindow(panel, 54031, (window, communicator) =>
 				{
 					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
 					JobData job = Run(communicator, session, new[] { new JobDetail(User3Name, PROPERTYACTION.GET, null), new JobDetail(User2Name, PROPERTYACTION.SET, "Carol") });
@@ -229,7 +229,7 @@ namespace Enterprise.Tests
 		public void ArmDisarm_TheWindowsChoiceReachesThePanel()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
-				InCalledWindow(panel, (window, communicator) =>
+				InCalledWindow(panel, 54032, (window, communicator) =>
 				{
 					ManualResetEvent done = new ManualResetEvent(false);
 					communicator.CompletedJob += data => { if (data.Details != null && data.Details.Any(d => d.id == ArmDisarm)) done.Set(); };
