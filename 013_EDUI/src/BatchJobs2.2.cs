@@ -345,8 +345,8 @@ namespace EDUI
 
         private void RemoveAllEventHandlers()
         {
-            CloseControl -= BatchJobsMod.ctlBatchJobsEvents;
-            OpenSearch -= BatchJobsMod.ctlBatchJobsEvents;
+            CloseControl -= BatchJobsMod.ctlBatchJobs2Events;
+            OpenSearch -= BatchJobsMod.ctlBatchJobs2Events;
         }
 
 		private void AddSelectedImportFieldstoAccounts()

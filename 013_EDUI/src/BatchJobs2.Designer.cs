@@ -291,6 +291,7 @@ namespace EDUI
             //
             this.tsbSearch.Name = "tsbSearch";
             this.tsbSearch.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.tsbSearch.Click += new System.EventHandler(this.tsbSearch_Click);
             //
             // tsbRefresh
             //
@@ -332,11 +333,13 @@ namespace EDUI
             //
             this.tsbCancel.Name = "tsbCancel";
             this.tsbCancel.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.tsbCancel.Click += new System.EventHandler(this.tsbCancel_Click);
             //
             // tsbClose
             //
             this.tsbClose.Name = "tsbClose";
             this.tsbClose.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.tsbClose.Click += new System.EventHandler(this.tsbClose_Click);
             this.tsbClose.MouseDown += new System.Windows.Forms.MouseEventHandler(this.tsbClose_MouseDown);
             //
             // tsbHelp
@@ -361,6 +364,7 @@ namespace EDUI
             this.tsCboPanelType.Name = "tsCboPanelType";
             this.tsCboPanelType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tsCboPanelType.Size = new System.Drawing.Size(160, 25);
+            this.tsCboPanelType.SelectedIndexChanged += new System.EventHandler(this.tsCboPanelType_SelectedIndexChanged);
             //
             // tsCboSelectFolder
             //
@@ -373,18 +377,22 @@ namespace EDUI
             this.tsJobStatus.Name = "tsJobStatus";
             this.tsJobStatus.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tsJobStatus.Size = new System.Drawing.Size(110, 25);
+            this.tsJobStatus.SelectedIndexChanged += new System.EventHandler(this.tsJobStatus_SelectedIndexChanged);
             //
             // tsCboJobTemplate
             //
             this.tsCboJobTemplate.Name = "tsCboJobTemplate";
             this.tsCboJobTemplate.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tsCboJobTemplate.Size = new System.Drawing.Size(160, 25);
+            this.tsCboJobTemplate.SelectedIndexChanged += new System.EventHandler(this.tsCboJobTemplate_SelectedIndexChanged);
+            this.tsCboJobTemplate.Enter += new System.EventHandler(this.tsCboJobTemplate_Enter);
             //
             // tscboPanelTemplate
             //
             this.tscboPanelTemplate.Name = "tscboPanelTemplate";
             this.tscboPanelTemplate.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tscboPanelTemplate.Size = new System.Drawing.Size(160, 25);
+            this.tscboPanelTemplate.SelectedIndexChanged += new System.EventHandler(this.tsbcboPanelTemplate_SelectedIndexChanged);
             //
             // tslblpaneltype
             //

@@ -201,7 +201,7 @@ namespace EDUI
                 switch (e)
                 {
                     case "Close":
-                        if (modMain.ControlExists(modMain.gbl_MainTabControl, "BatchJobs"))
+                        if (modMain.ControlExists(modMain.gbl_MainTabControl, "BatchJobs2"))
                         {
                             modMain.gbl_MainTabControl.TabPages.Remove(modMain.tabPageBatchJobs);
                         }

@@ -985,8 +985,8 @@ namespace EDUI
                     ctlBatchJob.OpenSearch += new BatchJobs.OpenSearchEventHandler(BatchJobsMod.ctlBatchJobsEvents);
                     break;
                 case "ctlBatchJob2":
-                    ctlBatchJob2.CloseControl += new BatchJobs2.CloseControlEventHandler(BatchJobsMod.ctlBatchJobsEvents);
-                    ctlBatchJob2.OpenSearch += new BatchJobs2.OpenSearchEventHandler(BatchJobsMod.ctlBatchJobsEvents);
+                    ctlBatchJob2.CloseControl += new BatchJobs2.CloseControlEventHandler(BatchJobsMod.ctlBatchJobs2Events);
+                    ctlBatchJob2.OpenSearch += new BatchJobs2.OpenSearchEventHandler(BatchJobsMod.ctlBatchJobs2Events);
                     break;
                 case "ctlCommMonitor":
                     ctlCommMonitor.CloseControl += new CommMonitor.CloseControlEventHandler(CommMonitormod.ctlCommMonitor_CloseControl);

@@ -275,6 +275,75 @@ namespace Enterprise.Tests
 			wf.DeleteJobTemplate(templateID);
 		}
 
+		/// <summary>
+		/// The same on two AdvisorOne accounts (BatchJobs2, the new model): the tab lists both, the
+		/// chosen job template fills the property grid, the entry delay typed there is saved with
+		/// each account's job.
+		/// </summary>
+		[Fact]
+		public void BatchJobs2_RunOnAdvisorOneAccounts_SavesTheTypedValue()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = AdvisorOne;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, "310.1.2", PROPERTYACTION.SET));
+			int templateID = wf.AddJobTemplate(template);
+			IPanelAccount[] accounts = { AddAccount(AdvisorOne), AddAccount(AdvisorOne) };
+			IPanelAccounts listed = new WF.CPanelAccounts();
+			foreach (IPanelAccount account in accounts)
+			{
+				IPanelAccounts found;
+				wf.SearchAccounts(out found, ByAccount(account));
+				listed.Add(found.Single());
+			}
+
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			EDUI.modMain.gbl_AcctSearchCriteria = ByAccount(accounts[0]);
+			using (Form form = new Form())
+			{
+				EDUI.BatchJobs2 batch = new EDUI.BatchJobs2(wf) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = AdvisorOne };
+				form.Controls.Add(batch);
+				form.Show();
+				DataGridView grid = (DataGridView)Field(batch, "dgvAccounts");
+				Assert.Equal(accounts.Select(a => a.Panel.AccountNumber).OrderBy(n => n), grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).OrderBy(n => n));
+				ToolStripComboBox templates = (ToolStripComboBox)Field(batch, "tsCboJobTemplate");
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
+				DataGridView properties = (DataGridView)Field(batch, "dgvPropOptions");
+				DataGridViewRow delay = Assert.Single(properties.Rows.Cast<DataGridViewRow>());
+				Assert.Equal("310.1.2", delay.Cells[1].Tag);
+				delay.Cells[2].Value = 45;
+				foreach (DataGridViewRow row in grid.Rows)
+					row.Cells[0].Value = true;
+				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
+				Thread run = (Thread)Field(batch, "JobThread");
+				while (run.IsAlive)
+				{
+					try
+					{
+						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+							box.BeginInvoke((Action)box.Close);
+					}
+					catch (InvalidOperationException) { }
+					Application.DoEvents();
+				}
+			}
+
+			foreach (IPanelAccount account in accounts)
+			{
+				IJob job = Assert.Single(SearchJobs(account));
+				Assert.Equal((int)JOBSTATUS.STARTED, job.Status.ID);
+				IPanelAccount read = new WF.CPanelAccount();
+				read.Panel.ID = account.Panel.ID;
+				read.Panel.Type.ID = AdvisorOne;
+				read.Panel.PanelDetails2 = wf.CreatePanelDetails2(AdvisorOne.ToString());
+				Assert.True(wf.GetAccount(read));
+				Assert.Equal(45, Convert.ToInt32(read.Panel.PanelDetails2["310.1.2"].Value));
+				wf.DeleteAccount(account.Panel.ID);
+			}
+			wf.DeleteJobTemplate(templateID);
+		}
+
 		private static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
