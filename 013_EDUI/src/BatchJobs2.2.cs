@@ -528,7 +528,7 @@ namespace EDUI
 							objROw.Cells[2].Value = objPnlAccount.AccountExtension.PanelExtensionValue.ToString();
 						}
 						if (objPnlAccount.Folder != null && objPnlAccount.Folder.ID != -1) {
-							objROw.Cells[6].Value = objPnlAccount.Folder.Name.ToString();
+							objROw.Cells[6].Value = objPnlAccount.Folder.Name;
 						}
 						objROw.Cells[5].Tag = objPnlAccount.JobStatusID;
 						this.dgvAccounts.Rows[intIndex].Tag = false;

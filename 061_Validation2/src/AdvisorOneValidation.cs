@@ -38,7 +38,7 @@ namespace Validation2
 		public static bool Validate(CObjectInstance obj, CDeviceInstance panel, bool showErrors)
 			{
 			// need this so doesn't happen in PanelValidation on starup
-			if (Assembly.GetEntryAssembly().FullName.StartsWith("PanelDefinitionManager"))
+			if (Assembly.GetEntryAssembly() != null && Assembly.GetEntryAssembly().FullName.StartsWith("PanelDefinitionManager"))
 				return true;
 
 			// Stays -1 unless an index is parsed below. The index only matters inside the block
