@@ -475,6 +475,9 @@ namespace EDUI
 
         private void tsbUpgrade_Click(object sender, EventArgs e)
         {
+            // Mono commits a clicked check box only when its grid ends the edit.
+            dataGridViewPanel.EndEdit();
+            dataGridViewTouch.EndEdit();
             // Must check upgrable panel or touch pad checkbox is checked.
             List<TouchPadUpgrade> touchList = GetAllUpgradalbleTouchPadList();
             // Nothing happens unless at least one panel or one touch screen is checked.
@@ -870,11 +873,14 @@ namespace EDUI
             var panelList = GetPanelUpgrade(panelSerialNumber);
 
             var flag = (bool)checkBox.Value; 
-            dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
+            // Mono raises this handler again on every write to the cell, also of the same value.
+            if (!flag.Equals(dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
+                dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
             // Both writes usually reach the same PanelUpgrade object, the list entry and the match
-            // found by serial.
+            // found by serial (none when two rows share it).
             m_panelUpgradeGridDataSrc[e.RowIndex].Upgrade = flag;
-            panelList.Upgrade = flag;
+            if (panelList != null)
+                panelList.Upgrade = flag;
             dataGridViewPanel.Refresh();
         }
 
@@ -910,7 +916,8 @@ namespace EDUI
                 chkboxCell.ReadOnly = true;
                 dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = false;
                 m_panelUpgradeGridDataSrc[e.RowIndex].Upgrade = false;
-                panelList.Upgrade = false;
+                if (panelList != null)
+                    panelList.Upgrade = false;
             }
             else if (flag && e.ColumnIndex == 0)
             {
@@ -971,7 +978,8 @@ namespace EDUI
             IsTouchPadUpgradable(panelList[e.RowIndex]);
 
             var flag = (bool)checkBox.Value;
-            dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
+            if (!flag.Equals(dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
+                dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
             m_touchPadGridDataSrc[e.RowIndex].Upgrade = flag;
             panelList[e.RowIndex].Upgrade = flag;
             dataGridViewTouch.Refresh();
@@ -2063,7 +2071,12 @@ namespace EDUI
         private bool IsPanelUpgradable(PanelUpgrade panelRowDataSrc)
         {
             bool isUpgradable = false;
-
+            // As Find Upgrade offers an upgrade: both versions known and different.
+            if (panelRowDataSrc != null && !string.IsNullOrEmpty(panelRowDataSrc.Version) &&
+                !string.IsNullOrEmpty(panelRowDataSrc.UpgradeVersion) && panelRowDataSrc.UpgradeVersion != panelRowDataSrc.Version)
+            {
+                isUpgradable = true;
+            }
             return isUpgradable;
         }
 

@@ -5,7 +5,7 @@
 // (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
 // RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
 //
-//   mono AdvisorOnePanel.exe --port N [--account A] [--pin P] [--idle SECONDS] [--call HOST:PORT]
+//   mono AdvisorOnePanel.exe --port N [--account A] [--serial S] [--pin P] [--idle SECONDS] [--call HOST:PORT]
 //
 // --call: it also calls that listener once (a call-in), announces itself with a ping and then answers
 // as when called.
@@ -384,13 +384,14 @@ namespace AdvisorOnePanel
         public static int Main(string[] args)
         {
             int port = -1, idle = 120;
-            string account = null, pin = null, call = null;
+            string account = null, pin = null, call = null, serial = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
                 {
                     case "--port": port = int.Parse(args[i + 1]); break;
                     case "--account": account = args[i + 1]; break;
+                    case "--serial": serial = args[i + 1]; break;
                     case "--pin": pin = args[i + 1]; break;
                     case "--idle": idle = int.Parse(args[i + 1]); break;
                     case "--call": call = args[i + 1]; break;
@@ -398,11 +399,12 @@ namespace AdvisorOnePanel
             }
             if (port < 0)
             {
-                Console.Error.WriteLine("usage: AdvisorOnePanel --port N [--account A] [--pin P] [--idle SECONDS] [--call HOST:PORT]");
+                Console.Error.WriteLine("usage: AdvisorOnePanel --port N [--account A] [--serial S] [--pin P] [--idle SECONDS] [--call HOST:PORT]");
                 return 2;
             }
             using (var panel = new AdvisorOneStandIn(port))
             {
+                if (serial != null) panel.SerialNumber = serial;
                 if (account != null) panel.AccountNumber = account;
                 if (pin != null) panel.Pin = pin;
                 panel.Users[1] = new[] { "Master", panel.Pin };

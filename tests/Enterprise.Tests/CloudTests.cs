@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -21,7 +22,7 @@ namespace Enterprise.Tests
 	/// <summary>
 	/// EDUI's cloud jobs (issue 30) against the cloud stand-in (stubs/CloudService) and the
 	/// AdvisorOne stand-in behind its relay, through the windows' own code. EDUI's settings are set
-	/// in this process only (ports 53001-53003). Needs db/start-db.sh to have run.
+	/// in this process only (ports 53001-53004). Needs db/start-db.sh to have run.
 	/// </summary>
 	[Collection("Registry")]
 	public class CloudTests
@@ -228,6 +229,105 @@ namespace Enterprise.Tests
 					wf.DeleteAccount(account.Panel.ID);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Two AdvisorOne stand-ins with their own serial numbers on the Upgrade tab (behind the product-key
+		/// check, set by the test): a row's Upgrade box clicked off and on again (under Mono its handler
+		/// raised itself without end), the other row's clicked off; Upgrade completes only the ticked panel.
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_UpgradesOnlyTheTickedPanel()
+		{
+			using (AdvisorOneStandIn panel1 = new AdvisorOneStandIn(PanelPort))
+			using (AdvisorOneStandIn panel2 = new AdvisorOneStandIn(PanelPort + 1))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel2.SerialNumber = "1111222233334444";
+				panel1.Start();
+				panel2.Start();
+				string serial1 = cloud.AddPanel("127.0.0.1:" + PanelPort), serial2 = cloud.AddPanel("127.0.0.1:" + (PanelPort + 1));
+				cloud.FirmwareList.Add(new CloudStandIn.Firmware { Package = "aio-advisor", Version = panel1.Version, UpgradeVersion = "RC_001.51", Description = "test firmware" });
+				cloud.Start();
+
+				string prefix = "C" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+				int[] ids = { AddAccount(prefix + "1", serial1), AddAccount(prefix + "2", serial2) };
+				try
+				{
+					WithOptions(() =>
+					{
+						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
+						{
+							registration.txtUsername.Text = "installer";
+							registration.txtPassword.Text = "secret";
+							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
+						}
+						using (Form host = new Form { Width = 1000, Height = 600 })
+						{
+							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary { Dock = DockStyle.Fill };
+							EDUI.modMain.ctlUpgradeSummary = summary;
+							host.Controls.Add(summary);
+							host.Show();
+							summary.tstxAccount.Text = prefix;
+							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							DataGridView grid = (DataGridView)Field(summary, "dataGridViewPanel");
+							Assert.Equal(2, grid.Rows.Count);
+							foreach (DataGridViewRow gridRow in grid.Rows)
+								gridRow.Selected = true;
+							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							object[] rows = ((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>().OrderBy(r => Value(r, "AccountNumber")).ToArray();
+							Pump(() => rows.All(r => Value(r, "Upgrade").Equals(true)));
+							int first = grid.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == rows[0]).Index;
+							int second = grid.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == rows[1]).Index;
+
+							ClickUpgradeBox(grid, first);
+							ClickUpgradeBox(grid, first);
+							ClickUpgradeBox(grid, second);
+							Assert.Equal(true, grid.Rows[first].Cells[0].EditedFormattedValue);
+							Assert.Equal(false, grid.Rows[second].Cells[0].EditedFormattedValue);
+
+							Call(summary, "tsbUpgrade_Click", null, EventArgs.Empty);
+							Pump(() => Value(rows[0], "UpgradeStatus").ToString() == "Completed");
+							Pump(() => !((Thread)Field(summary, "m_panelStatusThread")).IsAlive);
+							Assert.Equal("RC_001.51", Value(rows[0], "Version"));
+							Assert.Equal("RC_001.50", Value(rows[1], "Version"));
+							Assert.Equal("Upgrade available: test firmware", Value(rows[1], "Status"));
+							Assert.Equal("RC_001.51", cloud.Panels[serial1].Version);
+							Assert.Equal("RC_001.50", cloud.Panels[serial2].Version);
+						}
+					}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+				}
+				finally
+				{
+					foreach (int id in ids)
+						wf.DeleteAccount(id);
+				}
+			}
+		}
+
+		private int AddAccount(string accountNumber, string serial)
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = 310;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = accountNumber;
+			account.SerialNumber = serial;
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(310), account) > 0);
+			return account.Panel.ID;
+		}
+
+		/// <summary>A left click on the row's Upgrade box, as the grid gets it from the window system.</summary>
+		private static void ClickUpgradeBox(DataGridView grid, int row)
+		{
+			Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
+			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+			foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+				typeof(DataGridView).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { click });
+			Application.DoEvents();
 		}
 
 		private static object Value(object row, string property)
