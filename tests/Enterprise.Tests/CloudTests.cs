@@ -268,14 +268,16 @@ namespace Enterprise.Tests
 							EDUI.modMain.ctlUpgradeSummary = summary;
 							host.Controls.Add(summary);
 							host.Show();
-							summary.tstxAccount.Text = prefix;
-							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);	// no account number: every AdvisorOne account
 							DataGridView grid = (DataGridView)Field(summary, "dataGridViewPanel");
-							Assert.Equal(2, grid.Rows.Count);
-							foreach (DataGridViewRow gridRow in grid.Rows)
+							DataGridViewRow[] listed = grid.Rows.Cast<DataGridViewRow>().Where(r => Value(r.DataBoundItem, "AccountNumber").ToString().StartsWith(prefix))
+								.OrderBy(r => Value(r.DataBoundItem, "AccountNumber")).ToArray();
+							Assert.Equal(new[] { serial1, serial2 }, listed.Select(r => r.Cells[6].Value));
+							grid.ClearSelection();
+							foreach (DataGridViewRow gridRow in listed)
 								gridRow.Selected = true;
 							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
-							object[] rows = ((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>().OrderBy(r => Value(r, "AccountNumber")).ToArray();
+							object[] rows = listed.Select(r => r.DataBoundItem).ToArray();
 							Pump(() => rows.All(r => Value(r, "Upgrade").Equals(true)));
 							int first = grid.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == rows[0]).Index;
 							int second = grid.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == rows[1]).Index;
