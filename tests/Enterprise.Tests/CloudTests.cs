@@ -243,7 +243,9 @@ namespace Enterprise.Tests
 			using (AdvisorOneStandIn panel2 = new AdvisorOneStandIn(PanelPort + 1))
 			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
 			{
-				panel2.SerialNumber = "1111222233334444";
+				string digits = (Guid.NewGuid().GetHashCode() & 0x7FFFFFFF).ToString("D10");	// serial numbers no other account has
+				panel1.SerialNumber = "111111" + digits;
+				panel2.SerialNumber = "222222" + digits;
 				panel1.Start();
 				panel2.Start();
 				string serial1 = cloud.AddPanel("127.0.0.1:" + PanelPort), serial2 = cloud.AddPanel("127.0.0.1:" + (PanelPort + 1));
@@ -325,6 +327,8 @@ namespace Enterprise.Tests
 		/// <summary>A left click on the row's Upgrade box, as the grid gets it from the window system.</summary>
 		private static void ClickUpgradeBox(DataGridView grid, int row)
 		{
+			grid.FirstDisplayedScrollingRowIndex = row;	// scrolled into view among the other accounts
+			Application.DoEvents();
 			Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
 			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
 			foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
