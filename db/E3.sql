@@ -361,7 +361,7 @@ INSERT IGNORE INTO tblHowToCall (PKID, Name) VALUES (1, 'Call out'), (2, 'Call i
 INSERT IGNORE INTO tblUserRights (PKID, Name) VALUES
   (1, 'System access'), (4, 'Account access'), (5, 'Job access'), (6, 'Template access'),
   (7, 'Arm/disarm'), (11, 'Limited system access'), (41, 'View accounts'), (51, 'View jobs'),
-  (61, 'View templates'), (71, 'Change panel types'), (72, 'Account creator');
+  (61, 'View templates'), (71, 'Hide panel codes'), (72, 'Account creator');
 INSERT IGNORE INTO tblSearchTypes (PKID, Name) VALUES
   (1, 'Account'), (2, 'Customer'), (3, 'Job'), (4, 'Active job'), (5, 'Archived account'), (6, 'Account extension');
 INSERT INTO tblSearchFields (PKID, Name) VALUES
@@ -379,8 +379,11 @@ INSERT IGNORE INTO tblSearchTypeFields (PKID, SearchTypeID, SearchFieldID) VALUE
   (101, 1, 1), (102, 1, 2), (103, 1, 5), (104, 1, 6), (105, 1, 7), (106, 1, 8), (107, 1, 11), (108, 1, 12),
   (109, 1, 3), (110, 1, 13), (111, 1, 14), (112, 1, 39);
 INSERT IGNORE INTO tblUserGroups (PKID, Name, Description) VALUES (1, 'Administrators', 'All rights');
+-- Right 71 hides and locks the panels' codes (the validation's LimitPropertyAccess): the administrators go without it.
+UPDATE tblUserRights SET Name = 'Hide panel codes' WHERE PKID = 71;
+DELETE FROM tblGroupRights WHERE UserGroupID = 1 AND UserRightID = 71;
 INSERT IGNORE INTO tblGroupRights (PKID, UserGroupID, UserRightID)
-  SELECT PKID, 1, PKID FROM tblUserRights;
+  SELECT PKID, 1, PKID FROM tblUserRights WHERE PKID <> 71;
 INSERT IGNORE INTO tblOperators (PKID, OperatorName, UserName, Password, Active, ChangePassword, Description)
   VALUES (1, 'Administrator', 'admin', 'admin', 1, 0, 'Administrator');
 INSERT IGNORE INTO tblOperatorGroups (PKID, OperatorID, UserGroupID) VALUES (1, 1, 1);

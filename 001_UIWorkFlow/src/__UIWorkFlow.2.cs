@@ -93,6 +93,17 @@ namespace __UIWorkFlow
                 return 0;
             }
         }
+        /// <summary>
+        /// A job's job or comm server name as it is stored: "Not available", which the job readers
+        /// show for a job that names no server and the job dialogs give a new job, is stored as none.
+        /// </summary>
+        private static object JobServerName(string name)
+        {
+            if (string.Equals(name, EDUIRes.ResourceStrings.LoadString("MSG_NOT_AVAILABLE"), StringComparison.OrdinalIgnoreCase))
+                return System.DBNull.Value;
+            return name;
+        }
+
         public int AddJob(IJob oJob)
         {
             //ADD A JOB TO THE JOB TABLE AND ADD REFERENCE ID TO PASSED IN PARAMATER
@@ -143,8 +154,8 @@ namespace __UIWorkFlow
                 jobops[0].AddParameter(oJob.StayOnLine);
                 jobops[0].AddParameter(oJob.DoHangupRedial);
                 jobops[0].AddParameter(oJob.LastPanelContactDate);
-                jobops[0].AddParameter(oJob.JOBServerName);
-                jobops[0].AddParameter(oJob.CommServerName);
+                jobops[0].AddParameter(JobServerName(oJob.JOBServerName));
+                jobops[0].AddParameter(JobServerName(oJob.CommServerName));
                 jobops[0].AddParameter(oJob.StartTime);
 				jobops[0].AddParameter(oJob.StopTime);
                 jobops[0].AddParameter(oJob.PanelPhone);
@@ -402,8 +413,8 @@ namespace __UIWorkFlow
 				// same as in AddJob.
 				jobops[0].AddParameter(oJob.ID);
 				jobops[0].AddParameter(oJob.LastPanelContactDate);
-				jobops[0].AddParameter(oJob.JOBServerName);
-				jobops[0].AddParameter(oJob.CommServerName);
+				jobops[0].AddParameter(JobServerName(oJob.JOBServerName));
+				jobops[0].AddParameter(JobServerName(oJob.CommServerName));
 				jobops[0].AddParameter(oJob.HowToCallID);
 				jobops[0].AddParameter(oJob.TypeID);
 				jobops[0].AddParameter(oJob.AllowEarlyCallin);

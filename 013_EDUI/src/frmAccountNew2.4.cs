@@ -341,6 +341,7 @@ namespace EDUI
                 oPalObject = PanelDetails(oPropertyAlias.PropID);
 
             cboVersion.Items.Clear();
+            cboVersion.Text = "";
             if (oPalObject != null)
                 SetVersionEnum(oPalObject);
             this.txtVersion.Visible = false;
@@ -351,6 +352,8 @@ namespace EDUI
             if (string.IsNullOrEmpty(cboVersion.Text) && Workflow.PanelTypes.Contains(id.ToString()))
             {
                 cboVersion.Text = Workflow.PanelTypes[id.ToString()].Revision;
+                if (cboVersion.Text.Length > 0)
+                    cboVersion.Items.Add(cboVersion.Text);
             }
             // 20 is the account-number limit used when the definition supplies no pattern
             // restriction; SetMaxLength may override it. Clearing the text raises TextChanged,

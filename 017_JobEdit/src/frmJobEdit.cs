@@ -195,6 +195,9 @@ namespace JobEdit
 					job.AllowEarlyCallin = false;
 					job.LastPanelContactDate = DateTime.Now;
 					SetJob(job, template);
+					// A new-model job's details are found in the panel's details (as BatchJobs2 saves a job).
+					if (IsPDO2Job && job.Panel.PanelDetails2 == null)
+						job.Panel.PanelDetails2 = m_Workflow.CreatePanelDetails2(job.Panel.Type.ID.ToString());
 					int id = ((IWFJob)m_Workflow).AddJob(job);
 					if (id > 0)
 					{

@@ -532,6 +532,65 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>
+		/// The Concord 4 account window's Codes tab shows the downloader code (alias DownloaderCode,
+		/// 70.20200.20035); Apply saves the code typed there as the account's, which its jobs log on with.
+		/// </summary>
+		[Fact]
+		public void ConcordCodesTab_ShowsAndSavesTheDownloaderCode()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IPanelAccount account = new WF.CPanelAccount();		// no extension: the type has no extension alias
+			account.Panel.Type.ID = 70;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = NewName();
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(70), account) > 0);
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
+			{
+				form.Show();
+				Application.DoEvents();
+				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Codes");
+				DataGridViewCell cell = tabs.SpreadManager.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
+					.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.20200.20035");
+				Assert.True(cell.OwningRow.Visible);
+				cell.Value = "87654321";
+				Invoke(form.m_ctlPanelEdit, "cmdApply_Click", null, EventArgs.Empty);
+			}
+			Release(accounts.Single());
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			Release(opened);
+			Assert.Equal("87654321", opened.DownloaderCode);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>New Account's Version box lists and shows the chosen type's revision (its definition's).</summary>
+		[Fact]
+		public void NewAccountWindow_VersionListsTheTypesRevision()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			using (EDUI.frmAccountNew2 form = new EDUI.frmAccountNew2(wf))
+			{
+				form.Show();
+				ComboBox types = (ComboBox)form.Controls.Find("cboPanelTypes", true).Single();
+				ComboBox version = (ComboBox)form.Controls.Find("cboVersion", true).Single();
+				types.SelectedItem = types.Items.Cast<object>().Single(d => d is PanelDefinition.IPanelDefinition && ((PanelDefinition.IPanelDefinition)d).BaseObjectID == NX8);
+				Assert.Equal("1.0", version.Text);
+				types.SelectedItem = types.Items.Cast<object>().Single(d => d is PanelDefinition2.CDeviceDefinition && ((PanelDefinition2.CDeviceDefinition)d).BaseObjectID == AdvisorOne);
+				Assert.Equal(new[] { "RC_001.50" }, version.Items.Cast<string>());
+				Assert.Equal("RC_001.50", version.Text);
+			}
+		}
+
 		/// <summary>The account creator (Lite-gated in the window): two accounts from the type's default template.</summary>
 		[Theory]
 		[InlineData(NX8)]
@@ -556,6 +615,7 @@ namespace Enterprise.Tests
 			{
 				IPanelAccount created = Find(number.ToString());
 				Assert.Equal(panelTypeID, created.Panel.Type.ID);
+				Assert.Equal(wf.PanelTypes[panelTypeID.ToString()].Revision, created.Panel.Type.Revision);	// the Version box as the type fills it
 				wf.DeleteAccount(created.Panel.ID);
 			}
 		}

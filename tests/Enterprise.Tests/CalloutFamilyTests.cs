@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using AdvisorOnePanel;
 using BridaFen.Enterprise.Downloader.Server;
 using BridaFen.Enterprise.Downloader.Jobs;
@@ -102,33 +103,9 @@ namespace Enterprise.Tests
 		/// </summary>
 		private object Run(IJob job, string property)
 		{
-			CommunicatorSetting setting = new CommunicatorSetting();
-			setting.Guid = Guid.NewGuid().ToString().ToUpper();
-			setting.DevSessionType = "DeviceLib.DevTCPSession";
-			setting.JobServer = "localhost";
-			setting.JobServerPort = m_Service.Port;
-			setting.AllowCallout = true;
-			setting.SessionSettings = new DevSessionSettings();
-			setting.SessionSettings.PortStateIsOpen = true;
-			setting.SessionSettings.Users = new[] { job.Owner };
-			IJob listed = null;
 			try
 			{
-				using (Communicator communicator = new Communicator(new CDeviceMapLoader(), setting.Guid))
-				{
-					communicator.Initialize(@"Software\BRIVIREN Enterprise\E4CommServer", setting);
-					for (int i = 0; i < 600 && (listed == null || listed.Status.ID != (int)JOBSTATUS.COMPLETED); i++, Thread.Sleep(100))
-					{
-						IJobs jobs;
-						ISearchCriteria criteria = new WF.CSearchCriteria();
-						criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-						criteria.LookFor = job.Panel.AccountNumber;
-						criteria.MaxRecords = 1000;
-						wf.SearchJobs(out jobs, criteria);
-						listed = jobs.SingleOrDefault(j => j.ID == job.ID);
-					}
-				}
-				Assert.Equal((int)JOBSTATUS.COMPLETED, listed.Status.ID);
+				Assert.Equal((int)JOBSTATUS.COMPLETED, Ended(job, job.Owner).Status.ID);
 				// The comm server reports the status before the job service has saved the values.
 				object value = Uploaded(job, property);
 				for (int i = 0; i < 100 && job.TypeID == 1 && string.IsNullOrEmpty(Convert.ToString(value)); i++, Thread.Sleep(100))
@@ -160,6 +137,105 @@ namespace Enterprise.Tests
 		private static string Number()
 		{
 			return new Random().Next(100000, 999999).ToString();
+		}
+
+		/// <summary>
+		/// An account made as New Account saves it with a blank Version (the type's revision) and the
+		/// code entered; the New Job dialog (cmdNewJob_Click: frmJobEdit, frmJobEdit2 for AdvisorOne) at
+		/// its defaults adds the type's first template as a job that names no server; the job service
+		/// hands it to a comm server of its owner, and it ends as the stand-in answers.
+		/// </summary>
+		[Theory]
+		[InlineData(Concord4, "12345678", (int)JOBSTATUS.COMPLETED)]
+		[InlineData(Concord4, "87654321", (int)JOBSTATUS.FAILEDPREREQUISITES)]		// a code the panel refuses: Failed
+		[InlineData(AdvisorOne, "12345678", (int)JOBSTATUS.COMPLETED)]
+		public void NewJobDialogDefaults_JobIsRunAndEnds(int panelTypeID, string code, int status)
+		{
+			using (DLPanelStandIn c4 = panelTypeID == Concord4 ? new DLPanelStandIn(51014) : null)
+			using (AdvisorOneStandIn a1 = panelTypeID == AdvisorOne ? new AdvisorOneStandIn(51015) : null)
+			{
+				string number = Number();
+				if (c4 != null) { c4.AccountNumber = number; c4.Start(); }
+				if (a1 != null) { a1.AccountNumber = number; a1.Start(); }
+				IPanelAccount account = new WF.CPanelAccount();
+				account.Panel.Type.ID = panelTypeID;
+				account.Panel.Type.CultureCode = "en-US";
+				account.Panel.Type.Revision = wf.PanelTypes[panelTypeID.ToString()].Revision;
+				account.Panel.AccountNumber = number;
+				account.DownloaderCode = code;
+				account.CreatedBy = "admin";
+				account.CreationDate = DateTime.Now;
+				account.PanelPhone = "127.0.0.1:" + (c4 != null ? c4.Port : a1.Port);
+				account.Customer.ID = 0;
+				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+				IPanelAccount listed = null;
+				try
+				{
+					if (panelTypeID == AdvisorOne)
+					{
+						IPanelAccount edit = Listed(number);
+						edit.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
+						Assert.True(wf.GetAccount(edit));
+						edit.Panel.PanelDetails2["310.2(2).2"].Value = "1234";
+						Assert.True(wf.ChangeAccount(edit));
+					}
+					listed = Listed(number);
+					Assert.Equal(account.Panel.Type.Revision, listed.Panel.Type.Revision);
+					using (JobEdit.frmJobEdit form = wf.IsPDO2(listed.Panel) ? new JobEdit2.frmJobEdit2(wf, listed, null) : new JobEdit.frmJobEdit(wf, listed, null))
+					{
+						form.Show();
+						((Button)form.AcceptButton).PerformClick();
+					}
+					IJob job = Ended(Assert.Single(Jobs(number)), "admin");
+					Assert.Equal(status, job.Status.ID);
+				}
+				finally
+				{
+					wf.DeleteAccount(account.Panel.ID);
+				}
+			}
+		}
+
+		private IPanelAccount Listed(string number)
+		{
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = number;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);
+			return accounts.Single();
+		}
+
+		private IJobs Jobs(string number)
+		{
+			IJobs jobs;
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = number;
+			criteria.MaxRecords = 1000;
+			wf.SearchJobs(out jobs, criteria);
+			return jobs;
+		}
+
+		/// <summary>Runs a communicator of the owner until the workflow's job list shows the job ended.</summary>
+		private IJob Ended(IJob job, string owner)
+		{
+			CommunicatorSetting setting = new CommunicatorSetting();
+			setting.Guid = Guid.NewGuid().ToString().ToUpper();
+			setting.DevSessionType = "DeviceLib.DevTCPSession";
+			setting.JobServer = "localhost";
+			setting.JobServerPort = m_Service.Port;
+			setting.AllowCallout = true;
+			setting.SessionSettings = new DevSessionSettings();
+			setting.SessionSettings.PortStateIsOpen = true;
+			setting.SessionSettings.Users = new[] { owner };
+			using (Communicator communicator = new Communicator(new CDeviceMapLoader(), setting.Guid))
+			{
+				communicator.Initialize(@"Software\BRIVIREN Enterprise\E4CommServer", setting);
+				for (int i = 0; i < 600 && new[] { 1, 2, 3, 10 }.Contains(job.Status.ID); i++, Thread.Sleep(100))
+					job = Jobs(job.Panel.AccountNumber).Single(j => j.ID == job.ID);
+			}
+			return job;
 		}
 
 		[Fact]
