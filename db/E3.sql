@@ -874,15 +874,16 @@ BEGIN
 END //
 
 -- ===== Panels (E3TransServer) =====
--- Adds an account and returns its panel ID; -1 when the panel type, account number and extension are taken.
-CREATE OR REPLACE PROCEDURE E3_AddNewAccount(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
+-- Adds an account and gives its panel ID in pPanelID; -1 when the panel type, account number and extension are taken.
+-- (E3_AddNewAccount below returns it; E3_HandleCallinJob makes a called-in panel's account with it.)
+CREATE OR REPLACE PROCEDURE E3_AddNewAccountID(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
   pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
-  pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT)
+  pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT, OUT pPanelID INT)
 BEGIN
   DECLARE vInfoID, vPanelID, vTemplatePanelID INT;
   IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
              AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
-    SELECT -1 AS PanelID;
+    SET pPanelID = -1;
   ELSE
     INSERT INTO tblPanelAccountInfo (CustomerID, FolderID, PanelStatusID, PanelTemplateID, InstallationDate,
       AccountCreatedBy, AccountCreatedDate, LastModifiedBy, LastModifiedDate, PanelPhone, Comment,
@@ -909,8 +910,19 @@ BEGIN
       SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropString WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
     INSERT INTO tblPanelPropUByte (PanelID, PropStringID, SavedValue)
       SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropUByte WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
-    SELECT vPanelID AS PanelID;
+    SET pPanelID = vPanelID;
   END IF;
+END //
+
+-- Adds an account and returns its panel ID; -1 when the panel type, account number and extension are taken.
+CREATE OR REPLACE PROCEDURE E3_AddNewAccount(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
+  pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
+  pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT)
+BEGIN
+  DECLARE vPanelID INT;
+  CALL E3_AddNewAccountID(pPanelTypeID, pAccount, pAccountExtID, pCultureCode, pRevision, pPanelTemplateID, pCustomerID, pFolderID,
+    pPanelStatusID, pCreatedBy, pCreationDate, pPanelPhone, pComment, pDownloaderCode, pDealerCode, pSerialNumber, pEncryptionKey, pOffline, vPanelID);
+  SELECT vPanelID AS PanelID;
 END //
 
 -- E3_AddNewAccount for the new panel model: the stored panel data come before the last flag.
@@ -1382,6 +1394,22 @@ BEGIN
     ON DUPLICATE KEY UPDATE License = pLicense;
 END //
 -- ===== Jobs (E3TransServer) =====
+-- Adds a job and gives its ID in pJobID (E3_AddNewJob below returns it; E3_HandleCallinJob adds a call-in's job with it).
+-- pAnyJobServer: the job may use any comm channel.
+CREATE OR REPLACE PROCEDURE E3_AddNewJobID(pPanelID INT, pHowToCallID INT, pJobTypeID INT, pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1),
+  pDoHangupRedial TINYINT(1), pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pJobStartTime DATETIME,
+  pJobStopTime DATETIME, pJobCalloutPhone VARCHAR(255), pJobStatusID INT, pNewAccountNumber VARCHAR(255), pNewAccountExt VARCHAR(255),
+  pJobOwner VARCHAR(255), pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pAnyJobServer TINYINT(1), pSetCurrentTime TINYINT(1),
+  pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1), OUT pJobID INT)
+BEGIN
+  INSERT INTO tblJob (PanelID, HowToCallID, JobTypeID, AllowEarlyCallin, StayOnLine, DoHangupRedial, LastPanelContact, JobServerName, JobCommName, JobStartTime, JobStopTime, JobCalloutPhone, JobStatusID, NewAccountNumber, NewAccountExt, JobOwner, DownloaderCode, DealerCode, AnyJobServer, SetCurrentTime, OEMOption, TimeOffset, EnableDiffTracking)
+    VALUES (pPanelID, pHowToCallID, pJobTypeID, IFNULL(pAllowEarlyCallin, 0), IFNULL(pStayOnLine, 0), IFNULL(pDoHangupRedial, 0),
+      pLastPanelContact, pJobServerName, pJobCommName, pJobStartTime, pJobStopTime, pJobCalloutPhone, IFNULL(pJobStatusID, 1),
+      pNewAccountNumber, pNewAccountExt, pJobOwner, pDownloaderCode, pDealerCode, IFNULL(pAnyJobServer, 0),
+      IFNULL(pSetCurrentTime, 0), pOEMOption, pTimeOffset, IFNULL(pEnableDiffTracking, 0));
+  SET pJobID = LAST_INSERT_ID();
+END //
+
 -- Adds a job and returns its ID. pAnyJobServer: the job may use any comm channel.
 CREATE OR REPLACE PROCEDURE E3_AddNewJob(pPanelID INT, pHowToCallID INT, pJobTypeID INT, pAllowEarlyCallin TINYINT(1), pStayOnLine TINYINT(1),
   pDoHangupRedial TINYINT(1), pLastPanelContact DATETIME, pJobServerName VARCHAR(255), pJobCommName VARCHAR(255), pJobStartTime DATETIME,
@@ -1390,12 +1418,9 @@ CREATE OR REPLACE PROCEDURE E3_AddNewJob(pPanelID INT, pHowToCallID INT, pJobTyp
   pOEMOption INT, pTimeOffset INT, pEnableDiffTracking TINYINT(1))
 BEGIN
   DECLARE vID INT;
-  INSERT INTO tblJob (PanelID, HowToCallID, JobTypeID, AllowEarlyCallin, StayOnLine, DoHangupRedial, LastPanelContact, JobServerName, JobCommName, JobStartTime, JobStopTime, JobCalloutPhone, JobStatusID, NewAccountNumber, NewAccountExt, JobOwner, DownloaderCode, DealerCode, AnyJobServer, SetCurrentTime, OEMOption, TimeOffset, EnableDiffTracking)
-    VALUES (pPanelID, pHowToCallID, pJobTypeID, IFNULL(pAllowEarlyCallin, 0), IFNULL(pStayOnLine, 0), IFNULL(pDoHangupRedial, 0),
-      pLastPanelContact, pJobServerName, pJobCommName, pJobStartTime, pJobStopTime, pJobCalloutPhone, IFNULL(pJobStatusID, 1),
-      pNewAccountNumber, pNewAccountExt, pJobOwner, pDownloaderCode, pDealerCode, IFNULL(pAnyJobServer, 0),
-      IFNULL(pSetCurrentTime, 0), pOEMOption, pTimeOffset, IFNULL(pEnableDiffTracking, 0));
-  SET vID = LAST_INSERT_ID();
+  CALL E3_AddNewJobID(pPanelID, pHowToCallID, pJobTypeID, pAllowEarlyCallin, pStayOnLine, pDoHangupRedial, pLastPanelContact, pJobServerName,
+    pJobCommName, pJobStartTime, pJobStopTime, pJobCalloutPhone, pJobStatusID, pNewAccountNumber, pNewAccountExt, pJobOwner, pDownloaderCode,
+    pDealerCode, pAnyJobServer, pSetCurrentTime, pOEMOption, pTimeOffset, pEnableDiffTracking, vID);
   SELECT vID AS PKID;
 END //
 
@@ -1608,13 +1633,21 @@ END //
 
 -- The job of a panel that called in (E3Load.GetCallinJob): the panel of this type found by account (and the value of its
 -- extension, when it has one) or serial number, and its pending job that is due, or not yet due but allows an early call-in.
--- Gives the job ID (0: none) and the panel ID (0: none). It makes no account or job, so the call-in options (folder, job types,
--- template) go unused.
+-- Without one it takes the job service's call-in options: a panel found gets a new job of the existing-account job type; a
+-- panel not found gets a new account (its type, account number, extension and serial number, in the call-in folder, from its
+-- type's default template; an empty AdvisorOne panel is filled by the loader from the dummy or panel 311, per
+-- pNewPanelTemplateID) and a new job of the new-account job type. No job type: no job. An upload reads what the type's
+-- "Full upload" job template lists, a download writes the account's saved values (AdvisorOne: the template's list, which
+-- the loader joins to the panel's values), a merge does both.
+-- Gives the job ID (0: none) and the panel ID (0: none).
 CREATE OR REPLACE PROCEDURE E3_HandleCallinJob(pPanelTypeID INT, pAccount VARCHAR(255), pExtFieldValue VARCHAR(255), pFolderID INT,
   pJobTypeID INT, pExistingAcctJobTypeID INT, pNewPanelTemplateID INT, pPanelVersion VARCHAR(255), pCultureCode VARCHAR(255),
   pSerialNumber VARCHAR(255))
 BEGIN
-  DECLARE vJobID, vPanelID INT;
+  DECLARE vJobID, vPanelID, vJobTypeID, vExtID, vTemplateID INT;
+  DECLARE vRevision, vCultureCode VARCHAR(255);
+  DECLARE vXml LONGTEXT;
+  DECLARE vZip LONGBLOB;
   SELECT J.PKID, P.PanelID INTO vJobID, vPanelID
   FROM tblPanels P
     LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
@@ -1626,7 +1659,55 @@ BEGIN
       OR (IFNULL(pSerialNumber, '') <> '' AND P.SerialNumber = pSerialNumber))
   ORDER BY J.PKID IS NULL, J.JobStartTime, J.PKID
   LIMIT 1;
-  SELECT IFNULL(vJobID, 0) AS JobID, IFNULL(vPanelID, 0) AS PanelID;
+  IF vPanelID IS NULL AND IFNULL(pJobTypeID, 0) > 0 AND IFNULL(pAccount, '') <> '' THEN
+    SELECT PKID INTO vExtID FROM ITIED.tblAccountExtension WHERE MappingValue = IFNULL(pExtFieldValue, '') ORDER BY PKID LIMIT 1;
+    SELECT T.PKID, P.Revision, P.CultureCode INTO vTemplateID, vRevision, vCultureCode
+    FROM tblPanelTemplates T LEFT JOIN tblPanels P ON P.PanelID = T.PanelID WHERE T.PanelTypeID = pPanelTypeID AND T.IsDefault = 1 LIMIT 1;
+    CALL E3_AddNewAccountID(pPanelTypeID, pAccount, IFNULL(vExtID, 0), IFNULL(NULLIF(pCultureCode, ''), vCultureCode),
+      IFNULL(NULLIF(pPanelVersion, ''), vRevision), vTemplateID, 0, IFNULL(pFolderID, 0), 0, 'Call-in', NOW(), '', '', NULL, NULL,
+      NULLIF(pSerialNumber, ''), NULL, 0, vPanelID);
+    SET vJobTypeID = pJobTypeID;
+  ELSEIF vPanelID IS NOT NULL AND vJobID IS NULL THEN
+    SET vJobTypeID = pExistingAcctJobTypeID;
+  END IF;
+  IF vPanelID > 0 AND vJobTypeID > 0 THEN
+    -- A call-in job (how to call 2) that any comm server may run, due now.
+    CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NULL, NULL, 1, NULL, NULL, 'Call-in', NULL, NULL, 1, 0, 0, 0, 0, vJobID);
+    IF vJobTypeID IN (2, 3) AND pPanelTypeID <> 310 THEN
+      FOR d IN (SELECT PropStringID FROM tblPanelPropBoolean WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                UNION SELECT PropStringID FROM tblPanelPropDateTime WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                UNION SELECT PropStringID FROM tblPanelPropFloat WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                UNION SELECT PropStringID FROM tblPanelPropInt WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                UNION SELECT PropStringID FROM tblPanelPropString WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                UNION SELECT PropStringID FROM tblPanelPropUByte WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
+                ORDER BY PropStringID) DO
+        CALL E3_AddNewJobDetail(vJobID, d.PropStringID, 2, 0, NULL);
+      END FOR;
+    END IF;
+    FOR d IN (SELECT D.PropertyStringID FROM tblJobTemplates T JOIN tblJobDetail D ON D.JobID = T.JobID
+              WHERE T.PanelTypeID = pPanelTypeID AND T.Name = 'Full upload'
+                AND (vJobTypeID IN (1, 3) OR (vJobTypeID = 2 AND pPanelTypeID = 310))
+                AND NOT EXISTS (SELECT 1 FROM tblJobDetail X WHERE X.JobID = vJobID AND X.PropertyStringID = D.PropertyStringID)
+              ORDER BY D.PKID) DO
+      CALL E3_AddNewJobDetail(vJobID, d.PropertyStringID, IF(vJobTypeID = 2, 2, 1), 0, NULL);
+    END FOR;
+    -- The new-model loader reads the details from the job's gzip-compressed JobDetails document: gzip's header, the deflate
+    -- data of COMPRESS (after its length and zlib header, without its Adler-32 and the '.' it adds after a trailing space),
+    -- then the CRC-32 and length, low byte first.
+    IF pPanelTypeID = 310 THEN
+      SELECT CONCAT('<?xml version="1.0" encoding="utf-8"?><JobDetails><Details>', IFNULL(GROUP_CONCAT(CONCAT('<Detail JobID="', JobID,
+          '" PropertyID="', PropertyStringID, '" IsSubModule="False" PropertyAction="', JobTypeID, '" PropertyValue="" />') ORDER BY PKID SEPARATOR ''), ''),
+          '</Details></JobDetails>') INTO vXml FROM tblJobDetail WHERE JobID = vJobID;
+      SET vZip = COMPRESS(vXml);
+      IF RIGHT(vZip, 2) = ' .' THEN
+        SET vZip = LEFT(vZip, LENGTH(vZip) - 1);
+      END IF;
+      UPDATE tblJob SET JobDetails = CONCAT(X'1F8B08000000000000FF', SUBSTRING(vZip, 7, LENGTH(vZip) - 10),
+          REVERSE(UNHEX(LPAD(HEX(CRC32(vXml)), 8, '0'))), REVERSE(UNHEX(LPAD(HEX(LENGTH(vXml)), 8, '0'))))
+        WHERE PKID = vJobID;
+    END IF;
+  END IF;
+  SELECT IFNULL(vJobID, 0) AS JobID, GREATEST(IFNULL(vPanelID, 0), 0) AS PanelID;
 END //
 
 -- A job's details whose property has a value of this type: job ID, property, action, saved value
@@ -2002,3 +2083,18 @@ INSERT INTO E3.tblJobDetail (JobID, PropertyStringID, JobTypeID)
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobDetail D WHERE D.JobID = T.JobID AND D.PropertyStringID = F.PropertyStringID);
 DROP TEMPORARY TABLE E3.i31FullUpload;
 -- end of issue 31
+-- issue 40: call-in jobs
+-- Panel 311, the AdvisorOne custom call-in template: the job service's loader (008 FormatJob) fills an empty new
+-- AdvisorOne account from it when the call-in options' new-account template is Custom. A template panel holding an
+-- account document (gzip-compressed, as EDUI saves one) with no values yet; it is listed as a custom template.
+INSERT INTO E3.tblPanels (PanelID, PanelTypeID, Account, Revision, CultureCode, IsTemplate, PanelDetails)
+  SELECT 311, 310, 'Advisor One call-in', '1.0', 'en-US', 1, X'1F8B0800000000000203658FDD0AC2300C855F65F45EEBF0C68BAC63380411A7A82FD0AD510A5D23DDEACFDB5BEA748257C9F938C949207FB426B9A1EB34D98CA5D3194BD036A4B4BD64CCF7E7C982E5028AA6216FFB64A815658C09D86FD6A598A729F0D87D5C956F6B740917B0F2C6FCC192EED69054E896A4301294665447745A9AD1BF9716CD504ECF2BC6CC59C8FC0150C91645A16EBA23B7B3083C02386020E133111E03FE55C37058EAE88AAED7D8C5645F6F4979F3567CB85CBC008535603D24010000'
+  FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanels WHERE PanelID = 311);
+INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
+  SELECT 'Advisor One call-in', 310, 0, 1, 311, 'New AdvisorOne accounts made by a call-in (Custom)' FROM DUAL
+  WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelID = 311)
+    AND EXISTS (SELECT 1 FROM E3.tblPanels WHERE PanelID = 311 AND IsTemplate = 1);
+INSERT INTO E3.tblPanelAccountInfo (AccountCreatedDate)
+  SELECT NOW() FROM E3.tblPanels WHERE PanelID = 311 AND IsTemplate = 1 AND AccountInfoID IS NULL;
+UPDATE E3.tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelID = 311 AND IsTemplate = 1 AND AccountInfoID IS NULL;
+-- end of issue 40

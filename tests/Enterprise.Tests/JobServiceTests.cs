@@ -1,14 +1,19 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.ServiceModel;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BridaFen.Enterprise.Downloader.Server;
+using CommonObjects;
 using E3Job;
 using E3JobServerUI;
+using E4CommServer;
 using Microsoft.Win32;
+using NXPanel;
 using RemotingJobServer;
 using Xunit;
 
@@ -179,6 +184,68 @@ namespace Enterprise.Tests
 			{
 				server.EDCommLogoff(cookie);
 				new E3TransServer().DeletePanelFully(Server, PanelOptionType.Panel, panelId);
+			}
+		}
+
+		/// <summary>
+		/// An NX-8 the database does not know calls the comm server's TCP listener: with the call-in options' folder and
+		/// new-account job type (Upload) the service makes its account in that folder, and the upload brings the panel's values.
+		/// </summary>
+		[Fact]
+		public void CallinOfAnUnknownPanelMakesItsAccountInTheCallinFolder()
+		{
+			string folder = NewName(), account = new Random().Next(100000, 999999).ToString();
+			E3TransServer db = new E3TransServer();
+			db.ExecuteDataset(Server, "INSERT INTO tblFolders (Name) VALUES (@name)", new[] { "name" }, folder);
+			RegistryKey callin = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\Callin");
+			string[] names = { "Folder", "JobTypeNew", "JobTypeExist", "NewAcctPnlTemplate" };
+			object[] saved = names.Select(n => callin.GetValue(n)).ToArray();
+			string[] options = { folder, "Upload", "", "Default" };
+			for (int i = 0; i < names.Length; i++)
+				callin.SetValue(names[i], options[i]);
+			string file = CommServerSettings.SettingsFile;
+			string savedSettings = File.Exists(file) ? File.ReadAllText(file) : null;
+			CommServerSettings settings = new CommServerSettings();
+			settings.TcpListeners = new TcpListenerSettings();
+			settings.TcpListeners.PortNumber = (m_service.Port + 1).ToString();
+			settings.TcpListeners.JobServerName = "localhost";
+			settings.TcpListeners.JobServerPort = m_service.Port;
+			CommServerSettings.SaveSettings(settings);
+			global::E4CommServer.E4CommServer commServer = new global::E4CommServer.E4CommServer();
+			DataTable panel = null;
+			try
+			{
+				commServer.Init(@"Software\BRIVIREN Enterprise\E4CommServer");
+				for (int i = 0; i < 100 && !Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), e => e.Port == m_service.Port + 1); i++)
+					Thread.Sleep(100);
+				using (NXPanelStandIn nx = new NXPanelStandIn(0))
+				{
+					nx.AccountNumber = account;
+					nx.Start();
+					nx.CallIn(m_service.Port + 1);
+					string query = "SELECT P.PanelID, F.Name, J.JobStatusID, V.UploadedValue FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID"
+						+ " JOIN tblFolders F ON F.PKID = A.FolderID JOIN tblJob J ON J.PanelID = P.PanelID"
+						+ " LEFT JOIN tblPanelPropString V ON V.PanelID = P.PanelID AND V.PropStringID = '125.1000.1020'"
+						+ " WHERE P.IsTemplate = 0 AND P.PanelTypeID = 125 AND P.Account = @account";
+					for (int i = 0; i < 300 && (panel == null || panel.Rows.Count == 0 || Convert.ToInt32(panel.Rows[0][2]) != 4); i++, Thread.Sleep(200))
+						panel = db.ExecuteDataset(Server, query, new[] { "account" }, account).Tables[0];
+				}
+				Assert.Equal(new object[] { folder, 4, account }, new object[] { panel.Rows[0][1], Convert.ToInt32(panel.Rows[0][2]), panel.Rows[0][3] });
+			}
+			finally
+			{
+				commServer.Shutdown();
+				if (savedSettings != null)
+					File.WriteAllText(file, savedSettings);
+				else
+					File.Delete(file);
+				for (int i = 0; i < names.Length; i++)
+					if (saved[i] == null) callin.DeleteValue(names[i], false);
+					else callin.SetValue(names[i], saved[i]);
+				callin.Close();
+				if (panel != null && panel.Rows.Count > 0)
+					db.DeletePanelFully(Server, PanelOptionType.Panel, Convert.ToInt32(panel.Rows[0][0]));
+				db.ExecuteDataset(Server, "DELETE FROM tblFolders WHERE Name = @name", new[] { "name" }, folder);
 			}
 		}
 
