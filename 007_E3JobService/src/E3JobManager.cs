@@ -542,9 +542,30 @@ namespace E3Job
 			}
 		}
 
+		/// <summary>
+		/// A call-in's access codes: the account's, else (a panel without a code, e.g. one the database does not know yet)
+		/// its panel type's default code of the options (DefaultKeys: panel type name, code).
+		/// </summary>
 		private static void OnGetSecurityKeys(int lPanelTypeID, string sPanelAccount, string serialNumber, ref string[] pvKeys)
 		{
-			CreateLoad(lPanelTypeID).GetSecurityKeys(GetCallinDB(), sPanelAccount, serialNumber, new object[] { lPanelTypeID, "", "" }, ref pvKeys);
+			string sDBName = GetCallinDB();
+			CreateLoad(lPanelTypeID).GetSecurityKeys(sDBName, sPanelAccount, serialNumber, new object[] { lPanelTypeID, "", "" }, ref pvKeys);
+			if (pvKeys != null && Array.Exists(pvKeys, k => !string.IsNullOrEmpty(k)))
+				return;
+			RegistryKey key = Registry.LocalMachine.OpenSubKey(REGKEY + @"\DefaultKeys");
+			if (key == null)
+				return;
+			DataSet ds = new TransServer().GetParameters(sDBName, ParamType.PanelType, new object[0]);
+			if (ds != null && ds.Tables.Count > 0)
+			{
+				foreach (DataRow row in ds.Tables[0].Rows)
+				{
+					string sCode = Convert.ToInt32(row[0]) == lPanelTypeID ? Convert.ToString(key.GetValue(Convert.ToString(row[1]), "")) : "";
+					if (sCode.Length > 0)
+						pvKeys = new string[] { sCode };
+				}
+			}
+			key.Close();
 		}
 
 		private static void OnGetEncryptionKey(int panelTypeID, string serialNumber, ref string encryptionKey)

@@ -188,8 +188,9 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// An NX-8 the database does not know calls the comm server's TCP listener: with the call-in options' folder and
-		/// new-account job type (Upload) the service makes its account in that folder, and the upload brings the panel's values.
+		/// An NX-8 the database does not know calls the comm server's TCP listener: it logs in with the options' default code
+		/// of its type, and with the call-in options' folder and new-account job type (Upload) the service makes its account in
+		/// that folder, and the upload brings the panel's values.
 		/// </summary>
 		[Fact]
 		public void CallinOfAnUnknownPanelMakesItsAccountInTheCallinFolder()
@@ -203,6 +204,9 @@ namespace Enterprise.Tests
 			string[] options = { folder, "Upload", "", "Default" };
 			for (int i = 0; i < names.Length; i++)
 				callin.SetValue(names[i], options[i]);
+			RegistryKey defaultKeys = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\DefaultKeys");
+			object savedCode = defaultKeys.GetValue("NX-8");
+			defaultKeys.SetValue("NX-8", "24681357");
 			string file = CommServerSettings.SettingsFile;
 			string savedSettings = File.Exists(file) ? File.ReadAllText(file) : null;
 			CommServerSettings settings = new CommServerSettings();
@@ -221,6 +225,7 @@ namespace Enterprise.Tests
 				using (NXPanelStandIn nx = new NXPanelStandIn(0))
 				{
 					nx.AccountNumber = account;
+					nx.DownloaderCode = "24681357";
 					nx.Start();
 					nx.CallIn(m_service.Port + 1);
 					string query = "SELECT P.PanelID, F.Name, J.JobStatusID, V.UploadedValue FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID"
@@ -243,6 +248,9 @@ namespace Enterprise.Tests
 					if (saved[i] == null) callin.DeleteValue(names[i], false);
 					else callin.SetValue(names[i], saved[i]);
 				callin.Close();
+				if (savedCode == null) defaultKeys.DeleteValue("NX-8", false);
+				else defaultKeys.SetValue("NX-8", savedCode);
+				defaultKeys.Close();
 				if (panel != null && panel.Rows.Count > 0)
 					db.DeletePanelFully(Server, PanelOptionType.Panel, Convert.ToInt32(panel.Rows[0][0]));
 				db.ExecuteDataset(Server, "DELETE FROM tblFolders WHERE Name = @name", new[] { "name" }, folder);
