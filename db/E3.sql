@@ -1635,10 +1635,10 @@ END //
 -- extension, when it has one) or serial number, and its pending job that is due, or not yet due but allows an early call-in.
 -- Without one it takes the job service's call-in options: a panel found gets a new job of the existing-account job type; a
 -- panel not found gets a new account (its type, account number, extension and serial number, in the call-in folder, from its
--- type's default template; an empty AdvisorOne panel is filled by the loader from the dummy or panel 311, per
--- pNewPanelTemplateID) and a new job of the new-account job type. No job type: no job. An upload reads what the type's
--- "Full upload" job template lists, a download writes the account's saved values (AdvisorOne: the template's list, which
--- the loader joins to the panel's values), a merge does both.
+-- type's default template, an AdvisorOne with template 2 (Custom) from the call-in template, panel 311; the loader fills an
+-- empty AdvisorOne panel from the dummy or panel 311) and a new job of the new-account job type. No job type: no job.
+-- An upload reads what the type's "Full upload" job template lists, a download writes the account's saved values
+-- (AdvisorOne: the template's list, which the loader joins to the panel's values), a merge does both.
 -- Gives the job ID (0: none) and the panel ID (0: none).
 CREATE OR REPLACE PROCEDURE E3_HandleCallinJob(pPanelTypeID INT, pAccount VARCHAR(255), pExtFieldValue VARCHAR(255), pFolderID INT,
   pJobTypeID INT, pExistingAcctJobTypeID INT, pNewPanelTemplateID INT, pPanelVersion VARCHAR(255), pCultureCode VARCHAR(255),
@@ -1663,6 +1663,9 @@ BEGIN
     SELECT PKID INTO vExtID FROM ITIED.tblAccountExtension WHERE MappingValue = IFNULL(pExtFieldValue, '') ORDER BY PKID LIMIT 1;
     SELECT T.PKID, P.Revision, P.CultureCode INTO vTemplateID, vRevision, vCultureCode
     FROM tblPanelTemplates T LEFT JOIN tblPanels P ON P.PanelID = T.PanelID WHERE T.PanelTypeID = pPanelTypeID AND T.IsDefault = 1 LIMIT 1;
+    IF pPanelTypeID = 310 AND pNewPanelTemplateID = 2 THEN
+      SELECT PKID INTO vTemplateID FROM tblPanelTemplates WHERE PanelID = 311 LIMIT 1;
+    END IF;
     CALL E3_AddNewAccountID(pPanelTypeID, pAccount, IFNULL(vExtID, 0), IFNULL(NULLIF(pCultureCode, ''), vCultureCode),
       IFNULL(NULLIF(pPanelVersion, ''), vRevision), vTemplateID, 0, IFNULL(pFolderID, 0), 0, 'Call-in', NOW(), '', '', NULL, NULL,
       NULLIF(pSerialNumber, ''), NULL, 0, vPanelID);
@@ -1671,8 +1674,8 @@ BEGIN
     SET vJobTypeID = pExistingAcctJobTypeID;
   END IF;
   IF vPanelID > 0 AND vJobTypeID > 0 THEN
-    -- A call-in job (how to call 2) that any comm server may run, due now.
-    CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NULL, NULL, 1, NULL, NULL, 'Call-in', NULL, NULL, 1, 0, 0, 0, 0, vJobID);
+    -- A call-in job (how to call 2), due now; the loader hands it to this call at once (no owner: no call-out takes it).
+    CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NULL, NULL, 1, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, 0, 0, vJobID);
     IF vJobTypeID IN (2, 3) AND pPanelTypeID <> 310 THEN
       FOR d IN (SELECT PropStringID FROM tblPanelPropBoolean WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
                 UNION SELECT PropStringID FROM tblPanelPropDateTime WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
