@@ -187,6 +187,24 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>Sets (null: deletes) values under the job service's key, each named subkey\value; gives the values they had.</summary>
+		private static object[] SetOptions(string[] names, object[] values)
+		{
+			object[] old = new object[names.Length];
+			for (int i = 0; i < names.Length; i++)
+			{
+				int slash = names[i].LastIndexOf('\\');
+				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\" + names[i].Substring(0, slash)))
+				{
+					string name = names[i].Substring(slash + 1);
+					old[i] = key.GetValue(name);
+					if (values[i] == null) key.DeleteValue(name, false);
+					else key.SetValue(name, values[i]);
+				}
+			}
+			return old;
+		}
+
 		/// <summary>
 		/// An NX-8 the database does not know calls the comm server's TCP listener: it logs in with the options' default code
 		/// of its type, and with the call-in options' folder and new-account job type (Upload) the service makes its account in
@@ -198,15 +216,8 @@ namespace Enterprise.Tests
 			string folder = NewName(), account = new Random().Next(100000, 999999).ToString();
 			E3TransServer db = new E3TransServer();
 			db.ExecuteDataset(Server, "INSERT INTO tblFolders (Name) VALUES (@name)", new[] { "name" }, folder);
-			RegistryKey callin = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\Callin");
-			string[] names = { "Folder", "JobTypeNew", "JobTypeExist", "NewAcctPnlTemplate" };
-			object[] saved = names.Select(n => callin.GetValue(n)).ToArray();
-			string[] options = { folder, "Upload", "", "Default" };
-			for (int i = 0; i < names.Length; i++)
-				callin.SetValue(names[i], options[i]);
-			RegistryKey defaultKeys = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\DefaultKeys");
-			object savedCode = defaultKeys.GetValue("NX-8");
-			defaultKeys.SetValue("NX-8", "24681357");
+			string[] names = { @"Callin\Folder", @"Callin\JobTypeNew", @"Callin\JobTypeExist", @"Callin\NewAcctPnlTemplate", @"DefaultKeys\NX-8" };
+			object[] saved = SetOptions(names, new object[] { folder, "Upload", "", "Default", "24681357" });
 			string file = CommServerSettings.SettingsFile;
 			string savedSettings = File.Exists(file) ? File.ReadAllText(file) : null;
 			CommServerSettings settings = new CommServerSettings();
@@ -244,13 +255,7 @@ namespace Enterprise.Tests
 					File.WriteAllText(file, savedSettings);
 				else
 					File.Delete(file);
-				for (int i = 0; i < names.Length; i++)
-					if (saved[i] == null) callin.DeleteValue(names[i], false);
-					else callin.SetValue(names[i], saved[i]);
-				callin.Close();
-				if (savedCode == null) defaultKeys.DeleteValue("NX-8", false);
-				else defaultKeys.SetValue("NX-8", savedCode);
-				defaultKeys.Close();
+				SetOptions(names, saved);
 				if (panel != null && panel.Rows.Count > 0)
 					db.DeletePanelFully(Server, PanelOptionType.Panel, Convert.ToInt32(panel.Rows[0][0]));
 				db.ExecuteDataset(Server, "DELETE FROM tblFolders WHERE Name = @name", new[] { "name" }, folder);
