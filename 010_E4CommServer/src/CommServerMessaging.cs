@@ -152,7 +152,10 @@ namespace E4CommServer
                     // receive returns.
                     bAllowShutdown = true;
                     // ReleaseMutex throws unless the calling thread owns the mutex, so Dispose
-                    // must run on the thread that constructed this object.
+                    // must run on the thread that constructed this object. The constructor took it
+                    // twice (owned at creation, then WaitOne); a mutex still owned keeps its name
+                    // taken under Mono, so a later instance in this process could not start.
+                    m_MessageMutex.ReleaseMutex();
                     m_MessageMutex.ReleaseMutex();
                     m_MessageMutex.Close();
 
