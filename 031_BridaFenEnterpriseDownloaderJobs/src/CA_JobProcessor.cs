@@ -1069,6 +1069,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 				}
 				else
 				{
+					// The panel's record first, so that the fields the job does not write keep its values.
+					if (needProcess)
+					{
+						this.SendDBObjConfig.Select(EventMessageFactory, panel, objConfig);
+					}
 					this.SendDBObjConfig.Insert(EventMessageFactory, panel, objConfig);
 				}
 

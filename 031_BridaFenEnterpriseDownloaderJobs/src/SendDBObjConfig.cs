@@ -139,7 +139,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             objid.SetProperty(data.ClassName, 0, data.PanelIndex);
 
             IMessage objConfig = factory.CreateMessage("ObjConfig");
-            IMessage record = factory.CreateMessage(data.RecordName);
+            // The record selected from the panel, if any, so that the fields not set keep their values.
+            IMessage record = data.Response ?? factory.CreateMessage(data.RecordName);
             data.SaveToRecord(record);
             objConfig.SetProperty(data.ClassName, 0, record);
 

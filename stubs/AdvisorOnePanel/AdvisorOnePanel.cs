@@ -31,6 +31,7 @@ namespace AdvisorOnePanel
         private const int E_NMP_AUTHORITY_DENIED = 0x40000002;
         private const int E_NMP_NO_OBJECT = 0x40000004;
         private const int UserSlots = 16;
+        private const int DealerUser = 3;
 
         private readonly IMessageFactory link;
         private readonly IMessageFactory nmp;
@@ -39,12 +40,18 @@ namespace AdvisorOnePanel
         private volatile bool stopped;
 
         public string AccountNumber = "5678";
-        public string Pin = "1234";
         public string Version = "RC_001.50";
         public string SerialNumber = "0123456789ABCDEF";
 
         /// <summary>User records by panel index (1-based): name and code.</summary>
         public readonly Dictionary<int, string[]> Users = new Dictionary<int, string[]>();
+
+        /// <summary>The dealer PIN that login takes: user 3's code (the program's DealerCode, 310.2(2).2).</summary>
+        public string Pin
+        {
+            get { string[] user; lock (Users) return Users.TryGetValue(DealerUser, out user) ? user[1] : null; }
+            set { lock (Users) Users[DealerUser] = new[] { Users.ContainsKey(DealerUser) ? Users[DealerUser][0] : "Dealer", value }; }
+        }
 
         /// <summary>Arm state by partition index (1-based): 0 disarmed, 1 armed away, 2 armed stay.</summary>
         public readonly Dictionary<int, int> Partitions = new Dictionary<int, int> { { 1, 0 } };
@@ -59,6 +66,7 @@ namespace AdvisorOnePanel
         public AdvisorOneStandIn(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            Pin = "1234";
             link = LoadFactory(typeof(Ace.CA.CAPanel).Assembly.GetManifestResourceStream("Ace.CA.ca.internal.drv"));
             nmp = LoadFactory(typeof(NAceDrivers.Drivers).Assembly.GetManifestResourceStream("NAceDrivers.Drivers.RC_001.50.ca.aious.nmp.drv"));
         }
@@ -405,7 +413,6 @@ namespace AdvisorOnePanel
             {
                 if (account != null) panel.AccountNumber = account;
                 if (pin != null) panel.Pin = pin;
-                panel.Users[1] = new[] { "Master", panel.Pin };
                 panel.Start();
                 Console.WriteLine("AdvisorOnePanel listening on 127.0.0.1:{0} (account {1})", panel.Port, panel.AccountNumber);
                 if (call != null)

@@ -63,22 +63,33 @@ namespace Enterprise.Tests
 			account.PanelPhone = "127.0.0.1:" + port;
 			account.Customer.ID = 0;
 			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
+			return AddJob(account.Panel, account.PanelPhone, panelTypeID == AdvisorOne ? "1234" : null, action, property, value);
+		}
+
+		/// <summary>
+		/// A job of the account's properties (property, value, ...), made after the account window's
+		/// Apply of the values entered (and of the dealer PIN, when given).
+		/// </summary>
+		private IJob AddJob(IPanel panel, string phone, string dealerPin, PROPERTYACTION action, params object[] propertiesAndValues)
+		{
+			int panelTypeID = panel.Type.ID;
 			// What the account window's Apply does with the values entered.
 			IPanelAccount edit = new WF.CPanelAccount();
-			edit.Panel.ID = account.Panel.ID;
+			edit.Panel.ID = panel.ID;
 			edit.Panel.Type.ID = panelTypeID;
 			Assert.True(wf.GetAccount(edit));
-			if (panelTypeID == AdvisorOne)
-				edit.Panel.PanelDetails2["310.2(2).2"].Value = "1234";
-			if (action == PROPERTYACTION.SET && panelTypeID == AdvisorOne)
-				edit.Panel.PanelDetails2[property].Value = value;
-			else if (action == PROPERTYACTION.SET)
-				edit.Panel.PanelDetails[property].Value = value;
+			if (dealerPin != null)
+				edit.Panel.PanelDetails2["310.2(2).2"].Value = dealerPin;
+			for (int i = 0; action == PROPERTYACTION.SET && i < propertiesAndValues.Length; i += 2)
+				if (panelTypeID == AdvisorOne)
+					edit.Panel.PanelDetails2[(string)propertiesAndValues[i]].Value = propertiesAndValues[i + 1];
+				else
+					edit.Panel.PanelDetails[(string)propertiesAndValues[i]].Value = propertiesAndValues[i + 1];
 			Assert.True(wf.ChangeAccount(edit));
 			wf.ReleasePanelDetails(edit.Panel);
 
 			IJob job = new WF.CJob();
-			job.Panel = account.Panel;
+			job.Panel = panel;
 			job.PanelSecurity = new WF.CPanelSecurity();
 			job.HowToCallID = HowToCall.IpCall;
 			job.TypeID = action == PROPERTYACTION.SET ? 2 : 1;
@@ -86,9 +97,10 @@ namespace Enterprise.Tests
 			job.StartTime = DateTime.Now.AddMinutes(-1);
 			job.StopTime = DateTime.Now.AddDays(1);
 			job.Owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
-			job.PanelPhone = account.PanelPhone;
+			job.PanelPhone = phone;
 			job.Details = new WF.CJobDetails();
-			job.Details.Add(new WF.CJobDetail(0, property, action));
+			for (int i = 0; i < propertiesAndValues.Length; i += 2)
+				job.Details.Add(new WF.CJobDetail(0, (string)propertiesAndValues[i], action));
 			if (wf.IsPDO2(job.Panel))
 				job.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
 			job.ID = wf.AddJob(job);
@@ -98,9 +110,10 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// Runs the job on a communicator of its owner until the workflow's job list shows it
-		/// completed; gives the account's uploaded value of the property then.
+		/// completed; gives the account's uploaded value of the property then. The account is deleted
+		/// after its last job.
 		/// </summary>
-		private object Run(IJob job, string property)
+		private object Run(IJob job, string property, bool last = true)
 		{
 			CommunicatorSetting setting = new CommunicatorSetting();
 			setting.Guid = Guid.NewGuid().ToString().ToUpper();
@@ -137,7 +150,8 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				wf.DeleteAccount(job.Panel.ID);
+				if (last)
+					wf.DeleteAccount(job.Panel.ID);
 			}
 		}
 
@@ -210,6 +224,29 @@ namespace Enterprise.Tests
 				panel.Start();
 				Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.SET, "310.2(1).1", "Carol"), "310.2(1).1");
 				Assert.Equal("Carol", panel.Users[2][0]);
+			}
+		}
+
+		/// <summary>
+		/// An upload (the dealer PIN), a download of the site name and the exit delay, and an upload
+		/// of the system options, on one AdvisorOne account: each job logs in with the PIN read back,
+		/// and the options the download did not write stay as the panel held them.
+		/// </summary>
+		[Fact]
+		public void AdvisorOneDownload_KeepsTheOtherSystemOptions()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(51014))
+			{
+				panel.AccountNumber = Number();
+				panel.SystemOptions["EntryDelay"] = 25;
+				panel.Start();
+				IJob upload = AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "310.2(2).2", null);
+				Assert.Equal("1234", Convert.ToString(Run(upload, "310.2(2).2", false)));
+				Run(AddJob(upload.Panel, upload.PanelPhone, null, PROPERTYACTION.SET, "310.1.1", "Office", "310.1.3", 45), "310.1.1", false);
+				IJob last = AddJob(upload.Panel, upload.PanelPhone, null, PROPERTYACTION.GET, "310.1.1", null, "310.1.2", null, "310.1.3", null, "310.1.8", null);
+				Assert.Equal("Office", Convert.ToString(Run(last, "310.1.1", false)));
+				Assert.Equal(new[] { "45", "25", panel.AccountNumber }, new[] { "310.1.3", "310.1.2", "310.1.8" }.Select(p => Convert.ToString(Uploaded(last, p))));
+				wf.DeleteAccount(last.Panel.ID);
 			}
 		}
 	}
