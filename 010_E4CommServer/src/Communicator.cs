@@ -1647,8 +1647,10 @@ namespace E4CommServer
 						}
 						// This runs after the completion report. The completion handler may
 						// already have destroyed the processor, and DestroyJobProcessor accepts a
-						// null processor.
-						DestroyJobProcessor();
+						// null processor. A processor that stays online keeps its session for the
+						// next job.
+						if (!JobProcessorAvailable || !m_JobProcessor.StayOnLine)
+							DestroyJobProcessor();
 					}
 					else
 					{

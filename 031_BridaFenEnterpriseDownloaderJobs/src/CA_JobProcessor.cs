@@ -94,8 +94,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 		}
 
 		/// <summary>
-		/// Only the panel and channel are disposed, and only when called from Dispose(). The
-		/// finalizer path just marks the object disposed. The disposed flag makes repeat calls do
+		/// The panel and channel are disposed only when called from Dispose(); the base then stops
+		/// its comm manager and marks the object disposed. The disposed flag makes repeat calls do
 		/// nothing.
 		/// </summary>
 		protected override void Dispose(bool disposing)
@@ -113,7 +113,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
 				channel = null;
 			}
-			disposed = true;
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
