@@ -150,6 +150,15 @@ namespace PDOUI2
             get { return m_SelectedControl; }
         }
 
+        /// <summary>
+        /// The control the host's page jobs act on: the shown grid or host control (the split
+        /// container, always the active control of this editor itself, would hide it).
+        /// </summary>
+        public new Control ActiveControl
+        {
+            get { return m_SelectedControl; }
+        }
+
         #endregion
 
         public void SelectFirstNode()
