@@ -58,6 +58,11 @@ namespace Ace.Utilities {
 
       this.exception = exception;
 
+      // The subclass hook (its cleanup, e.g. a discovery's panel leaving the channel) runs before
+      // End returns and before the user callback. An exception accepted by IsAcceptableException
+      // counts as success.
+      Completed(exception == null || IsAcceptableException(exception));
+
       completed.GetAndSet(true); 
 
       ManualResetEvent handle = waitHandle.Value;
@@ -65,9 +70,6 @@ namespace Ace.Utilities {
         handle.Set();
       }
 
-      // The subclass hook runs before the user callback. An exception accepted by
-      // IsAcceptableException counts as success.
-      Completed(exception == null || IsAcceptableException(exception));
       if (callback != null) {
         callback(this); 
       }

@@ -49,6 +49,9 @@ namespace AdvisorOnePanel
         /// <summary>Arm state by partition index (1-based): 0 disarmed, 1 armed away, 2 armed stay.</summary>
         public readonly Dictionary<int, int> Partitions = new Dictionary<int, int> { { 1, 0 } };
 
+        /// <summary>Connections taken on the port (a job that dials again makes one more).</summary>
+        public int Connections;
+
         /// <summary>The system record's options by field name; its AccountNumber and FirmwareVersion are the fields above.</summary>
         public readonly Dictionary<string, object> SystemOptions = new Dictionary<string, object>
         {
@@ -113,6 +116,7 @@ namespace AdvisorOnePanel
                 try { client = listener.AcceptTcpClient(); }
                 catch (Exception) { return; }
                 lastActivity = DateTime.Now;
+                Interlocked.Increment(ref Connections);
                 new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }

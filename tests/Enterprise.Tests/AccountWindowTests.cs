@@ -38,7 +38,7 @@ namespace Enterprise.Tests
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";
 
-		private readonly WF.__UIWorkFlow wf;
+		private static WF.__UIWorkFlow wf { get { return WF.__UIWorkFlow.Instance; } }
 
 		public AccountWindowTests()
 		{
@@ -48,7 +48,6 @@ namespace Enterprise.Tests
 				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
 				key.SetValue("Panels", DefinitionFolder());
 			}
-			wf = WF.__UIWorkFlow.Instance;
 			wf.DBConnect = "localhost";
 			IOperator op;
 			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
@@ -62,10 +61,81 @@ namespace Enterprise.Tests
 			throw new DirectoryNotFoundException("PanelDefinitions");
 		}
 
-		private static object Invoke(object target, string method, params object[] args)
+		internal static object Invoke(object target, string method, params object[] args)
 		{
 			return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
 				.Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
+		}
+
+		private static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>Pumps the window's messages until done.</summary>
+		private static void Pump(Func<bool> done)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(60); !done(); Thread.Sleep(50))
+			{
+				Assert.True(DateTime.Now < end, "timed out");
+				Application.DoEvents();
+			}
+			Application.DoEvents();
+		}
+
+		/// <summary>Connect (or Disconnect, or another Connect item) on the window's toolbar; the status bar when it is done.</summary>
+		internal static string ClickConnect(EDUI.frmAccountEdit2 window, string menuItem = "tsbConnect_Click")
+		{
+			Invoke(window, menuItem, null, EventArgs.Empty);
+			Thread connect = Field<Thread>(window, "m_tConnectThread");
+			Pump(() => !connect.IsAlive);
+			return Field<ToolStripItem>(window, "tslStatus").Text;
+		}
+
+		/// <summary>The account the window shows.</summary>
+		internal static IPanelAccount Current(EDUI.frmAccountEdit2 window)
+		{
+			return (IPanelAccount)window.GetType().GetProperty("CurrentAccount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+		}
+
+		/// <summary>The page of the tree node shown in the window.</summary>
+		internal static DataGridView ShowPage(EDUI.frmAccountEdit2 window, string page)
+		{
+			PDOUI2.TreeView_DeviceEditor editor = Field<PDOUI2.TreeView_DeviceEditor>(window, "treeView_DeviceEditor");
+			TreeView tree = editor.Controls[0].Controls.Cast<Control>().SelectMany(p => p.Controls.OfType<TreeView>()).Single();
+			tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == page);
+			return editor.Grid;
+		}
+
+		internal static DataGridViewCell Cell(DataGridView grid, string property)
+		{
+			return grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI2.CGridObject && ((PDOUI2.CGridObject)c.Tag).Key == property);
+		}
+
+		/// <summary>Read Page or Write Page (the window's menu item) on the page shown, until the window has taken the job's result.</summary>
+		internal static void RunPage(EDUI.frmAccountEdit2 window, string menuItem)
+		{
+			bool completed = false;
+			OnCompletedJobDelegate handler = data => completed = true;
+			EDUI.modMain.gbl_Communicator.CompletedJob += handler;
+			Invoke(window, menuItem, null, EventArgs.Empty);
+			Pump(() => completed);
+			EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
+		}
+
+		/// <summary>
+		/// The value the database holds as read from the panel. It loads the account anew, which empties
+		/// the details of the window still open (there is one details instance): a test's last look.
+		/// </summary>
+		internal static object Uploaded(IPanelAccount account, string property)
+		{
+			IPanelAccount read = new WF.CPanelAccount();
+			read.Panel.ID = account.Panel.ID;
+			read.Panel.Type.ID = account.Panel.Type.ID;
+			Assert.True(wf.GetAccount(read));
+			object value = read.Panel.PanelDetails2[property].UploadedValue;
+			wf.ReleasePanelDetails(read.Panel);
+			return value;
 		}
 
 		/// <summary>A job on the communicator; the job as it comes back.</summary>
@@ -133,7 +203,7 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>A new AdvisorOne account for the stand-in, as the account summary lists it.</summary>
-		private IPanelAccount NewAccount(AdvisorOneStandIn panel, out IPanelAccounts accounts)
+		private static IPanelAccount NewAccount(AdvisorOneStandIn panel, out IPanelAccounts accounts)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = AdvisorOne;
@@ -159,7 +229,7 @@ namespace Enterprise.Tests
 		/// The new account opened in its window (its TCP server on the given port); the shared client
 		/// settings that the window or a call changes are put back after.
 		/// </summary>
-		private void InWindow(AdvisorOneStandIn panel, int tcpPort, Action<IPanelAccount, EDUI.frmAccountEdit2> use)
+		internal static void InWindow(AdvisorOneStandIn panel, int tcpPort, Action<IPanelAccount, EDUI.frmAccountEdit2> use)
 		{
 			IPanelAccounts accounts;
 			IPanelAccount account = NewAccount(panel, out accounts);
@@ -171,8 +241,17 @@ namespace Enterprise.Tests
 			{
 			using (EDUI.frmAccountEdit2 window = new EDUI.frmAccountEdit2(account, accounts, false))
 			{
-				use(account, window);
-				Invoke(window, "frmAccountEdit2_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
+				window.Show();
+				try
+				{
+					use(account, window);
+				}
+				finally
+				{
+					if (EDUI.modMain.gbl_Communicator != null)
+						EDUI.modMain.gbl_Communicator.Disconnect();
+					Invoke(window, "frmAccountEdit2_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
+				}
 			}
 			}
 			finally
@@ -191,32 +270,34 @@ namespace Enterprise.Tests
 			{
 				panel.AccountNumber = account.Panel.AccountNumber;
 				panel.CallIn("127.0.0.1", tcpPort);
-				// The window's listener takes the call and handles it (IsConnecting) on a pool thread.
-				for (int i = 0; i < 600 && (EDUI.modMain.gbl_Communicator == null || !EDUI.modMain.gbl_Communicator.IsConnected || EDUI.modMain.gbl_Communicator.IsConnecting); i++)
-					Thread.Sleep(100);
-				Assert.True(EDUI.modMain.gbl_Communicator.IsConnected);
+				// The window's listener takes the call and handles it (IsConnecting, its call-in job) on a
+				// pool thread; the status bar then says Connected.
+				Pump(() => EDUI.modMain.gbl_Communicator != null && EDUI.modMain.gbl_Communicator.IsConnected && !EDUI.modMain.gbl_Communicator.IsConnecting
+					&& Field<ToolStripItem>(window, "tslStatus").Text == "Connected");
 				use(window, EDUI.modMain.gbl_Communicator);
-				EDUI.modMain.gbl_Communicator.Disconnect();
 			});
 		}
 
 		/// <summary>
-		/// The AdvisorOne account window's TCP server: the stand-in calls it and is read and
-		/// written like a panel the window called.
+		/// The AdvisorOne account window's TCP server: the stand-in calls it and stays connected for
+		/// two jobs in a row, Read Page then Write Page on the Users page.
 		/// </summary>
 		[Fact]
-		public void TcpServer_APanelThatCallsInIsReadAndWritten()
+		public void TcpServer_APanelThatCallsInIsReadThenWritten()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
 			{
 				panel.Users[2] = new[] { "Bob", "2222" };
-				panel.Users[3] = new[] { "Dan", "3333" };
+				panel.Users[3] = new[] { "Dan", panel.Pin };	// user 3: the dealer, whose code is the PIN
 				InCalledWindow(panel, 54031, (window, communicator) =>
 				{
-					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
-					JobData job = Run(communicator, session, new[] { new JobDetail(User3Name, PROPERTYACTION.GET, null), new JobDetail(User2Name, PROPERTYACTION.SET, "Carol") });
-					Assert.Equal("Dan", job.Details.Single(d => d.id == User3Name).value);
+					DataGridView users = ShowPage(window, "Users");
+					RunPage(window, "tsmReadPage_Click");
+					Assert.Equal("Dan", Convert.ToString(Cell(users, User3Name).Value));
+					Cell(users, User2Name).Value = "Carol";
+					RunPage(window, "tsmWritePage_Click");
 					Assert.Equal("Carol", panel.Users[2][0]);
+					Assert.True(communicator.IsConnected);
 				});
 			}
 		}
@@ -253,34 +334,38 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// Connect on the AdvisorOne account window (called out, as its Connect does): the System page
-		/// is read and written on the stand-in; a PIN the panel does not know is refused.
+		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
+		/// Page on the System page run on that one connection (values in the database and on the
+		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
 		/// </summary>
 		[Fact]
-		public void Connect_ReadsAndWritesTheSystemPage_AWrongPinIsRefused()
+		public void Connect_StaysConnectedForReadPageThenWritePage_AWrongPinIsRefused()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
-			using (E4CommServer.EDUICommunicator communicator = Communicator(false))
 			{
 				panel.SystemOptions["SysName"] = "Shop";
 				panel.Start();
 				InWindow(panel, 51150, (account, window) =>
 				{
 					panel.AccountNumber = account.Panel.AccountNumber;
-					// The dealer PIN entered on the window's Users page (user 3's code).
-					((IPanelAccount)window.GetType().GetProperty("CurrentAccount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window)).Panel.PanelDetails2[DealerPin].Value = panel.Pin;
-					CPanelSessionSettings session = (CPanelSessionSettings)Invoke(window, "GetSessionSettings");
-					session.HowToCallID = 2;
-					session.PhoneNumber = "127.0.0.1:" + panel.Port;
-					Assert.True(communicator.Connect(session, A1Account));
-					// Read Page, then Write Page (the options are one record: a job reads or writes it).
-					Assert.Equal("Shop", Run(communicator, session, new[] { new JobDetail(SiteName, PROPERTYACTION.GET, null) }).Details.Single().value);
-					Run(communicator, session, new[] { new JobDetail(EntryDelay, PROPERTYACTION.SET, 45) });
+					// The panel's address and the dealer PIN entered on the window's Users page (user 3's code).
+					IPanelAccount current = Current(window);
+					current.PanelPhone = "127.0.0.1:" + panel.Port;
+					current.Panel.PanelDetails2[DealerPin].Value = panel.Pin;
+					Assert.Equal("Connected", ClickConnect(window));
+
+					DataGridView system = ShowPage(window, "System");
+					RunPage(window, "tsmReadPage_Click");
+					Assert.Equal("Shop", Convert.ToString(Cell(system, SiteName).Value));
+					Cell(system, EntryDelay).Value = 45;
+					RunPage(window, "tsmWritePage_Click");
 					Assert.Equal(45, Convert.ToInt32(panel.SystemOptions["EntryDelay"]));
-					communicator.Disconnect();
+					Assert.Equal(1, panel.Connections);
+					Assert.Equal("Disconnected", ClickConnect(window));
 
 					panel.Pin = "9999";
-					Assert.False(communicator.Connect(session, A1Account));
+					Assert.StartsWith("Connection failed", ClickConnect(window));
+					Assert.Equal("Shop", Convert.ToString(Uploaded(account, SiteName)));
 				});
 			}
 		}

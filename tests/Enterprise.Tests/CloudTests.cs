@@ -120,9 +120,12 @@ namespace Enterprise.Tests
 			}
 		}
 
-		/// <summary>The account screen's Connect via cloud: HowToCallID 23 to the relay, then a CA read.</summary>
+		/// <summary>
+		/// The account window's Connect > Connect via cloud (call method 23 to the relay): the window is
+		/// connected, and Read Page then Write Page on the Users page run on that one connection.
+		/// </summary>
 		[Fact]
-		public void ConnectViaCloud_RunsACARead()
+		public void ConnectViaCloud_StaysConnectedForReadPageThenWritePage()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
 			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
@@ -131,35 +134,34 @@ namespace Enterprise.Tests
 				panel.Start();
 				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
 				cloud.Start();
-				E4CommServer.EDUICommunicator communicator = new E4CommServer.EDUICommunicator(new CDeviceMapLoader(), Guid.Empty.ToString());
-				RemotingJobServer.JobData completed = null;
-				AutoResetEvent completedEvent = new AutoResetEvent(false);
-				// The read job's completion (Connect's own read of the account number completes too).
-				communicator.CompletedJob += data => { if (data.Details != null && data.Details.Any(d => d.id == User2Name)) { completed = data; completedEvent.Set(); } };
-				CommunicatorSetting setting = new CommunicatorSetting();
-				setting.Guid = Guid.Empty.ToString();
-				setting.DevSessionType = "DeviceLib.DevTCPSession";
-				setting.SessionSettings = new DevSessionSettings();
-				setting.SessionSettings.PortStateIsOpen = true;
-				Assert.True(communicator.Initialize(@"SOFTWARE\BRIVIREN Enterprise\E4CommServer", setting));
+				// The relay as saved under System Preferences > Cloud (the window reads the saved settings).
+				EDUIConfig.EDUIConfig saved = EDUIConfig.EDUIConfig.GetSettings();
+				EDUIConfig.EDUIConfigManager.EDUIConfig.SaveSettings();
+				try
+				{
+				WithOptions(() => AccountWindowTests.InWindow(panel, 53004, (account, window) =>
+				{
+					IPanelAccount current = AccountWindowTests.Current(window);
+					panel.AccountNumber = current.Panel.AccountNumber;
+					current.SerialNumber = serial;
+					current.Panel.PanelDetails2["310.2(2).2"].Value = panel.Pin;	// the dealer PIN, user 3's code
+					int connections = panel.Connections;	// the cloud's own look at the panel
+					Assert.Equal("Connected", AccountWindowTests.ClickConnect(window, "connectViaCloudToolStripMenuItem_Click"));
 
-				CPanelSessionSettings session = new CPanelSessionSettings();
-				session.HowToCallID = 23;
-				session.DealerCode = panel.Pin;
-				session.PanelID.AccountNumber = panel.AccountNumber;
-				session.PanelID.SerialNumber = serial;
-				session.PanelID.Type = new CPanelTypeInfo("310", panel.Version, null);
-				session.PhoneNumber = EDUIConfig.EDUIConfigManager.EDUIConfig.PingServer;
-				session.StayOnline = true;
-				session.SupportedOEMCodes = new int[] { 0 };
-				string accountProperty = wf.PropertyAliases[PROPERTY_ALIAS.ACCT_NUM, new WF.CPanelType { ID = 310 }].PropID;
-				Assert.True(communicator.Connect(session, accountProperty));
-
-				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
-					new[] { new RemotingJobServer.JobDetail(User2Name, RemotingJobServer.PROPERTYACTION.GET, null) }));
-				Assert.True(completedEvent.WaitOne(60000));
-				Assert.Equal("Bob", Convert.ToString(completed.Details.Single(d => d.id == User2Name).value));
-				communicator.Disconnect();
+					DataGridView users = AccountWindowTests.ShowPage(window, "Users");
+					AccountWindowTests.RunPage(window, "tsmReadPage_Click");
+					Assert.Equal("Bob", Convert.ToString(AccountWindowTests.Cell(users, User2Name).Value));
+					AccountWindowTests.Cell(users, User2Name).Value = "Carol";
+					AccountWindowTests.RunPage(window, "tsmWritePage_Click");
+					Assert.Equal("Carol", panel.Users[2][0]);
+					Assert.Equal(connections + 1, panel.Connections);
+					Assert.Equal("Carol", Convert.ToString(AccountWindowTests.Uploaded(account, User2Name)));
+				}), "CloudRegistered", "1");
+				}
+				finally
+				{
+					saved.SaveSettings();
+				}
 			}
 		}
 
