@@ -33,7 +33,6 @@ namespace Enterprise.Tests
 		private const string ArmDisarm = "310.3(0).1";
 		private const string SiteName = "310.1.1";
 		private const string EntryDelay = "310.1.2";
-		private const string A1Account = "310.1.8";
 		private const string DealerPin = "310.2(2).2";
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";

@@ -139,24 +139,24 @@ namespace Enterprise.Tests
 				EDUIConfig.EDUIConfigManager.EDUIConfig.SaveSettings();
 				try
 				{
-				WithOptions(() => AccountWindowTests.InWindow(panel, 53004, (account, window) =>
-				{
-					IPanelAccount current = AccountWindowTests.Current(window);
-					panel.AccountNumber = current.Panel.AccountNumber;
-					current.SerialNumber = serial;
-					current.Panel.PanelDetails2["310.2(2).2"].Value = panel.Pin;	// the dealer PIN, user 3's code
-					int connections = panel.Connections;	// the cloud's own look at the panel
-					Assert.Equal("Connected", AccountWindowTests.ClickConnect(window, "connectViaCloudToolStripMenuItem_Click"));
+					WithOptions(() => AccountWindowTests.InWindow(panel, 53004, (account, window) =>
+					{
+						IPanelAccount current = AccountWindowTests.Current(window);
+						panel.AccountNumber = current.Panel.AccountNumber;
+						current.SerialNumber = serial;
+						current.Panel.PanelDetails2["310.2(2).2"].Value = panel.Pin;	// the dealer PIN, user 3's code
+						int connections = panel.Connections;	// the cloud's own look at the panel
+						Assert.Equal("Connected", AccountWindowTests.ClickConnect(window, "connectViaCloudToolStripMenuItem_Click"));
 
-					DataGridView users = AccountWindowTests.ShowPage(window, "Users");
-					AccountWindowTests.RunPage(window, "tsmReadPage_Click");
-					Assert.Equal("Bob", Convert.ToString(AccountWindowTests.Cell(users, User2Name).Value));
-					AccountWindowTests.Cell(users, User2Name).Value = "Carol";
-					AccountWindowTests.RunPage(window, "tsmWritePage_Click");
-					Assert.Equal("Carol", panel.Users[2][0]);
-					Assert.Equal(connections + 1, panel.Connections);
-					Assert.Equal("Carol", Convert.ToString(AccountWindowTests.Uploaded(account, User2Name)));
-				}), "CloudRegistered", "1");
+						DataGridView users = AccountWindowTests.ShowPage(window, "Users");
+						AccountWindowTests.RunPage(window, "tsmReadPage_Click");
+						Assert.Equal("Bob", Convert.ToString(AccountWindowTests.Cell(users, User2Name).Value));
+						AccountWindowTests.Cell(users, User2Name).Value = "Carol";
+						AccountWindowTests.RunPage(window, "tsmWritePage_Click");
+						Assert.Equal("Carol", panel.Users[2][0]);
+						Assert.Equal(connections + 1, panel.Connections);
+						Assert.Equal("Carol", Convert.ToString(AccountWindowTests.Uploaded(account, User2Name)));
+					}), "CloudRegistered", "1");
 				}
 				finally
 				{
