@@ -2732,8 +2732,6 @@ namespace EDUI
 
 			public new void Start()
 			{
-				// A closed window's accepted connection may still hold the port (Linux refuses the bind).
-				Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 				base.Start();
 				IsListening = true;
 			}
