@@ -1667,7 +1667,8 @@ BEGIN
     SELECT T.PKID, P.Revision, P.CultureCode INTO vTemplateID, vRevision, vCultureCode
     FROM tblPanelTemplates T LEFT JOIN tblPanels P ON P.PanelID = T.PanelID WHERE T.PanelTypeID = pPanelTypeID AND T.IsDefault = 1 LIMIT 1;
     IF pPanelTypeID = 310 AND pNewPanelTemplateID = 2 THEN
-      SELECT PKID INTO vTemplateID FROM tblPanelTemplates WHERE PanelID = 311 LIMIT 1;
+      SELECT T.PKID, P.Revision, P.CultureCode INTO vTemplateID, vRevision, vCultureCode
+      FROM tblPanelTemplates T JOIN tblPanels P ON P.PanelID = T.PanelID WHERE T.PanelID = 311 LIMIT 1;
     END IF;
     CALL E3_AddNewAccountID(pPanelTypeID, pAccount, IFNULL(vExtID, 0), IFNULL(NULLIF(pCultureCode, ''), vCultureCode),
       IFNULL(NULLIF(pPanelVersion, ''), vRevision), vTemplateID, 0, IFNULL(pFolderID, 0), 0, 'Call-in', NOW(), '', '', NULL, NULL,
@@ -1677,8 +1678,9 @@ BEGIN
     SET vJobTypeID = pExistingAcctJobTypeID;
   END IF;
   IF vPanelID > 0 AND vJobTypeID > 0 THEN
-    -- A call-in job (how to call 2), due now; the loader hands it to this call at once (no owner: no call-out takes it).
-    CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NULL, NULL, 1, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, 0, 0, vJobID);
+    -- A call-in job (how to call 2), due now and stopping a day later (the job dialog's and Batch Jobs' default times); the
+    -- loader hands it to this call at once (no owner: no call-out takes it).
+    CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NOW() + INTERVAL 1 DAY, NULL, 1, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, 0, 0, vJobID);
     IF vJobTypeID IN (2, 3) AND pPanelTypeID <> 310 THEN
       FOR d IN (SELECT PropStringID FROM tblPanelPropBoolean WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
                 UNION SELECT PropStringID FROM tblPanelPropDateTime WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
@@ -2094,7 +2096,7 @@ DROP TEMPORARY TABLE E3.i31FullUpload;
 -- AdvisorOne account from it when the call-in options' new-account template is Custom. A template panel holding an
 -- account document (gzip-compressed, as EDUI saves one) with no values yet; it is listed as a custom template.
 INSERT INTO E3.tblPanels (PanelID, PanelTypeID, Account, Revision, CultureCode, IsTemplate, PanelDetails)
-  SELECT 311, 310, 'Advisor One call-in', '1.0', 'en-US', 1, X'1F8B0800000000000203658FDD0AC2300C855F65F45EEBF0C68BAC63380411A7A82FD0AD510A5D23DDEACFDB5BEA748257C9F938C949207FB426B9A1EB34D98CA5D3194BD036A4B4BD64CCF7E7C982E5028AA6216FFB64A815658C09D86FD6A598A729F0D87D5C956F6B740917B0F2C6FCC192EED69054E896A4301294665447745A9AD1BF9716CD504ECF2BC6CC59C8FC0150C91645A16EBA23B7B3083C02386020E133111E03FE55C37058EAE88AAED7D8C5645F6F4979F3567CB85CBC008535603D24010000'
+  SELECT 311, 310, 'Advisor One call-in', 'RC_001.50', 'en-US', 1, X'1F8B0800000000000203658FDD0AC2300C855F65F45EBB2182175D876C08224E99DE4BB74629748D74AB3F6F6FA9D3095E9DE423392761D9A3D5D10D6CA7D0A42499C62402D3A054E69212D79F270B9271B66C1A74A68F062D312584B3FD665DF05992301AAACF54E9DA1A6C44395B39ADFF608177A35148B0394A0804841EBB035825F438BF1706F420C7E7154266EC337F002B450B7C296FAA43BB33C06800AC024FFC67BCCA4F719C4CE77EEFCB060B6F6DF10AB657D0857C576F513AFDEEE8703F7F012425B4802A010000'
   FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanels WHERE PanelID = 311);
 INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
   SELECT 'Advisor One call-in', 310, 0, 1, 311, 'New AdvisorOne accounts made by a call-in (Custom)' FROM DUAL

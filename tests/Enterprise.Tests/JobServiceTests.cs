@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using AdvisorOnePanel;
 using BridaFen.Enterprise.Downloader.Server;
 using CommonObjects;
 using E3Job;
@@ -16,6 +17,7 @@ using Microsoft.Win32;
 using NXPanel;
 using RemotingJobServer;
 using Xunit;
+using WF = __UIWorkFlow;
 
 namespace Enterprise.Tests
 {
@@ -39,6 +41,7 @@ namespace Enterprise.Tests
 			{
 				key.SetValue("DBProvider", "MariaDB");
 				key.SetValue("SQLAuthentication", 0, RegistryValueKind.DWord);
+				key.SetValue("Panels", JobJobsTests.DefinitionFolder());
 			}
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TorriTec\EDJobServer\Callout"))
 				key.SetValue("Database1", "localhost");
@@ -206,18 +209,21 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// An NX-8 the database does not know calls the comm server's TCP listener: it logs in with the options' default code
-		/// of its type, and with the call-in options' folder and new-account job type (Upload) the service makes its account in
-		/// that folder, and the upload brings the panel's values.
+		/// An NX-8 (or an AdvisorOne, with the Custom template) the database does not know calls the comm server's TCP listener:
+		/// each logs in with the options' default code of its type, and with the call-in options' folder and new-account job
+		/// type (Upload) the service makes its account in that folder, and the upload brings the panel's values. The job search
+		/// of the Jobs summary and Batch Jobs then lists the job with the times a job dialog gives (and the panel's revision).
 		/// </summary>
-		[Fact]
-		public void CallinOfAnUnknownPanelMakesItsAccountInTheCallinFolder()
+		[Theory]
+		[InlineData(125, "Default")]
+		[InlineData(310, "Custom")]
+		public void CallinOfAnUnknownPanelMakesItsAccountInTheCallinFolder(int panelTypeId, string template)
 		{
 			string folder = NewName(), account = new Random().Next(100000, 999999).ToString();
 			E3TransServer db = new E3TransServer();
 			db.ExecuteDataset(Server, "INSERT INTO tblFolders (Name) VALUES (@name)", new[] { "name" }, folder);
-			string[] names = { @"Callin\Folder", @"Callin\JobTypeNew", @"Callin\JobTypeExist", @"Callin\NewAcctPnlTemplate", @"DefaultKeys\NX-8" };
-			object[] saved = SetOptions(names, new object[] { folder, "Upload", "", "Default", "24681357" });
+			string[] names = { @"Callin\Folder", @"Callin\JobTypeNew", @"Callin\JobTypeExist", @"Callin\NewAcctPnlTemplate", @"DefaultKeys\NX-8", @"DefaultKeys\AdvisorOne" };
+			object[] saved = SetOptions(names, new object[] { folder, "Upload", "", template, "24681357", "4322" });
 			string file = CommServerSettings.SettingsFile;
 			string savedSettings = File.Exists(file) ? File.ReadAllText(file) : null;
 			CommServerSettings settings = new CommServerSettings();
@@ -233,20 +239,48 @@ namespace Enterprise.Tests
 				commServer.Init(@"Software\BRIVIREN Enterprise\E4CommServer");
 				for (int i = 0; i < 100 && !Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), e => e.Port == m_service.Port + 1); i++)
 					Thread.Sleep(100);
-				using (NXPanelStandIn nx = new NXPanelStandIn(0))
+				using (NXPanelStandIn nx = panelTypeId == 125 ? new NXPanelStandIn(0) : null)
+				using (AdvisorOneStandIn a1 = panelTypeId == 310 ? new AdvisorOneStandIn(0) : null)
 				{
-					nx.AccountNumber = account;
-					nx.DownloaderCode = "24681357";
-					nx.Start();
-					nx.CallIn(m_service.Port + 1);
+					if (nx != null)
+					{
+						nx.AccountNumber = account;
+						nx.DownloaderCode = "24681357";
+						nx.Start();
+						nx.CallIn(m_service.Port + 1);
+					}
+					else
+					{
+						a1.AccountNumber = account;
+						a1.Pin = "4322";
+						a1.CallIn("127.0.0.1", m_service.Port + 1);
+					}
 					string query = "SELECT P.PanelID, F.Name, J.JobStatusID, V.UploadedValue FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID"
 						+ " JOIN tblFolders F ON F.PKID = A.FolderID JOIN tblJob J ON J.PanelID = P.PanelID"
 						+ " LEFT JOIN tblPanelPropString V ON V.PanelID = P.PanelID AND V.PropStringID = '125.1000.1020'"
-						+ " WHERE P.IsTemplate = 0 AND P.PanelTypeID = 125 AND P.Account = @account";
+						+ " WHERE P.IsTemplate = 0 AND P.PanelTypeID = @type AND P.Account = @account";
 					for (int i = 0; i < 300 && (panel == null || panel.Rows.Count == 0 || Convert.ToInt32(panel.Rows[0][2]) != 4); i++, Thread.Sleep(200))
-						panel = db.ExecuteDataset(Server, query, new[] { "account" }, account).Tables[0];
+						panel = db.ExecuteDataset(Server, query, new[] { "type", "account" }, panelTypeId, account).Tables[0];
 				}
-				Assert.Equal(new object[] { folder, 4, account }, new object[] { panel.Rows[0][1], Convert.ToInt32(panel.Rows[0][2]), panel.Rows[0][3] });
+				Assert.Equal(new object[] { folder, 4, panelTypeId == 125 ? account : null }, new object[] { panel.Rows[0][1], Convert.ToInt32(panel.Rows[0][2]), panel.Rows[0][3] as string });
+				WF.__UIWorkFlow wf = WF.__UIWorkFlow.Instance;
+				wf.DBConnect = Server;
+				Assert.True(wf.GetLoginOperator("admin", "admin", out _));
+				EDUIWorkflowInterfaces.ISearchCriteria criteria = new WF.CSearchCriteria();
+				criteria.SearchIDs = ((int)EDUIWorkflowInterfaces.ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+				criteria.LookFor = account;
+				// A job row the search cannot read shows an error box (closed here) and is left out.
+				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+					new InstallerTests();		// starts a private Xvfb for WinForms
+				System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
+				close.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) box.Close(); };
+				close.Start();
+				wf.SearchJobs(out var jobs, criteria);
+				close.Stop();
+				var job = Assert.Single(jobs);
+				Assert.Equal(job.StartTime.AddDays(1), job.StopTime);
+				if (panelTypeId == 310)
+					Assert.Equal("RC_001.50", job.Panel.Type.Revision);
 			}
 			finally
 			{
