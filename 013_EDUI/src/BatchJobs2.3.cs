@@ -50,9 +50,9 @@ namespace EDUI
                 
                 if (objListJob == null)
                 {
-                    // Stops the whole refresh at the first account whose job is not in objJobs;
-                    // the rows after it keep their old colours.
-                    break;
+                    // An account whose job is not in objJobs (no job run for it) keeps its row
+                    // as it is; the rows after it are still refreshed.
+                    continue;
                 }
                 
                 switch (objListJob.Status.ID)

@@ -377,6 +377,7 @@ namespace EDUI
             this.tsJobStatus.Name = "tsJobStatus";
             this.tsJobStatus.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.tsJobStatus.Size = new System.Drawing.Size(110, 25);
+            this.tsJobStatus.Items.AddRange(new object[] { CONST_JOBSTATUS_ALL, CONST_JOBSTATUS_COMPLETED, CONST_JOBSTATUS_INCOMPLETE });
             this.tsJobStatus.SelectedIndexChanged += new System.EventHandler(this.tsJobStatus_SelectedIndexChanged);
             //
             // tsCboJobTemplate

@@ -723,9 +723,9 @@ namespace EDUI
 					objJob = objJobs[Convert.ToString(objAccount.JobID)];
 					if (objJob == null)
 					{
-						// The first account without a job in objJobs ends the whole pass, so the
-						// rows after it keep their previous colours.
-						break;
+						// An account without a job in objJobs (no job run for it) keeps its row as
+						// it is; the rows after it are still refreshed.
+						continue;
 					}
 
 					switch (objJob.Status.ID)

@@ -164,6 +164,8 @@ namespace EDUI
                     case "Close":
                         if (modMain.ControlExists(modMain.gbl_MainTabControl, "BatchJobs"))
                         {
+                            modMain.ctlBatchJob.Dispose();
+                            modMain.tabPageBatchJobs.Dispose();
                             modMain.gbl_MainTabControl.TabPages.Remove(modMain.tabPageBatchJobs);
                         }
                         modMain.CheckMainTabControl();
@@ -203,6 +205,8 @@ namespace EDUI
                     case "Close":
                         if (modMain.ControlExists(modMain.gbl_MainTabControl, "BatchJobs2"))
                         {
+                            modMain.ctlBatchJob2.Dispose();
+                            modMain.tabPageBatchJobs.Dispose();
                             modMain.gbl_MainTabControl.TabPages.Remove(modMain.tabPageBatchJobs);
                         }
                         modMain.CheckMainTabControl();

@@ -218,8 +218,9 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// The batch jobs tab as the account summary opens it for the ticked accounts (BatchJobsMod):
-		/// a job template, every account ticked, Run Jobs; the run's thread reports its progress on
-		/// the tab's tool strip.
+		/// a job template, all accounts but the first ticked, Run Jobs; the run's thread reports its
+		/// progress on the tab's tool strip. Once the jobs are completed, Refresh shows it and the Job
+		/// Status filter lists the rows by it.
 		/// </summary>
 		[Fact]
 		public void BatchJobs_RunMakesAJobForEachTickedAccount()
@@ -230,7 +231,7 @@ namespace Enterprise.Tests
 			template.Details = new WF.CJobDetails();
 			template.Details.Add(new WF.CJobDetail(0, EntryTime, PROPERTYACTION.GET));
 			int templateID = wf.AddJobTemplate(template);
-			IPanelAccount[] accounts = { AddAccount(NX8), AddAccount(NX8) };
+			IPanelAccount[] accounts = { AddAccount(NX8), AddAccount(NX8), AddAccount(NX8) };
 			IPanelAccounts listed = new WF.CPanelAccounts();
 			foreach (IPanelAccount account in accounts)
 			{
@@ -240,18 +241,18 @@ namespace Enterprise.Tests
 			}
 
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			EDUI.modMain.gbl_AcctSearchCriteria = ByAccount(accounts[0]);	// the summary's search
+			EDUI.modMain.gbl_AcctSearchCriteria = new WF.CSearchCriteria();	// the summary's search (all accounts)
 			using (Form form = new Form())
 			{
 				EDUI.BatchJobs batch = new EDUI.BatchJobs(wf) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = NX8 };
 				form.Controls.Add(batch);
 				form.Show();
 				DataGridView grid = (DataGridView)Field(batch, "dgvAccounts");
-				Assert.Equal(2, grid.Rows.Count);
+				Assert.Equal(3, grid.Rows.Count);
 				ToolStripComboBox templates = (ToolStripComboBox)Field(batch, "tsCboJobTemplate");
 				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
 				foreach (DataGridViewRow row in grid.Rows)
-					row.Cells[0].Value = true;
+					row.Cells[0].Value = row.Index > 0;
 				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
 				Thread run = (Thread)Field(batch, "JobThread");
 				while (run.IsAlive)
@@ -265,11 +266,29 @@ namespace Enterprise.Tests
 					catch (InvalidOperationException) { }	// the run's thread opened one meanwhile
 					Application.DoEvents();
 				}
+
+				// What the job service stores once each job is done.
+				foreach (IJob job in accounts.Skip(1).Select(a => SearchJobs(a).Single()))
+				{
+					job.Status = wf.JobStatuses[((int)JOBSTATUS.COMPLETED).ToString()];
+					Assert.True(wf.ChangeJobStatus(job));
+				}
+				((ToolStripButton)Field(batch, "tsbRefresh")).PerformClick();
+				Func<string, string[]> rows = status => grid.Rows.Cast<DataGridViewRow>().Where(r => status == null || Convert.ToString(r.Cells[5].Value) == status).Select(r => ((IPanelAccount)r.Cells[0].Tag).AccountNumber).OrderBy(n => n).ToArray();
+				string[] ran = accounts.Skip(1).Select(a => a.Panel.AccountNumber).OrderBy(n => n).ToArray();
+				Assert.Equal(ran, rows("Completed"));
+				ToolStripComboBox status = (ToolStripComboBox)Field(batch, "tsJobStatus");
+				status.SelectedItem = "Incomplete";
+				Assert.Equal(new[] { accounts[0].Panel.AccountNumber }, rows(null));
+				status.SelectedItem = "Completed";
+				Assert.Equal(ran, rows(null));
+				status.SelectedItem = "All";
+				Assert.Equal(3, rows(null).Length);
 			}
 
 			foreach (IPanelAccount account in accounts)
 			{
-				Assert.Single(SearchJobs(account));
+				Assert.Equal(account == accounts[0] ? 0 : 1, SearchJobs(account).Count);
 				wf.DeleteAccount(account.Panel.ID);
 			}
 			wf.DeleteJobTemplate(templateID);
@@ -342,6 +361,46 @@ namespace Enterprise.Tests
 				wf.DeleteAccount(account.Panel.ID);
 			}
 			wf.DeleteJobTemplate(templateID);
+		}
+
+		/// <summary>
+		/// The batch jobs tab as frmMain's Batch Jobs handler opens it for the accounts selected in
+		/// the account summary, in each model: Close, with the focus in the tab, leaves the main
+		/// window with the summary's tab, and Batch Jobs opens and closes again.
+		/// </summary>
+		[Theory]
+		[InlineData(NX8, "BatchJobs")]
+		[InlineData(AdvisorOne, "BatchJobs2")]
+		public void BatchJobs_CloseLeavesTheMainWindowsOtherTabs(int panelTypeID, string tab)
+		{
+			IPanelAccount[] accounts = { AddAccount(panelTypeID), AddAccount(panelTypeID) };
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			EDUI.modMain.gbl_AcctSearchCriteria = new WF.CSearchCriteria();
+			EDUI.modMain.gbl_MainTabControl = null;
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.Show();
+				Func<string> tabs = () => string.Join(",", EDUI.modMain.gbl_MainTabControl.TabPages.Cast<TabPage>().Select(p => p.Name));
+				for (int i = 0; i < 2; i++)
+				{
+					main.mnuViewAccountSummary_Click(null, EventArgs.Empty);
+					IPanelAccounts listed = (IPanelAccounts)typeof(EDUI.AccountSummary).GetProperty("Accounts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(EDUI.modMain.ctlAccountSum);
+					foreach (DataGridViewRow row in EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows)
+						row.Selected = accounts.Any(a => a.Panel.ID == listed[row.Tag.ToString()].Panel.ID);
+					main.GetType().GetMethod("mnuBatchJobs_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
+					Assert.Equal("AccountSummary," + tab, tabs());
+					Control batch = EDUI.modMain.tabPageBatchJobs.Controls[0];
+					Assert.Equal(2, ((DataGridView)Field(batch, "dgvAccounts")).Rows.Count);
+					((Control)Field(batch, "dgvAccounts")).Focus();
+					((ToolStripButton)Field(batch, "tsbClose")).PerformClick();
+					Application.DoEvents();
+					Assert.Equal("AccountSummary", tabs());
+				}
+			}
+			EDUI.modMain.gbl_MainTabControl = null;
+			foreach (IPanelAccount account in accounts)
+				wf.DeleteAccount(account.Panel.ID);
 		}
 
 		private static object Field(object target, string name)
