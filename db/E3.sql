@@ -2034,6 +2034,8 @@ SET SESSION sql_mode = @i14_mode;
 UPDATE E3.tblPanelTypes SET Name = 'Concord 4' WHERE PKID = 70;
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES
   (70, 'AccountNumber', '70.1000.1020'), (70, 'Revision', '70.4'), (70, 'DownloaderCode', '70.20200.20035');
+-- Its account extension value is the first central station phone (the account window shows it; a job asks the panel for it).
+INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (70, 'AccountExtension', '70.20048(0).20049');
 INSERT INTO E3.tblPanels (PanelTypeID, Account, IsTemplate) SELECT 70, 'Concord 4 default', 1 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblPanelTemplates WHERE PanelTypeID = 70 AND IsDefault = 1);
 INSERT INTO E3.tblPanelTemplates (PKID, Name, PanelTypeID, IsDefault, IsCustom, PanelID, Description)
@@ -2067,7 +2069,7 @@ INSERT INTO E3.i31FullUpload VALUES
   (310, '310.1.7'), (310, '310.1.8'), (310, '310.1.9'), (310, '310.2(0).1'), (310, '310.2(0).2'),
   (310, '310.2(1).1'), (310, '310.2(1).2'), (310, '310.2(2).1'), (310, '310.2(2).2'), (310, '310.2(3).1'),
   (310, '310.2(3).2'),
-  (70, '70.1000.1020'), (70, '70.1100'), (70, '70.1110');
+  (70, '70.1000.1020'), (70, '70.1100'), (70, '70.1110'), (70, '70.20048(0).20049');
 INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 125 AND Name = 'Full upload');
 INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)

@@ -1,7 +1,8 @@
 // Stand-in for a DL-family alarm panel (Simon, Concord, CareGard, Allegro): the panel end of the
 // downloader protocol that 026 CDL_Protocol speaks, on TCP loopback. It is not the panel: it keeps a
-// memory image and answers the login handshake (account request, downloader access, access result)
-// and the peek/poke procedures from it, framing every answer with 026's CDLMsg.
+// memory image and answers the login handshake (account request, central station phone request,
+// downloader access, access result) and the peek/poke procedures from it, framing every answer with
+// 026's CDLMsg.
 //
 //   mono DLPanel.exe --port N [--account A] [--code C] [--image FILE] [--idle SECONDS]
 //
@@ -28,6 +29,8 @@ namespace DLPanel
         private const byte RESULT_WRONGCODE = 81;
         // HUNH reason (040 CITIProc_Hunh): unsupported command.
         private const byte REASON_UNSUPPORTED_COMMAND = 1;
+        // The first central station phone (the account extension): DeviceMaps/DMAP_C4.xml 70.20048(0).20049.
+        private const int CSPHONE_ADDRESS = 0x30, CSPHONE_LENGTH = 20;
 
         private readonly TcpListener listener;
         private readonly Dictionary<int, byte> memory = new Dictionary<int, byte>();
@@ -134,6 +137,8 @@ namespace DLPanel
                 case ID.DL_ACCESS:
                     granted = Encoding.ASCII.GetString(body.ToArray()) == DownloadCode;
                     return Frame(ID.DL_ACCESS_RESULT, granted ? RESULT_GRANTED : RESULT_WRONGCODE);
+                case ID.CSPHONE_REQUEST:
+                    return Peek(CSPHONE_ADDRESS, CSPHONE_LENGTH, ID.CSPHONE_RESPONSE);
                 case ID.EXTENDED_PANEL_VERSION_REQUEST:
                     // Version bytes only: no OEM code, no patch revision.
                     return Frame(ID.EXTENDED_PANEL_VERSION_RESPONSE, (byte)(PanelVersion >> 4), (byte)(PanelVersion & 0x0F), 0, 0, 0, 0, 0);
@@ -162,12 +167,12 @@ namespace DLPanel
             return Frame(ID.HUNH, REASON_UNSUPPORTED_COMMAND);
         }
 
-        private IByteArray Peek(int address, int count)
+        private IByteArray Peek(int address, int count, ID response = ID.PEEK_RESPONSE)
         {
             var data = new byte[count];
             for (int i = 0; i < count; i++)
                 data[i] = this[address + i];
-            return Frame(ID.PEEK_RESPONSE, data);
+            return Frame(response, data);
         }
 
         private static IByteArray Frame(ID id, params byte[] body)

@@ -573,6 +573,61 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>
+		/// A Concord 4 account with an account extension opens in its account window (its extension
+		/// property by the type's AccountExtension alias, 70.20048(0).20049): the tabs show, the Central
+		/// station tab shows the extension's value, and Apply saves the value typed there.
+		/// </summary>
+		[Fact]
+		public void ConcordAccountWithExtension_OpensWithItsTabsAndApplySavesTheExtensionValue()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IAccountExtension extension = new WF.CAccountExtension();
+			extension.Extension = NewName();
+			extension.PanelExtensionValue = "5550100";
+			Assert.True(wf.AddAccountExtension(extension) > 0);
+			cleanup.Add(() => wf.DeleteAccountExtension(extension.ID));
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = 70;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = NewName();
+			account.Panel.AccountExtension = wf.AccountExtensions[extension.ID.ToString()];
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.Customer.ID = 0;
+			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(70), account) > 0);
+			IPanelAccount edit = Open(account.Panel.AccountNumber);	// the extension's value as a job reads it from the panel
+			SetValue(edit, "70.20048(0).20049", "5550100");
+			Assert.True(wf.ChangeAccount(edit));
+			Release(edit);
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
+			{
+				form.Show();
+				Application.DoEvents();
+				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
+				Assert.Equal(new[] { "Account Information", "Timers", "Codes", "Central station" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Last();
+				DataGridViewCell cell = tabs.SpreadManager.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
+					.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.20048(0).20049");
+				Assert.Equal("5550100", Convert.ToString(cell.Value));
+				cell.Value = "95550100";
+				Invoke(form.m_ctlPanelEdit, "cmdApply_Click", null, EventArgs.Empty);
+			}
+			Release(accounts.Single());
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			object saved = Value(opened, "70.20048(0).20049");
+			Release(opened);
+			Assert.Equal(extension.ID, opened.AccountExtension.ID);
+			Assert.Equal("95550100", saved);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		/// <summary>New Account's Version box lists and shows the chosen type's revision (its definition's).</summary>
 		[Fact]
 		public void NewAccountWindow_VersionListsTheTypesRevision()
