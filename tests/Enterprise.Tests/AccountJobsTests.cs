@@ -540,7 +540,7 @@ namespace Enterprise.Tests
 		public void ConcordCodesTab_ShowsAndSavesTheDownloaderCode()
 		{
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			IPanelAccount account = new WF.CPanelAccount();		// no extension: the type has no extension alias
+			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = 70;
 			account.Panel.Type.CultureCode = "en-US";
 			account.Panel.Type.Revision = "1.0";
