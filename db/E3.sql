@@ -1517,6 +1517,15 @@ BEGIN
   UPDATE tblJob SET JobStatusID = 8 WHERE PKID = pJobID;
 END //
 
+-- A changed panel phone goes into the account's job (ChangeJobPhone reads the return value, as
+-- SQL Server's RETURN gives it: a function); returns 0.
+CREATE OR REPLACE FUNCTION E3_ChangePanelPhoneInJob(pJobID INT, pNewPhone VARCHAR(255)) RETURNS INT
+MODIFIES SQL DATA
+BEGIN
+  UPDATE tblJob SET JobCalloutPhone = pNewPhone WHERE PKID = pJobID;
+  RETURN 0;
+END //
+
 CREATE OR REPLACE PROCEDURE E3_DeleteJob(pJobID INT)
 BEGIN
   DELETE FROM tblJobDetail WHERE JobID = pJobID;

@@ -270,8 +270,11 @@ namespace GotDotNet.ApplicationBlocks.Data
 			return ExecuteNonQuery(connection, null, commandType, commandText, commandParameters);
 		}
 
+		/// <summary>Parameters given as such are used as they are (a return value comes back in them).</summary>
 		public int ExecuteNonQuery(IDbConnection connection, string spName, params object[] parameterValues)
 		{
+			if (parameterValues is IDataParameter[])
+				return ExecuteNonQuery(connection, null, CommandType.StoredProcedure, spName, (IDataParameter[])parameterValues);
 			IDataParameter[] commandParameters = null;
 			if (parameterValues != null && parameterValues.Length > 0)
 				commandParameters = GetSpParameters(connection, spName, parameterValues);
