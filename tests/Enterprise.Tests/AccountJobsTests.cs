@@ -63,7 +63,7 @@ namespace Enterprise.Tests
 		/// An account as the new-account form saves it: a new customer (ID -1), a new folder and
 		/// extension, the downloader code and fresh panel details.
 		/// </summary>
-		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0)
+		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0, string number = null)
 		{
 			IAccountFolder folder = new WF.CAccountFolder();
 			folder.Name = NewName();
@@ -77,7 +77,7 @@ namespace Enterprise.Tests
 			account.Panel.Type.ID = panelTypeID;
 			account.Panel.Type.CultureCode = "en-US";
 			account.Panel.Type.Revision = "1.0";
-			account.Panel.AccountNumber = NewName();
+			account.Panel.AccountNumber = number ?? NewName();
 			account.Panel.AccountExtension = wf.AccountExtensions[extension.ID.ToString()];
 			account.Folder = wf.Folders[folder.ID.ToString()];
 			account.CreatedBy = "admin";
@@ -216,6 +216,45 @@ namespace Enterprise.Tests
 			// frmSearch2 selects the 9th field of search type 1 (Account) as its default
 			ISearchTypeField field = ((IEnumerable<ISearchTypeField>)wf.SearchTypeFields).Where(f => f.TypeID == 1).ElementAt(8);
 			Assert.Equal((int)ACCOUNT_FIELD.ACCOUNT_NUMBER, field.FieldID);
+		}
+
+		/// <summary>
+		/// Account Summary > Search, Account number (the window's default field): a part of a number lists
+		/// the accounts whose number contains it, under the summary's "containing" label, and no other.
+		/// </summary>
+		[Fact]
+		public void SearchByPartOfAccountNumber_ListsTheAccountsThatContainIt()
+		{
+			string part = NewName().Substring(1, 8);
+			IPanelAccount near = AddAccount(NX8, number: part.Substring(1) + "z");	// all but the part's first character
+			IPanelAccount[] hits = { AddAccount(NX8, number: "1" + part), AddAccount(NX8, number: part + "2"), AddAccount(AdvisorOne, number: "3" + part + "3") };
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			EDUI.modMain.gbl_AcctSearchCriteria = null;
+			EDUI.modMain.gbl_MainTabControl = null;
+			Timer user = new Timer { Interval = 100 };
+			user.Tick += (sender, e) =>
+			{
+				EDUI.frmSearch2 search = Application.OpenForms.OfType<EDUI.frmSearch2>().FirstOrDefault();
+				if (search == null)
+					return;
+				user.Stop();
+				search.pnlSearchValue1.Controls[0].Text = part;
+				search.btnOK.PerformClick();
+			};
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.Show();
+				main.mnuViewAccountSummary_Click(null, EventArgs.Empty);
+				user.Start();
+				EDUI.modMain.ctlAccountSum.tsbSearch.PerformClick();
+				Assert.Equal("3 accounts (Search Criteria: Account Number containing " + part + ")", EDUI.modMain.ctlAccountSum.lblFilterInfo.Text);
+				Assert.Equal(hits.Select(a => a.Panel.AccountNumber).OrderBy(n => n),
+					EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["AcctNum"].Value).OrderBy(n => n));
+			}
+			EDUI.modMain.gbl_MainTabControl = null;
+			foreach (IPanelAccount account in hits.Concat(new[] { near }))
+				wf.DeleteAccount(account.Panel.ID);
 		}
 
 		[Fact]
