@@ -128,6 +128,7 @@ namespace JDOUI2
 
             spread.CurrentCellDirtyStateChanged += SheetManager.CurrentCellDirtyStateChangedEventHandler;
             spread.CellValueChanged += SheetManager.CellValueChangedEventHandler;
+            spread.CellContentClick += SheetManager.CurrentCellDirtyStateChangedEventHandler;
 
 
             spread.HelpRequested += fpDelegate_HelpRequested;
@@ -176,6 +177,7 @@ namespace JDOUI2
             spread.CellClick -=  SheetManager.CellClickedEventHandler;
             spread.CurrentCellDirtyStateChanged -= SheetManager.CurrentCellDirtyStateChangedEventHandler;
             spread.CellValueChanged -= SheetManager.CellValueChangedEventHandler;
+            spread.CellContentClick -= SheetManager.CurrentCellDirtyStateChangedEventHandler;
             spread.HelpRequested -= fpDelegate_HelpRequested;
 
         }

@@ -653,7 +653,9 @@ namespace JDOUI2
                 return;
             }
             dg = (DataGridView)sender;
-            if (dg.IsCurrentCellDirty == true)
+            // Under Mono a check box click raises no CurrentCellDirtyStateChanged: CellContentClick
+            // comes here with the box's edit pending (on .NET it is committed by then).
+            if (dg.IsCurrentCellDirty == true || (dg.CurrentCell as DataGridViewCheckBoxCell)?.EditingCellValueChanged == true)
             {
     			// This fires the cell value changed handler below
 			    dg.CommitEdit(DataGridViewDataErrorContexts.Commit);

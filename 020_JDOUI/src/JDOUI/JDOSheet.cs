@@ -556,7 +556,9 @@ namespace JDOUI.JDOUI
 			if (sender is DataGridView)
 			{
 				DataGridView sheet = (DataGridView)sender;
-				if (sheet.IsCurrentCellDirty)
+				// Under Mono a check box click raises no CurrentCellDirtyStateChanged: CellContentClick
+				// comes here with the box's edit pending (on .NET it is committed by then).
+				if (sheet.IsCurrentCellDirty || (sheet.CurrentCell as DataGridViewCheckBoxCell)?.EditingCellValueChanged == true)
 				{
 					// Committing here, instead of waiting for the user to leave the cell, makes a
 					// checkbox click take effect at once and re-render the whole sheet.

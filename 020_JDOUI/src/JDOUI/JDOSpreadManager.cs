@@ -177,6 +177,7 @@ namespace JDOUI.JDOUI
 			spread.CellClick += new DataGridViewCellEventHandler(this.SheetManager.CellClickedEventHandler);
 			spread.CurrentCellDirtyStateChanged += new EventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
 			spread.CellValueChanged += new DataGridViewCellEventHandler(this.SheetManager.CellValueChangedEventHandler);
+			spread.CellContentClick += new DataGridViewCellEventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
 			spread.HelpRequested += new HelpEventHandler(fpDelegate_HelpRequested);
 			spread.SelectionMode = DataGridViewSelectionMode.CellSelect;
 			spread.MultiSelect = false;
@@ -203,6 +204,7 @@ namespace JDOUI.JDOUI
 			spread.CellClick -= new DataGridViewCellEventHandler(this.SheetManager.CellClickedEventHandler);
 			spread.CurrentCellDirtyStateChanged -= new EventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
 			spread.CellValueChanged -= new DataGridViewCellEventHandler(this.SheetManager.CellValueChangedEventHandler);
+			spread.CellContentClick -= new DataGridViewCellEventHandler(this.SheetManager.CurrentCellDirtyStateChangedEventHandler);
 			spread.HelpRequested -= new HelpEventHandler(fpDelegate_HelpRequested);
 			this.JobSpread_Initialize(spread);
 			int result = default(int);
