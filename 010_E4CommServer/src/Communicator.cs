@@ -1318,28 +1318,34 @@ namespace E4CommServer
 		}
 
 		protected bool m_bDestroyingJobProcessor = false;
+		private readonly object m_DestroyJobProcessorLock = new object();
 		protected virtual void DestroyJobProcessor()
 		{
-			// While this runs, JobProcessorAvailable reports false, so handlers raised during
-			// teardown skip the processor. Handlers are unhooked before Dispose.
-			m_bDestroyingJobProcessor = true;
-
-			if (m_JobProcessor != null)
+			// The completion handler (on the processor's thread) and HandleEvCallout can both get here;
+			// the lock lets one dispose the processor and the other find it gone.
+			lock (m_DestroyJobProcessorLock)
 			{
-				m_JobProcessor.PanelAccountResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelAccountResolvedEventHandler(m_JobProcessor_PanelAccountResolvedEvent);
-				m_JobProcessor.PanelCallinEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelCallinEventHandler(m_JobProcessor_PanelCallinEvent);
-				m_JobProcessor.PanelResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelResolvedEventHandler(m_JobProcessor_PanelResolvedEvent);
-				m_JobProcessor.PanelRevisionResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelRevisionResolvedEventHandler(m_JobProcessor_PanelRevisionResolvedEvent);
-				m_JobProcessor.PanelTypeResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelTypeResolvedEventHandler(m_JobProcessor_PanelTypeResolvedEvent);
-				m_JobProcessor.PanelSessionStartedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelSessionStartedEventHandler(m_JobProcessor_PanelSessionStartedEvent);
-				m_JobProcessor.PanelSessionTerminatedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelSessionTerminatedEventHandler(m_JobProcessor_PanelSessionTerminatedEvent);
-				m_JobProcessor.PanelJobCompletedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelJobCompletedEventHandler(m_JobProcessor_PanelJobCompletedEvent);
-				m_JobProcessor.JobProgressChangedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.JobProgressChangedEventHandler(m_JobProcessor_JobProgressChangedEvent);
-				m_JobProcessor.StayOnlineTimedOut -= new BridaFen.Enterprise.Downloader.Jobs.Processor.StayOnlineTimedOutEventHandler(m_JobProcessor_StayOnlineTimedOut);
-				m_JobProcessor.Dispose();
+				// While this runs, JobProcessorAvailable reports false, so handlers raised during
+				// teardown skip the processor. Handlers are unhooked before Dispose.
+				m_bDestroyingJobProcessor = true;
+
+				if (m_JobProcessor != null)
+				{
+					m_JobProcessor.PanelAccountResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelAccountResolvedEventHandler(m_JobProcessor_PanelAccountResolvedEvent);
+					m_JobProcessor.PanelCallinEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelCallinEventHandler(m_JobProcessor_PanelCallinEvent);
+					m_JobProcessor.PanelResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelResolvedEventHandler(m_JobProcessor_PanelResolvedEvent);
+					m_JobProcessor.PanelRevisionResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelRevisionResolvedEventHandler(m_JobProcessor_PanelRevisionResolvedEvent);
+					m_JobProcessor.PanelTypeResolvedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelTypeResolvedEventHandler(m_JobProcessor_PanelTypeResolvedEvent);
+					m_JobProcessor.PanelSessionStartedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelSessionStartedEventHandler(m_JobProcessor_PanelSessionStartedEvent);
+					m_JobProcessor.PanelSessionTerminatedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelSessionTerminatedEventHandler(m_JobProcessor_PanelSessionTerminatedEvent);
+					m_JobProcessor.PanelJobCompletedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.PanelJobCompletedEventHandler(m_JobProcessor_PanelJobCompletedEvent);
+					m_JobProcessor.JobProgressChangedEvent -= new BridaFen.Enterprise.Downloader.Jobs.Processor.JobProgressChangedEventHandler(m_JobProcessor_JobProgressChangedEvent);
+					m_JobProcessor.StayOnlineTimedOut -= new BridaFen.Enterprise.Downloader.Jobs.Processor.StayOnlineTimedOutEventHandler(m_JobProcessor_StayOnlineTimedOut);
+					m_JobProcessor.Dispose();
+				}
+				m_JobProcessor = null;
+				m_bDestroyingJobProcessor = false;
 			}
-			m_JobProcessor = null;
-			m_bDestroyingJobProcessor = false;
 		}
 
 		#endregion Job Processor Methods
