@@ -218,6 +218,37 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The account window (from the account summary's list) of an account with a job: a changed Panel
+		/// phone and Apply save it on the account and as the job's call-out phone.
+		/// </summary>
+		[Fact]
+		public void AccountWindow_ChangedPhoneAndApply_SavesItOnTheAccountAndItsJob()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IPanelAccount account = AddAccount(NX8);
+			IJob job = AddJob(account, CSPhone);
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, ByAccount(account));
+			EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
+			form.Show();
+			Application.DoEvents();
+			EDUI.AccountInfoControl info = form.m_ctlPanelEdit.m_PanelTabs.AccountInfoCtl;
+			Assert.True(info.txtPanelPhone.Visible);
+			info.txtPanelPhone.Text = "127.0.0.1:5061";
+			AccountWindowTests.Invoke(info, "Field_Validating", info.txtPanelPhone, new System.ComponentModel.CancelEventArgs());
+			AccountWindowTests.Invoke(form.m_ctlPanelEdit, "cmdApply_Click", null, EventArgs.Empty);
+			form.Close();		// as the user closes it: the window releases the panel's details
+			IJob saved = new WF.CJob();
+			saved.ID = job.ID;
+			Assert.True(wf.GetJob(saved));	// as the job window opens it
+			wf.ReleasePanelDetails(saved.Panel);
+			wf.SearchAccounts(out accounts, ByAccount(account));
+			wf.DeleteAccount(account.Panel.ID);
+			Assert.Equal("127.0.0.1:5061", accounts.Single().PanelPhone);
+			Assert.Equal("127.0.0.1:5061", saved.PanelPhone);
+		}
+
+		/// <summary>
 		/// The batch jobs tab as the account summary opens it for the ticked accounts (BatchJobsMod):
 		/// a job template, all accounts but the first ticked, Run Jobs; the run's thread reports its
 		/// progress on the tab's tool strip. Once the jobs are completed, Refresh shows it and the Job
