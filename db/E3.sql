@@ -877,15 +877,15 @@ BEGIN
 END //
 
 -- ===== Panels (E3TransServer) =====
--- Adds an account and gives its panel ID in pPanelID; -1 when the panel type, account number and extension are taken.
+-- Adds an account and gives its panel ID in pPanelID; -1 when the panel type, account number and extension, or the serial number (not blank), are taken.
 -- (E3_AddNewAccount below returns it; E3_HandleCallinJob makes a called-in panel's account with it.)
 CREATE OR REPLACE PROCEDURE E3_AddNewAccountID(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
   pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
   pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT, OUT pPanelID INT)
 BEGIN
   DECLARE vInfoID, vPanelID, vTemplatePanelID INT;
-  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
-             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
+  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND (Account = pAccount
+             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0) OR SerialNumber = NULLIF(TRIM(pSerialNumber), ''))) THEN
     SET pPanelID = -1;
   ELSE
     INSERT INTO tblPanelAccountInfo (CustomerID, FolderID, PanelStatusID, PanelTemplateID, InstallationDate,
@@ -917,7 +917,7 @@ BEGIN
   END IF;
 END //
 
--- Adds an account and returns its panel ID; -1 when the panel type, account number and extension are taken.
+-- Adds an account and returns its panel ID; -1 when the panel type, account number and extension, or the serial number (not blank), are taken.
 CREATE OR REPLACE PROCEDURE E3_AddNewAccount(pPanelTypeID INT, pAccount VARCHAR(255), pAccountExtID INT, pCultureCode VARCHAR(255), pRevision VARCHAR(255), pPanelTemplateID INT,
   pCustomerID INT, pFolderID INT, pPanelStatusID INT, pCreatedBy VARCHAR(255), pCreationDate DATETIME, pPanelPhone VARCHAR(255),
   pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pOffline INT)
@@ -934,8 +934,8 @@ CREATE OR REPLACE PROCEDURE E3_AddNewAccount2(pPanelTypeID INT, pAccount VARCHAR
   pComment TEXT, pDownloaderCode VARCHAR(255), pDealerCode VARCHAR(255), pSerialNumber VARCHAR(255), pEncryptionKey VARCHAR(255), pPanelDetails LONGBLOB, pOffline INT)
 BEGIN
   DECLARE vInfoID, vPanelID INT;
-  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND Account = pAccount
-             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0)) THEN
+  IF EXISTS (SELECT 1 FROM tblPanels WHERE IsTemplate = 0 AND PanelTypeID = pPanelTypeID AND (Account = pAccount
+             AND IFNULL(AccountExtID, 0) = IFNULL(pAccountExtID, 0) OR SerialNumber = NULLIF(TRIM(pSerialNumber), ''))) THEN
     SELECT -1 AS PanelID;
   ELSE
     INSERT INTO tblPanelAccountInfo (CustomerID, FolderID, PanelStatusID, PanelTemplateID, InstallationDate,

@@ -63,7 +63,7 @@ namespace Enterprise.Tests
 		/// An account as the new-account form saves it: a new customer (ID -1), a new folder and
 		/// extension, the downloader code and fresh panel details.
 		/// </summary>
-		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0, string number = null)
+		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0, string number = null, string serial = null)
 		{
 			IAccountFolder folder = new WF.CAccountFolder();
 			folder.Name = NewName();
@@ -84,6 +84,7 @@ namespace Enterprise.Tests
 			account.CreationDate = DateTime.Now;
 			account.PanelPhone = "5551234";
 			account.DownloaderCode = "12345678";
+			account.SerialNumber = serial;
 			account.Customer.LastName = NewName();
 			account.Customer.FirstName = "Ann";
 			if (panelTypeID == AdvisorOne)
@@ -683,6 +684,39 @@ namespace Enterprise.Tests
 				Assert.Equal(new[] { "RC_001.50" }, version.Items.Cast<string>());
 				Assert.Equal("RC_001.50", version.Text);
 			}
+		}
+
+		/// <summary>New Account's OK with a serial number that another AdvisorOne account holds says so and adds no account.</summary>
+		[Fact]
+		public void NewAccountWindow_TakenSerialNumber_ShowsItExistsAndAddsNothing()
+		{
+			string serial = new Random().Next(100000000, 999999999) + "1234567", number = NewName(), shown = null;
+			IPanelAccount holder = AddAccount(AdvisorOne, serial: serial);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			EDUI.modMain.gbl_ActiveLogin_UserName = "admin";	// as the login sets it
+			Timer ok = new Timer { Interval = 100 };
+			ok.Tick += (sender, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+					box.Close();
+				}
+			};
+			ok.Start();
+			using (EDUI.frmAccountNew2 form = new EDUI.frmAccountNew2(wf))
+			{
+				form.Show();
+				ComboBox types = (ComboBox)form.Controls.Find("cboPanelTypes", true).Single();
+				types.SelectedItem = types.Items.Cast<object>().Single(d => d is PanelDefinition2.CDeviceDefinition && ((PanelDefinition2.CDeviceDefinition)d).BaseObjectID == AdvisorOne);
+				form.Controls.Find("txtAccountNumber", true).Single().Text = number;
+				form.Controls.Find("txtSerialNumber", true).Single().Text = serial;
+				Invoke(form, "btnOK_Click", null, EventArgs.Empty);
+			}
+			ok.Stop();
+			Assert.Equal(string.Format("A AdvisorOne account with serial number {0} already exists.", serial), shown);
+			Assert.Null(Find(number));
+			wf.DeleteAccount(holder.Panel.ID);
 		}
 
 		/// <summary>The account creator (Lite-gated in the window): two accounts from the type's default template.</summary>
