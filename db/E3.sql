@@ -692,7 +692,7 @@ BEGIN
 END //
 
 -- ===== Searches (TransServer.SearchSummary) =====
--- Search field IDs: 1 all (account number starts with, empty from the window), 2 account extension (contains),
+-- Search field IDs: 1 all (account number starts with, empty from the window), 2 account extension,
 -- 3 account number (contains), 5 panel status ID, 6 panel type (ID or name), 7 folder name,
 -- 8 customer last name (starts with), 11 created by, 12 created date (from*to), 13 last modified by,
 -- 14 last modified date (from*to), 39 serial number;
@@ -724,7 +724,7 @@ BEGIN
     LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
     LEFT JOIN tblJob J ON J.PKID = (SELECT MAX(PKID) FROM tblJob WHERE PanelID = P.PanelID AND IsTemplate = 0)
     LEFT JOIN tblFolders F ON F.PKID = A.FolderID
-  WHERE P.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension LIKE CONCAT('%', v2, '%'))
+  WHERE P.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
     AND (v3 IS NULL OR P.Account LIKE CONCAT('%', v3, '%')) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
     AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
     AND (v5 IS NULL OR CAST(A.PanelStatusID AS CHAR) = v5) AND (v7 IS NULL OR F.Name = v7)
@@ -764,7 +764,7 @@ BEGIN
     LEFT JOIN tblCustomers C ON C.PKID = A.CustomerID
     LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
     LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
-  WHERE J.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension LIKE CONCAT('%', v2, '%'))
+  WHERE J.IsTemplate = 0 AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
     AND (v3 IS NULL OR P.Account LIKE CONCAT('%', v3, '%')) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
     AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
   ORDER BY J.JobStartTime DESC LIMIT vMax;
@@ -786,7 +786,7 @@ BEGIN
     LEFT JOIN tblCustomers C ON C.PKID = A.CustomerID
     LEFT JOIN ITIED.tblAccountExtension E ON E.PKID = P.AccountExtID
     LEFT JOIN tblPanelTypes T ON T.PKID = P.PanelTypeID
-  WHERE J.IsTemplate = 0 AND J.JobStatusID IN (1, 2, 3, 7, 10, 12, 13) AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension LIKE CONCAT('%', v2, '%'))
+  WHERE J.IsTemplate = 0 AND J.JobStatusID IN (1, 2, 3, 7, 10, 12, 13) AND (v1 IS NULL OR P.Account LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR E.Extension = v2)
     AND (v3 IS NULL OR P.Account LIKE CONCAT('%', v3, '%')) AND (v6 IS NULL OR CAST(P.PanelTypeID AS CHAR) = v6 OR T.Name = v6)
     AND (v8 IS NULL OR C.LastName LIKE CONCAT(v8, '%')) AND (v39 IS NULL OR P.SerialNumber = v39)
   ORDER BY J.JobStartTime LIMIT vMax;
@@ -803,7 +803,7 @@ BEGIN
     CustomerLastName, FolderName, CreatedDate, CreatedBy, InstallationDate, LastModifiedDate, LastModifiedBy,
     PanelPhone, Comment, LastFullUploadDate, LastPanelContact, ArchivedBy, ArchivedDate, PanelData AS PanelDetails
   FROM tblArchivePanels
-  WHERE (v1 IS NULL OR AccountNumber LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR AccountExtension LIKE CONCAT('%', v2, '%'))
+  WHERE (v1 IS NULL OR AccountNumber LIKE CONCAT(v1, '%')) AND (v2 IS NULL OR AccountExtension = v2)
     AND (v3 IS NULL OR AccountNumber LIKE CONCAT('%', v3, '%')) AND (v6 IS NULL OR CAST(PanelTypeID AS CHAR) = v6)
     AND (v8 IS NULL OR CustomerLastName LIKE CONCAT(v8, '%'))
   ORDER BY AccountNumber LIMIT vMax;

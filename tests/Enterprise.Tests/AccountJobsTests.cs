@@ -63,13 +63,13 @@ namespace Enterprise.Tests
 		/// An account as the new-account form saves it: a new customer (ID -1), a new folder and
 		/// extension, the downloader code and fresh panel details.
 		/// </summary>
-		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0, string number = null)
+		private IPanelAccount AddAccount(int panelTypeID, int templateID = 0, string number = null, string extensionName = null)
 		{
 			IAccountFolder folder = new WF.CAccountFolder();
 			folder.Name = NewName();
 			Assert.True(wf.AddAccountFolder(folder) > 0);
 			IAccountExtension extension = new WF.CAccountExtension();
-			extension.Extension = NewName();
+			extension.Extension = extensionName ?? NewName();
 			extension.PanelExtensionValue = "77";
 			Assert.True(wf.AddAccountExtension(extension) > 0);
 
@@ -221,17 +221,19 @@ namespace Enterprise.Tests
 		/// <summary>
 		/// Account Summary > Search, Account number (the window's default field): a part of a number lists
 		/// the accounts whose number contains it, under the summary's "containing" label, and no other.
+		/// Account extension: only the accounts of that extension, none of an extension whose name contains it.
 		/// </summary>
 		[Fact]
 		public void SearchByPartOfAccountNumber_ListsTheAccountsThatContainIt()
 		{
-			string part = NewName().Substring(1, 8);
-			IPanelAccount near = AddAccount(NX8, number: part.Substring(1) + "z");	// all but the part's first character
-			IPanelAccount[] hits = { AddAccount(NX8, number: "1" + part), AddAccount(NX8, number: part + "2"), AddAccount(AdvisorOne, number: "3" + part + "3") };
+			string part = NewName().Substring(1, 8), extension = "E" + part;
+			IPanelAccount near = AddAccount(NX8, number: part.Substring(1) + "z", extensionName: extension + "1");	// all but the part's first character
+			IPanelAccount[] hits = { AddAccount(NX8, number: "1" + part, extensionName: extension), AddAccount(NX8, number: part + "2"), AddAccount(AdvisorOne, number: "3" + part + "3") };
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
 			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
 			EDUI.modMain.gbl_AcctSearchCriteria = null;
 			EDUI.modMain.gbl_MainTabControl = null;
+			Action<EDUI.frmSearch2> fill = search => search.pnlSearchValue1.Controls[0].Text = part;
 			Timer user = new Timer { Interval = 100 };
 			user.Tick += (sender, e) =>
 			{
@@ -239,7 +241,7 @@ namespace Enterprise.Tests
 				if (search == null)
 					return;
 				user.Stop();
-				search.pnlSearchValue1.Controls[0].Text = part;
+				fill(search);
 				search.btnOK.PerformClick();
 			};
 			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
@@ -251,6 +253,12 @@ namespace Enterprise.Tests
 				Assert.Equal("3 accounts (Search Criteria: Account Number containing " + part + ")", EDUI.modMain.ctlAccountSum.lblFilterInfo.Text);
 				Assert.Equal(hits.Select(a => a.Panel.AccountNumber).OrderBy(n => n),
 					EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["AcctNum"].Value).OrderBy(n => n));
+
+				fill = search => { search.cboSearchField1.SelectedIndex = 1; search.pnlSearchValue1.Controls[0].Text = extension; };
+				user.Start();
+				EDUI.modMain.ctlAccountSum.tsbSearch.PerformClick();
+				Assert.Equal("1 accounts (Search Criteria: Account Extension containing " + extension + ")", EDUI.modMain.ctlAccountSum.lblFilterInfo.Text);
+				Assert.Equal(hits[0].Panel.AccountNumber, (string)Assert.Single(EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows.Cast<DataGridViewRow>()).Cells["AcctNum"].Value);
 			}
 			EDUI.modMain.gbl_MainTabControl = null;
 			foreach (IPanelAccount account in hits.Concat(new[] { near }))
