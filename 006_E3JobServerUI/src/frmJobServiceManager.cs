@@ -103,6 +103,10 @@ namespace E3JobServerUI
 			msgChannel = new MemoryMappedFileChannel("JobServerUIChannel");
             cmdChannel = new MemoryMappedFileChannel("JobServerUICommandChannel");
 
+			// The two threads post their updates to this window, and InvokeRequired is false on
+			// every thread until its handle exists, so the handle is made before they start.
+			CreateHandle();
+
 			// Threads default to foreground, so these two keep the process alive after the form is
 			// gone until bAllowClose ends their loops.
 			updateThread = new System.Threading.Thread(new System.Threading.ThreadStart(MessageThreadProc));
