@@ -498,12 +498,16 @@ namespace E3Job
 
 		/// <summary>
 		/// Keeps the queue's status and progress; the database gets a new status at once and the
-		/// progress each time it passes another step of the report interval (percent).
+		/// progress each time it passes another step of the report interval (percent). A job no
+		/// longer queued (its completed job came, CompletedJobQueue.AddJob) keeps its status: a
+		/// progress report the comm server sent from its thread pool may come after it.
 		/// </summary>
 		private static void OnJobStatusReport(string sDBName, int lPanelTypeID, int lJobID, int lJobStatusID, int lJobProgress)
 		{
 			JobInfo pJob = g_JobQueue.GetJob(sDBName, lPanelTypeID, lJobID);
-			bool bWrite = pJob == null || pJob.lJobStatusID != lJobStatusID
+			if (pJob == null)
+				return;
+			bool bWrite = pJob.lJobStatusID != lJobStatusID
 				|| pJob.lJobProgress / m_lReportInterval != lJobProgress / m_lReportInterval;
 			g_JobQueue.UpdateJobStatus(sDBName, lPanelTypeID, lJobID, lJobStatusID, lJobProgress);
 			if (bWrite)
