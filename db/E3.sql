@@ -379,11 +379,12 @@ INSERT IGNORE INTO tblSearchTypeFields (PKID, SearchTypeID, SearchFieldID) VALUE
   (101, 1, 1), (102, 1, 2), (103, 1, 5), (104, 1, 6), (105, 1, 7), (106, 1, 8), (107, 1, 11), (108, 1, 12),
   (109, 1, 3), (110, 1, 13), (111, 1, 14), (112, 1, 39);
 INSERT IGNORE INTO tblUserGroups (PKID, Name, Description) VALUES (1, 'Administrators', 'All rights');
--- Right 71 hides and locks the panels' codes (the validation's LimitPropertyAccess): the administrators go without it.
+-- Right 71 hides and locks the panels' codes (the validation's LimitPropertyAccess) and right 11 is the
+-- installer's (the Advanced dialog then only sets the panel time): the administrators go without both.
 UPDATE tblUserRights SET Name = 'Hide panel codes' WHERE PKID = 71;
-DELETE FROM tblGroupRights WHERE UserGroupID = 1 AND UserRightID = 71;
+DELETE FROM tblGroupRights WHERE UserGroupID = 1 AND UserRightID IN (11, 71);
 INSERT IGNORE INTO tblGroupRights (PKID, UserGroupID, UserRightID)
-  SELECT PKID, 1, PKID FROM tblUserRights WHERE PKID <> 71;
+  SELECT PKID, 1, PKID FROM tblUserRights WHERE PKID NOT IN (11, 71);
 INSERT IGNORE INTO tblOperators (PKID, OperatorName, UserName, Password, Active, ChangePassword, Description)
   VALUES (1, 'Administrator', 'admin', 'admin', 1, 0, 'Administrator');
 INSERT IGNORE INTO tblOperatorGroups (PKID, OperatorID, UserGroupID) VALUES (1, 1, 1);

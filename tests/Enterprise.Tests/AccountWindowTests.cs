@@ -201,6 +201,22 @@ namespace Enterprise.Tests
 			wf.ReleasePanelDetails(account.Panel.PanelDetails);
 		}
 
+		/// <summary>
+		/// The Advanced dialog for the administrator on an NX-8 account offers Change panel account: the
+		/// administrators go without right 11, the installer's, which leaves only Set panel time.
+		/// </summary>
+		[Fact]
+		public void Advanced_TheAdministratorMayChangeThePanelAccount()
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = NX8;
+			account.Panel.PanelDetails = wf.CreatePanelDetails(NX8.ToString());
+			CPanelSessionSettings session = new CPanelSessionSettings();
+			using (EDUI.frmInteractiveAdvanced dialog = new EDUI.frmInteractiveAdvanced(account, ref session))
+				Assert.True(dialog.chkChangeAccount.Enabled);
+			wf.ReleasePanelDetails(account.Panel.PanelDetails);
+		}
+
 		/// <summary>A new AdvisorOne account for the stand-in, as the account summary lists it.</summary>
 		private static IPanelAccount NewAccount(AdvisorOneStandIn panel, out IPanelAccounts accounts)
 		{
