@@ -642,14 +642,16 @@ BEGIN
   UPDATE tblUserGroups SET Name = pName, Description = pDescription WHERE PKID = pPKID;
 END //
 
+-- An extension or folder that an account still uses is not deleted (no row: the caller says it could not).
 CREATE OR REPLACE PROCEDURE E3_DeleteAccountExtension(pPKID INT)
 BEGIN
-  DELETE FROM ITIED.tblAccountExtension WHERE PKID = pPKID;
+  DELETE FROM ITIED.tblAccountExtension WHERE PKID = pPKID
+    AND NOT EXISTS (SELECT 1 FROM tblPanels WHERE AccountExtID = pPKID AND IsTemplate = 0);
 END //
 
 CREATE OR REPLACE PROCEDURE E3_DeleteFolder(pPKID INT)
 BEGIN
-  DELETE FROM tblFolders WHERE PKID = pPKID;
+  DELETE FROM tblFolders WHERE PKID = pPKID AND NOT EXISTS (SELECT 1 FROM tblPanelAccountInfo WHERE FolderID = pPKID);
 END //
 
 CREATE OR REPLACE PROCEDURE E3_DeleteGroupRight(pPKID INT)

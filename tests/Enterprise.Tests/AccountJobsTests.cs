@@ -211,6 +211,37 @@ namespace Enterprise.Tests
 			wf.DeleteAccountFolder(folder.ID);
 		}
 
+		/// <summary>Folder Summary > Delete of a folder that holds an account, Yes: "Could not delete the folder", and folder and account stay.</summary>
+		[Fact]
+		public void FolderSummary_DeleteOfAFolderThatHoldsAnAccount_KeepsIt()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			string shown = null;
+			Timer user = new Timer { Interval = 100 };
+			user.Tick += (sender, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+					box.DialogResult = DialogResult.Yes;	// Yes to the question; the error box then closes as with OK
+				}
+			};
+			using (Form form = new Form())
+			using (EDUI.FolderSummaryctl summary = new EDUI.FolderSummaryctl(wf))
+			{
+				form.Controls.Add(summary);
+				form.Show();
+				summary.dgvFolderSummary.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Tag == account.Folder.ID).Selected = true;
+				user.Start();
+				Invoke(summary, "tsbDelete_Click", null, EventArgs.Empty);
+				user.Stop();
+			}
+			Assert.Equal("Could not delete the folder '" + account.Folder.Name + "' ", shown);
+			Assert.NotNull(wf.Folders[account.Folder.ID.ToString()]);
+			Assert.Equal(account.Folder.Name, Find(account.Panel.AccountNumber).Folder.Name);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		[Fact]
 		public void SearchWindow_DefaultAccountFieldIsAccountNumber()
 		{
