@@ -186,6 +186,7 @@ namespace EDUI
 			// 
 			this.tstxFind.Name = "tstxFind";
 			this.tstxFind.Size = new System.Drawing.Size(100, 25);
+			this.tstxFind.TextBox.MinimumSize = this.tstxFind.TextBox.MaximumSize = new System.Drawing.Size(100, 0);
 			this.tstxFind.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tstxFind_KeyPress);
 			// 
 			// tsbFind

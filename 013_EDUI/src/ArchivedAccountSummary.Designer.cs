@@ -445,6 +445,7 @@ namespace EDUI
             this.tstxAccount.MaxLength = 0;
             this.tstxAccount.Name = "tstxAccount";
             this.tstxAccount.Size = new System.Drawing.Size(121, 25);
+            this.tstxAccount.TextBox.MinimumSize = this.tstxAccount.TextBox.MaximumSize = new System.Drawing.Size(121, 0);
             this.tstxAccount.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tstxAccount_KeyPress);
             //
             // tsbFindAccount

@@ -358,6 +358,7 @@ namespace EDUI
             this.tstxtPath.Name = "tstxtPath";
             this.tstxtPath.ReadOnly = true;
             this.tstxtPath.Size = new System.Drawing.Size(260, 25);
+            this.tstxtPath.TextBox.MinimumSize = this.tstxtPath.TextBox.MaximumSize = new System.Drawing.Size(260, 0);
             //
             // tsCboPanelType
             //

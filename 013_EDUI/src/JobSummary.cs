@@ -380,6 +380,7 @@ namespace EDUI
             // txtAccount
             // 
             resources.ApplyResources(this.txtAccount, "txtAccount");
+            this.txtAccount.TextBox.MinimumSize = this.txtAccount.TextBox.MaximumSize = new System.Drawing.Size(100, 0);
             this.txtAccount.Name = "txtAccount";
             this.txtAccount.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtAccount_KeyPress);
             // 

@@ -297,6 +297,25 @@ namespace Enterprise.Tests
 				wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>Account Summary: the empty Find Account box shows at its designed width (under Mono the tool strip sized it to its text, 0).</summary>
+		[Fact]
+		public void AccountSummary_EmptyFindBoxHasItsDesignedWidth()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			EDUI.modMain.gbl_MainTabControl = null;
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.Show();
+				main.mnuViewAccountSummary_Click(null, EventArgs.Empty);
+				Application.DoEvents();
+				ToolStripTextBox find = EDUI.modMain.ctlAccountSum.tstxAccount;
+				Assert.Equal("", find.Text);
+				Assert.Equal(new[] { 121, 121 }, new[] { find.Bounds.Width, find.TextBox.Width });
+			}
+			EDUI.modMain.gbl_MainTabControl = null;
+		}
+
 		[Fact]
 		public void AccountExtension_FindByMappingValueAndChange()
 		{
