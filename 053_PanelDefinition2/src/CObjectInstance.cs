@@ -97,7 +97,8 @@ namespace PanelDefinition2
         }
 
         /// <summary>
-        /// isReadOnly, isViewable, isUploadable, isDownloadable and isComponent set the scopes.
+        /// isReadOnly, isViewable, isUploadable, isDownloadable and isComponent set the scopes;
+        /// componentElements on an array makes its elements component members (not the array).
         /// </summary>
         protected void LoadSecurity()
         {
@@ -109,7 +110,7 @@ namespace PanelDefinition2
                 m_Security.Uploadable = COMPONENT_SCOPE.NONE;
             if (!m_Node.GetAttributeBool("isDownloadable", true))
                 m_Security.Downloadable = COMPONENT_SCOPE.NONE;
-            if (m_Node.GetAttributeBool("isComponent"))
+            if (m_Node.GetAttributeBool("isComponent") || (IsArrayElement && m_Node.GetAttributeBool("componentElements")))
                 m_Security.Componential = COMPONENT_SCOPE.FULL;
         }
         #endregion

@@ -333,6 +333,52 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Advanced > Change dealer code on a live AdvisorOne connection: the job writes user 3's record
+		/// with the new code, so the stand-in's dealer code changes and its name stays.
+		/// </summary>
+		[Fact]
+		public void Advanced_ChangeDealerCode_SetsThePanelsDealerCode()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+			{
+				panel.Users[3] = new[] { "Dan", panel.Pin };
+				panel.Start();
+				InWindow(panel, 51151, (account, window) =>
+				{
+					panel.AccountNumber = account.Panel.AccountNumber;
+					IPanelAccount current = Current(window);
+					current.PanelPhone = "127.0.0.1:" + panel.Port;
+					current.Panel.PanelDetails2[DealerPin].Value = panel.Pin;
+					Assert.Equal("Connected", ClickConnect(window));
+					DataGridView users = ShowPage(window, "Users");
+					RunPage(window, "tsmReadPage_Click");
+
+					// The user checks Change dealer code, types 4712 and presses OK.
+					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+					user.Tick += (s, e) =>
+					{
+						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
+						if (dialog == null)
+							return;
+						user.Stop();
+						dialog.chkChangeDealerCode.Checked = true;
+						dialog.txtChangeDealerCode.Text = "4712";
+						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+					};
+					user.Start();
+					bool completed = false;
+					OnCompletedJobDelegate handler = data => completed = true;
+					EDUI.modMain.gbl_Communicator.CompletedJob += handler;
+					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
+					Pump(() => completed);
+					EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
+					Assert.Equal(new[] { "Dan", "4712" }, panel.Users[3]);
+					Assert.Equal("4712", Convert.ToString(Cell(users, DealerPin).Value));
+				});
+			}
+		}
+
+		/// <summary>
 		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
 		/// Page on the System page run on that one connection (values in the database and on the
 		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
