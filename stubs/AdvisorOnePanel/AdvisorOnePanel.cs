@@ -1,7 +1,8 @@
 // Stand-in for an AdvisorOne (CA, panel type 310) device on TCP loopback. It is not the device: it
 // answers the CA link's discovery, panel id, login with PIN, logoff and ping, and the NMP calls the
 // CA job processor makes (system info, object list, select/insert/delete of user records, select/
-// insert of partition records (arm state) and of the system record (options), COS flags), from values it keeps. Frames are read and written with the project's Ace classes
+// insert of partition records (arm state) and of the system record (options), COS flags, command-control
+// sessions that set or get its clock and set its dealer lock), from values it keeps. Frames are read and written with the project's Ace classes
 // (SlipFrame, CrcCalc, DataStreamer) and its two message drivers (ca.internal.drv from 048 Ace.CA,
 // RC_001.50.ca.aious.nmp.drv from 052 NAceDrivers).
 //
@@ -32,6 +33,10 @@ namespace AdvisorOnePanel
         private const int E_NMP_NO_OBJECT = 0x40000004;
         private const int UserSlots = 16;
         private const int DealerUser = 3;
+        // Command-control session types (031 CmdCtrlType).
+        private const int TimeDateCtrl = 1;
+        private const int DealerLockCtrl = 2;
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private readonly IMessageFactory link;
         private readonly IMessageFactory nmp;
@@ -55,6 +60,20 @@ namespace AdvisorOnePanel
 
         /// <summary>Arm state by partition index (1-based): 0 disarmed, 1 armed away, 2 armed stay.</summary>
         public readonly Dictionary<int, int> Partitions = new Dictionary<int, int> { { 1, 0 } };
+
+        /// <summary>The panel's clock (UTC): it runs from 2000-01-01 00:00 at start, as a panel's whose time was never set, and from the time set.</summary>
+        public DateTime Clock
+        {
+            get { return DateTime.UtcNow + clockOffset; }
+        }
+        private TimeSpan clockOffset = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc) - DateTime.UtcNow;
+
+        /// <summary>The dealer lock, set through a DEALERLOCK command-control session.</summary>
+        public bool DealerLock;
+
+        /// <summary>Open command-control sessions: their type by session id.</summary>
+        private readonly Dictionary<int, int> controlSessions = new Dictionary<int, int>();
+        private int lastSession;
 
         /// <summary>Connections taken on the port (a job that dials again makes one more).</summary>
         public int Connections;
@@ -262,10 +281,67 @@ namespace AdvisorOnePanel
                     lock (Partitions)
                         flags.SetProperty("PART", 1, !Partitions.ContainsKey(Index(call, "PART")) || Partitions[Index(call, "PART")] == 0);
                     return flags;
+                case "ccCreate":
+                    IMessage created = nmp.CreateMessage("ccCreateResult");
+                    lock (controlSessions)
+                    {
+                        controlSessions[++lastSession] = (int)call.GetProperty("Type", 0, typeof(int));
+                        created.SetProperty("UniqId", 0, lastSession);
+                    }
+                    return created;
+                case "ccFunc":
+                    return ControlFunction((int)call.GetProperty("UniqId", 0, typeof(int)), (IMessage)call.GetProperty("ParamIn", 0, null));
+                case "ccDestroy":
+                    IMessage destroyed = nmp.CreateMessage("ccDestroyResult");
+                    lock (controlSessions)
+                        destroyed.SetProperty("Result", 0, controlSessions.Remove((int)call.GetProperty("UniqId", 0, typeof(int))) ? 0 : 1);
+                    return destroyed;
                 default:
                     // cosStart, cosStop
                     return null;
             }
+        }
+
+        /// <summary>A function of an open command-control session: sets or gets the clock, or sets the dealer lock.</summary>
+        private IMessage ControlFunction(int session, IMessage paramIn)
+        {
+            int type;
+            lock (controlSessions)
+                if (!controlSessions.TryGetValue(session, out type))
+                    return ControlFault(E_NMP_NO_OBJECT);
+            var time = (IMessage)paramIn.GetProperty("TIME_DATE_CTRL", 0, null);
+            var dealerLock = (IMessage)paramIn.GetProperty("DEALERLOCK", 0, null);
+            IMessage result = nmp.CreateMessage("ccFuncResult");
+            if (type == TimeDateCtrl && time != null)
+            {
+                object seconds = time.GetProperty("SET", 0, typeof(long));
+                if (seconds != null)
+                {
+                    clockOffset = Epoch.AddSeconds((long)seconds) - DateTime.UtcNow;
+                    Console.WriteLine("AdvisorOnePanel: clock set to {0:yyyy-MM-dd HH:mm:ss} UTC", Clock);
+                    return result;
+                }
+                IMessage clock = nmp.CreateMessage("CcFuncParamOutTimeDateCtrl");
+                clock.SetProperty("GET", 0, (long)(Clock - Epoch).TotalSeconds);
+                IMessage paramOut = nmp.CreateMessage("CcFuncParamOut");
+                paramOut.SetProperty("TIME_DATE_CTRL", 0, clock);
+                result.SetProperty("ParamOut", 0, paramOut);
+                return result;
+            }
+            if (type == DealerLockCtrl && dealerLock != null)
+            {
+                DealerLock = (bool)dealerLock.GetProperty("SET", 0, typeof(bool));
+                Console.WriteLine("AdvisorOnePanel: dealer lock {0}", DealerLock ? "on" : "off");
+                return result;
+            }
+            return ControlFault(E_NMP_NO_OBJECT);
+        }
+
+        private IMessage ControlFault(int code)
+        {
+            IMessage fault = nmp.CreateMessage("ccFault");
+            fault.SetProperty("Fault", 0, code);
+            return fault;
         }
 
         private static int UserIndex(IMessage objId)

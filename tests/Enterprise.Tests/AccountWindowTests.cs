@@ -333,6 +333,35 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Advanced... on the AdvisorOne account window: Set panel time and OK set the stand-in's clock to
+		/// the current UTC time (a command-control session of the panel).
+		/// </summary>
+		[Fact]
+		public void AdvancedSetPanelTime_SetsThePanelsClockToTheCurrentUtcTime()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InCalledWindow(panel, 54033, (window, communicator) =>
+				{
+					ManualResetEvent done = new ManualResetEvent(false);
+					communicator.CompletedJob += data => done.Set();
+					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+					user.Tick += (s, e) =>
+					{
+						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
+						if (dialog == null)
+							return;
+						user.Stop();
+						dialog.chkSetPanelTime.Checked = true;
+						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+					};
+					user.Start();
+					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
+					Assert.True(done.WaitOne(60000));
+					Assert.InRange((panel.Clock - DateTime.UtcNow).TotalSeconds, -5, 5);
+				});
+		}
+
+		/// <summary>
 		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
 		/// Page on the System page run on that one connection (values in the database and on the
 		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
