@@ -1,5 +1,6 @@
 // Stand-in for an AdvisorOne (CA, panel type 310) device on TCP loopback. It is not the device: it
-// answers the CA link's discovery, panel id, login with PIN, logoff and ping, and the NMP calls the
+// answers the CA link's discovery, panel id, login with PIN, logoff, ping and master key change (it
+// keeps the new key and prints it), and the NMP calls the
 // CA job processor makes (system info, object list, select/insert/delete of user records, select/
 // insert of partition records (arm state) and of the system record (options), COS flags, command-control
 // sessions that set or get its clock and set its dealer lock), from values it keeps. Frames are read and written with the project's Ace classes
@@ -74,6 +75,9 @@ namespace AdvisorOnePanel
         /// <summary>Open command-control sessions: their type by session id.</summary>
         private readonly Dictionary<int, int> controlSessions = new Dictionary<int, int>();
         private int lastSession;
+
+        /// <summary>The master key last set by initKey.insert (its 12-character parts, without padding).</summary>
+        public string EncryptionKey;
 
         /// <summary>Connections taken on the port (a job that dials again makes one more).</summary>
         public int Connections;
@@ -209,8 +213,15 @@ namespace AdvisorOnePanel
                     IMessage shell = link.CreateMessage("return.shell");
                     shell.SetProperty("data", 0, Pack(result));
                     return shell;
+                case "initKey.insert":
+                    var key = new StringBuilder();
+                    foreach (string part in new[] { "key1", "key2", "key3", "key4" })
+                        key.Append(Encoding.ASCII.GetString((byte[])request.GetProperty(part, 0, typeof(byte[]))).TrimEnd('\0'));
+                    EncryptionKey = key.ToString();
+                    Console.WriteLine("AdvisorOnePanel: encryption key changed to {0}", EncryptionKey);
+                    return link.CreateMessage("return.void");
                 default:
-                    // device.logoff, ping
+                    // device.logoff, ping, initKey.begin
                     return link.CreateMessage("return.void");
             }
         }

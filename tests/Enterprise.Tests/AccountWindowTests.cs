@@ -362,6 +362,38 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Advanced... on the AdvisorOne account window: Change encryption key with a 24-character key
+		/// and OK give the stand-in the new master key, and the window's account takes it.
+		/// </summary>
+		[Fact]
+		public void AdvancedChangeEncryptionKey_GivesThePanelTheNewKey()
+		{
+			const string key = "0123456789ABCDEFGHIJKLMN";
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InCalledWindow(panel, 54034, (window, communicator) =>
+				{
+					ManualResetEvent done = new ManualResetEvent(false);
+					communicator.CompletedJob += data => done.Set();
+					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+					user.Tick += (s, e) =>
+					{
+						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
+						if (dialog == null)
+							return;
+						user.Stop();
+						dialog.chkChangeEncryptionKey.Checked = true;
+						dialog.txtEncryptionKey.Text = key;
+						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+					};
+					user.Start();
+					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
+					Assert.True(done.WaitOne(60000));
+					Assert.Equal(key, panel.EncryptionKey);
+					Pump(() => Current(window).EncryptionKey == key);
+				});
+		}
+
+		/// <summary>
 		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
 		/// Page on the System page run on that one connection (values in the database and on the
 		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
