@@ -12,7 +12,7 @@ namespace PanelDefinition {
             Init();
             m_TypeName = typeName;
             m_NullValue = null;
-            m_DataTypeRestriction = new CRestrictionDataType(dataType);
+            m_DataTypeRestriction = dataType == "boolean" ? new CRestrictionBoolean(typeName) : (IDataTypeRestriction)new CRestrictionDataType(dataType);
             // The data-type restriction is kept separately, since the enum loaders need its type
             // name even after m_Restriction is replaced.
             m_Restriction = (IRestriction)m_DataTypeRestriction;

@@ -20,6 +20,8 @@ namespace PDOUI
     public static DataGridViewCell GetSimpleObjectCellType(IObjectInstance obj)
     {
       IRestriction restriction = (obj.Restrictions == null) ? null : obj.Restrictions.Restriction;
+      if (restriction is IDataTypeRestriction && ((IDataTypeRestriction)restriction).Name == "boolean")
+        return new DataGridViewCheckBoxCell();
       if (restriction is IEnumeratedType)
       {
         DataGridViewComboBoxCell combo = new DataGridViewComboBoxCell();
@@ -46,8 +48,6 @@ namespace PDOUI
       }
       if (restriction is IDateTimeRestriction)
         return new DataGridViewCalendarCell();
-      if (restriction is IDataTypeRestriction && ((IDataTypeRestriction)restriction).Name == "boolean")
-        return new DataGridViewCheckBoxCell();
       DataGridViewTextBoxCell text = new DataGridViewTextBoxCell();
       if (restriction is IStringPattern && ((IStringPattern)restriction).maxLength > 0)
         text.MaxInputLength = ((IStringPattern)restriction).maxLength;

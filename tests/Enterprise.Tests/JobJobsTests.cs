@@ -540,6 +540,40 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>Account Summary > Job History, Show Properties of a completed job that read a yes/no value (the chime) and a number.</summary>
+		[Fact]
+		public void JobHistory_ShowPropertiesListsTheYesNoValueByName()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			IJob job = AddJob(account, "125.1.2", EntryTime);
+			wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.PanelPropertyValueType, account.Panel.ID,
+				new[] { new ChangePanelProperty("125.1.2", PanelDataType.PropertyValue, true), new ChangePanelProperty(EntryTime, PanelDataType.PropertyValue, (byte)45) });
+			job.Status = wf.JobStatuses[((int)JOBSTATUS.COMPLETED).ToString()];
+			Assert.True(wf.ChangeJobStatus(job));
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			EDUI.modMain.gbl_AcctSearchCriteria = ByAccount(account);
+			EDUI.modMain.gbl_MainTabControl = null;
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.Show();
+				main.mnuViewAccountSummary_Click(null, EventArgs.Empty);
+				EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows[0].Selected = true;
+				typeof(EDUI.AccountSummary).GetMethod("tsmJobHistory_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(EDUI.modMain.ctlAccountSum, new object[] { null, EventArgs.Empty });
+				Application.DoEvents();
+				EDUI.ctlJobHistory history = EDUI.modMain.g_ctlJobHistory;
+				for (int i = 0; i < 2; i++)		// the second time: the panel details of the first were given back
+				{
+					history.dgvJobHistory.Rows[0].Selected = true;
+					history.tsbGetProperties.PerformClick();
+					Assert.Equal(new[] { "125.1.1.1=45", "125.1.2=Yes" }, history.dgvPropertyHistory.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).OrderBy(s => s));
+					history.tsbBack.PerformClick();
+				}
+			}
+			EDUI.modMain.gbl_MainTabControl = null;
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		/// <summary>
 		/// The account screen's live connection (PanelEditControl): the communicator connects to the
 		/// stand-in NX-8 asking for the account number property, reads the screen's entry time, writes
