@@ -272,7 +272,7 @@ namespace __UIWorkFlow
                         // template's own panel.
                         oAcctTemp.Panel.ID = oPanelTemplate.PanelID;
                         oAcctTemp.Panel.Type.ID = oPanelTemplate.PanelTypeID;
-                        oAcctTemp.Panel.PanelDetails2 = this.CreatePanelDetails2(oPanelTemplate.PanelTypeID.ToString());
+                        oAcctTemp.Panel.PanelDetails2 = this.CreatePanelTemplateDetails2(oPanelTemplate.PanelTypeID.ToString());
                         
                         //Get the account
                         this.GetAccount(oAcctTemp);

@@ -33,6 +33,7 @@ namespace Enterprise.Tests
 		private const string ArmDisarm = "310.3(0).1";
 		private const string SiteName = "310.1.1";
 		private const string EntryDelay = "310.1.2";
+		private const string ExitDelay = "310.1.3";
 		private const string DealerPin = "310.2(2).2";
 		private const string EntryTime = "125.1.1.1";
 		private const string Account = "125.1000.1020";
@@ -329,6 +330,46 @@ namespace Enterprise.Tests
 					Invoke(window, "AccountInfoCtl2_btnArmDisarm_Click", null, EventArgs.Empty);
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(1, panel.Partitions[1]);
+				});
+		}
+
+		/// <summary>
+		/// Create Panel Template on the AdvisorOne account window leaves the window its values: Apply of
+		/// a value changed after it saves that value and keeps the ones saved before.
+		/// </summary>
+		[Fact]
+		public void CreatePanelTemplate_ThenApplySavesTheChangedValueAndKeepsTheOthers()
+		{
+			string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InWindow(panel, 54033, (account, window) =>
+				{
+					DataGridView system = ShowPage(window, "System");
+					Cell(system, EntryDelay).Value = 46;
+					Invoke(window, "cmdApply_Click", null, EventArgs.Empty);
+					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+					user.Tick += (s, e) =>
+					{
+						Form dialog = Application.OpenForms.OfType<PanelTemplateCtl.frmTemplates>().FirstOrDefault();
+						if (dialog == null)
+							return;
+						user.Stop();
+						((TextBox)dialog.GetType().GetProperty("txtTemplateName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = name;
+						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+					};
+					user.Start();
+					Invoke(window, "cmdPanelTemplate_Click", null, EventArgs.Empty);
+					Cell(system, ExitDelay).Value = 67;
+					Invoke(window, "cmdApply_Click", null, EventArgs.Empty);
+
+					wf.DeletePanelTemplate(wf.PanelTemplates.Cast<IPanelTemplate>().Single(t => t.Name == name).PanelID);
+					IPanelAccount saved = new WF.CPanelAccount();
+					saved.Panel.ID = account.Panel.ID;
+					saved.Panel.Type.ID = AdvisorOne;
+					Assert.True(wf.GetAccount(saved));
+					int[] delays = { Convert.ToInt32(saved.Panel.PanelDetails2[EntryDelay].Value), Convert.ToInt32(saved.Panel.PanelDetails2[ExitDelay].Value) };
+					wf.ReleasePanelDetails(saved.Panel);
+					Assert.Equal(new[] { 46, 67 }, delays);
 				});
 		}
 
