@@ -87,6 +87,8 @@ namespace EDUI
                 return;
 
             Cursor.Current = Cursors.WaitCursor;
+            m_Workflow.GetAccount(m_Account);
+            m_Workflow.ReleasePanelDetails(m_Account.Panel);
             IPanelAccount moved = new CPanelAccount();
             moved.Panel.Type.ID = target.ID;
             moved.Panel.Type.Name = target.Name;

@@ -676,6 +676,47 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>
+		/// Change Panel Type (Manage Accounts, AccountSumMod.LoadPanelType) of the summary's NX-8 account
+		/// to Concord 4, OK and the box's OK: the account of the new type keeps the downloader code.
+		/// </summary>
+		[Fact]
+		public void ChangePanelType_KeepsTheDownloaderCode()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			EDUI.modMain.gbl_AcctSearchCriteria = new WF.CSearchCriteria { SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString(), LookFor = account.Panel.AccountNumber };
+			EDUI.modMain.gbl_MainTabControl = null;
+			Timer user = new Timer { Interval = 100 };
+			user.Tick += (sender, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+					box.BeginInvoke((Action)box.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick);
+				EDUI.frmChangePanelType dialog = Application.OpenForms.OfType<EDUI.frmChangePanelType>().FirstOrDefault();
+				if (dialog != null && dialog.cboPanelTypes.SelectedIndex < 0)
+				{
+					dialog.cboPanelTypes.SelectedIndex = 0;		// Concord 4
+					dialog.BeginInvoke((Action)dialog.btnOK.PerformClick);
+				}
+			};
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.Show();
+				main.mnuViewAccountSummary_Click(null, EventArgs.Empty);
+				EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows[0].Selected = true;
+				user.Start();
+				EDUI.AccountSumMod.LoadPanelType();
+				user.Stop();
+			}
+			EDUI.modMain.gbl_MainTabControl = null;
+			wf.ReleasePanelDetails(wf.CreatePanelDetails(NX8.ToString()));	// the dialog gave back the details it read the account with
+			IPanelAccount changed = Open(account.Panel.AccountNumber);
+			Release(changed);
+			wf.DeleteAccount(changed.Panel.ID);
+			Assert.Equal(new object[] { 70, "12345678" }, new object[] { changed.Panel.Type.ID, changed.DownloaderCode });
+		}
+
 		/// <summary>New Account's Version box lists and shows the chosen type's revision (its definition's).</summary>
 		[Fact]
 		public void NewAccountWindow_VersionListsTheTypesRevision()
