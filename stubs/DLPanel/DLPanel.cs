@@ -7,7 +7,8 @@
 //   mono DLPanel.exe --port N [--account A] [--code C] [--image FILE] [--idle SECONDS]
 //
 // Prints one line when listening; stops when stdin closes or after --idle seconds (default 120)
-// without a connection or a message.
+// without a connection or a message. A key press poked into a partition's arm/disarm command byte
+// arms or disarms that partition (one printed line) and sets its arming status.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,13 @@ namespace DLPanel
         private const byte REASON_UNSUPPORTED_COMMAND = 1;
         // The first central station phone (the account extension): DeviceMaps/DMAP_C4.xml 70.20048(0).20049.
         private const int CSPHONE_ADDRESS = 0x30, CSPHONE_LENGTH = 20;
+        // Partition n's arm/disarm command byte and arming status: DeviceMaps/DMAP_C4.xml
+        // 70.ArmDisarmRAM(n).ArmDisarmCommand and 70.50010(n).50001.
+        private const int ARMCOMMAND_ADDRESS = 0x1000, ARMSTATUS_ADDRESS = 0x1010, PARTITIONS = 1;
+        // Key presses (032 CITIPanelInfo, Concord 4: 1 disarm, 2 arm stay, 3 arm away) and the arming
+        // status each leaves (1 disarmed, 2 armed stay, 4 armed away).
+        private static readonly byte[] ARMSTATUS_OF_KEYPRESS = { 0, 1, 2, 4 };
+        private static readonly string[] ARMSTATE_NAMES = { null, "disarmed", "armed stay", null, "armed away" };
 
         private readonly TcpListener listener;
         private readonly Dictionary<int, byte> memory = new Dictionary<int, byte>();
@@ -46,6 +54,8 @@ namespace DLPanel
         public DLPanelStandIn(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            for (int p = 0; p < PARTITIONS; p++)
+                this[ARMSTATUS_ADDRESS + p] = 1;
         }
 
         public int Port
@@ -58,6 +68,12 @@ namespace DLPanel
         {
             get { lock (memory) { byte b; return memory.TryGetValue(address, out b) ? b : (byte)0; } }
             set { lock (memory) { memory[address] = value; } }
+        }
+
+        /// <summary>Partition n's arming status (1 disarmed, 2 armed stay, 4 armed away).</summary>
+        public byte ArmingStatus(int partition)
+        {
+            return this[ARMSTATUS_ADDRESS + partition];
         }
 
         public void Start()
@@ -161,10 +177,23 @@ namespace DLPanel
                 case ID.POKE_16:
                     int address = body[0] | body[1] << 8;
                     for (int i = 2; i < body.Count; i++)
+                    {
                         this[address + i - 2] = body[i];
+                        KeyPress(address + i - 2, body[i]);
+                    }
                     return Frame(ID.ACK);
             }
             return Frame(ID.HUNH, REASON_UNSUPPORTED_COMMAND);
+        }
+
+        /// <summary>A key press written to a partition's command byte arms or disarms it.</summary>
+        private void KeyPress(int address, byte key)
+        {
+            int partition = address - ARMCOMMAND_ADDRESS;
+            if (partition < 0 || partition >= PARTITIONS || key >= ARMSTATUS_OF_KEYPRESS.Length || key == 0)
+                return;
+            this[ARMSTATUS_ADDRESS + partition] = ARMSTATUS_OF_KEYPRESS[key];
+            Console.WriteLine("DLPanel partition {0} {1}", partition + 1, ARMSTATE_NAMES[ARMSTATUS_OF_KEYPRESS[key]]);
         }
 
         private IByteArray Peek(int address, int count, ID response = ID.PEEK_RESPONSE)

@@ -11,6 +11,7 @@ using DeviceMap.Loader;
 using EDUIWorkflowInterfaces;
 using Microsoft.Win32;
 using AdvisorOnePanel;
+using DLPanel;
 using NXPanel;
 using RemotingJobServer;
 using PROPERTYACTION = RemotingJobServer.PROPERTYACTION;
@@ -28,6 +29,7 @@ namespace Enterprise.Tests
 	{
 		private const int NX8 = 125;
 		private const int AdvisorOne = 310;
+		private const int Concord4 = 70;
 		private const string User2Name = "310.2(1).1";
 		private const string User3Name = "310.2(2).1";
 		private const string ArmDisarm = "310.3(0).1";
@@ -330,6 +332,86 @@ namespace Enterprise.Tests
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(1, panel.Partitions[1]);
 				});
+		}
+
+		/// <summary>
+		/// Arm/Disarm on the Concord 4 account window connected live to the stand-in: the button shows,
+		/// the dialog's partition command (arm away, then disarm) reaches the stand-in's partition and
+		/// each job completes.
+		/// </summary>
+		[Fact]
+		public void ConcordArmDisarm_ArmsThePartitionAndDisarmsItAgain()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+			DevSessionSettings previous = config.CommunicatorSetting;
+			config.CommunicatorSetting = new DevSessionSettings { ModemName = "Standard Modem", DeviceType = "DeviceLib.DevTCPSession", PortStateIsOpen = true };
+			using (DLPanelStandIn panel = new DLPanelStandIn(0))
+			{
+				panel.AccountNumber = new Random().Next(100000, 999999).ToString();
+				panel.Start();
+				IPanelAccount account = new WF.CPanelAccount();
+				account.Panel.Type.ID = Concord4;
+				account.Panel.Type.CultureCode = "en-US";
+				account.Panel.Type.Revision = "1.0";
+				account.Panel.AccountNumber = panel.AccountNumber;
+				account.PanelPhone = "127.0.0.1:" + panel.Port;
+				account.CreatedBy = "admin";
+				account.CreationDate = DateTime.Now;
+				account.Customer.ID = 0;
+				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(Concord4), account) > 0);
+				ISearchCriteria criteria = new WF.CSearchCriteria();
+				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+				criteria.LookFor = account.Panel.AccountNumber;
+				IPanelAccounts accounts;
+				wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+				try
+				{
+					EDUI.frmAccountEdit window = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
+					window.Show();
+					EDUI.PanelEditControl control = window.m_ctlPanelEdit;
+					// The downloader code as typed on the Codes tab (the code the connection logs on with).
+					Field<IPanelAccount>(control, "m_CurrentAccount").Panel.PanelDetails["70.20200.20035"].Value = panel.DownloadCode;
+					Invoke(control, "tsbConnect_Click", null, EventArgs.Empty);
+					Pump(() => !Field<Thread>(control, "m_tConnectThread").IsAlive);
+					Assert.Equal("Connected", Field<ToolStripItem>(control, "tslStatus").Text);
+					Button armDisarm = control.m_PanelTabs.AccountInfoCtl.btnArmDisarm;
+					foreach (string command in new[] { "Arm away", "Disarm" })
+					{
+						int status = 0;
+						OnCompletedJobDelegate completed = data => status = Convert.ToInt32(((Array)data.Settings).GetValue(11));
+						EDUI.modMain.gbl_Communicator.CompletedJob += completed;
+						// The user picks the partition's command in the dialog and presses OK.
+						System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+						user.Tick += (s, e) =>
+						{
+							Form dialog = Application.OpenForms.OfType<JobEdit.frmArmDisarm>().FirstOrDefault();
+							if (dialog == null)
+								return;
+							user.Stop();
+							DataGridViewCell cell = Field<PDOUI.PDOSpreadManager>(dialog, "m_DeviceSpreads").Spreads.SelectMany(g => g.Sheets)
+								.SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.100000(0).100001");
+							cell.Value = command;
+							Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+						};
+						user.Start();
+						Assert.True(armDisarm.Visible);
+						armDisarm.PerformClick();
+						Pump(() => status != 0);
+						EDUI.modMain.gbl_Communicator.CompletedJob -= completed;
+						Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, status);
+						Assert.Equal(command == "Disarm" ? 1 : 4, panel.ArmingStatus(0));
+					}
+					Invoke(control, "tsbConnect_Click", null, EventArgs.Empty);	// Disconnect
+					Pump(() => !Field<Thread>(control, "m_tConnectThread").IsAlive);
+					window.Close();		// as the user closes it: the window releases the panel's details and the communicator
+				}
+				finally
+				{
+					config.CommunicatorSetting = previous;
+					wf.DeleteAccount(account.Panel.ID);
+				}
+			}
 		}
 
 		/// <summary>
