@@ -335,6 +335,43 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
+		/// Page on the System page run on that one connection (values in the database and on the
+		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
+		/// </summary>
+		[Fact]
+		public void Connect_StaysConnectedForReadPageThenWritePage_AWrongPinIsRefused()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+			{
+				panel.SystemOptions["SysName"] = "Shop";
+				panel.Start();
+				InWindow(panel, 51150, (account, window) =>
+				{
+					panel.AccountNumber = account.Panel.AccountNumber;
+					// The panel's address and the dealer PIN entered on the window's Users page (user 3's code).
+					IPanelAccount current = Current(window);
+					current.PanelPhone = "127.0.0.1:" + panel.Port;
+					current.Panel.PanelDetails2[DealerPin].Value = panel.Pin;
+					Assert.Equal("Connected", ClickConnect(window));
+
+					DataGridView system = ShowPage(window, "System");
+					RunPage(window, "tsmReadPage_Click");
+					Assert.Equal("Shop", Convert.ToString(Cell(system, SiteName).Value));
+					Cell(system, EntryDelay).Value = 45;
+					RunPage(window, "tsmWritePage_Click");
+					Assert.Equal(45, Convert.ToInt32(panel.SystemOptions["EntryDelay"]));
+					Assert.Equal(1, panel.Connections);
+					Assert.Equal("Disconnected", ClickConnect(window));
+
+					panel.Pin = "9999";
+					Assert.StartsWith("Connection failed", ClickConnect(window));
+					Assert.Equal("Shop", Convert.ToString(Uploaded(account, SiteName)));
+				});
+			}
+		}
+
+		/// <summary>
 		/// Arm/Disarm on the Concord 4 account window connected live to the stand-in: the button shows,
 		/// the dialog's partition command (arm away, then disarm) reaches the stand-in's partition and
 		/// each job completes.
@@ -411,43 +448,6 @@ namespace Enterprise.Tests
 					config.CommunicatorSetting = previous;
 					wf.DeleteAccount(account.Panel.ID);
 				}
-			}
-		}
-
-		/// <summary>
-		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
-		/// Page on the System page run on that one connection (values in the database and on the
-		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
-		/// </summary>
-		[Fact]
-		public void Connect_StaysConnectedForReadPageThenWritePage_AWrongPinIsRefused()
-		{
-			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
-			{
-				panel.SystemOptions["SysName"] = "Shop";
-				panel.Start();
-				InWindow(panel, 51150, (account, window) =>
-				{
-					panel.AccountNumber = account.Panel.AccountNumber;
-					// The panel's address and the dealer PIN entered on the window's Users page (user 3's code).
-					IPanelAccount current = Current(window);
-					current.PanelPhone = "127.0.0.1:" + panel.Port;
-					current.Panel.PanelDetails2[DealerPin].Value = panel.Pin;
-					Assert.Equal("Connected", ClickConnect(window));
-
-					DataGridView system = ShowPage(window, "System");
-					RunPage(window, "tsmReadPage_Click");
-					Assert.Equal("Shop", Convert.ToString(Cell(system, SiteName).Value));
-					Cell(system, EntryDelay).Value = 45;
-					RunPage(window, "tsmWritePage_Click");
-					Assert.Equal(45, Convert.ToInt32(panel.SystemOptions["EntryDelay"]));
-					Assert.Equal(1, panel.Connections);
-					Assert.Equal("Disconnected", ClickConnect(window));
-
-					panel.Pin = "9999";
-					Assert.StartsWith("Connection failed", ClickConnect(window));
-					Assert.Equal("Shop", Convert.ToString(Uploaded(account, SiteName)));
-				});
 			}
 		}
 	}
