@@ -2,7 +2,8 @@
 // TCP. It listens on loopback and answers the direct-connect messages (NXDC protocol) that the
 // NX job processor (035) sends over DeviceLib's TCP session, from a memory image it keeps per
 // device address (the panel is device 8, its network module device 79). It is not the panel:
-// it knows only the messages below and keeps no panel logic beyond storing what is written.
+// it knows only the messages below and keeps no panel logic beyond storing what is written and
+// each partition's arm state.
 //
 // Frames (both ways): '~', the length (message number and data), the message number, the data
 // and an 8-bit Fletcher checksum over length to data; 0x7E and 0x7D are escaped (0x7D, b ^ 0x20).
@@ -12,9 +13,12 @@
 //   session key                         -> positive acknowledge (not encrypted)
 //   46 enhanced interface configuration -> message rejected (plain program data messages, and the
 //                                          processor checks the downloader code itself)
+//   38 partition status request         -> partition status (armed: bit 6 of the first status byte)
 //   40 system status request            -> system status (panel ID 1: an NX-8)
 //   48 program data request             -> program data reply with the 8 bytes at the address
 //   49 program data command             -> stores the bytes, positive acknowledge
+//   61 primary keypad function (no PIN) -> function 1 disarms, 2 and 3 arm the partitions of the
+//                                          mask (one printed line each), positive acknowledge
 //   62 secondary keypad function        -> positive acknowledge
 //   anything else                       -> message rejected
 //
@@ -44,19 +48,27 @@ namespace NXPanel
         private const byte Escape = 0x7D;
         private const int KeyLength = 24;
 
+        private const byte PartitionStatus = 6;
         private const byte SystemStatus = 8;
         private const byte ProgramDataReply = 16;
         private const byte PositiveAcknowledge = 29;
         private const byte MessageRejected = 31;
+        private const byte PartitionStatusRequest = 38;
         private const byte SystemStatusRequest = 40;
         private const byte ProgramDataRequest = 48;
         private const byte ProgramDataCommand = 49;
+        private const byte PrimaryKeypadFunction = 61;
         private const byte SecondaryKeypadFunction = 62;
 
         private readonly TcpListener m_Listener;
         private readonly Dictionary<int, byte[]> m_Eeprom = new Dictionary<int, byte[]>();
         private readonly Dictionary<int, byte[]> m_Ram = new Dictionary<int, byte[]>();
         private volatile bool m_Stopping;
+
+        /// <summary>
+        /// The arm state of the eight partitions (index 0 is partition 1).
+        /// </summary>
+        public readonly bool[] Armed = new bool[8];
 
         public NXPanelStandIn(int port)
         {
@@ -269,6 +281,22 @@ namespace NXPanel
                     Send(socket, key, PositiveAcknowledge, new byte[0]);
                     break;
                 }
+
+                case PrimaryKeypadFunction when frame[2] >= 1 && frame[2] <= 3:
+                    for (int partition = 0; partition < Armed.Length; partition++)
+                    {
+                        if ((frame[3] & (1 << partition)) == 0)
+                            continue;
+                        Armed[partition] = frame[2] != 1;
+                        Console.WriteLine("NXPanel: partition {0} {1}", partition + 1, Armed[partition] ? "armed" : "disarmed");
+                    }
+                    Send(socket, key, PositiveAcknowledge, new byte[0]);
+                    break;
+
+                case PartitionStatusRequest:
+                    // The partition, then its status bytes.
+                    Send(socket, key, PartitionStatus, new byte[] { frame[2], (byte)(Armed[frame[2]] ? 0x40 : 0), 0, 0, 0, 0, 0, 0 });
+                    break;
 
                 case 33:
                 case SecondaryKeypadFunction:

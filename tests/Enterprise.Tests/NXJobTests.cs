@@ -219,7 +219,7 @@ namespace Enterprise.Tests
 				communicator.DoJob(new JobData(new JobSettings(session).RawData,
 					all.Select(id => new JobDetail(id, RemotingJobServer.PROPERTYACTION.GET, null)).ToArray()));
 				Assert.True(completedEvent.WaitOne(60000));
-				Assert.Equal(31, all.Length);
+				Assert.Equal(32, all.Length);
 				Assert.All(all, id => Assert.NotNull(completed.Details.Single(d => d.id == id).value));
 				Assert.Equal(values.Concat(new object[] { "12345678" }).Select(Convert.ToString),
 					ids.Concat(new[] { Code }).Select(id => Convert.ToString(completed.Details.Single(d => d.id == id).value)));
