@@ -333,6 +333,82 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Arm/Disarm on the NX-8 account window (PanelEditControl) connected live to the stand-in:
+		/// the dialog's Arm away arms partition 1, its Disarm disarms it again.
+		/// </summary>
+		[Fact]
+		public void NX8ArmDisarm_ArmsThePartitionAndDisarmsIt()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = NX8;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = new Random().Next(100000, 999999).ToString();
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.Customer.ID = 0;
+			using (NXPanelStandIn panel = new NXPanelStandIn(0))
+			{
+				panel.AccountNumber = account.Panel.AccountNumber;
+				panel.Start();
+				account.PanelPhone = "127.0.0.1:" + panel.Port;
+				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(NX8), account) > 0);
+				ISearchCriteria criteria = new WF.CSearchCriteria();
+				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+				criteria.LookFor = account.Panel.AccountNumber;
+				IPanelAccounts accounts;
+				wf.SearchAccounts(out accounts, criteria);
+				EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+				DevSessionSettings modem = config.CommunicatorSetting;
+				config.CommunicatorSetting = new DevSessionSettings { ModemName = "TCPIP", DeviceType = "DeviceLib.DevTCPSession", PortStateIsOpen = true };
+				EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
+				try
+				{
+					form.Show();
+					EDUI.PanelEditControl edit = form.m_ctlPanelEdit;
+					Field<IPanelAccount>(edit, "m_CurrentAccount").Panel.PanelDetails["125.5"].Value = panel.DownloaderCode;	// the Codes tab
+					Invoke(edit, "tsbConnect_Click", null, EventArgs.Empty);
+					Pump(() => !Field<Thread>(edit, "m_tConnectThread").IsAlive);
+					Assert.Equal("Connected", Field<ToolStripItem>(edit, "tslStatus").Text);
+					Assert.True(edit.m_PanelTabs.AccountInfoCtl.btnArmDisarm.Visible);
+					foreach (string choice in new[] { "Arm away", "Disarm" })
+					{
+						bool completed = false;
+						OnCompletedJobDelegate handler = data => completed = true;
+						EDUI.modMain.gbl_Communicator.CompletedJob += handler;
+						// The user picks the choice in the dialog and presses OK.
+						System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+						user.Tick += (s, e) =>
+						{
+							Form dialog = Application.OpenForms.OfType<JobEdit.frmArmDisarm>().FirstOrDefault();
+							if (dialog == null)
+								return;
+							user.Stop();
+							PDOUI.PDOSpreadManager spreads = Field<PDOUI.PDOSpreadManager>(dialog, "m_DeviceSpreads");
+							spreads.Spreads.SelectMany(sp => sp.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
+								.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "125.6(0).1").Value = choice;
+							Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+						};
+						user.Start();
+						Invoke(edit, "AcctInfoCtl_btnArmDisarm_OnClick", null, EventArgs.Empty);
+						Pump(() => completed);
+						EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
+						Assert.Equal(choice == "Arm away", panel.Armed[0]);
+					}
+				}
+				finally
+				{
+					if (EDUI.modMain.gbl_Communicator != null)
+						EDUI.modMain.gbl_Communicator.Disconnect();
+					form.Close();		// as the user closes it: the window releases the panel's details
+					config.CommunicatorSetting = modem;
+					wf.DeleteAccount(account.Panel.ID);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
 		/// Page on the System page run on that one connection (values in the database and on the
 		/// stand-in); Disconnect ends it. A PIN the panel does not know is refused.
