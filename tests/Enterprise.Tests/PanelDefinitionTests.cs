@@ -42,7 +42,7 @@ namespace Enterprise.Tests
 
             Assert.Equal((byte)30, entryTime.Value);
             Assert.Equal(8, panel["NX8.C_Zones()"].ObjectCount);
-            Assert.Equal(3, panel.ObjectGroups.Count);
+            Assert.Equal(4, panel.ObjectGroups.Count);	// Timers, Zones, Codes and the Commands (arm/disarm)
             Assert.False(panel.IsDirty);
 
             entryTime.Value = (byte)45;
