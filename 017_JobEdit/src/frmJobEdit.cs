@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using EDUIRes;
 using EDUIWorkflowInterfaces;
@@ -98,6 +99,8 @@ namespace JobEdit
 			cmdCancel = new Button();
 			SuspendLayout();
 
+			// The short date and short time, a pattern both .NET's and Mono's picker show.
+			string sDateTimeFormat = DateTimeFormatInfo.CurrentInfo.ShortDatePattern + " " + DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
 			lblTemplate.Location = new Point(12, 15);
 			lblTemplate.Size = new Size(110, 20);
 			cboJobTemplates.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -107,13 +110,13 @@ namespace JobEdit
 			lblStart.Location = new Point(12, 45);
 			lblStart.Size = new Size(110, 20);
 			dtpStart.Format = DateTimePickerFormat.Custom;
-			dtpStart.CustomFormat = "g";
+			dtpStart.CustomFormat = sDateTimeFormat;
 			dtpStart.Location = new Point(128, 42);
 			dtpStart.Size = new Size(220, 20);
 			lblStop.Location = new Point(12, 75);
 			lblStop.Size = new Size(110, 20);
 			dtpStop.Format = DateTimePickerFormat.Custom;
-			dtpStop.CustomFormat = "g";
+			dtpStop.CustomFormat = sDateTimeFormat;
 			dtpStop.Location = new Point(128, 72);
 			dtpStop.Size = new Size(220, 20);
 			chkSetPanelTime.Location = new Point(12, 102);

@@ -138,6 +138,19 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		[Fact]
+		public void NewJobDialog_StartPickerShowsTheDateAndTimeOfItsValue()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			using (JobEdit.frmJobEdit form = new JobEdit.frmJobEdit(wf, account, null))
+			{
+				form.Show();
+				DateTimePicker start = form.Controls.OfType<DateTimePicker>().First();
+				Assert.Equal(start.Value.ToString("g"), start.Text);
+			}
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		/// <summary>The job IDs the summary grid of a jobs tab shows, once the tab is loaded.</summary>
 		private static int[] GridJobs(EDUI.JobSummary summary)
 		{
