@@ -275,8 +275,11 @@ namespace __UIWorkFlow
                     }
                     if (toRefresh == true )
                     {
+                        // The panel keeps its type, by which GetPanel reads it in its model.
+                        int panelTypeID = job.Panel != null ? job.Panel.Type.ID : 0;
                         job.Panel = new CPanel(null);
                         job.Panel.ID = Convert.ToInt32(dr[6]);
+                        job.Panel.Type.ID = panelTypeID;
                         // The result of GetJob then depends on loading that panel.
                         return this.GetPanel(job.Panel);
                     }

@@ -884,7 +884,8 @@ namespace __UIWorkFlow
                                 detail.PropertyAction = EDUIWorkflowInterfaces.PROPERTYACTION.GET;
                                 break;
                         }
-                        if (detail != null)
+                        // A property the job's detail rows already gave is not added again.
+                        if (detail != null && !job.Details.Contains(detail.PropertyID))
                         {
                             detail.SubModDescendentID = Convert.ToString(xmlNode.GetAttribute("SubModDescendentID"));
                             job.Details.Add(detail);

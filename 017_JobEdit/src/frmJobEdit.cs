@@ -65,6 +65,14 @@ namespace JobEdit
 			else if (job != null)
 				m_Jobs.Add(job);
 			InitializeComponent();
+			// A job of the jobs summary holds no phone, call method, panel security or details: the
+			// job's own are read, and it gets a panel security as New Job gives a new job.
+			foreach (IJob edited in m_Jobs)
+			{
+				((IWFJob)m_Workflow).GetJob(edited);
+				m_Workflow.ReleasePanelDetails(edited.Panel);
+				edited.PanelSecurity = new __UIWorkFlow.CPanelSecurity();
+			}
 			if (m_Jobs.Count > 0)
 			{
 				m_PanelTypeID = m_Jobs[0].Panel.Type.ID;
@@ -162,6 +170,15 @@ namespace JobEdit
 				cboJobTemplates.Items.Add(template);
 			if (cboJobTemplates.Items.Count > 0)
 				cboJobTemplates.SelectedIndex = 0;
+			// An existing job shows its own template: the one whose details are the job's.
+			foreach (IJobTemplate template in cboJobTemplates.Items)
+			{
+				if (m_Jobs.Count > 0 && IsTemplateOf(template, m_Jobs[0]))
+				{
+					cboJobTemplates.SelectedItem = template;
+					break;
+				}
+			}
 			cmdOK.Enabled = cboJobTemplates.Items.Count > 0 && (m_Accounts.Count > 0 || m_Jobs.Count > 0);
 		}
 
@@ -182,8 +199,14 @@ namespace JobEdit
 				foreach (IJob job in m_Jobs)
 				{
 					SetJob(job, template);
-					if (((IWFJob)m_Workflow).ChangeJob(job))
-						OnJobChanged(job);
+					// A new-model job's details are found in the panel's details, made for each job
+					// as New Job makes them (the model keeps one instance of them).
+					if (IsPDO2Job)
+						job.Panel.PanelDetails2 = m_Workflow.CreatePanelDetails2(job.Panel.Type.ID.ToString());
+					// ChangeJob shows why it failed; the dialog stays.
+					if (!((IWFJob)m_Workflow).ChangeJob(job))
+						return;
+					OnJobChanged(job);
 				}
 				foreach (IPanelAccount account in m_Accounts)
 				{
@@ -215,6 +238,19 @@ namespace JobEdit
 			{
 				Cursor.Current = Cursors.Default;
 			}
+		}
+
+		private bool IsTemplateOf(IJobTemplate template, IJob job)
+		{
+			((IWFJobTemplate)m_Workflow).GetJobTemplate(template, IsPDO2Job);
+			if (template.Details == null || template.Details.Count != job.Details.Count)
+				return false;
+			foreach (IJobDetail detail in template.Details)
+			{
+				if (!job.Details.Contains(detail.PropertyID) || job.Details[detail.PropertyID].PropertyAction != detail.PropertyAction)
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>

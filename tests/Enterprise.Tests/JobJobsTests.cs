@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -177,6 +178,83 @@ namespace Enterprise.Tests
 				Assert.Empty(GridJobs(summary));
 			}
 			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>
+		/// Jobs summary > Edit (the summary's handler: frmJobEdit, frmJobEdit2 for AdvisorOne) of a
+		/// job made by New Job: the dialog shows the job's template; another template, start now, stop
+		/// in two hours, OK: the job holds them.
+		/// </summary>
+		[Theory]
+		[InlineData(NX8, EntryTime, CSPhone)]
+		[InlineData(AdvisorOne, "310.1.1", "310.1.2")]
+		public void JobsSummaryEdit_SavesTheNewTemplateAndTimes(int panelTypeID, string property, string newProperty)
+		{
+			string name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			int[] templateIDs = new[] { property, newProperty }.Select((p, i) =>
+			{
+				IJobTemplate template = new WF.CJobTemplate();
+				template.Name = name + i;
+				template.PanelTypeID = panelTypeID;
+				template.Details = new WF.CJobDetails();
+				template.Details.Add(new WF.CJobDetail(0, p, PROPERTYACTION.GET));
+				return wf.AddJobTemplate(template);
+			}).ToArray();
+			IPanelAccount account = AddAccount(panelTypeID);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			using (JobEdit.frmJobEdit form = wf.IsPDO2(panelTypeID) ? new JobEdit2.frmJobEdit2(wf, account, null) : new JobEdit.frmJobEdit(wf, account, null))
+			{
+				form.Show();
+				ComboBox templates = form.Controls.OfType<ComboBox>().Single();
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateIDs[0]);
+				((Button)form.AcceptButton).PerformClick();
+			}
+			DateTime now = DateTime.Now, start = now.Date.AddHours(now.Hour).AddMinutes(now.Minute);
+			string shown = null, box = null;
+			bool clicked = false;
+			System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
+			user.Tick += (s, e) =>
+			{
+				foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					box = (string)open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open);
+					open.Close();
+				}
+				JobEdit.frmJobEdit dialog = Application.OpenForms.OfType<JobEdit.frmJobEdit>().FirstOrDefault();
+				if (dialog == null || shown != null)
+				{
+					if (dialog != null && clicked)
+						dialog.Close();		// it stayed open: Cancel
+					return;
+				}
+				ComboBox templates = dialog.Controls.OfType<ComboBox>().Single();
+				shown = ((IJobTemplate)templates.SelectedItem).Name;
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateIDs[1]);
+				DateTimePicker[] times = dialog.Controls.OfType<DateTimePicker>().ToArray();
+				times[0].Value = start;
+				times[1].Value = start.AddHours(2);
+				dialog.BeginInvoke((Action)(() => { ((Button)dialog.AcceptButton).PerformClick(); clicked = true; }));
+			};
+			using (Form form = new Form())
+			using (EDUI.JobSummary summary = new EDUI.JobSummary(wf, wf.GetLoginOperator()))
+			{
+				summary.SearchCriteria = ByAccount(account);
+				summary.EditJob += EDUI.JobSummarymod.ctlJobSummary_EditJob;
+				form.Controls.Add(summary);
+				form.Show();
+				user.Start();
+				AccountWindowTests.Invoke(summary, "tsbEdit_Click", null, EventArgs.Empty);
+				user.Stop();
+			}
+			// The job's row (tblJob) and its details (tblJobDetail).
+			DataSet saved = new E3TransServer().JobGet("localhost", JobOptionType.JobDetail, JobOptionType.Job, Assert.Single(SearchJobs(account)).ID);
+			foreach (int templateID in templateIDs)
+				wf.DeleteJobTemplate(templateID);
+			wf.DeleteAccount(account.Panel.ID);
+			Assert.Null(box);
+			Assert.Equal(name + 0, shown);
+			Assert.Equal(new object[] { start, start.AddHours(2) }, new[] { saved.Tables[0].Rows[0][2], saved.Tables[0].Rows[0][3] });
+			Assert.Equal(newProperty, Assert.Single(saved.Tables[1].Rows.Cast<DataRow>())[1]);
 		}
 
 		[Fact]
