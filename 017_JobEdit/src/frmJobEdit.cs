@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using EDUIRes;
 using EDUIWorkflowInterfaces;
@@ -64,6 +65,14 @@ namespace JobEdit
 			else if (job != null)
 				m_Jobs.Add(job);
 			InitializeComponent();
+			// A job of the jobs summary holds no phone, call method, panel security or details: the
+			// job's own are read, and it gets a panel security as New Job gives a new job.
+			foreach (IJob edited in m_Jobs)
+			{
+				((IWFJob)m_Workflow).GetJob(edited);
+				m_Workflow.ReleasePanelDetails(edited.Panel);
+				edited.PanelSecurity = new __UIWorkFlow.CPanelSecurity();
+			}
 			if (m_Jobs.Count > 0)
 			{
 				m_PanelTypeID = m_Jobs[0].Panel.Type.ID;
@@ -98,6 +107,8 @@ namespace JobEdit
 			cmdCancel = new Button();
 			SuspendLayout();
 
+			// The short date and short time, a pattern both .NET's and Mono's picker show.
+			string sDateTimeFormat = DateTimeFormatInfo.CurrentInfo.ShortDatePattern + " " + DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
 			lblTemplate.Location = new Point(12, 15);
 			lblTemplate.Size = new Size(110, 20);
 			cboJobTemplates.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -107,13 +118,13 @@ namespace JobEdit
 			lblStart.Location = new Point(12, 45);
 			lblStart.Size = new Size(110, 20);
 			dtpStart.Format = DateTimePickerFormat.Custom;
-			dtpStart.CustomFormat = "g";
+			dtpStart.CustomFormat = sDateTimeFormat;
 			dtpStart.Location = new Point(128, 42);
 			dtpStart.Size = new Size(220, 20);
 			lblStop.Location = new Point(12, 75);
 			lblStop.Size = new Size(110, 20);
 			dtpStop.Format = DateTimePickerFormat.Custom;
-			dtpStop.CustomFormat = "g";
+			dtpStop.CustomFormat = sDateTimeFormat;
 			dtpStop.Location = new Point(128, 72);
 			dtpStop.Size = new Size(220, 20);
 			chkSetPanelTime.Location = new Point(12, 102);
@@ -159,6 +170,15 @@ namespace JobEdit
 				cboJobTemplates.Items.Add(template);
 			if (cboJobTemplates.Items.Count > 0)
 				cboJobTemplates.SelectedIndex = 0;
+			// An existing job shows its own template: the one whose details are the job's.
+			foreach (IJobTemplate template in cboJobTemplates.Items)
+			{
+				if (m_Jobs.Count > 0 && IsTemplateOf(template, m_Jobs[0]))
+				{
+					cboJobTemplates.SelectedItem = template;
+					break;
+				}
+			}
 			cmdOK.Enabled = cboJobTemplates.Items.Count > 0 && (m_Accounts.Count > 0 || m_Jobs.Count > 0);
 		}
 
@@ -179,8 +199,14 @@ namespace JobEdit
 				foreach (IJob job in m_Jobs)
 				{
 					SetJob(job, template);
-					if (((IWFJob)m_Workflow).ChangeJob(job))
-						OnJobChanged(job);
+					// A new-model job's details are found in the panel's details, made for each job
+					// as New Job makes them (the model keeps one instance of them).
+					if (IsPDO2Job)
+						job.Panel.PanelDetails2 = m_Workflow.CreatePanelDetails2(job.Panel.Type.ID.ToString());
+					// ChangeJob shows why it failed; the dialog stays.
+					if (!((IWFJob)m_Workflow).ChangeJob(job))
+						return;
+					OnJobChanged(job);
 				}
 				foreach (IPanelAccount account in m_Accounts)
 				{
@@ -212,6 +238,19 @@ namespace JobEdit
 			{
 				Cursor.Current = Cursors.Default;
 			}
+		}
+
+		private bool IsTemplateOf(IJobTemplate template, IJob job)
+		{
+			((IWFJobTemplate)m_Workflow).GetJobTemplate(template, IsPDO2Job);
+			if (template.Details == null || template.Details.Count != job.Details.Count)
+				return false;
+			foreach (IJobDetail detail in template.Details)
+			{
+				if (!job.Details.Contains(detail.PropertyID) || job.Details[detail.PropertyID].PropertyAction != detail.PropertyAction)
+					return false;
+			}
+			return true;
 		}
 
 		/// <summary>
