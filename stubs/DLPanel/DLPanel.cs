@@ -6,8 +6,8 @@
 //
 //   mono DLPanel.exe --port N [--account A] [--code C] [--image FILE] [--idle SECONDS]
 //
-// Prints one line when listening; stops when stdin closes or after --idle seconds (default 120)
-// without a connection or a message.
+// Prints one line when listening and one when its clock is written; stops when stdin closes or
+// after --idle seconds (default 120) without a connection or a message.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +31,10 @@ namespace DLPanel
         private const byte REASON_UNSUPPORTED_COMMAND = 1;
         // The first central station phone (the account extension): DeviceMaps/DMAP_C4.xml 70.20048(0).20049.
         private const int CSPHONE_ADDRESS = 0x30, CSPHONE_LENGTH = 20;
+        // The clock (DeviceMaps/DMAP_C4.xml 70.SystemTime, 70.SystemDate): hour and minute, then the day
+        // of the year (its last two digits, then the hundreds in the low two bits beside the year from
+        // 2000), all BCD.
+        private const int CLOCK_ADDRESS = 0x80, CLOCK_LENGTH = 4;
 
         private readonly TcpListener listener;
         private readonly Dictionary<int, byte> memory = new Dictionary<int, byte>();
@@ -58,6 +62,17 @@ namespace DLPanel
         {
             get { lock (memory) { byte b; return memory.TryGetValue(address, out b) ? b : (byte)0; } }
             set { lock (memory) { memory[address] = value; } }
+        }
+
+        /// <summary>The clock's date and time as the image holds it.</summary>
+        public DateTime Clock
+        {
+            get
+            {
+                Func<int, int> bcd = address => (this[address] >> 4) * 10 + (this[address] & 0x0F);
+                int day = (this[CLOCK_ADDRESS + 3] & 3) * 100 + bcd(CLOCK_ADDRESS + 2);
+                return new DateTime(2000 + (this[CLOCK_ADDRESS + 3] >> 2), 1, 1).AddDays(day - 1).AddHours(bcd(CLOCK_ADDRESS)).AddMinutes(bcd(CLOCK_ADDRESS + 1));
+            }
         }
 
         public void Start()
@@ -162,6 +177,8 @@ namespace DLPanel
                     int address = body[0] | body[1] << 8;
                     for (int i = 2; i < body.Count; i++)
                         this[address + i - 2] = body[i];
+                    if (address < CLOCK_ADDRESS + CLOCK_LENGTH && address + body.Count - 2 > CLOCK_ADDRESS)
+                        Console.WriteLine("DLPanel clock set to {0:yyyy-MM-dd HH:mm}", Clock);
                     return Frame(ID.ACK);
             }
             return Frame(ID.HUNH, REASON_UNSUPPORTED_COMMAND);

@@ -120,10 +120,11 @@ namespace Enterprise.Tests
 				return Field<ToolStripItem>(Control, "tslStatus").Text + string.Concat(boxes.Select(b => " [" + b + "]"));
 			}
 
-			/// <summary>A menu item of the window on the tab shown; the job's details as they came back (id=value).</summary>
+			/// <summary>A menu item or button of the window (on the tab shown); the job's details as they came back (id=value).</summary>
 			public string[] Run(string tab, string menuItem)
 			{
-				Control.m_PanelTabs.SelectedTab = Control.m_PanelTabs.TabPages.Cast<TabPage>().Single(t => t.Text == tab);
+				if (tab != null)
+					Control.m_PanelTabs.SelectedTab = Control.m_PanelTabs.TabPages.Cast<TabPage>().Single(t => t.Text == tab);
 				RemotingJobServer.JobData completed = null;
 				RemotingJobServer.OnCompletedJobDelegate handler = data => completed = data;
 				EDUI.modMain.gbl_Communicator.CompletedJob += handler;
@@ -131,6 +132,24 @@ namespace Enterprise.Tests
 				Pump(() => completed != null);
 				EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
 				return completed == null ? null : completed.Details.Select(d => d.id + "=" + Convert.ToString(d.value)).ToArray();
+			}
+
+			/// <summary>Account Information > Advanced...: Set panel time with the offset, OK; the job's details as they came back.</summary>
+			public string[] SetPanelTime(int offset)
+			{
+				System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+				user.Tick += (sender, e) =>
+				{
+					EDUI.frmInteractiveAdvanced dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced>().FirstOrDefault();
+					if (dialog == null)
+						return;
+					user.Stop();
+					Field<CheckBox>(dialog, "chkSetPanelTime").Checked = true;
+					Field<NumericUpDown>(dialog, "numTimeOfDayOffset").Value = offset;
+					Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+				};
+				user.Start();
+				return Run(null, "AcctInfoCtl_btnAdvanced_OnClick");
 			}
 
 			/// <summary>The text of the property's cell on the tab, once it is the expected one (or after a minute).</summary>
@@ -203,6 +222,23 @@ namespace Enterprise.Tests
 					Assert.Equal("45", window.Shown("Timers", EntryDelay, "45"));
 				});
 			}
+		}
+
+		/// <summary>
+		/// Account Information > Advanced..., Set panel time with offset 2, OK on a connected Concord 4
+		/// account window: the stand-in's clock holds this machine's time two hours on (to the minute).
+		/// </summary>
+		[Fact]
+		public void SetPanelTime_WritesThePanelsClock()
+		{
+			using (DLPanelStandIn panel = new DLPanelStandIn(0))
+				InWindow(panel, window =>
+				{
+					Assert.Equal("Connected", window.Connect());
+					DateTime from = DateTime.Now.AddHours(2).AddMinutes(-1);
+					Assert.NotNull(window.SetPanelTime(2));
+					Assert.InRange(panel.Clock, from, DateTime.Now.AddHours(2));
+				});
 		}
 	}
 }
