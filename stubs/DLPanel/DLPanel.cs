@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -35,6 +36,8 @@ namespace DLPanel
         // of the year (its last two digits, then the hundreds in the low two bits beside the year from
         // 2000), all BCD.
         private const int CLOCK_ADDRESS = 0x80, CLOCK_LENGTH = 4;
+        // The downloader code it grants access with (DeviceMaps/DMAP_C4.xml 70.20200.20035), space-padded.
+        private const int DLCODE_ADDRESS = 0xB0, DLCODE_LENGTH = 8;
 
         private readonly TcpListener listener;
         private readonly Dictionary<int, byte> memory = new Dictionary<int, byte>();
@@ -45,11 +48,17 @@ namespace DLPanel
         public byte PanelType = 20;
         public byte PanelVersion = 0x41;
         public string AccountNumber = "1234";
-        public string DownloadCode = "12345678";
 
         public DLPanelStandIn(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            DownloadCode = "12345678";
+        }
+
+        public string DownloadCode
+        {
+            get { return Encoding.ASCII.GetString(Enumerable.Range(DLCODE_ADDRESS, DLCODE_LENGTH).Select(a => this[a]).ToArray()).TrimEnd(' '); }
+            set { for (int i = 0; i < DLCODE_LENGTH; i++) this[DLCODE_ADDRESS + i] = (byte)(i < value.Length ? value[i] : ' '); }
         }
 
         public int Port
@@ -224,12 +233,12 @@ namespace DLPanel
             using (var panel = new DLPanelStandIn(port))
             {
                 if (account != null) panel.AccountNumber = account;
-                if (code != null) panel.DownloadCode = code;
                 if (image != null)
                 {
                     byte[] bytes = File.ReadAllBytes(image);
                     for (int i = 0; i < bytes.Length; i++) panel[i] = bytes[i];
                 }
+                if (code != null) panel.DownloadCode = code;
                 panel.Start();
                 Console.WriteLine("DLPanel listening on 127.0.0.1:{0} (account {1})", panel.Port, panel.AccountNumber);
                 var stdinClosed = new ManualResetEvent(false);

@@ -240,5 +240,34 @@ namespace Enterprise.Tests
 					Assert.InRange(panel.Clock, from, DateTime.Now.AddHours(2));
 				});
 		}
+
+		/// <summary>
+		/// Read Entire Panel on a connected Concord 4 account window reads every property of the
+		/// definition (CPD70) from the stand-in's image, at the device map's addresses.
+		/// </summary>
+		[Fact]
+		public void ReadEntirePanel_ReadsEveryPropertyOfTheDefinition()
+		{
+			using (DLPanelStandIn panel = new DLPanelStandIn(0))
+			{
+				Action<int, string> text = (address, value) => { for (int i = 0; i < value.Length; i++) panel[address + i] = (byte)value[i]; };
+				panel[0x20] = 30;
+				panel[0x21] = 60;
+				text(0x30, "5550100".PadRight(20));
+				panel[0xA0] = panel[0xA1] = panel[0xA2] = panel[0xA3] = panel[0xBC] = 1;
+				panel[0xA4] = 7;
+				text(0xB8, "4321");
+				InWindow(panel, window =>
+				{
+					Assert.Equal("Connected", window.Connect());
+					string[] read = window.Run(null, "tsmReadEntirePanel_Click");
+					foreach (string value in new[] { "70.1100=30", "70.1110=60", "70.20048(0).20049=5550100", "70.20039(0).20044=True",
+						"70.20124(0).20127=True", "70.20142(0).20149=True", "70.20200.20035=12345678", "70.20200.20036=4321",
+						"70.20200.20041=True", "70.20201.20504=True", "70.20202.20092=7" })
+						Assert.Contains(value, read);
+					Assert.Contains(read, r => r.StartsWith("70.1000.1020="));
+				});
+			}
+		}
 	}
 }
