@@ -6,12 +6,14 @@
 //
 //   mono DLPanel.exe --port N [--account A] [--code C] [--image FILE] [--idle SECONDS]
 //
-// Prints one line when listening; stops when stdin closes or after --idle seconds (default 120)
-// without a connection or a message. A key press poked into a partition's arm/disarm command byte
-// arms or disarms that partition (one printed line) and sets its arming status.
+// Prints one line when listening and one when its clock is written; stops when stdin closes or
+// after --idle seconds (default 120) without a connection or a message. A key press poked into a
+// partition's arm/disarm command byte arms or disarms that partition (one printed line) and sets its
+// arming status.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -39,6 +41,12 @@ namespace DLPanel
         // status each leaves (1 disarmed, 2 armed stay, 4 armed away).
         private static readonly byte[] ARMSTATUS_OF_KEYPRESS = { 0, 1, 2, 4 };
         private static readonly string[] ARMSTATE_NAMES = { null, "disarmed", "armed stay", null, "armed away" };
+        // The clock (DeviceMaps/DMAP_C4.xml 70.SystemTime, 70.SystemDate): hour and minute, then the day
+        // of the year (its last two digits, then the hundreds in the low two bits beside the year from
+        // 2000), all BCD.
+        private const int CLOCK_ADDRESS = 0x80, CLOCK_LENGTH = 4;
+        // The downloader code it grants access with (DeviceMaps/DMAP_C4.xml 70.20200.20035), space-padded.
+        private const int DLCODE_ADDRESS = 0xB0, DLCODE_LENGTH = 8;
 
         private readonly TcpListener listener;
         private readonly Dictionary<int, byte> memory = new Dictionary<int, byte>();
@@ -49,13 +57,19 @@ namespace DLPanel
         public byte PanelType = 20;
         public byte PanelVersion = 0x41;
         public string AccountNumber = "1234";
-        public string DownloadCode = "12345678";
 
         public DLPanelStandIn(int port)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
             for (int p = 0; p < PARTITIONS; p++)
                 this[ARMSTATUS_ADDRESS + p] = 1;
+            DownloadCode = "12345678";
+        }
+
+        public string DownloadCode
+        {
+            get { return Encoding.ASCII.GetString(Enumerable.Range(DLCODE_ADDRESS, DLCODE_LENGTH).Select(a => this[a]).ToArray()).TrimEnd(' '); }
+            set { for (int i = 0; i < DLCODE_LENGTH; i++) this[DLCODE_ADDRESS + i] = (byte)(i < value.Length ? value[i] : ' '); }
         }
 
         public int Port
@@ -74,6 +88,17 @@ namespace DLPanel
         public byte ArmingStatus(int partition)
         {
             return this[ARMSTATUS_ADDRESS + partition];
+        }
+
+        /// <summary>The clock's date and time as the image holds it.</summary>
+        public DateTime Clock
+        {
+            get
+            {
+                Func<int, int> bcd = address => (this[address] >> 4) * 10 + (this[address] & 0x0F);
+                int day = (this[CLOCK_ADDRESS + 3] & 3) * 100 + bcd(CLOCK_ADDRESS + 2);
+                return new DateTime(2000 + (this[CLOCK_ADDRESS + 3] >> 2), 1, 1).AddDays(day - 1).AddHours(bcd(CLOCK_ADDRESS)).AddMinutes(bcd(CLOCK_ADDRESS + 1));
+            }
         }
 
         public void Start()
@@ -181,6 +206,8 @@ namespace DLPanel
                         this[address + i - 2] = body[i];
                         KeyPress(address + i - 2, body[i]);
                     }
+                    if (address < CLOCK_ADDRESS + CLOCK_LENGTH && address + body.Count - 2 > CLOCK_ADDRESS)
+                        Console.WriteLine("DLPanel clock set to {0:yyyy-MM-dd HH:mm}", Clock);
                     return Frame(ID.ACK);
             }
             return Frame(ID.HUNH, REASON_UNSUPPORTED_COMMAND);
@@ -236,12 +263,12 @@ namespace DLPanel
             using (var panel = new DLPanelStandIn(port))
             {
                 if (account != null) panel.AccountNumber = account;
-                if (code != null) panel.DownloadCode = code;
                 if (image != null)
                 {
                     byte[] bytes = File.ReadAllBytes(image);
                     for (int i = 0; i < bytes.Length; i++) panel[i] = bytes[i];
                 }
+                if (code != null) panel.DownloadCode = code;
                 panel.Start();
                 Console.WriteLine("DLPanel listening on 127.0.0.1:{0} (account {1})", panel.Port, panel.AccountNumber);
                 var stdinClosed = new ManualResetEvent(false);
