@@ -658,8 +658,7 @@ namespace Enterprise.Tests
 				Application.DoEvents();
 				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
 				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Codes");
-				DataGridViewCell cell = tabs.SpreadManager.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
-					.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.20200.20035");
+				DataGridViewCell cell = AccountWindowTests.SpreadCell(tabs.SpreadManager, "70.20200.20035");
 				Assert.True(cell.OwningRow.Visible);
 				cell.Value = "87654321";
 				Invoke(form.m_ctlPanelEdit, "cmdApply_Click", null, EventArgs.Empty);
@@ -711,8 +710,7 @@ namespace Enterprise.Tests
 				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
 				Assert.Equal(new[] { "Account Information", "Timers", "Codes", "Central station" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
 				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Last();
-				DataGridViewCell cell = tabs.SpreadManager.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
-					.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.20048(0).20049");
+				DataGridViewCell cell = AccountWindowTests.SpreadCell(tabs.SpreadManager, "70.20048(0).20049");
 				Assert.Equal("5550100", Convert.ToString(cell.Value));
 				cell.Value = "95550100";
 				Invoke(form.m_ctlPanelEdit, "cmdApply_Click", null, EventArgs.Empty);

@@ -55,7 +55,7 @@ namespace Enterprise.Tests
 			Assert.True(wf.GetLoginOperator("admin", "admin", out op));
 		}
 
-		private static string DefinitionFolder()
+		internal static string DefinitionFolder()
 		{
 			for (DirectoryInfo dir = new FileInfo(typeof(AccountWindowTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
 				if (Directory.Exists(Path.Combine(dir.FullName, "PanelDefinitions")))
@@ -69,7 +69,7 @@ namespace Enterprise.Tests
 				.Single(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
 		}
 
-		private static T Field<T>(object target, string name)
+		internal static T Field<T>(object target, string name)
 		{
 			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
@@ -112,6 +112,105 @@ namespace Enterprise.Tests
 		internal static DataGridViewCell Cell(DataGridView grid, string property)
 		{
 			return grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI2.CGridObject && ((PDOUI2.CGridObject)c.Tag).Key == property);
+		}
+
+		/// <summary>The old-model property's cell in the spreads (an account window's tabs, a dialog's grid).</summary>
+		internal static DataGridViewCell SpreadCell(PDOUI.PDOSpreadManager spreads, string property)
+		{
+			return spreads.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
+				.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == property);
+		}
+
+		/// <summary>The user's part in the dialog the next action opens: once it shows, the answer (which presses its OK).</summary>
+		internal static void WhenShown<T>(Action<T> answer) where T : Form
+		{
+			System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+			user.Tick += (s, e) =>
+			{
+				T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+				if (dialog == null)
+					return;
+				user.Stop();
+				answer(dialog);
+			};
+			user.Start();
+		}
+
+		/// <summary>
+		/// A new old-model account of the type for the panel at 127.0.0.1:port, as the account summary lists
+		/// it (none when it was not added). No xunit here: EDUI's domain (ConcordWindowTests) calls it too.
+		/// </summary>
+		internal static IPanelAccounts AddAccount(int panelType, string accountNumber, int port)
+		{
+			IPanelAccount account = new WF.CPanelAccount();
+			account.Panel.Type.ID = panelType;
+			account.Panel.Type.CultureCode = "en-US";
+			account.Panel.Type.Revision = "1.0";
+			account.Panel.AccountNumber = accountNumber;
+			account.PanelPhone = "127.0.0.1:" + port;
+			account.CreatedBy = "admin";
+			account.CreationDate = DateTime.Now;
+			account.Customer.ID = 0;
+			wf.AddAccount(wf.GetPanelTemplateDefaultID(panelType), account);
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = accountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			return accounts;
+		}
+
+		/// <summary>
+		/// The old-model account window (frmAccountEdit) on a new account of the type for the panel, the
+		/// downloader code typed on its Codes tab, connected by TCP/IP; afterwards disconnected, closed
+		/// and the account deleted.
+		/// </summary>
+		private static void InConnectedWindow(int panelType, string accountNumber, int port, string codeProperty, string code, Action<EDUI.PanelEditControl> use)
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IPanelAccounts accounts = AddAccount(panelType, accountNumber, port);
+			IPanelAccount account = Assert.Single(accounts);
+			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+			DevSessionSettings modem = config.CommunicatorSetting;
+			config.CommunicatorSetting = new DevSessionSettings { ModemName = "TCPIP", DeviceType = "DeviceLib.DevTCPSession", PortStateIsOpen = true };
+			EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, account, accounts, false);
+			try
+			{
+				form.Show();
+				EDUI.PanelEditControl edit = form.m_ctlPanelEdit;
+				Field<IPanelAccount>(edit, "m_CurrentAccount").Panel.PanelDetails[codeProperty].Value = code;	// the Codes tab
+				Invoke(edit, "tsbConnect_Click", null, EventArgs.Empty);
+				Pump(() => !Field<Thread>(edit, "m_tConnectThread").IsAlive);
+				Assert.Equal("Connected", Field<ToolStripItem>(edit, "tslStatus").Text);
+				use(edit);
+			}
+			finally
+			{
+				if (EDUI.modMain.gbl_Communicator != null)
+					EDUI.modMain.gbl_Communicator.Disconnect();
+				form.Close();		// as the user closes it: the window releases the panel's details
+				config.CommunicatorSetting = modem;
+				wf.DeleteAccount(account.Panel.ID);
+			}
+		}
+
+		/// <summary>Arm/Disarm on the connected window: the user picks the choice for the property and presses OK; the job's status.</summary>
+		private static int RunArmDisarm(EDUI.PanelEditControl edit, string property, string choice)
+		{
+			int status = 0;
+			OnCompletedJobDelegate completed = data => status = Convert.ToInt32(((Array)data.Settings).GetValue(11));
+			EDUI.modMain.gbl_Communicator.CompletedJob += completed;
+			WhenShown<JobEdit.frmArmDisarm>(dialog =>
+			{
+				SpreadCell(Field<PDOUI.PDOSpreadManager>(dialog, "m_DeviceSpreads"), property).Value = choice;
+				Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+			});
+			Button armDisarm = edit.m_PanelTabs.AccountInfoCtl.btnArmDisarm;
+			Assert.True(armDisarm.Visible);
+			armDisarm.PerformClick();
+			Pump(() => status != 0);
+			EDUI.modMain.gbl_Communicator.CompletedJob -= completed;
+			return status;
 		}
 
 		/// <summary>Read Page or Write Page (the window's menu item) on the page shown, until the window has taken the job's result.</summary>
@@ -333,18 +432,12 @@ namespace Enterprise.Tests
 					ManualResetEvent done = new ManualResetEvent(false);
 					communicator.CompletedJob += data => { if (data.Details != null && data.Details.Any(d => d.id == ArmDisarm)) done.Set(); };
 					// The user picks "Arm away" in the dialog and presses OK.
-					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-					user.Tick += (s, e) =>
+					WhenShown<JobEdit2.frmArmDisarm2>(dialog =>
 					{
-						Form dialog = Application.OpenForms.OfType<JobEdit2.frmArmDisarm2>().FirstOrDefault();
-						if (dialog == null)
-							return;
-						user.Stop();
 						DataGridView grid = (DataGridView)dialog.GetType().GetField("m_Grid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
 						grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Tag is PDOUI2.CGridObject).Value = "Arm away";
 						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-					};
-					user.Start();
+					});
 					Invoke(window, "AccountInfoCtl2_btnArmDisarm_Click", null, EventArgs.Empty);
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(1, panel.Partitions[1]);
@@ -373,18 +466,12 @@ namespace Enterprise.Tests
 					RunPage(window, "tsmReadPage_Click");
 
 					// The user checks Change dealer code, types 4712 and presses OK.
-					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-					user.Tick += (s, e) =>
+					WhenShown<EDUI.frmInteractiveAdvanced2>(dialog =>
 					{
-						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
-						if (dialog == null)
-							return;
-						user.Stop();
 						dialog.chkChangeDealerCode.Checked = true;
 						dialog.txtChangeDealerCode.Text = "4712";
 						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-					};
-					user.Start();
+					});
 					bool completed = false;
 					OnCompletedJobDelegate handler = data => completed = true;
 					EDUI.modMain.gbl_Communicator.CompletedJob += handler;
@@ -409,17 +496,11 @@ namespace Enterprise.Tests
 				{
 					ManualResetEvent done = new ManualResetEvent(false);
 					communicator.CompletedJob += data => done.Set();
-					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-					user.Tick += (s, e) =>
+					WhenShown<EDUI.frmInteractiveAdvanced2>(dialog =>
 					{
-						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
-						if (dialog == null)
-							return;
-						user.Stop();
 						dialog.chkSetPanelTime.Checked = true;
 						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-					};
-					user.Start();
+					});
 					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
 					Assert.True(done.WaitOne(60000));
 					Assert.InRange((panel.Clock - DateTime.UtcNow).TotalSeconds, -5, 5);
@@ -439,18 +520,12 @@ namespace Enterprise.Tests
 				{
 					ManualResetEvent done = new ManualResetEvent(false);
 					communicator.CompletedJob += data => done.Set();
-					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-					user.Tick += (s, e) =>
+					WhenShown<EDUI.frmInteractiveAdvanced2>(dialog =>
 					{
-						EDUI.frmInteractiveAdvanced2 dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced2>().FirstOrDefault();
-						if (dialog == null)
-							return;
-						user.Stop();
 						dialog.chkChangeEncryptionKey.Checked = true;
 						dialog.txtEncryptionKey.Text = key;
 						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-					};
-					user.Start();
+					});
 					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(key, panel.EncryptionKey);
@@ -472,17 +547,11 @@ namespace Enterprise.Tests
 					DataGridView system = ShowPage(window, "System");
 					Cell(system, EntryDelay).Value = 46;
 					Invoke(window, "cmdApply_Click", null, EventArgs.Empty);
-					System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-					user.Tick += (s, e) =>
+					WhenShown<PanelTemplateCtl.frmTemplates>(dialog =>
 					{
-						Form dialog = Application.OpenForms.OfType<PanelTemplateCtl.frmTemplates>().FirstOrDefault();
-						if (dialog == null)
-							return;
-						user.Stop();
 						((TextBox)dialog.GetType().GetProperty("txtTemplateName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = name;
 						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-					};
-					user.Start();
+					});
 					Invoke(window, "cmdPanelTemplate_Click", null, EventArgs.Empty);
 					Cell(system, ExitDelay).Value = 67;
 					Invoke(window, "cmdApply_Click", null, EventArgs.Empty);
@@ -505,74 +574,21 @@ namespace Enterprise.Tests
 		[Fact]
 		public void NX8ArmDisarm_ArmsThePartitionAndDisarmsIt()
 		{
-			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			IPanelAccount account = new WF.CPanelAccount();
-			account.Panel.Type.ID = NX8;
-			account.Panel.Type.CultureCode = "en-US";
-			account.Panel.Type.Revision = "1.0";
-			account.Panel.AccountNumber = new Random().Next(100000, 999999).ToString();
-			account.CreatedBy = "admin";
-			account.CreationDate = DateTime.Now;
-			account.Customer.ID = 0;
 			using (NXPanelStandIn panel = new NXPanelStandIn(0))
 			{
-				panel.AccountNumber = account.Panel.AccountNumber;
+				panel.AccountNumber = new Random().Next(100000, 999999).ToString();
 				panel.Start();
-				account.PanelPhone = "127.0.0.1:" + panel.Port;
-				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(NX8), account) > 0);
-				ISearchCriteria criteria = new WF.CSearchCriteria();
-				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-				criteria.LookFor = account.Panel.AccountNumber;
-				IPanelAccounts accounts;
-				wf.SearchAccounts(out accounts, criteria);
-				EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
-				DevSessionSettings modem = config.CommunicatorSetting;
-				config.CommunicatorSetting = new DevSessionSettings { ModemName = "TCPIP", DeviceType = "DeviceLib.DevTCPSession", PortStateIsOpen = true };
-				EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
-				try
+				InConnectedWindow(NX8, panel.AccountNumber, panel.Port, "125.5", panel.DownloaderCode, edit =>
 				{
-					form.Show();
-					EDUI.PanelEditControl edit = form.m_ctlPanelEdit;
-					Field<IPanelAccount>(edit, "m_CurrentAccount").Panel.PanelDetails["125.5"].Value = panel.DownloaderCode;	// the Codes tab
-					Invoke(edit, "tsbConnect_Click", null, EventArgs.Empty);
-					Pump(() => !Field<Thread>(edit, "m_tConnectThread").IsAlive);
-					Assert.Equal("Connected", Field<ToolStripItem>(edit, "tslStatus").Text);
-					Assert.True(edit.m_PanelTabs.AccountInfoCtl.btnArmDisarm.Visible);
 					foreach (string choice in new[] { "Arm away", "Disarm" })
 					{
-						bool completed = false;
-						OnCompletedJobDelegate handler = data => completed = true;
-						EDUI.modMain.gbl_Communicator.CompletedJob += handler;
-						// The user picks the choice in the dialog and presses OK.
-						System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-						user.Tick += (s, e) =>
-						{
-							Form dialog = Application.OpenForms.OfType<JobEdit.frmArmDisarm>().FirstOrDefault();
-							if (dialog == null)
-								return;
-							user.Stop();
-							PDOUI.PDOSpreadManager spreads = Field<PDOUI.PDOSpreadManager>(dialog, "m_DeviceSpreads");
-							spreads.Spreads.SelectMany(sp => sp.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
-								.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "125.6(0).1").Value = choice;
-							Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-						};
-						user.Start();
-						Invoke(edit, "AcctInfoCtl_btnArmDisarm_OnClick", null, EventArgs.Empty);
-						Pump(() => completed);
-						EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
+						RunArmDisarm(edit, "125.6(0).1", choice);
 						Assert.Equal(choice == "Arm away", panel.Armed[0]);
 					}
-				}
-				finally
-				{
-					if (EDUI.modMain.gbl_Communicator != null)
-						EDUI.modMain.gbl_Communicator.Disconnect();
-					form.Close();		// as the user closes it: the window releases the panel's details
-					config.CommunicatorSetting = modem;
-					wf.DeleteAccount(account.Panel.ID);
-				}
+				});
 			}
 		}
+
 		/// <summary>
 		/// Connect on the AdvisorOne account window: the window is connected, and Read Page then Write
 		/// Page on the System page run on that one connection (values in the database and on the
@@ -618,75 +634,18 @@ namespace Enterprise.Tests
 		[Fact]
 		public void ConcordArmDisarm_ArmsThePartitionAndDisarmsItAgain()
 		{
-			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
-			DevSessionSettings previous = config.CommunicatorSetting;
-			config.CommunicatorSetting = new DevSessionSettings { ModemName = "Standard Modem", DeviceType = "DeviceLib.DevTCPSession", PortStateIsOpen = true };
 			using (DLPanelStandIn panel = new DLPanelStandIn(0))
 			{
 				panel.AccountNumber = new Random().Next(100000, 999999).ToString();
 				panel.Start();
-				IPanelAccount account = new WF.CPanelAccount();
-				account.Panel.Type.ID = Concord4;
-				account.Panel.Type.CultureCode = "en-US";
-				account.Panel.Type.Revision = "1.0";
-				account.Panel.AccountNumber = panel.AccountNumber;
-				account.PanelPhone = "127.0.0.1:" + panel.Port;
-				account.CreatedBy = "admin";
-				account.CreationDate = DateTime.Now;
-				account.Customer.ID = 0;
-				Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(Concord4), account) > 0);
-				ISearchCriteria criteria = new WF.CSearchCriteria();
-				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-				criteria.LookFor = account.Panel.AccountNumber;
-				IPanelAccounts accounts;
-				wf.SearchAccounts(out accounts, criteria);	// the account summary's list
-				try
+				InConnectedWindow(Concord4, panel.AccountNumber, panel.Port, "70.20200.20035", panel.DownloadCode, edit =>
 				{
-					EDUI.frmAccountEdit window = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
-					window.Show();
-					EDUI.PanelEditControl control = window.m_ctlPanelEdit;
-					// The downloader code as typed on the Codes tab (the code the connection logs on with).
-					Field<IPanelAccount>(control, "m_CurrentAccount").Panel.PanelDetails["70.20200.20035"].Value = panel.DownloadCode;
-					Invoke(control, "tsbConnect_Click", null, EventArgs.Empty);
-					Pump(() => !Field<Thread>(control, "m_tConnectThread").IsAlive);
-					Assert.Equal("Connected", Field<ToolStripItem>(control, "tslStatus").Text);
-					Button armDisarm = control.m_PanelTabs.AccountInfoCtl.btnArmDisarm;
 					foreach (string command in new[] { "Arm away", "Disarm" })
 					{
-						int status = 0;
-						OnCompletedJobDelegate completed = data => status = Convert.ToInt32(((Array)data.Settings).GetValue(11));
-						EDUI.modMain.gbl_Communicator.CompletedJob += completed;
-						// The user picks the partition's command in the dialog and presses OK.
-						System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-						user.Tick += (s, e) =>
-						{
-							Form dialog = Application.OpenForms.OfType<JobEdit.frmArmDisarm>().FirstOrDefault();
-							if (dialog == null)
-								return;
-							user.Stop();
-							DataGridViewCell cell = Field<PDOUI.PDOSpreadManager>(dialog, "m_DeviceSpreads").Spreads.SelectMany(g => g.Sheets)
-								.SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>()).SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == "70.100000(0).100001");
-							cell.Value = command;
-							Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-						};
-						user.Start();
-						Assert.True(armDisarm.Visible);
-						armDisarm.PerformClick();
-						Pump(() => status != 0);
-						EDUI.modMain.gbl_Communicator.CompletedJob -= completed;
-						Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, status);
+						Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, RunArmDisarm(edit, "70.100000(0).100001", command));
 						Assert.Equal(command == "Disarm" ? 1 : 4, panel.ArmingStatus(0));
 					}
-					Invoke(control, "tsbConnect_Click", null, EventArgs.Empty);	// Disconnect
-					Pump(() => !Field<Thread>(control, "m_tConnectThread").IsAlive);
-					window.Close();		// as the user closes it: the window releases the panel's details and the communicator
-				}
-				finally
-				{
-					config.CommunicatorSetting = previous;
-					wf.DeleteAccount(account.Panel.ID);
-				}
+				});
 			}
 		}
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DLPanel;
@@ -42,23 +41,12 @@ namespace Enterprise.Tests
 				return done();
 			}
 
-			private object Invoke(object target, string method, params object[] args)
-			{
-				return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-			}
-
-			private T Field<T>(object target, string name)
-			{
-				return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-			}
-
 			/// <summary>The property's cell on the window's tab, the tab shown.</summary>
 			private DataGridViewCell Cell(string tab, string property)
 			{
 				PDOUI.Controls.TabControl_PDODeviceEditor tabs = Control.m_PanelTabs;
 				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == tab);
-				return tabs.SpreadManager.Spreads.SelectMany(s => s.Sheets).SelectMany(sheet => sheet.Rows.Cast<DataGridViewRow>())
-					.SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Single(c => c.Tag is PDOUI.CGridObject && ((PDOUI.CGridObject)c.Tag).Key == property);
+				return AccountWindowTests.SpreadCell(tabs.SpreadManager, property);
 			}
 
 			/// <summary>Logs in, adds the account (phone 127.0.0.1:port) and opens it; the downloader code is typed on the Codes tab.</summary>
@@ -80,32 +68,19 @@ namespace Enterprise.Tests
 				modem.DeviceType = "DeviceLib.DevTCPSession";
 				modem.DirectModem = modem.ModemName = E4CSRes.ResourceStrings.LoadString("cbo_TCPIP");
 				modem.Port = "";
-				account = new WF.CPanelAccount();
-				account.Panel.Type.ID = 70;
-				account.Panel.Type.CultureCode = "en-US";
-				account.Panel.Type.Revision = "1.0";
-				account.Panel.AccountNumber = accountNumber;
-				account.PanelPhone = "127.0.0.1:" + port;
-				account.CreatedBy = "admin";
-				account.CreationDate = DateTime.Now;
-				account.Customer.ID = 0;
-				wf.AddAccount(wf.GetPanelTemplateDefaultID(70), account);
-				ISearchCriteria criteria = new WF.CSearchCriteria();
-				criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-				criteria.LookFor = accountNumber;
-				IPanelAccounts accounts;
-				wf.SearchAccounts(out accounts, criteria);
+				IPanelAccounts accounts = AccountWindowTests.AddAccount(70, accountNumber, port);
+				account = accounts.Single();
 				System.Windows.Forms.Timer ok = new System.Windows.Forms.Timer { Interval = 100 };
 				ok.Tick += (sender, e) =>
 				{
 					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
 					{
-						boxes.Add(Field<string>(box, "msgbox_text"));
+						boxes.Add(AccountWindowTests.Field<string>(box, "msgbox_text"));
 						box.Close();
 					}
 				};
 				ok.Start();
-				form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false);
+				form = new EDUI.frmAccountEdit(wf, account, accounts, false);
 				form.Show();
 				Application.DoEvents();
 				Cell("Codes", "70.20200.20035").Value = code;
@@ -114,10 +89,10 @@ namespace Enterprise.Tests
 			/// <summary>Connect on the window's toolbar; the status bar when it is done, and any box shown.</summary>
 			public string Connect()
 			{
-				Invoke(Control, "tsbConnect_Click", null, EventArgs.Empty);
-				Thread connect = Field<Thread>(Control, "m_tConnectThread");
+				AccountWindowTests.Invoke(Control, "tsbConnect_Click", null, EventArgs.Empty);
+				Thread connect = AccountWindowTests.Field<Thread>(Control, "m_tConnectThread");
 				Pump(() => !connect.IsAlive);
-				return Field<ToolStripItem>(Control, "tslStatus").Text + string.Concat(boxes.Select(b => " [" + b + "]"));
+				return AccountWindowTests.Field<ToolStripItem>(Control, "tslStatus").Text + string.Concat(boxes.Select(b => " [" + b + "]"));
 			}
 
 			/// <summary>A menu item or button of the window (on the tab shown); the job's details as they came back (id=value).</summary>
@@ -128,7 +103,7 @@ namespace Enterprise.Tests
 				RemotingJobServer.JobData completed = null;
 				RemotingJobServer.OnCompletedJobDelegate handler = data => completed = data;
 				EDUI.modMain.gbl_Communicator.CompletedJob += handler;
-				Invoke(Control, menuItem, null, EventArgs.Empty);
+				AccountWindowTests.Invoke(Control, menuItem, null, EventArgs.Empty);
 				Pump(() => completed != null);
 				EDUI.modMain.gbl_Communicator.CompletedJob -= handler;
 				return completed == null ? null : completed.Details.Select(d => d.id + "=" + Convert.ToString(d.value)).ToArray();
@@ -137,18 +112,12 @@ namespace Enterprise.Tests
 			/// <summary>Account Information > Advanced...: Set panel time with the offset, OK; the job's details as they came back.</summary>
 			public string[] SetPanelTime(int offset)
 			{
-				System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-				user.Tick += (sender, e) =>
+				AccountWindowTests.WhenShown<EDUI.frmInteractiveAdvanced>(dialog =>
 				{
-					EDUI.frmInteractiveAdvanced dialog = Application.OpenForms.OfType<EDUI.frmInteractiveAdvanced>().FirstOrDefault();
-					if (dialog == null)
-						return;
-					user.Stop();
-					Field<CheckBox>(dialog, "chkSetPanelTime").Checked = true;
-					Field<NumericUpDown>(dialog, "numTimeOfDayOffset").Value = offset;
-					Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
-				};
-				user.Start();
+					AccountWindowTests.Field<CheckBox>(dialog, "chkSetPanelTime").Checked = true;
+					AccountWindowTests.Field<NumericUpDown>(dialog, "numTimeOfDayOffset").Value = offset;
+					AccountWindowTests.Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+				});
 				return Run(null, "AcctInfoCtl_btnAdvanced_OnClick");
 			}
 
@@ -169,18 +138,11 @@ namespace Enterprise.Tests
 			}
 		}
 
-		private static string Root()
-		{
-			for (DirectoryInfo dir = new FileInfo(typeof(ConcordWindowTests).Assembly.Location).Directory; dir != null; dir = dir.Parent)
-				if (Directory.Exists(Path.Combine(dir.FullName, "PanelDefinitions")))
-					return dir.FullName;
-			throw new DirectoryNotFoundException("PanelDefinitions");
-		}
-
 		/// <summary>The window in a domain whose base is EDUI's build output, opened on an account for the stand-in.</summary>
 		private static void InWindow(DLPanelStandIn panel, Action<Window> use)
 		{
-			string bin = Path.Combine(Root(), "013_EDUI", "bin", "Debug", "net48");
+			string definitions = AccountWindowTests.DefinitionFolder();
+			string bin = Path.Combine(Path.GetDirectoryName(definitions), "013_EDUI", "bin", "Debug", "net48");
 			AppDomain domain = AppDomain.CreateDomain("EDUI", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = Path.Combine(bin, "EDUI.exe.config") });
 			try
 			{
@@ -189,7 +151,7 @@ namespace Enterprise.Tests
 				Window window = (Window)domain.CreateInstanceAndUnwrap(typeof(Window).Assembly.FullName, typeof(Window).FullName);
 				panel.AccountNumber = new Random().Next(100000, 999999).ToString();
 				panel.Start();
-				window.Open(Path.Combine(Root(), "PanelDefinitions"), panel.AccountNumber, panel.Port, panel.DownloadCode);
+				window.Open(definitions, panel.AccountNumber, panel.Port, panel.DownloadCode);
 				try
 				{
 					use(window);
