@@ -70,7 +70,7 @@ namespace EDUI
 			if (objProperty.Restrictions.Restriction != null) {
 				switch (objProperty.Restrictions.Restriction.Type) {
 					case RESTRICTION_TYPE.Enum:
-						return ((INumSequence)objProperty.Restrictions.Restriction)[Convert.ToInt32(objProData.HistoryValue)];
+						return ((IEnumeratedType)objProperty.Restrictions.Restriction).GetName(objProData.HistoryValue);
 					case RESTRICTION_TYPE.Range:
 						return objProData.HistoryValue;
 					case RESTRICTION_TYPE.Numsequence:
@@ -334,12 +334,6 @@ namespace EDUI
 							break;
 
 						case RESTRICTION_TYPE.Enum:
-
-							INumSequence objNumSequence = null;
-							objNumSequence = (INumSequence)objProperty.Restrictions.Restriction;
-							gridrow.Cells[1].Value = objNumSequence[Convert.ToInt32(tempJobHistoryData.HistoryValue)].ToString();
-							break;
-
 						case RESTRICTION_TYPE.Boolean:
 
 							objEnum = (IEnumeratedType)objProperty.Restrictions.Restriction;
@@ -402,12 +396,6 @@ namespace EDUI
 									break;
 
 								case RESTRICTION_TYPE.Enum:
-
-									INumSequence objNumSequence = null;
-									objNumSequence = (INumSequence)objProperty.Restrictions.Restriction;
-									gridrow.Cells[1].Value = objNumSequence[Convert.ToInt32(tempJobHistoryData.HistoryValue)].ToString();
-									break;
-
 								case RESTRICTION_TYPE.Boolean:
 
 									objEnum = (IEnumeratedType)objProperty.Restrictions.Restriction;

@@ -631,14 +631,15 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
-		/// <summary>Account Summary > Job History, Show Properties of a completed job that read a yes/no value (the chime) and a number.</summary>
+		/// <summary>Account Summary > Job History, Show Properties of a completed job that read a yes/no value (the chime), a zone type and a number; Property History of the zone type.</summary>
 		[Fact]
-		public void JobHistory_ShowPropertiesListsTheYesNoValueByName()
+		public void JobHistory_ShowPropertiesListsTheYesNoValueAndTheZoneTypeByName()
 		{
 			IPanelAccount account = AddAccount(NX8);
-			IJob job = AddJob(account, "125.1.2", EntryTime);
+			IJob job = AddJob(account, "125.1.2", "125.2(0).2", EntryTime);
 			wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.PanelPropertyValueType, account.Panel.ID,
-				new[] { new ChangePanelProperty("125.1.2", PanelDataType.PropertyValue, true), new ChangePanelProperty(EntryTime, PanelDataType.PropertyValue, (byte)45) });
+				new[] { new ChangePanelProperty("125.1.2", PanelDataType.PropertyValue, true), new ChangePanelProperty("125.2(0).2", PanelDataType.PropertyValue, (byte)1),
+					new ChangePanelProperty(EntryTime, PanelDataType.PropertyValue, (byte)45) });
 			job.Status = wf.JobStatuses[((int)JOBSTATUS.COMPLETED).ToString()];
 			Assert.True(wf.ChangeJobStatus(job));
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
@@ -657,7 +658,11 @@ namespace Enterprise.Tests
 				{
 					history.dgvJobHistory.Rows[0].Selected = true;
 					history.tsbGetProperties.PerformClick();
-					Assert.Equal(new[] { "125.1.1.1=45", "125.1.2=Yes" }, history.dgvPropertyHistory.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).OrderBy(s => s));
+					Assert.Equal(new[] { "125.1.1.1=45", "125.1.2=Yes", "125.2(0).2=Entry/Exit" }, history.dgvPropertyHistory.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value).OrderBy(s => s));
+					history.dgvPropertyHistory.CurrentCell = history.dgvPropertyHistory.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Tag == "125.2(0).2").Cells[0];
+					history.tsbPropHistory.PerformClick();
+					Assert.Equal("Entry/Exit", Assert.Single(history.dgvDataHistory.Rows.Cast<DataGridViewRow>()).Cells[1].Value);
+					history.tsbBack.PerformClick();
 					history.tsbBack.PerformClick();
 				}
 			}
