@@ -525,8 +525,8 @@ namespace EDUI
 							DataGridViewCheckBoxCell updateCell = new DataGridViewCheckBoxCell();
 							newRow.Cells.Add(updatedCell);
 							newRow.Cells.Add(updateCell);
-							updatedCell.Value = GetFormattedData(objPDW, objdiff, true);
-							updateCell.Value = GetFormattedData(objPDW, objdiff, false);
+							updatedCell.Value = objdiff.SavedValue is bool && (bool)objdiff.SavedValue;
+							updateCell.Value = objdiff.UploadValue is bool && (bool)objdiff.UploadValue;
 						}
 						criticalCell.Value = false;
 						newRow.Cells.Add(criticalCell);

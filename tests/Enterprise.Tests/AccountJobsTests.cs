@@ -380,6 +380,31 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>Differences (old model): the Saved and Panel boxes of a yes/no row are ticked where the value is Yes (under Mono they stayed unticked).</summary>
+		[Fact]
+		public void Differences_TicksTheSavedYesOfAYesNoRow()
+		{
+			const string chime = "125.1.2";
+			IPanelAccount account = AddAccount(NX8);
+			IPanelAccount opened = Open(account.Panel.AccountNumber);
+			SetValue(opened, chime, true);
+			Assert.True(wf.ChangeAccount(opened));
+			Release(opened);
+			wf.ServerE3TransServer.ChangePanel(wf.DBConnect, PanelOptionType.SetProperties, account.Panel.ID,
+				new[] { new ChangePanelProperty(chime, PanelDataType.Uploaded, false) });
+
+			// As the account summary's Differences opens it on the listed account
+			using (EDUI.Differences form = new EDUI.Differences(wf, Find(account.Panel.AccountNumber)))
+			{
+				form.Show();
+				DataGridViewRow row = form.dgvDifferences.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Tag == chime);
+				object[] ticked = { row.Cells[1].FormattedValue, row.Cells[2].FormattedValue };
+				form.Close();		// as the user closes it: the form releases the details it loaded
+				Assert.Equal(new object[] { true, false }, ticked);
+			}
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		/// <summary>Answers the archive/restore question (frmArchiveMessage) with Yes once it shows.</summary>
 		private static void AnswerYes(bool deleteAccounts)
 		{
