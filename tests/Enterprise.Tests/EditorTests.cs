@@ -113,6 +113,19 @@ namespace Enterprise.Tests
             Assert.Equal(JDOUI.JDOUI.JOBACTION.JOBACTION_GETANDSET_PARTIAL, tree.RootNode.Action);
         }
 
+        /// <summary>
+        /// The job template editor finds Partition 1's rows by its ID (125.1): the node is the object with
+        /// its Timers and Chime, not a group of the same ID.
+        /// </summary>
+        [Fact]
+        public void OldModelJobTree_PartitionNodeIsTheObject()
+        {
+            JDOUI.JDOUI.IJobTreeNode partition = new JDOUI.JDOUI.CJobTree(CreateNX8()).AllNodes["125.1"];
+
+            Assert.Equal("Partition 1", partition.Name);
+            Assert.Equal(new[] { "Timers", "Chime" }, partition.Nodes.Cast<JDOUI.JDOUI.IJobTreeNode>().Select(n => n.Name));
+        }
+
         [Fact]
         public void NewModelJobTree_ListsTemplateActions()
         {
