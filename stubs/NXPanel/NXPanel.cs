@@ -17,8 +17,8 @@
 //   40 system status request            -> system status (panel ID 1: an NX-8)
 //   48 program data request             -> program data reply with the 8 bytes at the address
 //   49 program data command             -> stores the bytes, positive acknowledge
-//   61 primary keypad function (no PIN) -> function 1 disarms, 2 and 3 arm the partitions of the
-//                                          mask (one printed line each), positive acknowledge
+//   61 primary keypad function (no PIN) -> function 1 disarms, 2 arms away and 3 arms stay the
+//                                          partitions of the mask (one printed line each), positive acknowledge
 //   62 secondary keypad function        -> positive acknowledge
 //   anything else                       -> message rejected
 //
@@ -288,7 +288,7 @@ namespace NXPanel
                         if ((frame[3] & (1 << partition)) == 0)
                             continue;
                         Armed[partition] = frame[2] != 1;
-                        Console.WriteLine("NXPanel: partition {0} {1}", partition + 1, Armed[partition] ? "armed" : "disarmed");
+                        Console.WriteLine("NXPanel: partition {0} {1}", partition + 1, Armed[partition] ? (frame[2] == 3 ? "armed stay" : "armed away") : "disarmed");
                     }
                     Send(socket, key, PositiveAcknowledge, new byte[0]);
                     break;

@@ -569,7 +569,7 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// Arm/Disarm on the NX-8 account window (PanelEditControl) connected live to the stand-in:
-		/// the dialog's Arm away arms partition 1, its Disarm disarms it again.
+		/// the dialog's Arm stay and Arm away each arm partition 1, its Disarm disarms it again.
 		/// </summary>
 		[Fact]
 		public void NX8ArmDisarm_ArmsThePartitionAndDisarmsIt()
@@ -580,10 +580,10 @@ namespace Enterprise.Tests
 				panel.Start();
 				InConnectedWindow(NX8, panel.AccountNumber, panel.Port, "125.5", panel.DownloaderCode, edit =>
 				{
-					foreach (string choice in new[] { "Arm away", "Disarm" })
+					foreach (string choice in new[] { "Arm stay", "Disarm", "Arm away", "Disarm" })
 					{
 						RunArmDisarm(edit, "125.6(0).1", choice);
-						Assert.Equal(choice == "Arm away", panel.Armed[0]);
+						Assert.Equal(choice != "Disarm", panel.Armed[0]);
 					}
 				});
 			}
