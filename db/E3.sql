@@ -916,6 +916,13 @@ BEGIN
       SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropString WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
     INSERT INTO tblPanelPropUByte (PanelID, PropStringID, SavedValue)
       SELECT vPanelID, PropStringID, SavedValue FROM tblPanelPropUByte WHERE PanelID = vTemplatePanelID AND SavedValue IS NOT NULL;
+    -- A downloader code given (not blank) is also the saved value of the type's DownloaderCode alias, over the template's:
+    -- the account window (Codes tab) and its connection read it there.
+    IF TRIM(pDownloaderCode) <> '' THEN
+      INSERT INTO tblPanelPropString (PanelID, PropStringID, SavedValue)
+        SELECT vPanelID, PropID, pDownloaderCode FROM tblPropertyAliasesLU WHERE PanelTypeID = pPanelTypeID AND Alias = 'DownloaderCode'
+        ON DUPLICATE KEY UPDATE SavedValue = pDownloaderCode;
+    END IF;
     SET pPanelID = vPanelID;
   END IF;
 END //

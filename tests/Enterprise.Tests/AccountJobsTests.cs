@@ -671,6 +671,36 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// An NX-8 or Concord 4 account that New Account adds with a downloader code (the workflow's AddAccount)
+		/// holds it in its DownloaderCode alias property: the account window's Codes tab shows it.
+		/// </summary>
+		[Theory]
+		[InlineData(NX8, "125.5")]
+		[InlineData(70, "70.20200.20035")]
+		public void NewAccountWithDownloaderCode_CodesTabShowsIt(int panelTypeID, string codeProperty)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);	// downloader code 12345678
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			string shown;
+			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
+			{
+				form.Show();
+				Application.DoEvents();
+				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Codes");
+				shown = Convert.ToString(AccountWindowTests.SpreadCell(tabs.SpreadManager, codeProperty).Value);
+			}
+			Release(accounts.Single());
+			wf.DeleteAccount(account.Panel.ID);
+			Assert.Equal("12345678", shown);
+		}
+
+		/// <summary>
 		/// A Concord 4 account with an account extension opens in its account window (its extension
 		/// property by the type's AccountExtension alias, 70.20048(0).20049): the tabs show, the Central
 		/// station tab shows the extension's value, and Apply saves the value typed there.
