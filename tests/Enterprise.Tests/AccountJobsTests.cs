@@ -360,7 +360,7 @@ namespace Enterprise.Tests
 				Assert.True(wf.GetPanelDifferences(opened.Panel, differences));
 			else
 				Assert.True(wf.GetPanelDifferences2(opened.Panel, differences));
-			WF.CPanelDifference difference = (WF.CPanelDifference)Assert.Single(differences);
+			WF.CPanelDifference difference = Assert.Single(differences.Cast<WF.CPanelDifference>(), d => d.ID == delay);	// (an old-model account's downloader code is saved, not uploaded: one too)
 			Assert.Equal(delay, difference.ID);
 			Assert.Equal(7, Convert.ToInt32(difference.UploadValue));
 
