@@ -2085,7 +2085,8 @@ INSERT INTO E3.i31FullUpload VALUES
   (310, '310.2(3).2'),
   (70, '70.1000.1020'), (70, '70.1100'), (70, '70.1110'), (70, '70.20048(0).20049'), (70, '70.20039(0).20044'),
   (70, '70.20124(0).20127'), (70, '70.20142(0).20149'), (70, '70.20200.20035'), (70, '70.20200.20036'),
-  (70, '70.20200.20041'), (70, '70.20201.20504'), (70, '70.20202.20092');
+  (70, '70.20200.20041'), (70, '70.20201.20504'), (70, '70.20202.20092'),
+  (70, '70.20204.20122');
 INSERT INTO E3.tblJob (JobTypeID, IsTemplate) SELECT 1, 1 FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 125 AND Name = 'Full upload');
 INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)

@@ -708,8 +708,8 @@ namespace Enterprise.Tests
 				form.Show();
 				Application.DoEvents();
 				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
-				Assert.Equal(new[] { "Account Information", "Timers", "Codes", "Central station" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
-				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Last();
+				Assert.Equal(new[] { "Account Information", "Timers", "Codes", "Central station", "Reporting" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Central station");
 				DataGridViewCell cell = AccountWindowTests.SpreadCell(tabs.SpreadManager, "70.20048(0).20049");
 				Assert.Equal("5550100", Convert.ToString(cell.Value));
 				cell.Value = "95550100";
@@ -722,6 +722,64 @@ namespace Enterprise.Tests
 			Assert.Equal(extension.ID, opened.AccountExtension.ID);
 			Assert.Equal("95550100", saved);
 			wf.DeleteAccount(account.Panel.ID);
+		}
+
+		/// <summary>
+		/// New Account from a Concord 4 template with SIA false alarm reduction ticked (70.20200.20041), then
+		/// Edit: the account window opens without a box, and its Reporting tab shows the unidentified closings
+		/// (70.20204.20122) that the validation raised to 1.
+		/// </summary>
+		[Fact]
+		public void ConcordAccountWithSIAFalseAlarmReduction_OpensWithoutABoxAndUnidentifiedClosingsOne()
+		{
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			IPanelTemplate template = new WF.CPanelTemplate();
+			template.PanelTypeID = 70;
+			template.Name = NewName();
+			template.Description = "";
+			int id = ((IWFPanelTemplate)wf).AddPanelTemplate(template);
+			wf.RefreshPanelTemplates();
+			template = wf.PanelTemplates[id.ToString()];
+			IPanelAccount templatePanel = new WF.CPanelAccount();
+			templatePanel.Panel.PanelDetails = wf.CreatePanelDetails("70");
+			templatePanel.Panel.Type.ID = 70;
+			templatePanel.Panel.ID = template.PanelID;
+			Assert.True(wf.GetPanelTemplate(templatePanel.Panel));
+			SetValue(templatePanel, "70.20200.20041", true);	// the template's Codes tab
+			Assert.True(wf.ChangePanelTemplate(templatePanel, template));
+			Release(templatePanel);
+			IPanelAccount account = AddAccount(70, id);
+			cleanup.Add(() => wf.DeletePanelTemplate(template.PanelID));
+			List<string> shown = new List<string>();
+			Timer ok = new Timer { Interval = 100 };
+			ok.Tick += (sender, e) =>
+			{
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+					box.Close();
+				}
+			};
+			ok.Start();
+			ISearchCriteria criteria = new WF.CSearchCriteria();
+			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
+			criteria.LookFor = account.Panel.AccountNumber;
+			IPanelAccounts accounts;
+			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			string closings;
+			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
+			{
+				form.Show();
+				Application.DoEvents();
+				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Reporting");
+				closings = Convert.ToString(AccountWindowTests.SpreadCell(tabs.SpreadManager, "70.20204.20122").Value);
+			}
+			ok.Stop();
+			Release(accounts.Single());
+			wf.DeleteAccount(account.Panel.ID);
+			Assert.Empty(shown);
+			Assert.Equal("1", closings);
 		}
 
 		/// <summary>
