@@ -507,9 +507,18 @@ namespace Enterprise.Tests
 				});
 		}
 
+		/// <summary>A mouse press and release on the button as Mono takes them: the focus moves there first (validating the control it leaves), then the click.</summary>
+		internal static void Press(Button button)
+		{
+			MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (int message in new[] { 0x201, 0x202 })		// WM_LBUTTONDOWN, WM_LBUTTONUP at (5, 5)
+				wndProc.Invoke(button, new object[] { Message.Create(button.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(5 << 16 | 5)) });
+		}
+
 		/// <summary>
-		/// Advanced... on the AdvisorOne account window: Change encryption key with a 24-character key
-		/// and OK give the stand-in the new master key, and the window's account takes it.
+		/// Advanced... on the AdvisorOne account window: Change encryption key with a 10-character key
+		/// and OK show the dialog's invalid-value message and send nothing (the dialog stays); with a
+		/// 24-character key OK gives the stand-in the new master key, and the window's account takes it.
 		/// </summary>
 		[Fact]
 		public void AdvancedChangeEncryptionKey_GivesThePanelTheNewKey()
@@ -520,13 +529,32 @@ namespace Enterprise.Tests
 				{
 					ManualResetEvent done = new ManualResetEvent(false);
 					communicator.CompletedJob += data => done.Set();
+					string shown = null;
+					DialogResult afterShortKey = DialogResult.Abort;
+					System.Windows.Forms.Timer box = new System.Windows.Forms.Timer { Interval = 100 };
+					box.Tick += (s, e) =>
+					{
+						foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+						{
+							shown = Field<string>(message, "msgbox_text");
+							message.Close();
+						}
+					};
 					WhenShown<EDUI.frmInteractiveAdvanced2>(dialog =>
 					{
 						dialog.chkChangeEncryptionKey.Checked = true;
+						dialog.txtEncryptionKey.Focus();
+						dialog.txtEncryptionKey.Text = "AHKEY12345";
+						box.Start();
+						Press(dialog.btnOK);
+						box.Stop();
+						afterShortKey = dialog.DialogResult;
 						dialog.txtEncryptionKey.Text = key;
-						Invoke(dialog, "btnOK_Click", null, EventArgs.Empty);
+						Press(dialog.btnOK);
 					});
 					Invoke(window, "AccountInfoCtl2_btnAdvanced_Click", null, EventArgs.Empty);
+					Assert.Equal("Invalid value [AdvisorOne][Encryption key] : AHKEY12345", shown);
+					Assert.Equal(DialogResult.None, afterShortKey);
 					Assert.True(done.WaitOne(60000));
 					Assert.Equal(key, panel.EncryptionKey);
 					Pump(() => Current(window).EncryptionKey == key);
