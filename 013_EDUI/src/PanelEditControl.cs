@@ -3132,8 +3132,6 @@ namespace EDUI
 			//tslStatus
 			//
 			this.tslStatus.Name = "tslStatus";
-			// Left to fit like the buttons: a spring label that had to be placed first (Never) took
-			// the whole row under Mono, and the strip, which cannot overflow, then hid the buttons.
 			this.tslStatus.Overflow = ToolStripItemOverflow.AsNeeded;
 			this.tslStatus.Size = new System.Drawing.Size(228, 22);
 			this.tslStatus.Text = "Status";

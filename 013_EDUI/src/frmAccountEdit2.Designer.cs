@@ -409,7 +409,6 @@ namespace EDUI
 			// tslStatus
 			// 
 			this.tslStatus.Name = "tslStatus";
-			// As in PanelEditControl: a label placed first (Never) took the whole row under Mono and hid the buttons.
 			this.tslStatus.Overflow = System.Windows.Forms.ToolStripItemOverflow.AsNeeded;
 			this.tslStatus.Size = new System.Drawing.Size(450, 24);
 			this.tslStatus.Text = "Status";

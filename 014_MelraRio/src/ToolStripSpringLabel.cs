@@ -25,9 +25,11 @@ namespace MelraRio
                 width -= (this.Owner.OverflowButton.Width + this.Owner.OverflowButton.Margin.Horizontal);
 
             int springCount = 0;
+            // The other items as the strip lays them out (Mono: each at its preferred width, also before
+            // the window shows), so that the label fits beside them and is not moved to the overflow.
             foreach (ToolStripItem item in this.Owner.Items)
             {
-                if (!item.IsOnOverflow && item.Visible)
+                if (!item.IsOnOverflow && item.Available)
                 {
                     if (item is ToolStripSpringLabel)
                     {
@@ -37,7 +39,7 @@ namespace MelraRio
                         width -= item.Margin.Horizontal;
                     }
                     else
-                        width -= (item.Width + item.Margin.Horizontal);
+                        width -= (item.GetPreferredSize(constrainingSize).Width + item.Margin.Horizontal);
                 }
             }
             // Example: 300 pixels left and 2 spring labels give each label 150.

@@ -562,6 +562,23 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The AdvisorOne account window's status text under Mono: once the window is shown and
+		/// connected (Connect then reads Disconnect), its status label is on the tool strip, not on the
+		/// strip's overflow, and wider than its default size.
+		/// </summary>
+		[Fact]
+		public void StatusLabel_IsOnTheToolStripOnceConnected()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InCalledWindow(panel, 54035, (window, communicator) =>
+				{
+					ToolStripItem status = Field<ToolStripItem>(window, "tslStatus");
+					Assert.Equal(ToolStripItemPlacement.Main, status.Placement);
+					Assert.True(status.Width > ((System.Drawing.Size)typeof(ToolStripItem).GetProperty("DefaultSize", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(status)).Width);
+				});
+		}
+
+		/// <summary>
 		/// Create Panel Template on the AdvisorOne account window leaves the window its values: Apply of
 		/// a value changed after it saves that value and keeps the ones saved before.
 		/// </summary>
