@@ -134,6 +134,7 @@ namespace __UIWorkFlow
                 }
                 else
                 {
+                    oJob.Details = this.LeafDetails(oJob.Panel, oJob.Details);
                     if (oJob.Details.Count > 0)
                     {
                         jobops = new JobOperation[oJob.Details.Count + 1];
@@ -397,6 +398,7 @@ namespace __UIWorkFlow
 				}
 				else
 				{
+					oJob.Details = this.LeafDetails(oJob.Panel, oJob.Details);
 					if (oJob.Details.Count > 0)
 					{
 						jobops = new JobOperation[oJob.Details.Count + 1];
@@ -542,6 +544,30 @@ namespace __UIWorkFlow
             return oXmlJobDetail;
         }
         
+        /// <summary>
+        /// An old-model job's details as the job service takes them: a detail that names an object
+        /// of the panel's definition (the job template editor saves a fully ticked object by its ID)
+        /// stands for the object's properties, which alone the device map holds, as a new-model
+        /// detail is expanded into its leaves above.
+        /// </summary>
+        public IJobDetails LeafDetails(IPanel oPanel, IJobDetails jobDetails)
+        {
+            CPanelDetails panel = PanelInstance(oPanel.Type.ID.ToString());
+            if (panel == null)
+                return jobDetails;
+            IJobDetails details = new CJobDetails();
+            foreach (IJobDetail oDetail in jobDetails)
+            {
+                int count = details.Count;
+                foreach (PanelDefinition.IObjectInstance property in panel.Details.Properties)
+                    if (property.FullObjectID.StartsWith(oDetail.PropertyID + "."))
+                        details.Add(new CJobDetail(oDetail.JobID, property.FullObjectID, oDetail.PropertyAction));
+                if (details.Count == count)
+                    details.Add(oDetail);
+            }
+            return details;
+        }
+
         /// <summary>
         /// Walks a property's children depth first and adds one XML entry per leaf, each carrying
         /// the action of the detail that started the walk but the leaf's own full ID.

@@ -243,9 +243,13 @@ namespace JobEdit
 		private bool IsTemplateOf(IJobTemplate template, IJob job)
 		{
 			((IWFJobTemplate)m_Workflow).GetJobTemplate(template, IsPDO2Job);
-			if (template.Details == null || template.Details.Count != job.Details.Count)
+			if (template.Details == null)
 				return false;
-			foreach (IJobDetail detail in template.Details)
+			// An old-model job holds an object's properties where its template names the object (AddJob).
+			IJobDetails details = IsPDO2Job ? template.Details : ((__UIWorkFlow.__UIWorkFlow)m_Workflow).LeafDetails(job.Panel, template.Details);
+			if (details.Count != job.Details.Count)
+				return false;
+			foreach (IJobDetail detail in details)
 			{
 				if (!job.Details.Contains(detail.PropertyID) || job.Details[detail.PropertyID].PropertyAction != detail.PropertyAction)
 					return false;

@@ -67,8 +67,11 @@ namespace Enterprise.Tests
 				wf.DeleteAccount(m_PanelID);
 		}
 
-		/// <summary>An NX-8 account whose Codes tab got this downloader code, and its upload job, as EDUI saves them.</summary>
-		private IPanelAccount AddAccountAndJob(string code, string owner, int port)
+		/// <summary>
+		/// An NX-8 account whose Codes tab got this downloader code, and its upload job (of the entry
+		/// time, or of a job template's details), as EDUI saves them.
+		/// </summary>
+		private IPanelAccount AddAccountAndJob(string code, string owner, int port, IJobDetails details)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = NX8;
@@ -97,22 +100,28 @@ namespace Enterprise.Tests
 			job.StopTime = DateTime.Now.AddDays(1);
 			job.Owner = owner;
 			job.PanelPhone = account.PanelPhone;
-			job.Details = new WF.CJobDetails();
-			job.Details.Add(new WF.CJobDetail(0, EntryTime, EDUIWorkflowInterfaces.PROPERTYACTION.GET));
+			job.Details = details;
+			if (details == null)
+			{
+				job.Details = new WF.CJobDetails();
+				job.Details.Add(new WF.CJobDetail(0, EntryTime, EDUIWorkflowInterfaces.PROPERTYACTION.GET));
+			}
 			Assert.True(wf.AddJob(job) > 0);
 			return account;
 		}
 
 		/// <summary>Runs the account's job on a comm server logged on for its owner; the job's history entry.</summary>
-		private IJobHistory RunJob(string code)
+		private IJobHistory RunJob(string code, IJobDetails details = null)
 		{
 			string owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
 			using (NXPanelStandIn panel = new NXPanelStandIn(52011))
 			{
 				panel.DownloaderCode = PanelCode;
 				panel.AccountNumber = m_Account;
+				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x170] = 20;		// partition 1's entry and exit time
+				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x171] = 40;
 				panel.Start();
-				IPanelAccount account = AddAccountAndJob(code, owner, panel.Port);
+				IPanelAccount account = AddAccountAndJob(code, owner, panel.Port, details);
 				CommunicatorSetting setting = new CommunicatorSetting();
 				setting.Guid = Guid.NewGuid().ToString().ToUpper();
 				setting.DevSessionType = "DeviceLib.DevTCPSession";
@@ -153,6 +162,39 @@ namespace Enterprise.Tests
 			IJobHistoriesData data = new WF.CHistoriesData();
 			wf.GetJobHistData(history.PKID, data);
 			Assert.Equal(new object[] { EntryTime, (byte)45 }, data.Select(d => new[] { d.PropStringID, d.HistoryValue }).Single());
+		}
+
+		/// <summary>
+		/// A job of an NX-8 job template whose detail is partition 1's timers (125.1.1: the job template
+		/// editor saves both timers ticked for Upload by their object's ID), taken as New Job takes the
+		/// template, reads entry and exit time into the account and its job history.
+		/// </summary>
+		[Fact]
+		public void JobOfATemplateOfBothTimers_UploadsEntryAndExitTime()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = NX8;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
+			int templateID = wf.AddJobTemplate(template);
+			try
+			{
+				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
+				wf.GetJobTemplate(template, false);
+				IJobHistory history = RunJob(PanelCode, template.Details);
+
+				Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
+				// The history keeps the values the job service saved with the job's final status.
+				IJobHistoriesData data = new WF.CHistoriesData();
+				for (int i = 0; i < 50 && data.Count < 2; i++, Thread.Sleep(200))
+					wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
+				Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).OrderBy(s => s));
+			}
+			finally
+			{
+				wf.DeleteJobTemplate(templateID);
+			}
 		}
 
 		/// <summary>The account screen's live connection (PanelEditControl) to the stand-in, with this code.</summary>
