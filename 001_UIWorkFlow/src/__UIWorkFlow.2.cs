@@ -546,9 +546,9 @@ namespace __UIWorkFlow
         
         /// <summary>
         /// An old-model job's details as the job service takes them: a detail that names an object
-        /// of the panel's definition (the job template editor saves a fully ticked object by its ID)
-        /// stands for the object's properties, which alone the device map holds, as a new-model
-        /// detail is expanded into its leaves above.
+        /// or group of the panel's definition (the job template editor saves a fully ticked object or
+        /// group by its ID) stands for the properties of the object or of the group's members, which
+        /// alone the device map holds, as a new-model detail is expanded into its leaves above.
         /// </summary>
         public IJobDetails LeafDetails(IPanel oPanel, IJobDetails jobDetails)
         {
@@ -559,8 +559,12 @@ namespace __UIWorkFlow
             foreach (IJobDetail oDetail in jobDetails)
             {
                 int count = details.Count;
+                System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string> { oDetail.PropertyID };
+                if (panel.Details.ObjectGroups.Contains(oDetail.PropertyID))
+                    foreach (PanelDefinition.IObjectInstance member in panel.Details.ObjectGroups[oDetail.PropertyID].Members)
+                        ids.Add(member.FullObjectID.Replace("()", ""));
                 foreach (PanelDefinition.IObjectInstance property in panel.Details.Properties)
-                    if (property.FullObjectID.StartsWith(oDetail.PropertyID + "."))
+                    if (ids.Exists(id => (property.FullObjectID + ".").StartsWith(id + ".") || property.FullObjectID.StartsWith(id + "(")))
                         details.Add(new CJobDetail(oDetail.JobID, property.FullObjectID, oDetail.PropertyAction));
                 if (details.Count == count)
                     details.Add(oDetail);

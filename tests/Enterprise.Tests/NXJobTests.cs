@@ -165,9 +165,10 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// A job of an NX-8 job template whose detail is partition 1's timers (125.1.1: the job template
-		/// editor saves both timers ticked for Upload by their object's ID), taken as New Job takes the
-		/// template, reads entry and exit time into the account and its job history.
+		/// A job of an NX-8 job template whose details are partition 1's timers (125.1.1: the job template
+		/// editor saves both timers ticked for Upload by their object's ID) and the Zones group (125.9002:
+		/// a fully ticked group by the group's ID), taken as New Job takes the template, reads entry and
+		/// exit time and every zone's properties into the account and its job history.
 		/// </summary>
 		[Fact]
 		public void JobOfATemplateOfBothTimers_UploadsEntryAndExitTime()
@@ -177,6 +178,7 @@ namespace Enterprise.Tests
 			template.PanelTypeID = NX8;
 			template.Details = new WF.CJobDetails();
 			template.Details.Add(new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
+			template.Details.Add(new WF.CJobDetail(0, "125.9002", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
 			int templateID = wf.AddJobTemplate(template);
 			try
 			{
@@ -187,9 +189,10 @@ namespace Enterprise.Tests
 				Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
 				// The history keeps the values the job service saved with the job's final status.
 				IJobHistoriesData data = new WF.CHistoriesData();
-				for (int i = 0; i < 50 && data.Count < 2; i++, Thread.Sleep(200))
+				for (int i = 0; i < 50 && data.Count < 26; i++, Thread.Sleep(200))
 					wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
-				Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).OrderBy(s => s));
+				Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).Where(s => s.StartsWith("125.1")).OrderBy(s => s));
+				Assert.Equal(24, data.Count(d => d.PropStringID.StartsWith("125.2(")));
 			}
 			finally
 			{
