@@ -117,12 +117,18 @@ namespace Enterprise.Tests
 		/// <summary>The account as the account summary lists it.</summary>
 		private IPanelAccount Find(string accountNumber)
 		{
+			return Listed(accountNumber).SingleOrDefault();
+		}
+
+		/// <summary>The account summary's list of a search by account number.</summary>
+		private IPanelAccounts Listed(string accountNumber)
+		{
 			ISearchCriteria criteria = new WF.CSearchCriteria();
 			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
 			criteria.LookFor = accountNumber;
 			IPanelAccounts accounts;
 			wf.SearchAccounts(out accounts, criteria);
-			return accounts.SingleOrDefault();
+			return accounts;
 		}
 
 		/// <summary>The account with its panel values, as the edit forms open it.</summary>
@@ -672,11 +678,7 @@ namespace Enterprise.Tests
 			account.CreationDate = DateTime.Now;
 			account.Customer.ID = 0;
 			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(70), account) > 0);
-			ISearchCriteria criteria = new WF.CSearchCriteria();
-			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-			criteria.LookFor = account.Panel.AccountNumber;
-			IPanelAccounts accounts;
-			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
 			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
 			{
 				form.Show();
@@ -706,11 +708,7 @@ namespace Enterprise.Tests
 		{
 			IPanelAccount account = AddAccount(panelTypeID);	// downloader code 12345678
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			ISearchCriteria criteria = new WF.CSearchCriteria();
-			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-			criteria.LookFor = account.Panel.AccountNumber;
-			IPanelAccounts accounts;
-			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
 			string shown;
 			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
 			{
@@ -753,11 +751,7 @@ namespace Enterprise.Tests
 			SetValue(edit, "70.20048(0).20049", "5550100");
 			Assert.True(wf.ChangeAccount(edit));
 			Release(edit);
-			ISearchCriteria criteria = new WF.CSearchCriteria();
-			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-			criteria.LookFor = account.Panel.AccountNumber;
-			IPanelAccounts accounts;
-			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
 			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
 			{
 				form.Show();
@@ -816,11 +810,7 @@ namespace Enterprise.Tests
 				}
 			};
 			ok.Start();
-			ISearchCriteria criteria = new WF.CSearchCriteria();
-			criteria.SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString();
-			criteria.LookFor = account.Panel.AccountNumber;
-			IPanelAccounts accounts;
-			wf.SearchAccounts(out accounts, criteria);	// the account summary's list
+			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
 			string closings;
 			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
 			{
