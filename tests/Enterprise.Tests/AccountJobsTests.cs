@@ -120,6 +120,26 @@ namespace Enterprise.Tests
 			return Listed(accountNumber).SingleOrDefault();
 		}
 
+		/// <summary>
+		/// The value that the account window, opened on the account as the account summary lists it,
+		/// shows for the property on the named tab.
+		/// </summary>
+		private string ShownValue(IPanelAccount account, string tab, string property)
+		{
+			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
+			string shown;
+			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
+			{
+				form.Show();
+				Application.DoEvents();
+				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
+				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == tab);
+				shown = Convert.ToString(AccountWindowTests.SpreadCell(tabs.SpreadManager, property).Value);
+			}
+			Release(accounts.Single());
+			return shown;
+		}
+
 		/// <summary>The account summary's list of a search by account number.</summary>
 		private IPanelAccounts Listed(string accountNumber)
 		{
@@ -708,17 +728,7 @@ namespace Enterprise.Tests
 		{
 			IPanelAccount account = AddAccount(panelTypeID);	// downloader code 12345678
 			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
-			string shown;
-			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
-			{
-				form.Show();
-				Application.DoEvents();
-				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
-				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Codes");
-				shown = Convert.ToString(AccountWindowTests.SpreadCell(tabs.SpreadManager, codeProperty).Value);
-			}
-			Release(accounts.Single());
+			string shown = ShownValue(account, "Codes", codeProperty);
 			wf.DeleteAccount(account.Panel.ID);
 			Assert.Equal("12345678", shown);
 		}
@@ -805,23 +815,13 @@ namespace Enterprise.Tests
 			{
 				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
 				{
-					shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+					shown.Add(AccountWindowTests.Field<string>(box, "msgbox_text"));
 					box.Close();
 				}
 			};
 			ok.Start();
-			IPanelAccounts accounts = Listed(account.Panel.AccountNumber);	// the account summary's list
-			string closings;
-			using (EDUI.frmAccountEdit form = new EDUI.frmAccountEdit(wf, accounts.Single(), accounts, false))
-			{
-				form.Show();
-				Application.DoEvents();
-				PDOUI.Controls.TabControl_PDODeviceEditor tabs = form.m_ctlPanelEdit.m_PanelTabs;
-				tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "Reporting");
-				closings = Convert.ToString(AccountWindowTests.SpreadCell(tabs.SpreadManager, "70.20204.20122").Value);
-			}
+			string closings = ShownValue(account, "Reporting", "70.20204.20122");
 			ok.Stop();
-			Release(accounts.Single());
 			wf.DeleteAccount(account.Panel.ID);
 			Assert.Empty(shown);
 			Assert.Equal("1", closings);
