@@ -92,6 +92,7 @@ namespace EDUI
             IPanelAccount moved = new CPanelAccount();
             moved.Panel.Type.ID = target.ID;
             moved.Panel.Type.Name = target.Name;
+            moved.Panel.Type.Revision = m_Workflow.PanelTypes[target.ID.ToString()].Revision;
             moved.AccountNumber = m_Account.AccountNumber;
             moved.AccountExtension = m_Account.AccountExtension;
             moved.Folder = m_Account.Folder;

@@ -829,7 +829,8 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// Change Panel Type (Manage Accounts, AccountSumMod.LoadPanelType) of the summary's NX-8 account
-		/// to Concord 4, OK and the box's OK: the account of the new type keeps the downloader code.
+		/// to Concord 4, OK and the box's OK: the account of the new type keeps the downloader code and
+		/// the account summary shows it with its type's version.
 		/// </summary>
 		[Fact]
 		public void ChangePanelType_KeepsTheDownloaderCode()
@@ -839,6 +840,7 @@ namespace Enterprise.Tests
 			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
 			EDUI.modMain.gbl_AcctSearchCriteria = new WF.CSearchCriteria { SearchIDs = ((int)ACCOUNT_FIELD.ACCOUNT_NUMBER).ToString(), LookFor = account.Panel.AccountNumber };
 			EDUI.modMain.gbl_MainTabControl = null;
+			string revision;
 			Timer user = new Timer { Interval = 100 };
 			user.Tick += (sender, e) =>
 			{
@@ -859,13 +861,14 @@ namespace Enterprise.Tests
 				user.Start();
 				EDUI.AccountSumMod.LoadPanelType();
 				user.Stop();
+				revision = (string)EDUI.modMain.ctlAccountSum.lvAccountSummary.Rows[0].Cells["PanelRev"].Value;
 			}
 			EDUI.modMain.gbl_MainTabControl = null;
 			wf.ReleasePanelDetails(wf.CreatePanelDetails(NX8.ToString()));	// the dialog gave back the details it read the account with
 			IPanelAccount changed = Open(account.Panel.AccountNumber);
 			Release(changed);
 			wf.DeleteAccount(changed.Panel.ID);
-			Assert.Equal(new object[] { 70, "12345678" }, new object[] { changed.Panel.Type.ID, changed.DownloaderCode });
+			Assert.Equal(new object[] { 70, "12345678", wf.PanelTypes["70"].Revision }, new object[] { changed.Panel.Type.ID, changed.DownloaderCode, revision });
 		}
 
 		/// <summary>New Account's Version box lists and shows the chosen type's revision (its definition's).</summary>
