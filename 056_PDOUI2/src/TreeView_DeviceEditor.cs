@@ -417,7 +417,10 @@ namespace PDOUI2
             CObjectInstance obj = gridObject.ObjectInstance;
             try
             {
-                obj.Value = obj.Restriction.BaseValue(cellValue);
+                object value = CSimpleDataType.CastValue(obj.Restriction.BaseValue(cellValue), obj.DataType);
+                if (!obj.Validate(value))
+                    throw new ArgumentOutOfRangeException(obj.FullName);
+                obj.Value = value;
             }
             catch (Exception)
             {

@@ -562,6 +562,38 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The AdvisorOne account window's System page: an entry delay of 300 (the definition's range
+		/// is 0-255) typed into the grid shows the invalid-value box, and the object and the cell keep
+		/// the value they had.
+		/// </summary>
+		[Fact]
+		public void EntryDelayOutOfRange_ShowsTheInvalidValueBoxAndKeepsTheValue()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InWindow(panel, 54036, (account, window) =>
+				{
+					DataGridView system = ShowPage(window, "System");
+					object before = Current(window).Panel.PanelDetails2[EntryDelay].Value;
+					string shown = null;
+					System.Windows.Forms.Timer box = new System.Windows.Forms.Timer { Interval = 100 };
+					box.Tick += (s, e) =>
+					{
+						foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+						{
+							shown = Field<string>(message, "msgbox_text");
+							message.Close();
+						}
+					};
+					box.Start();
+					Cell(system, EntryDelay).Value = 300;
+					box.Stop();
+					Assert.Equal("The value of [AdvisorOne][System options][Entry delay] is not valid: 300", shown);
+					Assert.Equal(before, Current(window).Panel.PanelDetails2[EntryDelay].Value);
+					Assert.Equal(before, Cell(system, EntryDelay).Value);
+				});
+		}
+
+		/// <summary>
 		/// The AdvisorOne account window's status text under Mono: once the window is shown and
 		/// connected (Connect then reads Disconnect), its status label is on the tool strip, not on the
 		/// strip's overflow, and wider than its default size.
