@@ -36,9 +36,9 @@ namespace EDUI
 
         public static void DisplayFolderAdd()
         {
-            FolderManager oForm = new FolderManager(modMain.gbl_Workflow, -1);
             // Modal, so this call returns only after the dialog closes.
-            oForm.ShowDialog();
+            using (FolderManager oForm = new FolderManager(modMain.gbl_Workflow, -1))
+                oForm.ShowDialog();
         }
 
         public static void ctlFolderSummary_CloseControl(object sender, string e)

@@ -545,22 +545,26 @@ namespace EDUI
 
         private void tsbAdd_Click(object sender, EventArgs e)
         {
-            FolderManager objFolderManager = new FolderManager(Workflow, -1);
-            objFolderManager.ShowDialog();
-            if (!(objFolderManager.AddedFolder == null))
-                RefreshFolders();
+            using (FolderManager objFolderManager = new FolderManager(Workflow, -1))
+            {
+                objFolderManager.ShowDialog();
+                if (!(objFolderManager.AddedFolder == null))
+                    RefreshFolders();
+            }
         }
 
         private void tsbEdit_Click(object sender, EventArgs e)
         {
             if (dgvFolderSummary.SelectedRows.Count == 0)
                 return;
-            FolderManager objFolderManager = new FolderManager(Workflow, Convert.ToInt32(dgvFolderSummary.CurrentRow.Tag));
-            objFolderManager.ShowDialog();
-            if (!(objFolderManager.AddedFolder == null))
+            using (FolderManager objFolderManager = new FolderManager(Workflow, Convert.ToInt32(dgvFolderSummary.CurrentRow.Tag)))
             {
-                SettheValuesCorrect(objFolderManager.AddedFolder);
-                RefreshFolders();
+                objFolderManager.ShowDialog();
+                if (!(objFolderManager.AddedFolder == null))
+                {
+                    SettheValuesCorrect(objFolderManager.AddedFolder);
+                    RefreshFolders();
+                }
             }
         }
 

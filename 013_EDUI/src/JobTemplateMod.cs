@@ -9,10 +9,9 @@ namespace EDUI
     {
         public static void LoadJobTemplateControl(IPanelAccountWorkflow workflow, IPanelDefinition iSelectedPanelDef)
         {
-            // The workflow argument goes unused; the global workflow is passed instead, and this
-            // form is not disposed after closing.
-            JobEdit.frmEditJobTemplate frmActualSyncErrors = new JobEdit.frmEditJobTemplate(modMain.gbl_Workflow, iSelectedPanelDef);
-            frmActualSyncErrors.ShowDialog();
+            // The workflow argument goes unused; the global workflow is passed instead.
+            using (JobEdit.frmEditJobTemplate frmActualSyncErrors = new JobEdit.frmEditJobTemplate(modMain.gbl_Workflow, iSelectedPanelDef))
+                frmActualSyncErrors.ShowDialog();
         }
        
         public static void LoadJobTemplateControl2(IPanelAccountWorkflow workflow, PanelDefinition2.CDeviceDefinition panelDef)

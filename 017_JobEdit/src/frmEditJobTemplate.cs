@@ -534,7 +534,7 @@ namespace JobEdit
 			newTemplate.PanelTypeID = CurrentTemplate.PanelTypeID;
 			// The dialog receives the template by ref and may fill or replace it. Its ID is then
 			// used to find the saved copy in the reloaded list.
-			frmNewJobTemplate frmNewTemplate = new frmNewJobTemplate(Workflow, ref newTemplate);
+			using (frmNewJobTemplate frmNewTemplate = new frmNewJobTemplate(Workflow, ref newTemplate))
 			if (frmNewTemplate.ShowDialog() == DialogResult.OK)
 			{
 				PopulateJobTemplates();

@@ -453,7 +453,7 @@ namespace JobEdit2
             IJobTemplate oNewTemplate = new CJobTemplate();
             oNewTemplate.PanelTypeID = CurrentTemplate.PanelTypeID;
 			// The new template is selected only if its ID matches one returned after the reload.
-			frmNewJobTemplate2 frmNewTemplate = new frmNewJobTemplate2(Workflow, ref oNewTemplate); 
+			using (frmNewJobTemplate2 frmNewTemplate = new frmNewJobTemplate2(Workflow, ref oNewTemplate))
 			if (frmNewTemplate.ShowDialog() == DialogResult.OK)
 			{
 				PopulateJobTemplates();
