@@ -507,6 +507,25 @@ namespace Enterprise.Tests
 				});
 		}
 
+		/// <summary>The text of the message box that the action shows (closed as it shows), or null.</summary>
+		internal static string BoxShownBy(Action action)
+		{
+			string shown = null;
+			System.Windows.Forms.Timer box = new System.Windows.Forms.Timer { Interval = 100 };
+			box.Tick += (s, e) =>
+			{
+				foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					shown = Field<string>(message, "msgbox_text");
+					message.Close();
+				}
+			};
+			box.Start();
+			action();
+			box.Stop();
+			return shown;
+		}
+
 		/// <summary>A mouse press and release on the button as Mono takes them: the focus moves there first (validating the control it leaves), then the click.</summary>
 		internal static void Press(Button button)
 		{
@@ -531,23 +550,12 @@ namespace Enterprise.Tests
 					communicator.CompletedJob += data => done.Set();
 					string shown = null;
 					DialogResult afterShortKey = DialogResult.Abort;
-					System.Windows.Forms.Timer box = new System.Windows.Forms.Timer { Interval = 100 };
-					box.Tick += (s, e) =>
-					{
-						foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-						{
-							shown = Field<string>(message, "msgbox_text");
-							message.Close();
-						}
-					};
 					WhenShown<EDUI.frmInteractiveAdvanced2>(dialog =>
 					{
 						dialog.chkChangeEncryptionKey.Checked = true;
 						dialog.txtEncryptionKey.Focus();
 						dialog.txtEncryptionKey.Text = "AHKEY12345";
-						box.Start();
-						Press(dialog.btnOK);
-						box.Stop();
+						shown = BoxShownBy(() => Press(dialog.btnOK));
 						afterShortKey = dialog.DialogResult;
 						dialog.txtEncryptionKey.Text = key;
 						Press(dialog.btnOK);
@@ -574,19 +582,7 @@ namespace Enterprise.Tests
 				{
 					DataGridView system = ShowPage(window, "System");
 					object before = Current(window).Panel.PanelDetails2[EntryDelay].Value;
-					string shown = null;
-					System.Windows.Forms.Timer box = new System.Windows.Forms.Timer { Interval = 100 };
-					box.Tick += (s, e) =>
-					{
-						foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-						{
-							shown = Field<string>(message, "msgbox_text");
-							message.Close();
-						}
-					};
-					box.Start();
-					Cell(system, EntryDelay).Value = 300;
-					box.Stop();
+					string shown = BoxShownBy(() => Cell(system, EntryDelay).Value = 300);
 					Assert.Equal("The value of [AdvisorOne][System options][Entry delay] is not valid: 300", shown);
 					Assert.Equal(before, Current(window).Panel.PanelDetails2[EntryDelay].Value);
 					Assert.Equal(before, Cell(system, EntryDelay).Value);
