@@ -809,21 +809,10 @@ namespace Enterprise.Tests
 			Release(templatePanel);
 			IPanelAccount account = AddAccount(70, id);
 			cleanup.Add(() => wf.DeletePanelTemplate(template.PanelID));
-			List<string> shown = new List<string>();
-			Timer ok = new Timer { Interval = 100 };
-			ok.Tick += (sender, e) =>
-			{
-				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-				{
-					shown.Add(AccountWindowTests.Field<string>(box, "msgbox_text"));
-					box.Close();
-				}
-			};
-			ok.Start();
-			string closings = ShownValue(account, "Reporting", "70.20204.20122");
-			ok.Stop();
+			string closings = null;
+			string shown = AccountWindowTests.BoxShownBy(() => closings = ShownValue(account, "Reporting", "70.20204.20122"));
 			wf.DeleteAccount(account.Panel.ID);
-			Assert.Empty(shown);
+			Assert.Null(shown);
 			Assert.Equal("1", closings);
 		}
 
