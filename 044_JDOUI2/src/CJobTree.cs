@@ -76,14 +76,11 @@ namespace JDOUI2
         }
 
         /// <summary>
-        /// A whole-tree action is carried by the root alone; otherwise by the fewest nodes below it.
+        /// The actions are carried by the fewest nodes below the root, even for a whole-tree action.
         /// </summary>
         public int GetMinimumNodes(CJobTreeNodes nodes)
         {
-            if (RootNode.Action == JOBACTION.JOBACTION_GET_ALL || RootNode.Action == JOBACTION.JOBACTION_SET_ALL)
-                nodes.Add(RootNode);
-            else
-                RootNode.GetMinimumNodes(nodes);
+            RootNode.GetMinimumNodes(nodes);
             return nodes.Count;
         }
 

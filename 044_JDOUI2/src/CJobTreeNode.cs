@@ -163,13 +163,13 @@ namespace JDOUI2
 
 		/// <summary>
 		/// Adds the fewest descendants that carry the actions below this node: a child with a
-		/// whole-subtree action is added, a child with a partial one is searched in turn.
+		/// whole-subtree action is added, a group or a child with a partial one is searched in turn.
 		/// </summary>
 		public int GetMinimumNodes(CJobTreeNodes nodes)
 		{
-			foreach (IJobTreeNode node in this.Nodes)
+			foreach (CJobTreeNode node in this.Nodes)
 			{
-				if (node.Action == JOBACTION.JOBACTION_GET_ALL || node.Action == JOBACTION.JOBACTION_SET_ALL)
+				if (!node.JobItem.IsGroup && (node.Action == JOBACTION.JOBACTION_GET_ALL || node.Action == JOBACTION.JOBACTION_SET_ALL))
 					nodes.Add(node);
 				else if (node.Action != JOBACTION.JOBACTION_NONE)
 					node.GetMinimumNodes(nodes);

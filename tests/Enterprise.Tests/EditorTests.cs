@@ -129,7 +129,8 @@ namespace Enterprise.Tests
         [Fact]
         public void NewModelJobTree_ListsTemplateActions()
         {
-            JDOUI2.CJobTree tree = new JDOUI2.CJobTree(CreateAdvisorOne());
+            PanelDefinition2.CDeviceInstance panel = CreateAdvisorOne();
+            JDOUI2.CJobTree tree = new JDOUI2.CJobTree(panel);
             tree.AllNodes["310.1.2"].Action = JDOUI2.JOBACTION.WRITE;
             tree.AllNodes["310.2(1).2"].Action = JDOUI2.JOBACTION.READ;
 
@@ -139,6 +140,21 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "310.1.2", "310.2(1).2" }, actions.Cast<JDOUI2.IJobTreeNode>().Select(n => n.ID));
             Assert.Equal(JDOUI2.JOBACTION.WRITE, actions[0].Action);
             Assert.Equal(JDOUI2.JOBACTION.READ, actions[1].Action);
+
+            // A ticked group, and then the whole tree, are listed by the panel's own objects.
+            tree = new JDOUI2.CJobTree(panel);
+            tree.AllNodes["System"].Action = JDOUI2.JOBACTION.READ;
+            tree.AllNodes["Users"].Action = JDOUI2.JOBACTION.WRITE;
+            actions = new JDOUI2.CJobTreeNodes();
+            tree.GetMinimumNodes(actions);
+            Assert.Equal(new[] { "310.1", "310.2()" }, actions.Cast<JDOUI2.IJobTreeNode>().Select(n => n.ID));
+            Assert.Equal(JDOUI2.JOBACTION.READ, actions[0].Action);
+            Assert.Equal(JDOUI2.JOBACTION.WRITE, actions[1].Action);
+            tree.RootNode.Action = JDOUI2.JOBACTION.READ;
+            actions = new JDOUI2.CJobTreeNodes();
+            tree.GetMinimumNodes(actions);
+            Assert.Equal(new[] { "310.1", "310.2()" }, actions.Cast<JDOUI2.IJobTreeNode>().Select(n => n.ID));
+            Assert.All(actions.Cast<JDOUI2.IJobTreeNode>(), n => Assert.NotNull(panel[n.ID]));
         }
     }
 }
