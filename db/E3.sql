@@ -1700,7 +1700,7 @@ BEGIN
     -- A call-in job (how to call 2), due now and stopping a day later (the job dialog's and Batch Jobs' default times); the
     -- loader hands it to this call at once (no owner: no call-out takes it).
     CALL E3_AddNewJobID(vPanelID, 2, vJobTypeID, 0, 0, 0, NULL, NULL, NULL, NOW(), NOW() + INTERVAL 1 DAY, NULL, 1, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, 0, 0, vJobID);
-    IF vJobTypeID IN (2, 3) AND pPanelTypeID <> 310 THEN
+    IF vJobTypeID IN (2, 4) AND pPanelTypeID <> 310 THEN
       FOR d IN (SELECT PropStringID FROM tblPanelPropBoolean WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
                 UNION SELECT PropStringID FROM tblPanelPropDateTime WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
                 UNION SELECT PropStringID FROM tblPanelPropFloat WHERE PanelID = vPanelID AND SavedValue IS NOT NULL
@@ -1713,7 +1713,7 @@ BEGIN
     END IF;
     FOR d IN (SELECT D.PropertyStringID FROM tblJobTemplates T JOIN tblJobDetail D ON D.JobID = T.JobID
               WHERE T.PanelTypeID = pPanelTypeID AND T.Name = 'Full upload'
-                AND (vJobTypeID IN (1, 3) OR (vJobTypeID = 2 AND pPanelTypeID = 310))
+                AND (vJobTypeID IN (1, 4) OR (vJobTypeID = 2 AND pPanelTypeID = 310))
                 AND NOT EXISTS (SELECT 1 FROM tblJobDetail X WHERE X.JobID = vJobID AND X.PropertyStringID = D.PropertyStringID)
               ORDER BY D.PKID) DO
       CALL E3_AddNewJobDetail(vJobID, d.PropertyStringID, IF(vJobTypeID = 2, 2, 1), 0, NULL);
@@ -1965,7 +1965,7 @@ INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (
 -- name containing Upload, Download or Merge (upload and download in one job).
 UPDATE E3.tblJobTypes SET Name = 'Upload' WHERE PKID = 1;
 UPDATE E3.tblJobTypes SET Name = 'Download' WHERE PKID = 2;
-INSERT IGNORE INTO E3.tblJobTypes (PKID, Name) VALUES (3, 'Merge');
+INSERT IGNORE INTO E3.tblJobTypes (PKID, Name) VALUES (4, 'Merge');
 
 -- Job history values: the values of a job's details as they stood when the job completed, so that
 -- the history keeps them after later jobs change the panel. DataType as E3_GetPanelPropData's table

@@ -48,9 +48,9 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// An account of this type whose panel is the stand-in at this port, and its job of the
-		/// property. An AdvisorOne account holds the dealer PIN the loader gives the job (user 3's code).
+		/// properties. An AdvisorOne account holds the dealer PIN the loader gives the job (user 3's code).
 		/// </summary>
-		private IJob AddJob(int panelTypeID, string accountNumber, int port, PROPERTYACTION action, string property, object value)
+		private IJob AddJob(int panelTypeID, string accountNumber, int port, params object[] propertiesAndValues)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
 			account.Panel.Type.ID = panelTypeID;
@@ -64,14 +64,16 @@ namespace Enterprise.Tests
 			account.PanelPhone = "127.0.0.1:" + port;
 			account.Customer.ID = 0;
 			Assert.True(wf.AddAccount(wf.GetPanelTemplateDefaultID(panelTypeID), account) > 0);
-			return AddJob(account.Panel, account.PanelPhone, panelTypeID == AdvisorOne ? "1234" : null, action, property, value);
+			return AddJob(account.Panel, account.PanelPhone, panelTypeID == AdvisorOne ? "1234" : null, propertiesAndValues);
 		}
 
 		/// <summary>
 		/// A job of the account's properties (property, value, ...), made after the account window's
-		/// Apply of the values entered (and of the dealer PIN, when given).
+		/// Apply of the values entered (and of the dealer PIN, when given): a property with a value is
+		/// written, one without is read, and the job's to-do type is found by name as the New Job
+		/// dialog finds it (Upload, Download, or Merge for both).
 		/// </summary>
-		private IJob AddJob(IPanel panel, string phone, string dealerPin, PROPERTYACTION action, params object[] propertiesAndValues)
+		private IJob AddJob(IPanel panel, string phone, string dealerPin, params object[] propertiesAndValues)
 		{
 			int panelTypeID = panel.Type.ID;
 			// What the account window's Apply does with the values entered.
@@ -81,8 +83,10 @@ namespace Enterprise.Tests
 			Assert.True(wf.GetAccount(edit));
 			if (dealerPin != null)
 				edit.Panel.PanelDetails2["310.2(2).2"].Value = dealerPin;
-			for (int i = 0; action == PROPERTYACTION.SET && i < propertiesAndValues.Length; i += 2)
-				if (panelTypeID == AdvisorOne)
+			for (int i = 0; i < propertiesAndValues.Length; i += 2)
+				if (propertiesAndValues[i + 1] == null)
+					continue;
+				else if (panelTypeID == AdvisorOne)
 					edit.Panel.PanelDetails2[(string)propertiesAndValues[i]].Value = propertiesAndValues[i + 1];
 				else
 					edit.Panel.PanelDetails[(string)propertiesAndValues[i]].Value = propertiesAndValues[i + 1];
@@ -93,7 +97,6 @@ namespace Enterprise.Tests
 			job.Panel = panel;
 			job.PanelSecurity = new WF.CPanelSecurity();
 			job.HowToCallID = HowToCall.IpCall;
-			job.TypeID = action == PROPERTYACTION.SET ? 2 : 1;
 			job.Status = wf.JobStatuses[((int)JOBSTATUS.STARTED).ToString()];
 			job.StartTime = DateTime.Now.AddMinutes(-1);
 			job.StopTime = DateTime.Now.AddDays(1);
@@ -101,7 +104,10 @@ namespace Enterprise.Tests
 			job.PanelPhone = phone;
 			job.Details = new WF.CJobDetails();
 			for (int i = 0; i < propertiesAndValues.Length; i += 2)
-				job.Details.Add(new WF.CJobDetail(0, (string)propertiesAndValues[i], action));
+				job.Details.Add(new WF.CJobDetail(0, (string)propertiesAndValues[i], propertiesAndValues[i + 1] == null ? PROPERTYACTION.GET : PROPERTYACTION.SET));
+			bool upload = job.Details.Cast<IJobDetail>().Any(d => d.PropertyAction == PROPERTYACTION.GET);
+			bool download = job.Details.Cast<IJobDetail>().Any(d => d.PropertyAction == PROPERTYACTION.SET);
+			job.TypeID = wf.JobToDoTypes.Cast<ILookupString>().First(t => t.Name.Contains(upload && download ? "Merge" : (download ? "Download" : "Upload"))).ID;
 			if (wf.IsPDO2(job.Panel))
 				job.Panel.PanelDetails2 = wf.CreatePanelDetails2(panelTypeID.ToString());
 			job.ID = wf.AddJob(job);
@@ -121,7 +127,7 @@ namespace Enterprise.Tests
 				Assert.Equal((int)JOBSTATUS.COMPLETED, Ended(job, job.Owner).Status.ID);
 				// The comm server reports the status before the job service has saved the values.
 				object value = Uploaded(job, property);
-				for (int i = 0; i < 100 && job.TypeID == 1 && string.IsNullOrEmpty(Convert.ToString(value)); i++, Thread.Sleep(100))
+				for (int i = 0; i < 100 && job.Details.Cast<IJobDetail>().Any(d => d.PropertyAction == PROPERTYACTION.GET && d.PropertyID == property) && string.IsNullOrEmpty(Convert.ToString(value)); i++, Thread.Sleep(100))
 					value = Uploaded(job, property);
 				return value;
 			}
@@ -260,7 +266,7 @@ namespace Enterprise.Tests
 				panel.AccountNumber = Number();
 				panel[0x20] = 25;
 				panel.Start();
-				object value = Run(AddJob(Concord4, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "70.1100", null), "70.1100");
+				object value = Run(AddJob(Concord4, panel.AccountNumber, panel.Port, "70.1100", null), "70.1100");
 				Assert.Equal("25", Convert.ToString(value));
 			}
 		}
@@ -272,7 +278,7 @@ namespace Enterprise.Tests
 			{
 				panel.AccountNumber = Number();
 				panel.Start();
-				Run(AddJob(Concord4, panel.AccountNumber, panel.Port, PROPERTYACTION.SET, "70.1110", (byte)45), "70.1110");
+				Run(AddJob(Concord4, panel.AccountNumber, panel.Port, "70.1110", (byte)45), "70.1110");
 				Assert.Equal(45, panel[0x21]);
 			}
 		}
@@ -285,21 +291,30 @@ namespace Enterprise.Tests
 				panel.AccountNumber = Number();
 				panel.Users[2] = new[] { "Bob", "2222" };
 				panel.Start();
-				object value = Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "310.2(1).1", null), "310.2(1).1");
+				object value = Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, "310.2(1).1", null), "310.2(1).1");
 				Assert.Equal("Bob", Convert.ToString(value));
 			}
 		}
 
+		/// <summary>
+		/// A job that writes a user and reads the entry delay and the firmware is a Merge: the
+		/// stand-in holds the user written, and the account stores what the job read.
+		/// </summary>
 		[Fact]
-		public void AdvisorOneDownload_WritesAUser()
+		public void AdvisorOneMerge_WritesAUserAndStoresWhatItReads()
 		{
 			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(51013))
 			{
 				panel.AccountNumber = Number();
 				panel.Users[2] = new[] { "Bob", "2222" };
+				panel.SystemOptions["EntryDelay"] = 35;
 				panel.Start();
-				Run(AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.SET, "310.2(1).1", "Carol"), "310.2(1).1");
+				IJob job = AddJob(AdvisorOne, panel.AccountNumber, panel.Port, "310.2(1).1", "Carol", "310.1.2", null, "310.1.6", null);
+				Assert.Equal("Merge", wf.JobToDoTypes[job.TypeID.ToString()].Name);
+				Assert.Equal("35", Convert.ToString(Run(job, "310.1.2", false)));
+				Assert.Equal(panel.Version, Convert.ToString(Uploaded(job, "310.1.6")));
 				Assert.Equal("Carol", panel.Users[2][0]);
+				wf.DeleteAccount(job.Panel.ID);
 			}
 		}
 
@@ -316,10 +331,10 @@ namespace Enterprise.Tests
 				panel.AccountNumber = Number();
 				panel.SystemOptions["EntryDelay"] = 25;
 				panel.Start();
-				IJob upload = AddJob(AdvisorOne, panel.AccountNumber, panel.Port, PROPERTYACTION.GET, "310.2(2).2", null);
+				IJob upload = AddJob(AdvisorOne, panel.AccountNumber, panel.Port, "310.2(2).2", null);
 				Assert.Equal("1234", Convert.ToString(Run(upload, "310.2(2).2", false)));
-				Run(AddJob(upload.Panel, upload.PanelPhone, null, PROPERTYACTION.SET, "310.1.1", "Office", "310.1.3", 45), "310.1.1", false);
-				IJob last = AddJob(upload.Panel, upload.PanelPhone, null, PROPERTYACTION.GET, "310.1.1", null, "310.1.2", null, "310.1.3", null, "310.1.8", null);
+				Run(AddJob(upload.Panel, upload.PanelPhone, null, "310.1.1", "Office", "310.1.3", 45), "310.1.1", false);
+				IJob last = AddJob(upload.Panel, upload.PanelPhone, null, "310.1.1", null, "310.1.2", null, "310.1.3", null, "310.1.8", null);
 				Assert.Equal("Office", Convert.ToString(Run(last, "310.1.1", false)));
 				Assert.Equal(new[] { "45", "25", panel.AccountNumber }, new[] { "310.1.3", "310.1.2", "310.1.8" }.Select(p => Convert.ToString(Uploaded(last, p))));
 				wf.DeleteAccount(last.Panel.ID);
