@@ -1737,14 +1737,15 @@ BEGIN
   SELECT IFNULL(vJobID, 0) AS JobID, GREATEST(IFNULL(vPanelID, 0), 0) AS PanelID;
 END //
 
--- A job's details whose property has a value of this type: job ID, property, action, saved value
--- (E3_GetJobDetailString also gives the details that have no value yet).
+-- A job's details whose property has a value of this type: job ID, property, action, saved value.
+-- A detail that reads (action 1) is given whether or not a value is saved (E3_GetJobDetailString
+-- also gives the ones that have no value row yet); one that writes only when a value is saved.
 CREATE OR REPLACE PROCEDURE E3_GetJobDetailBoolean(pJobID INT)
 BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropBoolean V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL)
   ORDER BY D.PKID;
 END //
 
@@ -1753,7 +1754,7 @@ BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropDateTime V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL)
   ORDER BY D.PKID;
 END //
 
@@ -1762,7 +1763,7 @@ BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropFloat V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL)
   ORDER BY D.PKID;
 END //
 
@@ -1771,7 +1772,7 @@ BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropInt V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL)
   ORDER BY D.PKID;
 END //
 
@@ -1780,7 +1781,7 @@ BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL
     OR (V.PanelID IS NULL AND NOT EXISTS (SELECT 1 FROM tblPanelPropBoolean O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropDateTime O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropFloat O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropInt O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID) AND NOT EXISTS (SELECT 1 FROM tblPanelPropUByte O WHERE O.PanelID = J.PanelID AND O.PropStringID = D.PropertyStringID)))
   ORDER BY D.PKID;
 END //
@@ -1790,7 +1791,7 @@ BEGIN
   SELECT D.JobID, D.PropertyStringID, D.JobTypeID AS PropertyAction, V.SavedValue
   FROM tblJobDetail D JOIN tblJob J ON J.PKID = D.JobID
     LEFT JOIN tblPanelPropUByte V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-  WHERE D.JobID = pJobID AND (V.PanelID IS NOT NULL)
+  WHERE D.JobID = pJobID AND (D.JobTypeID = 1 OR V.SavedValue IS NOT NULL) AND (V.PanelID IS NOT NULL)
   ORDER BY D.PKID;
 END //
 

@@ -110,8 +110,11 @@ namespace Enterprise.Tests
 			return account;
 		}
 
-		/// <summary>Runs the account's job on a comm server logged on for its owner; the job's history entry.</summary>
-		private IJobHistory RunJob(string code, IJobDetails details = null)
+		/// <summary>
+		/// Runs the account's job on a comm server logged on for its owner; the job's history entry, once
+		/// the stand-in, which is then handed to panelAfterJob, has been called.
+		/// </summary>
+		private IJobHistory RunJob(string code, IJobDetails details = null, Action<NXPanelStandIn> panelAfterJob = null)
 		{
 			string owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
 			using (NXPanelStandIn panel = new NXPanelStandIn(52011))
@@ -138,6 +141,7 @@ namespace Enterprise.Tests
 					for (int i = 0; i < 300 && histories.Count == 0; i++, Thread.Sleep(200))
 						wf.GetJobHistories(account.Panel.ID, histories);
 				}
+				panelAfterJob?.Invoke(panel);
 				return Assert.Single(histories);
 			}
 		}
@@ -193,6 +197,35 @@ namespace Enterprise.Tests
 					wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
 				Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).Where(s => s.StartsWith("125.1")).OrderBy(s => s));
 				Assert.Equal(24, data.Count(d => d.PropStringID.StartsWith("125.2(")));
+			}
+			finally
+			{
+				wf.DeleteJobTemplate(templateID);
+			}
+		}
+
+		/// <summary>
+		/// A job of a template that writes both timers (125.1.1), on an account that holds a saved value
+		/// for the entry time only, writes that one and leaves the panel's own exit time.
+		/// </summary>
+		[Fact]
+		public void JobOfATemplateThatWritesBothTimers_WritesTheOneTheAccountHolds()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = NX8;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.SET));
+			int templateID = wf.AddJobTemplate(template);
+			try
+			{
+				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
+				wf.GetJobTemplate(template, false);
+				byte[] timers = null;
+				IJobHistory history = RunJob(PanelCode, template.Details, panel => timers = panel.Eeprom(NXPanelStandIn.PanelDevice).Skip(0x170).Take(2).ToArray());
+
+				Assert.Equal("Completed", wf.JobStatuses[history.StatusID.ToString()].Name);
+				Assert.Equal(new byte[] { 45, 40 }, timers);
 			}
 			finally
 			{
