@@ -146,6 +146,31 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>
+		/// Runs a job of an NX-8 job template of these details, saved with the workflow and taken back as
+		/// New Job takes it; the template is deleted afterwards.
+		/// </summary>
+		private IJobHistory RunTemplateJob(Action<NXPanelStandIn> panelAfterJob, params IJobDetail[] details)
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = NX8;
+			template.Details = new WF.CJobDetails();
+			foreach (IJobDetail detail in details)
+				template.Details.Add(detail);
+			int templateID = wf.AddJobTemplate(template);
+			try
+			{
+				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
+				wf.GetJobTemplate(template, false);
+				return RunJob(PanelCode, template.Details, panelAfterJob);
+			}
+			finally
+			{
+				wf.DeleteJobTemplate(templateID);
+			}
+		}
+
 		[Fact]
 		public void CalloutAndCallin_LogInWithTheCodeEnteredOnTheCodesTab()
 		{
@@ -177,31 +202,16 @@ namespace Enterprise.Tests
 		[Fact]
 		public void JobOfATemplateOfBothTimers_UploadsEntryAndExitTime()
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = NX8;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
-			template.Details.Add(new WF.CJobDetail(0, "125.9002", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
-			int templateID = wf.AddJobTemplate(template);
-			try
-			{
-				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
-				wf.GetJobTemplate(template, false);
-				IJobHistory history = RunJob(PanelCode, template.Details);
+			IJobHistory history = RunTemplateJob(null, new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET),
+				new WF.CJobDetail(0, "125.9002", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
 
-				Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
-				// The history keeps the values the job service saved with the job's final status.
-				IJobHistoriesData data = new WF.CHistoriesData();
-				for (int i = 0; i < 50 && data.Count < 26; i++, Thread.Sleep(200))
-					wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
-				Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).Where(s => s.StartsWith("125.1")).OrderBy(s => s));
-				Assert.Equal(24, data.Count(d => d.PropStringID.StartsWith("125.2(")));
-			}
-			finally
-			{
-				wf.DeleteJobTemplate(templateID);
-			}
+			Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
+			// The history keeps the values the job service saved with the job's final status.
+			IJobHistoriesData data = new WF.CHistoriesData();
+			for (int i = 0; i < 50 && data.Count < 26; i++, Thread.Sleep(200))
+				wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
+			Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).Where(s => s.StartsWith("125.1")).OrderBy(s => s));
+			Assert.Equal(24, data.Count(d => d.PropStringID.StartsWith("125.2(")));
 		}
 
 		/// <summary>
@@ -211,26 +221,12 @@ namespace Enterprise.Tests
 		[Fact]
 		public void JobOfATemplateThatWritesBothTimers_WritesTheOneTheAccountHolds()
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = NX8;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.SET));
-			int templateID = wf.AddJobTemplate(template);
-			try
-			{
-				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
-				wf.GetJobTemplate(template, false);
-				byte[] timers = null;
-				IJobHistory history = RunJob(PanelCode, template.Details, panel => timers = panel.Eeprom(NXPanelStandIn.PanelDevice).Skip(0x170).Take(2).ToArray());
+			byte[] timers = null;
+			IJobHistory history = RunTemplateJob(panel => timers = panel.Eeprom(NXPanelStandIn.PanelDevice).Skip(0x170).Take(2).ToArray(),
+				new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.SET));
 
-				Assert.Equal("Completed", wf.JobStatuses[history.StatusID.ToString()].Name);
-				Assert.Equal(new byte[] { 45, 40 }, timers);
-			}
-			finally
-			{
-				wf.DeleteJobTemplate(templateID);
-			}
+			Assert.Equal("Completed", wf.JobStatuses[history.StatusID.ToString()].Name);
+			Assert.Equal(new byte[] { 45, 40 }, timers);
 		}
 
 		/// <summary>The account screen's live connection (PanelEditControl) to the stand-in, with this code.</summary>
