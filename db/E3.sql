@@ -1987,40 +1987,40 @@ CREATE TABLE IF NOT EXISTS E3.tblJobHistoryValues (
 DELIMITER //
 
 -- Called by E3_ChangeJobStatus when a job completes: for a get the value read from the panel,
--- for a set the value written to it.
+-- for a set the saved value written to it (a set with no saved value is not written, so not listed).
 CREATE OR REPLACE PROCEDURE E3.E3_SaveJobHistoryValues(pJobID INT)
 BEGIN
   DELETE FROM E3.tblJobHistoryValues WHERE JobID = pJobID;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, BooleanValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 0, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 0, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropBoolean V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, DateTimeValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 1, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 1, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropDateTime V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, FloatValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 2, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 2, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropFloat V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, IntValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 3, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 3, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropInt V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, StringValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 4, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 4, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropString V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
   INSERT INTO E3.tblJobHistoryValues (JobID, DetailID, PropStringID, DataType, JobTypeID, UByteValue)
-    SELECT D.JobID, D.PKID, D.PropertyStringID, 5, D.JobTypeID, IF(D.JobTypeID = 2, IFNULL(V.SavedValue, V.UploadedValue), IFNULL(V.UploadedValue, V.SavedValue))
+    SELECT D.JobID, D.PKID, D.PropertyStringID, 5, D.JobTypeID, IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue))
     FROM E3.tblJobDetail D JOIN E3.tblJob J ON J.PKID = D.JobID
       JOIN E3.tblPanelPropUByte V ON V.PanelID = J.PanelID AND V.PropStringID = D.PropertyStringID
-    WHERE D.JobID = pJobID AND IFNULL(V.UploadedValue, V.SavedValue) IS NOT NULL;
+    WHERE D.JobID = pJobID AND IF(D.JobTypeID = 2, V.SavedValue, IFNULL(V.UploadedValue, V.SavedValue)) IS NOT NULL;
 END //
 
 DELIMITER ;

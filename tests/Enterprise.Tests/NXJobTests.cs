@@ -89,7 +89,12 @@ namespace Enterprise.Tests
 			account.Panel.PanelDetails[EntryTime].Value = (byte)45;
 			Assert.True(wf.ChangeAccount(account));
 			wf.ReleasePanelDetails(account.Panel);
+			AddJob(account, owner, details);
+			return account;
+		}
 
+		private void AddJob(IPanelAccount account, string owner, IJobDetails details)
+		{
 			IJob job = new WF.CJob();
 			job.Panel = account.Panel;
 			job.PanelSecurity = new WF.CPanelSecurity();
@@ -107,14 +112,13 @@ namespace Enterprise.Tests
 				job.Details.Add(new WF.CJobDetail(0, EntryTime, EDUIWorkflowInterfaces.PROPERTYACTION.GET));
 			}
 			Assert.True(wf.AddJob(job) > 0);
-			return account;
 		}
 
 		/// <summary>
-		/// Runs the account's job on a comm server logged on for its owner; the job's history entry, once
-		/// the stand-in, which is then handed to panelAfterJob, has been called.
+		/// Runs the account's job (after firstJob, if given) on a comm server logged on for its owner; the
+		/// job's history entry, once the stand-in, which is then handed to panelAfterJob, has been called.
 		/// </summary>
-		private IJobHistory RunJob(string code, IJobDetails details = null, Action<NXPanelStandIn> panelAfterJob = null)
+		private IJobHistory RunJob(string code, IJobDetails details = null, Action<NXPanelStandIn> panelAfterJob = null, IJobDetails firstJob = null)
 		{
 			string owner = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
 			using (NXPanelStandIn panel = new NXPanelStandIn(52011))
@@ -124,7 +128,7 @@ namespace Enterprise.Tests
 				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x170] = 20;		// partition 1's entry and exit time
 				panel.Eeprom(NXPanelStandIn.PanelDevice)[0x171] = 40;
 				panel.Start();
-				IPanelAccount account = AddAccountAndJob(code, owner, panel.Port, details);
+				IPanelAccount account = AddAccountAndJob(code, owner, panel.Port, firstJob ?? details);
 				CommunicatorSetting setting = new CommunicatorSetting();
 				setting.Guid = Guid.NewGuid().ToString().ToUpper();
 				setting.DevSessionType = "DeviceLib.DevTCPSession";
@@ -138,11 +142,16 @@ namespace Enterprise.Tests
 				using (Communicator communicator = new Communicator(new CDeviceMapLoader(), setting.Guid))
 				{
 					communicator.Initialize(@"Software\BRIVIREN Enterprise\E4CommServer", setting);
-					for (int i = 0; i < 300 && histories.Count == 0; i++, Thread.Sleep(200))
-						wf.GetJobHistories(account.Panel.ID, histories);
+					for (int jobs = 1; jobs <= (firstJob == null ? 1 : 2); jobs++)
+					{
+						if (jobs == 2)
+							AddJob(account, owner, details);
+						for (int i = 0; i < 300 && histories.Count < jobs; i++, Thread.Sleep(200))
+							wf.GetJobHistories(account.Panel.ID, histories = new WF.CJobHistories());
+					}
 				}
 				panelAfterJob?.Invoke(panel);
-				return Assert.Single(histories);
+				return histories.OrderBy(h => h.PKID).Last();
 			}
 		}
 
@@ -150,7 +159,7 @@ namespace Enterprise.Tests
 		/// Runs a job of an NX-8 job template of these details, saved with the workflow and taken back as
 		/// New Job takes it; the template is deleted afterwards.
 		/// </summary>
-		private IJobHistory RunTemplateJob(Action<NXPanelStandIn> panelAfterJob, params IJobDetail[] details)
+		private IJobHistory RunTemplateJob(Action<NXPanelStandIn> panelAfterJob, IJobDetails firstJob, params IJobDetail[] details)
 		{
 			IJobTemplate template = new WF.CJobTemplate();
 			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
@@ -163,7 +172,7 @@ namespace Enterprise.Tests
 			{
 				template = wf.GetJobTemplates(NX8).Single(t => t.ID == templateID);
 				wf.GetJobTemplate(template, false);
-				return RunJob(PanelCode, template.Details, panelAfterJob);
+				return RunJob(PanelCode, template.Details, panelAfterJob, firstJob);
 			}
 			finally
 			{
@@ -202,7 +211,7 @@ namespace Enterprise.Tests
 		[Fact]
 		public void JobOfATemplateOfBothTimers_UploadsEntryAndExitTime()
 		{
-			IJobHistory history = RunTemplateJob(null, new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET),
+			IJobHistory history = RunTemplateJob(null, null, new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.GET),
 				new WF.CJobDetail(0, "125.9002", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
 
 			Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
@@ -216,17 +225,23 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// A job of a template that writes both timers (125.1.1), on an account that holds a saved value
-		/// for the entry time only, writes that one and leaves the panel's own exit time.
+		/// for the entry time only (the exit time only as uploaded by a first job), writes that one, leaves
+		/// the panel's own exit time and lists only the entry time as written in its history.
 		/// </summary>
 		[Fact]
 		public void JobOfATemplateThatWritesBothTimers_WritesTheOneTheAccountHolds()
 		{
 			byte[] timers = null;
+			IJobDetails uploadExitTime = new WF.CJobDetails();
+			uploadExitTime.Add(new WF.CJobDetail(0, "125.1.1.2", EDUIWorkflowInterfaces.PROPERTYACTION.GET));
 			IJobHistory history = RunTemplateJob(panel => timers = panel.Eeprom(NXPanelStandIn.PanelDevice).Skip(0x170).Take(2).ToArray(),
-				new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.SET));
+				uploadExitTime, new WF.CJobDetail(0, "125.1.1", EDUIWorkflowInterfaces.PROPERTYACTION.SET));
 
 			Assert.Equal("Completed", wf.JobStatuses[history.StatusID.ToString()].Name);
 			Assert.Equal(new byte[] { 45, 40 }, timers);
+			IJobHistoriesData data = new WF.CHistoriesData();
+			wf.GetJobHistData(history.PKID, data);
+			Assert.Equal(new[] { "125.1.1.1=45" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue));
 		}
 
 		/// <summary>The account screen's live connection (PanelEditControl) to the stand-in, with this code.</summary>
