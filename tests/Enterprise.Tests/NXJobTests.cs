@@ -151,8 +151,21 @@ namespace Enterprise.Tests
 					}
 				}
 				panelAfterJob?.Invoke(panel);
+				Assert.Equal(firstJob == null ? 1 : 2, histories.Count);
 				return histories.OrderBy(h => h.PKID).Last();
 			}
+		}
+
+		/// <summary>
+		/// The job's history values, at least this many: the job service saves them with the status the
+		/// comm server reports and again, deleted and written anew, once it has stored what the job read.
+		/// </summary>
+		private IJobHistoriesData HistoryData(IJobHistory history, int count)
+		{
+			IJobHistoriesData data = new WF.CHistoriesData();
+			for (int i = 0; i < 50 && data.Count < count; i++, Thread.Sleep(200))
+				wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
+			return data;
 		}
 
 		/// <summary>
@@ -197,8 +210,7 @@ namespace Enterprise.Tests
 			IJobHistory history = RunJob("11111111");
 
 			Assert.Equal("Failed", wf.JobStatuses[history.StatusID.ToString()].Name);
-			IJobHistoriesData data = new WF.CHistoriesData();
-			wf.GetJobHistData(history.PKID, data);
+			IJobHistoriesData data = HistoryData(history, 1);
 			Assert.Equal(new object[] { EntryTime, (byte)45 }, data.Select(d => new[] { d.PropStringID, d.HistoryValue }).Single());
 		}
 
@@ -216,9 +228,7 @@ namespace Enterprise.Tests
 
 			Assert.Equal((int)RemotingJobServer.JOBSTATUS.COMPLETED, history.StatusID);
 			// The history keeps the values the job service saved with the job's final status.
-			IJobHistoriesData data = new WF.CHistoriesData();
-			for (int i = 0; i < 50 && data.Count < 26; i++, Thread.Sleep(200))
-				wf.GetJobHistData(history.PKID, data = new WF.CHistoriesData());
+			IJobHistoriesData data = HistoryData(history, 26);
 			Assert.Equal(new[] { "125.1.1.1=20", "125.1.1.2=40" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue).Where(s => s.StartsWith("125.1")).OrderBy(s => s));
 			Assert.Equal(24, data.Count(d => d.PropStringID.StartsWith("125.2(")));
 		}
@@ -239,8 +249,7 @@ namespace Enterprise.Tests
 
 			Assert.Equal("Completed", wf.JobStatuses[history.StatusID.ToString()].Name);
 			Assert.Equal(new byte[] { 45, 40 }, timers);
-			IJobHistoriesData data = new WF.CHistoriesData();
-			wf.GetJobHistData(history.PKID, data);
+			IJobHistoriesData data = HistoryData(history, 1);
 			Assert.Equal(new[] { "125.1.1.1=45" }, data.Select(d => d.PropStringID + "=" + d.HistoryValue));
 		}
 
