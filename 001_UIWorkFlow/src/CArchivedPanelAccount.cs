@@ -276,9 +276,9 @@ namespace __UIWorkFlow
       get
       {
         // Recomputed from the panel on every read, so a value given to the setter is overwritten.
-        // Extension "01" and AccountNumber "2345" give "012345". This reads the field rather than
-        // Panel, so a panel must already have been set or read.
-        m_FullAccountNumber = m_Panel.AccountExtension.Extension + m_Panel.AccountNumber;
+        // Extension "01" and AccountNumber "2345" give "012345". This reads through Panel, so a
+        // panel is created first if none is set.
+        m_FullAccountNumber = Panel.AccountExtension.Extension + Panel.AccountNumber;
         return m_FullAccountNumber;
       }
       set { m_FullAccountNumber = value; }
