@@ -132,9 +132,9 @@ namespace __UIWorkFlow
 
                 try
                 {
-                    // A null PropertyID makes this throw, and the catch below only traces it, so
-                    // the stored value stays unchanged.
-                    s = m_PropertyID.IndexOf(".5480(");
+                    // A null or empty PropertyID gives -1 here, so the value passed in is
+                    // stored as is.
+                    s = String.IsNullOrEmpty(m_PropertyID) ? -1 : m_PropertyID.IndexOf(".5480(");
 
                     if (!String.IsNullOrEmpty(m_PropertyID) & s > 0 )
                     {
