@@ -151,9 +151,9 @@ namespace __UIWorkFlow
             get
             {
                 // Always rebuilt as extension followed by account number, so any value assigned
-                // through the setter is overwritten on the next read. This reads m_Panel directly,
-                // bypassing the lazy Panel getter, so it throws if no panel was ever set or read.
-                m_FullAccountNumber = m_Panel.AccountExtension.Extension + m_Panel.AccountNumber;
+                // through the setter is overwritten on the next read. This reads through the lazy
+                // Panel getter, so an empty panel is created if none was ever set or read.
+                m_FullAccountNumber = Panel.AccountExtension.Extension + Panel.AccountNumber;
                 return m_FullAccountNumber;
             }
             set
