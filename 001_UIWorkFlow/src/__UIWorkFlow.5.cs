@@ -95,7 +95,7 @@ namespace __UIWorkFlow
                                     // the bare extension value, not by the value with the
                                     // extension appended. The warning is OK-only, so the save
                                     // continues whatever the user does.
-                                    if (((oProp.Value == null) || (oProp.Value.ToString().EndsWith(oAccount.AccountExtension.PanelExtensionValue) == false)) & !String.IsNullOrEmpty(oAccount.AccountExtension.PanelExtensionValue))
+                                    if (!String.IsNullOrEmpty(oAccount.AccountExtension.PanelExtensionValue) && ((oProp.Value == null) || (oProp.Value.ToString().EndsWith(oAccount.AccountExtension.PanelExtensionValue) == false)))
                                     {
                                         //Warn the user that the Account Description will change.
                                         MessageBox.Show(ResourceStrings.LoadString("MESSAGE_CSPHONE1"), ResourceStrings.LoadString("UIWORKFLOW_WORKFLOWTAG"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
