@@ -87,7 +87,8 @@ namespace __UIWorkFlow
 					// GetAccount reloads the stored account over the fresh PanelDetails2, so the
 					// batch changes below are applied on top of the saved values, not the template
 					// defaults.
-					GetAccount(oAccount);
+					if (!GetAccount(oAccount))
+						return false;
 
 					if (oAccount.Panel.PanelDetails2 != null)
 					{
@@ -317,9 +318,9 @@ namespace __UIWorkFlow
 
 				for (iNumRecordsChanged = loPropertyID; iNumRecordsChanged <= hiPropertyID; iNumRecordsChanged++)
 				{
-					panelArray[iNumRecordsChanged].PropertyID = System.Convert.ToString(sData[1, iNumRecordsChanged]);
-					panelArray[iNumRecordsChanged].PropertyType = BridaFen.Enterprise.Downloader.Server.PanelDataType.RevisionNumber;
-					panelArray[iNumRecordsChanged].Value = sData[3, iNumRecordsChanged];
+					panelArray[iNumRecordsChanged - loPropertyID].PropertyID = System.Convert.ToString(sData[1, iNumRecordsChanged]);
+					panelArray[iNumRecordsChanged - loPropertyID].PropertyType = BridaFen.Enterprise.Downloader.Server.PanelDataType.RevisionNumber;
+					panelArray[iNumRecordsChanged - loPropertyID].Value = sData[3, iNumRecordsChanged];
 				}
 
 
@@ -522,7 +523,7 @@ namespace __UIWorkFlow
 					panel.AccountExtension = null;
 				// An extension ID of -1 is mapped to the extension keyed "0", matching the way
 				// ChangeBatchJobProps stores -1 as 0.
-				if (panel.AccountExtension.ID == -1)
+				if (panel.AccountExtension != null && panel.AccountExtension.ID == -1)
 					panel.AccountExtension = (IAccountExtension)AccountExtensions["0"];
 
 				panel.Type.ID = System.Convert.ToInt32(ds.Tables[0].Rows[0][1]);
