@@ -719,7 +719,7 @@ namespace __UIWorkFlow
 
                         panelDifference.IsCritical = criticalProperty;
 
-                        if (panelDifference.SavedValue.ToString() != panelDifference.UploadValue.ToString())
+                        if (Convert.ToString(panelDifference.SavedValue) != panelDifference.UploadValue.ToString())
                             panelDifferences.Add(panelDifference);
                     }
                 }
