@@ -21,7 +21,8 @@ namespace __UIWorkFlow
 		{
 			// The template is looked up by panel type, so all accounts of one type share the same
 			// defaults.
-			int iPanelTemplate = GetPanelTemplateDefaultID(CurrentAccount.Type.ID);
+			IPanelTemplate oDefaultPanelTemplate = GetDefaultPanelTemplate(CurrentAccount.Type.ID);
+			int iPanelTemplate = oDefaultPanelTemplate != null ? oDefaultPanelTemplate.PanelID : 0;
 			byte[] arrTemplateBuffer = ReturnBlob(DBConnect, iPanelTemplate);
 
 			//Begin:: Load Panel Template XML

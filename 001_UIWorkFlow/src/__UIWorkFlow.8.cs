@@ -110,7 +110,7 @@ namespace __UIWorkFlow
                         // The template's own panel is its own default, so the default document is
                         // parsed only for other panels; their stored values are then parsed over
                         // it.
-                        if (oDefaultPanelTemplate.PanelID != oPanel.ID)
+                        if (oDefaultPanelTemplate != null && oDefaultPanelTemplate.PanelID != oPanel.ID)
                         {
                             XmlDocument defaultPanelXmlDocument = GetPanelXmlDocument(oDefaultPanelTemplate.PanelID);
                             ParseRetrievedProperties(defaultPanelXmlDocument, oPanel.PanelDetails2);
@@ -236,7 +236,8 @@ namespace __UIWorkFlow
                 IPropertyAlias DealerCodeAlias = this.PropertyAliases[PROPERTY_ALIAS.DEALER_CODE, panelType];
                 IPropertyAlias DownloadCodeAlias = this.PropertyAliases[PROPERTY_ALIAS.DOWNLOAD_CODE, panelType];
 
-                PanelTemplateDefaultID = GetPanelTemplateDefaultID(iPanelTypeID);
+                IPanelTemplate oDefaultPanelTemplate = GetDefaultPanelTemplate(iPanelTypeID);
+                PanelTemplateDefaultID = oDefaultPanelTemplate != null ? oDefaultPanelTemplate.PanelID : 0;
 
                 CXmlPanelTemplate xmlPanelTemplate = null;
                 // When the panel is itself the default template there is no separate panel

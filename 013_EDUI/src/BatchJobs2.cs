@@ -298,7 +298,8 @@ namespace EDUI
 			get
 			{
 				if (m_defTemplate == null) {
-					int AcntID = ((IWFPanelTemplate)m_Workflow).GetPanelTemplateDefaultID(tempOldPanelDef.BaseObjectID);
+					IPanelTemplate defTemplate = ((IWFPanelTemplate)m_Workflow).GetDefaultPanelTemplate(tempOldPanelDef.BaseObjectID);
+					int AcntID = defTemplate != null ? defTemplate.PanelID : 0;
 					m_defTemplate = LoadAccount(AcntID);
 				}
 				

@@ -387,7 +387,8 @@ namespace EDUI
             {
                 panelDetails = m_Workflow.CreatePanelDetails(this.m_Panel1Properties.Panel.PanelTypeID.ToString());
                 panelAccount.Panel.PanelDetails = panelDetails;
-                panelAccount.Panel.ID = m_Workflow.GetPanelTemplateDefaultID(this.m_Panel1Properties.Panel.PanelTypeID);
+                IPanelTemplate defaultTemplate = m_Workflow.GetDefaultPanelTemplate(this.m_Panel1Properties.Panel.PanelTypeID);
+                panelAccount.Panel.ID = defaultTemplate != null ? defaultTemplate.PanelID : 0;
                 // An ID of zero or less means no default template exists, so the account stays
                 // unloaded and object lookups below rely on the bare definitions.
                 if (panelAccount.Panel.ID > 0)
@@ -752,7 +753,8 @@ namespace EDUI
                 panelDetails = m_Workflow.CreatePanelDetails(this.m_Panel2Properties.Panel.PanelTypeID.ToString());
                 panelAccount = new CPanelAccount();
                 panelAccount.Panel.PanelDetails = panelDetails;
-                panelAccount.Panel.ID = m_Workflow.GetPanelTemplateDefaultID(this.m_Panel2Properties.Panel.PanelTypeID);
+                defaultTemplate = m_Workflow.GetDefaultPanelTemplate(this.m_Panel2Properties.Panel.PanelTypeID);
+                panelAccount.Panel.ID = defaultTemplate != null ? defaultTemplate.PanelID : 0;
                 if (panelAccount.Panel.ID > 0)
                 {
                     m_Workflow.GetAccount(panelAccount);
