@@ -155,10 +155,9 @@ namespace __UIWorkFlow
                     // The cached operator list is reloaded only after both the operator and its
                     // group links have been written.
                     LoadOperators();
-                    // On success oOperator.ID is overwritten with the result of the batch call,
-                    // not kept as the operator insert's ID. The same value is returned to the
-                    // caller.
-                    oOperator.ID = lTmp;
+                    // On success oOperator.ID keeps the operator insert's ID, and that ID is
+                    // returned to the caller.
+                    lTmp = oOperator.ID;
                     return lTmp;
                 }
                 else

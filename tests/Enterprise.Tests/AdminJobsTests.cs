@@ -115,6 +115,25 @@ namespace Enterprise.Tests
 			Assert.True(wf.DeleteUserGroup(accounts.ID));
 		}
 
+		/// <summary>New operator (ctlOperator) with a group: AddOperator returns, and leaves on the operator, the operator's own ID.</summary>
+		[Fact]
+		public void AddOperator_WithGroup_ReturnsTheOperatorsID()
+		{
+			IUserGroup group = AddGroup("4");
+			IOperator op = new WF.COperator();
+			op.OperatorName = "Test operator";
+			op.UserName = NewName();
+			op.Password = "pw";
+			op.Active = true;
+			op.UserGroups.Add(group);
+			int id = wf.AddOperator(op);
+			IOperator stored = wf.Operators.Single(o => o.UserName == op.UserName);
+			Assert.True(wf.DeleteOperator(stored.ID));
+			Assert.True(wf.DeleteUserGroup(group.ID));
+			Assert.Equal(stored.ID, id);
+			Assert.Equal(stored.ID, op.ID);
+		}
+
 		[Fact]
 		public void UserGroup_PropertiesAndMembers()
 		{
