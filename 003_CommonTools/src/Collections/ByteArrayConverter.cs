@@ -88,10 +88,9 @@ namespace CommonTools.Collections
                 // The byte is added as zero first so the two nybbles can be OR-ed into it by
                 // index.
                 bytes.Add(0);
-                // Only the low four bits of the character code are kept, so "12" gives 0x12, while
-                // letters map to other values ('A' gives 1).
-                bytes[i] |= (byte)((Convert.ToByte(hexString[i * 2]) & 0x0F) << 4);
-                bytes[i] |= (byte)(Convert.ToByte(hexString[i * 2 + 1]) & 0x0F);
+                // Each character is read as one hex digit, so "12" gives 0x12 and "AB" gives 0xAB.
+                bytes[i] |= (byte)(Convert.ToByte(hexString.Substring(i * 2, 1), 16) << 4);
+                bytes[i] |= (byte)(Convert.ToByte(hexString.Substring(i * 2 + 1, 1), 16));
             }
             return bytes;
         }
