@@ -545,7 +545,8 @@ namespace CommonTools.Collections
 				throw new ArgumentException();
 			IByteArray arr = new CByteArray();
 			// Capacity is set before the loop so the Add calls do not reallocate.
-			arr.Capacity = count;
+			if (count > 0)
+				arr.Capacity = count;
 			for (int i = index; i < index + count; i++)
 			{
 				arr.Add(this[i]);
@@ -1223,10 +1224,9 @@ namespace CommonTools.Collections
 
 		public void CopyTo(Array array, int index)
 		{
-			// Writes each byte to the same index in the target array, so index sets both the first
-			// source byte and the first target slot.
-			for (int i = index; i < Count; i++)
-				array.SetValue(this[i], i);
+			// Writes every byte into the target array, starting at the target slot given by index.
+			for (int i = 0; i < Count; i++)
+				array.SetValue(this[i], index + i);
 		}
 
 		public object SyncRoot
