@@ -150,6 +150,7 @@ namespace CommonTools.Collections
         {
             String sTagName = xmlRdr.Name;
             LoadXmlAttributes( xmlRdr );
+            if ( xmlRdr.IsEmptyElement ) return;
 
             // Advance to first child node
             xmlRdr.Read();
