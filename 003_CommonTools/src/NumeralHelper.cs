@@ -49,7 +49,8 @@ namespace CommonTools
 			{
 				port = input.Substring(input.LastIndexOf(":") + 1);
 				input = input.Substring(0, input.LastIndexOf(":"));
-				if (!IsInteger(port) || Convert.ToInt32(port) <= 0)
+				int portNumber;
+				if (!int.TryParse(port, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out portNumber) || portNumber <= 0 || portNumber > IPEndPoint.MaxPort)
 					return false;
 			}
 

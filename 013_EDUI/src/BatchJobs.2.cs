@@ -72,7 +72,7 @@ namespace EDUI
             }
 
             if (!string.IsNullOrEmpty(strPort) && CommonTools.NumeralHelper.IsInteger(strPort))
-                iPort = Convert.ToInt32(strPort);
+                int.TryParse(strPort, out iPort);
             if (iPort < 250 || iPort > 65000 || !CommonTools.NumeralHelper.IsIPAddress(strIPAddress))
             {
                return false;

@@ -310,7 +310,7 @@ namespace EDUI
             {
                 if (NumeralHelper.IsInteger(strPortNo))
                 {
-                    lintPortNo = Convert.ToInt32(strPortNo);
+                    int.TryParse(strPortNo, out lintPortNo);
                 }
             }
             
