@@ -64,15 +64,15 @@ namespace CommonTools.Serialization
 		public bool Encrypted;
 	}
 	/// <summary>
-	/// These redeclare the inherited ConcordSensor fields and hide them, so code holding a
-	/// ConcordSensor reference and code holding a EuroConcordSensor reference reach different
+	/// These redeclare the inherited ConcordSensor fields and pass through to them, so code holding a
+	/// ConcordSensor reference and code holding a EuroConcordSensor reference reach the same
 	/// fields.
 	/// </summary>
 	[Serializable(), XmlRoot("Sensor")]
 	public class EuroConcordSensor : ConcordSensor
 	{
-		public string NormalState;
-		public bool Encrypted;
+		public new string NormalState { get { return base.NormalState; } set { base.NormalState = value; } }
+		public new bool Encrypted { get { return base.Encrypted; } set { base.Encrypted = value; } }
 	}
 	[Serializable(), XmlRoot("Sensor")]
 	public class SimonSensor : Sensor
