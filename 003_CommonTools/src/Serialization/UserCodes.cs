@@ -20,13 +20,14 @@ namespace CommonTools.Serialization
 	}
     /// <summary>
     /// Each derived user type must be listed here for XmlSerializer to handle it within UserCodes;
-    /// EuroConcordUser is not listed, so serializing a UserCodes list that holds one throws.
+    /// a UserCodes list may hold any of the listed types.
     /// </summary>
     [Serializable()]
 	[XmlInclude(typeof(Concord3User))]
 	[XmlInclude(typeof(Concord4User))]
 	[XmlInclude(typeof(Concord4ExpressUser))]
 	[XmlInclude(typeof(ConcordExpressUser))]
+	[XmlInclude(typeof(EuroConcordUser))]
     public class User
     {
         public int UserNumber;
