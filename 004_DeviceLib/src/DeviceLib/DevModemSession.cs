@@ -964,8 +964,12 @@ namespace DeviceLib
                         bFound = true;
 
                     if (bErrorInBuffer == false)
+                    {
+                        bool bVerbose = m_bLastModemResultCodeIsVerbose;
                         if (ContainsModemResultCode(strInput, "ERROR"))
                             return false;
+                        m_bLastModemResultCodeIsVerbose = bVerbose;
+                    }
 
                 }
 
