@@ -31,6 +31,7 @@ namespace DeviceLib
 		TcpClient m_tcpClient = null;
 		SslStream m_sslStream = null;
 		bool m_UseSSL = false;
+		bool m_SslDataPending = false;
 		LingerOption	m_LingerOption;
 		int m_LingerOptionTime = 10;
 		int m_ReceiveBufferSize = 1000;
@@ -320,7 +321,7 @@ namespace DeviceLib
                         {
                             m_sslStream = new SslStream(m_tcpClient.GetStream());
                             X509Certificate cert = GetServerCertificate();
-                            m_sslStream.AuthenticateAsServer(cert, false, SslProtocols.Default, true);
+                            m_sslStream.AuthenticateAsServer(cert, false, SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12, true);
                         }
                         else
                         {
@@ -375,6 +376,7 @@ namespace DeviceLib
 				}
 
 				m_sslStream = null;
+				m_SslDataPending = false;
 			}
 
 			if (m_tcpClient != null)
@@ -414,11 +416,12 @@ namespace DeviceLib
 
 				int nBytesRead = 0;
 
-				if (WaitForDataAvailable(nTimeoutInMilliseconds) > 0)
+				if ((m_UseSSL && (m_sslStream != null) && m_SslDataPending) || (WaitForDataAvailable(nTimeoutInMilliseconds) > 0))
 				{
 					if (m_UseSSL && (m_sslStream != null))
 					{
 						nBytesRead = m_sslStream.Read(buffer, offset, size);
+						m_SslDataPending = (nBytesRead == size);
 					}
 					else
 					{
@@ -441,6 +444,7 @@ namespace DeviceLib
                 message += " " + excep.ToString();
                 Trace.WriteLine(message);
                 m_LastError = excep.Message;
+				m_SslDataPending = false;
 				pdwResult = 1460;
 				return(0);
 			}
@@ -511,7 +515,7 @@ namespace DeviceLib
                 {
                     OnConnectionTerminated();
                 }
-				pdwResult = 0;
+				pdwResult = (!m_UseSSL && (socketError != SocketError.Success)) ? 1460 : 0;
             }
 			catch (Exception excep)
 			{
