@@ -34,8 +34,15 @@ namespace DeviceLib
 
 		private void Run()
 		{
-			m_pIDSA.Init(0);
-			m_bInitSuccess = true;
+			try
+			{
+				m_pIDSA.Init(0);
+				m_bInitSuccess = true;
+			}
+			catch (System.Exception)
+			{
+				m_bInitSuccess = false;
+			}
 		}
 
 		public void Join()
