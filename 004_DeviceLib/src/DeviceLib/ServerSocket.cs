@@ -88,7 +88,15 @@ namespace DeviceLib
         }
         void OnStart(object state)
         {
-            m_tcpListener.Start();
+            try
+            {
+                m_tcpListener.Start();
+            }
+            catch (SocketException ex)
+            {
+                Trace.WriteLine(ex.Message);
+                return;
+            }
             while (_shutdownInProgress == false)
             {
                 try
