@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
@@ -132,7 +133,7 @@ namespace ZalvaRel.Usb
                 // Input and output share one buffer of the struct's size.
                 if (!NativeMethods.DeviceIoControl(hubHandle, NativeMethods.IOCTL_USB_GET_NODE_INFORMATION, ptrInput, size, ptrInput, size, out bytesReturned, IntPtr.Zero))
                 {
-                    Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                    throw new Win32Exception(Marshal.GetLastWin32Error());
                 }
 
                 return (NativeMethods.USB_HUB_NODE_INFORMATION)Marshal.PtrToStructure(ptrInput, typeof(NativeMethods.USB_HUB_NODE_INFORMATION));
@@ -156,7 +157,7 @@ namespace ZalvaRel.Usb
                 int bytesReturned;
                 if (!NativeMethods.DeviceIoControl(hubHandle, NativeMethods.IOCTL_USB_GET_NODE_CONNECTION_INFORMATION_EX, ptrInput, size, ptrInput, size, out bytesReturned, IntPtr.Zero))
                 {
-                    Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                    throw new Win32Exception(Marshal.GetLastWin32Error());
                 }
 
                 return (NativeMethods.USB_NODE_CONNECTION_INFORMATION_EX)Marshal.PtrToStructure(ptrInput, typeof(NativeMethods.USB_NODE_CONNECTION_INFORMATION_EX));
@@ -179,7 +180,7 @@ namespace ZalvaRel.Usb
                 int bytesReturned;
                 if (!NativeMethods.DeviceIoControl(hubHandle, NativeMethods.IOCTL_USB_GET_NODE_CONNECTION_DRIVERKEY_NAME, ptrInput, size, ptrInput, size, out bytesReturned, IntPtr.Zero))
                 {
-                    Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                    throw new Win32Exception(Marshal.GetLastWin32Error());
                 }
 
                 NativeMethods.USB_NODE_CONNECTION_DRIVERKEY_NAME result = ((NativeMethods.USB_NODE_CONNECTION_DRIVERKEY_NAME)Marshal.PtrToStructure(ptrInput, typeof(NativeMethods.USB_NODE_CONNECTION_DRIVERKEY_NAME)));
@@ -201,7 +202,7 @@ namespace ZalvaRel.Usb
             int error = Marshal.GetLastWin32Error();
             if (hubHandle.IsInvalid)
             { 
-                Marshal.ThrowExceptionForHR(error);
+                throw new Win32Exception(error);
             }
             return hubHandle;
         }
@@ -255,7 +256,7 @@ namespace ZalvaRel.Usb
 
                     if (!interfaceOpened)
                     {
-                        Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                        throw new Win32Exception(Marshal.GetLastWin32Error());
                     }
 
                     // First time we don't have the required buffer size. We know what we want from the call so we only
@@ -273,7 +274,7 @@ namespace ZalvaRel.Usb
                         // SetupDiGetDeviceInterfaceDetail has set requiredSize output param to be the required size.
                         if (errorCode != 122)
                         {
-                            Marshal.ThrowExceptionForHR(errorCode);
+                            throw new Win32Exception(errorCode);
                         }
                     }
 
