@@ -44,16 +44,15 @@ namespace DeviceMap
         #region Constructor & Init
         public DeviceMap(tTypeDef dmap)
         {
-            // Any failure leaves a part-built map, and nothing is reported.
+            // Any failure is passed on to the caller.
             try
             {
                 m_Aliases = dmap.ALIAS;
                 for (int i = 0; i < m_Aliases.Count; i++)
                 {
                     // Aliases are qualified with the panel name so they match full property names.
-                    // The check upper-cases the alias but not the panel name, so a mixed-case
-                    // panel name is always prefixed, even when it is already there.
-                    if (!m_Aliases[i].Field.ToUpper().StartsWith(dmap.Name +
+                    // The check upper-cases both the alias and the panel name.
+                    if (!m_Aliases[i].Field.ToUpper().StartsWith(dmap.Name.ToUpper() +
                         "."))
                     {
                         m_Aliases[i].Field = dmap.Name + "." +
@@ -69,6 +68,7 @@ namespace DeviceMap
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -167,11 +167,11 @@ namespace DeviceMap
             {
                 if (parentField != null)
                 {
-                    // MapType is written into the shared field object itself. ProcName and
-                    // MessageDef are set on a clone, so that one parent's value is not left on a
-                    // type that is used in other places.
+                    // MapType, ProcName and MessageDef are set on a clone, so that one parent's
+                    // value is not left on a type that is used in other places.
                     if (string.IsNullOrEmpty(field.MapType) && !string.IsNullOrEmpty(parentField.MapType))
                     {
+                        field = (tField)field.Clone();
                         field.MapType = parentField.MapType;
                     }
 
@@ -359,8 +359,8 @@ namespace DeviceMap
                             }
                             // The index is used once to build the path. Child fields do not
                             // inherit it.
-                            intIndex = -1;
-                            GetFieldData(typeDef.FIELD[i], FullPropertyId, intIndex, FullPropertyName, tfield, typeDef, siblings);
+                            int childIndex = -1;
+                            GetFieldData(typeDef.FIELD[i], FullPropertyId, childIndex, FullPropertyName, tfield, typeDef, siblings);
                         }
                         if (bContructSiblings && typeDef.Siblings)
                         {
@@ -446,8 +446,8 @@ namespace DeviceMap
             tMessageDef msgDef;
             if (parentTypeDef != null)
             {
-                // parentMsgDefTypedef is looked up through the typedef parents, but only
-                // parentTypeDef's own MessageDef is used below.
+                // parentMsgDefTypedef is looked up through the typedef parents when
+                // parentTypeDef has no MessageDef of its own.
                 tTypeDef parentMsgDefTypedef = parentTypeDef;
 
                 if (string.IsNullOrEmpty(parentMsgDefTypedef.MessageDef))
@@ -455,9 +455,9 @@ namespace DeviceMap
                     parentMsgDefTypedef = FindTypeDefWithProperty(parentMsgDefTypedef.Name, "MessageDef", "");
                 }
 
-                if (!string.IsNullOrEmpty(parentTypeDef.MessageDef))
+                if (parentMsgDefTypedef != null && !string.IsNullOrEmpty(parentMsgDefTypedef.MessageDef))
                 {
-                    msgDef = m_panelTypeDef.MessageDefs[parentTypeDef.MessageDef];
+                    msgDef = m_panelTypeDef.MessageDefs[parentMsgDefTypedef.MessageDef];
                 }
                 else
                 {
@@ -609,8 +609,12 @@ namespace DeviceMap
             }
             else
             {
-                // This branch also runs when LOCATION is null. It then reads arrFieldsMemory,
-                // which can be null, and adds no map.
+                // This branch also runs when LOCATION is null, and then adds no map.
+                if (arrFieldsMemory == null)
+                {
+                    //no memory data
+                    return mapList;
+                }
                 int LastFieldAddresss = arrFieldsMemory[arrFieldsMemory.Length - 1].OffSet;
                 if (tfield.LOCATION != null && tfield.LOCATION.Count > 0)
                 {
@@ -734,9 +738,9 @@ namespace DeviceMap
             int nSpecifiedStepValue = -1;
             if (tfield.Offset != null)
             {
-                // Only offsets written with "0x" are parsed. A decimal offset is taken as 0 here,
-                // while getFirstMemoryField reads decimal offsets as well.
-                arrFieldsMemory[1].OffSet = tfield.Offset.StartsWith("0x") ? int.Parse(tfield.Offset.Substring(2), System.Globalization.NumberStyles.HexNumber) : 0;
+                // Offsets written with "0x" are read as hex and others as decimal, as
+                // getFirstMemoryField does.
+                arrFieldsMemory[1].OffSet = tfield.Offset.StartsWith("0x") ? int.Parse(tfield.Offset.Substring(2), System.Globalization.NumberStyles.HexNumber) : (tfield.Offset.Length > 0 ? int.Parse(tfield.Offset) : 0);
             }
             // A top-level field with no offset that has no children has no memory data, and the
             // null return tells GeneratePropertyMemory to emit no map.
