@@ -1042,7 +1042,8 @@ namespace E3JobServerUI
         private bool ValidateSettings()
         {
 
-            if (!IsInteger(txtPort.Text))
+            int nValue;
+            if (!int.TryParse(txtPort.Text, out nValue))
             {
                 MessageBox.Show(E3JobRes.ResourceStrings.LoadString("FRMOPTIONS.MSG_INVALIDPORT"), E3JobRes.ResourceStrings.LoadString("MSG_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 txtPort.Focus();
@@ -1050,7 +1051,7 @@ namespace E3JobServerUI
             }
             // The interval must parse as an integer and be no greater than 100; the label shows it
             // as a percentage.
-            if (!IsInteger(txtJobStatusReportInterval.Text) || Convert.ToInt32(txtJobStatusReportInterval.Text) > 100)
+            if (!int.TryParse(txtJobStatusReportInterval.Text, out nValue) || nValue > 100)
             {
                 MessageBox.Show(E3JobRes.ResourceStrings.LoadString("FRMOPTIONS.MSG_INVALIDINTERVAL"), E3JobRes.ResourceStrings.LoadString("MSG_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 txtJobStatusReportInterval.Focus();
