@@ -74,7 +74,7 @@ namespace E3Load
 					XmlDocument docPanelBlob = GetPanelBlobToXml(dsServerData);
 					
 					string xPath = "/Account/DealerCode";
-					dealerPin = docPanelBlob.SelectSingleNode(xPath).InnerText;
+					dealerPin = docPanelBlob.SelectSingleNode(xPath) != null ? docPanelBlob.SelectSingleNode(xPath).InnerText : "";
 				}
 				if(string.IsNullOrEmpty(dealerPin))
 				{
@@ -84,7 +84,7 @@ namespace E3Load
 						XmlDocument docPanelBlob = GetPanelBlobToXml(dsServerData);
 					
 						string xPath = "/Account/DealerCode";
-						dealerPin = docPanelBlob.SelectSingleNode(xPath).InnerText;
+						dealerPin = docPanelBlob.SelectSingleNode(xPath) != null ? docPanelBlob.SelectSingleNode(xPath).InnerText : "";
 					}
 				}
 			}
@@ -590,8 +590,8 @@ namespace E3Load
 				}
 
 				// Settings[4] takes the panel's saved dealer code, then the default, then "4322".
-				// Settings[3] follows the same order for the downloader code with "1278", but
-				// reads DownloaderCode directly and throws if that node is missing.
+				// Settings[3] follows the same order for the downloader code with "1278",
+				// reading DownloaderCode directly.
 				string strACTIVATION = "/Account/Properties/Property[@Propstring='310.2(2).2']";
 				string strTestDoc = "/Device/DeviceProperty[@PropStringID='310.2(2).2']/SimpleValue";
 				string p1 = RetrievePanelValueFromXML(panelDocument, strACTIVATION, "savedVal");
@@ -610,7 +610,7 @@ namespace E3Load
 				}
 
 
-				p1 = panelDocument.SelectSingleNode("/Account/DownloaderCode").InnerText;
+				p1 = panelDocument.SelectSingleNode("/Account/DownloaderCode") != null ? panelDocument.SelectSingleNode("/Account/DownloaderCode").InnerText : "";
 				strTestDoc = "/Device/DeviceProperty[@PropStringID='310.2(1).2']/SimpleValue";
 				p2 = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
 
@@ -1092,7 +1092,7 @@ namespace E3Load
 				if (ndxAction != -1)
 				{
 					byte action = (byte)job.Details[ndxAction].action;
-					if (action == PROPERTYACTION_CHANGE_ACCOUNT)
+					if (action == PROPERTYACTION_CHANGE_ACCOUNT || action == PROPERTYACTION_CHANGE_ACCOUNTEXT)
 					{
 						vAccountExtension = ((object[])job.Settings)[24];
 						bUseCurrent = false;
@@ -1281,17 +1281,17 @@ namespace E3Load
 			object[,] arrRet = new object[0, 0];
 			if (dataRows.Length != 0)
 			{
-				// The width excludes one column per parent relation, but values are written at the
-				// raw column index j.
+				// The width excludes one column per parent relation, and values are written at the
+				// packed column index nCol.
 				arrRet = new object[dataRows[0].Table.Columns.Count - dataRows[0].Table.ParentRelations.Count, dataRows.Length];
 				for (int i = 0; i < dataRows.Length; i++)
 				{
 					int nCol = 0;
 					for (int j = 0; j < dataRows[i].Table.Columns.Count; j++)
 					{
-						if (!dataRows[i].Table.ParentRelations.Contains(dataRows[i].Table.Columns[j].ColumnName))
+						if (!dataRows[i].Table.ParentRelations.Cast<DataRelation>().Any(r => r.ChildColumns.Contains(dataRows[i].Table.Columns[j])))
 						{
-							arrRet[j, i] = dataRows[i][j];
+							arrRet[nCol, i] = dataRows[i][j];
 
 							nCol++;
 						}
@@ -1303,7 +1303,7 @@ namespace E3Load
 								{
 									if (dataRows[i].Table.ChildRelations[k].ParentColumns[l] == dataRows[i].Table.Columns[j])
 									{
-										arrRet[j, i] = GetChildSafeArray(dataRows[i].GetChildRows(dataRows[i].Table.ChildRelations[k]));
+										arrRet[nCol - 1, i] = GetChildSafeArray(dataRows[i].GetChildRows(dataRows[i].Table.ChildRelations[k]));
 									}
 								}
 							}
