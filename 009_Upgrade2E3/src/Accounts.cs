@@ -4,8 +4,7 @@ using System.Collections;
 namespace Upgrade2E3
 {
 	/// <summary>
-	/// Tracks migrated accounts keyed by account number concatenated with its prefix, so "12"+"3"
-	/// and "1"+"23" collide on the same key "123".
+	/// Tracks migrated accounts keyed by account number and its prefix.
 	/// </summary>
 	public class Accounts
 	{
@@ -24,18 +23,23 @@ namespace Upgrade2E3
 			a.Enterprise3AccountPkid = Enterprise3AccountPKID;
 			a.E3PanelTypeID = E3PanelTypeID;
 			// Hashtable.Add throws if the same account and prefix pair is added twice.
-			m_accounts.Add(account+accntpre, a);
+			m_accounts.Add(Key(account, accntpre), a);
+		}
+
+		private static string Key(string account, string accntpre)
+		{
+			return (account == null ? 0 : account.Length) + ":" + account + accntpre;
 		}
 
 		public bool Contains(string account, string accntpre)
 		{
-			return m_accounts.ContainsKey(account+accntpre);
+			return m_accounts.ContainsKey(Key(account, accntpre));
 		}
 
 		public int Lookup(string account, string accntpre)
 		{
-			if(m_accounts.ContainsKey(account+accntpre))
-				return ((Account)m_accounts[account+accntpre]).Enterprise3AccountPkid;
+			if(m_accounts.ContainsKey(Key(account, accntpre)))
+				return ((Account)m_accounts[Key(account, accntpre)]).Enterprise3AccountPkid;
 
 			// Every lookup throws rather than returning a default when the pair is missing.
 			throw new Exception("Unable to find account: " + account + " " + accntpre);
@@ -43,8 +47,8 @@ namespace Upgrade2E3
 
 		public bool IsSimonConverted(string account, string accntpre)
 		{
-			if(m_accounts.ContainsKey(account+accntpre))
-				return ((Account)m_accounts[account+accntpre]).SimonConverted;
+			if(m_accounts.ContainsKey(Key(account, accntpre)))
+				return ((Account)m_accounts[Key(account, accntpre)]).SimonConverted;
 
 			throw new Exception("Unable to find account: " + account + " " + accntpre);
 		}
@@ -55,19 +59,19 @@ namespace Upgrade2E3
 		/// </summary>
 		public void SetSimonConverted(string account, string accntpre)
 		{
-			if(m_accounts.ContainsKey(account+accntpre))
+			if(m_accounts.ContainsKey(Key(account, accntpre)))
 			{		
-				Account a = (Account)m_accounts[account+accntpre];
+				Account a = (Account)m_accounts[Key(account, accntpre)];
 				a.SimonConverted=true;
-				m_accounts[account+accntpre] = a;
+				m_accounts[Key(account, accntpre)] = a;
 			}
 			else
 				throw new Exception("Unable to find account: " + account + " " + accntpre);
 		}
 		public int GetE3PanelTypeId( string account, string accntpre )
 		{
-			if(m_accounts.ContainsKey(account+accntpre))
-				return ((Account)m_accounts[account+accntpre]).E3PanelTypeID;
+			if(m_accounts.ContainsKey(Key(account, accntpre)))
+				return ((Account)m_accounts[Key(account, accntpre)]).E3PanelTypeID;
 
 			throw new Exception("Unable to find account: " + account + " " + accntpre);
 		}
