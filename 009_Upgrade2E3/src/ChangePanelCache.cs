@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using GotDotNet.ApplicationBlocks.Data;
 using System.Data;
+using System.Globalization;
 
 namespace Upgrade2E3
 {
@@ -127,8 +128,8 @@ namespace Upgrade2E3
 		}
 
 		/// <summary>
-		/// Only strings have single quotes doubled; other types are formatted with the current
-		/// culture, so dates and decimals depend on machine settings.
+		/// Only strings have single quotes doubled; dates and decimals are formatted with the
+		/// invariant culture, so they do not depend on machine settings.
 		/// </summary>
 		private string VariantValToString( object varPropVal )
 		{
@@ -138,15 +139,15 @@ namespace Upgrade2E3
 			}
 			else if(varPropVal is System.DateTime)
 			{
-				return varPropVal.ToString();
+				return ((DateTime)varPropVal).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
 			}
 			else if(varPropVal is System.Single)
 			{
-				return varPropVal.ToString();
+				return ((float)varPropVal).ToString(CultureInfo.InvariantCulture);
 			}
 			else if(varPropVal is System.Double)
 			{
-				return varPropVal.ToString();
+				return ((double)varPropVal).ToString(CultureInfo.InvariantCulture);
 			}
 			else if(varPropVal is System.Int32 || varPropVal is System.UInt32)
 			{
