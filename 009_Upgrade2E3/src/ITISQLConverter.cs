@@ -1055,9 +1055,9 @@ namespace Upgrade2E3
 
 
 						EDUIWorkflowInterfaces.IUserGroups pUserGroups = new __UIWorkFlow.CUserGroups();
-                        // A single group object and a single right object are reused for every
-                        // row, so each Add inserts the same instance again, and one rights
-                        // collection is shared by all of the operator's groups.
+                        // A new group, rights collection and right object are created for each
+                        // row, so each Add inserts its own instance and every group keeps its
+                        // own rights collection.
                         EDUIWorkflowInterfaces.IUserGroup pUserGroup = new __UIWorkFlow.CUserGroup();
                         EDUIWorkflowInterfaces.IUserRight pUserRight = new __UIWorkFlow.CUserRight();
                         EDUIWorkflowInterfaces.IUserRights pUserRights = new __UIWorkFlow.CUserRights();
@@ -1067,6 +1067,8 @@ namespace Upgrade2E3
 						foreach (DataRow drTnP2 in dsTnP.Tables[0].Rows)
 						{
 							int tmpOldUserGroup = System.Convert.ToInt32(drTnP2["USERGROUPID"]);
+							pUserGroup = new __UIWorkFlow.CUserGroup();
+							pUserRights = new __UIWorkFlow.CUserRights();
 
 							//Now Get Right for Each Group
 
@@ -1074,6 +1076,7 @@ namespace Upgrade2E3
 
 							foreach (DataRow drTnP3 in m_adoHelper.ExecuteDataset(sqlSourceConnStr, CommandType.Text, sqlStr).Tables[0].Rows)
 							{
+                                pUserRight = new __UIWorkFlow.CUserRight();
                                 pUserRight.ID = System.Convert.ToInt32(drTnP3["USERRIGHTID"]);
                                 pUserRights.Add(pUserRight);
 							}

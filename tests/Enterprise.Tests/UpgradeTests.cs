@@ -80,5 +80,30 @@ namespace Enterprise.Tests
 				values.Rows.Cast<DataRow>().Select(r => r[1] + "=" + r[2]));
 			Assert.Single(e3.ExecuteDataset(Server, "SELECT PKID FROM tblOperators WHERE UserName = 'sample22'").Tables[0].Rows);
 		}
+
+		[Fact]
+		public void OperatorInTwoGroupsKeepsBothGroups()
+		{
+			E3TransServer e3 = new E3TransServer();
+			e3.ExecuteDataset(Server, "DELETE FROM tblOperators WHERE UserName = 'sample22'");
+			new MariaDb().ExecuteNonQuery("Integrated Security=SSPI;Data Source=" + Server, CommandType.Text, SampleScript()
+				+ " INSERT INTO ITIED22.TBLOPERATORGROUP VALUES (1, 2); INSERT INTO ITIED22.TBLGROUPRIGHT VALUES (2, 3);");
+			__UIWorkFlow.__UIWorkFlow.Instance.DBConnect = Server;
+			ITISQLConverter converter = new ITISQLConverter(Server, "ITIED22", Server, "ITIED");
+			converter.ITIEDTmpsourceDatabase = "ITIED22";
+			converter.ConvertAllOperators();
+
+			string groups = "SELECT G.UserGroupID FROM tblOperatorGroups G JOIN tblOperators O ON O.PKID = G.OperatorID WHERE O.UserName = 'sample22' ORDER BY G.UserGroupID";
+			try
+			{
+				// The operator is in groups 1 and 2 of the source, and keeps both.
+				Assert.Equal(new object[] { 1, 2 }, e3.ExecuteDataset(Server, groups).Tables[0].Rows.Cast<DataRow>().Select(r => r[0]));
+			}
+			finally
+			{
+				e3.ExecuteDataset(Server, "DELETE G FROM tblOperatorGroups G JOIN tblOperators O ON O.PKID = G.OperatorID WHERE O.UserName = 'sample22'");
+				e3.ExecuteDataset(Server, "DELETE FROM tblOperators WHERE UserName = 'sample22'");
+			}
+		}
 	}
 }
