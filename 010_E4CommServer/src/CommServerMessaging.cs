@@ -13,6 +13,7 @@ namespace E4CommServer
 
         public CommServerMessaging(String sendChannelName, String receiveChannelName)
         {
+            if ((null != receiveChannelName) && (receiveChannelName.Length > 0))
             {
                 bool bNewOne;
                 // The named mutex makes the receive channel exclusive. If bNewOne is false,
@@ -106,6 +107,7 @@ namespace E4CommServer
                 }
                 catch (Exception)
                 {
+                    newMessage = null;
                 }
 
                 // If this was a timeout, newMessage will be NULL and no update will be processed.
@@ -155,9 +157,12 @@ namespace E4CommServer
                     // must run on the thread that constructed this object. The constructor took it
                     // twice (owned at creation, then WaitOne); a mutex still owned keeps its name
                     // taken under Mono, so a later instance in this process could not start.
-                    m_MessageMutex.ReleaseMutex();
-                    m_MessageMutex.ReleaseMutex();
-                    m_MessageMutex.Close();
+                    if (null != m_MessageMutex)
+                    {
+                        m_MessageMutex.ReleaseMutex();
+                        m_MessageMutex.ReleaseMutex();
+                        m_MessageMutex.Close();
+                    }
 
                     if (null != updateThread)
                     {
