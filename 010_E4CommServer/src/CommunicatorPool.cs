@@ -162,7 +162,7 @@ namespace E4CommServer
             if (!Contains(guid))
                 return;
             Communicator communicator = (Communicator)this[guid];
-            Remove(communicator);
+            lock (this) Remove(communicator);
             // Unsubscribing stops a disposed communicator from raising further UI messages.
             communicator.OnCommunicatorInfoChanged -= new OnCommunicatorInfoChangedDelegate(Communicator_OnCommunicatorInfoChanged);
             communicator.Dispose();
@@ -185,7 +185,7 @@ namespace E4CommServer
                     Communicator communicator = new Communicator(m_DeviceMapLoader, settings.Communicators[i].Guid);
                     communicator.OnCommunicatorInfoChanged += new OnCommunicatorInfoChangedDelegate(Communicator_OnCommunicatorInfoChanged);
                     communicator.AutoRedial = m_nRedialAttempts;
-                    this.Add(communicator);
+                    lock (this) this.Add(communicator);
                     communicator.Initialize(m_SetSource, settings.Communicators[i], null);
                     break;
                 }
@@ -196,7 +196,7 @@ namespace E4CommServer
         {
             Communicator communicator = new Communicator(m_DeviceMapLoader, communicatorSetting.Guid);
             communicator.OnCommunicatorInfoChanged += new OnCommunicatorInfoChangedDelegate(Communicator_OnCommunicatorInfoChanged);
-            this.Add(communicator);
+            lock (this) this.Add(communicator);
             // The TCP client is handed over inside an object array in place of the null used for
             // dialled channels.
             communicator.Initialize(m_SetSource, communicatorSetting, new object[] { client });
@@ -206,7 +206,7 @@ namespace E4CommServer
         {
             Communicator communicator = new Communicator(m_DeviceMapLoader, communicatorSetting.Guid);
             communicator.OnCommunicatorInfoChanged += new OnCommunicatorInfoChangedDelegate(Communicator_OnCommunicatorInfoChanged);
-            this.Add(communicator);
+            lock (this) this.Add(communicator);
             // The SSL stream comes before the client in the array.
             communicator.Initialize(m_SetSource, communicatorSetting, new object[] { ssl,client });
         }

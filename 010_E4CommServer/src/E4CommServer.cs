@@ -164,12 +164,16 @@ namespace E4CommServer
 			Communicator communicator = null;
 			if (m_communicatorPool != null)
 			{
-				for (int i = 0; i < m_communicatorPool.Count; i++)
+				lock (m_communicatorPool)
 				{
-					if (m_communicatorPool[i].CommunicatorInfo.Guid == eCommServerMessage.CommunicatorInfoGuid)
+					for (int i = 0; i < m_communicatorPool.Count; i++)
 					{
-						communicator = (Communicator)m_communicatorPool[i];
-						break;
+						if (m_communicatorPool[i] != null && m_communicatorPool[i].CommunicatorInfo != null
+							&& m_communicatorPool[i].CommunicatorInfo.Guid == eCommServerMessage.CommunicatorInfoGuid)
+						{
+							communicator = (Communicator)m_communicatorPool[i];
+							break;
+						}
 					}
 				}
 			}
@@ -416,7 +420,7 @@ namespace E4CommServer
 				SslStream sslStream = new SslStream(client.GetStream(), false, null, null);
 				try
 				{
-					sslStream.AuthenticateAsServer(serverCertificate, false, SslProtocols.Default, true);
+					sslStream.AuthenticateAsServer(serverCertificate, false, SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12, true);
 				}
 				catch (Exception error)
 				{
