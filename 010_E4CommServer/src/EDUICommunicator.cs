@@ -284,12 +284,15 @@ namespace E4CommServer
 				
 				if(response != null)
 				{
-					System.IO.MemoryStream msResponsePage = new System.IO.MemoryStream();
-					
-					response.GetResponseStream().CopyTo(msResponsePage);
-					
-					Trace.WriteLine("SendWebRequest(): Response-->");
-					Trace.WriteLine(System.Text.Encoding.UTF8.GetString(msResponsePage.ToArray()));
+					using(response)
+					{
+						System.IO.MemoryStream msResponsePage = new System.IO.MemoryStream();
+						
+						response.GetResponseStream().CopyTo(msResponsePage);
+						
+						Trace.WriteLine("SendWebRequest(): Response-->");
+						Trace.WriteLine(System.Text.Encoding.UTF8.GetString(msResponsePage.ToArray()));
+					}
 				}
 			}
 			catch(Exception ex)

@@ -148,10 +148,13 @@ namespace EDUI
 				
 				if (response != null)
 				{
-					System.IO.MemoryStream ms = new System.IO.MemoryStream();
-					response.GetResponseStream().CopyTo(ms);
-					System.Diagnostics.Trace.WriteLine("SendWebRequest(): Response-->");
-					System.Diagnostics.Trace.WriteLine(System.Text.Encoding.UTF8.GetString(ms.ToArray()));
+					using (response)
+					{
+						System.IO.MemoryStream ms = new System.IO.MemoryStream();
+						response.GetResponseStream().CopyTo(ms);
+						System.Diagnostics.Trace.WriteLine("SendWebRequest(): Response-->");
+						System.Diagnostics.Trace.WriteLine(System.Text.Encoding.UTF8.GetString(ms.ToArray()));
+					}
 				}
 			}
 			catch (System.Exception exception2)
