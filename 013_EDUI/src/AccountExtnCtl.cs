@@ -508,6 +508,7 @@ namespace EDUI
 
 		private void tsbFind_Click(System.Object sender, System.EventArgs e)
 		{
+			m_SearchCriteria = (__UIWorkFlow.CSearchCriteria)SearchCriteria;
 			if (!String.IsNullOrEmpty(this.tstxFind.Text.Trim()))
 			{
 				m_SearchCriteria.Filter = EDUIRes.ResourceStrings.LoadString("2234");  //Contain
