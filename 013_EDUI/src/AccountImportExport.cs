@@ -912,21 +912,22 @@ namespace EDUI
                 curAcnt.AccountNo = CurentAcnt.AccountNumber;
                 curAcnt.Comment = CurentAcnt.Comment;
                 curAcnt.CreatedBy = CurentAcnt.CreatedBy;
-                // Dates and flags are written with the current culture's ToString(). The culture
-                // name stored alongside them lets the import parse them back.
-                curAcnt.CreationDate = CurentAcnt.CreationDate.ToString();
+                // Dates are written with the panel type's culture, or the current culture when it
+                // has none. The culture name stored alongside them lets the import parse them back.
+                CultureInfo exportCulture = string.IsNullOrEmpty(CurentAcnt.Panel.Type.CultureCode) ? null : new CultureInfo(CurentAcnt.Panel.Type.CultureCode);
+                curAcnt.CreationDate = CurentAcnt.CreationDate.ToString(exportCulture);
                 curAcnt.CultureCodeName = CurentAcnt.Panel.Type.CultureCode;
                 curAcnt.DBVersion = __UIWorkFlow.__UIWorkFlow.Instance.Preferences.DBVersion;
                 curAcnt.DealerCode = CurentAcnt.DealerCode;
                 curAcnt.DownloaderCode = CurentAcnt.DownloaderCode;
                 curAcnt.FullAccountNumber = CurentAcnt.FullAccountNumber;
-                curAcnt.InstallationDate = CurentAcnt.InstallationDate.ToString();
+                curAcnt.InstallationDate = CurentAcnt.InstallationDate.ToString(exportCulture);
                 curAcnt.JobID = 0;
                 curAcnt.JobStatusID = 0;
-                curAcnt.LastFullUploadDate = CurentAcnt.LastFullUploadDate.ToString();
+                curAcnt.LastFullUploadDate = CurentAcnt.LastFullUploadDate.ToString(exportCulture);
                 curAcnt.LastModifiedBy = CurentAcnt.LastModifiedBy;
-                curAcnt.LastModifiedDate = CurentAcnt.LastModifiedDate.ToString();
-                curAcnt.LastPanelContactDate = CurentAcnt.LastPanelContactDate.ToString();
+                curAcnt.LastModifiedDate = CurentAcnt.LastModifiedDate.ToString(exportCulture);
+                curAcnt.LastPanelContactDate = CurentAcnt.LastPanelContactDate.ToString(exportCulture);
                 curAcnt.OemResult = CurentAcnt.OemResult;
                 curAcnt.PanelContacted = CurentAcnt.PanelContacted.ToString();
                 curAcnt.PanelPhone = CurentAcnt.PanelPhone;
@@ -954,7 +955,7 @@ namespace EDUI
                                 //save property value to file
                                 if (!(prop.Value == null))
                                 {
-                                    PropertyInfo.SavedValue = prop.Value.ToString();
+                                    PropertyInfo.SavedValue = Convert.ToString(prop.Value, exportCulture);
                                 }
                                 else
                                 {
