@@ -739,7 +739,7 @@ namespace EDUI
 
                 // The column is matched on its localized header text, which is the same resource
                 // string the constructor assigns to the PanelStatus column header.
-                if (dgv.Columns[e.ColumnIndex].HeaderText == ResourceStrings.LoadString("ACC_SUMMARY_PANELSTATUS") & e.RowIndex >= 0)
+                if (e.ColumnIndex >= 0 && dgv.Columns[e.ColumnIndex].HeaderText == ResourceStrings.LoadString("ACC_SUMMARY_PANELSTATUS") & e.RowIndex >= 0)
                 {
                     dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].ToolTipText = "";
 
