@@ -224,10 +224,11 @@ namespace EDUI
             catch (WebException wex)
             {
                 LastException = wex;
-                LastMessage = GetBody(wex.Response);
-                // This assumes the WebException carries an HTTP response. An abort or a connection
-                // failure leaves Response null.
-                LastStatusCode = ((HttpWebResponse)wex.Response).StatusCode;
+                // An abort or a connection failure leaves Response null; the status code is then 0
+                // and the message is the timeout text, or else the exception's.
+                HttpWebResponse errorResponse = wex.Response as HttpWebResponse;
+                LastMessage = errorResponse != null ? GetBody(errorResponse) : (string.IsNullOrEmpty(LastMessage) ? wex.Message : LastMessage);
+                LastStatusCode = errorResponse != null ? errorResponse.StatusCode : (HttpStatusCode)0;
                 HttpLogManager.Write(LogLevel.Error, string.Format("WebException in FinishWebRequest URL={0}; StatusCode={1}; Response = {2} ", ret, LastStatusCode, LastMessage));
             }
             finally
@@ -335,7 +336,7 @@ namespace EDUI
             }
             catch (WebException e)
             {
-                LastMessage = GetBody(e.Response);
+                LastMessage = e.Response != null ? GetBody(e.Response) : e.Message;
                 LastException = e;
                 HttpLogManager.Write(LogLevel.Error, string.Format("Exception in PushUpgrade {0}", e.Message));
                 return false;
