@@ -297,7 +297,7 @@ namespace EDUI
                         // The account number itself is never saved from the grid. Choosing it with
                         // a typed value, or with no value, only writes a log entry. An UPLOAD
                         // value passes silently.
-                        if (dr.Cells[2].Value == null || dr.Cells[2].Value.ToString() != CONST_UPLOAD)
+                        if ((dr.Cells[2].Value == null || dr.Cells[2].Value.ToString() != CONST_UPLOAD) && m_LogImportData != null)
                         {
                             m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", "", EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_ACCTNO"));
                             m_blnLogIndicator = true;
@@ -522,8 +522,11 @@ namespace EDUI
 
                         if (CheckForDuplicateNewAccountNumbers(ref oAccountsSlatedForChange))
                         {
-                            m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", objCurrAccount.AccountExtension.Extension + objCurrAccount.AccountNumber.ToString(), EDUIRes.ResourceStrings.LoadString("BATCHIMPORT_CONFLICTWITH_ANOTHERACNT"));
-                            m_blnLogIndicator = true;
+                            if (m_LogImportData != null)
+                            {
+                                m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", objCurrAccount.AccountExtension.Extension + objCurrAccount.AccountNumber.ToString(), EDUIRes.ResourceStrings.LoadString("BATCHIMPORT_CONFLICTWITH_ANOTHERACNT"));
+                                m_blnLogIndicator = true;
+                            }
 
                             ConfigureAccountDGCells(drAccounts, false, true, Color.LightGray, EDUIRes.ResourceStrings.LoadString("BATCH_IMPORT_INVALIDJOB"));
 
@@ -728,12 +731,12 @@ namespace EDUI
                                     }
                                     else
                                     {
-                                        oAccountsSlatedForChange[lngAcctCount].NewAcctNumber = dgvPropOptions.Rows[drProps.Index].Cells[2].Value.ToString();
+                                        oAccountsSlatedForChange[lngAcctCount].NewAcctNumber = (dgvPropOptions.Rows[drProps.Index].Cells[2].Value ?? oAccountsSlatedForChange[lngAcctCount].Account.AccountNumber).ToString();
                                     }
                                 }
                                 else
                                 {
-                                    oAccountsSlatedForChange[lngAcctCount].NewAcctNumber = dgvPropOptions.Rows[drProps.Index].Cells[2].Value.ToString();
+                                    oAccountsSlatedForChange[lngAcctCount].NewAcctNumber = (dgvPropOptions.Rows[drProps.Index].Cells[2].Value ?? oAccountsSlatedForChange[lngAcctCount].Account.AccountNumber).ToString();
                                 }
                                 oAccountsSlatedForChange[lngAcctCount].bAcctNumChanged = true;
                             }

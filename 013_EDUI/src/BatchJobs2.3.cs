@@ -576,7 +576,7 @@ namespace EDUI
                     {
                         if (tempPropAlias == PROPERTY_ALIAS.ACCOUNT_NO)
                         {
-                            if (row.Cells[2].Value == null || row.Cells[2].Value.ToString() != CONST_UPLOAD)
+                            if ((row.Cells[2].Value == null || row.Cells[2].Value.ToString() != CONST_UPLOAD) && m_LogImportData != null)
                             {
                                 m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", "", EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_ACCTNO"));
                                 m_blnLogIndicator = true;
@@ -806,8 +806,11 @@ namespace EDUI
 
                         if(CheckForDuplicateNewAccountNumbers(ref objChangedAccntNumbers))
                         {                              
-                            m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", CurrentAccount.AccountExtension.Extension + CurrentAccount.AccountNumber, EDUIRes.ResourceStrings.LoadString("BATCHIMPORT_CONFLICTWITH_ANOTHERACNT"));
-                            m_blnLogIndicator = true;
+                            if (m_LogImportData != null)
+                            {
+                                m_LogImportData.WriteImportLog("SYSTEM ACCOUNT", CurrentAccount.AccountExtension.Extension + CurrentAccount.AccountNumber, EDUIRes.ResourceStrings.LoadString("BATCHIMPORT_CONFLICTWITH_ANOTHERACNT"));
+                                m_blnLogIndicator = true;
+                            }
                             ConfigureAccountDGCells(row, false, true, Color.LightGray, EDUIRes.ResourceStrings.LoadString("BATCH_IMPORT_INVALIDJOB"));
                         }
                         else

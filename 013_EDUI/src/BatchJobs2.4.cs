@@ -64,12 +64,12 @@ namespace EDUI
                                     }
                                     else
                                     {
-                                        oAccountsSlatedForChange[CurrIndex].NewAcctNumber = dgvPropOptions.Rows[dgvRow.Index].Cells[2].Value.ToString();
+                                        oAccountsSlatedForChange[CurrIndex].NewAcctNumber = (dgvPropOptions.Rows[dgvRow.Index].Cells[2].Value ?? oAccountsSlatedForChange[CurrIndex].Account.AccountNumber).ToString();
                                     }
                                 }
                                 else
                                 {
-                                    oAccountsSlatedForChange[CurrIndex].NewAcctNumber = dgvPropOptions.Rows[dgvRow.Index].Cells[2].Value.ToString();
+                                    oAccountsSlatedForChange[CurrIndex].NewAcctNumber = (dgvPropOptions.Rows[dgvRow.Index].Cells[2].Value ?? oAccountsSlatedForChange[CurrIndex].Account.AccountNumber).ToString();
                                 }
 
                                 oAccountsSlatedForChange[CurrIndex].bAcctNumChanged = true;
