@@ -162,13 +162,12 @@ namespace EDUI
         /// </remarks>
         private string CheckAcntCSPhoneCanChange(IPanelAccount objAcnt)
         {
-            // When called off the UI thread, the check is run again on the UI thread and this call
-            // returns "". The caller then gets "" instead of a verdict, though CurrentExt and
-            // CurAcntExtAction are still set by the marshalled run.
+            // When called off the UI thread, the check is run again on the UI thread and its
+            // verdict is returned to the caller; CurrentExt and CurAcntExtAction are set by the
+            // marshalled run.
             if (this.InvokeRequired)
             {
-                this.Invoke(new System.Action(() => CheckAcntCSPhoneCanChange(objAcnt)));
-                return "";
+                return (string)this.Invoke(new System.Func<string>(() => CheckAcntCSPhoneCanChange(objAcnt)));
             }
             
             bool bIsAccountNumberSelected = false;
