@@ -743,10 +743,11 @@ namespace EDUI
         private void btnClearCustomer_Click(System.Object sender, System.EventArgs e)
         {
             // With no stored customer there is nothing to detach, so only the boxes are emptied.
-            // Clearing them raises no Validating, so m_Customer is left as it was.
+            // Clearing them raises no Validating, so m_Customer is replaced with an empty copy too.
             if (m_Customer == null || m_Customer.ID <= 0)
             {
                 MessageBox.Show(this.Workflow.LoadString("PANELEDIT_DETACH_WARNING"), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                this.m_Customer = new __UIWorkFlow.CCustomer();
                 this.ClearCustomer();
                 return;
             }

@@ -507,6 +507,25 @@ namespace Enterprise.Tests
 				});
 		}
 
+		/// <summary>Customer box of the account window: a last name typed on an account without a customer and then cleared leaves nothing to save.</summary>
+		[Fact]
+		public void CustomerInfo_ClearAfterTyping_LeavesNothingToSave()
+		{
+			using (Form form = new Form())
+			{
+				EDUI.CustomerInfoControl info = new EDUI.CustomerInfoControl(new WF.CPanelAccount());
+				form.Controls.Add(info);
+				form.Show();
+				info.txtLast.Text = "Smith";
+				Invoke(info, "Delegate_CellValidating", info.txtLast, new System.ComponentModel.CancelEventArgs());
+				Assert.Equal(CUSTOMER_STATE.ADD_AND_ATTACH, info.CustomerInfoState);
+				BoxShownBy(() => Invoke(info, "btnClearCustomer_Click", info.btnClearCustomer, EventArgs.Empty));
+				Assert.Equal("", info.txtLast.Text);
+				Assert.Equal(CUSTOMER_STATE.UNCHANGED, info.CustomerInfoState);
+				form.Close();
+			}
+		}
+
 		/// <summary>The text of the message box that the action shows (closed as it shows), or null.</summary>
 		internal static string BoxShownBy(Action action)
 		{
