@@ -451,6 +451,7 @@ namespace EDUI
 					// contains it. If no sub-device has it, the difference gets no row.
 					if (objdiff.IsSubModProp)
 					{
+						objPDW = null;
 						foreach (object objTempPanelSubDevice in objPanelDetail.SubDevices)
 						{
 							objDevice = (IDeviceInstance)objTempPanelSubDevice;
@@ -834,7 +835,7 @@ namespace EDUI
 							}
 						}
 					}
-					if (objObj != null)
+					if (objObj != null && !this.dgvDifferences.Rows[row].Cells[3].ReadOnly)
 					{
 						this.SetObjectDifferenceUpdateState(objObj, true);
 					}
@@ -899,7 +900,10 @@ namespace EDUI
 		{
 			foreach (DataGridViewRow item in dgvDifferences.SelectedRows)
 			{
-				item.Cells[3].Value = true;
+				if (!item.Cells[3].ReadOnly)
+				{
+					item.Cells[3].Value = true;
+				}
 			}
 
 			cmdUpdate_Click(sender, e);
