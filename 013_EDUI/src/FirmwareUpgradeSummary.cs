@@ -71,7 +71,7 @@ namespace EDUI
         private void LoadImageIntoToolStrip(System.Windows.Forms.ToolStrip tbStrip, System.Windows.Forms.ToolStripItem toolStripItem)
         {
             string strImagePath = "";
-            ResourceManager rm = new ResourceManager("EDUI.Resources.imglists.resx", Assembly.GetExecutingAssembly());
+            ResourceManager rm = new ResourceManager("EDUI.Resources.imglists", Assembly.GetExecutingAssembly());
 
             if (!EDUIHelp.EDUIHelper_Images.GetButtonImage(toolStripItem.Text, ref strImagePath))
             {
