@@ -49,8 +49,11 @@ namespace EDUI
                 // length of -1 (unknown) still gets copied.
                 int estimatedSize = 64 * 1024 * 1024 - 1;
 
-                if (response.ContentLength < estimatedSize)
-                    response.GetResponseStream().CopyTo(m);
+                using (var s = response.GetResponseStream())
+                {
+                    if (response.ContentLength < estimatedSize)
+                        s.CopyTo(m);
+                }
 
                 body = Encoding.UTF8.GetString(m.ToArray());
             }
