@@ -248,8 +248,12 @@ namespace EDUI
 
 						break;
 				}
-				// The details are released whether or not the save succeeded.
+				// The details are released whether or not the save succeeded, unless the save threw.
 				bool bSaved = this.SaveAccount();
+				if (m_bSaveFailed)
+				{
+					return;
+				}
 				if (this.CurrentAccount.Panel.PanelDetails != null)
 				{
 					// Unsubscribed before the release, so releasing the details cannot start a
@@ -452,8 +456,8 @@ namespace EDUI
 					{
 						cmdNewJob.Enabled = true;
 					}
-					this.btnOK.Enabled = true;
-					cmdApply.Enabled = true;
+					this.btnOK.Enabled = Workflow.GetLoginOperator().UserRights.Contains("4");
+					cmdApply.Enabled = Workflow.GetLoginOperator().UserRights.Contains("4");
 					cmdPanelTemplate.Enabled = true;
 				}
 				cmdCancel.Enabled = true;
@@ -851,6 +855,7 @@ namespace EDUI
 		{
 			bool bSaved = false;
 			bool bFoundMatch = false;
+			m_bSaveFailed = false;
 			try
 			{
 				Cursor.Current = Cursors.WaitCursor;
@@ -1010,7 +1015,9 @@ namespace EDUI
 				}
 				else
 				{
+					m_bSaveFailed = true;
 					m_UIError.AddErrorToEventLog("NO RESOURCE", ex.TargetSite.Name, ex, ErrorStatus.CONTINUE, ErrorSkip.SHOW_NOTHING, DisplayButtons.STD_OK, MessageBoxType.HAND, DefaultButton.BUTTON1, MessageAlignment.DEFAULT);
+					this.m_UIError.DisplayMessageOnly(ex, ErrorStatus.CONTINUE, ErrorSkip.SHOW_NOTHING, DisplayButtons.OK, MessageBoxType.HAND, DefaultButton.BUTTON1, MessageAlignment.DEFAULT);
 				}
 			}
 			return bSaved;
@@ -1054,6 +1061,7 @@ namespace EDUI
 		private System.Threading.ManualResetEvent m_evtSavingPropsCompleted = new System.Threading.ManualResetEvent(true);
 		private Thread m_tConnectThread = null;
 		private bool m_bAskedToDisconnect = false;
+		private bool m_bSaveFailed = false;
 		private bool m_bParentFormClosing = false;
 		private bool m_bDynObjectsChanged = false;
 		private bool m_bPanelRebound = false;
@@ -1474,6 +1482,7 @@ namespace EDUI
 			}
 
 			oAlias = Workflow.PropertyAliases[PROPERTY_ALIAS.DOWNLOADCODE, m_CurrentAccount.Panel.Type];
+			objInstance = null;
 
 			if (oAlias != null)
 			{
@@ -1694,7 +1703,7 @@ namespace EDUI
 			// and panel jobs the whole panel.
 			if (jobType == GETJOBTYPE.READ_PROPERTY | jobType == GETJOBTYPE.WRITE_PROPERTY)
 			{
-				if ((spread != null && spread.ActiveCell.Tag != null))
+				if ((spread != null && spread.ActiveCell != null && spread.ActiveCell.Tag != null))
 				{
 					if ((spread.ActiveCell.Tag is PDOUI.CGridObject))
 					{
