@@ -94,6 +94,11 @@ namespace EDUI
 				return false;
 			}
 
+			if (SubGroups.Count != prntItemGroup.SubGroups.Count)
+			{
+				return false;
+			}
+
 			for (int idx = 0; idx <= SubGroups.Count - 1; idx++)
 			{
 				if (prntItemGroup.SubGroups.Count <= idx)
@@ -101,7 +106,7 @@ namespace EDUI
 					return false;
 				}
 
-				if (!SubGroups[0].StructureEquals(prntItemGroup.SubGroups[idx], false))
+				if (!SubGroups[idx].StructureEquals(prntItemGroup.SubGroups[idx], false))
 				{
 					return false;
 				}
