@@ -515,19 +515,19 @@ namespace EDUI
 			}
 			catch (Exception exception)
 			{
-				return false;
+				throw;
 			}
 		}
 
 		/// <summary>
-		/// Copies rows whose PANEL TYPE exactly equals the argument. The target table has no
-		/// columns, so ImportRow brings in no field values.
+		/// Copies rows whose PANEL TYPE exactly equals the argument. The target table takes the
+		/// sheet's columns, so ImportRow keeps the field values.
 		/// </summary>
 		public DataTable GetFilteredData(string strPanelType)
 		{
 			try
 			{
-				DataTable table2 = new DataTable();
+				DataTable table2 = this.m_dtMainTable.Clone();
 				foreach (DataRow row in this.m_dtMainTable.Rows)
 				{
 					if (row["PANEL TYPE"].ToString() == strPanelType)
