@@ -27,11 +27,9 @@ namespace EDUI
         {
             if (this.InvokeRequired)
             {
-                // When called off the UI thread, the marshalled call's result is discarded and an
-                // empty string is returned, so callers see neither "Proceed Job" nor a resource
-                // key from this path.
-                this.Invoke(new Action(() => { CheckAcntCSPhoneCanChange(objAcnt); }));
-                return "";
+                // When called off the UI thread, the call is marshalled to the UI thread and its
+                // result is returned to the caller.
+                return (string)this.Invoke(new Func<string>(() => CheckAcntCSPhoneCanChange(objAcnt)));
             }
             
             bool IsValueChanged = false;
@@ -483,14 +481,14 @@ namespace EDUI
                                             // Enumerated properties are imported by name. The name
                                             // is mapped to its value first and then parsed to the
                                             // declared data type.
-                                            objChangedPanelProperty[i].Value = objEnumType.GetValueFromName(GetNewValuefromFile(row.Cells[3].Value.ToString(), objAccount.AccountNumber.ToString(), objAccount.AccountExtension.Extension));
+                                            objChangedPanelProperty[i].Value = objEnumType.GetValueFromName(GetNewValuefromFile(row.Cells[3].Value.ToString(), objAccount.AccountNumber.ToString(), objAccount.AccountExtension != null ? objAccount.AccountExtension.Extension : ""));
 
                                             objChangedPanelProperty[i].Value = PanelDefinition.CSimpleDataType.Parse(objChangedPanelProperty[i].Value.ToString(), ((PanelDefinition.IObjectInfo)objPropRef).DataType.ToString());
 
                                         }
                                         else
                                         {
-                                            objChangedPanelProperty[i].Value = GetNewValuefromFile(row.Cells[3].Value.ToString(), objAccount.AccountNumber.ToString(), objAccount.AccountExtension.Extension);
+                                            objChangedPanelProperty[i].Value = GetNewValuefromFile(row.Cells[3].Value.ToString(), objAccount.AccountNumber.ToString(), objAccount.AccountExtension != null ? objAccount.AccountExtension.Extension : "");
 
                                             objChangedPanelProperty[i].Value = PanelDefinition.CSimpleDataType.Parse(objChangedPanelProperty[i].Value.ToString(), objPropRef.DataType.ToString());
                                         }
