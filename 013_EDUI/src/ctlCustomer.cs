@@ -806,12 +806,13 @@ namespace EDUI
 		private void btnCustomerEdit_Click(object sender, EventArgs e)
 		{
 			// Edit the Customer
+			frmEditCustomer frmEditCust = null;
 			try {
 				if (dgvCustomerSummary.SelectedRows.Count > 0) {
 					ICustomer objCustEdit = null;
 					Cursor.Current = Cursors.WaitCursor;
                     objCustEdit = m_oCustomers[Convert.ToString(this.dgvCustomerSummary.SelectedRows[0].Tag)];
-					frmEditCustomer frmEditCust = new frmEditCustomer(ref objCustEdit,ref m_Workflow);
+					frmEditCust = new frmEditCustomer(ref objCustEdit,ref m_Workflow);
 					if (frmEditCust.ShowDialog(this) == DialogResult.OK) {
 						if (m_Workflow.ChangeCustomer(objCustEdit)) {
 							if (CustomerChanged != null) {
@@ -823,7 +824,13 @@ namespace EDUI
 					Cursor.Current = Cursors.Default;
 					frmEditCust.Dispose();
 				}
-			} catch (Exception) {
+			} catch (Exception ex) {
+				Cursor.Current = Cursors.Default;
+				if (frmEditCust != null) {
+					frmEditCust.Dispose();
+				}
+				__UIError.CError error = new __UIError.CError();
+				error.DisplayMessageOnly(ex, ErrorStatus.CRITICAL, ErrorSkip.NONE, DisplayButtons.CANCEL, MessageBoxType.ERROR_MESSAGE, DefaultButton.BUTTON1, MessageAlignment.MESSAGE_DEFAULT_OPTION);
 			}
 		}
 		private void btnCustomerNew_Click(object sender, EventArgs e)
@@ -923,7 +930,7 @@ namespace EDUI
         }
         private void dgvCustomerSummary_DoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex < 0)
+            if (e.RowIndex < 0 || !tsbEdit.Enabled)
             {
                 return;
             }
@@ -934,7 +941,10 @@ namespace EDUI
         {
             if (e.KeyCode == Keys.Delete)
             {
-                tsbDelete_Click(sender, e);
+                if (tsbDelete.Enabled)
+                {
+                    tsbDelete_Click(sender, e);
+                }
                 return;
             }
             else if (e.KeyCode == Keys.F5)
@@ -969,6 +979,7 @@ namespace EDUI
         private void tsbEdit_Click(object sender, EventArgs e)
         {
             // Edit the Customer
+            frmEditCustomer frmEditCust = null;
             try
             {
                 if (dgvCustomerSummary.SelectedRows.Count > 0)
@@ -976,7 +987,7 @@ namespace EDUI
                     ICustomer objCustEdit = null;
                     Cursor.Current = Cursors.WaitCursor;
                     objCustEdit = m_oCustomers[Convert.ToString(this.dgvCustomerSummary.SelectedRows[0].Tag)];
-                    frmEditCustomer frmEditCust = new frmEditCustomer(ref objCustEdit, ref m_Workflow);
+                    frmEditCust = new frmEditCustomer(ref objCustEdit, ref m_Workflow);
                     if (frmEditCust.ShowDialog(this) == DialogResult.OK)
                     {
                         if (m_Workflow.ChangeCustomer(objCustEdit))
@@ -992,8 +1003,15 @@ namespace EDUI
                     frmEditCust.Dispose();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Cursor.Current = Cursors.Default;
+                if (frmEditCust != null)
+                {
+                    frmEditCust.Dispose();
+                }
+                __UIError.CError error = new __UIError.CError();
+                error.DisplayMessageOnly(ex, ErrorStatus.CRITICAL, ErrorSkip.NONE, DisplayButtons.CANCEL, MessageBoxType.ERROR_MESSAGE, DefaultButton.BUTTON1, MessageAlignment.MESSAGE_DEFAULT_OPTION);
             }
         }
 
