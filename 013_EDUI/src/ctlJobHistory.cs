@@ -430,6 +430,8 @@ namespace EDUI
 									gridrow.Cells[1].Value = Convert.ToString(tempJobHistoryData.HistoryValue);
 									break;
 							}
+						} else {
+							gridrow.Cells[1].Value = Convert.ToString(tempJobHistoryData.HistoryValue);
 						}
 					} else {
 						//It is not a module  and not a device property
