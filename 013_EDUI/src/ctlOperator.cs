@@ -637,6 +637,7 @@ public partial class ctlOperator : UserControl {
     private void mnuContextMenuStripGroups_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
         mnuToolStripMenuItemEditgrp.Enabled = btnEditGroup.Enabled;
         mnuToolStripMenuItemDeleteGrp.Enabled = btnDeleteGroup.Enabled;
+        mnuToolStripMenuItemAssgnMembers.Enabled = btnAssignMembers.Enabled;
     }  //End of mnuContextMenuStripGroups_Opening
 
     //Description :To refresh the form
