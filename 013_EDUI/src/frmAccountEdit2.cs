@@ -304,8 +304,6 @@ namespace EDUI
 						btnOK.Enabled = true;
 					}
 
-					btnOK.Enabled = true;
-					cmdApply.Enabled = true;
 					cmdPanelTemplate.Enabled = true;
 				}
 				cmdCancel.Enabled = true;
