@@ -255,7 +255,7 @@ namespace EDUI
 						Workflow.GetPanelTemplate(varPanelAccount.Panel);
 
 						// Auto Sync Modules;
-						if (varPanelAccount.Panel.PanelDetails.SubDevices.Count > 0)
+						if (varPanelAccount.Panel.PanelDetails != null && varPanelAccount.Panel.PanelDetails.SubDevices.Count > 0)
 						{
 							int i = 0;
 							List<ChangePanelProperty> varPropertyList = new List<ChangePanelProperty>();
