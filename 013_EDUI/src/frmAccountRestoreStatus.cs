@@ -64,8 +64,10 @@ namespace EDUI
         {
             //Copy all listed account information to the clipboard.
             dgvAccountRestore.SelectAll();
+            DataObject content = dgvAccountRestore.GetClipboardContent();
             // Passing true keeps the copied rows on the clipboard after the application exits.
-            Clipboard.SetDataObject(dgvAccountRestore.GetClipboardContent(), true);
+            if (content != null)
+                Clipboard.SetDataObject(content, true);
             dgvAccountRestore.ClearSelection();
         }
 
