@@ -96,9 +96,11 @@ namespace EDUI
 	
 	private void btnOK_Click(object sender, global::System.EventArgs e)
         {
-            m_CallType = ((__UIWorkFlow.CLookupString)cboCallType.SelectedItem).ID;
+            if (cboCallType.SelectedItem != null)
+                m_CallType = ((__UIWorkFlow.CLookupString)cboCallType.SelectedItem).ID;
             m_DiffTracking = this.chkDiffTracking.Checked;
-            m_RHR = ((__UIWorkFlow.CLookupString)cboRHR.SelectedItem).ID;
+            if (cboRHR.SelectedItem != null)
+                m_RHR = ((__UIWorkFlow.CLookupString)cboRHR.SelectedItem).ID;
             m_SetPanelTime = this.chkSetPanelTime.Checked;
             m_TimeOfDayOffset = global::System.Convert.ToInt32(numTimeOfDayOffset.Value);
             m_Unassigned = this.chkUseUnassigned.Checked;
