@@ -620,10 +620,13 @@ namespace EDUI
 			m_Customer.ContactPhone5	=this.txtContactPhone5.Text.Trim();
 			m_Customer.Password			=this.txtPassword.Text.Trim();
 			m_Customer.BranchOffice		=this.txtBranchOffice.Text.Trim();
-			// These two are cleared on every OK, whatever they held before, because the dialog has
-			// no fields for them.
-			m_Customer.CustomerClass	="";
-			m_Customer.UserDefined		="";
+			// The dialog has no fields for these two, so they are cleared only for an unsaved
+			// customer and an existing customer keeps what it held before.
+			if (m_Customer.ID==-1 || m_Customer.ID==0)
+			{
+				m_Customer.CustomerClass	="";
+				m_Customer.UserDefined		="";
+			}
 
 			// Setting DialogResult closes a dialog opened with ShowDialog and tells the caller to
 			// keep the edited customer.

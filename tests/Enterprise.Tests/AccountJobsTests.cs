@@ -617,6 +617,25 @@ namespace Enterprise.Tests
 			wf.DeletePanelTemplate(template.PanelID);
 		}
 
+		/// <summary>OK in the customer dialog keeps the customer class and user-defined value, which it does not show.</summary>
+		[Fact]
+		public void EditCustomer_OK_KeepsTheClassAndUserDefinedValue()
+		{
+			IPanelAccount account = AddAccount(NX8);
+			ICustomer customer = Find(account.Panel.AccountNumber).Customer;
+			customer.CustomerClass = "Gold";
+			customer.UserDefined = "Key holder";
+			Assert.True(wf.ChangeCustomer(customer));
+			customer = Find(account.Panel.AccountNumber).Customer;
+			IPanelAccountWorkflow workflow = wf;
+			using (EDUI.frmEditCustomer form = new EDUI.frmEditCustomer(ref customer, ref workflow))
+				Invoke(form, "btnOK_Click", null, EventArgs.Empty);
+			Assert.True(wf.ChangeCustomer(customer));
+			customer = Find(account.Panel.AccountNumber).Customer;
+			Assert.Equal(new[] { "Gold", "Key holder" }, new[] { customer.CustomerClass, customer.UserDefined });
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		/// <summary>The account info tab of the new-model account window: a 24-character encryption key is kept in the panel's values.</summary>
 		[Fact]
 		public void AdvisorOneAccountInfo_EncryptionKeyIsSavedWithTheAccount()
