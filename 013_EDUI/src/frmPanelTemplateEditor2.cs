@@ -378,7 +378,7 @@ namespace EDUI
 			cboTemplates.Items.Clear();
 			
 			foreach (IPanelTemplate item in Workflow.PanelTemplates) {
-				if (item.PanelTypeID == SelectedPanelDefinition.BaseObjectID) {
+				if (SelectedPanelDefinition != null && item.PanelTypeID == SelectedPanelDefinition.BaseObjectID) {
 					cboTemplates.Items.Add(item);
 					
 					//If we have a panel template then we want to select it
@@ -468,6 +468,10 @@ namespace EDUI
 
         protected override void Dispose(bool disposing)
 		{
+            if (disposing && CurrentAccount.Panel.PanelDetails != null) {
+                Workflow.ReleasePanelDetails(CurrentAccount.Panel.PanelDetails);
+                CurrentAccount.Panel.PanelDetails = null;
+            }
             if (disposing && components != null) {
                 components.Dispose();
             }
