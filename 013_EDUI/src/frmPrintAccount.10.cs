@@ -434,8 +434,8 @@ namespace EDUI
             try
             {
                 // The panel type's ID picks which column holds the timestamp. For an ID not
-                // listed, strColToSort stays "", no column gets the DateTime type, and the Sort
-                // expression becomes " Desc".
+                // listed, strColToSort stays "", no column gets the DateTime type, and the view is
+                // left unsorted.
                 intType = ((IDeviceType)m_Account.Panel.Type).ID;
 
                 // Column to sort by, depending on the panel type
@@ -550,7 +550,8 @@ namespace EDUI
                 myDataView = new DataView(myDataSet.Tables[0]);
                 // A column name that contains spaces, such as "Event DateTime", is used in the
                 // Sort expression without brackets.
-                myDataView.Sort = (strColToSort + " Desc");
+                if (strColToSort != "")
+                    myDataView.Sort = (strColToSort + " Desc");
 
                 // Rows are read through myDataView[rowCtr], so they come out in sorted order. The
                 // loop bound uses the table's row count, which is the same here because no

@@ -716,9 +716,10 @@ namespace EDUI
 
                 ////Sort Tables
                 dataView = new DataView(dataSet.Tables[0]);
-                // Newest events come first. If the panel type set no time column, the sort string
-                // is " Desc" with no column name.
-                dataView.Sort = dateColName + " Desc";
+                // Newest events come first. If the panel type set no time column, the view is left
+                // unsorted.
+                if (dateColName != "")
+                    dataView.Sort = dateColName + " Desc";
 
                 ////Write data to HTML page
                 for (int i = 0; i <= dataView.Table.Rows.Count - 1; i++)
