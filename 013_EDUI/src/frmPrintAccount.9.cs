@@ -55,9 +55,9 @@ namespace EDUI
 
 			Cursor.Current = Cursors.WaitCursor;
 
-			// Clears the previous selection so repeated clicks don't accumulate groups. The getter
-			// creates a fresh list on the first Add.
-			NodesObject = null;
+			// Clears the previous selection so repeated clicks don't accumulate groups. A fresh
+			// empty list is set so the export always has one.
+			NodesObject = new List<object>();
 
 			PopulateNodesObject(null);
 

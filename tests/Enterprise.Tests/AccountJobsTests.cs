@@ -589,6 +589,30 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>The archive destination with no item ticked still writes the account's page.</summary>
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void ArchiveAccount_NothingTicked_WritesTheFile(int panelTypeID)
+		{
+			IPanelAccount account = AddAccount(panelTypeID);
+			string file = Path.Combine(Path.GetTempPath(), account.Panel.AccountNumber + ".htm");
+			IPanelAccount listed = Find(account.Panel.AccountNumber);
+			string shown;
+			using (Form form = panelTypeID == NX8 ? (Form)new EDUI.frmPrintAccount(wf, listed) : new EDUI.frmPrintAccount2(wf, listed))
+			{
+				form.Show();
+				SetField(form, "m_bArchivePropsOnly", true);
+				SetField(form, "m_strArchivePath", file);
+				shown = AccountWindowTests.BoxShownBy(() => Invoke(form, "btnPrint_Click", null, EventArgs.Empty));
+				form.Close();
+			}
+			Assert.Null(shown);
+			Assert.Contains(account.Panel.AccountNumber, File.ReadAllText(file));
+			File.Delete(file);
+			wf.DeleteAccount(account.Panel.ID);
+		}
+
 		[Fact]
 		public void NewAccountFromTemplate_TakesTheTemplatesSavedValues()
 		{
