@@ -98,6 +98,8 @@ namespace EDUI
 			//Build a tree navigator 
 			//and a node collection...
 			this.tvwPrintItems.CheckBoxes = true;
+			if (m_Account.Panel.PanelDetails == null)
+				return;
 
 			foreach (PanelDefinition.IObjectGroup group in m_Account.Panel.PanelDetails.ObjectGroups)
 			{
