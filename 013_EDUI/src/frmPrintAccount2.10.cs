@@ -23,9 +23,9 @@ namespace EDUI
 				return;
 			}
 			Cursor.Current = Cursors.WaitCursor;
-			// Clearing the list makes the getter create a fresh one, so items picked on an earlier
-			// click do not pile up in this export.
-			NodesObject = null;
+			// Starting a fresh list means items picked on an earlier click do not pile up in
+			// this export.
+			NodesObject = new List<object>();
 			PopulateNodesObject(null);
 			
 			if (rbHtml.Checked) {
