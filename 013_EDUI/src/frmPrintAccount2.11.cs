@@ -284,7 +284,7 @@ namespace EDUI
                         // third child's columns get no header.
                         if (objChild1SubGrps[1].PrintItems.Count > 0)
                         {
-                            arrPrintItemName = this.GetDistinctPrintItemName(objChildSubGrps[1]);
+                            arrPrintItemName = this.GetDistinctPrintItemName(objChildSubGrps[0]);
                             for (i = 0; i <= arrPrintItemName.Length - 1; i++)
                             {
                                 writer.AddStyleAttribute(HtmlTextWriterStyle.FontWeight, "Bold");
@@ -315,12 +315,11 @@ namespace EDUI
                         ////scan 2nd sub group print items if any for print item header.
                         if (objChild1SubGrps[0].SubGroups.Count > 1)
                         {
-                            // This reaches two levels below the second child and reads its first
-                            // subgroup, so the shape of the tree must match exactly or an index
-                            // throws.
-                            if (objChild2SubGrps[1].SubGroups[0].PrintItems.Count > 0)
+                            // This reads the second child at this level, matching the data row
+                            // written for it below.
+                            if (objChild2SubGrps[1].PrintItems.Count > 0)
                             {
-                                arrPrintItemName = this.GetDistinctPrintItemName((objChild1SubGrps[1]));
+                                arrPrintItemName = this.GetDistinctPrintItemName((objChild1SubGrps[0]));
                                 for (i = 0; i <= arrPrintItemName.Length - 1; i++)
                                 {
                                     writer.AddStyleAttribute(HtmlTextWriterStyle.FontWeight, "Bold");
