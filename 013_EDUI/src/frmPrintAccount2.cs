@@ -93,6 +93,7 @@ namespace EDUI
                 ((IWFPanelAccount)this.m_Workflow).GetAccount(m_Account);
             }
             tvwPrintItems.CheckBoxes = true;
+            if (m_Account.Panel.PanelDetails2 != null)
             foreach (CObjectGroup objGroup in m_Account.Panel.PanelDetails2.ObjectGroups)
             {
                 // The group type is trimmed and lower-cased, so "Category " or "CATEGORY" also
