@@ -527,8 +527,8 @@ namespace EDUI
 		/// Every control listed first starts disabled and is re-enabled by rights. When editing
 		/// oneself, right "1" opens all of them. With only "11", user name and full name open, and
 		/// the password pair opens only if the account may change its password. Editing another
-		/// operator needs "1". Description and the password boxes are not disabled by the first
-		/// block, so they keep their designer state unless a branch sets them.
+		/// operator needs "1". Description is not disabled by the first block, so it keeps its
+		/// designer state unless a branch sets it.
 		/// </summary>
 		private void frmUserProperties_Load(object sender, EventArgs e)
 		{
@@ -541,6 +541,8 @@ namespace EDUI
 			this.btnRemove.Enabled = false;
 			this.chkAccountDisabled.Enabled = false;
 			this.chkCannotChange.Enabled = false;
+			this.txtPassword.Enabled = false;
+			this.txtConfirmPassword.Enabled = false;
 			if (wfSystem.GetLoginOperator().ID == this.m_Operator.ID)
 			{
 				if (((IDictionaryList<string, IUserRight>)wfSystem.GetLoginOperator().UserRights).Contains("1"))
