@@ -103,8 +103,16 @@ namespace MelraRio
         {
             get
             {
-                return typeof(DateTime);
+                return typeof(string);
             }
+        }
+
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            // The editor commits a DateTime, not the text shown in the cell.
+            if (formattedValue is DateTime)
+                return formattedValue;
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
 
         public override object DefaultNewRowValue
