@@ -121,10 +121,10 @@ namespace MelraRio
             CheckBoxState checkBoxState = (CheckBoxState)((formattedValue != null && (bool)formattedValue) ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal);
 
             // A read-only cell decides its checked state from the raw value instead of the
-            // formatted one. That value must also be null or bool.
+            // formatted one. A value that is not a bool, such as a database null, shows as unchecked.
             if (this.ReadOnly)
             {
-                checkBoxState = (CheckBoxState)((value != null && (bool)value) ? CheckBoxState.CheckedDisabled : CheckBoxState.UncheckedDisabled);
+                checkBoxState = (CheckBoxState)((value is bool && (bool)value) ? CheckBoxState.CheckedDisabled : CheckBoxState.UncheckedDisabled);
             }
 
             Size glyphSize = CheckBoxRenderer.GetGlyphSize(graphics, checkBoxState);
