@@ -19,6 +19,7 @@ namespace MelraRio
             : base(threeState)
         {
             this.CellTemplate = new DataGridViewCaptionCheckBoxCell();
+            this.ThreeState = threeState;
             this.Caption = caption;
         }
 
