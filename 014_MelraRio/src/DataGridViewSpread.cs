@@ -137,7 +137,7 @@ namespace MelraRio
             else if (this._sheets.Count > 1)
             {
                 // Going from one sheet to two starts with no pages, so every sheet gets one.
-                // Otherwise only the last sheet in the list is given a page.
+                // Otherwise the pages are rebuilt in _sheets order, keeping the selected page.
                 if (this.tabCtrl.Controls.Count == 0)
                 {
                     foreach (DataGridViewSheet s in this._sheets)
@@ -149,9 +149,18 @@ namespace MelraRio
                 }
                 else
                 {
-                    this._sheets[this._sheets.Count - 1].Dock = DockStyle.Fill;
-                    this._sheets[this._sheets.Count - 1].TabPage.Controls.Add(this._sheets[this._sheets.Count-1]);
-                    this.tabCtrl.Controls.Add(this._sheets[this._sheets.Count - 1].TabPage);
+                    TabPage selected = this.tabCtrl.SelectedTab;
+                    this.tabCtrl.Controls.Clear();
+                    foreach (DataGridViewSheet s in this._sheets)
+                    {
+                        s.Dock = DockStyle.Fill;
+                        s.TabPage.Controls.Add(s);
+                        this.tabCtrl.Controls.Add(s.TabPage);
+                    }
+                    if (selected != null && this.tabCtrl.TabPages.Contains(selected))
+                    {
+                        this.tabCtrl.SelectedTab = selected;
+                    }
                 }
 
                 // Swaps out the directly hosted single sheet for the tab control.
