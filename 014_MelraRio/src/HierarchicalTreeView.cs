@@ -50,8 +50,8 @@ namespace MelraRio
                         tn.Parent.Checked = true;
                         break;
                     case 6:
-                        tn.BackColor = Color.LightGray;
-                        tn.Checked = true;
+                        tn.Parent.BackColor = Color.LightGray;
+                        tn.Parent.Checked = true;
                         break;
                     case 7:
                         tn.Parent.BackColor = Color.LightGray; 
@@ -64,7 +64,7 @@ namespace MelraRio
                 // Continues upward from the grandparent and stops once a node has no grandparent.
                 if (tn.Parent.Parent != null)
                 {
-                    CheckParentsState(tn.Parent.Parent);
+                    CheckParentsState(tn.Parent);
                 }
             }
             else
@@ -153,7 +153,7 @@ namespace MelraRio
         }
 
         /// <summary>
-        /// Descends along first children until it reaches a leaf, then recolours upward from there.
+        /// Descends into every child until it reaches a leaf, then recolours upward from there.
         /// </summary>
         private void DetermineGreyState(TreeNode tn)
         {
@@ -162,14 +162,13 @@ namespace MelraRio
 			{
                 for (int i = 0; i < tn.Nodes.Count; i++)
                 {
-                    if (tn.Nodes[0].Nodes.Count > 0)
+                    if (tn.Nodes[i].Nodes.Count > 0)
                     {
-                        DetermineGreyState(tn.Nodes[0]);
+                        DetermineGreyState(tn.Nodes[i]);
                     }
                     else
                     {
-                        CheckParentsState(tn.Nodes[0]);
-                        break;
+                        CheckParentsState(tn.Nodes[i]);
                     }
                 }
 			}
