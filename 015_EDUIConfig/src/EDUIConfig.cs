@@ -262,10 +262,20 @@ namespace EDUIConfig
 			}
 			process.StartInfo.UseShellExecute = true;
 			process.StartInfo.FileName = Process.GetCurrentProcess().MainModule.FileName;
-			process.Start();
-			// Waits before deleting, so the elevated process can still read the temp file.
-			process.WaitForExit();
-			File.Delete(filePath);
+			try
+			{
+				process.Start();
+				// Waits before deleting, so the elevated process can still read the temp file.
+				process.WaitForExit();
+			}
+			catch (System.ComponentModel.Win32Exception ex)
+			{
+				Trace.WriteLine("EDUIConfig.ElevateAndSaveSettings; Elevated save not started: " + ex.Message);
+			}
+			finally
+			{
+				File.Delete(filePath);
+			}
 		}
 	}
 }
