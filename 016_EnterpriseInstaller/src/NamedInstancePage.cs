@@ -39,6 +39,12 @@ namespace EnterpriseInstaller
             // Enumerating servers broadcasts on the network and can take several seconds, so it
             // runs off the UI thread. As a background thread it will not keep the process alive if
             // the wizard closes first.
+            // The handle is created here on the UI thread so the worker can always marshal back
+            // through Invoke, even if the page has not been shown yet.
+            if (!IsHandleCreated)
+            {
+                CreateHandle();
+            }
             Thread t = new Thread(new ThreadStart(getSqlServers));
             t.IsBackground = true;
             t.Priority = ThreadPriority.Lowest;
