@@ -42,12 +42,12 @@ namespace EnterpriseInstaller
 			{
 				if(Common.InstallComponentDatabaseEngine)
 				{
-					MessageBox.Show("InstallComponentDBEngine");
+					System.Diagnostics.Debug.WriteLine("InstallComponentDBEngine");
 					return false;
 				}
 				if(!Common.DestinationServer.IsLocal && !Common.AllowNamedInstance)
 				{
-					MessageBox.Show("DestinationServer is Local && AllowNamedInstance is false");
+					System.Diagnostics.Debug.WriteLine("DestinationServer is Local && AllowNamedInstance is false");
 					return false;
 				}
 				// Only the ITIED database exists. The page shows with the constructor texts, which
