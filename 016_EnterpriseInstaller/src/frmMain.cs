@@ -514,14 +514,22 @@ namespace EnterpriseInstaller
                                 Common.InstallComplete = true;
                                 return;
                             }
+                            exitCode = msdeExitCode;
                         }
                     }
 
-                    if (exitCode != ERROR_SUCCESS)
+                    if (exitCode == ERROR_SUCCESS_REBOOT_REQUIRED ||
+                        exitCode == ERROR_SUCCESS_REBOOT_INITIATED)
                     {
                         // The resource key is built from the engine type, so each supported type
-                        // needs its own NEEDSREBOOT, SUCCESS and SUCCESS_NOTSTARTED strings.
+                        // needs its own NEEDSREBOOT, FAILED, SUCCESS and SUCCESS_NOTSTARTED strings.
                         this.DisplaySummary(ResourceStrings.LoadString("EI_SUMMARY_NEEDSREBOOT_" + Common.DatabaseEngineType));
+                        Common.InstallComplete = true;
+                        return;
+                    }
+                    else if (exitCode != ERROR_SUCCESS)
+                    {
+                        this.DisplaySummary(ResourceStrings.LoadString("EI_SUMMARY_FAILED_" + Common.DatabaseEngineType));
                         Common.InstallComplete = true;
                         return;
                     }
@@ -1121,7 +1129,7 @@ namespace EnterpriseInstaller
                 sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "E3_Upgrade34to41.sql")));
             }
 
-            sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "ITIED_Upgrade41to42.sql")));
+            sqlScripts.Add(new SqlScript("ITIED", Path.Combine(exePath, "ITIED_Upgrade41to42.sql")));
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "E3_Upgrade41to42.sql")));
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "EuroConcordDefaultValues.sql")));
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "EuroConcordHierarchyTbl.sql")));
@@ -1184,7 +1192,7 @@ namespace EnterpriseInstaller
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "NX-7002DefaultValues.sql")));
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "NX-7002HierarchyTbl.sql")));
 
-            sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "ITIED_Upgrade42to43.sql")));
+            sqlScripts.Add(new SqlScript("ITIED", Path.Combine(exePath, "ITIED_Upgrade42to43.sql")));
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "E3_Upgrade42to43.sql")));
 
             sqlScripts.Add(new SqlScript("E3", Path.Combine(exePath, "E3_Upgrade43to44.sql")));
