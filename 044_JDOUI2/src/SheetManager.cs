@@ -472,16 +472,24 @@ namespace JDOUI2
             sheet[DOWNLOAD_COLUMN_ID, MASTER_ROW_ID].ReadOnly  = ! bDownloadable;
         }
         /// <summary>
-        /// Applies the master row's click to every item row. Only the last row raises
-        /// JobNodeChanged, so the host gets one notification per master click.
+        /// Applies the master row's click to every visible item row whose cell is editable. Only
+        /// the last such row raises JobNodeChanged, so the host gets one notification per master click.
         /// </summary>
         protected void MasterRow_UpdateAction(System.Windows.Forms.DataGridView sheet, int nColumnID, CheckState ckState)
         {
             int nRows = sheet.RowCount;
             int nIndex = 0;
             int nLastIndex = nRows  - 1;
+            while (nLastIndex > MASTER_ROW_ID && (sheet[nColumnID, nLastIndex].ReadOnly || !sheet.Rows[nLastIndex].Visible))
+            {
+                nLastIndex--;
+            }
             for (nIndex = 1;nIndex <= nLastIndex;  nIndex++)
             {
+                if (sheet[nColumnID, nIndex].ReadOnly || !sheet.Rows[nIndex].Visible)
+                {
+                    continue;
+                }
                 Row_UpdateAction(sheet, nIndex, nColumnID, ckState, nIndex == nLastIndex);
             }
         }

@@ -394,8 +394,9 @@ namespace JDOUI.JDOUI
 
 
 		/// <summary>
-		/// Each item is updated in turn. Only the last item passes true for bRaiseEvent, so a
-		/// master-row change fires JobNodeChanged once, not once per item. For example, with items
+		/// Each visible item whose cell is editable is updated in turn. Only the last such item
+		/// passes true for bRaiseEvent, so a master-row change fires JobNodeChanged once, not once
+		/// per item. For example, with items
 		/// in rows 1 to 3, only row 3 raises the event.
 		/// </summary>
 		protected void MasterRow_UpdateAction(DataGridView sheet, int nColumnID, System.Windows.Forms.CheckState ckState)
@@ -403,9 +404,17 @@ namespace JDOUI.JDOUI
 
 			int i;
 			int nLastRowIndex = sheet.RowCount - 1;
+			while (nLastRowIndex > MASTER_ROW_ID && (sheet[nColumnID, nLastRowIndex].ReadOnly || !sheet.Rows[nLastRowIndex].Visible))
+			{
+				nLastRowIndex--;
+			}
 
 			for (i = MASTER_ROW_ID + 1; i <= nLastRowIndex; i++)
 			{
+				if (sheet[nColumnID, i].ReadOnly || !sheet.Rows[i].Visible)
+				{
+					continue;
+				}
 				Row_UpdateAction(sheet, i, nColumnID, ckState, i == nLastRowIndex);
 			}
 		}
