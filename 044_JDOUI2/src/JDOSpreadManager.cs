@@ -243,6 +243,7 @@ namespace JDOUI2
 
             // This is integer division, so the remainder is dropped. For example, 400 px of space
             // over 2 columns gives 200, which becomes 199 after the adjustment.
+            if (nColumns == 0) return;
             lColumnWidth = Convert.ToInt32(lColumns / nColumns);
             lColumnWidth = lColumnWidth - 1;        //The very small adjustment!
 

@@ -257,8 +257,7 @@ namespace JDOUI.JDOUI
 			DataGridView spread = (DataGridView)sender;
 			int startColNo = 20;
 			int width = spread.Width;
-			// With no columns the loop below does nothing, but the division yields infinity or NaN
-			// first, and the checked conversion of that throws an OverflowException.
+			// With no columns there is nothing to size, so the handler returns before dividing.
 			int num = spread.Columns.Count;
 			width = checked(width - 2 * SystemInformation.Border3DSize.Width);
 			// Caps visible row headers at 250 pixels so they cannot take most of the width away
@@ -278,6 +277,10 @@ namespace JDOUI.JDOUI
 			// evenly and less one pixel per column. Example: 600 wide, 2-pixel borders, 40-pixel
 			// headers, 17-pixel scroll bar and 4 columns give 539 / 4, rounded to 135, then 134
 			// each.
+			if (num == 0)
+			{
+				return;
+			}
 			int num2 = checked((int)Math.Round((double)width / (double)num));
 			num2 = checked(num2 - 1);
 			int num3 = checked(num - 1);
@@ -306,7 +309,7 @@ namespace JDOUI.JDOUI
 		protected void fpDelegate_HelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			JDOSheetManager gridObject = null;
-			object objectValue = RuntimeHelpers.GetObjectValue(((DataGridView)sender).CurrentCell.OwningRow.Tag);
+			object objectValue = ((DataGridView)sender).CurrentCell == null ? null : RuntimeHelpers.GetObjectValue(((DataGridView)sender).CurrentCell.OwningRow.Tag);
 			bool flag = !Information.IsNothing(RuntimeHelpers.GetObjectValue(objectValue)) && objectValue is CJobTreeNode;
 			if (flag)
 			{
