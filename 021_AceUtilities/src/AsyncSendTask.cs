@@ -47,7 +47,7 @@ namespace Ace.Utilities {
         writer.Write("RECEIVED {0}", result != null ? "DATA" : "NULL");
       });
       // Only the first completion to fill the slot reports; later ones are dropped.
-      if (this.result.CompareAndSet(null, result)) {
+      if (this.result.CompareAndSet(null, result ?? NoResponse)) {
         resultCallback(state, result, null);
       }
     }
