@@ -205,6 +205,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 				if(retVal is int)
 				{
 					nextPanelId = Convert.ToInt32(retVal);
+					iRet = nextPanelId;
 				}
 			}
 			catch (Exception e)
