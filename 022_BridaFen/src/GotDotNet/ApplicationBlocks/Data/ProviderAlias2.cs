@@ -125,7 +125,21 @@ namespace GotDotNet.ApplicationBlocks.Data
             System.Xml.XmlReader retval = ((System.Data.SqlClient.SqlCommand)command).ExecuteXmlReader();
 
             if (mustCloseConnection)
+            {
+                // Buffer the results so the returned reader stays usable after the close.
+                System.IO.StringWriter buffer = new System.IO.StringWriter();
+                System.Xml.XmlWriterSettings writerSettings = new System.Xml.XmlWriterSettings();
+                writerSettings.ConformanceLevel = System.Xml.ConformanceLevel.Fragment;
+                using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(buffer, writerSettings))
+                {
+                    writer.WriteNode(retval, true);
+                }
+                retval.Close();
+                System.Xml.XmlReaderSettings readerSettings = new System.Xml.XmlReaderSettings();
+                readerSettings.ConformanceLevel = System.Xml.ConformanceLevel.Fragment;
+                retval = System.Xml.XmlReader.Create(new System.IO.StringReader(buffer.ToString()), readerSettings);
                 command.Connection.Close();
+            }
             return retval;
 
         }
