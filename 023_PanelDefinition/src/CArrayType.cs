@@ -70,8 +70,12 @@ namespace PanelDefinition
                             lowerValue = 0 - lowerValue;
                         }
                         // A single number is a length, not an upper bound: "[5]" gives 0..4 and
-                        // "[-2]" gives -2..-3.
+                        // "[-2]" gives 0..-3.
                         upperValue = lowerValue - 1;
+                        if (bFormat[curIndex] != '.')
+                        {
+                            lowerValue = 0;
+                        }
                     }
 
                     // Check for double-number syntax '[x..y]'
