@@ -44,10 +44,13 @@ namespace PanelDefinition
 			// Move to content
 			if (!xmlRdr.IsEmptyElement)
 			{
-				// For an empty element the reader stays on the start element, whose name already
-				// satisfies the loop's end test only if it is an end element, so content parsing
-				// relies on a matching end tag.
+				// For an empty element the reader stays on the start element, which is its own
+				// last node, and there is no content to parse.
 				xmlRdr.Read(); xmlRdr.MoveToContent();
+			}
+			else
+			{
+				return;
 			}
 
 			// LoadChildren all these nodes until the end element that matches this element
@@ -109,7 +112,7 @@ namespace PanelDefinition
 		
 		/// <summary>
 		/// Resolves each unresolved child against objTypes and binds it and its whole subtree as
-		/// descendents. Children must be non-null, since it is enumerated directly.
+		/// descendents. Children may be null when the type has no object definitions.
 		/// </summary>
 		public bool ResolveChildObjectDefinitions(CObjectTypes objTypes)
 		{
@@ -119,6 +122,7 @@ namespace PanelDefinition
 			{
 				// Resolve child object names/Ids with the child object defintions
 				// using the type system provided.
+				if (Children != null)
 				foreach (CObjectDefinition objDef in Children)
 				{
 					if ( ! objDef.IsResolved )
@@ -184,8 +188,8 @@ namespace PanelDefinition
 
 		internal virtual bool CalculateIfResolved()
 		{
-			// Throws NullReferenceException if the type had no ObjectDefinition children.
-			return m_Children.IsResolved && ((DynamicObjectGenerators == null) || DynamicObjectGenerators.IsResolved);
+			// A type with no ObjectDefinition children has nothing of its own to resolve.
+			return ((m_Children == null) || m_Children.IsResolved) && ((DynamicObjectGenerators == null) || DynamicObjectGenerators.IsResolved);
 		}
 
 		public override METATYPE MetaType
