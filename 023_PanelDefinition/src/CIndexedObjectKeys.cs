@@ -28,7 +28,15 @@ namespace PanelDefinition
         protected void LoadXmlIndexedObjectKeys(XmlTextReader xmlRdr)
         {
             string nodeName = xmlRdr.Name;
+            bool isEmptyElement = xmlRdr.IsEmptyElement;
             this.LoadXmlObjectKeysAttributes(xmlRdr);
+
+            // A self-closing element has no children and no end element
+            if (isEmptyElement)
+            {
+                xmlRdr.MoveToElement();
+                return;
+            }
 
             // Advance to the next node
             xmlRdr.Read();

@@ -422,6 +422,8 @@ namespace PanelDefinition
 		{
 			string parent = xmlRdr.Name;
 			this.LoadXmlObjectKeysAttributes(xmlRdr);
+			if (xmlRdr.IsEmptyElement)
+				return;
 
 			xmlRdr.Read();
 			xmlRdr.MoveToContent();
