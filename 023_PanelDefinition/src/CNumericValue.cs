@@ -39,7 +39,9 @@ namespace PanelDefinition {
             string sDataValue = null;
 
             while (xmlRdr.NodeType != XmlNodeType.Text) {
-                xmlRdr.Read();
+                if ((xmlRdr.NodeType == XmlNodeType.EndElement && xmlRdr.Name == sElement) || !xmlRdr.Read()) {
+                    throw new CTraceException(string.Format("{0} no text content in NumericSequence element", GetType()));
+                }
             }
 
             sDataValue = xmlRdr.Value;
