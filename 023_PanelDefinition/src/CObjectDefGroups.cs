@@ -40,8 +40,10 @@ namespace PanelDefinition
 		protected void LoadXmlObjectGroups(XmlTextReader xmlRdr)
 		{
 			// Reads children until the end element with the starting element's name; an empty
-			// element is not special-cased here.
+			// element has no children and the reader is left on it.
 			string strEndElement = xmlRdr.Name;
+			if(xmlRdr.IsEmptyElement)
+				return;
 			xmlRdr.Read();
 			xmlRdr.MoveToContent();
 			while((xmlRdr.NodeType != XmlNodeType.EndElement)||(xmlRdr.Name != strEndElement))
