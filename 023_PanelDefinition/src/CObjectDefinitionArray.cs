@@ -83,8 +83,11 @@ namespace PanelDefinition
 			this.m_LowerBound = cObjDefArray.LowerBound;
 			this.m_ElementsAreComponents = cObjDefArray.m_ElementsAreComponents;
 			this.m_ElementNameFormat = (CElementNameFormat) cObjDefArray.m_ElementNameFormat.Clone(); 
-			this.m_ElementDefinition = (IObjectDefinition)((ICloneable) cObjDefArray.ElementDefinition).Clone();
-			((CObjectDefinition) this.m_ElementDefinition).Container = this;
+			if (cObjDefArray.ElementDefinition != null)
+			{
+				this.m_ElementDefinition = (IObjectDefinition)((ICloneable) cObjDefArray.ElementDefinition).Clone();
+				((CObjectDefinition) this.m_ElementDefinition).Container = this;
+			}
 			this.m_IsSubArray = cObjDefArray.m_IsSubArray;
             if (cObjDefArray.InitializedElements != null)
             {
