@@ -109,7 +109,7 @@ namespace PanelDefinition
 		{
 			get
 			{
-				return m_Description.Value;
+				return m_Description != null ? m_Description.Value : string.Empty;
 			}
 		}
 
