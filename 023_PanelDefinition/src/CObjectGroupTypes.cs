@@ -18,6 +18,8 @@ namespace PanelDefinition
 		protected  void LoadXmlObjectGroupTypes(XmlTextReader xmlRdr)
 		{
 			string parentName = xmlRdr.Name;
+			if ( xmlRdr.IsEmptyElement )
+				return;
 			
 			xmlRdr.Read();
 			xmlRdr.MoveToContent();
