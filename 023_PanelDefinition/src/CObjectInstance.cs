@@ -984,9 +984,10 @@ namespace PanelDefinition
 					// cleared, so these calls only touch the child's own lists.
 					if (child.IsComplex)
 					{
-						foreach (IObjectInstance childChild in child.Children)
+						CObjectInstances childChildren = (CObjectInstances)child.Children;
+						while (childChildren.Count > 0)
 						{
-							((CObjectInstance)child).RemoveAndUnbindChild(childChild);
+							((CObjectInstance)child).RemoveAndUnbindChild((IObjectInstance)childChildren[0]);
 						}
 					}
 					else if (child.IsArray)
@@ -995,9 +996,10 @@ namespace PanelDefinition
 						{
 							if (arrayObj.IsComplex)
 							{
-								foreach (IObjectInstance childChild in arrayObj.Children)
+								CObjectInstances elementChildren = (CObjectInstances)arrayObj.Children;
+								while (elementChildren.Count > 0)
 								{
-									arrayObj.RemoveAndUnbindChild(childChild);
+									arrayObj.RemoveAndUnbindChild((IObjectInstance)elementChildren[0]);
 								}
 							}
 							((CObjectInstance)child).UnbindDescendent(arrayObj);
