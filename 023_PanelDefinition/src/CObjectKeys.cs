@@ -134,13 +134,18 @@ namespace PanelDefinition
 			if (xmlRdr.IsEmptyElement == true)
 				throw(new CTraceException(string.Format("{0} empty element XML used for non nil value", this.GetType())));
 			// Skips to the first text node; a comment or child element before the text is ignored.
-			while (xmlRdr.NodeType != XmlNodeType.Text)
+			while (xmlRdr.NodeType != XmlNodeType.Text && (xmlRdr.NodeType != XmlNodeType.EndElement || xmlRdr.Name != "ObjectKey"))
 			{
 				xmlRdr.Read();
 			}
-			sVal = xmlRdr.Value;
+			if (xmlRdr.NodeType == XmlNodeType.Text)
+			{
+				sVal = xmlRdr.Value;
 
-			xmlRdr.Read();
+				xmlRdr.Read();
+			}
+			else
+				sVal = string.Empty;
 			// Leaves the reader on the closing ObjectKey tag so the caller's next Read moves past
 			// this key.
 			while(xmlRdr.NodeType != XmlNodeType.EndElement || xmlRdr.Name != "ObjectKey")
