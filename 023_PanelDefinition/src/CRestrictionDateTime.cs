@@ -46,8 +46,8 @@ namespace PanelDefinition {
                     // day to display.
                     case DATETIME_MEMBERS.timeSpan:     sFormat = $"HH{info.TimeSeparator}mm"; break;
                     case DATETIME_MEMBERS.timeSpanLong: sFormat = $"HH{info.TimeSeparator}mm{info.TimeSeparator}ss"; break;
-                    // "hh" is the 12-hour clock, unlike the 24-hour "HH" used for spans above.
-                    case DATETIME_MEMBERS.timeHour:     sFormat = "hh"; break;
+                    // "HH" is the 24-hour clock, the same as used for spans above.
+                    case DATETIME_MEMBERS.timeHour:     sFormat = "HH"; break;
                     case DATETIME_MEMBERS.timeMinute:   sFormat = "mm"; break;
                 }
                 return sFormat;

@@ -64,8 +64,8 @@ namespace PanelDefinition2
                     case DATETIME_MEMBERS.timeLong: format = dtfi.LongTimePattern; break;
                     case DATETIME_MEMBERS.timeSpan: format = string.Format("HH{0}mm", dtfi.TimeSeparator); break;
                     case DATETIME_MEMBERS.timeSpanLong: format = string.Format("HH{0}mm{0}ss", dtfi.TimeSeparator); break;
-                    // "hh" is the 12-hour clock, while the timeSpan formats use the 24-hour "HH".
-                    case DATETIME_MEMBERS.timeHour: format = "hh"; break;
+                    // "HH" is the 24-hour clock, the same as the timeSpan formats use.
+                    case DATETIME_MEMBERS.timeHour: format = "HH"; break;
                     case DATETIME_MEMBERS.timeMinute: format = "mm"; break;
                 }
 

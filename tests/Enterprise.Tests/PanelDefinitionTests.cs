@@ -82,5 +82,25 @@ namespace Enterprise.Tests
             Assert.False(entryDelay.Validate(300));
             Assert.True(entryDelay.Validate(45));
         }
+
+        [Fact]
+        public void OldModel_HourShowsAfternoon()
+        {
+            Type t = typeof(PanelDefinition.IDateTimeRestriction).Assembly.GetType("PanelDefinition.CRestrictionDateTime");
+            PanelDefinition.IDateTimeRestriction hour = (PanelDefinition.IDateTimeRestriction)Activator.CreateInstance(t, true);
+            t.GetProperty("members").SetValue(hour, PanelDefinition.DATETIME_MEMBERS.timeHour);
+
+            Assert.Equal("14", hour.DateTimeToString(new DateTime(2020, 1, 1, 14, 0, 0)));
+        }
+
+        [Fact]
+        public void NewModel_HourShowsAfternoon()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<RestrictionDateTime members=\"timeHour\"/>");
+            PanelDefinition2.CRestrictionDateTime hour = new PanelDefinition2.CRestrictionDateTime(doc.DocumentElement);
+
+            Assert.Equal("14", hour.DateTimeToString(new DateTime(2020, 1, 1, 14, 0, 0)));
+        }
     }
 }
