@@ -160,7 +160,7 @@ namespace PanelDefinition
                     case "float":
                         return Single.Parse(val.ToString());
                     case "int":
-                        return Int32.Parse(val.ToString());
+                        return Convert.ToInt32(val);
                     case "unsignedByte":
                         return Byte.Parse(val.ToString());
                     case "unsignedByteHex":
@@ -446,7 +446,7 @@ namespace PanelDefinition
                 ((obj.Restrictions.Restriction as INumRange).hex == true))
                 return Convert.ToInt32(val).ToString("X");
 
-            return val.ToString();
+            return (val != null) ? val.ToString() : null;
         }
         #endregion
 
