@@ -216,6 +216,8 @@ namespace PanelDefinition
 		protected void LoadXmlComplexTypes(XmlTextReader xmlRdr)
 		{
 			string sElementName = xmlRdr.Name;
+			if (xmlRdr.IsEmptyElement)
+				return;
 
 			// Move to content
 			xmlRdr.Read(); xmlRdr.MoveToContent();

@@ -28,6 +28,9 @@ namespace PanelDefinition
             string startingElementName;
             startingElementName = xmlRdr.Name;
 
+            if (xmlRdr.IsEmptyElement)
+                return;
+
             xmlRdr.Read();  // start with first child element
             xmlRdr.MoveToContent();
 
