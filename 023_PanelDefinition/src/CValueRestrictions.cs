@@ -130,6 +130,7 @@ namespace PanelDefinition {
             while( ! ( ( xmlRdr.NodeType == System.Xml.XmlNodeType.EndElement   ) && ( xmlRdr.Name == "Restrictions" ))){
                 string sName = xmlRdr.Name;
                 switch( sName ){
+                    case  "RestrictionDataType":           LoadXmlRestrictionDataType(xmlRdr); break;
                     case  "RestrictionDateTime":           LoadXmlRestrictionDateTime(xmlRdr); break;
                     case  "RestrictionDateTimeRange":LoadXmlRestrictionDateTimeRange(xmlRdr); break;
                     case  "RestrictionEnum":                 LoadXmlRestrictionEnum(xmlRdr); break;
@@ -154,6 +155,16 @@ namespace PanelDefinition {
             sValue = xmlRdr.GetAttribute( sName );
             // "type" is required and must be a RESTRICTION_TYPE member name, or Enum.Parse throws.
             m_RestrictionType = (RESTRICTION_TYPE)System.Enum.Parse( typeof( RESTRICTION_TYPE ), sValue );
+        }
+        private void LoadXmlRestrictionDataType( System.Xml.XmlTextReader xmlRdr )
+        {
+            // the data-type restriction was built by the constructor; only step over the element
+            m_Restriction = (IRestriction)m_DataTypeRestriction;
+            if( ! xmlRdr.IsEmptyElement ){
+                while( ! ( ( xmlRdr.NodeType == System.Xml.XmlNodeType.EndElement ) && ( xmlRdr.Name == "RestrictionDataType" ) ) ){
+                    if( ! xmlRdr.Read() ) break;
+                }
+            }
         }
         protected void LoadXmlRestrictionDateTime( System.Xml.XmlTextReader xmlRdr )
         {
