@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Xml;
+using System.Globalization;
 #region CNumericRange
 namespace PanelDefinition
 {
@@ -392,9 +393,9 @@ namespace PanelDefinition
 		{
 			get 
 			{ 
-				// The division is truncated, so small float error can lose a value, e.g. a span of
-				// 0.3 with step 0.1 that divides to 2.9999 counts as 3 rather than 4.
-				return (int)(System.Math.Abs(Last-First)/System.Math.Abs(Step)) + 1; 
+				// The division is rounded, so small float error does not lose a value, e.g. a span of
+				// 0.3 with step 0.1 that divides to 2.9999 still counts as 4.
+				return (int)System.Math.Round(System.Math.Abs(Last-First)/System.Math.Abs(Step)) + 1; 
 			}
 		}
 		// maximum that we allow precision to get.
@@ -429,9 +430,9 @@ namespace PanelDefinition
 		{
 			// count the number of digits after the '.'
 			string strFloat = null;
-			// Uses the current culture's ToString, so only a '.' separator is counted; under a
-			// culture that writes ',' the precision comes out 0.
-			strFloat = fFloat.ToString();
+			// Uses the invariant culture's ToString, so the separator is always '.' whatever the
+			// current culture.
+			strFloat = fFloat.ToString(CultureInfo.InvariantCulture);
 			int iDecPlaces = 0;
 			for(int i=0; i<strFloat.Length; i++)
 			{
@@ -487,15 +488,15 @@ namespace PanelDefinition
 			// min
 			attName = "min";
 			strTemp = xmlRdr.GetAttribute(attName);
-			float first = (strTemp == null)? 1 : Single.Parse(strTemp);
+			float first = (strTemp == null)? 1 : Single.Parse(strTemp, CultureInfo.InvariantCulture);
 			// max
 			attName = "max";
 			strTemp = xmlRdr.GetAttribute(attName);
-			float last = (strTemp == null)? 1 : Single.Parse(strTemp);
+			float last = (strTemp == null)? 1 : Single.Parse(strTemp, CultureInfo.InvariantCulture);
 			// step
 			attName = "step";
 			strTemp = xmlRdr.GetAttribute(attName);
-			float step = (strTemp == null)? 1 : Single.Parse(strTemp);
+			float step = (strTemp == null)? 1 : Single.Parse(strTemp, CultureInfo.InvariantCulture);
 
 			// For a negative step the attributes are swapped so First is the larger end, as in the
 			// integer range.
@@ -507,7 +508,7 @@ namespace PanelDefinition
 			// default
 			attName = "default";
 			strTemp = xmlRdr.GetAttribute(attName);
-			float f = (strTemp == null)? First : Single.Parse(strTemp);
+			float f = (strTemp == null)? First : Single.Parse(strTemp, CultureInfo.InvariantCulture);
 			if(Validate(f))
 				m_DefaultValue = f;
 			else
@@ -515,7 +516,7 @@ namespace PanelDefinition
 			// null
 			attName = "null";
 			strTemp = xmlRdr.GetAttribute(attName);
-			f = (strTemp == null)? First : Single.Parse(strTemp);
+			f = (strTemp == null)? First : Single.Parse(strTemp, CultureInfo.InvariantCulture);
 			if(Validate(f))
 				m_NullValue = f;
 			else
@@ -561,16 +562,18 @@ namespace PanelDefinition
 		}
 		public bool Contains(float value)
 		{
-			// Checks only that the distance from Last is a whole number of steps after rounding;
-			// unlike the integer range there is no bounds check, so values outside min/max also
-			// pass.
+			// Checks that the value lies within min/max and that the distance from Last is a
+			// whole number of steps after rounding.
+			float rounded = (float)System.Math.Round(value,Precision);
+			if(rounded < Math.Min(First, Last) || rounded > Math.Max(First, Last))
+				return false;
 			return ((float)System.Math.Round(System.Math.Abs(Last-value)/System.Math.Abs(Step),Precision)%1 == 0);
 		}
 
 		public int IndexOf(float value)
 		{
 			if(Contains(value))
-				return ((int)(Math.Abs((value-First)/Step)));
+				return ((int)Math.Round(Math.Abs((value-First)/Step)));
 			return -1;
 		}
         #endregion // INumFloatSequence

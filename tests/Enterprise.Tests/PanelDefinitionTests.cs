@@ -58,6 +58,23 @@ namespace Enterprise.Tests
             Assert.True(entryTime.Validate((byte)45));
         }
 
+        // CNumericFloatRange is internal, so it is built through reflection.
+        static PanelDefinition.INumFloatSequence FloatRange(float first, float last, float step)
+        {
+            Type t = typeof(PanelDefinition.INumFloatSequence).Assembly.GetType("PanelDefinition.CNumericFloatRange");
+            return (PanelDefinition.INumFloatSequence)Activator.CreateInstance(t, new object[] { first, last, step });
+        }
+
+        [Fact]
+        public void OldModel_FloatRangeKeepsLastValue()
+        {
+            PanelDefinition.INumFloatSequence range = FloatRange(0.1f, 0.7f, 0.1f);
+
+            Assert.Equal(7, range.Count);
+            Assert.Equal(0.7f, range[6]);
+            Assert.Equal(6, range.IndexOf(0.7f));
+        }
+
         [Fact]
         public void NewModel_LoadsAdvisorOne_InstanceGetsDirtyOnChange()
         {
