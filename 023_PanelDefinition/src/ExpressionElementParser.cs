@@ -144,6 +144,9 @@ namespace PanelDefinition {
             }
 
             LoadXmlAttributes(xmlRdr);
+            if (xmlRdr.IsEmptyElement) {
+                return;
+            }
             // Move off the start tag before looping. MoveToContent skips whitespace and comments
             // so that the element name test sees only elements.
             xmlRdr.Read();
