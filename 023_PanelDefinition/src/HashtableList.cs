@@ -111,13 +111,17 @@ namespace PanelDefinition
 				}
 				return null;
 			} //get
-			// Setting a missing key does nothing rather than adding it.
+			// Setting a missing key adds it at the end.
 			set 
 			{
 				int index = m_keys.IndexOf(key);
 				if (index >= 0) 
 				{
 					m_values[index] = value;
+				}
+				else 
+				{
+					Add(key, value);
 				}
 			} //set
 		}
@@ -206,14 +210,13 @@ namespace PanelDefinition
 		
 
 		/// <summary>
-		/// Entries are written at the same index they hold here, and the loop starts at index, so
-		/// entries before index are not copied.
+		/// All entries are copied in order, starting at position index of the destination array.
 		/// </summary>
 		public virtual void CopyTo(System.Array array, int index) 
 		{ 
-			for (int i = index; i < Count; i++) 
+			for (int i = 0; i < Count; i++) 
 			{
-				array.SetValue(new DictionaryEntry(m_keys[i], m_values[i]), i);
+				array.SetValue(new DictionaryEntry(m_keys[i], m_values[i]), index + i);
 			}
 		}
 		
