@@ -145,7 +145,11 @@ namespace PanelDefinition
 
          if (comparer.Compare(oldKey, newKey) == 0)
          {
-            if (newKey != null) dict[newKey] = item;
+            if (newKey != null)
+            {
+               dict[newKey] = item;
+               keys[newKey] = item;
+            }
          }
          else
          {
