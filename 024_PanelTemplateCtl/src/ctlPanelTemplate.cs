@@ -696,9 +696,9 @@ namespace PanelTemplateCtl
 		private void btnAdd_Click(System.Object sender, System.EventArgs e)
 		{
 			IPanelTemplate panelTemplate = new __UIWorkFlow.CPanelTemplate();
-			// This reads the field rather than the lazy CurrentAccount property, so a template
-			// must already have been loaded for the account to exist.
-			panelTemplate.PanelTypeID = m_CurrentAccount.Panel.Type.ID;
+			// The type comes from the selected panel definition, so it is right even when no
+			// template has been loaded yet.
+			panelTemplate.PanelTypeID = Information.IsNothing(m_SelectedPanelDef) ? CurrentAccount.Panel.Type.ID : m_SelectedPanelDef.BaseObjectID;
 				
 			frmTemplates oAddEditTemplatesForm = new frmTemplates(ref panelTemplate, m_Workflow);
 			oAddEditTemplatesForm.ShowDialog();
@@ -947,7 +947,7 @@ namespace PanelTemplateCtl
             {
                 oPanelTemplate = iTemplate;
                 // Only insert them that have the same panel type ID        
-                if (oPanelTemplate.PanelTypeID == m_SelectedPanelDef.BaseObjectID)
+                if (!Information.IsNothing(m_SelectedPanelDef) && oPanelTemplate.PanelTypeID == m_SelectedPanelDef.BaseObjectID)
                 {
                     cboTemplates.Items.Add(oPanelTemplate);
                 }
@@ -1052,6 +1052,7 @@ namespace PanelTemplateCtl
 				System.Windows.Forms.Cursor.Current = Cursors.Default;					
 			} catch (System.Exception exc) {
 				Interaction.MsgBox(exc.Message);
+				bSaved = false;
 			}
 
 			return bSaved;
