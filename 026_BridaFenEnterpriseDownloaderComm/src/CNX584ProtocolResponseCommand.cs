@@ -5,14 +5,14 @@ using CommonTools.Collections;
 namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
 {
     /// <summary>
-    /// This class registers the NX extended response ID, the same ID as
-    /// CNXExtendedProtocolResponseCommand, yet builds the 584 response type.
+    /// This class registers the NX 584 protocol response ID and builds the
+    /// 584 response type.
     /// </summary>
     public class CNX584ProtocolResponseCommand : CDLMsg
     {
         public CNX584ProtocolResponseCommand()
         {
-            this.MessageID = CDL_Protocol.MESSAGES_ID.NX_EXTENDED_PROTOCOL_RESPONSE;
+            this.MessageID = CDL_Protocol.MESSAGES_ID.NX_584_PROTOCOL_RESPONSE;
             this.MinSize = 5;
             this.MaxSize = 100;
         }
@@ -36,7 +36,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
 
             if (result == MSG_RESULT.VERIFIED)
             {
-                response = new CITIProc_NXExtendedProtocolResponse();
+                response = new CITIProc_NX584ProtocolResponse();
                 IByteArray responseCopy = new CByteArray();
 
                 responseCopy.AddRange(msg);

@@ -19,7 +19,6 @@ namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
             this.AddResponseMessageID((byte)CDL_Protocol.MESSAGES_ID.POKE_RESPONSE);
             this.AddResponseMessageID((byte)CDL_Protocol.MESSAGES_ID.EXEC_COMPLETE);
             this.AddResponseMessageID((byte)CDL_Protocol.MESSAGES_ID.HUNH);
-            // The extended response ID is shared by two receive classes.
             this.AddResponseMessageID((byte)CDL_Protocol.MESSAGES_ID.NX_EXTENDED_PROTOCOL_RESPONSE);
         }
 

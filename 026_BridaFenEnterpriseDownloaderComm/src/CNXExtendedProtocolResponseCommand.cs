@@ -5,8 +5,8 @@ using CommonTools.Collections;
 namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
 {
     /// <summary>
-    /// Shares its message ID with CNX584ProtocolResponseCommand but builds
-    /// CITIProc_NX584ProtocolResponse, the opposite class.
+    /// Registers the NX extended response ID and builds
+    /// CITIProc_NXExtendedProtocolResponse.
     /// </summary>
     public class CNXExtendedProtocolResponseCommand : CDLMsg
     {
@@ -36,7 +36,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.DL_Protocol
 
             if (result == MSG_RESULT.VERIFIED)
             {
-                response = new CITIProc_NX584ProtocolResponse();
+                response = new CITIProc_NXExtendedProtocolResponse();
                 IByteArray responseCopy = new CByteArray();
 
                 responseCopy.AddRange(msg);

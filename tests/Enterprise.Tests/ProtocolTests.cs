@@ -44,6 +44,17 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void DownloaderProtocolTellsExtendedFrom584Replies()
+        {
+            CDL_Protocol protocol = new CDL_Protocol();
+            IProcedureResponse response;
+            Assert.Equal(PROTOCOL_MATCH.PROTOCOL_POSSIBLE, protocol.CreateResponse(Bytes(Dl(67, 0x10, 1, 2)), new CITIProc_NXExtendedProtocol(), out response));
+            Assert.Equal("NX_EXTENDED_PROTOCOL_RESPONSE", response.Name);
+            Assert.Equal(PROTOCOL_MATCH.PROTOCOL_POSSIBLE, protocol.CreateResponse(Bytes(Dl(66, 0x10, 1, 2)), new CITIProc_NX584Protocol(), out response));
+            Assert.Equal("NX_584_PROTOCOL_RESPONSE", response.Name);
+        }
+
+        [Fact]
         public void NxProtocolSendsRequestsAndReadsReplies()
         {
             CNX_Protocol protocol = new CNX_Protocol();
