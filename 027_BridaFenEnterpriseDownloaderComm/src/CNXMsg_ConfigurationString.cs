@@ -464,18 +464,17 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 		protected MSG_RESULT ParseBufferSize(String s)
 		{
 			m_BufferSize = 0;
-			if(s != null && s.Length > 0 && s[0] == 'B')	// make sure nothing is missing
+			if(s != null && s.Length >= 3 && s[0] == 'B')	// make sure nothing is missing
 			{
 				char[] arr = new char[2];
 
 				// Reads s[1] and s[2], so the slice must hold 'B' plus two characters.
 				arr[0] = s[1];
 				arr[1] = s[2];
-				if(Char.IsDigit(arr[0]) || Char.IsDigit(arr[1]))
+				if((Char.IsDigit(arr[0]) || Char.IsDigit(arr[1])) && Int32.TryParse(new String(arr), out m_BufferSize))
 				{
-					// Int32.Parse needs both characters to be digits even though the check accepts
+					// Int32.TryParse rejects a pair that is not a number even though the check accepts
 					// either one. For example, "B40" gives 40.
-					m_BufferSize = Int32.Parse(new String(arr));
 					
 					return MSG_RESULT.R_OK;
 				}
