@@ -58,7 +58,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 			byte variable_length = (byte) Function.Count;
 
 			BlockLength = (byte)(DefaultBlockLength + variable_length);
-			MsgBody[FIELD_OFFSET_FUNCTION_SIZE] = (byte) BlockLength;
+			MsgBody[FIELD_OFFSET_FUNCTION_SIZE] = FunctionSize;
 			MsgBody.SetRange(FIELD_OFFSET_FUNCTION, Function);
 
 			return base.CreateMsg(req, msg);

@@ -70,6 +70,17 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void NxBusFunctionCarriesTheFunctionSize()
+        {
+            IProcedureRequest request = new CNXProc_NetworxBusFunction();
+            request.Add(Bytes(0x08, 0x51, 0x01, 0x01));
+            IByteArray msg = new CByteArray();
+            Assert.Equal(0, new CNX_Protocol().CreateMessage(request, msg));
+            // After the sync bytes and the header: SIA function, bus function, function size, function.
+            Assert.Equal(new byte[] { 0x4B, 4, 0x08, 0x51, 0x01, 0x01 }, msg.ToArray().SkipWhile(b => b == 0x55).Skip(2).Take(6).ToArray());
+        }
+
+        [Fact]
         public void DirectConnectProtocolSendsRequestsAndReadsReplies()
         {
             CNXDC_Protocol protocol = new CNXDC_Protocol();
