@@ -27,7 +27,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 		protected const byte DATA0_MEMORY_TYPE_BIT           = 0X80; // 10000000 b
 
 		// Address Bits
-		protected const byte DATA0_ADDRESS_BITS              = 0XEF; // 11101111
+		protected const byte DATA0_ADDRESS_BITS              = 0X7F; // 01111111
 		protected const byte DATA0_NON_ADDRESS_BITS          = 0X80; // 10000000
 		protected const byte DATA1_ADDRESS_BITS              = 0XFF; // 11111111
 
@@ -98,7 +98,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				}
 
 				byte addr_lo = (byte)((value >> 0) & 0xFF);
-				byte addr_hi = (byte)((value >> 8) & 0xEF);
+				byte addr_hi = (byte)((value >> 8) & DATA0_ADDRESS_BITS);
 
 				this.Data0 &= DATA0_NON_ADDRESS_BITS;
 				this.Data0 |= addr_hi;
