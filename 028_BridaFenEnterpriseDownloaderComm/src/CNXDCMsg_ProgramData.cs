@@ -285,7 +285,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
                         {
                             // On 14-bit reads, address bits 12 and 13 are moved into Data0 bits 5
                             // and 6, which the 0x60 mask keeps.
-                            AddressData |= (byte)((bNibblePosition  << 1) & 0x60);
+                            AddressData |= (byte)((bNibblePosition  << (IsEnhancedProtocolCmd ? 5 : 1)) & 0x60);
                         }
                         else
                         {
