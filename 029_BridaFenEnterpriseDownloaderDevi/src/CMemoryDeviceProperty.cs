@@ -101,8 +101,8 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                 }
                 
 
-                // Each set appends new blocks without clearing the old ones, so setting a value
-                // twice doubles the block list.
+                // Each set rebuilds the block list from the memory maps, replacing any blocks
+                // allocated by an earlier set.
                 if (memAction == MemoryAction.Read)
                 {
                     this.AllocateMemoryMap(memAction);
@@ -147,6 +147,7 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
 
         protected void AllocateMemoryMap(MemoryAction memAction)
         {
+            m_MemoryBlocks = new CMemoryBlockActions();
             foreach (MemoryMap memMap in m_MapDefinition.MemoryMaps)
             {
                 m_MemoryBlocks.Add((IMemoryBlockAction)new CMemoryBlockAction((IMemoryAddress)memMap, memMap.BitSize, memMap.MemType.ToString(), memAction));
@@ -259,7 +260,7 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                     }
 
                     shiftSoFar += memBlock.BitSize;
-                    lastBits = memBlock.BitSize % 8;
+                    lastBits = shiftSoFar % 8;
                 }
             }
             return true;
@@ -302,7 +303,11 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                     // Only the bits the block owns are kept from the buffer, then the buffer moves
                     // down by that many bits for the next block.
                     nullMask.SetBitRange((int)memBlock.Address.Bit, memBlock.BitSize, true);
-                    memBlock.AndWithMask(memBlock.ByteSize, writeBuffer, 0, nullMask, 0);
+                    IByteArray blockData = new CByteArray();
+                    blockData.AddRange(writeBuffer);
+                    blockData.Add(0);
+                    blockData.BitShiftTowardMSB((int)memBlock.Address.Bit);
+                    memBlock.AndWithMask(memBlock.ByteSize, blockData, 0, nullMask, 0);
                     writeBuffer.BitShiftTowardLSB(memBlock.BitSize);
                     IByteArray memBlkBytes = new CByteArray(memBlock);
                     memBlkBytes.BitShiftTowardMSB((int)memBlock.Address.Bit);
