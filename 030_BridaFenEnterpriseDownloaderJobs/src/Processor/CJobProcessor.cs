@@ -135,7 +135,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
                 // BeginInvoke raises the event on a thread-pool thread, so the comm manager's
                 // callback does not wait for subscribers. A delegate's BeginInvoke accepts only a
                 // single subscriber.
-                StayOnlineTimedOut.BeginInvoke(null, null);
+                foreach (StayOnlineTimedOutEventHandler handler in StayOnlineTimedOut.GetInvocationList())
+                    handler.BeginInvoke(null, null);
             }
         }
 
@@ -738,6 +739,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
 
             int procedureTransferResult = 0;
 
+            if (deviceDataMap.ProcedureMappedProperties != null)
             foreach (IProcedureDeviceProperty procedureDeviceProperty in deviceDataMap.ProcedureMappedProperties)
             {
                 if (IsJobTerminated)
