@@ -121,7 +121,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 case 24: return "iso-8859-5";
                 case 25: return "iso-8859-2";//Romanian
                 case 26: return "iso-8859-2";//Slovak
-                case 27: return "iso-8859-11";
+                case 27: return "windows-874";
                 case 28: return "iso-8859-9";
                 case 29: return "iso-8859-5";
 
