@@ -1996,12 +1996,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 				firstOpen = str.IndexOf("(");
 			}
 
-			if (str.IndexOf(")") < 0)
+			if (str.IndexOf(")", firstOpen + 1) < 0)
 			{
 				return -1;
 			}
 
-			return int.Parse(str.Substring(firstOpen + 1, str.IndexOf(")") - firstOpen - 1));
+			return int.Parse(str.Substring(firstOpen + 1, str.IndexOf(")", firstOpen + 1) - firstOpen - 1));
 		}
 
 		#endregion

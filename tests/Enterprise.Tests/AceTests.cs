@@ -123,6 +123,21 @@ namespace Enterprise.Tests
             return d.ToArray();
         }
 
+        /// <summary>
+        /// The CA processor's index of a property id's last array (index -1, as the partition and
+        /// other object transfers take it): with two indexed segments it is the last one's.
+        /// </summary>
+        [Fact]
+        public void CaProcessorTakesTheLastIndexOfAnIdWithTwoIndexedSegments()
+        {
+            Type type = typeof(BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor.CA_JobProcessor);
+            object processor = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            GC.SuppressFinalize(processor);
+            System.Reflection.MethodInfo getIndexValue = type.GetMethod("GetIndexValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.Equal(2, getIndexValue.Invoke(processor, new object[] { "310.55(3).7(2).1", -1 }));
+            Assert.Equal(3, getIndexValue.Invoke(processor, new object[] { "310.55(3).1", -1 }));
+        }
+
         /// <summary>The drivers' number form: sign bit 0x40 and 6 bits first, then 7 bits a byte.</summary>
         private static void WriteNumber(Stream s, long v)
         {
