@@ -363,10 +363,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(property.Substring(0, property.IndexOf(".")), 0, subMessage);
                 }
+                return;
             }
 
-            // This also runs after a dotted path has been handled, so it writes the full dotted
-            // name on msg as well.
+            // This runs only for plain names; dotted paths are handled above.
             for (int i = 0; i < values.Length; i++)
             {
                 msg.SetProperty(property, i, values[i]);
@@ -375,8 +375,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
         /// <summary>
         /// For dotted paths, the sub-message is read or created via propertyMessageTranslator and
-        /// written recursively, then stored back on the parent. The final SetProperty runs for
-        /// dotted paths too, using the full name.
+        /// written recursively, then stored back on the parent. The final SetProperty runs only
+        /// for plain names.
         /// </summary>
         protected void WriteProp(IMessage msg, string property, int value)
         {
@@ -400,6 +400,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(messageName, 0, subMessage);
                 }
+                return;
             }
 
             msg.SetProperty(property, 0, value);
@@ -425,6 +426,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(messageName, 0, subMessage);
                 }
+                return;
             }
 
             msg.SetProperty(property, 0, value);
@@ -450,6 +452,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(messageName, 0, subMessage);
                 }
+                return;
             }
 
             msg.SetProperty(property, 0, value);
@@ -475,6 +478,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(messageName, 0, subMessage);
                 }
+                return;
             }
 
             msg.SetProperty(property, 0, value);
@@ -500,6 +504,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     msg.SetProperty(property.Substring(0, property.IndexOf(".")), 0, subMessage);
                 }
+                return;
             }
 
             msg.SetProperty(property, 0, value);
