@@ -71,7 +71,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
         // pass is not overwritten by the response.
         if (((IDeviceDataProperty)dmapProperty).ActionResult != ACTIONRESULT.SUCCESS)
         {
-          object propertyRecursive = response.GetPropertyRecursive(((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyName, ((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyIndex);
+          object propertyRecursive = response?.GetPropertyRecursive(((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyName, ((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyIndex);
           // A property missing from the response is set to null rather than cast, so the stale
           // value is not kept.
           if (propertyRecursive != null)
