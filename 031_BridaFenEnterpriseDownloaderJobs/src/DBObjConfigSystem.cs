@@ -316,6 +316,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             SafeSetProperty("310.10.2.6.12", response.GetProperty("SysGlobal.DiagDevs[12]", false)); // byte[12]
             SafeSetProperty("310.10.2.6.13", response.GetProperty("SysGlobal.DiagDevs[13]", false)); // byte[13]
             SafeSetProperty("310.10.2.6.14", response.GetProperty("SysGlobal.DiagDevs[14]", false)); // byte[14]
+            SafeSetProperty("310.10.2.7", response.GetProperty("SysGlobal.PwrMngmntLvl", (byte)0)); //Byte: Power Management Level
 
             // Timing tab
             SafeSetProperty("310.10.3.1", response.GetProperty("SysTimers.ExtSirenTime", 1)); //ByteMMDelayed ;// "Ext. siren"
