@@ -251,8 +251,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 			properties[string.Format("310.55({0}).7.1.2.15.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.KEYFOB.KeyOptions.KeyLockWarning"));
 			properties[string.Format("310.55({0}).7.2.1", Index)].Value = p.GetProperty("WrldVariant.TOUCHPAD.PartNr", 0);
 			properties[string.Format("310.55({0}).7.3.1", Index)].Value = p.GetProperty("WrldVariant.PANIC_BUTTON.UserNr", 0);
+			properties[string.Format("310.55({0}).7.3.2.1.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyLeft"));
+			properties[string.Format("310.55({0}).7.3.2.2.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyRight"));
 			properties[string.Format("310.55({0}).7.3.2.3.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyPanic"));
+			properties[string.Format("310.55({0}).7.3.2.4.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyAuxiliary"));
 			properties[string.Format("310.55({0}).7.3.2.5.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyLight"));
+			properties[string.Format("310.55({0}).7.3.2.6.1", Index)].Value = GetKeyStruct(p.GetMessage("WrldVariant.PANIC_BUTTON.PanicOptions.KeyExtLight"));
 			properties[string.Format("310.55({0}).7.4.1", Index)].Value = p.GetProperty("WrldVariant.REPEATER.PartNr", 0);
 			
 			// Every key in the map is marked successful, including ones this method did not write.
