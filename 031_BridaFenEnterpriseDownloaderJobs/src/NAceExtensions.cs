@@ -679,7 +679,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
 
                 ccCreate.SetProperty("Type", 0, (int)type);
-                ccCreate.SetProperty("Partitions", 1, true);
+                ccCreate.SetBitArray("Partitions", partitions);
 
                 ccCreate.TraceProperties();
                 // Sent with a 20 s timeout and 0 retries instead of the default Send settings, so
