@@ -77,7 +77,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                     objid = result.GetMessage("ObjId");
                     // -1 is the fallback when the class property is absent, and it never equals a
                     // valid one-based PanelIndex.
-                    panelIndex = objid.GetProperty(data.ClassName, -1);
+                    panelIndex = (objid != null) ? objid.GetProperty(data.ClassName, -1) : -1;
                 }
 
                 //Check for success
@@ -107,12 +107,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
             data.LastException = m_lastCAException;
 
-            // The record is parsed even if the index check never succeeded, as long as the last
-            // reply has an ObjConfig.
+            // The record is parsed only when the last reply carries the requested index and has an
+            // ObjConfig.
             if (result != null)
             {
                 IMessage roRecord = result.GetMessage("ObjConfig");
-                if (roRecord != null)
+                if ((roRecord != null) && (panelIndex == data.PanelIndex))
                 {
                     data.Response = roRecord.GetMessage(data.ClassName);
                     data.ParseRecord(data.Response);
