@@ -527,8 +527,14 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 }
             }
 
-            // This line assumes ProcedureMappedProperties is not null, although the check above
-            // allows a null value.
+            // With no procedure-mapped properties there is nothing more to transfer.
+            if (job.ControlPanelDataMap.ProcedureMappedProperties == null)
+            {
+                m_PartStatusList = null;
+                m_ZoneStatusList = null;
+                m_SystemStatusInfo = null;
+                return nRetVal;
+            }
             int nPropCount = job.ControlPanelDataMap.ProcedureMappedProperties.Count;
 
             int nProgressIndex = 0;
@@ -596,10 +602,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             {
                 for (int nCMDIndex = 0; nCMDIndex < lTransferCMDArmDisarmCMDIndices.Count; nCMDIndex++)
                 {
-                    // Every queued command runs even if an earlier one failed; only the last
-                    // result is checked below.
+                    // Every queued command runs even if an earlier one failed; each result is
+                    // checked.
                     CallTransferProcedure((IProcedureDeviceProperty)job.ControlPanelDataMap.ProcedureMappedProperties[lTransferCMDArmDisarmCMDIndices[nCMDIndex]]);
                     nPropRetVal = CheckProcedurePropActionResult((IProcedureDeviceProperty)job.ControlPanelDataMap.ProcedureMappedProperties[lTransferCMDArmDisarmCMDIndices[nCMDIndex]]);
+                    if (nPropRetVal != ACTIONRESULT.SUCCESS)
+                    {
+                        nRetVal = nPropRetVal;
+                        LogManager.Write(LogLevel.ERROR, string.Format("CTaltaTec.OptimizeMemory(): Arm/disarm command failed with result {0}", nPropRetVal));
+                    }
                     // We do not break if something goes wrong but we log it in the log.
                 }
                 if (nPropRetVal != ACTIONRESULT.SUCCESS)
