@@ -688,7 +688,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 // Each read appends at the current count, up to the buffer's capacity, and the
                 // loop stops once the protocol sees a complete message.
                 count = m_DevSession.Read(3000, sendPacket.InternalByteArray, sendPacket.Count,
-                                                                sendPacket.Capacity, ref res); // read in panel data
+                                                                sendPacket.Capacity - sendPacket.Count, ref res); // read in panel data
                 sendPacket.AddRange(sendPacket.InternalByteArray, sendPacket.Count, count);
                 if (m_Protocol.IsMsg(sendPacket) == PROTOCOL_MATCH.PROTOCOL_MATCH_COMPLETE)
                     break;
