@@ -386,10 +386,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             {
                 if ((!OEMCodeInPanelRetrieved) && BRIVIRENPanelInfo.EnhancedPanel && (job != null))
                 {
-                    // The result of GetExtendedPanelVersion is overwritten by
-                    // CompareSupportedVersions, so only the version check can stop the session
-                    // here.
                     nRetVal = GetExtendedPanelVersion();
+                    if (nRetVal != 0)
+                    {
+                        return nRetVal;
+                    }
                     CompareOEMCodes();
                     nRetVal = CompareSupportedVersions();
                     if (nRetVal != 0)

@@ -687,6 +687,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 			{
 				// needs to come first because it determines the OEM code, and CompareSupportedVersions uses it.
 				nRes = GetExtendedPanelVersion();
+				if (nRes != (int)COMMRESULT.COMMRESULT_NOERROR)
+				{
+					return nRes;
+				}
 				if (IsCallin == false)
 				{
 					CompareOEMCodes();
@@ -807,11 +811,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 								nOemCodeOrMinVer = 0x01;
 							}
 						}
-						IByteArray byteArray = (IByteArray)((IProcedureResponse)recProc)[1];
+						IByteArray byteArray = (recProc.Count > 1) ? (IByteArray)((IProcedureResponse)recProc)[1] : null;
 						// A 9-byte or longer block gives the patch revision at index 8 and the
 						// minor version at index 2. Shorter blocks store 0xFF for both, and 0xFF
 						// marks the values as invalid.
-						if (byteArray.Count > 8)
+						if ((byteArray != null) && (byteArray.Count > 8))
 						{
 							m_AccountInfo.PanelPatchRevision = byteArray[8];
 							m_AccountInfo.PanelMinorVersion = byteArray[2];
