@@ -410,6 +410,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             mAddr.ByteAddress = 0xB12;
             IMemoryBlockAction block = new CMemoryBlockAction(mAddr, 8, "EEPROM", MemoryAction.MEMORY_READ);
             this.ReadMemory(block);
+            int readResult = block.ActionResult;
             if (block.ActionResult == ACTIONRESULT.SUCCESS)
             {
                 partMode = block[0];
@@ -426,6 +427,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
             block = new CMemoryBlockAction(mAddr, 8, "EEPROM", MemoryAction.MEMORY_READ);
             this.ReadMemory(block);
+            if (readResult == ACTIONRESULT.SUCCESS) readResult = block.ActionResult;
             if (block.ActionResult == ACTIONRESULT.SUCCESS)
             {
                 // Bit 6 of that byte sets the entry guard flag that later forces the partition not
@@ -471,9 +473,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                     break;
             }
 
-            // Marked successful even when either memory read above failed.
-            this.PartitionStatusList.ActionResult = ACTIONRESULT.SUCCESS;
-            this.PartitionStatusList[0].ActionResult = ACTIONRESULT.SUCCESS;
+            // Takes the first failed result of the two memory reads above, or success.
+            this.PartitionStatusList.ActionResult = readResult;
+            this.PartitionStatusList[0].ActionResult = readResult;
 
         }  // ReadSimonXTPartitionStatus
 
