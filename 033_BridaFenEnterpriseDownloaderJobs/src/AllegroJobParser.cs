@@ -550,9 +550,14 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
         protected virtual void ConvertEventDatabaseValuesToBaseProperties()
         {
+            AllegroEvents.Clear();
             for (int i = 0; i < ALLEGRO_EVENTCOUNT; ++i)
             {
                 ConvertEventSpecificDBValuesToProperties(i);
+                if (AllegroEvents.Count <= i)
+                {
+                    AllegroEvents.Add(new AllegroEvent());
+                }
             }
         }
 
@@ -701,10 +706,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     prop.Value = allegroEvent.UserNumber;
                 }
 
-                // RemoveAt then Add moves the entry to the end, so later lookups by eventnum no
-                // longer find the right event.
+                // The event is replaced in place, so later lookups by eventnum find the right
+                // event.
                 AllegroEvents.RemoveAt(eventnum);
-                AllegroEvents.Add(allegroEvent);
+                AllegroEvents.Insert(eventnum, allegroEvent);
             }
         }
 
@@ -728,13 +733,24 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             bool sensorsExist = false;
             PROPERTYACTION action = PROPERTYACTION.PROPERTYACTION_RETRIEVE;
 
+            AllegroSensors.Clear();
             for (int i = 0; i < ALLEGRO_SENSORCOUNT; ++i)
             {
-                ConvertSensorSpecificDBValuesToProperties(i, ref HWZone, ref TIMZone, ref CTPZone, out sensorsExist, out action);
+                bool slotExists;
+                PROPERTYACTION slotAction;
+                ConvertSensorSpecificDBValuesToProperties(i, ref HWZone, ref TIMZone, ref CTPZone, out slotExists, out slotAction);
+                if (slotExists)
+                {
+                    sensorsExist = true;
+                    action = slotAction;
+                }
+                if (AllegroSensors.Count <= i)
+                {
+                    AllegroSensors.Add(new AllegroSensor());
+                }
             }
             // Zone properties are added only when at least one sensor was found. The action is the
-            // one from the last call, and a slot without an ID resets sensorsExist to false, so
-            // this depends on the final slot.
+            // one from the last slot that had a sensor.
             if (sensorsExist)
             {
                 AssignSensorZones(HWZone, TIMZone, CTPZone, action);
@@ -756,7 +772,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if (JobProperties.Contains(key))
             {
                 // This depends on the list filled by the database-to-property pass; a slot with an
-                // ID now but none then gives a wrong entry or an out-of-range index.
+                // ID now but none then gets a blank placeholder entry.
                 AllegroSensor allegroSensor = AllegroSensors[sensorNum];
                 allegroSensor.SensorIndex = sensorNum;
                 bool NormalCloseExist = false;
@@ -1099,8 +1115,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         phoneprop.Value = allegroSensor.RFFormat;
                     }
                 }
-                // Sensors are appended in slot order, so the list index matches sensorNum only
-                // when no earlier slot was skipped; the reverse conversion indexes the list by
+                // Sensors are appended in slot order and a skipped slot gets a placeholder, so the
+                // list index matches sensorNum; the reverse conversion indexes the list by
                 // sensorNum.
                 AllegroSensors.Add(allegroSensor);
             }
