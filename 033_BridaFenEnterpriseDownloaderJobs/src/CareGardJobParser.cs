@@ -820,8 +820,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     if (jobProperty.Value is short || jobProperty.Value is int)
                     {
                         // The value is narrowed to 16 bits before formatting. This keeps the hex
-                        // text at four characters for values up to 0x7FFF.
-                        int tempValue = Convert.ToInt16(jobProperty.Value);
+                        // text at four characters for any 16-bit value.
+                        int tempValue = unchecked((ushort)Convert.ToInt32(jobProperty.Value));
                         string hexString = tempValue.ToString("X4");
                         int hour = Convert.ToInt32(hexString.Substring(0, 2), 16);
                         if (hour == 0xFF)
