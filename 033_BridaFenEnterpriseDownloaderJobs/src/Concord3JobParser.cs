@@ -450,15 +450,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 		{
 			EncryptedSensorIndex = 0;
 
-			// Without a prior read that created the slots, no sensor is written back at all.
+			// Encrypted slots are converted only when a prior read created them.
 			if (EncryptedSensorsCreated) {
 				for (int enCtr = 0; enCtr < CONCORD3_ENCRYPTEDSENSORCOUNT; enCtr++) {
 					ConvertEncryptedSensorSpecificPropertiesToDBValues(enCtr, CONCORD3_SENSORCOUNT);
 				}
+			}
 
-				for (int sensorctr = 0; sensorctr < CONCORD3_SENSORCOUNT; sensorctr++) {
-					ConvertSensorSpecificPropertiesToDBValues(sensorctr, CONCORD3_PARTITIONCOUNT);
-				}
+			for (int sensorctr = 0; sensorctr < CONCORD3_SENSORCOUNT; sensorctr++) {
+				ConvertSensorSpecificPropertiesToDBValues(sensorctr, CONCORD3_PARTITIONCOUNT);
 			}
 		}
 
@@ -648,8 +648,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 					}
 
 					// An invalid updated sensor is dropped entirely: its ID and the fields removed
-					// above leave the set, its error flag is set, and it is not added to the
-					// sensor list.
+					// above leave the set, its error flag is set, and it stays in the sensor list
+					// only to keep later sensors at their index.
 					if (removeBadItem)
 					{
 						prop = this.JobProperties[PanelType.ID + "." + DBID_CONCORD3_SENSORS + "(" + sensorNum.ToString() + ")." + DBID_CONCORD3_SENSORS_ID];
@@ -657,6 +657,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 						m_ErrorSensorProps[sensorNum] = true;
 
+						Concord3Sensors.Add(sensor);
 						return;
 					}
 					else
@@ -1244,9 +1245,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 								+ DBID_CONCORD3_EVENT_CURRARMLEVEL);
 				}
 
-				// Events are appended in order. An entry without a description leaves no list
-				// entry, and later events then sit at a lower index.
+				// Events are appended in order. An entry without a description gets a blank list
+				// entry, so every event keeps its number as its index.
 				Concord3Events.Add(theEvent);
+			}
+			else
+			{
+				Concord3Events.Add(new Concord3Event());
 			}
 		}
 		#endregion
