@@ -916,7 +916,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
         /// <summary>
         /// Write pass for one event, keyed on the description. The event list is indexed by event
-        /// number. The read pass appends one entry per described event, in ascending order.
+        /// number. The read pass stores each described event at the index of its event number.
         /// </summary>
         protected virtual void ConvertEventSpecificPropertiesToDBValues(int eventnum, int sensorcount)
         {
@@ -926,6 +926,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
             if (JobProperties.Contains((PanelType.ID) + "." + DBID_CONCORD4EXPRESS2_EVENTS + "(" + eventnum.ToString() + ")." + DBID_CONCORD4EXPRESS2_EVENT_DESC))
             {
+                while (Concord4Events.Count <= eventnum)
+                    Concord4Events.Add(new Concord4Event());
                 Concord4Event s = Concord4Events[eventnum];
                 s.SensorCount = sensorcount;
                 bool dateb = false;
@@ -1055,9 +1057,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 {
                     JobProperties.Remove((PanelType.ID) + "." + DBID_CONCORD4EXPRESS2_EVENTS + "(" + eventnum.ToString() + ")." + DBID_CONCORD4EXPRESS2_EVENT_CURRARMLEVEL);
                 }
-                // Appends one fresh event for each described event. The list position follows the
-                // order in which described events are found.
-                Concord4Events.Add(s);
+                // Stores one fresh event for each described event. The list position is the event
+                // number.
+                while (Concord4Events.Count <= eventnum)
+                    Concord4Events.Add(new Concord4Event());
+                Concord4Events[eventnum] = s;
             }
         }
         /// <summary>
