@@ -428,7 +428,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     // A stored 20039(0).20040 code is used only when it is marked Upload and is
                     // non-null. Otherwise the job setting is the fallback.
                     if (jobProp.Action == PROPERTYACTION.Upload && jobProp.Value != null)
-                        sInstallerCode = jobProp.ToString();
+                        sInstallerCode = jobProp.Value.ToString();
                 }
 
                 //DBProperty Didn't Contain
