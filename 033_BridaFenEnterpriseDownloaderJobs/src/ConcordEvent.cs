@@ -200,7 +200,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                 if (CalculateEventDescForDatabase()) //only convert numerical events.
                                 {
                                     ConcatenateDateAndTime();
-                                    ConvertDescFromHexToInt();
+                                    if (Desc is string)
+                                    {
+                                        ConvertDescFromHexToInt();
+                                    }
                                     CorrectArmingLevelChangeEvent();
                                     ChangeUserNumToInt();
                                 }

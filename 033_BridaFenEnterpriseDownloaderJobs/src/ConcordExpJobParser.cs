@@ -1379,7 +1379,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                 // The description becomes a number here, which
                                 // CorrectArmingLevelChangeEvent depends on through its Desc is int
                                 // test.
-                                ConvertDescFromHexToInt();
+                                if (Desc is string)
+                                {
+                                    ConvertDescFromHexToInt();
+                                }
                                 CorrectArmingLevelChangeEvent();
                             }
                             else
