@@ -41,7 +41,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
         #endregion
 
         /// <summary>
-        /// One entry is appended per event slot that carries a description. The save path later
+        /// One entry is appended per event slot that carries a description, and earlier slots
+        /// without one are filled with null. The save path later
         /// looks entries up by event number, so the list position has to line up with the slot
         /// index.
         /// </summary>
@@ -902,7 +903,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                             tProp.Value = "";
                     }
                 }
-                else if (VariantTools.VariantIsSerializableError(tProp.Value) == true)
+                else if ((VariantTools.VariantIsSerializableError(tProp.Value) == true) && (tProp2 != null))
                 {
                     tProp2.Value = tProp.Value;
                 }
@@ -1250,9 +1251,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     JobProperties.Add(nProp);
                 }
 
-                // The entry is removed from its index and appended to the end of the list.
-                ConcordExpEvents.RemoveAt(eventnum);
-                ConcordExpEvents.Add(evnt);
+                // The entry is stored back at its slot index.
+                ConcordExpEvents[eventnum] = evnt;
             }
         }
 
@@ -1301,6 +1301,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
                 // Appended in slot order, which ConvertEventSpecificPropertiesToDBValues relies
                 // on.
+                while (ConcordExpEvents.Count < eventnum)
+                {
+                    ConcordExpEvents.Add(null);
+                }
                 ConcordExpEvents.Add(evnt);
             }
         }
