@@ -1142,7 +1142,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				}
 				else
 				{
-					if (VariantTools.VariantIsSerializableError(prop.Value))
+					if (VariantTools.VariantIsSerializableError(prop.Value) && prop2 != null)
 					{
 						// An error id is copied onto the programmed flag. prop2 is null when no
 						// programmed property exists.
@@ -1483,7 +1483,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 		protected virtual void ConvertAttachedSchedulesBasePropertiesToDatabaseValues()
 		{
-			for (int index = 0; index < CONCORD_PARTITIONCOUNT; index ++)
+			for (int index = 0; index < CONCORD_ATTACHEDSCHEDULEACTIONS / CONCORD_ATTACHEDSCHEDULEACTIONSHALF; index ++)
 			{
 				for (int index3 = 0; index3 < CONCORD_SINGLEARRAY; index3 ++)
 				{
