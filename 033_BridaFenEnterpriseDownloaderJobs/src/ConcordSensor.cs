@@ -483,6 +483,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         RFEncryptionKey = str_TempSensorID.Substring(8, 8);
                         ExtendedDevice = false;
                         break;
+                    case SENSOR_WEAKLY_80BIT_ENCRYPTED_PREFIX:
+                        if (int_SensorIDLength != SENSOR_LENGTH_8)
+                        {
+                            return false;
+                        }
+                        DeviceType = str_TempSensorID.Substring(1, 2);
+                        SensorID = str_TempSensorID.Substring(3, 5);
+                        SensorID = SensorID.ToString() + SENSOR_FILLER_ZERO;
+                        RFEncryptionKey = SENSOR_WEAKLYENCRYPTEDKEY;
+                        ExtendedDevice = false;
+                        break;
                     default:
                         return false;
                 }
