@@ -585,8 +585,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             // Reset Encrpyted Sensor Index
             EncryptedSensorIndex = 0;
 
-            // Sensors are only converted on upload when the download created encrypted sensor
-            // variants. Otherwise regular sensors are also left as read.
+            // Encrypted sensors are only converted on upload when the download created encrypted
+            // sensor variants. Regular sensors are always converted.
             if (EncryptedSensorsCreated)
             {
                 // Encrypted sensors are converted before regular sensors here. This is the reverse
@@ -596,11 +596,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     // Convert Encrypted Sensor properties
                     ConvertEncryptedSensorSpecificPropertiesToDBValues(dwCnt, EUROCONCORD_SENSORCOUNT);
                 }
-                for (int dwCnt = 0; dwCnt < EUROCONCORD_SENSORCOUNT; dwCnt++)
-                {
-                    // Convert regular sensor
-                    ConvertSensorSpecificPropertiesToDBValues(dwCnt, EUROCONCORD_PARTITIONCOUNT);
-                }
+            }
+            for (int dwCnt = 0; dwCnt < EUROCONCORD_SENSORCOUNT; dwCnt++)
+            {
+                // Convert regular sensor
+                ConvertSensorSpecificPropertiesToDBValues(dwCnt, EUROCONCORD_PARTITIONCOUNT);
             }
         }
         //--------------------------------------------------------------
@@ -813,9 +813,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     JobProperties.Add(prop);
                 }
 
-                // Convert Value and Remove
-                EuroConcordEvents.RemoveAt((int)eventnum);
-                EuroConcordEvents.Add(ev);
+                // Convert Value and Store
+                EuroConcordEvents[(int)eventnum] = ev;
             }
         }
         //--------------------------------------------------------------
@@ -1064,9 +1063,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     JobProperties.Add(prop);
                 }
 
-                // Convert Value and Remove
-                EuroConcordEvents.RemoveAt((int)eventnum);
-                EuroConcordEvents.Add(ev);
+                // Convert Value and Store
+                EuroConcordEvents[(int)eventnum] = ev;
             }
         }
         //--------------------------------------------------------------
