@@ -690,9 +690,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				try
 				{
-					// The device map lookup always uses the PANEL_ACCT alias, whatever alias was
-					// asked for; any failure falls back to the panel type's own property ID.
-					tAlias panelAccountAlias = DeviceMapLoader.DeviceMapDefinitions[this.JobSettings.PanelType.ID].Aliases[DeviceMap.PROPERTY_ALIAS.PANEL_ACCT];
+					// The device map lookup uses PANEL_ACCT for the account number and the alias of the
+					// same name otherwise; any failure falls back to the panel type's own property ID.
+					tAlias panelAccountAlias = DeviceMapLoader.DeviceMapDefinitions[this.JobSettings.PanelType.ID].Aliases[(alias == Panels.PanelPropertyAlias.PANEL_ACCT) ? DeviceMap.PROPERTY_ALIAS.PANEL_ACCT : alias.ToString()];
 					panelAliasLookup.Add(alias, DeviceMapLoader.DeviceMapDefinitions[this.JobSettings.PanelType.ID].ExternalProperties.FindByName(panelAccountAlias.Field).FullID);
 				}
 				catch (Exception)
