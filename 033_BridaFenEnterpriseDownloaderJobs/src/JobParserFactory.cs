@@ -73,9 +73,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			case "80":
 				className = "Concord4ExpJobParser"; break;
 			case "83":
-				// Type "83" maps to a different class name here than in the string overload below,
-				// so the session path and the database path can choose different parsers.
-				className = "EuroConcordJobParser"; break;
+				// Type "83" maps to the same class name here as in the string overload below,
+				// so the session path and the database path choose the same parser.
+				className = "EuroConcord15JobParser"; break;
 			case "90":
 				className = "Simon3JobParser"; break;
 			case "103":
