@@ -150,7 +150,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     // still created for them.
                     if (VariantTools.VariantIsString(property.Value))
                     {
-                        if (SensorIsNull(property.Value.ToString()))
+                        if (SensorIsNull(property.Value.ToString()) || property.Value.ToString().Length == 0)
                         {
                             high = 0;
                             // An ID of "FFFFFF" counts as no sensor: its value is cleared to an
