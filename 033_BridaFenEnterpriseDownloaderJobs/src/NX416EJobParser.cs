@@ -21,7 +21,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
         private const string SENSORTYPE_END = ".1298";
         private const string REGEX_DBID_SENSORTYPE = "([.]*)\\.205\\.2661\\(" + "[0-15]+" + "\\)\\.1298$";
-        private const string REGEX_DBID_TRANSMITTERID = "([.]*)\\.205\\.2661\\(" + "[0-15]+" + "\\)\\.1299$";
+        private const string REGEX_DBID_TRANSMITTERID = "([.]*)\\.205\\.2661\\(" + "[0-9]+" + "\\)\\.1299$";
 
         #endregion Constants
 

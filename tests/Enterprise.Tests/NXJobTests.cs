@@ -325,5 +325,18 @@ namespace Enterprise.Tests
 				communicator.Disconnect();
 			}
 		}
+
+		/// <summary>An NX-416E module's transmitter in sensor slot 2 gets its sensor type when the job is saved.</summary>
+		[Fact]
+		public void NX416EModule_TransmitterInSlot2_GetsItsSensorTypeOnSave()
+		{
+			var parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateModuleJobParser("205");
+			var props = new JobProperties("3", "205");
+			props.Add(new JobProperty("3.205.2661(2).1299", "A31234", RemotingJobServer.PROPERTYACTION.SET));
+			parser.JobProperties = props;
+			parser.ConvertPropertiesToDatabaseValues();
+			Assert.True(props.Contains("3.205.2661(2).1298"));
+			Assert.Equal((byte)10, props["3.205.2661(2).1298"].Value);
+		}
 	}
 }
