@@ -185,12 +185,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
         } // ConvertSensorPropertiesToDatabaseValues()
 
         /// <summary>
-        /// Only the exact text "FFFFFF" counts as no sensor; an empty string is passed on to the
-        /// hex parse.
+        /// The exact text "FFFFFF" or an empty string counts as no sensor.
         /// </summary>
         private bool SensorIsNull(string sensorid)
         {
-            return sensorid == "FFFFFF";
+            return sensorid == "FFFFFF" || sensorid.Length == 0;
         }
 
         #endregion Methods
