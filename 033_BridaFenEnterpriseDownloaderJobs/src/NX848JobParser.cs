@@ -56,13 +56,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 if (loProperty != null)
                 {
                     // The combined key is removed so that only the two panel-specific keys remain.
-                    // Both copies get the same unsplit value.
+                    // Each copy gets its own part of the value, split at the first "-".
                     this.JobProperties.Remove(loProperty.Key);
 
-                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFKEYPAD_DEVICEID_PANEL1, loProperty.Value, loProperty.Action);
+                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFKEYPAD_DEVICEID_PANEL1, GetDeviceIdPart(loProperty.Value, 0), loProperty.Action);
                     this.JobProperties.Add(loNewProperty);
 
-                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFKEYPAD_DEVICEID_PANEL2, loProperty.Value, loProperty.Action);
+                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFKEYPAD_DEVICEID_PANEL2, GetDeviceIdPart(loProperty.Value, 1), loProperty.Action);
                     this.JobProperties.Add(loNewProperty);
                 }
 
@@ -72,13 +72,27 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 {
                     this.JobProperties.Remove(loProperty.Key);
 
-                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFSIREN_DEVICEID_PANEL1, loProperty.Value, loProperty.Action);
+                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFSIREN_DEVICEID_PANEL1, GetDeviceIdPart(loProperty.Value, 0), loProperty.Action);
                     this.JobProperties.Add(loNewProperty);
 
-                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFSIREN_DEVICEID_PANEL2, loProperty.Value, loProperty.Action);
+                    loNewProperty = new JobProperty(loProperty.Key.Substring(0, loProperty.Key.LastIndexOf(".") + 1) + DBID_NX848_RFSIREN_DEVICEID_PANEL2, GetDeviceIdPart(loProperty.Value, 1), loProperty.Action);
                     this.JobProperties.Add(loNewProperty);
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the part of a combined identifier before (part 0) or after (part 1) the first "-".
+        /// </summary>
+        private static object GetDeviceIdPart(object value, int part)
+        {
+            string s = value as string;
+            if (s == null)
+                return value;
+            int idx = s.IndexOf('-');
+            if (idx < 0)
+                return (part == 0) ? s : "";
+            return (part == 0) ? s.Substring(0, idx) : s.Substring(idx + 1);
         }
 
         /// <summary>

@@ -67,6 +67,19 @@ namespace Enterprise.Tests
 				wf.DeleteAccount(m_PanelID);
 		}
 
+		/// <summary>An NX-848 module's stored RF keypad identifier is the same after a load and a save.</summary>
+		[Fact]
+		public void NX848Module_KeypadIdentifier_IsKeptOverLoadAndSave()
+		{
+			var parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateModuleJobParser("240");
+			var props = new JobProperties("4", "240");
+			props.Add(new JobProperty("4.240.1160(0).210", "123456-654321", RemotingJobServer.PROPERTYACTION.SET));
+			parser.JobProperties = props;
+			parser.ConvertDatabaseValuesToProperties();
+			parser.ConvertPropertiesToDatabaseValues();
+			Assert.Equal("123456-654321", props["4.240.1160(0).210"].Value);
+		}
+
 		/// <summary>
 		/// An NX-8 account whose Codes tab got this downloader code, and its upload job (of the entry
 		/// time, or of a job template's details), as EDUI saves them.
