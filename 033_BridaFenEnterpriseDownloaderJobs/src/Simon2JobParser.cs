@@ -279,9 +279,9 @@ public class Simon2JobParser : JobParser
 		{
 			if(true == JobProperties.Contains(PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_DESC))
 			{
-				// SimonEvents[i] assumes that events 0 through i were all loaded. A gap in the
-				// event indexes would make this read the wrong event or go out of range.
-				CSimon2Event an_Evt = SimonEvents[i];
+				// Each event is rebuilt from its properties, so gaps in the event indexes or a
+				// missing prior load do not matter.
+				CSimon2Event an_Evt = new CSimon2Event();
 
 				bool bHaveSensorAction = false;
 				bool bHaveDayOfWeek = false;
@@ -349,6 +349,10 @@ public class Simon2JobParser : JobParser
 				}
 
 
+				while(SimonEvents.Count <= i)
+				{
+					SimonEvents.Add(new CSimon2Event());
+				}
 				SimonEvents.RemoveAt(i);
 				SimonEvents.Insert(i, an_Evt);
 			}
@@ -750,11 +754,11 @@ public class Simon2JobParser : JobParser
 		{
 			if(DBGroup is int)
 			{
-				// 0xff marks an unassigned group. Returning false here makes the caller clear the
-				// sensor with InitSensor instead of writing a mask.
+				// 0xff marks an unassigned group, which maps to an empty mask.
 				if(Convert.ToInt32(DBGroup) == SENSOR_NULL0XFF_INT)
 				{
-					return false;
+					PanelGroupMask = 0;
+					return true;
 				}
 
 				PanelGroupMask = 0;
