@@ -336,7 +336,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				if (iCodeLen == 0)
 				{
 					//Job setting has the length
-					iCodeLen = JobSettings[JOBSETTING_ID.JS_I_INSTALLERCODELENGTH].Value.ToString().Length;
+					if (!Int32.TryParse(JobSettings[JOBSETTING_ID.JS_I_INSTALLERCODELENGTH].Value.ToString(), out iCodeLen))
+					{
+						iCodeLen = 0;
+					}
 				}
 
 				//One level more awkward than just setting the return value since a setting the proper return
@@ -360,7 +363,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 						//Value stored in this property may be a string
 						if ((jobPropTemp.Value != null))
 						{
-							strCode = jobPropTemp.ToString();
+							strCode = jobPropTemp.Value.ToString();
 						}
 					}
 				}
@@ -1525,7 +1528,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				//Change the object data
 				SimonEvents.RemoveAt(eventnum);
-				SimonEvents.Add(cExistingEvent);		
+				SimonEvents.Insert(eventnum, cExistingEvent);		
 			}
 		}
 

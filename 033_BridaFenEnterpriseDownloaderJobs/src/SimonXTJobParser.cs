@@ -1059,7 +1059,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             }
             if (codeLen == 0)
             {
-               codeLen = JobSettings[JOBSETTING_ID.SETTING_INSTALLERCODELEN].Value.ToString().Length;
+               if (!int.TryParse(JobSettings[JOBSETTING_ID.SETTING_INSTALLERCODELEN].Value.ToString(), out codeLen))
+                  codeLen = 0;
             }
 
             // In case something goes wrong set it to 4
@@ -1074,7 +1075,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                // but only in one direction
                if (prop.Action == PROPERTYACTION.ADD && ((IKeyValuePair)prop).Value is object)
                {
-                  val = prop.ToString();
+                  val = ((IKeyValuePair)prop).Value.ToString();
                }
             }
             if (val == "")
