@@ -252,11 +252,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			keys.Add(PanelType.ID + ".440(1).444");	// DST TimeOfDate
 			keys.Add(PanelType.ID + ".440(1).445");	// Local Time
 			
+			if (JobProperties == null)
+			{
+				return;
+			}
+
 			bool bRegisterPropertiesExist = true;
 
 			for (int i=0; i<keys.Count; i++)
 			{
-				// JobProperties is dereferenced without a null check, unlike the other converters.
+				// JobProperties was checked for null above, as in the other converters.
 				if (!JobProperties.Contains(keys[i] ))
 				{
 					bRegisterPropertiesExist = false;
@@ -544,7 +549,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 }
                 // do this to fix the ordering
                 SimonXTEvents.RemoveAt(eventnum);
-                SimonXTEvents.Add(e);
+                SimonXTEvents.Insert(eventnum, e);
             }
         }
 
