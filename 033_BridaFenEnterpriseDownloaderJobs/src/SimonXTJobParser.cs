@@ -1100,12 +1100,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                val = val.Substring(0, codeLen);
             }
 
-            val.Replace("A", "0");
-            val.Replace("B", "1");
-            val.Replace("C", "2");
-            val.Replace("D", "3");
-            val.Replace("E", "4");
-            val.Replace("F", "5");
+            val = val.Replace("A", "0");
+            val = val.Replace("B", "1");
+            val = val.Replace("C", "2");
+            val = val.Replace("D", "3");
+            val = val.Replace("E", "4");
+            val = val.Replace("F", "5");
 
             dlcodekey = PanelType.ID + "." + SIMONXT_INSTALLERCODE;
             if (JobProperties.Contains(dlcodekey))
@@ -2086,7 +2086,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
          if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_EVENTDESC))
          {
             // The list is indexed by event number. Every call removes the entry at eventnum and
-            // appends it at the end, so the list order changes as events are processed.
+            // inserts it again at the same index, so the list order is kept.
             CSimonXTEvent oldEvent = SimonXTEvents[eventnum];
 
             bool hasChanneldata = false;
@@ -2187,7 +2187,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             }
 
             SimonXTEvents.RemoveAt(eventnum);
-            SimonXTEvents.Add(oldEvent);
+            SimonXTEvents.Insert(eventnum, oldEvent);
          } //else ignore events with no description
       }
       #endregion
