@@ -645,6 +645,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
         protected void CopyPropertiesToMemoryBlocks()
         {
             MemoryActions.Clear();
+            m_NeedsOptimization = true;
             if (IsResolved)
             {
                 foreach (IProcedureDeviceProperty prop in m_UserCodeProperties)
