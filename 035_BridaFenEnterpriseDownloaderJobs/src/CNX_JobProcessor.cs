@@ -286,7 +286,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             {
                 // Callers get the held list only when it has entries and was read successfully.
                 // Otherwise they get a new empty list, never a partial or failed one.
-                if (m_ModuleList.Count > 0 && m_ModuleList.ActionResult == BridaFen.Enterprise.Downloader.DeviceData.ACTIONRESULT.SUCCESS)
+                if (m_ModuleList != null && m_ModuleList.Count > 0 && m_ModuleList.ActionResult == BridaFen.Enterprise.Downloader.DeviceData.ACTIONRESULT.SUCCESS)
                 {
                     return m_ModuleList;
                 }
@@ -539,6 +539,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 
                         foreach (IDeviceDataMap ddMap in job.DeviceDataMaps)
                         {
+                            if (ddMap.ProcedureMappedProperties != null)
                             foreach (IProcedureDeviceProperty pdpProp in ddMap.ProcedureMappedProperties)
                             {
                                 // A terminated job records its termination code and leaves only
@@ -567,6 +568,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
                             // Partition status is handled in a second pass over the same
                             // properties, after every other transfer procedure for this map has
                             // run.
+                            if (ddMap.ProcedureMappedProperties != null)
                             foreach (IProcedureDeviceProperty pdpProp in ddMap.ProcedureMappedProperties)
                             {
                                 if (pdpProp.ProcName == "TransferPartitionStatus")
@@ -616,7 +618,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
                                 CMemoryBlockActionOptimizer.TraceBlocks(mbActions, String.Format("DoJob: TRANSFERRED OPTIMIZED BLOCKS FOR : [{0}]", ddMap.ID));
                             }
                             // write the user codes
-                            if ((!m_AbortJob) && (UserCodeData.AnyCodesToTransfer))
+                            if ((!m_AbortJob) && (!IsJobTerminated) && (UserCodeData.AnyCodesToTransfer))
                             {
                                 IMemoryBlockActions codeActions = UserCodeData.GetMemoryToTransfer();
                                 CMemoryBlockActionOptimizer.TraceBlocks(codeActions, String.Format("DoJob: START USERCODE OPTIMIZED BLOCKS FOR : [{0}]", ddMap.ID));
