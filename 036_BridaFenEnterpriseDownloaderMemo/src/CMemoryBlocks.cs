@@ -205,7 +205,7 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
         /// </summary>
         public virtual int IndexOf(IMemoryBlock value)
         {
-            return IndexOfKey(value.Address);
+            return IndexOfKey(KeyValue(value.Address.BitAddress, value.BitSize));
         }
 
         /// <summary>
