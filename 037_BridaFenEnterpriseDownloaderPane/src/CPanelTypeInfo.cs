@@ -205,7 +205,7 @@ namespace BridaFen.Enterprise.Downloader.Panels
                         m_SupportsOEM = true;
                         m_CultureCodePropID = null;
                         m_RevisionPropID = null;
-                        m_AccountPropID = "2.20039.20040";
+                        m_AccountPropID = "2.20039(0).20040";
                         m_AccountExtPropID = "2.20048(0).20049";
                         m_DealerCodePropID = "2.20200.20037";
                         m_DownloaderCodePropID = "2.20200.20035";
