@@ -370,7 +370,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 				string	 sRevision;
 				string	 sRevisionLevel = (string)values["RevisionLevel"];
 				// The first digit is the major revision. For example RevisionLevel "1.23" gives 1
-				// and ".23", and "123" gives 1 and "230" with no dot.
+				// and ".23", and "123" gives 1 and ".230".
 				byte  nRevisionxxx = (byte)(sRevisionLevel[0] - '0');
 				string	 sRevisionx = null;
 
@@ -390,6 +390,8 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 				}
 				if (sRevisionLevel.Length == 3)
 				{
+					if (sRevisionLevel.IndexOf('.') < 0)
+						sRevisionx = ".";
 					sRevisionx += sRevisionLevel[1];	
 					sRevisionx += sRevisionLevel[2];	
 					sRevisionx += "0";
