@@ -54,9 +54,7 @@ namespace BridaFen.Enterprise.Downloader.Procedures.NX_Procedures
           param.ParamType = typeof(string);
           param.CanBeNull = false;
           break;
-        // The check here is for a string, while SignatureParams lists this parameter as a byte. A
-        // value given as a byte is rejected by this check.
-        case 2://"byte revisionLevel"
+        case 2://"string revisionLevel"
           param.ID = index.ToString();
           param.Index = index;
           param.ParamType = typeof(string);
@@ -95,7 +93,7 @@ namespace BridaFen.Enterprise.Downloader.Procedures.NX_Procedures
     {
       get
       {
-        return "string manufacturersCode, string productCode, byte revisionLevel, int bufferSize, byte OEMCode, string countryCode";
+        return "string manufacturersCode, string productCode, string revisionLevel, int bufferSize, byte OEMCode, string countryCode";
       }
     }
     #endregion Methods
