@@ -105,9 +105,11 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			{
 				try
 				{
-					// This path reads the whole internal array, not just Count bytes, so trailing
-					// bytes past Count reach the frame decoder.
-					result = Utilities.GetMessage( Factory, msg.InternalByteArray );
+					// This path reads a copy of the first Count bytes, so trailing bytes in the
+					// internal array do not reach the frame decoder.
+					byte[] content = new byte[msg.Count];
+					Array.Copy( msg.InternalByteArray, 0, content, 0, msg.Count );
+					result = Utilities.GetMessage( Factory, content );
 				} // try
 				catch( Exception )
 				{
