@@ -83,8 +83,10 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			{
 				try
 				{
-					// Reads the full internal array rather than Count bytes.
-					result = Utilities.GetMessage( Factory, msg.InternalByteArray );
+					// Reads only the first Count bytes of the internal array.
+					byte[] data = new byte[ msg.Count ];
+					Array.Copy( msg.InternalByteArray, data, msg.Count );
+					result = Utilities.GetMessage( Factory, data );
 				} // try
 				catch( Exception )
 				{
