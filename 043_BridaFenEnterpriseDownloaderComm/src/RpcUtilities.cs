@@ -102,8 +102,8 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			if( (data[ 0 ] & 1) != 0) 
 			{
 				len -= data[ len - 1 ];
-				// A result of zero is let through, and then writing the first byte fails.
-				if( len < 0 ) return null;
+				// A result of zero or less leaves no data and is rejected.
+				if( len <= 0 ) return null;
 			}
 			
 			Byte[] result = new Byte[ len ];

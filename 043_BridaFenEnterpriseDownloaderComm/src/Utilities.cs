@@ -78,7 +78,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			if( (data[ 0 ] & 1) != 0) 
 			{
 				len -= data[ len - 1 ];
-				if( len < 0 ) return null;
+				if( len <= 0 ) return null;
 			}
 			
 			Byte[] result = new Byte[ len ];

@@ -77,7 +77,7 @@ namespace Ace.Ats
 
 		/// <summary>
 		/// Returns null if the frame is shorter than 3 bytes, if its CRC does not match, or if the
-		/// padding is longer than the payload. Otherwise it returns the payload without the CRC.
+		/// padding leaves no payload. Otherwise it returns the payload without the CRC.
 		/// </summary>
 		internal static byte[] ExtractFrame(byte[] data)
 		{
@@ -103,7 +103,7 @@ namespace Ace.Ats
 			{
 				// Checking if there is enough space.
 				length -= data[length - 1];
-				if (length < 0)
+				if (length <= 0)
 				{
 					return null;
 				}

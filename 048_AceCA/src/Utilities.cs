@@ -61,7 +61,7 @@ namespace Ace.CA {
                 // The byte just before the CRC holds the attachment length. For example, with 10
                 // bytes len is 8; if data[7] is 3, the frame keeps 5 bytes.
                 len -= data[len - 1]; //  cutting off attachment
-                if (len < 0) {
+                if (len <= 0) {
                     return null;
                 }
             }
