@@ -211,6 +211,8 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 		internal static IMessage GetMessage( IMessageFactory factory, byte[] buffer )
 		{
 			byte[] packet = RemoveFormat( buffer );
+			if( packet == null )
+				return null;
 			// Tried with CRC checking first; if that fails, the de-SLIPped bytes are decoded as
 			// they are.
 			byte[] frame = ExtractFrame ( packet );
