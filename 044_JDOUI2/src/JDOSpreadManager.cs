@@ -121,6 +121,9 @@ namespace JDOUI2
             // Create the columns and row state definitions
             SheetManager.JobSheet_Initialize(spread);
 
+            // Unhook first so a repeated initialise does not attach the handlers twice.
+            RemoveAllHandles(spread);
+
             // hook the column resizing -- it's done this way to hook to the code
             spread.Resize += fpDelegate_Resize;
 
@@ -272,8 +275,8 @@ namespace JDOUI2
             object oDeleteMe = null;
             CJobTreeNode node;
 
-            // Throws if there is no current cell.
-            oDeleteMe = dgv.CurrentCell.OwningRow.Tag;
+            // Nothing to look up if there is no current cell.
+            if (dgv.CurrentCell != null) oDeleteMe = dgv.CurrentCell.OwningRow.Tag;
             if ((oDeleteMe!=null) && (oDeleteMe is CJobTreeNode))
             {
                 node = (CJobTreeNode)oDeleteMe;
