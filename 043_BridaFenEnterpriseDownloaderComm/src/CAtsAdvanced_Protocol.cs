@@ -107,9 +107,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 				{
 					// This path reads a copy of the first Count bytes, so trailing bytes in the
 					// internal array do not reach the frame decoder.
-					byte[] content = new byte[msg.Count];
-					Array.Copy( msg.InternalByteArray, 0, content, 0, msg.Count );
-					result = Utilities.GetMessage( Factory, content );
+					result = Utilities.GetMessage( Factory, msg.ToArray() );
 				} // try
 				catch( Exception )
 				{

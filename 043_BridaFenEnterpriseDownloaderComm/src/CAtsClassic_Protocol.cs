@@ -84,9 +84,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 				try
 				{
 					// Reads only the first Count bytes of the internal array.
-					byte[] data = new byte[ msg.Count ];
-					Array.Copy( msg.InternalByteArray, data, msg.Count );
-					result = Utilities.GetMessage( Factory, data );
+					result = Utilities.GetMessage( Factory, msg.ToArray() );
 				} // try
 				catch( Exception )
 				{

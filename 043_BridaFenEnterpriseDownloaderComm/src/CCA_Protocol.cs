@@ -113,7 +113,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			{
 				try
 				{
-					result = Utilities.GetMessage( factory, msg.InternalByteArray.Take( msg.Count ).ToArray() );
+					result = Utilities.GetMessage( factory, msg.ToArray() );
 				} // try
 				catch( Exception )
 				{
