@@ -74,7 +74,7 @@ namespace E3Load
 					XmlDocument docPanelBlob = GetPanelBlobToXml(dsServerData);
 					
 					string xPath = "/Account/DealerCode";
-					dealerPin = docPanelBlob.SelectSingleNode(xPath) != null ? docPanelBlob.SelectSingleNode(xPath).InnerText : "";
+					dealerPin = docPanelBlob.SelectSingleNode(xPath)?.InnerText ?? "";
 				}
 				if(string.IsNullOrEmpty(dealerPin))
 				{
@@ -84,7 +84,7 @@ namespace E3Load
 						XmlDocument docPanelBlob = GetPanelBlobToXml(dsServerData);
 					
 						string xPath = "/Account/DealerCode";
-						dealerPin = docPanelBlob.SelectSingleNode(xPath) != null ? docPanelBlob.SelectSingleNode(xPath).InnerText : "";
+						dealerPin = docPanelBlob.SelectSingleNode(xPath)?.InnerText ?? "";
 					}
 				}
 			}
@@ -610,7 +610,7 @@ namespace E3Load
 				}
 
 
-				p1 = panelDocument.SelectSingleNode("/Account/DownloaderCode") != null ? panelDocument.SelectSingleNode("/Account/DownloaderCode").InnerText : "";
+				p1 = panelDocument.SelectSingleNode("/Account/DownloaderCode")?.InnerText ?? "";
 				strTestDoc = "/Device/DeviceProperty[@PropStringID='310.2(1).2']/SimpleValue";
 				p2 = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
 
