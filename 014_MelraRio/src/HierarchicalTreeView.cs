@@ -61,7 +61,8 @@ namespace MelraRio
                         break;
                 }
 
-                // Continues upward from the grandparent and stops once a node has no grandparent.
+                // Continues upward with the parent, which recolours the grandparent, and stops once a
+                // node has no grandparent.
                 if (tn.Parent.Parent != null)
                 {
                     CheckParentsState(tn.Parent);
