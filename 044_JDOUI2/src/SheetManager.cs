@@ -213,7 +213,7 @@ namespace JDOUI2
         {
             foreach(IJobTreeNode jNode in nodes)
             {
-                 JobSheet_AddRow(sheet, jNode);
+                 JobSheet_AddObject(sheet, jNode, bExpand);
             }
             
             // Cleanup

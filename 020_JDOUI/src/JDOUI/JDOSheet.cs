@@ -167,13 +167,13 @@ namespace JDOUI.JDOUI
 		}
 
 		/// <summary>
-		/// bExpand is ignored here, and each node is added as a single row.
+		/// Each node is added as JobSheet_AddObject adds it, so bExpand lists a parent's children.
 		/// </summary>
 		public void JobSheet_AddObjects(DataGridView sheet, IJobTreeNodes nodes, bool bExpand)
 		{
 			foreach (IJobTreeNode node in nodes)
 			{
-				JobSheet_AddRow(sheet, node);
+				JobSheet_AddObject(sheet, node, bExpand);
 			}
 			SheetGraphics = null;
 		}
