@@ -203,7 +203,7 @@ namespace JobEdit
 			chkEnableDiffTracking.Enabled = false;
 			chkEnableDiffTracking.Checked = false;
 
-			int base_objectid = panDef.BaseObjectID;
+			int base_objectid = Information.IsNothing(panDef) ? 0 : panDef.BaseObjectID;
 			// The OEM boxes are hidden for base object ID 1 and for IDs above 100, and shown and
 			// enabled otherwise.
 			if (base_objectid == 1 || base_objectid > 100)
@@ -425,6 +425,7 @@ namespace JobEdit
 			// their existing count.
 			if (!CurrentTemplate.IsSystem)
 			{
+				CurrentTemplate.Description = txtDescription.Text;
 				ClearJobDetails();
 
 				foreach (IJobTreeNode node in nodes)

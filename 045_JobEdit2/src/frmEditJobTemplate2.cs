@@ -175,7 +175,7 @@ namespace JobEdit2
             chkEnableDiffTracking.Enabled = false;
             chkEnableDiffTracking.Checked = false;
             // OEM options are hidden when BaseObjectID is 1 or above 100.
-            if (oMDef.BaseObjectID == 1 || oMDef.BaseObjectID > 100)
+            if (oMDef != null && (oMDef.BaseObjectID == 1 || oMDef.BaseObjectID > 100))
             {
                 chkSetOEM.Visible = false;
                 chkClearOEM.Visible = false;
@@ -360,6 +360,7 @@ namespace JobEdit2
 			{	
 				// Details is replaced before the loop. If a node fails part way, the template
 				// keeps only the details added before it.
+				CurrentTemplate.Description = txtDescription.Text;
 				ClearJobDetails();
 				foreach  (JDOUI2.IJobTreeNode oDetail in oDetails)
 				{

@@ -595,6 +595,59 @@ namespace Enterprise.Tests
 			wf.DeleteJobTemplate(templateID);
 		}
 
+		/// <summary>
+		/// The same editor in each model: a description typed into the box is what Apply saves on
+		/// the template.
+		/// </summary>
+		[Theory]
+		[InlineData(NX8)]
+		[InlineData(AdvisorOne)]
+		public void JobTemplateEditor_ApplySavesTheEditedDescription(int panelTypeID)
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.Description = "before";
+			template.PanelTypeID = panelTypeID;
+			template.Details = new WF.CJobDetails();
+			int templateID = wf.AddJobTemplate(template);
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
+			Exception failed = null;
+			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			{
+				main.CreatePanelMenus(wf.PanelDefinitions2);
+				main.CreatePanelMenus(wf.PanelDefinitions);
+				ToolStripItem item = main.mnuSetupTemplateJob.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == (wf.IsPDO2(panelTypeID) ? "AdvisorOne" : "NX-8"));
+				System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
+				user.Tick += (s, e) =>
+				{
+					Form editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name.StartsWith("frmEditJobTemplate"));
+					if (editor == null)
+						return;
+					user.Stop();
+					try
+					{
+						ComboBox templates = (ComboBox)Field(editor, "cboJobTemplates");
+						templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
+						((TextBox)Field(editor, "txtDescription")).Text = "after";
+						Button apply = (Button)Field(editor, "cmdApply");
+						Assert.True(apply.Enabled);
+						apply.PerformClick();
+					}
+					catch (Exception ex)
+					{
+						failed = ex;
+					}
+					editor.Close();
+				};
+				user.Start();
+				main.GetType().GetMethod("JobTemplates_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { item, EventArgs.Empty });
+			}
+			Assert.Null(failed);
+			Assert.Equal("after", wf.GetJobTemplates(panelTypeID).Single(t => t.ID == templateID).Description);
+			wf.DeleteJobTemplate(templateID);
+		}
+
 		private static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
