@@ -100,7 +100,7 @@ namespace Ace.Ats
             }
             catch (Exception exception)
             {
-                SetAsCompleted(exception);
+                SendingPacketCompleted(null, exception);
             }
         }
 

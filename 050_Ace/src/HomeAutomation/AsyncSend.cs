@@ -84,7 +84,7 @@ namespace Ace.HomeAutomation
 			}
 			catch (Exception ex)
 			{
-				SetAsCompleted(ex);
+				SendingPacketCompleted(null, ex);
 			}
 		}
 
