@@ -130,11 +130,13 @@ namespace Ace.Ats
                 Int32 clen = count - 0x10 - 2;
                 ArrayType payload = new Byte[clen];
 
-                ((ICipher)new CbcCipher(cipher, buffer)).Decrypt(clen, buffer, 0x10 + 2, payload, 0);
+                ArrayType iv = new Byte[0x10];
+                Buffer.BlockCopy(buffer, offset, iv, 0, iv.Length);
+                ((ICipher)new CbcCipher(cipher, iv)).Decrypt(clen, buffer, offset + 0x10 + 2, payload, 0);
 
                 // Big-endian plain length; padding past it is cut off, and a length larger than
                 // the ciphertext drops the packet.
-                Int32 plainLength = buffer[0x10] * 0x100 + buffer[0x11];
+                Int32 plainLength = buffer[offset + 0x10] * 0x100 + buffer[offset + 0x11];
                 if (plainLength > clen)
                 {
                     return;
@@ -321,9 +323,9 @@ namespace Ace.Ats
             {
                 return;
             }
-            // Example: 0x40, 0x81, 0x01 decode to 1 + 4 + 1024 = 1029.
+            // Example: 0x40, 0x81, 0x01 decode to 1 + 4 + 512 = 517.
             Int32 deviceAddress = (data[0] >> 6) +
-                ((data[1] & 0x7F) << 2) + (data[2] << 10);
+                ((data[1] & 0x7F) << 2) + (data[2] << 9);
             if (deviceAddress != address)
             {
                 return;
