@@ -112,8 +112,16 @@ namespace Ace.Ats
             MultidropChannel theChannel = channel.Value;
             IDisposable releaser = sendReleaser;
             sendReleaser = null;
-            // The send lock goes to the channel, which resumes polling with it.
-            theChannel.StartPollingProcess(releaser);
+            // The send lock goes to the channel, which resumes polling with it; a closed panel
+            // releases it directly.
+            if (theChannel != null)
+            {
+                theChannel.StartPollingProcess(releaser);
+            }
+            else if (releaser != null)
+            {
+                releaser.Dispose();
+            }
 
             completed(null);
         }
