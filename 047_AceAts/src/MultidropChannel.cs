@@ -92,7 +92,12 @@ namespace Ace.Ats
 		{
 			// Iterates over a copy so panels added or removed during notification do not break
 			// enumeration.
-			List<WeakReference> refs = new List<WeakReference>(this.panels.Values);
+			List<WeakReference> refs;
+			lock (this.panels)
+			{
+				refs = new List<WeakReference>(this.panels.Values);
+			}
+
 			foreach (WeakReference r in refs)
 			{
 				InternalMultidropPanel panel = r.Target as InternalMultidropPanel;
@@ -215,7 +220,13 @@ namespace Ace.Ats
 		internal int PreparePollingProcess()
 		{
 			int minInterval = -1;
-			foreach (WeakReference weakPanelRef in this.panels.Values)
+			List<WeakReference> refs;
+			lock (this.panels)
+			{
+				refs = new List<WeakReference>(this.panels.Values);
+			}
+
+			foreach (WeakReference weakPanelRef in refs)
 			{
 				object target = weakPanelRef.Target;
 				if (target != null)
@@ -413,7 +424,13 @@ namespace Ace.Ats
 
 		private int PollNextPanel()
 		{
-			foreach (WeakReference weakPanelRef in this.panels.Values)
+			List<WeakReference> refs;
+			lock (this.panels)
+			{
+				refs = new List<WeakReference>(this.panels.Values);
+			}
+
+			foreach (WeakReference weakPanelRef in refs)
 			{
 				object target = weakPanelRef.Target;
 				if (target != null)
@@ -492,7 +509,10 @@ namespace Ace.Ats
 					// fast-path - stop watching
 					// and send the next poll
 					Timer timer = this.backgroundProcess.GetAndSet(null);
-					timer.Dispose();
+					if (timer != null)
+					{
+						timer.Dispose();
+					}
 
 					this.NextPollingProcess();
 
@@ -500,6 +520,12 @@ namespace Ace.Ats
 					{
 						panel.AckEvent();
 					}
+				}
+				else
+				{
+					// The outstanding poll is kept; this frame is passed on as unsolicited data.
+					this.lastPollPanel.CompareAndSet(null, panelToPoll);
+					panel.ProcessFrame(body);
 				}
 			}
 		}
