@@ -184,6 +184,16 @@ namespace Ace.HomeAutomation
 			}
 			else
 			{
+				// Attempt to release the link
+				try
+				{
+					Link.AfterSendingPackets(new AsyncReturn(DummyAfterSendingPackets));
+				}
+				catch (Exception)
+				{
+					// No-op
+				}
+
 				SetAsCompleted(new InternalErrorException(10818562));
 			}
 		}
