@@ -41,7 +41,7 @@ namespace Ace.HomeAutomation
 			{
 				if (count > 4)
 					if (StartAsciiFrame == data[0])
-						return StopAsciiFrame == data[count - 1];
+						return data[1] + 5 == count && StopAsciiFrame == data[count - 1];
 					else
 						return data[1] + 4 == count;
 				return false;
