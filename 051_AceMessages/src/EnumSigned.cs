@@ -139,7 +139,7 @@ namespace Ace.Messages
                 throw new InternalErrorException ( 0x00920613 );
             }
             // Every bit of the field is set, so 8 bits give 0xFF.
-            return ( 1L << bits ) - 1L;
+            return ( Int64 ) ( UInt64.MaxValue >> ( 64 - bits ) );
         }
 
         /// <summary>
