@@ -210,8 +210,8 @@ namespace Ace.Messages
         /// <remarks>Any override to the method must derive base first and return the native value.</remarks>
         protected internal override Int64 ConvertToNativeValue ( Int32 bits, Object value )
         {
-            // An ArgumentException raised while parsing is reported as ArgumentOutOfRangeException
-            // carrying the offending value.
+            // An ArgumentException, FormatException or OverflowException raised while parsing is
+            // reported as ArgumentOutOfRangeException carrying the offending value.
             try
             {
                 if ( value is Char [] )
@@ -225,6 +225,14 @@ namespace Ace.Messages
                 }
             }
             catch ( ArgumentException )
+            {
+                throw new ArgumentOutOfRangeException ( "value", value, Resources.TheValueIsOutOfRange );
+            }
+            catch ( FormatException )
+            {
+                throw new ArgumentOutOfRangeException ( "value", value, Resources.TheValueIsOutOfRange );
+            }
+            catch ( OverflowException )
             {
                 throw new ArgumentOutOfRangeException ( "value", value, Resources.TheValueIsOutOfRange );
             }
