@@ -71,13 +71,13 @@ namespace Ace.Messages
 				SetNativeValue(reader, index, (bool) value);
 			else
 			{
-				// Other values must be IComparable and compare equal to the int 0 or 1.
+				// Other values must be IComparable and compare equal to an integer 0 or 1.
 				var comparable = value as IComparable;
 				if (comparable != null)
 				{
-					if (comparable.Equals(0))
+					if (comparable.Equals(0) || comparable.Equals(0L) || comparable.Equals((short) 0) || comparable.Equals((byte) 0))
 						SetNativeValue(reader, index, false);
-					else if (comparable.Equals(1))
+					else if (comparable.Equals(1) || comparable.Equals(1L) || comparable.Equals((short) 1) || comparable.Equals((byte) 1))
 						SetNativeValue(reader, index, true);
 					else
 						throw new ArgumentOutOfRangeException("value", value, Resources.TheValueIsOutOfRange);

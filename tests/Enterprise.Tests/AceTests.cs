@@ -138,6 +138,17 @@ namespace Enterprise.Tests
             Assert.Equal(3, getIndexValue.Invoke(processor, new object[] { "310.55(3).1", -1 }));
         }
 
+        /// <summary>A bool property takes 0 and 1 of any integer type, as GetProperty gives them (issue 105).</summary>
+        [Fact]
+        public void BoolPropertyTakesALongZeroOrOne()
+        {
+            IMessage login = NAceDrivers.Drivers.LoadDriver("ca.internal.drv").CreateFactory().CreateMessage("device.login");
+            login.SetProperty("upload", 0, 1L);
+            login.SetProperty("download", 0, login.GetProperty("control", 0, typeof(long)));
+            Assert.Equal(true, login.GetProperty("upload", 0, typeof(bool)));
+            Assert.Equal(false, login.GetProperty("download", 0, typeof(bool)));
+        }
+
         /// <summary>The drivers' number form: sign bit 0x40 and 6 bits first, then 7 bits a byte.</summary>
         private static void WriteNumber(Stream s, long v)
         {
