@@ -80,7 +80,12 @@ namespace Ace.Messages
             }
 
             long value = GetLongValue(reader, index);
-            return IsNullValue(value) || !(value < minimum.GetValueOrDefault() && minimum.HasValue || value > maximum.GetValueOrDefault() && maximum.HasValue) ? PropertyStatus.Valid : PropertyStatus.Invalid;
+            if (IsNullValue(value))
+            {
+                return PropertyStatus.Valid;
+            }
+            value = signed.Decode(bits, value);
+            return !(value < minimum.GetValueOrDefault() && minimum.HasValue || value > maximum.GetValueOrDefault() && maximum.HasValue) ? PropertyStatus.Valid : PropertyStatus.Invalid;
         }
 
         internal override object GetValue(ClassicReader reader, int index, object aux)
