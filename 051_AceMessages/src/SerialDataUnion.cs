@@ -217,12 +217,13 @@ namespace Ace.Messages
             {
                 // This is field (member) of the union being referrenced individually
                 var oldtype = FindFieldIdentifier(nameIdentifier);
-                // A null value clears the selection before the member is written.
+                // A null value clears the selection and no member is written.
                 if (value == null)
                 {
                     // Explicitly sets NULL
                     memberType = 0;
                     memberValue = null;
+                    return;
                 }
 
                 SerialData fieldData;
