@@ -16,9 +16,9 @@ namespace Ace.Messages
         /// <param name="reader"></param>
         internal SerialMetaContextItem(SerialReader reader)
         {
-            // The read is bounded by the decimal passed here. Decimal.ToUInt32 then throws
-            // OverflowException for any stored value above UInt32.MaxValue.
-            this.value = Decimal.ToUInt32(
+            // The read is bounded by the decimal passed here. Decimal.ToUInt64 then converts
+            // the stored value to the 64-bit field.
+            this.value = Decimal.ToUInt64(
                 reader.ReadDecimal(0, new decimal(-1, -1, 0, false, 0)));
             // The value comes before the name offset, and a context item has no condition field.
             this.name = reader.ReadOffset(false);
