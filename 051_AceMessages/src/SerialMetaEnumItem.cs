@@ -17,8 +17,8 @@ namespace Ace.Messages
         /// <param name="reader"></param>
         internal SerialMetaEnumItem(SerialReader reader)
         {
-            // Decimal.ToUInt32 throws OverflowException for a value above UInt32.MaxValue.
-            this.value = Decimal.ToUInt32(
+            // Decimal.ToUInt64 throws OverflowException for a value above UInt64.MaxValue.
+            this.value = Decimal.ToUInt64(
                 reader.ReadDecimal(0, new decimal(-1, -1, 0, false, 0)));
             this.name = reader.ReadOffset(false);
             // Field order is value, name, then condition. Only the condition is read with
