@@ -218,14 +218,14 @@ namespace Ace.Messages
         /// </summary>
         internal static IEnumerator<KeyValuePair<ulong, ulong>> GetRangeEnumerator(SerialReader reader)
         {
-            uint min = Decimal.ToUInt32(reader.ReadDecimal(0, UInt32.MaxValue));
+            ulong min = Decimal.ToUInt64(reader.ReadDecimal(0, UInt64.MaxValue));
             do
             {
-                uint max = Decimal.ToUInt32(reader.ReadDecimal(0, UInt32.MaxValue));
+                ulong max = Decimal.ToUInt64(reader.ReadDecimal(0, UInt64.MaxValue));
                 if (min > max)
                     throw new InternalErrorException(0x00C22400);
                 yield return new KeyValuePair<ulong, ulong>(min, max);
-                min = Decimal.ToUInt32(reader.ReadDecimal(0, UInt32.MaxValue));
+                min = Decimal.ToUInt64(reader.ReadDecimal(0, UInt64.MaxValue));
             }
             while (min != 0 && min != 0);
         }

@@ -34,9 +34,9 @@ namespace Ace.Messages
             else
             {
                 this.when = reader.ReadOffset(true);
-                // Decimal.ToUInt32 throws OverflowException for an identifier above
-                // UInt32.MaxValue.
-                this.serializationId = Decimal.ToUInt32(
+                // Decimal.ToUInt64 accepts any identifier up to UInt64.MaxValue, the upper
+                // bound of the read range.
+                this.serializationId = Decimal.ToUInt64(
                     reader.ReadDecimal(1, new decimal(-1, -1, 0, false, 0)));
             }
         }
