@@ -305,26 +305,26 @@ namespace Ace.Messages
                 {
                     // The field identifier must be 1 or more. The rest of the expression is read
                     // by the member's own Calculate, so the reading order must match.
-                    uint fieldIdentifier = decimal.ToUInt32(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
+                    ulong fieldIdentifier = decimal.ToUInt64(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
                     
                     // An absent field is evaluated as an unstored default of its type.
                     return AccessDataById(fieldIdentifier).Calculate(SerialDataFunction.Value, expressionReader);
                 }
                 case SerialDataFunction.ValueFromAt:
                 {
-                    uint fieldIdentifier = decimal.ToUInt32(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
+                    ulong fieldIdentifier = decimal.ToUInt64(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
 
                     return AccessDataById(fieldIdentifier).Calculate(SerialDataFunction.ValueAt, expressionReader);
                 }
                 case SerialDataFunction.TestFrom:
                 {
-                    uint fieldIdentifier = decimal.ToUInt32(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
+                    ulong fieldIdentifier = decimal.ToUInt64(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
 
                     return AccessDataById(fieldIdentifier).Calculate(SerialDataFunction.Test, expressionReader);
                 }
                 case SerialDataFunction.TestFromAt:
                 {
-                    uint fieldIdentifier = decimal.ToUInt32(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
+                    ulong fieldIdentifier = decimal.ToUInt64(expressionReader.ReadDecimal(1, System.UInt64.MaxValue));
 
                     return AccessDataById(fieldIdentifier).Calculate(SerialDataFunction.TestAt, expressionReader);
                 }

@@ -17,7 +17,7 @@ namespace Ace.Messages
     /// </summary>
     internal SerialMetaRecordField(SerialReader reader)
     {
-      this.serializationIdentifier = decimal.ToUInt32(reader.ReadDecimal(1m, UInt64.MaxValue));
+      this.serializationIdentifier = decimal.ToUInt64(reader.ReadDecimal(1m, UInt64.MaxValue));
       this.name = reader.ReadOffset(false);
       this.type = reader.ReadOffset(false);
       this.when = reader.ReadOffset(true);

@@ -83,11 +83,27 @@ namespace Enterprise.Tests
             Assert.Throws<ArgumentException>(() => MessageDriverLoader.LoadDriver(new MemoryStream(image)));
         }
 
+        [Fact]
+        public void SerialMessageWithIdentifiersAbove32BitsIsStoredAndLoadedBack()
+        {
+            IMessageFactory factory = MessageDriverLoader.LoadDriver(new MemoryStream(SerialDriverImage(0x100000007L, 0x100000001L))).CreateFactory();
+            IMessage message = factory.CreateMessage("ping");
+            message.SetProperty("value", 0, 42);
+
+            MemoryStream stream = new MemoryStream();
+            factory.StoreMessage(stream, message);
+            stream.Position = 0;
+            IMessage loaded = factory.LoadMessage(stream);
+
+            Assert.Equal("ping", loaded.Info.Id);
+            Assert.Equal(42, loaded.GetProperty("value", 0, typeof(int)));
+        }
+
         /// <summary>
         /// A serial ("ACES") driver with one message "ping" (serialization id 7): a record with the
         /// integer field "value" (id 1, range -100000..100000). Offsets are written as 3-byte numbers.
         /// </summary>
-        private static byte[] SerialDriverImage()
+        private static byte[] SerialDriverImage(long messageId = 7, long fieldId = 1)
         {
             var d = new List<byte>(new byte[16]);
             Action<long> num = v => { var s = new MemoryStream(); WriteNumber(s, v); d.AddRange(s.ToArray()); };
@@ -103,13 +119,13 @@ namespace Enterprise.Tests
             patch(root + 9, here()); d.Add(0);
             int intType = here(); num(4); off(intType + 6); num(0); num(0);
             num(1); num(-100000); num(100000); num(0);
-            int field = here(); num(1); off(value); off(intType); num(0);
+            int field = here(); num(fieldId); off(value); off(intType); num(0);
             int fieldIndex = here(); off(field);
             int recordType = here(); num(8); off(recordType + 6); num(0); num(0);
             num(1); off(fieldIndex); off(fieldIndex); num(0);
-            int message = here(); num(3); off(recordType); off(ping); num(0); num(7);
+            int message = here(); num(3); off(recordType); off(ping); num(0); num(messageId);
             int messageIndex = here(); off(message);
-            int ranges = here(); num(7); num(7); num(0);
+            int ranges = here(); num(messageId); num(messageId); num(0);
             patch(root + 12, here()); num(1); off(messageIndex); off(ranges); off(messageIndex);
 
             int size = d.Count + 4;
