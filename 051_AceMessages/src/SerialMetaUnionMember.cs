@@ -15,7 +15,7 @@ namespace Ace.Messages
     internal SerialMetaUnionMember(SerialReader reader)
     {
       // Observe the ulong. Usually it is int but the range of valid values is larger than what a signed integer can hold
-      this.identifier = decimal.ToUInt32(reader.ReadDecimal(1m, UInt64.MaxValue));
+      this.identifier = decimal.ToUInt64(reader.ReadDecimal(1m, UInt64.MaxValue));
       this.type = reader.ReadOffset(false);
       this.when = reader.ReadOffset(true);
     }
