@@ -90,9 +90,8 @@ namespace PanelDefinition2
         /// <returns></returns>
         public object Clone()
         {
-            // This is a shallow copy, so the clone shares the same CComponentProperty objects.
-            // Setting a scope on the clone also changes the original.
-            return this.MemberwiseClone();
+            // The clone constructor gives the copy its own CComponentProperty objects.
+            return new CObjectSecurity(this);
         }
 
         /// <summary>
