@@ -65,7 +65,7 @@ namespace PanelDefinition2
 		{
 			m_Restriction = restriction;
 
-			foreach (XmlNode numRange in m_Restriction.SelectNodes("RestrictionNumRange"))
+			foreach (XmlNode numRange in m_Restriction.SelectNodes(".//RestrictionNumRange"))
 			{
 				CRestrictionNumRange range = new CRestrictionNumRange(numRange, "int");
 

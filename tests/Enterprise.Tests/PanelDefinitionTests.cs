@@ -119,5 +119,16 @@ namespace Enterprise.Tests
 
             Assert.Equal("14", hour.DateTimeToString(new DateTime(2020, 1, 1, 14, 0, 0)));
         }
+
+        [Fact]
+        public void NewModel_NumListAcceptsNestedRange()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<RestrictionNumSequence base=\"unsignedByte\"><RestrictionNumRange min=\"12\" max=\"15\" step=\"1\"/>" +
+                "<RestrictionNumSequence base=\"unsignedByte\"><RestrictionNumRange min=\"19\" max=\"22\" step=\"1\"/></RestrictionNumSequence></RestrictionNumSequence>");
+            PanelDefinition2.CRestrictionNumList list = new PanelDefinition2.CRestrictionNumList(doc.DocumentElement);
+
+            Assert.True(list.Validate(20));
+        }
     }
 }
