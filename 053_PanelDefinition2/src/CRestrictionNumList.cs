@@ -70,7 +70,7 @@ namespace PanelDefinition2
 				CRestrictionNumRange range = new CRestrictionNumRange(numRange, "int");
 
 				// Each range is expanded into its individual numbers. Bounds are truncated to int.
-				for (int i = (int)range.First; i <= range.Last; i += range.Step)
+				for (int i = (int)Math.Min(range.First, range.Last); i <= Math.Max(range.First, range.Last); i += Math.Abs(range.Step))
 					m_NumList.Add(i, i.ToString());
 			}
 

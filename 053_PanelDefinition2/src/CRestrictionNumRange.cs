@@ -182,7 +182,7 @@ namespace PanelDefinition2
 			if (value == First || value == Last)
 				return true;
 
-			if (value < First || value > Last)
+			if (value < Math.Min(First, Last) || value > Math.Max(First, Last))
 				return false;
 
 			// Steps are counted back from Last. For example, 0..10 step 5 accepts 5 and rejects 4.

@@ -130,5 +130,16 @@ namespace Enterprise.Tests
 
             Assert.True(list.Validate(20));
         }
+
+        [Fact]
+        public void NewModel_NegativeStepRangeAcceptsInnerValue()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<RestrictionNumRange min=\"0\" max=\"10\" step=\"-2\"/>");
+            PanelDefinition2.CRestrictionNumRange range = new PanelDefinition2.CRestrictionNumRange(doc.DocumentElement, "int");
+
+            Assert.True(range.Validate(4));
+            Assert.False(range.Validate(5));
+        }
     }
 }
