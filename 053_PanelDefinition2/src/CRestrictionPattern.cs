@@ -65,7 +65,7 @@ namespace PanelDefinition2
 				{
 					return false;
 				}
-				else if (element.Length > this.maxLength)
+				else if (this.maxLength > 0 && element.Length > this.maxLength)
 				{
 					return false;
 				}

@@ -141,5 +141,14 @@ namespace Enterprise.Tests
             Assert.True(range.Validate(4));
             Assert.False(range.Validate(5));
         }
+
+        [Fact]
+        public void NewModel_PatternWithoutMaxLengthAcceptsText()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<RestrictionPattern characters=\"[ -~]\" nillable=\"true\" default=\"\"/>");
+
+            Assert.True(new PanelDefinition2.CRestrictionPattern(doc.DocumentElement).Validate("Front door"));
+        }
     }
 }
