@@ -17,12 +17,11 @@ namespace PanelDefinition
 
         #region Constructors
         /// <summary>
-        /// The name check rejects null, so this constructor throws
-        /// UnSupportedDataTypeNameException.
+        /// Leaves the name unset, so it can still be set once.
         /// </summary>
         public CSimpleDataType()
         {
-            Name = null;
+            m_Name = null;
         }
 
         public CSimpleDataType(string name)

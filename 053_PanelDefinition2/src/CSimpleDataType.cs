@@ -19,7 +19,7 @@ namespace PanelDefinition2
 		#region Constructors
 		public CSimpleDataType()
 		{
-			Name = null;
+			m_Name = null;
 		}
 
 		public CSimpleDataType(string name)
@@ -579,9 +579,10 @@ namespace PanelDefinition2
 						}
 						break;
 
+					// Empty text (a value never stored) gives the type's default, as boolean gives false.
 					case "dateTime":
 						DateTime dtval;
-						if(!DateTime.TryParse(value, out dtval))
+						if(DateTime.TryParse(value, out dtval) || string.IsNullOrEmpty(value))
 							retval = dtval;
 						else
 							retval = DateTime.Parse(value);
@@ -589,7 +590,7 @@ namespace PanelDefinition2
 
 					case "float":
 						float fval;
-						if(!float.TryParse(value, out fval))
+						if(float.TryParse(value, out fval) || string.IsNullOrEmpty(value))
 							retval = fval;
 						else
 							retval = float.Parse(value);
@@ -597,7 +598,7 @@ namespace PanelDefinition2
 
 					case "int":
 						int ival;
-						if(!int.TryParse(value, out ival))
+						if(int.TryParse(value, out ival) || string.IsNullOrEmpty(value))
 							retval = ival;
 						else
 							retval = int.Parse(value);
@@ -605,7 +606,7 @@ namespace PanelDefinition2
 
 					case "long":
 						long lval;
-						if(!long.TryParse(value, out lval))
+						if(long.TryParse(value, out lval) || string.IsNullOrEmpty(value))
 							retval = lval;
 						else
 							retval = long.Parse(value);
@@ -617,7 +618,7 @@ namespace PanelDefinition2
 
 					case "unsignedByte":
 						byte bval;
-						if(!byte.TryParse(value, out bval))
+						if(byte.TryParse(value, out bval) || string.IsNullOrEmpty(value))
 							retval = bval;
 						else
 							retval = byte.Parse(value);

@@ -150,5 +150,12 @@ namespace Enterprise.Tests
 
             Assert.True(new PanelDefinition2.CRestrictionPattern(doc.DocumentElement).Validate("Front door"));
         }
+
+        [Fact]
+        public void NewModel_ParseRefusesNonNumericText()
+        {
+            Assert.Equal(45, PanelDefinition2.CSimpleDataType.Parse("45", "int"));
+            Assert.Throws<Exception>(() => PanelDefinition2.CSimpleDataType.Parse("abc", "int"));
+        }
     }
 }
