@@ -26,6 +26,7 @@ namespace PanelDefinition2
 		/// </summary>
 		protected override void InsertItem(int index, TItem item)
 		{
+			index = Count;
 			for (int i = 0; i < Count; i++)
 			{
 				TItem existing = this[i];
