@@ -300,7 +300,7 @@ namespace PDOManager.DefinitionLoader
 				}
 				else if (objType is PanelDefinition.IArrayType && (objType as PanelDefinition.IArrayType).ElementType is PanelDefinition.IComplexType)
 				{
-					PanelDefinition.IComplexType complexType = (PanelDefinition.IComplexType)objType;
+					PanelDefinition.IComplexType complexType = (PanelDefinition.IComplexType)(objType as PanelDefinition.IArrayType).ElementType;
 					generators = complexType.DynamicObjectGenerators;
 				}
 
