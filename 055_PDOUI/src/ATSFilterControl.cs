@@ -197,17 +197,21 @@ namespace PDOUI
 		            if (objSelect.ObjectInstance.Description != "Description")
 		                cbc.ToolTipText = objSelect.ObjectInstance.Description;
 
-		            // Same steps for the event column, using the category's event type.
-		            cbc = (DataGridViewComboBoxCell)((DataGridView)m_dgSpread.ActiveSheet)[2, e.RowIndex];
-		            objSelect = (CGridObject)cbc.Tag;
-		            typ = ev.DefaultRestrictions.Restriction as IEnumeratedType;
-		            objSelect.ObjectInstance.Restrictions = (IValueRestrictions)objSelect.ObjectInstance.Restrictions.Clone();
-		            objSelect.ObjectInstance.Restrictions.Restriction = ev.DefaultRestrictions.Restriction;
-		            cbc.Items.Clear();
-		            cbc.Items.AddRange(typ.GetNames());
-		            objSelect.ObjectInstance.Value = typ.GetValueFromID(typ.DefaultID);
-		            if (objSelect.ObjectInstance.Description != "Description")
-		                cbc.ToolTipText = objSelect.ObjectInstance.Description;
+		            // Same steps for the event column, using the category's event type. A category
+		            // with no case here has no event type, so the event column is left as it is.
+		            if (ev != null)
+		            {
+		                cbc = (DataGridViewComboBoxCell)((DataGridView)m_dgSpread.ActiveSheet)[2, e.RowIndex];
+		                objSelect = (CGridObject)cbc.Tag;
+		                typ = ev.DefaultRestrictions.Restriction as IEnumeratedType;
+		                objSelect.ObjectInstance.Restrictions = (IValueRestrictions)objSelect.ObjectInstance.Restrictions.Clone();
+		                objSelect.ObjectInstance.Restrictions.Restriction = ev.DefaultRestrictions.Restriction;
+		                cbc.Items.Clear();
+		                cbc.Items.AddRange(typ.GetNames());
+		                objSelect.ObjectInstance.Value = typ.GetValueFromID(typ.DefaultID);
+		                if (objSelect.ObjectInstance.Description != "Description")
+		                    cbc.ToolTipText = objSelect.ObjectInstance.Description;
+		            }
 
 
 		            // The new names may be wider, so the columns are fitted again.
