@@ -172,6 +172,8 @@ namespace PanelTemplateCtl
             catch (IndexOutOfRangeException exception1)
             {
                 ProjectData.SetProjectError(exception1);
+                Cursor.Current = Cursors.Default;
+                MessageBox.Show(exception1.Message);
                 ProjectData.ClearProjectError();
             }
         }

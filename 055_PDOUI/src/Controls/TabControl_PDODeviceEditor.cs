@@ -364,8 +364,10 @@ public class TabControl_PDODeviceEditor : TabControl
             SelectedIndex = -1;
             SelectedIndex = 0;
         }
-        catch (Exception)
+        catch (Exception TabSortingExp)
         {
+            Cursor.Current = Cursors.Default;
+            MessageBox.Show(TabSortingExp.Message);
         }
     }
     /// <summary>
