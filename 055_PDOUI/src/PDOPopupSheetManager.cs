@@ -99,8 +99,8 @@ namespace PDOUI
         }
         /// <summary>
         /// "force" and "false" override the default. Otherwise an array is expanded only when it
-        /// has at most 16 elements and its first element is simple. The default path reads obj[0],
-        /// so it needs an array with at least one element.
+        /// has at least one and at most 16 elements and its first element is simple; an empty
+        /// array is shown as one row.
         /// </summary>
         protected override bool ShouldExpandRowArray(IObjectInstanceArray obj)
         {
@@ -114,7 +114,7 @@ namespace PDOUI
             }
             else
             {
-                if (obj.Count <= 16 && obj[0].IsSimple)
+                if (obj.Count > 0 && obj.Count <= 16 && obj[0].IsSimple)
                 {
                     return true;
                 }
