@@ -138,9 +138,9 @@ namespace PDOUI
         public void MCSheet_AddRowsFromArray(DataGridViewSheet sheet, IObjectInstanceArray objArray)
         {
            
-            // Rows are appended after the existing last row. On an empty sheet RowCount is 0, so
-            // the start index is clamped to 0 instead of -1.
-            int rowIndex = Math.Max(sheet.RowCount - 1, 0);
+            // Rows are appended after the existing last row, so the first new row's index is the
+            // current RowCount.
+            int rowIndex = sheet.RowCount;
             // Automatic row header sizing is switched off while many header values change and is
             // restored afterwards, so the grid does not resize for every single row.
             DataGridViewRowHeadersWidthSizeMode intWidthMode = sheet.RowHeadersWidthSizeMode;
@@ -148,7 +148,7 @@ namespace PDOUI
 
             // Growing RowCount in one step adds every row at once. The loop below then fills
             // headers by index. With 3 rows already and 4 elements, RowCount becomes 7 and headers
-            // are written to rows 2 through 5.
+            // are written to rows 3 through 6.
             sheet.RowCount += objArray.Count;
             foreach (IObjectInstance element in objArray)
             {

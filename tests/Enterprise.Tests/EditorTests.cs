@@ -71,6 +71,29 @@ namespace Enterprise.Tests
             Assert.Equal(60, Convert.ToInt32(cell.Value));
         }
 
+        /// <summary>
+        /// Rows for an array added to a sheet that already holds rows go below them: the last old row
+        /// keeps its label and every new row gets its element's name.
+        /// </summary>
+        [Fact]
+        public void OldModelSheet_ArrayRowsGoBelowTheRowsAlreadyThere()
+        {
+            PanelDefinition.IObjectInstanceArray zones = (PanelDefinition.IObjectInstanceArray)CreateNX8()["125.2()"];
+            PDOUI.PDOSheetManager manager = new PDOUI.PDOSheetManager(null, new PDOUI.CGridObjects());
+            MelraRio.DataGridViewSheet sheet = new MelraRio.DataGridViewSheet();
+            manager.MCSheet_Initialize(sheet);
+            sheet.Columns.Add("Value", "Value");
+            sheet.Rows.Add();
+            sheet.Rows.Add();
+            sheet.Rows[1].HeaderCell.Value = "Account";
+
+            manager.MCSheet_AddRowsFromArray(sheet, zones);
+
+            Assert.Equal("Account", sheet.Rows[1].HeaderCell.Value);
+            Assert.Equal(zones.Cast<PanelDefinition.IObjectInstance>().Select(z => z.Name),
+                sheet.Rows.Cast<DataGridViewRow>().Skip(2).Select(r => r.HeaderCell.Value));
+        }
+
         [Fact]
         public void NewModelEditor_ShowsValueAndWritesEditBack()
         {
