@@ -98,7 +98,7 @@ public static class CPDOCell
       }
       else if (obj.SavedValue != null)
       {
-        cell.Value = obj.Restriction.CellValue(obj.SavedValue);
+        cell.Value = (obj.Restriction ?? new CRestrictionDataType(obj.DataType)).CellValue(obj.SavedValue);
       }
     }
   }

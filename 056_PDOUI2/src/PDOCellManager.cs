@@ -78,7 +78,7 @@ namespace PDOUI2
 
 			// Saved value is set here; SetValue later overwrites it with the current value for
 			// viewable simple objects.
-			if(iObj.IsSimple) cell.Value = iObj.Restriction.CellValue(iObj.SavedValue);
+			if(iObj.IsSimple) cell.Value = (iObj.Restriction ?? new CRestrictionDataType(iObj.DataType)).CellValue(iObj.SavedValue);
 
 			if (iObj.Security.Viewable == COMPONENT_SCOPE.SCOPE_NONE 
 				&& !(cell is DataGridViewCheckBoxCell)) cell.Value = null;
@@ -120,13 +120,13 @@ namespace PDOUI2
 				{
 					// A value the restriction rejects leaves the previous cell value and is
 					// reported instead of thrown.
-					cell.Value = instance.Restriction.CellValue(val);
+					cell.Value = (instance.Restriction ?? new CRestrictionDataType(instance.DataType)).CellValue(val);
 				}
 				catch (Exception)
 				{
 					PDOSpreadManager.Instance.OnInvalidPDOValueEvent(cell.Tag as CGridObject, val);
 				}
-				RESTRICTION_TYPE rType = instance.Restriction.Type;
+				RESTRICTION_TYPE rType = (instance.Restriction ?? new CRestrictionDataType(instance.DataType)).Type;
                 if (rType == RESTRICTION_TYPE.PAST_DATE || rType == RESTRICTION_TYPE.PAST_DATETIME)
 				{
 					// Past dates are recomputed outside the try, so an invalid date value throws
