@@ -339,6 +339,7 @@ namespace PDOUI2.CustomEditors
                     
                     
                     int nCount = (objInst.Device as CDeviceInstance)[dataXMlValue[0]].ObjectCount;
+                    name = "";
                     // The name is resolved only when the stored number lies in 1..nCount.
                     for (int j = 1; j <= nCount; j++)
                     {
