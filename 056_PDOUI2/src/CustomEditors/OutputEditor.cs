@@ -71,7 +71,7 @@ namespace PDOUI2.CustomEditors
         private const string LockOutMode = "4.4.2";
         private const string LockCFltNum = "4.4.3";
         private const string LockCFltInt = "4.4.4";
-        private const string LockInverted = "4.2.5";
+        private const string LockInverted = "4.4.5";
         private const string LockDelayTime = "4.4.6";
         private const string LockActiveTime = "4.4.7";
         private const string LockManEnabled = "4.4.8";
@@ -749,7 +749,7 @@ namespace PDOUI2.CustomEditors
             cbMainOptions.Tag = OutputVariant;
 
             int iOutputType = Convert.ToInt32(obj.Children[0].StringValue);
-            SetTags(iOutputType.ToString());
+            SetTags(m_OutType.ToString());
             LoadData(iOutputType);
         }
 
@@ -806,7 +806,7 @@ namespace PDOUI2.CustomEditors
                     cbOutputMode.Tag       = LockOutMode;
                     cbCFltNum.Tag          = LockCFltNum;
                     cbCFltIntNum.Tag       = LockCFltInt;
-                    chkInverted.Tag        = GenInverted;
+                    chkInverted.Tag        = LockInverted;
                     txtDelayTime.Tag       = LockDelayTime;
                     txtActiveTime.Tag      = LockActiveTime;
                     chkManualEnabled.Tag   = LockManEnabled;
