@@ -575,9 +575,20 @@ namespace PDOUI2.CustomEditors
                         }
                         else
                         {
-                            // No +1 offset is applied here, unlike when a control is saved or
-                            // created.
-                            combo.SelectedIndex = (int)item.Value;
+                            // User and group lists are matched by slot ID; other index-based
+                            // combos use the same +1 offset as when a control is saved or created.
+                            if (combo.Items.OfType<ItemData>().Any())
+                            {
+                                var match = combo.Items.OfType<ItemData>().FirstOrDefault(d => d.ID == Convert.ToInt32(item.Value));
+                                if (match != null)
+                                {
+                                    combo.SelectedItem = match;
+                                }
+                            }
+                            else
+                            {
+                                combo.SelectedIndex = (int)item.Value + 1;
+                            }
                         }
                     }
                     catch (Exception)
