@@ -320,7 +320,7 @@ namespace PDOUI2.CustomEditors
 		{
 			var outputList = (CheckedListBox)this.FindControlItem("OutputList");
 			if (outputList == null) return;
-			var boolArray = new bool[this.DeviceInstance["AdvisorOne.Outputs()"].ObjectCount];
+			var boolArray = new bool[this.DeviceInstance["AdvisorOne.Outputs()"].ObjectCount + 1];
 
 			for (int ct = 0; ct < outputList.Items.Count; ct++)
 			{
