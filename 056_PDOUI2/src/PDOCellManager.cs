@@ -129,9 +129,6 @@ namespace PDOUI2
 				RESTRICTION_TYPE rType = (instance.Restriction ?? new CRestrictionDataType(instance.DataType)).Type;
                 if (rType == RESTRICTION_TYPE.PAST_DATE || rType == RESTRICTION_TYPE.PAST_DATETIME)
 				{
-					// Past dates are recomputed outside the try, so an invalid date value throws
-					// here even after being reported.
-					cell.Value = instance.Restriction.CellValue(val);
                     bool none = (instance.Security.Editable == COMPONENT_SCOPE.SCOPE_NONE);
                     // An empty date that may be empty unchecks the calendar so it shows as unset,
                     // and is greyed like non-editable values.
