@@ -28,23 +28,30 @@ namespace ProcessMessaging
 
         public void Send(object item)
         {
-            FileStream fs = WaitForCreateFile(TimeSpan.MaxValue);
-            BinaryFormatter bf = new BinaryFormatter();
-            bf.Serialize(fs, item);
-            fs.Flush();
-            fs.Close();
+            Send(item, TimeSpan.MaxValue);
         }
 
         public void Send(object item, TimeSpan timeout)
         {
+            // Serialized before the channel file is created, so an item that cannot be
+            // serialized leaves no file behind.
+            MemoryStream ms = new MemoryStream();
+            BinaryFormatter bf = new BinaryFormatter();
+            bf.Serialize(ms, item);
+
             FileStream fs = WaitForCreateFile(timeout);
             if (fs == null)
                 return;
 
-            BinaryFormatter bf = new BinaryFormatter();
-            bf.Serialize(fs, item);
-            fs.Flush();
-            fs.Close();
+            try
+            {
+                ms.WriteTo(fs);
+                fs.Flush();
+            }
+            finally
+            {
+                fs.Close();
+            }
         }
 
         public object Receive()
@@ -60,10 +67,17 @@ namespace ProcessMessaging
                 return null;
 
             BinaryFormatter bf = new BinaryFormatter();
-            object item = bf.Deserialize(fs);
-            fs.Close();
-            fs = null;
-            File.Delete(fname);
+            object item;
+            try
+            {
+                item = bf.Deserialize(fs);
+            }
+            finally
+            {
+                fs.Close();
+                fs = null;
+                File.Delete(fname);
+            }
             return item;
         }
 
@@ -95,7 +109,7 @@ namespace ProcessMessaging
             {
                 try
                 {
-                    FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                    FileStream fs = new FileStream(fileName, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None);
                     fileOpened = true;
                     return fs;
                 }
