@@ -20,13 +20,17 @@ namespace WinAuth
         /// </summary>
         public static void SecurityEnableComponent(System.ComponentModel.Component c, SecurityExtender sr)
         {
+            _securityExtender = sr;
             String sRoleName = sr.GetHasSecurityProperty(c);
 
-            // Each visit adds another handler, so calling this twice on the same control makes
-            // EnabledChanged run it twice.
+            // The handler is removed before it is added, so a control holds it once however
+            // often it is visited (c_EnabledChanged visits it again).
             if(c is System.Windows.Forms.Control)
+            {
+                ((Control)c).EnabledChanged -= new System.EventHandler (c_EnabledChanged);
                 ((Control)c).EnabledChanged +=
                     new System.EventHandler (c_EnabledChanged);
+            }
 
             if(c is System.Windows.Forms.ContainerControl)
             {
@@ -85,7 +89,7 @@ namespace WinAuth
         //catch the event.
         private static void c_EnabledChanged(object sender, System.EventArgs e)
         {
-            // Uses the static extender field, which is not assigned in this class.
+            // Uses the static extender field, set by the last call to SecurityEnableComponent.
             SecurityEnableComponent((Control)sender, _securityExtender);
         }
     }
