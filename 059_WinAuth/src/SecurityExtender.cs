@@ -9,8 +9,8 @@ namespace WinAuth
     /// <summary>
     /// Design-time extender that adds per-component security settings in the designer.
     /// </summary>
-    [ProvideProperty("SecurityCheck", typeof(Component))]
-    [ProvideProperty("HasProperty", typeof(Component))]
+    [ProvideProperty("PropertyVal", typeof(Component))]
+    [ProvideProperty("HasSecurityProperty", typeof(Component))]
     public class SecurityExtender : System.ComponentModel.Component, IExtenderProvider {
         private System.ComponentModel.Container components;
 
