@@ -152,7 +152,7 @@ namespace Validation
 				{
 					hideProperties.Clear();
 					hideProperties.Add("Allegro.DLCode");
-					hideProperties.Add("Allegro.SecurityCodes.InstallerCode");
+					hideProperties.Add("Allegro.SecurityCodes.InstallCode");
 					hideProperties.Add("Allegro.SecurityCodes.DealerCode");
 
 					for (int i = 0; i < hideProperties.Count; ++i)

@@ -157,5 +157,39 @@ namespace Enterprise.Tests
             Assert.Equal(45, PanelDefinition2.CSimpleDataType.Parse("45", "int"));
             Assert.Throws<Exception>(() => PanelDefinition2.CSimpleDataType.Parse("abc", "int"));
         }
+
+        // An old-model panel of one device type whose objects are given as ObjectDefinition lines.
+        static PanelDefinition.IPanelInstance CreateOldModel(string name, string id, string types, string objects)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "CPD" + id + "-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<DeviceDefinitions><DeviceNamespace name=\"" + name + "\"><SimpleObjectTypes>"
+                + "<SimpleObjectType typeName=\"Flag\" dataType=\"boolean\"/><SimpleObjectType typeName=\"Code\" dataType=\"string\"/>"
+                + "<SimpleObjectType typeName=\"Count\" dataType=\"unsignedByte\"/></SimpleObjectTypes><ComplexObjectTypes>" + types
+                + "</ComplexObjectTypes><DeviceType typeName=\"PanelType\"><CDDAttribute name=\"Panel\" type=\"boolean\" value=\"true\"/>" + objects
+                + "</DeviceType></DeviceNamespace><DeviceDefinition objectName=\"" + name + "\" baseID=\"" + id + "\" objectTypeName=\"PanelType\" resName=\"" + name + "\" resDescription=\"" + name + "\"/></DeviceDefinitions>");
+            try
+            {
+                PanelDefinition.IDeviceDefinition def;
+                Assert.True(new PanelDefinition.CDeviceDefinitions("en-US").LoadFromFile(file, out def));
+                return (PanelDefinition.IPanelInstance)def.CreateObject();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Allegro_Right71HidesTheInstallerCode()
+        {
+            PanelDefinition.IPanelInstance panel = CreateOldModel("Allegro", "5",
+                "<ComplexObjectType typeName=\"CodesType\"><ObjectDefinition objectName=\"InstallCode\" baseID=\"2\" objectTypeName=\"Code\" resName=\"Installer code\" resDescription=\"Installer code\"/></ComplexObjectType>",
+                "<ObjectDefinition objectName=\"SecurityCodes\" baseID=\"1\" objectTypeName=\"CodesType\" resName=\"Codes\" resDescription=\"Codes\"/>");
+            __UIWorkFlow.CUserRights rights = new __UIWorkFlow.CUserRights();
+            rights.Add(new __UIWorkFlow.CUserRight { ID = 71 });
+
+            Validation.PanelValidation.LimitPropertyAccess(panel, rights);
+            Assert.Equal(PanelDefinition.COMPONENT_SCOPE.NONE, panel["Allegro.SecurityCodes.InstallCode"].Security.Viewable);
+        }
     }
 }
