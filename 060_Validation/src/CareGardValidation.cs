@@ -310,10 +310,10 @@ namespace Validation
                 if ((objectDetails.FullObjectName != obj.FullObjectName) && (objectDetails.FullObjectName == "CareGard.UtilityCode1" || objectDetails.FullObjectName == "CareGard.UtilityCode2"))
                 {
                     // Two utility codes may hold the same value only when the other one's value is
-                    // "4321" or empty. Any other match between them is rejected. That leaves both
+                    // a tail of "654321" or empty. Any other match between them is rejected. That leaves both
                     // free to keep the value that ProcessCodeLengthChange writes into each of
                     // them.
-                    if ((CommonValidation.StringValuesEqual(obj, objectDetails)) && (System.Convert.ToString(objectDetails.Value) != "4321" && System.Convert.ToString(objectDetails.Value) != ""))
+                    if ((CommonValidation.StringValuesEqual(obj, objectDetails)) && (!"654321".EndsWith(System.Convert.ToString(objectDetails.Value), StringComparison.Ordinal) && System.Convert.ToString(objectDetails.Value) != ""))
                     {
                         if (showErrors)
                             ShowErrorMessage(sMessage);

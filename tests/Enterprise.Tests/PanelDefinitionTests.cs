@@ -191,5 +191,20 @@ namespace Enterprise.Tests
             Validation.PanelValidation.LimitPropertyAccess(panel, rights);
             Assert.Equal(PanelDefinition.COMPONENT_SCOPE.NONE, panel["Allegro.SecurityCodes.InstallCode"].Security.Viewable);
         }
+
+        [Fact]
+        public void CareGard_UtilityCodesKeepTheFiveDigitDefault()
+        {
+            string codes = "";
+            foreach (string code in new[] { "UtilityCode1", "UtilityCode2", "UserCode1", "UserCode2", "UserCode3", "UserCode4", "UserCode5", "SystemMasterCode" })
+                codes += "<ObjectDefinition objectName=\"" + code + "\" baseID=\"" + (codes.Length + 2) + "\" objectTypeName=\"Code\" resName=\"" + code + "\" resDescription=\"" + code + "\"/>";
+            PanelDefinition.IPanelInstance panel = CreateOldModel("CareGard", "65", "",
+                "<ObjectDefinition objectName=\"AccessCodeLength\" baseID=\"1\" objectTypeName=\"Count\" resName=\"Length\" resDescription=\"Length\"/>" + codes);
+            panel["CareGard.AccessCodeLength"].Value = (byte)5;
+            panel["CareGard.UtilityCode2"].Value = "54321";
+            panel["CareGard.UtilityCode1"].Value = "54321";
+
+            Assert.True(Validation.PanelValidation.Validate(panel["CareGard.UtilityCode1"], panel, false));
+        }
     }
 }
