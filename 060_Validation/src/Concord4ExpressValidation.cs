@@ -690,8 +690,8 @@ namespace Validation
         }
 
         /// <summary>
-        /// A schedule may be set for only one partition. The edited flag is compared with every
-        /// schedule flag of every other partition's assignment entry, and the edit is rejected if
+        /// A schedule may be set for only one partition. The edited flag is compared with the same
+        /// schedule's flag in every other partition's assignment entry, and the edit is rejected if
         /// both are true.
         /// </summary>
         private static bool IsScheduleAssignmentValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
@@ -751,7 +751,7 @@ namespace Validation
 
                         // A missing entry is skipped. The message names the partition assignment
                         // entry two levels up from the flag that clashes.
-                        if (oTemp1 != null && obj.FullObjectID != oTemp1.FullObjectID && CommonValidation.BoolValuesTrue(obj, oTemp1))
+                        if (oTemp1 != null && obj.FullObjectID != oTemp1.FullObjectID && j.ToString() == obj.FullObjectName.Substring(ci2 + 2 + ci3, ci4 - ci3 - 1) && CommonValidation.BoolValuesTrue(obj, oTemp1))
                         {
                             if (showErrors)
                                 ShowErrorMessage(String.Format(ResourceStrings.LoadString("PARTITION_ASSIGNMENT"), obj.Name.Trim(), oTemp1.Parent.Parent.Name));

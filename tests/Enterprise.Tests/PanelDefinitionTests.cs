@@ -206,5 +206,21 @@ namespace Enterprise.Tests
 
             Assert.True(Validation.PanelValidation.Validate(panel["CareGard.UtilityCode1"], panel, false));
         }
+
+        [Fact]
+        public void Concord4Express_ScheduleOfOnePartitionLeavesOtherSchedulesFree()
+        {
+            PanelDefinition.IPanelInstance panel = CreateOldModel("Concord4Express", "80",
+                "<ComplexObjectType typeName=\"AssignType\"><ObjectDefinition objectName=\"SchedAssignUsesSchedule\" baseID=\"2\" objectTypeName=\"Flag\" isArray=\"true\" minElements=\"4\" maxElements=\"4\" resName=\"Schedule\" resElementName=\"Schedule\" resDescription=\"Schedule\"/></ComplexObjectType>",
+                "<ObjectDefinition objectName=\"PartitionScheduleAssignments\" baseID=\"1\" objectTypeName=\"AssignType\" isArray=\"true\" minElements=\"2\" maxElements=\"2\" resName=\"Partition\" resElementName=\"Partition\" resDescription=\"Partition\"/>");
+            panel["Concord4Express.PartitionScheduleAssignments(1).SchedAssignUsesSchedule(0)"].Value = true;
+            PanelDefinition.IObjectInstance schedule = panel["Concord4Express.PartitionScheduleAssignments(0).SchedAssignUsesSchedule(2)"];
+            schedule.Value = true;
+
+            Assert.True(Validation.PanelValidation.Validate(schedule, panel, false));
+            schedule = panel["Concord4Express.PartitionScheduleAssignments(0).SchedAssignUsesSchedule(0)"];
+            schedule.Value = true;
+            Assert.False(Validation.PanelValidation.Validate(schedule, panel, false));
+        }
     }
 }
