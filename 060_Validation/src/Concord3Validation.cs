@@ -531,6 +531,7 @@ namespace Validation
         {
           int nAssignmentEnd = obj.FullObjectName.Substring(nPartitionEnd + 1).IndexOf("(");
           int nScheduleEnd = obj.FullObjectName.Substring(nPartitionEnd + 1).IndexOf(")");
+          int nScheduleIndexBeingChecked = Convert.ToInt32(obj.FullObjectName.Substring(nPartitionEnd + 1 + nAssignmentEnd + 1, nScheduleEnd - nAssignmentEnd - 1));
 
           // This builds the schedule collection of another partition. For
           // "Concord3.PartitionScheduleAssignments(1).SchedAssignUsesSchedule(3)" and nIndex 0,
@@ -556,7 +557,7 @@ namespace Validation
             strName = strName + nScheduleIndex + obj.FullObjectName.Substring(nPartitionEnd + 1 + nScheduleEnd);
 
             IObjectInstance junorObjectInstance = panel [strName];
-            if (junorObjectInstance != null)
+            if (junorObjectInstance != null && nScheduleIndex == nScheduleIndexBeingChecked)
             {
               // Never compare it self
               if (obj.FullObjectID != junorObjectInstance.FullObjectID && CommonValidation.BoolValuesTrue(obj, junorObjectInstance))

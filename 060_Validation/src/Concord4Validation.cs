@@ -743,6 +743,7 @@ namespace Validation
                     // Find pointer to current schedule pointer item (ex: Concord4.PartitionScheduleAssignments(X).SchedAssignUsesSchedule(Y))
                     int ii = obj.FullObjectName.Substring(iEnd + 1).IndexOf("(");
                     int ij = obj.FullObjectName.Substring(iEnd + 1).IndexOf(")");
+                    int iCurrentSched = Convert.ToInt32(obj.FullObjectName.Substring(iEnd + 1 + ii + 1, ij - ii - 1));
 
                     // This rebuilds the nested array name for assignment j. ii+2 chars from the
                     // first ")" copy ").SchedAssignUsesSchedule(", and ")" closes it. For example,
@@ -769,7 +770,7 @@ namespace Validation
                         objTest = panel[fullObjectName];
                         // A name that does not resolve is skipped. The message names the
                         // assignment two levels above the clashing flag.
-                        if (objTest != null && ((IObjectInfo)obj).FullObjectID != ((IObjectInfo)objTest).FullObjectID && CommonValidation.BoolValuesTrue(obj, objTest))
+                        if (k == iCurrentSched && objTest != null && ((IObjectInfo)obj).FullObjectID != ((IObjectInfo)objTest).FullObjectID && CommonValidation.BoolValuesTrue(obj, objTest))
                         {
                             if (showErrors)
                             {

@@ -488,6 +488,7 @@ namespace Validation
 				{
 					int num5 = obj.FullObjectName.Substring(num3 + 1).IndexOf("(");
 					int num6 = obj.FullObjectName.Substring(num3 + 1).IndexOf(")");
+					int num8 = Convert.ToInt32(obj.FullObjectName.Substring(num3 + 1 + num5 + 1, num6 - num5 - 1));
 					// Builds the other partition's array name. With i = 1 this gives
 					// "...Assignments(1).SchedAssignUsesSchedule()".
 					fullObjectName = string.Concat(new string[]
@@ -516,7 +517,7 @@ namespace Validation
 						// second ")".
 						fullObjectName = fullObjectName + j.ToString() + obj.FullObjectName.Substring(num3 + 1 + num6);
 						objectInstance = panel[fullObjectName];
-						if (objectInstance != null && obj.FullObjectID != objectInstance.FullObjectID && CommonValidation.BoolValuesTrue(obj, objectInstance))
+						if (j == num8 && objectInstance != null && obj.FullObjectID != objectInstance.FullObjectID && CommonValidation.BoolValuesTrue(obj, objectInstance))
 						{
 							if (showErrors)
 							{

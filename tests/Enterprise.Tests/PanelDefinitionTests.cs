@@ -222,5 +222,22 @@ namespace Enterprise.Tests
             schedule.Value = true;
             Assert.False(Validation.PanelValidation.Validate(schedule, panel, false));
         }
+
+        [Fact]
+        public void Concord4_ScheduleOfAnotherPartitionIsNoClashWithAnOtherSchedule()
+        {
+            PanelDefinition.IPanelInstance panel = CreateOldModel("Concord4", "70",
+                "<ComplexObjectType typeName='UseType'><ObjectDefinition objectName='SchedAssignUsesScheduleUse' baseID='3' objectTypeName='Flag' resName='Use' resDescription='Use'/></ComplexObjectType>" +
+                "<ComplexObjectType typeName='AssignType'><ObjectDefinition objectName='SchedAssignUsesSchedule' baseID='2' objectTypeName='UseType' isArray='true' minElements='2' maxElements='2' resName='Schedules' resElementName='Schedule' resDescription='Schedules'/></ComplexObjectType>",
+                "<ObjectDefinition objectName='PartitionScheduleAssignments' baseID='1' objectTypeName='AssignType' isArray='true' minElements='2' maxElements='2' resName='Partitions' resElementName='Partition' resDescription='Partitions'/>");
+            string use = "Concord4.PartitionScheduleAssignments({0}).SchedAssignUsesSchedule({1}).SchedAssignUsesScheduleUse";
+            panel[string.Format(use, 1, 1)].Value = true;
+            panel[string.Format(use, 0, 0)].Value = true;
+            panel[string.Format(use, 0, 1)].Value = true;
+
+            // The second partition uses schedule 2: the first may still use schedule 1, not schedule 2.
+            Assert.True(Validation.PanelValidation.Validate(panel[string.Format(use, 0, 0)], panel, false));
+            Assert.False(Validation.PanelValidation.Validate(panel[string.Format(use, 0, 1)], panel, false));
+        }
     }
 }
