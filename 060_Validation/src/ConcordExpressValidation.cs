@@ -440,8 +440,8 @@ namespace Validation
 						if (showErrors)
 						{
 							ShowErrorMessage(string.Format(ResourceStrings.LoadString("ENCRYPTED_SENSORS")));
-							return false;
 						}
+						return false;
 					}
 				}
 				else

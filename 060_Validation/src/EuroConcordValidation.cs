@@ -449,9 +449,12 @@ namespace Validation
 				{
 					((IObjectInstanceInfo)objectInstance2.Parent).Children["20196"].Value = true;
 					num2++;
-					if (num2 > 16 && showErrors)
+					if (num2 > 16)
 					{
-						EuroConcordValidation.ShowErrorMessage(ResourceStrings.LoadString("ENCRYPTED_SENSORS"));
+						if (showErrors)
+						{
+							EuroConcordValidation.ShowErrorMessage(ResourceStrings.LoadString("ENCRYPTED_SENSORS"));
+						}
 						return false;
 					}
 				}
