@@ -160,8 +160,9 @@ namespace Validation
 
             String model = panelAccount.Panel.PanelDetails.FullObjectID;
 
-            // Unlike Validate, this switch uses the whole FullObjectID without cutting it at a
-            // dot. So an ID such as "70.1" matches no case here and no account check runs.
+            // As in Validate, only the part before the first dot picks the checker, so "70.1" is
+            // dispatched as "70".
+            if (model != null && model.IndexOf(".") > 0) model = model.Substring(0, model.IndexOf("."));
             switch (model)
             {
                 case "6":
@@ -249,9 +250,10 @@ namespace Validation
             // oUserRights is not checked for null. It is passed as-is to the model checker.
             if (panelDetails == null) return;
 
-            // The whole FullObjectID is matched here too, with no cut at a dot. An ID with a
-            // suffix leaves property access unlimited.
-            switch (panelDetails.FullObjectID)
+            // As in Validate, only the part before the first dot picks the checker.
+            String model = panelDetails.FullObjectID;
+            if (model != null && model.IndexOf(".") > 0) model = model.Substring(0, model.IndexOf("."));
+            switch (model)
             {
                 case "6":
                     {
