@@ -110,7 +110,7 @@ namespace Validation
                     }
 
                     break;
-                case "SimonXTEMEA.SystemOptions.SirenTimeout":
+                case "SimonXTEMEA.SirenTimeout":
                     tmpVal = panel["SimonXTEMEA.SystemOptions.EuropeanCompliance"];
                     if (Convert.ToBoolean(tmpVal.Value) == true)
                     {

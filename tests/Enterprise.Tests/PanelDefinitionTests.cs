@@ -239,5 +239,19 @@ namespace Enterprise.Tests
             Assert.True(Validation.PanelValidation.Validate(panel[string.Format(use, 0, 0)], panel, false));
             Assert.False(Validation.PanelValidation.Validate(panel[string.Format(use, 0, 1)], panel, false));
         }
+
+        [Fact]
+        public void SimonXTEMEA_ASirenTimeoutOverTheLimitIsCutWhileEuropeanComplianceIsOn()
+        {
+            PanelDefinition.IPanelInstance panel = CreateOldModel("SimonXTEMEA", "51",
+                "<ComplexObjectType typeName='SystemOptionsType'><ObjectDefinition objectName='EuropeanCompliance' baseID='2' objectTypeName='Flag' resName='European compliance' resDescription='European compliance'/></ComplexObjectType>",
+                "<ObjectDefinition objectName='SystemOptions' baseID='1' objectTypeName='SystemOptionsType' resName='System options' resDescription='System options'/>" +
+                "<ObjectDefinition objectName='SirenTimeout' baseID='3' objectTypeName='Count' resName='Siren timeout' resDescription='Siren timeout'/>");
+            panel["SimonXTEMEA.SystemOptions.EuropeanCompliance"].Value = true;
+            panel["SimonXTEMEA.SirenTimeout"].Value = (byte)20;
+
+            Assert.True(Validation.PanelValidation.Validate(panel["SimonXTEMEA.SirenTimeout"], panel, false));
+            Assert.Equal((byte)4, panel["SimonXTEMEA.SirenTimeout"].Value);
+        }
     }
 }
