@@ -60,6 +60,8 @@ namespace Validation
                 case "SimonXT.ExitDelay":
                 case "SimonXT.EntryDelay":
                 case "SimonXT.DialerDelay":
+                case "SimonXT.SirenTimeout":
+                case "SimonXT.EuropeanCompliance":
                     // Range clamping fixes values in place and never rejects, so these names fall
                     // through to the sensor and revision checks below and end up returning true.
                     VerifyRanges(obj, panel, true);

@@ -253,5 +253,20 @@ namespace Enterprise.Tests
             Assert.True(Validation.PanelValidation.Validate(panel["SimonXTEMEA.SirenTimeout"], panel, false));
             Assert.Equal((byte)4, panel["SimonXTEMEA.SirenTimeout"].Value);
         }
+
+        [Fact]
+        public void SimonXT_EuropeanComplianceCutsALongSirenTimeout()
+        {
+            PanelDefinition.IPanelInstance panel = CreateOldModel("SimonXT", "50", "",
+                "<ObjectDefinition objectName='PanelVersion' baseID='1' objectTypeName='Code' resName='Version' resDescription='Version'/>" +
+                "<ObjectDefinition objectName='EuropeanCompliance' baseID='2' objectTypeName='Flag' resName='European compliance' resDescription='European compliance'/>" +
+                "<ObjectDefinition objectName='SirenTimeout' baseID='3' objectTypeName='Count' resName='Siren timeout' resDescription='Siren timeout'/>");
+            panel["SimonXT.PanelVersion"].Value = "1.4";
+            panel["SimonXT.SirenTimeout"].Value = (byte)20;
+            panel["SimonXT.EuropeanCompliance"].Value = true;
+
+            Assert.True(Validation.PanelValidation.Validate(panel["SimonXT.EuropeanCompliance"], panel, false));
+            Assert.Equal((byte)4, panel["SimonXT.SirenTimeout"].Value);
+        }
     }
 }
