@@ -295,9 +295,11 @@ namespace Validation2
 			// character is read as one hex digit and added to the character code of '0', which is
 			// 48. For example "*0A....." gives 48 + 10 = 58, "*03....." gives 51, "*0B....." gives
 			// 59 and "*0F....." gives 63.
-			if (id.StartsWith("*0") && id.Length == 8)
+			int hexDigit;
+			if (id.StartsWith("*0") && id.Length == 8 &&
+				int.TryParse(id.Substring(2, 1), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out hexDigit))
 				{
-				devType = '0' + int.Parse(id.Substring(2, 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+				devType = '0' + hexDigit;
 				}
 			else
 				{
@@ -488,9 +490,11 @@ namespace Validation2
 					TypeMaker typemaker = panel.TypeMaker;
 					// A malformed ID is not refused here. It keeps device type 255.
 					int devType = 255;
-					if (id.StartsWith("*0") && id.Length == 8)
+					int hexDigit;
+					if (id.StartsWith("*0") && id.Length == 8 &&
+						int.TryParse(id.Substring(2, 1), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out hexDigit))
 						{
-						devType = '0' + int.Parse(id.Substring(2, 1), System.Globalization.NumberStyles.AllowHexSpecifier);
+						devType = '0' + hexDigit;
 						}
 
 					panel[String.Format("AdvisorOne.Sensors({0}).SnInpPortParms.DIGITAL.DIP_DEVTYPE", i)].Value = Convert.ToByte(typemaker.GetEnumValue("DigRfDevType", devType));

@@ -268,5 +268,26 @@ namespace Enterprise.Tests
             Assert.True(Validation.PanelValidation.Validate(panel["SimonXT.EuropeanCompliance"], panel, false));
             Assert.Equal((byte)4, panel["SimonXT.SirenTimeout"].Value);
         }
+
+        [Fact]
+        public void AdvisorOne_AWirelessIDWithANonHexTypeDigitIsClearedNotACrash()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(
+                "<Panel><PanelNamespace><SimpleObjectType typeName='Id' dataType='string'/><SimpleObjectType typeName='Type' dataType='unsignedByte'/>" +
+                "<ComplexObjectType typeName='ParmsType'><ObjectDefinition objectName='DIP_RFID' baseID='1' objectTypeName='Id' resName='ID'/>" +
+                "<ObjectDefinition objectName='DIP_DEVTYPE' baseID='2' objectTypeName='Type' resName='Type'/></ComplexObjectType>" +
+                "<ComplexObjectType typeName='DeviceType'><ObjectDefinition objectName='WrldPortParms' baseID='1' objectTypeName='ParmsType' resName='Parameters'/></ComplexObjectType>" +
+                "<PanelType typeName='AdvisorOneType'><CDDAttribute name='Panel' type='boolean' value='true'/><CDDAttribute name='PDO2' type='boolean' value='true'/>" +
+                "<ObjectDefinition objectName='WirelessDevices' baseID='55' objectTypeName='DeviceType' isArray='true' minElements='1' resName='Wireless devices'/>" +
+                "</PanelType></PanelNamespace><PanelDefinition objectName='AdvisorOne' baseID='310' resName='AdvisorOne'/></Panel>");
+            PanelDefinition2.CDeviceInstance panel = new PanelDefinition2.CDeviceDefinition(doc, new PanelDefinition2.CResourceStrings()).CreateObject();
+            PanelDefinition2.CObjectInstance id = panel["AdvisorOne.WirelessDevices(0).WrldPortParms.DIP_RFID"];
+            id.Value = "*0G12345";
+
+            Assert.True(Validation2.PanelValidation.Validate(id, panel, false));
+            Assert.Null(id.Value);
+            Assert.Equal((byte)255, panel["AdvisorOne.WirelessDevices(0).WrldPortParms.DIP_DEVTYPE"].Value);
+        }
     }
 }
