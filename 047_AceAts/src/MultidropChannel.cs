@@ -92,13 +92,7 @@ namespace Ace.Ats
 		{
 			// Iterates over a copy so panels added or removed during notification do not break
 			// enumeration.
-			List<WeakReference> refs;
-			lock (this.panels)
-			{
-				refs = new List<WeakReference>(this.panels.Values);
-			}
-
-			foreach (WeakReference r in refs)
+			foreach (WeakReference r in CopyPanelRefs())
 			{
 				InternalMultidropPanel panel = r.Target as InternalMultidropPanel;
 				if (panel != null)
@@ -220,13 +214,7 @@ namespace Ace.Ats
 		internal int PreparePollingProcess()
 		{
 			int minInterval = -1;
-			List<WeakReference> refs;
-			lock (this.panels)
-			{
-				refs = new List<WeakReference>(this.panels.Values);
-			}
-
-			foreach (WeakReference weakPanelRef in refs)
+			foreach (WeakReference weakPanelRef in CopyPanelRefs())
 			{
 				object target = weakPanelRef.Target;
 				if (target != null)
@@ -424,13 +412,7 @@ namespace Ace.Ats
 
 		private int PollNextPanel()
 		{
-			List<WeakReference> refs;
-			lock (this.panels)
-			{
-				refs = new List<WeakReference>(this.panels.Values);
-			}
-
-			foreach (WeakReference weakPanelRef in refs)
+			foreach (WeakReference weakPanelRef in CopyPanelRefs())
 			{
 				object target = weakPanelRef.Target;
 				if (target != null)
@@ -527,6 +509,18 @@ namespace Ace.Ats
 					this.lastPollPanel.CompareAndSet(null, panelToPoll);
 					panel.ProcessFrame(body);
 				}
+			}
+		}
+
+		/// <summary>
+		/// A copy of the panel list, taken under its lock, to enumerate while panels are added or
+		/// removed on other threads.
+		/// </summary>
+		private List<WeakReference> CopyPanelRefs()
+		{
+			lock (this.panels)
+			{
+				return new List<WeakReference>(this.panels.Values);
 			}
 		}
 
