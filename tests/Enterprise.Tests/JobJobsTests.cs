@@ -536,58 +536,25 @@ namespace Enterprise.Tests
 		[InlineData(AdvisorOne, new[] { 0, 0 }, "310.1.1")]
 		public void JobTemplateEditor_ClickOnACheckBoxEnablesApplyWhichSavesIt(int panelTypeID, int[] treePath, string property)
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = panelTypeID;
-			template.Details = new WF.CJobDetails();
-			int templateID = wf.AddJobTemplate(template);
-			EDUI.modMain.LoadWorkflow("localhost", "en-US");
-			Assert.True(wf.GetLoginOperator("admin", "admin", out EDUI.modMain.gbl_Operator));
-			Exception failed = null;
-			using (EDUI.frmMain main = EDUI.modMain.fMainForm = new EDUI.frmMain())
+			int templateID = EditNewTemplate(panelTypeID, null, editor =>
 			{
-				main.CreatePanelMenus(wf.PanelDefinitions2);
-				main.CreatePanelMenus(wf.PanelDefinitions);
-				ToolStripItem item = main.mnuSetupTemplateJob.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == (wf.IsPDO2(panelTypeID) ? "AdvisorOne" : "NX-8"));
-				System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
-				user.Tick += (s, e) =>
-				{
-					Form editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name.StartsWith("frmEditJobTemplate"));
-					if (editor == null)
-						return;
-					user.Stop();
-					try
-					{
-						ComboBox templates = (ComboBox)Field(editor, "cboJobTemplates");
-						templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
-						Control details = (Control)Field(editor, "ctlJobDetails");
-						TreeView tree = details.Controls.OfType<TreeView>().Single();
-						TreeNode node = tree.Nodes[treePath[0]];
-						foreach (int i in treePath.Skip(1))
-							node = node.Nodes[i];
-						tree.SelectedNode = node;
-						DataGridView sheet = (DataGridView)details.Controls.OfType<Control>().Single(c => c.Controls.OfType<DataGridView>().Any()).Controls[0];
-						Button apply = (Button)Field(editor, "cmdApply");
-						Assert.False(apply.Enabled);
-						// The first property's Download box: the 13-pixel glyph at the left of the cell's content.
-						Rectangle cell = sheet.GetCellDisplayRectangle(1, 1, false), box = sheet[1, 1].ContentBounds;
-						MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + box.X + 6, cell.Y + box.Y + box.Height / 2, 0);
-						foreach (string mouse in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
-							typeof(DataGridView).GetMethod(mouse, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sheet, new object[] { click });
-						Assert.Equal(new object[] { false, true }, new[] { sheet[0, 1].Value, sheet[1, 1].Value });
-						Assert.True(apply.Enabled);
-						apply.PerformClick();
-					}
-					catch (Exception ex)
-					{
-						failed = ex;
-					}
-					editor.Close();
-				};
-				user.Start();
-				main.GetType().GetMethod("JobTemplates_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { item, EventArgs.Empty });
-			}
-			Assert.Null(failed);
+				Control details = (Control)Field(editor, "ctlJobDetails");
+				TreeView tree = details.Controls.OfType<TreeView>().Single();
+				TreeNode node = tree.Nodes[treePath[0]];
+				foreach (int i in treePath.Skip(1))
+					node = node.Nodes[i];
+				tree.SelectedNode = node;
+				DataGridView sheet = (DataGridView)details.Controls.OfType<Control>().Single(c => c.Controls.OfType<DataGridView>().Any()).Controls[0];
+				Button apply = (Button)Field(editor, "cmdApply");
+				Assert.False(apply.Enabled);
+				// The first property's Download box: the 13-pixel glyph at the left of the cell's content.
+				Rectangle cell = sheet.GetCellDisplayRectangle(1, 1, false), box = sheet[1, 1].ContentBounds;
+				MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + box.X + 6, cell.Y + box.Y + box.Height / 2, 0);
+				foreach (string mouse in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+					typeof(DataGridView).GetMethod(mouse, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sheet, new object[] { click });
+				Assert.Equal(new object[] { false, true }, new[] { sheet[0, 1].Value, sheet[1, 1].Value });
+				Assert.True(apply.Enabled);
+			});
 			IJobTemplate saved = wf.GetJobTemplates(panelTypeID).Single(t => t.ID == templateID);
 			wf.GetJobTemplate(saved, wf.IsPDO2(panelTypeID));
 			IJobDetail detail = Assert.Single(saved.Details);
@@ -604,9 +571,26 @@ namespace Enterprise.Tests
 		[InlineData(AdvisorOne)]
 		public void JobTemplateEditor_ApplySavesTheEditedDescription(int panelTypeID)
 		{
+			int templateID = EditNewTemplate(panelTypeID, "before", editor =>
+			{
+				((TextBox)Field(editor, "txtDescription")).Text = "after";
+				Assert.True(((Button)Field(editor, "cmdApply")).Enabled);
+			});
+			Assert.Equal("after", wf.GetJobTemplates(panelTypeID).Single(t => t.ID == templateID).Description);
+			wf.DeleteJobTemplate(templateID);
+		}
+
+		/// <summary>
+		/// Makes a template of the model (with the description, if one is given), opens the job
+		/// template editor from frmMain's Job Templates handler, selects the template, lets edit act
+		/// on the editor as a user, presses Apply and closes the editor; returns the template's ID.
+		/// </summary>
+		private int EditNewTemplate(int panelTypeID, string description, Action<Form> edit)
+		{
 			IJobTemplate template = new WF.CJobTemplate();
 			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.Description = "before";
+			if (description != null)
+				template.Description = description;
 			template.PanelTypeID = panelTypeID;
 			template.Details = new WF.CJobDetails();
 			int templateID = wf.AddJobTemplate(template);
@@ -629,10 +613,8 @@ namespace Enterprise.Tests
 					{
 						ComboBox templates = (ComboBox)Field(editor, "cboJobTemplates");
 						templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
-						((TextBox)Field(editor, "txtDescription")).Text = "after";
-						Button apply = (Button)Field(editor, "cmdApply");
-						Assert.True(apply.Enabled);
-						apply.PerformClick();
+						edit(editor);
+						((Button)Field(editor, "cmdApply")).PerformClick();
 					}
 					catch (Exception ex)
 					{
@@ -644,8 +626,7 @@ namespace Enterprise.Tests
 				main.GetType().GetMethod("JobTemplates_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { item, EventArgs.Empty });
 			}
 			Assert.Null(failed);
-			Assert.Equal("after", wf.GetJobTemplates(panelTypeID).Single(t => t.ID == templateID).Description);
-			wf.DeleteJobTemplate(templateID);
+			return templateID;
 		}
 
 		private static object Field(object target, string name)
