@@ -1929,7 +1929,7 @@ END //
 
 DELIMITER ;
 
--- ===== issue 15: administration jobs =====
+-- ===== administration jobs =====
 -- The shipped default templates' panels get a revision and culture (the new-model validation
 -- reads the revision of every panel it loads), and, like the templates E3_AddNewPanelTemplate
 -- makes, an account row.
@@ -1953,9 +1953,8 @@ BEGIN NOT ATOMIC
   END FOR;
 END //
 DELIMITER ;
--- ===== end of issue 15 =====
 
--- issue 16: job jobs
+-- job jobs
 -- The NX-8's account extension value is its central station phone number (ChangeBatchJobProps
 -- finds it by this alias).
 INSERT IGNORE INTO E3.tblPropertyAliasesLU (PanelTypeID, Alias, PropID) VALUES (125, 'AccountExtension', '125.3.1');
@@ -2025,7 +2024,7 @@ END //
 
 DELIMITER ;
 
--- issue 14: account jobs
+-- account jobs
 -- The client uses the ID of a type's default template also as the ID of its template panel (the
 -- import, archive restore and compare load that panel by it; a new account names the template by
 -- it), so a default template's ID is its panel's ID.
@@ -2043,14 +2042,13 @@ INSERT INTO E3.tblPanelTypes (PKID, Name) VALUES (125, 'NX-8'), (310, 'AdvisorOn
 -- "No folder" and the standard extension: rows with ID 0 (accounts without one store 0; the
 -- client lists them first as the empty choice and leaves them out of the folder and extension
 -- windows).
-SET @i14_mode = @@SESSION.sql_mode;
+SET @saved_mode = @@SESSION.sql_mode;
 SET SESSION sql_mode = CONCAT(@@SESSION.sql_mode, ',NO_AUTO_VALUE_ON_ZERO');
 INSERT IGNORE INTO E3.tblFolders (PKID, Name, Description) VALUES (0, '', '');
 INSERT IGNORE INTO ITIED.tblAccountExtension (PKID, Extension, MappingValue, MappingFieldID, Description) VALUES (0, '', '', 1, '');
-SET SESSION sql_mode = @i14_mode;
--- end of issue 14
+SET SESSION sql_mode = @saved_mode;
 
--- ===== issue 27: Concord 4 and AdvisorOne call-out jobs =====
+-- ===== Concord 4 and AdvisorOne call-out jobs =====
 -- The shipped Concord 4 definition (PanelDefinitions/Concord4): its type name, the properties the
 -- workflow finds by alias, and a default template whose ID is its panel's ID (as above).
 UPDATE E3.tblPanelTypes SET Name = 'Concord 4' WHERE PKID = 70;
@@ -2068,18 +2066,17 @@ INSERT INTO E3.tblPanelAccountInfo (AccountCreatedDate)
 UPDATE E3.tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelTypeID = 70 AND IsTemplate = 1 AND AccountInfoID IS NULL;
 -- The job service's loader (008 E3Load) reads the Advisor One defaults as panel 310, the ID its
 -- default template has (accounts are numbered after it).
-SET @a1 = (SELECT PanelID FROM E3.tblPanelTemplates WHERE PanelTypeID = 310 AND IsDefault = 1 LIMIT 1);
-UPDATE E3.tblPanels SET PanelID = 310 WHERE PanelID = @a1 AND @a1 <> 310;
-UPDATE E3.tblPanelAccountInfo SET PanelTemplateID = 310 WHERE PanelTemplateID = @a1 AND @a1 <> 310;
-UPDATE E3.tblPanelTemplates SET PKID = 310, PanelID = 310 WHERE PanelID = @a1 AND @a1 <> 310;
+SET @advisorOneTemplate = (SELECT PanelID FROM E3.tblPanelTemplates WHERE PanelTypeID = 310 AND IsDefault = 1 LIMIT 1);
+UPDATE E3.tblPanels SET PanelID = 310 WHERE PanelID = @advisorOneTemplate AND @advisorOneTemplate <> 310;
+UPDATE E3.tblPanelAccountInfo SET PanelTemplateID = 310 WHERE PanelTemplateID = @advisorOneTemplate AND @advisorOneTemplate <> 310;
+UPDATE E3.tblPanelTemplates SET PKID = 310, PanelID = 310 WHERE PanelID = @advisorOneTemplate AND @advisorOneTemplate <> 310;
 ALTER TABLE E3.tblPanels AUTO_INCREMENT = 312;
--- ===== end of issue 27 =====
--- issue 31: Read Entire Panel takes its type's "Full upload" job template
+-- Read Entire Panel takes its type's "Full upload" job template
 -- A "Full upload" job template for each shipped definition: a template job (job type 1, full
 -- upload) whose details read (action 1) each property of the definition that the type's device map
 -- reads (NX-8 125, AdvisorOne 310, Concord 4 70).
-CREATE TEMPORARY TABLE E3.i31FullUpload (PanelTypeID INT, PropertyStringID VARCHAR(255));
-INSERT INTO E3.i31FullUpload VALUES
+CREATE TEMPORARY TABLE E3.FullUploadProps (PanelTypeID INT, PropertyStringID VARCHAR(255));
+INSERT INTO E3.FullUploadProps VALUES
   (125, '125.1000.1020'), (125, '125.1.1.1'), (125, '125.1.1.2'), (125, '125.1.2'), (125, '125.2(0).1'),
   (125, '125.2(0).2'), (125, '125.2(0).3'), (125, '125.2(1).1'), (125, '125.2(1).2'), (125, '125.2(1).3'),
   (125, '125.2(2).1'), (125, '125.2(2).2'), (125, '125.2(2).3'), (125, '125.2(3).1'), (125, '125.2(3).2'),
@@ -2111,12 +2108,11 @@ INSERT INTO E3.tblJobTemplates (PanelTypeID, Name, JobID, Description)
   SELECT 70, 'Full upload', LAST_INSERT_ID(), 'Reads every property of the panel' FROM DUAL
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobTemplates WHERE PanelTypeID = 70 AND Name = 'Full upload');
 INSERT INTO E3.tblJobDetail (JobID, PropertyStringID, JobTypeID)
-  SELECT T.JobID, F.PropertyStringID, 1 FROM E3.i31FullUpload F JOIN E3.tblJobTemplates T
+  SELECT T.JobID, F.PropertyStringID, 1 FROM E3.FullUploadProps F JOIN E3.tblJobTemplates T
     ON T.PanelTypeID = F.PanelTypeID AND T.Name = 'Full upload'
   WHERE NOT EXISTS (SELECT 1 FROM E3.tblJobDetail D WHERE D.JobID = T.JobID AND D.PropertyStringID = F.PropertyStringID);
-DROP TEMPORARY TABLE E3.i31FullUpload;
--- end of issue 31
--- issue 40: call-in jobs
+DROP TEMPORARY TABLE E3.FullUploadProps;
+-- call-in jobs
 -- Panel 311, the AdvisorOne custom call-in template: the job service's loader (008 FormatJob) fills an empty new
 -- AdvisorOne account from it when the call-in options' new-account template is Custom. A template panel holding an
 -- account document (gzip-compressed, as EDUI saves one) with no values yet; it is listed as a custom template.
@@ -2130,4 +2126,3 @@ INSERT INTO E3.tblPanelTemplates (Name, PanelTypeID, IsDefault, IsCustom, PanelI
 INSERT INTO E3.tblPanelAccountInfo (AccountCreatedDate)
   SELECT NOW() FROM E3.tblPanels WHERE PanelID = 311 AND IsTemplate = 1 AND AccountInfoID IS NULL;
 UPDATE E3.tblPanels SET AccountInfoID = LAST_INSERT_ID() WHERE PanelID = 311 AND IsTemplate = 1 AND AccountInfoID IS NULL;
--- end of issue 40
