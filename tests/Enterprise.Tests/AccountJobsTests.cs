@@ -13,7 +13,7 @@ using WF = __UIWorkFlow;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// The account jobs of the desktop client (issue 14) through its own classes (013) and the
+	/// The account jobs of the desktop client through its own classes (013) and the
 	/// workflow (001) as its forms call it, against the MariaDB stand-in: needs db/start-db.sh to
 	/// have run. Adding, reading, deleting and searching accounts and folder basics are in
 	/// WorkflowTests.

@@ -21,7 +21,7 @@ using WF = __UIWorkFlow;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// The account windows' panel jobs (issue 31) through their own classes (013) and the live
+	/// The account windows' panel jobs through their own classes (013) and the live
 	/// communicator, against the stand-ins and the MariaDB stand-in (db/start-db.sh must have run).
 	/// </summary>
 	[Collection("Registry")]

@@ -154,7 +154,7 @@ namespace Enterprise.Tests
             Assert.Equal(3, getIndexValue.Invoke(processor, new object[] { "310.55(3).1", -1 }));
         }
 
-        /// <summary>A bool property takes 0 and 1 of any integer type, as GetProperty gives them (issue 105).</summary>
+        /// <summary>A bool property takes 0 and 1 of any integer type, as GetProperty gives them.</summary>
         [Fact]
         public void BoolPropertyTakesALongZeroOrOne()
         {

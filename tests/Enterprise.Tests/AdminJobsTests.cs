@@ -10,7 +10,7 @@ using WF = __UIWorkFlow;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// EDUI's administration jobs (issue 15) through the classes its windows call: the workflow
+	/// EDUI's administration jobs through the classes its windows call: the workflow
 	/// (001) against the MariaDB stand-in, WinAuth's SecurityExtender, the help manager, the
 	/// client settings. Needs db/start-db.sh to have run; sets the registry values the README sets.
 	/// </summary>

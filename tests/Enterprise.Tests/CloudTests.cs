@@ -20,7 +20,7 @@ using WF = __UIWorkFlow;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// EDUI's cloud jobs (issue 30) against the cloud stand-in (stubs/CloudService) and the
+	/// EDUI's cloud jobs against the cloud stand-in (stubs/CloudService) and the
 	/// AdvisorOne stand-in behind its relay, through the windows' own code. EDUI's settings are set
 	/// in this process only (ports 53001-53004). Needs db/start-db.sh to have run.
 	/// </summary>

@@ -20,7 +20,7 @@ using WF = __UIWorkFlow;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// EDUI's job jobs (issue 16) through the classes its screens call: the job form (017), the
+	/// EDUI's job jobs through the classes its screens call: the job form (017), the
 	/// workflow (001) against the MariaDB stand-in. Needs db/start-db.sh to have run; sets the
 	/// registry values the README sets and logs in as the administrator.
 	/// </summary>

@@ -19,7 +19,7 @@ using WF = __UIWorkFlow;
 
 namespace Enterprise.Tests
 {
-	/// <summary>Issue 28's jobs: the job service (007) in this process on port 52010, as the README's services.</summary>
+	/// <summary>The NX jobs' job service (007) in this process on port 52010, as the README's services.</summary>
 	public class NXJobService : IDisposable
 	{
 		public const int Port = 52010;
