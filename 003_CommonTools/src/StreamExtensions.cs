@@ -21,9 +21,9 @@ namespace CommonTools
         public static Int32 IndexOf(this Stream s, Byte[] buffer)
         { 
             byte[] buff = new byte[buffer.Length];
-            for (Int64 a = 0; a < s.Length; a++)
+            for (Int64 offset = 0; offset < s.Length; offset++)
             { 
-                s.Seek(a, SeekOrigin.Begin); 
+                s.Seek(offset, SeekOrigin.Begin); 
                 bool found = s.Read(buff, 0, buff.Length) == buff.Length; 
                 for (int i = 0; found && i < buff.Length; i++)
                 { 
@@ -34,7 +34,7 @@ namespace CommonTools
                     }
                 } 
                 if (found)
-                    return (int)a; 
+                    return (int)offset; 
             } 
             return -1; 
         }

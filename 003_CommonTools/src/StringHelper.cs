@@ -43,8 +43,7 @@ namespace CommonTools
 			}
 			if (moduleIdx == -1)
 			{
-				string logText = "GetModuleIndex(): Failed to get module index from property: " + propStrID;
-				Trace.WriteLine(logText);
+				Trace.WriteLine("GetModuleIndex(): Failed to get module index from property: " + propStrID);
 			}
 			return moduleIdx;
 		}

@@ -60,8 +60,7 @@ namespace CommonTools
 			// ToArray ignores the position; the Seek only leaves the stream rewound for the
 			// caller.
 			ms.Seek(0, SeekOrigin.Begin);
-			byte[] buffer = ms.ToArray();
-			return encoding.GetString(buffer);
+			return encoding.GetString(ms.ToArray());
 		}
 
 		/// <summary>

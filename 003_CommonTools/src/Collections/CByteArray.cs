@@ -149,7 +149,7 @@ namespace CommonTools.Collections
 		
 		public void AddRange(int count, IByteArray values)
 		{
-			InsertRange(Count, (int)count, values);
+			InsertRange(Count, count, values);
 		}
 
 		public void AddRange(IByteArray src)

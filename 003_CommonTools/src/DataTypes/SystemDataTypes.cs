@@ -991,9 +991,8 @@ namespace CommonTools.DataTypes
 		public Object Clone()
 		{
 			// Deep copy
-			CSimpleDataType rCPDType = new CSimpleDataType(this);
 			// Only the name is copied, since this type holds no other state.
-			return rCPDType;
+			return new CSimpleDataType(this);
 		}
 		#endregion 
 	}
@@ -1149,8 +1148,7 @@ namespace CommonTools.DataTypes
 		public Object Clone()
 		{
 			//Deep Copy
-			CSimpleValue rSimpleValue = new CSimpleValue(this);
-			return rSimpleValue;
+			return new CSimpleValue(this);
 		}
 		#endregion
 

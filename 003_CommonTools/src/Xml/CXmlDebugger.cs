@@ -61,15 +61,15 @@ namespace CommonTools.Xml
             bool   bValid;
             StringBuilder sbNode;
 
-            XmlNodeType n = xmlRdr.NodeType;
-            sNodeType = n.ToString();
+            XmlNodeType nodeType = xmlRdr.NodeType;
+            sNodeType = nodeType.ToString();
             sNodeName = xmlRdr.Name.ToString();
             sNodeValue = null;
             bValid = false;
             // Sets the global Debug indent level as a side effect.
             Debug.IndentLevel = xmlRdr.Depth;
             // Comments and end tags produce no output; every other node has its value read.
-            switch (n)
+            switch (nodeType)
             {
                 case XmlNodeType.Comment:
                 case XmlNodeType.EndElement:
