@@ -71,8 +71,7 @@ namespace CommonObjects
             }
             catch (Exception x)
             {
-                string errMsg = "AllModems.GetSettings(): Failure - " + x.ToString();
-                LogManager.Write(LogLevel.Fatal, errMsg);
+                LogManager.Write(LogLevel.Fatal, "AllModems.GetSettings(): Failure - " + x.ToString());
                 MessageBox.Show(String.Format(CultureInfo.CurrentCulture, "AllModems.GetSettings(): [FAILURE: '{0}':  {1}]", s_SettingsFile, x.ToString()),
                     System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
@@ -108,8 +107,7 @@ namespace CommonObjects
             }
             catch (Exception x)
             {
-                string errMsg = "AllModems.GetUserDefinedFile(): Failure - " + x.ToString();
-                LogManager.Write(LogLevel.Fatal, errMsg);
+                LogManager.Write(LogLevel.Fatal, "AllModems.GetUserDefinedFile(): Failure - " + x.ToString());
                 MessageBox.Show(String.Format(CultureInfo.CurrentCulture, "AllModems.GetUserDefinedFile(): [FAILURE: '{0}':  {1}]", s_UserDefSettingsFile, x.ToString()),
                     System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
