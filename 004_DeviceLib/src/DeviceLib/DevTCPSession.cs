@@ -295,9 +295,9 @@ namespace DeviceLib
                     m_tcpClient.Client.Send(System.Text.Encoding.ASCII.GetBytes(message));
                     int dwResult = 0;
                     byte[] pBuffer = new byte[8192];
-                    int retv = Read(15000, pBuffer, 0, pBuffer.Length, ref dwResult);
+                    int responseLength = Read(15000, pBuffer, 0, pBuffer.Length, ref dwResult);
                     Trace.WriteLine(String.Format("Proxy response: [{0}]", DateTime.Now.ToString("u")));
-                    Trace.WriteLine(Encoding.ASCII.GetString(pBuffer, 0, retv));
+                    Trace.WriteLine(Encoding.ASCII.GetString(pBuffer, 0, responseLength));
                 }
                 else
                 {
@@ -515,7 +515,7 @@ namespace DeviceLib
                 {
                     OnConnectionTerminated();
                 }
-				pdwResult = (!m_UseSSL && (socketError != SocketError.Success)) ? 1460 : 0;
+				pdwResult = (!m_UseSSL && (socketError != SocketError.Success)) ? 1460 : (int)ERROR_RESULTS.ERROR_SUCCESS;
             }
 			catch (Exception excep)
 			{

@@ -105,10 +105,10 @@ namespace DeviceLib
                     // loop see the shutdown flag within one 20 ms sleep.
                     while (m_tcpListener != null && m_tcpListener.Pending())
                     {
-                        TcpClient c = m_tcpListener.AcceptTcpClient();
+                        TcpClient client = m_tcpListener.AcceptTcpClient();
                         // Each client is raised on its own pool thread so a slow subscriber does
                         // not hold up accepting further connections.
-                        ThreadPool.QueueUserWorkItem(new WaitCallback(OnAccept), c);
+                        ThreadPool.QueueUserWorkItem(new WaitCallback(OnAccept), client);
                         if (_shutdownInProgress == true)
                             break;
                     }
