@@ -1156,14 +1156,14 @@ namespace DeviceMap
             param = tfield.FrontPad;
             if (param != null)
             {
-                IByteArray arr1 = new CByteArray();
-                if (arr1.Parse(param))
+                IByteArray arr = new CByteArray();
+                if (arr.Parse(param))
                 {
-                    attributes.FrontPad = arr1;
+                    attributes.FrontPad = arr;
                 }
                 else
                 {
-                    attributes.NoPadding = (string)param;
+                    attributes.NoPadding = param;
                 }
             }
 
@@ -1181,15 +1181,13 @@ namespace DeviceMap
             param = tfield.MemStorage;
             if (param != null)
             {
-                string val = (string)param;
-                attributes.MemStorage = val;
+                attributes.MemStorage = param;
             }
 
             param = tfield.Format;
             if (param != null)
             {
-                string val = (string)param;
-                attributes.Format = val;
+                attributes.Format = param;
             }
 
             param = tfield.Default;
@@ -1215,8 +1213,7 @@ namespace DeviceMap
             param = tfield.CustomMemoryMapping;
             if (param != null)
             {
-                bool val = bool.Parse(param);
-                attributes.CustomMemoryMapping = val;
+                attributes.CustomMemoryMapping = bool.Parse(param);
             }
             else
             {
