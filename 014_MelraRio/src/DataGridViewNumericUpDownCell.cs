@@ -112,20 +112,20 @@ namespace MelraRio
             {
                 // Empty or unparseable text leaves the value as it is; parsed values are clamped
                 // to the range.
-                decimal d;
-                long l;
-                string s = Convert.ToString(value);
-                if (s.Length == 0)
+                decimal number;
+                long hexNumber;
+                string text = Convert.ToString(value);
+                if (text.Length == 0)
                     return;
                 if (this.Hexadecimal)
                 {
-                    if (!long.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out l))
+                    if (!long.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out hexNumber))
                         return;
-                    d = l;
+                    number = hexNumber;
                 }
-                else if (!decimal.TryParse(s, NumberStyles.Number, CultureInfo.CurrentCulture, out d))
+                else if (!decimal.TryParse(text, NumberStyles.Number, CultureInfo.CurrentCulture, out number))
                     return;
-                this.Value = Math.Max(this.Minimum, Math.Min(this.Maximum, d));
+                this.Value = Math.Max(this.Minimum, Math.Min(this.Maximum, number));
             }
         }
 

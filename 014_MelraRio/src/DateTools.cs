@@ -13,9 +13,9 @@ namespace MelraRio
 		/// True only for a boxed DateTime equal to NULLDATE_1JAN1753; false for null and for any
 		/// other type, since the calendar cell passes cell values of any type.
 		/// </summary>
-		public static bool IsNullDateTime(object var)
+		public static bool IsNullDateTime(object value)
 		{
-			return (var is DateTime) && ((DateTime)var == NULLDATE_1JAN1753);
+			return (value is DateTime) && ((DateTime)value == NULLDATE_1JAN1753);
 		}
 	}
 }

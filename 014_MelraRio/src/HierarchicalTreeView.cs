@@ -117,40 +117,40 @@ namespace MelraRio
         /// </summary>
         public int ParentShouldBeGrey(TreeNode tn)
         {
-            byte flag = 0;
-            byte flag2 = 0;
-            byte flag3 = 0;
-            bool flag4 = true;
-            bool flag5 = true;
-            bool flag6 = true;
+            byte uncheckedBit = 0;
+            byte checkedBit = 0;
+            byte greyBit = 0;
+            bool allChecked = true;
+            bool noneChecked = true;
+            bool noneGrey = true;
             foreach (TreeNode node in tn.Nodes)
             {
                 if (node.Checked)
                 {
-                    flag5 = false;
+                    noneChecked = false;
                 }
                 else
                 {
-                    flag4 = false;
+                    allChecked = false;
                 }
                 if (node.BackColor == Color.LightGray)
                 {
-                   flag6 = false;
+                   noneGrey = false;
                 }
             }
-            if (!flag4)
+            if (!allChecked)
             {
-                flag = 1;
+                uncheckedBit = 1;
             }
-            if (!flag5)
+            if (!noneChecked)
             {
-                flag2 = 2;
+                checkedBit = 2;
             }
-            if (!flag6)
+            if (!noneGrey)
             {
-                flag3 = 4;
+                greyBit = 4;
             }
-            return (flag | flag2 | flag3);
+            return (uncheckedBit | checkedBit | greyBit);
         }
 
         /// <summary>

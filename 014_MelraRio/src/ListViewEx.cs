@@ -266,8 +266,8 @@ namespace MelraRio
 				// subitem images
 				styles |= LVS_EX_SUBITEMIMAGES;
 
-				int lout=0;
-				SendMessage(new HandleRef(this, this.Handle), LVM_SETEXTENDEDLISTVIEWSTYLE, lout, new IntPtr(styles));
+				int mask=0;
+				SendMessage(new HandleRef(this, this.Handle), LVM_SETEXTENDEDLISTVIEWSTYLE, mask, new IntPtr(styles));
 				// Forces a repaint so grid lines, check boxes and the other style changes show at
 				// once.
 				Invalidate();

@@ -9,7 +9,7 @@ namespace MelraRio
     private int iTop;
     private int iSelected;
      
-    ImageList imageList1 = new System.Windows.Forms.ImageList();
+    ImageList arrowImages = new System.Windows.Forms.ImageList();
     private ListViewColumnSorter lvcs = new ListViewColumnSorter();
     private bool m_bImageOnRight = true;
         
@@ -18,31 +18,31 @@ namespace MelraRio
       FullRowSelect = true;
       GridLines = true;
       HideSelection=false;
-      Image a = new Bitmap(16,16);
-      ((Bitmap)a).MakeTransparent(Color.Magenta);
-      Graphics g = Graphics.FromImage(a);
+      Image arrow = new Bitmap(16,16);
+      ((Bitmap)arrow).MakeTransparent(Color.Magenta);
+      Graphics g = Graphics.FromImage(arrow);
       Pen p = new Pen(SystemBrushes.ControlDarkDark);
       g.FillRectangle(Brushes.Magenta,0,0,15,15);
 	  g.DrawLine(p,4,9,10,9);
 	  g.DrawLine(p,5,8,9,8);
 	  g.DrawLine(p,6,7,8,7);
 	  g.DrawLine(p,7,6,7,7);
-      ((Bitmap)a).MakeTransparent(Color.Magenta);
-      imageList1.Images.Add(a);
+      ((Bitmap)arrow).MakeTransparent(Color.Magenta);
+      arrowImages.Images.Add(arrow);
 
-      a = new Bitmap(16,16);
-      ((Bitmap)a).MakeTransparent(Color.Magenta);
-      g = Graphics.FromImage(a);
+      arrow = new Bitmap(16,16);
+      ((Bitmap)arrow).MakeTransparent(Color.Magenta);
+      g = Graphics.FromImage(arrow);
       g.FillRectangle(Brushes.Magenta,0,0,15,15);
 	  g.DrawLine(p,4,6,10,6);
 	  g.DrawLine(p,5,7,9,7);
 	  g.DrawLine(p,6,8,8,8);
 	  g.DrawLine(p,7,9,7,8);
-      ((Bitmap)a).MakeTransparent(Color.Magenta);
-      imageList1.Images.Add(a);
+      ((Bitmap)arrow).MakeTransparent(Color.Magenta);
+      arrowImages.Images.Add(arrow);
 
       // The header image indices 0 and 1 refer to this list.
-      SmallImageList = imageList1;
+      SmallImageList = arrowImages;
     }
     
     #region Columns...
@@ -236,7 +236,7 @@ namespace MelraRio
         lvcolumn.pszText = Marshal.StringToHGlobalAuto(ch.Text);
       }
       
-      int retval = (int)(IntPtr)SendMessage(new HandleRef(this, Handle), LVM_SETCOLUMN, (IntPtr)ch.Index, lvcolumn);
+      int retval = (int)SendMessage(new HandleRef(this, Handle), LVM_SETCOLUMN, (IntPtr)ch.Index, lvcolumn);
       if ( (mask & LVCF_TEXT) != 0) {
         Marshal.FreeHGlobal(lvcolumn.pszText);
       }

@@ -74,8 +74,7 @@ namespace MelraRio
 		public static string ConvertMemoryStreamToString( MemoryStream ms, Encoding encoding )
 		{
 			ms.Seek( 0L, SeekOrigin.Begin );
-			byte [] buffer = ms.ToArray();
-			return encoding.GetString( buffer );
+			return encoding.GetString( ms.ToArray() );
 		}
 		/// <summary>
 		/// Copies from the current position of source to its end, in 4096-byte chunks.
