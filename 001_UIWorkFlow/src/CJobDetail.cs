@@ -128,23 +128,23 @@ namespace __UIWorkFlow
 
             set
             {
-                int   s=0;
+                int   markerIndex=0;
 
                 try
                 {
                     // A null or empty PropertyID gives -1 here, so the value passed in is
                     // stored as is.
-                    s = String.IsNullOrEmpty(m_PropertyID) ? -1 : m_PropertyID.IndexOf(".5480(");
+                    markerIndex = String.IsNullOrEmpty(m_PropertyID) ? -1 : m_PropertyID.IndexOf(".5480(");
 
-                    if (!String.IsNullOrEmpty(m_PropertyID) & s > 0 )
+                    if (!String.IsNullOrEmpty(m_PropertyID) & markerIndex > 0 )
                     {
                         int end = 0;
 
-                        end = m_PropertyID.IndexOf(".", s+1);
+                        end = m_PropertyID.IndexOf(".", markerIndex+1);
 
                         // If no "." follows the marker, nothing is assigned and the previous value
                         // is kept.
-                        if (end > s)
+                        if (end > markerIndex)
                         {
                             m_SubModDescendentID = m_PropertyID.Substring(end + 1, (m_PropertyID.Length - (end + 1)));
                         }

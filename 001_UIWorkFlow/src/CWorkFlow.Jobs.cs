@@ -412,15 +412,13 @@ namespace __UIWorkFlow
         {
             string[] propnames = null;
             propnames = new string[4];
-            int lRetVal = 0;
             try
             {
                 propnames[0] = oPreference.HistorySpan.ToString();
                 propnames[1] = oPreference.LateToTest.ToString();
                 propnames[2] = oPreference.CheckFireSensor.ToString();
                 propnames[3] = oPreference.PhoneTestFrequency.ToString();
-                lRetVal = ServerE3TransServer.SetPreferences(this.DBConnect, propnames);
-                return lRetVal;
+                return ServerE3TransServer.SetPreferences(this.DBConnect, propnames);
             }
             catch (Exception)
             {

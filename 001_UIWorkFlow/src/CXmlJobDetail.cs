@@ -61,19 +61,19 @@ namespace __UIWorkFlow
 
              foreach (CXmlJobDetail item in this)
              {
-                System.Xml.XmlElement element1 = doc.CreateElement("Detail");
-                element1.SetAttribute("JobID", item.JobID.ToString());
-                element1.SetAttribute("PropertyID", item.PropertyID);
-                element1.SetAttribute("IsSubModule", item.IsSubModule.ToString());
-                element1.SetAttribute("PropertyAction", item.PropertyAction.ToString());
+                System.Xml.XmlElement detailElement = doc.CreateElement("Detail");
+                detailElement.SetAttribute("JobID", item.JobID.ToString());
+                detailElement.SetAttribute("PropertyID", item.PropertyID);
+                detailElement.SetAttribute("IsSubModule", item.IsSubModule.ToString());
+                detailElement.SetAttribute("PropertyAction", item.PropertyAction.ToString());
                 // SetAttribute with a null SubModDescendentID is passed on as is; only
                 // PropertyValue is replaced by an empty string here.
-                element1.SetAttribute("SubModDescendentID", item.SubModDescendentID);
+                detailElement.SetAttribute("SubModDescendentID", item.SubModDescendentID);
                 // A null value is written as an empty string, so null and empty cannot be told
                 // apart after export.
-                element1.SetAttribute("PropertyValue", item.PropertyValue==null?"":item.PropertyValue.ToString());
-                element1.SetAttribute("RestrictionType", item.RestrictionType.ToString());
-				element.AppendChild(element1);
+                detailElement.SetAttribute("PropertyValue", item.PropertyValue==null?"":item.PropertyValue.ToString());
+                detailElement.SetAttribute("RestrictionType", item.RestrictionType.ToString());
+				element.AppendChild(detailElement);
              }
              rootelement.AppendChild(element);
              return doc;

@@ -138,18 +138,18 @@ namespace __UIWorkFlow
 						if (propValue == null) propValue = subDevicePropertyMod.Restrictions.Restriction.DefaultValue;
 						if (!CommonValidation.ObjectValuesEqual(subDevicePropertyMod.Value, propValue))
 						{
-							CXmlPanelValue v2 = new CXmlPanelValue();
-							v2.DataType = subDevicePropertyMod.DataType;
+							CXmlPanelValue subModuleValue = new CXmlPanelValue();
+							subModuleValue.DataType = subDevicePropertyMod.DataType;
 							// Value was already checked for null above, so the empty-string branch
 							// is not reached from this loop.
 							if (subDevicePropertyMod.Value != null)
 							{
-								v2.SavedValue = subDevicePropertyMod.Value.ToString();
+								subModuleValue.SavedValue = subDevicePropertyMod.Value.ToString();
 							}
-							else { v2.SavedValue = ""; }
-							v2.PropStringID = subDevicePropertyMod.FullObjectID;
-							v2.ModuleTypeID = subDevice.BaseObjectID.ToString();
-							SubModules.Add(v2);
+							else { subModuleValue.SavedValue = ""; }
+							subModuleValue.PropStringID = subDevicePropertyMod.FullObjectID;
+							subModuleValue.ModuleTypeID = subDevice.BaseObjectID.ToString();
+							SubModules.Add(subModuleValue);
 						}
 					}
 				}

@@ -247,10 +247,10 @@ namespace __UIWorkFlow
                     }
                 }
                 int nID = 0;
-                int s = 0;
+                int newTemplateID = 0;
                 // The server returns the new job ID; any value of zero or below is reported as -1,
                 // while an exception returns 0.
-                nID = this.ServerE3TransServer.JobAdd(this.DBConnect, jobops, ref s);
+                nID = this.ServerE3TransServer.JobAdd(this.DBConnect, jobops, ref newTemplateID);
                 if (nID > 0)
                     return (nID);
                 return (-1);

@@ -45,11 +45,11 @@ namespace __UIWorkFlow
                         IPanelTemplate defaultPanelTemplate = GetDefaultPanelTemplate(oAccount.Panel.Type.ID);
                         CXmlPanelTemplate matchingPanelTemplate = new CXmlPanelTemplate(defaultPanelTemplate.ID, GetPanelXmlDocument(defaultPanelTemplate.PanelID), null);
 
-                        CXmlPanelValues xmlDoc2 = new CXmlPanelValues(oAccount.Panel.PanelDetails2,matchingPanelTemplate);
+                        CXmlPanelValues xmlDoc = new CXmlPanelValues(oAccount.Panel.PanelDetails2,matchingPanelTemplate);
                         
                         
                         //save document to MemoryStream
-                        xmlDoc2.GetXmlAccountDocument(oAccount).Save(oStream);
+                        xmlDoc.GetXmlAccountDocument(oAccount).Save(oStream);
                         // The stream must be rewound after Save so Compress reads the document
                         // from the start rather than from the end.
                         oStream.Seek(0, SeekOrigin.Begin);

@@ -83,7 +83,7 @@ namespace __UIWorkFlow
                 }
                 else
                 {
-                    ds = ServerE3TransServer.GetPanelWithDataType(DBConnect, (int)oPanel.ID, PanelDataType.RevisionConfiguration);
+                    ds = ServerE3TransServer.GetPanelWithDataType(DBConnect, oPanel.ID, PanelDataType.RevisionConfiguration);
                 }
 
                 // A DataSet with tables but no rows still parses properties and returns true; the
@@ -277,15 +277,15 @@ namespace __UIWorkFlow
             {
                 try
                 {
-                    DataSet ds1 = null;
-                    ds1 = ServerE3TransServer.GetPanel(DBConnect, (int)nPanelID, PanelOptionType.Security);
+                    DataSet ds = null;
+                    ds = ServerE3TransServer.GetPanel(DBConnect, nPanelID, PanelOptionType.Security);
 
                     // The single & still evaluates the row count when there are no tables; an
                     // exception from that is caught and logged below.
-                    if (ds1 != null && ds1.Tables.Count > 0 & ds1.Tables[0].Rows.Count > 0)
+                    if (ds != null && ds.Tables.Count > 0 & ds.Tables[0].Rows.Count > 0)
                     {
-                        security.DownloaderCode = ds1.Tables[0].Rows[0][0].ToString();
-                        security.DealerCode = ds1.Tables[0].Rows[0][1].ToString();
+                        security.DownloaderCode = ds.Tables[0].Rows[0][0].ToString();
+                        security.DealerCode = ds.Tables[0].Rows[0][1].ToString();
                     }
                 }
                 catch (Exception ex)

@@ -122,8 +122,8 @@ namespace __UIWorkFlow
                 // operator with no groups gives an empty batch for the second SetupAdd.
                 soSetups = new SetupOperation[oOperator.UserGroups.Count];
 
-                int lTmp = 0;
-                lTmp = ServerTransServer.SetupAdd(DBConnect, SetupType.Operator, new object[] { 
+                int result = 0;
+                result = ServerTransServer.SetupAdd(DBConnect, SetupType.Operator, new object[] { 
 					                                                                oOperator.OperatorName,
                                                                                     oOperator.UserName,
                                                                                     oOperator.Password,
@@ -132,13 +132,13 @@ namespace __UIWorkFlow
                                                                                     oOperator.Description});
                 // A non-positive result from the operator insert is returned unchanged, and no
                 // group links are written.
-                if (lTmp > 0)
+                if (result > 0)
                 {
-                    oOperator.ID = lTmp;
+                    oOperator.ID = result;
                 }
                 else
                 {
-                    return lTmp;
+                    return result;
                 }
 
                 for (int i = 0; i <= oOperator.UserGroups.Count - 1; i++)
@@ -149,20 +149,19 @@ namespace __UIWorkFlow
                 }
 
                 //batch
-                lTmp = ServerTransServer.SetupAdd(DBConnect, soSetups);
-                if (lTmp > 0)
+                result = ServerTransServer.SetupAdd(DBConnect, soSetups);
+                if (result > 0)
                 {
                     // The cached operator list is reloaded only after both the operator and its
                     // group links have been written.
                     LoadOperators();
                     // On success oOperator.ID keeps the operator insert's ID, and that ID is
                     // returned to the caller.
-                    lTmp = oOperator.ID;
-                    return lTmp;
+                    return oOperator.ID;
                 }
                 else
                 {
-                    return lTmp;
+                    return result;
                 }
 
             }
@@ -741,7 +740,7 @@ namespace __UIWorkFlow
 
             DataSet ret;//data retieved from database
 
-            int ret1;
+            int accountCount;
             try
             {
                 ret = ServerTransServer.SearchSummary(DBConnect, SearchType.PanelArchive, srch.SearchIDs, srch.LookFor, srch.MaxRecords);
@@ -837,7 +836,7 @@ namespace __UIWorkFlow
                     }
                 }
 
-                ret1 = oArchivedAccounts.Count; // assign it to ret1
+                accountCount = oArchivedAccounts.Count; // assign it to accountCount
 
             }
             catch (Exception exc)
@@ -852,10 +851,10 @@ namespace __UIWorkFlow
                                                         MessageBoxType.Warning,
                                                         DefaultButton.Button1,
                                                         MessageAlignment.Left);
-                ret1 = 0;
+                accountCount = 0;
             }
 
-            return ret1; // returns the count of the rows
+            return accountCount; // returns the count of the rows
         }
 
         /// <summary>

@@ -137,9 +137,9 @@ namespace __UIWorkFlow
 					if (ds.Tables.Count>2)
 					{
 						// load the rights that the operator will have
-						foreach(DataRow dr2 in ds.Tables[2].Rows)
+						foreach(DataRow rightRow in ds.Tables[2].Rows)
 						{
-							dr=dr2;
+							dr=rightRow;
 							foreach(IUserRight ur in UserRights)
 							{
 								userRight=ur;
