@@ -75,7 +75,7 @@ namespace __UIWorkFlow
                 }
                 return m_Type;
             }
-            // Stores a new CPanelType built from the value. Type1 and IDevice.Type instead store
+            // Stores a new CPanelType built from the value. DeviceType and IDevice.Type instead store
             // the given instance directly, with a cast.
             set
             {
@@ -141,15 +141,15 @@ namespace __UIWorkFlow
             get { return null; }
         }
 
-        public EDUIWorkflowInterfaces.IDeviceType Type1
+        public EDUIWorkflowInterfaces.IDeviceType DeviceType
         {
             get { return m_Type; }
             set { m_Type = (IPanelType)value; }
         }
         EDUIWorkflowInterfaces.IDeviceType IDevice.Type
         {
-            get { return Type1; }
-            set { Type1 = value; }
+            get { return DeviceType; }
+            set { DeviceType = value; }
         }
 
         public IDevices SubDevices
