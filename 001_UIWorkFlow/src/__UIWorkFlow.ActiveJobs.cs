@@ -343,7 +343,7 @@ namespace __UIWorkFlow
                 string commServerType = "COMMSVRTYPE_" + (oJob.HowToCallID / 10);
                 string strCommObject = EDUIRes.ResourceStrings.LoadEDUIDBString(commServerType);
                 // HowToCallID 1 leaves the channel name blank in the message.
-                if (oJob.HowToCallID == 1)
+                if (oJob.HowToCallID == HowToCall.Download)
                 {
                     strCommObject = "";
                 }
