@@ -37,7 +37,7 @@ namespace __UIWorkFlow
 		public CXmlPanelValues(IPanelAccount account, CXmlPanelTemplate defaultTemplate)
 			: this(account.Panel.Type)
 		{
-			if (__UIWorkFlow.Instance.IsPDO2((IDevice)account.Panel))
+			if (__UIWorkFlow.Instance.IsPDO2(account.Panel))
 				LoadPanel(account.Panel.PanelDetails2, defaultTemplate);
 			else
 				LoadPanel(account.Panel.PanelDetails);

@@ -46,10 +46,10 @@ namespace __UIWorkFlow
 				
 				// aiRet briefly holds the panel type ID for this parameter and is then reused for
 				// the server's return value.
-				aiRet = ((IDeviceType) oAccount.Panel.Type).ID;
+				aiRet = oAccount.Panel.Type.ID;
 				aoParams[0].AddParameter(aiRet.ToString());
-				aoParams[0].AddParameter(((IDeviceType) oAccount.Panel.Type).Revision);
-				aoParams[0].AddParameter(((IDeviceType) oAccount.Panel.Type).CultureCode);
+				aoParams[0].AddParameter(oAccount.Panel.Type.Revision);
+				aoParams[0].AddParameter(oAccount.Panel.Type.CultureCode);
 				aoParams[0].AddParameter(oAccount.Comment.ToString());
 				aoParams[0].AddParameter(sArchiveUser);
 				aoParams[0].AddParameter(DateTime.Now);
@@ -136,8 +136,8 @@ namespace __UIWorkFlow
 					aoParams[0].AddParameter(oAccount.Panel.AccountExtension.ID);
 				}
 				
-				aoParams[0].AddParameter(((IDeviceType) oAccount.Panel.Type).Revision);
-				aoParams[0].AddParameter(((IDeviceType) oAccount.Panel.Type).CultureCode);
+				aoParams[0].AddParameter(oAccount.Panel.Type.Revision);
+				aoParams[0].AddParameter(oAccount.Panel.Type.CultureCode);
 				aoParams[0].AddParameter(oAccount.Customer.ID);
 				aoParams[0].AddParameter(oAccount.Folder.ID);
 				aoParams[0].AddParameter(oAccount.PanelStatusID);

@@ -221,15 +221,15 @@ namespace __UIWorkFlow
                 {
                     operations[0] = new PanelOperation(PanelOptionType.OPTION_CHANGE_ACCOUNT);
                 }
-                operations[0].AddParameter(((IDevice)oAccount.Panel).PanelID/*panelID*/);
-                operations[0].AddParameter(((IDevice)oAccount.Panel).AccountNumber.ToString()/*accountNumber*/);
+                operations[0].AddParameter(oAccount.Panel.PanelID/*panelID*/);
+                operations[0].AddParameter(oAccount.Panel.AccountNumber.ToString()/*accountNumber*/);
                 // An ID of -1 marks an account with no extension, and it is sent as 0.
                 if (oAccount.Panel.AccountExtension.ID == -1)
                     operations[0].AddParameter(0/*accountExtension*/);
                 else
-                    operations[0].AddParameter(((IDevice)oAccount.Panel).AccountExtension.ID/*accountExtension*/);
-                operations[0].AddParameter(((IDeviceType)oAccount.Panel.Type).Revision/*panelRevision*/);
-                operations[0].AddParameter(((IDeviceType)oAccount.Panel.Type).CultureCode/*panelCulture*/);
+                    operations[0].AddParameter(oAccount.Panel.AccountExtension.ID/*accountExtension*/);
+                operations[0].AddParameter(oAccount.Panel.Type.Revision/*panelRevision*/);
+                operations[0].AddParameter(oAccount.Panel.Type.CultureCode/*panelCulture*/);
                 operations[0].AddParameter(oAccount.Customer.ID/*panelCustomer*/);
                 operations[0].AddParameter(oAccount.Folder.ID/*panelFolder*/);
                 // Convert.ToByte throws OverflowException if the status is outside 0 to 255, which
