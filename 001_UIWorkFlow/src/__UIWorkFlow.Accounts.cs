@@ -223,7 +223,7 @@ namespace __UIWorkFlow
 				oPanelOp[0].AddParameter(oAccount.Panel.AccountNumber.ToString());
 				// An extension ID of -1 is stored as 0.
 				if (oAccount.Panel.AccountExtension.ID == -1)
-					oPanelOp[0].AddParameter(0); // We can't have -1 in the db so change it to 0
+					oPanelOp[0].AddParameter(WF_CONSTANTS.INVALID_ID); // We can't have -1 in the db so change it to 0
 				else
 					oPanelOp[0].AddParameter(oAccount.Panel.AccountExtension.ID);
 				oPanelOp[0].AddParameter(oAccount.Panel.Type.Revision);

@@ -129,7 +129,7 @@ namespace __UIWorkFlow
 				// With no extension (ID -1), 0 is sent as the extension ID.
 				if (oAccount.Panel.AccountExtension.ID == - 1)
 				{
-					aoParams[0].AddParameter(0);
+					aoParams[0].AddParameter(WF_CONSTANTS.INVALID_ID);
 				}
 				else
 				{

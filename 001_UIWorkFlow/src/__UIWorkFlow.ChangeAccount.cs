@@ -225,7 +225,7 @@ namespace __UIWorkFlow
                 operations[0].AddParameter(oAccount.Panel.AccountNumber.ToString()/*accountNumber*/);
                 // An ID of -1 marks an account with no extension, and it is sent as 0.
                 if (oAccount.Panel.AccountExtension.ID == -1)
-                    operations[0].AddParameter(0/*accountExtension*/);
+                    operations[0].AddParameter(WF_CONSTANTS.INVALID_ID/*accountExtension*/);
                 else
                     operations[0].AddParameter(oAccount.Panel.AccountExtension.ID/*accountExtension*/);
                 operations[0].AddParameter(oAccount.Panel.Type.Revision/*panelRevision*/);
