@@ -453,10 +453,10 @@ namespace __UIWorkFlow
 
 				if ((objPanel != null && objPanel.Tables.Count > 0 & objPanel.Tables[0].Rows.Count > 0))
 				{
-					int m_Type = oPanel.Details.BaseObjectID;
+					int baseObjectID = oPanel.Details.BaseObjectID;
 					// Sub-modules are reloaded with the difference data only when BaseObjectID is
 					// 110.
-					if (m_Type == 110)
+					if (baseObjectID == 110)
 					{
 						oPanel.SubDevices.Clear();
 						GetPanelSubModules(oPanel, EDServerInterface.PanelDataType.PDT_DIFF);

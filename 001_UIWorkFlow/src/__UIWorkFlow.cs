@@ -34,7 +34,6 @@ namespace __UIWorkFlow
 		#region private methods
 		private int LoadJobTemplates()
 		{
-			IJobTemplates m_JobTemplates = new CJobTemplates();
 			m_PanelJobTemplates = new CPanelJobTemplates();
 			
 			DataSet ds=null;
