@@ -191,9 +191,9 @@ namespace __UIWorkFlow
 			try
 			{
 				// Get the Default Template.
-				foreach (IPanelTemplate oTemplateLoopVariable in this.PanelTemplates)
+				foreach (IPanelTemplate panelTemplate in this.PanelTemplates)
 				{
-					oTemplate = oTemplateLoopVariable;
+					oTemplate = panelTemplate;
 					if (oTemplate.PanelTypeID == oAccount.Panel.Type.ID && oTemplate.IsDefault == true)
 						break;
 				}
