@@ -11,25 +11,25 @@ namespace CommonTools
 		{
 			// Both overloads use the first occurrence of end anywhere in str, not the first one
 			// after start.
-			int s = str.IndexOf(start);
+			int startIndex = str.IndexOf(start);
 			if (includeStartEnd)
 			{
-				if (s >= 0 && str.IndexOf(end) > s)
-					return str.Substring(s, str.IndexOf(end) + end.Length - s);
+				if (startIndex >= 0 && str.IndexOf(end) > startIndex)
+					return str.Substring(startIndex, str.IndexOf(end) + end.Length - startIndex);
 			}
 			else
 			{
 				// A match with nothing between start and end returns String.Empty.
-				if (s >= 0 && str.IndexOf(end) > (s + start.Length))
-					return str.Substring(s + start.Length, str.IndexOf(end) - s - start.Length);
+				if (startIndex >= 0 && str.IndexOf(end) > (startIndex + start.Length))
+					return str.Substring(startIndex + start.Length, str.IndexOf(end) - startIndex - start.Length);
 			}
 			return String.Empty;
 		}
 		public static String Substring(this String str, String start, String end)
 		{
-			int s = str.IndexOf(start) < 0 ? -1 : str.IndexOf(start) + start.Length;
-			if (s >= 0 && str.IndexOf(end) > s)
-				return str.Substring(s, str.IndexOf(end) - s);
+			int startIndex = str.IndexOf(start) < 0 ? -1 : str.IndexOf(start) + start.Length;
+			if (startIndex >= 0 && str.IndexOf(end) > startIndex)
+				return str.Substring(startIndex, str.IndexOf(end) - startIndex);
 			return String.Empty;
 		}
 
