@@ -27,7 +27,7 @@ namespace __UIWorkFlow
     protected int m_HowToCallID;
     protected string m_PanelPhone;
     protected DateTime m_LastPanelContactDate;
-    protected string m_CommSeverName;
+    protected string m_CommServerName;
     protected int m_TimeOffset;
     protected bool m_SetCurrentTime;
     protected string m_JobServerName;
@@ -345,11 +345,11 @@ namespace __UIWorkFlow
     {
       get
       {
-        return m_CommSeverName;
+        return m_CommServerName;
       }
       set
       {
-        m_CommSeverName = value;
+        m_CommServerName = value;
       }
     }
 

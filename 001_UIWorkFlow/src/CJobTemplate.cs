@@ -11,7 +11,7 @@ namespace __UIWorkFlow
     {
         private int m_ID;
         private string m_Description;
-        private int m_PaneTypelID;
+        private int m_PanelTypeID;
         private string m_PanelName;
         private bool m_IsCustom;
         private bool m_IsSystem;
@@ -66,11 +66,11 @@ namespace __UIWorkFlow
         {
             get
             {
-                return m_PaneTypelID;
+                return m_PanelTypeID;
             }
             set
             {
-                m_PaneTypelID = value;
+                m_PanelTypeID = value;
             }
         }
 

@@ -14,7 +14,7 @@ namespace __UIWorkFlow
     {
         private int m_ID;
         private string m_Description;
-        private int m_PaneTypelID;
+        private int m_PanelTypeID;
         private string m_PanelName;
         private int m_PanelID;
         private bool m_IsDefault;
@@ -113,11 +113,11 @@ namespace __UIWorkFlow
         {
             get
             {
-                return m_PaneTypelID;
+                return m_PanelTypeID;
             }
             set
             {
-                m_PaneTypelID = value;
+                m_PanelTypeID = value;
             }
         }
 
