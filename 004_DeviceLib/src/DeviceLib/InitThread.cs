@@ -4,14 +4,14 @@ namespace DeviceLib
 {
 	public class InitThread
 	{
-		IDevSerialSession	m_pIDSA;
+		IDevSerialSession	m_session;
 		int					m_nDevNum;
 		Thread				m_thread;
 		bool				m_bInitSuccess;
 
-		public InitThread(int nDevNum, IDevSerialSession pIDSA)
+		public InitThread(int nDevNum, IDevSerialSession session)
 		{
-			m_pIDSA = pIDSA;
+			m_session = session;
 			m_nDevNum = nDevNum;
 		}
 
@@ -36,7 +36,7 @@ namespace DeviceLib
 		{
 			try
 			{
-				m_pIDSA.Init(0);
+				m_session.Init(0);
 				m_bInitSuccess = true;
 			}
 			catch (System.Exception)
