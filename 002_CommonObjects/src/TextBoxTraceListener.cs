@@ -24,7 +24,7 @@ namespace CommonObjects
             // check in AppendTextBox.
             this.m_Textbox.MaxLength = 40960;
             this.m_Textbox.Disposed += m_Textbox_Disposed;
-            this.m_UpdateThread = new Thread(UpadateThread);
+            this.m_UpdateThread = new Thread(UpdateThread);
             this.m_UpdateThread.IsBackground = true;
             this.m_UpdateThread.Start();
         }
@@ -79,7 +79,7 @@ namespace CommonObjects
         }
 
 
-        void UpadateThread()
+        void UpdateThread()
         {
             while (true)
             {
