@@ -23,11 +23,9 @@ namespace E3JobServerUI
         protected override void WndProc(ref Message m)
         {
 
-            int msg = m.Msg;
-
             // 0x115 is WM_VSCROLL, so only vertical scrolling raises OnScroll, before the control
             // handles the message itself.
-            if (msg == 0x115 && OnScroll != null) OnScroll(ctrl, new EventArgs());
+            if (m.Msg == 0x115 && OnScroll != null) OnScroll(ctrl, new EventArgs());
 
             // Passing every message on keeps the control's normal behaviour.
             base.WndProc(ref m);

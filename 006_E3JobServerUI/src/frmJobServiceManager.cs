@@ -1276,7 +1276,7 @@ namespace E3JobServerUI
             {
                 if (OwnedForms[i].GetType().Equals(type))
                 {
-                    return (Form)OwnedForms[i];
+                    return OwnedForms[i];
                 }
             }
             return (null);

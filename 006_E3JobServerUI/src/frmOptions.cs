@@ -637,10 +637,10 @@ namespace E3JobServerUI
             Microsoft.Win32.RegistryKey pKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName);
             if (pKey != null)
             {
-                strInterval = Convert.ToString(pKey.GetValue("Interval", (System.Int32) 20));
+                strInterval = Convert.ToString(pKey.GetValue("Interval", 20));
                 // EnableLog is stored as an integer. Any nonzero value counts as enabled.
-                bEnableLog = ((Int32) pKey.GetValue("EnableLog",(System.Int32) 0) != 0);
-                strPortNum = Convert.ToString(pKey.GetValue("Port", (System.Int32) 8855));
+                bEnableLog = ((Int32) pKey.GetValue("EnableLog",0) != 0);
+                strPortNum = Convert.ToString(pKey.GetValue("Port", 8855));
                 pKey.Close();
             }
             else
@@ -661,7 +661,7 @@ namespace E3JobServerUI
             string strDBServer = "";
             if (pKey != null)
             {
-                strDBServer = Convert.ToString(pKey.GetValue("DBServerName", (System.String) ""));
+                strDBServer = Convert.ToString(pKey.GetValue("DBServerName", ""));
                 pKey.Close();
             }
             // This runs before the call-in server list is filled, so the stored server's job types
@@ -683,7 +683,7 @@ namespace E3JobServerUI
                 {
                     m_sCalloutDBs.Add(Convert.ToString(pKey.GetValue(keyNames[ic])));
                     lstCurrentDatabases.Items.Add(m_sCalloutDBs[ic]);
-                    cboDbForCallinJob.Items.Add((string)m_sCalloutDBs[ic]);
+                    cboDbForCallinJob.Items.Add(m_sCalloutDBs[ic]);
                 }
             }
             // If the saved call-in server is not among the call-out databases, nothing is
@@ -973,7 +973,7 @@ namespace E3JobServerUI
             Microsoft.Win32.RegistryKey pKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(keyName);
             if (pKey !=null)
             {
-                pKey.SetValue("EnableLog", ((bool)chkEnableLogFile.Checked ? 1 : 0));
+                pKey.SetValue("EnableLog", (chkEnableLogFile.Checked ? 1 : 0));
                 pKey.SetValue("Interval", Convert.ToInt32(txtJobStatusReportInterval.Text));
                 pKey.SetValue("Port", Convert.ToInt32(txtPort.Text));
             }
