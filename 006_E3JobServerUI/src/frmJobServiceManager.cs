@@ -1224,11 +1224,11 @@ namespace E3JobServerUI
 
         private Icon GetIcon(string name)
         {
-            Assembly a = Assembly.GetExecutingAssembly();
+            Assembly assembly = Assembly.GetExecutingAssembly();
             // The resource name is the assembly name, a dot and the file name. For example,
             // assembly "X" and "EDIcon1.ico" give "X.EDIcon1.ico". A missing resource gives a null
             // stream, so the Icon cannot be built and the form constructor fails.
-            return new Icon(a.GetManifestResourceStream(a.GetName().Name + "." + name));
+            return new Icon(assembly.GetManifestResourceStream(assembly.GetName().Name + "." + name));
         }
 
 		private void mnuStartJobServer_Click(object sender, System.EventArgs e)
