@@ -1309,7 +1309,7 @@ namespace E3JobServerUI
 			}
 
 			// Command codes sent to the service: 10 cancel, 20 pause, 30 resume.
-			SendUICommand(10);
+			SendUICommand((int)UICOMMAND.UICOMMAND_JOBCANCEL);
 		}
 
 		private void mnuPauseJob_Click(object sender, System.EventArgs e)
@@ -1320,7 +1320,7 @@ namespace E3JobServerUI
 				return;
 			}
 
-			SendUICommand(20);
+			SendUICommand((int)UICOMMAND.UICOMMAND_JOBPAUSE);
 		}
 
 		private void mnuResumeJob_Click(object sender, System.EventArgs e)
@@ -1331,7 +1331,7 @@ namespace E3JobServerUI
 				return;
 			}
 
-			SendUICommand(30);
+			SendUICommand((int)UICOMMAND.UICOMMAND_JOBRESUME);
 		}
 
 		void SendUICommand(int commandType)
