@@ -967,7 +967,7 @@ namespace E3JobService
             }
 
             // Settings must be an object array; the indexes used below are fixed positions in it.
-            if (!RemotingJobServer.VariantTools.VariantIsVariantArray((pvJobData.Settings as object[])))
+            if (!RemotingJobServer.VariantTools.VariantIsVariantArray(pvJobData.Settings))
             {
                 LogManager.Write(LogLevel.Error, "<CompletedJobQueue.AddJob> Error: JobSettings are not a Variant Array");
                 return false;
@@ -1047,14 +1047,14 @@ namespace E3JobService
 
             String strDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
 
-            if (!RemotingJobServer.VariantTools.VariantIsVariantArray((pvJobData.Settings as object[])))
+            if (!RemotingJobServer.VariantTools.VariantIsVariantArray(pvJobData.Settings))
             {
                 LogManager.Write(LogLevel.Error, "<CompletedJobQueue.SetJobCommTimeAndWho> Error: JobData is not Variant Array.");
                 return false;
             }
 
-            ((pvJobData.Settings as object[])[31]) = strDate;
-            ((pvJobData.Settings as object[])[32]) = scCommID;
+            pvJobData.Settings[31] = strDate;
+            pvJobData.Settings[32] = scCommID;
             return true;
         }
 
