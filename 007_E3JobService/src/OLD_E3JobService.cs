@@ -516,13 +516,13 @@ namespace E3JobService
                 // the output, so a skipped first name leaves a leading ";".
                 for (int c = 0; c < ((pArray.GetUpperBound(0) + 1)); c++)
                 {
-                    string name_Renamed = pArray.GetValue(c) as string;
-                    if (!String.IsNullOrEmpty(name_Renamed))
+                    string userName = pArray.GetValue(c) as string;
+                    if (!String.IsNullOrEmpty(userName))
                     {
                         if (c > 0)
-                            sUserList = sUserList + ";" + name_Renamed;
+                            sUserList = sUserList + ";" + userName;
                         else
-                            sUserList += name_Renamed;
+                            sUserList += userName;
                     }
                 }
             }
@@ -1171,13 +1171,13 @@ namespace E3JobService
                 Microsoft.Win32.RegistryKey pRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(scKey);
                 if (pRegistryKey != null && pRegistryKey.ValueCount > 0)
                 {
-                    String[] result = pRegistryKey.GetValueNames();
-                    for (int c = 0; c < result.Length; c++)
+                    String[] valueNames = pRegistryKey.GetValueNames();
+                    for (int c = 0; c < valueNames.Length; c++)
                     {
                         DBInfo pInfo = new DBInfo();
                         // Every value under the key is taken as a database name; values that are
                         // empty or missing are skipped.
-                        pInfo.DBName = (String)pRegistryKey.GetValue(result[c], "");
+                        pInfo.DBName = (String)pRegistryKey.GetValue(valueNames[c], "");
                         if (pInfo.DBName.Length > 0)
                             m_dbList.Add(pInfo);
                     }
@@ -1202,8 +1202,8 @@ namespace E3JobService
         {
             lock (objLock)
             {
-                String sql = "";
-                String me = System.Environment.MachineName;
+                String dbName = "";
+                String machineName = System.Environment.MachineName;
 
                 E3Load.GlobalLoad load = new E3Load.GlobalLoad();
 
@@ -1211,8 +1211,8 @@ namespace E3JobService
                 {
                     // The value passed to the loader is the database entry as read from the
                     // registry.
-                    sql = this[c].DBName;
-                    load.RegisterCommServer(sql, me, sCommName, lCommTypeID, userlist);
+                    dbName = this[c].DBName;
+                    load.RegisterCommServer(dbName, machineName, sCommName, lCommTypeID, userlist);
                 }
             }
         }
@@ -1221,15 +1221,15 @@ namespace E3JobService
         {
             lock (objLock)
             {
-                String sql = "";
-                String me = System.Environment.MachineName;
+                String dbName = "";
+                String machineName = System.Environment.MachineName;
 
                 E3Load.GlobalLoad load = new E3Load.GlobalLoad();
 
                 for (Int32 c = 0; c < Count; c++)
                 {
-                    sql = this[c].DBName;
-                    load.UnregisterCommServer(sql, me, sCommName);
+                    dbName = this[c].DBName;
+                    load.UnregisterCommServer(dbName, machineName, sCommName);
                 }
             }
         }
