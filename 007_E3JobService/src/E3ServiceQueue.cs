@@ -427,7 +427,7 @@ namespace E3JobService
 					E3JobManager.g_CommList.COMM_UpdateStatus(pComm, COMMSTATUS.Notified);
 					// Job status 10 is set before the comm is notified, and 1 is set again if
 					// notification throws.
-					E3JobManager.g_JobQueue.UpdateJobStatus(scDBName, lPanelTypeID, lJobID, 10, 0);
+					E3JobManager.g_JobQueue.UpdateJobStatus(scDBName, lPanelTypeID, lJobID, (int)JOBSTATUS.icJOBSTATUS_NOTIFYING, 0);
                     
 					pComm.pJobPointer = E3JobManager.g_JobQueue.GetJobInfoFromJobID(lJobID);
 					pComm.pCommSink.NewJob();
@@ -440,7 +440,7 @@ namespace E3JobService
 					
 					// A comm whose sink throws is marked down, and its job status goes back to 1.
 					pComm.bCommDown = true;
-					E3JobManager.g_JobQueue.UpdateJobStatus(scDBName, lPanelTypeID, lJobID, 1, 0);
+					E3JobManager.g_JobQueue.UpdateJobStatus(scDBName, lPanelTypeID, lJobID, JobStatus.Waiting, 0);
 				}
 			}
 			else if (pComm.pStayOnLine == null)
