@@ -197,7 +197,7 @@ namespace E3Load
 
 		protected virtual bool PanelTypeGetInfo(ref object[] pvData, ref int lPanelTypeID, ref string revision, ref string cultureCode)
 		{
-			if (VariantTools.VariantIsVariantArray((object)pvData))
+			if (VariantTools.VariantIsVariantArray(pvData))
 			{
 				Array arrayData = (Array)pvData;
 				(m_PanelTypeInfo as IDeviceTypeInfo).ID = arrayData.GetValue(0).ToString();
@@ -220,7 +220,7 @@ namespace E3Load
 		public virtual void SavePanelData(ref JobData varJobData)
 		{
 			object[] dataArray = null;
-			dataArray = (object[])varJobData.Settings;
+			dataArray = varJobData.Settings;
 
 			string scConnect = "";
 			int lPanelPKID = 0;
@@ -288,22 +288,22 @@ namespace E3Load
 			if(varJobData.Details.Any(p=> p.value != null && p.value.ToString().Contains("SerializableErrorWrapper")))
 				return;//Return if there is any error in Job Details
 
-			string scConnect = System.Convert.ToString(((object[])varJobData.Settings)[0]);
-			int panelId = System.Convert.ToInt32(((object[])varJobData.Settings)[12]);
-			bool isDiffTrackingEnabled = System.Convert.ToBoolean(((object[])varJobData.Settings)[40]);
+			string scConnect = System.Convert.ToString(varJobData.Settings[0]);
+			int panelId = System.Convert.ToInt32(varJobData.Settings[12]);
+			bool isDiffTrackingEnabled = System.Convert.ToBoolean(varJobData.Settings[40]);
 
 			JobDetail[] isLeakFalseAlarmJobDetails	= varJobData.Details.Where(i=> i.id.Equals("310.30100")).ToArray();
 			JobDetail[] accountJobDetails			= varJobData.Details.Where(i=> i.id.Equals("310.10.6.6")).ToArray();
 			JobDetail[] accountdealerCodeJobDetails	= varJobData.Details.Where(i=> i.id.Equals("310.2(2).2")).ToArray();
 
 			E3TransServer server = new E3TransServer();
-			DataSet dsPanelBlob = server.GetPanelWithBlob(scConnect, (int)((object[])varJobData.Settings)[12]);
+			DataSet dsPanelBlob = server.GetPanelWithBlob(scConnect, (int)varJobData.Settings[12]);
 			XmlDocument docPanelBlob = GetPanelBlobToXml(dsPanelBlob);
 
 			// Settings[19] values 1, 2, 4 and 10 are the only ones that merge job details into the
 			// blob. For any other value, only the account header, body and date are changed.
-			if (Convert.ToInt16(((object[])varJobData.Settings)[19]) == 1 || Convert.ToInt16(((object[])varJobData.Settings)[19]) == 4 ||
-				Convert.ToInt16(((object[])varJobData.Settings)[19]) == 10 || Convert.ToInt16(((object[])varJobData.Settings)[19]) == 2)
+			if (Convert.ToInt16(varJobData.Settings[19]) == 1 || Convert.ToInt16(varJobData.Settings[19]) == 4 ||
+				Convert.ToInt16(varJobData.Settings[19]) == 10 || Convert.ToInt16(varJobData.Settings[19]) == 2)
 			{
 				dsPanelBlob = server.GetPanelWithBlob(scConnect, 310);
 				XmlDocument docSafePanelBlob = GetPanelBlobToXml(dsPanelBlob);
@@ -382,8 +382,8 @@ namespace E3Load
 										accountJobDetails,
 										accountdealerCodeJobDetails,
 										isLeakFalseAlarmJobDetails,
-										Convert.ToString(((object[])varJobData.Settings)[JOBSETTINGS_COUNT]),
-										Convert.ToString(((object[])varJobData.Settings)[37]));
+										Convert.ToString(varJobData.Settings[JOBSETTINGS_COUNT]),
+										Convert.ToString(varJobData.Settings[37]));
 
 				// Modify Account Body
 				ModifyPanelAccountBody(ref docPanelBlob,
@@ -399,7 +399,7 @@ namespace E3Load
 				}
 
 				// set Panel Revision using panel blob settings (as E3JOb setting value is not getting updated due to delay in E3 uploading new blob. Delay is due to BOH and DesktopCheck.)
-				server.UpdateRevision(scConnect, panelId, Convert.ToString(((object[])varJobData.Settings)[37]));
+				server.UpdateRevision(scConnect, panelId, Convert.ToString(varJobData.Settings[37]));
 
 			}
 			catch(Exception ex)
@@ -420,7 +420,7 @@ namespace E3Load
 			server.SetPanelWithBlob(scConnect, dataArray);
 
 			// Update Serial Number in E3 server
-			dataArray[1] = ((object[])varJobData.Settings)[JOBSETTINGS_COUNT];
+			dataArray[1] = varJobData.Settings[JOBSETTINGS_COUNT];
 			server.UpdatePanelSerialNumber(scConnect, dataArray);
 		}
 
@@ -535,7 +535,7 @@ namespace E3Load
 				server = new E3TransServer();
 				int lBlobTypeID = lTypeID;
 
-				dsBlob = server.GetPanelWithBlob(scConnect, (int)((object[])pvData.Settings)[12]);
+				dsBlob = server.GetPanelWithBlob(scConnect, (int)pvData.Settings[12]);
 				XmlDocument panelDocument = GetPanelBlobToXml(dsBlob);
 				// An empty panel blob is seeded from the dummy resource (template 1) or from blob
 				// 311 (template 2) and stored compressed. Other template ids leave it empty.
@@ -565,8 +565,8 @@ namespace E3Load
 						byte[] compressedPanelBlobArr = compressedPanelBlobStream.ToArray();
 
 						object[] args = new object[2];      
-						args[0] = (int)((object[])pvData.Settings)[12];
-						args[0] = (int)((object[])pvData.Settings)[12];
+						args[0] = (int)pvData.Settings[12];
+						args[0] = (int)pvData.Settings[12];
 						args[1] = compressedPanelBlobArr;                      
 						server.SetPanelWithBlob(scConnect, args);
 					}
@@ -598,15 +598,15 @@ namespace E3Load
 				string p2 = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
 				if (!string.IsNullOrEmpty(p1))
 				{
-					((object[])pvData.Settings)[4] = p1 as object;
+					pvData.Settings[4] = p1;
 				}
 				else if (!string.IsNullOrEmpty(p2))
 				{
-					((object[])pvData.Settings)[4] = p2 as object;
+					pvData.Settings[4] = p2;
 				}
 				else
 				{
-					((object[])pvData.Settings)[4] = "4322";
+					pvData.Settings[4] = "4322";
 				}
 
 
@@ -616,15 +616,15 @@ namespace E3Load
 
 				if (!string.IsNullOrEmpty(p1))
 				{
-					((object[])pvData.Settings)[3] = p1 as object;
+					pvData.Settings[3] = p1;
 				}
 				else if (!string.IsNullOrEmpty(p2))
 				{
-					((object[])pvData.Settings)[3] = p2 as object;
+					pvData.Settings[3] = p2;
 				}
 				else
 				{
-					((object[])pvData.Settings)[3] = "1278";
+					pvData.Settings[3] = "1278";
 				}
 
 			}
@@ -711,7 +711,7 @@ namespace E3Load
 							break;
 						case "int":
 						case "System.Int32":
-							value = (int)0;
+							value = 0;
 							break;
 						case "long":
 						case "System.Int64":
@@ -917,12 +917,12 @@ namespace E3Load
 			if (IsValidDataSet(ds))
 			{
 				job.Settings = new object[ds.Tables[0].Columns.Count + 2];
-				for (int col = 0; col < ((object[])job.Settings).Length - 2; col++)
+				for (int col = 0; col < job.Settings.Length - 2; col++)
 				{
 					if (ds.Tables[0].Rows[0].IsNull(col))
-						((object[])job.Settings)[col] = "";
+						job.Settings[col] = "";
 					else
-						((object[])job.Settings)[col] = ds.Tables[0].Rows[0][col];
+						job.Settings[col] = ds.Tables[0].Rows[0][col];
 				}
 
                 DataSet dsSecurity = null; 
@@ -933,14 +933,14 @@ namespace E3Load
                     {
                         if (dr.ItemArray[1].ToString() == "DealerLockSetting")
                         {
-                            ((object[])job.Settings)[41] = true;
+                            job.Settings[41] = true;
                             if (dr.ItemArray[6].ToString() == "2")
                             {
-                                ((object[])job.Settings)[42] = true;
+                                job.Settings[42] = true;
                             }
                             else
                             {
-                                ((object[])job.Settings)[42] = false;
+                                job.Settings[42] = false;
                             }
                         }
                     }
@@ -987,18 +987,18 @@ namespace E3Load
 				}
 
 				object vOEMCodes = GetInstalledOEMCodes();
-				((object[])job.Settings)[28] = vOEMCodes;
+				job.Settings[28] = vOEMCodes;
 				
-				object vOEMFlags = ((object[])job.Settings)[36];
+				object vOEMFlags = job.Settings[36];
 				// Settings[38] gets the installed OEM codes only when flags[36] equals OEM_SET or
 				// is not an integer. Otherwise it gets OEM_NOTHING.
 				if (IsInteger(vOEMFlags) && Convert.ToInt32(vOEMFlags) != OEM_SET)
 				{
-					((object[])job.Settings)[38] = (byte)OEM_NOTHING;
+					job.Settings[38] = (byte)OEM_NOTHING;
 				}
 				else
 				{
-					((object[])job.Settings)[38] = vOEMCodes;
+					job.Settings[38] = vOEMCodes;
 				}
 			}
 			else
@@ -1070,7 +1070,7 @@ namespace E3Load
 				bool bUseCurrent = true;
 				object vAccount = null;
 				object vAccountExtension = null;
-				if (job == null || job.Settings == null || ((object[])job.Settings).Length == 0)
+				if (job == null || job.Settings == null || job.Settings.Length == 0)
 					return;
 
 				string propId = m_PanelTypeInfo.GetPropID(PanelPropertyAlias.AccountNumber);
@@ -1080,12 +1080,12 @@ namespace E3Load
 					byte action = (byte)job.Details[ndxAction].action;
 					if (action == PROPERTYACTION_CHANGE_ACCOUNT)
 					{
-						vAccount = ((object[])job.Settings)[23];
+						vAccount = job.Settings[23];
 						bUseCurrent = false;
 					}
 				}
 				if (bUseCurrent)
-					vAccount = ((object[])job.Settings)[2];
+					vAccount = job.Settings[2];
 
 				bUseCurrent = true;
 				ndxAction = PropertyAction_GetIndex(job.Details, m_PanelTypeInfo.GetPropID(PanelPropertyAlias.AccountExtension));
@@ -1094,12 +1094,12 @@ namespace E3Load
 					byte action = (byte)job.Details[ndxAction].action;
 					if (action == PROPERTYACTION_CHANGE_ACCOUNT || action == PROPERTYACTION_CHANGE_ACCOUNTEXT)
 					{
-						vAccountExtension = ((object[])job.Settings)[24];
+						vAccountExtension = job.Settings[24];
 						bUseCurrent = false;
 					}
 				}
 				if (bUseCurrent)
-					vAccountExtension = ((object[])job.Settings)[5];
+					vAccountExtension = job.Settings[5];
 
 				object vDealerCode = null;
 				if(GetOEMDealerCode(vAccount, vAccountExtension, ref vDealerCode))
@@ -1154,8 +1154,8 @@ namespace E3Load
 		{
 			object[] args = null;
 
-			int lJobPKID = (int)((object[])job.Settings)[17];
-			string scConnect = (string)((object[])job.Settings)[0];
+			int lJobPKID = (int)job.Settings[17];
+			string scConnect = (string)job.Settings[0];
 			E3TransServer server = new E3TransServer();
 
 			DataSet ds6 = server.JobGet(scConnect, JobOptionType.GetJobByPanelPKIDoptIgnoreCallIn, new object[] { lJobPKID });
@@ -1181,17 +1181,17 @@ namespace E3Load
 										varDealerCode,
 										ds6.Tables[0].Rows[0][16],
 										ds6.Tables[0].Rows[0][17],
-										((object[])job.Settings)[36]
+										job.Settings[36]
 				};
 				server.JobChange(scConnect, JobOptionType.ChangeCallinJobByJobPKID, args);
-				((object[])job.Settings)[26] = varDealerCode;
+				job.Settings[26] = varDealerCode;
 
 
 				bool needNewPropertyValue = true;
 				int ndxAction = PropertyAction_GetIndex(job.Details, m_PanelTypeInfo.GetPropID(PanelPropertyAlias.DealerCode));
 				if (ndxAction != -1)
 				{
-					job.Details[ndxAction].action = (int)PROPERTYACTION_CHANGE_DEALERCODE;
+					job.Details[ndxAction].action = PROPERTYACTION_CHANGE_DEALERCODE;
 					needNewPropertyValue = false;
 				}
 
@@ -1717,18 +1717,18 @@ namespace E3Load
 
 	
 
-			dctPanelNodeValues.Add("Panel/PanelTypeID", Convert.ToString(((object[])pvData.Settings)[1]));
+			dctPanelNodeValues.Add("Panel/PanelTypeID", Convert.ToString(pvData.Settings[1]));
 			dctPanelNodeValues.Add("Panel/Name", "AdvisorOne");
-			dctPanelNodeValues.Add("AccountNumber", Convert.ToString(((object[])pvData.Settings)[2]));
-			dctPanelNodeValues.Add("FullAccountNumber", Convert.ToString(((object[])pvData.Settings)[2]));
+			dctPanelNodeValues.Add("AccountNumber", Convert.ToString(pvData.Settings[2]));
+			dctPanelNodeValues.Add("FullAccountNumber", Convert.ToString(pvData.Settings[2]));
 			dctPanelNodeValues.Add("DownloaderCode", "4322");
 			dctPanelNodeValues.Add("DealerCode", "4322");
-			dctPanelNodeValues.Add("PKID", Convert.ToString(((object[])pvData.Settings)[12]));
-			dctPanelNodeValues.Add("SerialNumber", Convert.ToString(((object[])pvData.Settings)[JOBSETTINGS_COUNT]));
+			dctPanelNodeValues.Add("PKID", Convert.ToString(pvData.Settings[12]));
+			dctPanelNodeValues.Add("SerialNumber", Convert.ToString(pvData.Settings[JOBSETTINGS_COUNT]));
 
 			SetPanelDetailNodeValues(ref tempDoc, dctPanelNodeValues);
 
-			dctPanelAttribueValues.Add("AccountNo",Convert.ToString(((object[])pvData.Settings)[2]));
+			dctPanelAttribueValues.Add("AccountNo",Convert.ToString(pvData.Settings[2]));
 
 			SetPanelDetailNodeAttribue(ref tempDoc, dctPanelAttribueValues);
 			return tempDoc;
@@ -1739,18 +1739,18 @@ namespace E3Load
 			Dictionary<string, string> dctPanelNodeValues = new Dictionary<string, string>();
 			Dictionary<string, string> dctPanelAttribueValues = new Dictionary<string, string>();
 
-			dctPanelNodeValues.Add("Panel/PanelTypeID", Convert.ToString(((object[])pvData.Settings)[1]));
+			dctPanelNodeValues.Add("Panel/PanelTypeID", Convert.ToString(pvData.Settings[1]));
 			dctPanelNodeValues.Add("Panel/Name", "AdvisorOne");
-			dctPanelNodeValues.Add("AccountNumber", Convert.ToString(((object[])pvData.Settings)[2]));
-			dctPanelNodeValues.Add("FullAccountNumber", Convert.ToString(((object[])pvData.Settings)[2]));
+			dctPanelNodeValues.Add("AccountNumber", Convert.ToString(pvData.Settings[2]));
+			dctPanelNodeValues.Add("FullAccountNumber", Convert.ToString(pvData.Settings[2]));
 			dctPanelNodeValues.Add("DownloaderCode", "4322");
 			dctPanelNodeValues.Add("DealerCode", "4322");
-			dctPanelNodeValues.Add("PKID", Convert.ToString(((object[])pvData.Settings)[12]));
-			dctPanelNodeValues.Add("SerialNumber", Convert.ToString(((object[])pvData.Settings)[JOBSETTINGS_COUNT]));
+			dctPanelNodeValues.Add("PKID", Convert.ToString(pvData.Settings[12]));
+			dctPanelNodeValues.Add("SerialNumber", Convert.ToString(pvData.Settings[JOBSETTINGS_COUNT]));
 
 			SetPanelDetailNodeValues(ref xmlDoc, dctPanelNodeValues);
 
-			dctPanelAttribueValues.Add("AccountNo", Convert.ToString(((object[])pvData.Settings)[2]));
+			dctPanelAttribueValues.Add("AccountNo", Convert.ToString(pvData.Settings[2]));
 
 			SetPanelDetailNodeAttribue(ref xmlDoc, dctPanelAttribueValues);
 

@@ -48,7 +48,7 @@ namespace E3Load
                 }
                 else
                 {
-                    pvValue = new object[] { (int)0 };
+                    pvValue = new object[] { 0 };
                 }
                 // The array built from the result replaces the caller's filter values in
                 // jobDoType.
@@ -71,7 +71,7 @@ namespace E3Load
                 }
                 else
                 {
-                    pvValue = new object[] { (int)0 };
+                    pvValue = new object[] { 0 };
                 }
                 ds = trans.GetParameters(scConnect, ParamType.ParamType_Folders, pvValue);
                 valueToFile1 = FillArray(ds);
