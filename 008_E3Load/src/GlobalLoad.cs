@@ -35,7 +35,6 @@ namespace E3Load
             // queried nor overwritten.
             if (!(jobDoType is ErrorWrapper))
             {
-                object[,] valueToFile2;
                 // A variant array is copied element by element into the filter values, so an upper
                 // bound of 2 gives three filters. Any other value is sent as the single filter 0.
                 if (RemotingJobServer.VariantTools.VariantIsVariantArray(jobDoType))
@@ -53,14 +52,11 @@ namespace E3Load
                 // The array built from the result replaces the caller's filter values in
                 // jobDoType.
                 ds = trans.GetParameters(scConnect, ParamType.ParamType_JobDoType, pvValue);
-                valueToFile2 = FillArray(ds);
-                jobDoType = valueToFile2;
+                jobDoType = FillArray(ds);
             }
 
             if (!(folders is ErrorWrapper))
             {
-                object[,] valueToFile1;
-
                 if (RemotingJobServer.VariantTools.VariantIsVariantArray(folders))
                 {
                     pvValue = new object[((Array)folders).GetUpperBound(0) + 1];
@@ -74,8 +70,7 @@ namespace E3Load
                     pvValue = new object[] { 0 };
                 }
                 ds = trans.GetParameters(scConnect, ParamType.ParamType_Folders, pvValue);
-                valueToFile1 = FillArray(ds);
-                folders = valueToFile1;
+                folders = FillArray(ds);
             }
         }
 
@@ -128,9 +123,7 @@ namespace E3Load
 
             if ((dt != null) && dt.Rows.Count > 0)
             {
-                int RowCount = dt.Rows.Count;
-
-                result = new object[dt.Columns.Count, RowCount];
+                result = new object[dt.Columns.Count, dt.Rows.Count];
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
@@ -198,9 +191,7 @@ namespace E3Load
             object[] pvData;
             pvData = new object[] { scJobSvrName, scJobOwner, lCommTypeID };
 
-            DataSet ds = trans.GetScheduledJobs(scConnect, pvData);
-
-            sJobs = ds;
+            sJobs = trans.GetScheduledJobs(scConnect, pvData);
 
         }
 
