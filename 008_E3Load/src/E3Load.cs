@@ -88,8 +88,8 @@ namespace E3Load
 					}
 				}
 			}
-			object[] o = new object[3] { lPanelTypeID, scPanelAccount, serialNumber };
-			DataSet ds = server.GetPanelOptions(scConnect, PanelOptionType.DealerPinSecurityKeys, o);
+			object[] args = new object[3] { lPanelTypeID, scPanelAccount, serialNumber };
+			DataSet ds = server.GetPanelOptions(scConnect, PanelOptionType.DealerPinSecurityKeys, args);
 			if (IsValidDataSet(ds))
 			{
 				if (!string.IsNullOrEmpty(dealerPin))
@@ -594,15 +594,15 @@ namespace E3Load
 				// reading DownloaderCode directly.
 				string strACTIVATION = "/Account/Properties/Property[@Propstring='310.2(2).2']";
 				string strTestDoc = "/Device/DeviceProperty[@PropStringID='310.2(2).2']/SimpleValue";
-				string p1 = RetrievePanelValueFromXML(panelDocument, strACTIVATION, "savedVal");
-				string p2 = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
-				if (!string.IsNullOrEmpty(p1))
+				string savedValue = RetrievePanelValueFromXML(panelDocument, strACTIVATION, "savedVal");
+				string defaultValue = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
+				if (!string.IsNullOrEmpty(savedValue))
 				{
-					pvData.Settings[4] = p1;
+					pvData.Settings[4] = savedValue;
 				}
-				else if (!string.IsNullOrEmpty(p2))
+				else if (!string.IsNullOrEmpty(defaultValue))
 				{
-					pvData.Settings[4] = p2;
+					pvData.Settings[4] = defaultValue;
 				}
 				else
 				{
@@ -610,17 +610,17 @@ namespace E3Load
 				}
 
 
-				p1 = panelDocument.SelectSingleNode("/Account/DownloaderCode")?.InnerText ?? "";
+				savedValue = panelDocument.SelectSingleNode("/Account/DownloaderCode")?.InnerText ?? "";
 				strTestDoc = "/Device/DeviceProperty[@PropStringID='310.2(1).2']/SimpleValue";
-				p2 = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
+				defaultValue = RetrievePanelValueFromXML(docPanelDefaults, strTestDoc, "defaultVal");
 
-				if (!string.IsNullOrEmpty(p1))
+				if (!string.IsNullOrEmpty(savedValue))
 				{
-					pvData.Settings[3] = p1;
+					pvData.Settings[3] = savedValue;
 				}
-				else if (!string.IsNullOrEmpty(p2))
+				else if (!string.IsNullOrEmpty(defaultValue))
 				{
-					pvData.Settings[3] = p2;
+					pvData.Settings[3] = defaultValue;
 				}
 				else
 				{
@@ -884,17 +884,17 @@ namespace E3Load
 		public byte[] ReturnJobDetailsBlob(string DBConnect, int panelID)
 		{
 			DataSet ds = null;
-			E3TransServer bot = new E3TransServer();
-			ds = bot.GetJobWithBlob(DBConnect, panelID);
+			E3TransServer server = new E3TransServer();
+			ds = server.GetJobWithBlob(DBConnect, panelID);
 
-			Byte[] byt = new byte[0];
+			Byte[] blob = new byte[0];
 			if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
 			{
 				if (!ds.Tables[0].Rows[0].IsNull("JobDetails"))
-					byt = (byte[])ds.Tables[0].Rows[0]["JobDetails"];
+					blob = (byte[])ds.Tables[0].Rows[0]["JobDetails"];
 			}
 
-			return byt;
+			return blob;
 		}
 
 		/// <summary>
@@ -963,13 +963,13 @@ namespace E3Load
 						{
 							// Column 2 is the action. An action of 1 (GET) stores a null value, so
 							// only non-GET details carry the DB value.
-							Object temp = ds.Tables[i].Rows[j][2];
+							Object actionValue = ds.Tables[i].Rows[j][2];
 							job.Details[k] = new JobDetail();
 							job.Details[k].id = ds.Tables[i].Rows[j][1].ToString();
 							job.Details[k].action = Convert.ToInt32(ds.Tables[i].Rows[j][2]);
 							// IsNumeric and IsInteger parse invariantly. IsInteger uses
 							// NumberStyles.Integer, so "3.0" fails it.
-							if (IsNumeric(temp) && IsInteger(temp) && Convert.ToInt32(temp) == 1)
+							if (IsNumeric(actionValue) && IsInteger(actionValue) && Convert.ToInt32(actionValue) == 1)
 							{
 								job.Details[k].value = null;
 							}
@@ -1158,29 +1158,29 @@ namespace E3Load
 			string scConnect = (string)job.Settings[0];
 			E3TransServer server = new E3TransServer();
 
-			DataSet ds6 = server.JobGet(scConnect, JobOptionType.GetJobByPanelPKIDoptIgnoreCallIn, new object[] { lJobPKID });
-			if (IsValidDataSet(ds6))
+			DataSet dsJob = server.JobGet(scConnect, JobOptionType.GetJobByPanelPKIDoptIgnoreCallIn, new object[] { lJobPKID });
+			if (IsValidDataSet(dsJob))
 			{
 				// Columns 9 and 10 are replaced by the constant 3000, and column 15 by the dealer
 				// code. The last slot carries the OEM flags from Settings[36].
 				args = new object[18] {
-										ds6.Tables[0].Rows[0][0],
-										ds6.Tables[0].Rows[0][1],
-										ds6.Tables[0].Rows[0][2],
-										ds6.Tables[0].Rows[0][3],
-										ds6.Tables[0].Rows[0][4],
-										ds6.Tables[0].Rows[0][5],
-										ds6.Tables[0].Rows[0][6],
-										ds6.Tables[0].Rows[0][7],
-										ds6.Tables[0].Rows[0][8],
+										dsJob.Tables[0].Rows[0][0],
+										dsJob.Tables[0].Rows[0][1],
+										dsJob.Tables[0].Rows[0][2],
+										dsJob.Tables[0].Rows[0][3],
+										dsJob.Tables[0].Rows[0][4],
+										dsJob.Tables[0].Rows[0][5],
+										dsJob.Tables[0].Rows[0][6],
+										dsJob.Tables[0].Rows[0][7],
+										dsJob.Tables[0].Rows[0][8],
 										3000,
-										ds6.Tables[0].Rows[0][11],
-										ds6.Tables[0].Rows[0][12],
-										ds6.Tables[0].Rows[0][13],
-										ds6.Tables[0].Rows[0][14],
+										dsJob.Tables[0].Rows[0][11],
+										dsJob.Tables[0].Rows[0][12],
+										dsJob.Tables[0].Rows[0][13],
+										dsJob.Tables[0].Rows[0][14],
 										varDealerCode,
-										ds6.Tables[0].Rows[0][16],
-										ds6.Tables[0].Rows[0][17],
+										dsJob.Tables[0].Rows[0][16],
+										dsJob.Tables[0].Rows[0][17],
 										job.Settings[36]
 				};
 				server.JobChange(scConnect, JobOptionType.ChangeCallinJobByJobPKID, args);
@@ -1349,8 +1349,8 @@ namespace E3Load
 			{
 				jobDetails[i] = arrayJobDetails.GetValue(i);
 			}
-			E3TransServer bot = new E3TransServer();
-			bot.JobChange(scConnect, JobOptionType.ChangeJobStatusByPanelSerialNumber, jobDetails);
+			E3TransServer server = new E3TransServer();
+			server.JobChange(scConnect, JobOptionType.ChangeJobStatusByPanelSerialNumber, jobDetails);
 		}
 
 		public virtual void CreateSubModuleJob(string scConnect)
@@ -1498,46 +1498,46 @@ namespace E3Load
 		private string ValidateValue(string dataType, string strUploadValue)
 		{
 			bool isChanged = false;
-			string a = "";
+			string defaultText = "";
 			switch (dataType)
 			{
 				case "boolean":
-					bool b;
-					if (!Boolean.TryParse(strUploadValue, out b))
+					bool boolValue;
+					if (!Boolean.TryParse(strUploadValue, out boolValue))
 					{
-						a = b.ToString();
+						defaultText = boolValue.ToString();
 						isChanged = true;
 					}
 					break;
 				case "unsignedByte":
-					byte c;
-					if (!byte.TryParse(strUploadValue, out c))
+					byte byteValue;
+					if (!byte.TryParse(strUploadValue, out byteValue))
 					{
-						a = c.ToString();
+						defaultText = byteValue.ToString();
 						isChanged = true;
 					}
 					break;
 				case "long":
-					long d;
-					if (!long.TryParse(strUploadValue, out d))
+					long longValue;
+					if (!long.TryParse(strUploadValue, out longValue))
 					{
-						a = d.ToString();
+						defaultText = longValue.ToString();
 						isChanged = true;
 					}
 					break;
 				case "int":
-					int e;
-					if (!int.TryParse(strUploadValue, out e))
+					int intValue;
+					if (!int.TryParse(strUploadValue, out intValue))
 					{
-						a = e.ToString();
+						defaultText = intValue.ToString();
 						isChanged = true;
 					}
 					break;
 				case "dateTime":
-					DateTime f;
-					if (!DateTime.TryParse(strUploadValue, out f))
+					DateTime dateValue;
+					if (!DateTime.TryParse(strUploadValue, out dateValue))
 					{
-						a = "1/1/1753 12:00:00 AM";
+						defaultText = "1/1/1753 12:00:00 AM";
 						isChanged = true;
 					}
 					break;
@@ -1545,7 +1545,7 @@ namespace E3Load
 					break;
 			}
 			if (isChanged)
-				return a;
+				return defaultText;
 			else
 				return strUploadValue;
 		}
@@ -1559,28 +1559,28 @@ namespace E3Load
 			StringBuilder sb = new StringBuilder();
 			sb.Append("//Property[@Propstring='").Append(id).Append("']");
 			string strXPath = sb.ToString();
-			XmlNode xmlNode2 = panelDoc.SelectSingleNode(strXPath);
-			if ((xmlNode2 != null) && (xmlNode2.Attributes["Type"].InnerText.Equals(dataType)))
+			XmlNode propertyNode = panelDoc.SelectSingleNode(strXPath);
+			if ((propertyNode != null) && (propertyNode.Attributes["Type"].InnerText.Equals(dataType)))
 			{
-				if (xmlNode2.Attributes["SavedValue"] == null)
+				if (propertyNode.Attributes["SavedValue"] == null)
 				{
 					XmlAttribute xAttrSavedValue = panelDoc.CreateAttribute("SavedValue");
-					xmlNode2.Attributes.Append(xAttrSavedValue);
+					propertyNode.Attributes.Append(xAttrSavedValue);
 				}
-				if (xmlNode2.Attributes["UploadedValue"] == null)
+				if (propertyNode.Attributes["UploadedValue"] == null)
 				{
 					XmlAttribute xAttrSavedValue = panelDoc.CreateAttribute("UploadedValue");
-					xmlNode2.Attributes.Append(xAttrSavedValue);
+					propertyNode.Attributes.Append(xAttrSavedValue);
 				}
-				xmlNode2.Attributes["UploadedValue"].Value = value == null ? "" : value.ToString();
+				propertyNode.Attributes["UploadedValue"].Value = value == null ? "" : value.ToString();
 
 				if (isDiffTrackingEnabled)
 				{
-					xmlNode2.Attributes["SavedValue"].Value = "";
+					propertyNode.Attributes["SavedValue"].Value = "";
 				}
 				else
 				{
-					xmlNode2.Attributes["SavedValue"].Value = value == null ? "" : value.ToString();
+					propertyNode.Attributes["SavedValue"].Value = value == null ? "" : value.ToString();
 				}
 				return true;
 			}

@@ -40,9 +40,9 @@ namespace E3Load
                 if (RemotingJobServer.VariantTools.VariantIsVariantArray(jobDoType))
                 {
                     pvValue = new object[((Array)jobDoType).GetUpperBound(0) + 1];
-                    for (int index2 = 0; index2 <= ((Array)jobDoType).GetUpperBound(0); index2++)
+                    for (int i = 0; i <= ((Array)jobDoType).GetUpperBound(0); i++)
                     {
-                        pvValue[index2] = ((Array)jobDoType).GetValue(index2);
+                        pvValue[i] = ((Array)jobDoType).GetValue(i);
                     }
                 }
                 else
@@ -60,9 +60,9 @@ namespace E3Load
                 if (RemotingJobServer.VariantTools.VariantIsVariantArray(folders))
                 {
                     pvValue = new object[((Array)folders).GetUpperBound(0) + 1];
-                    for (int index0 = 0; index0 <= ((Array)folders).GetUpperBound(0); index0++)
+                    for (int i = 0; i <= ((Array)folders).GetUpperBound(0); i++)
                     {
-                        pvValue[index0] = ((Array)folders).GetValue(index0);
+                        pvValue[i] = ((Array)folders).GetValue(i);
                     }
                 }
                 else

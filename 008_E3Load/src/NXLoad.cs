@@ -147,20 +147,20 @@ string serialNumber, out int plJobID, object[] pvPanelType, ref JobData pvData)
             // again.
             jobs = null;
 
-            JobOperation job1 = new JobOperation(JobOptionType.JobOptionType_PanelSendData);
+            JobOperation panelSendJob = new JobOperation(JobOptionType.JobOptionType_PanelSendData);
 
-            job1.AddParameter(settings[12]);									// PanelID
-            job1.AddParameter(2);										// AcctgCode
-            job1.AddParameter(1);									// PanelTypeID
-            job1.AddParameter(settings[20]);											// PanelTypeName
-            job1.AddParameter(settings[21]);									// TemplateName
-            job1.AddParameter(settings[22]);										// Version 
+            panelSendJob.AddParameter(settings[12]);									// PanelID
+            panelSendJob.AddParameter(2);										// AcctgCode
+            panelSendJob.AddParameter(1);									// PanelTypeID
+            panelSendJob.AddParameter(settings[20]);											// PanelTypeName
+            panelSendJob.AddParameter(settings[21]);									// TemplateName
+            panelSendJob.AddParameter(settings[22]);										// Version 
 
-            job1.AddParameter(DateTime.Now);										// IssuedDate 
+            panelSendJob.AddParameter(DateTime.Now);										// IssuedDate 
 
-            job1.AddParameter("JOBSVR1");											// JobServerName
+            panelSendJob.AddParameter("JOBSVR1");											// JobServerName
 
-            job1.AddParameter("COMMSVR3");
+            panelSendJob.AddParameter("COMMSVR3");
 
             // remote updates
             DateTime now = System.DateTime.Now;
@@ -168,66 +168,66 @@ string serialNumber, out int plJobID, object[] pvPanelType, ref JobData pvData)
             timeout = new TimeSpan(0, 0, 10, 0);
             // LastActiveDate is 10 minutes before now and ExpireDate is one day after. At 12:00
             // these are 11:50 today and 12:00 tomorrow.
-            DateTime timeout_date = now.Subtract(timeout);
-            job1.AddParameter(timeout_date);											// LastActiveDate
+            DateTime lastActiveDate = now.Subtract(timeout);
+            panelSendJob.AddParameter(lastActiveDate);											// LastActiveDate
             timeout = new TimeSpan(1, 0, 0, 0);
 
-            DateTime timeout_date1 = now.Add(timeout);
-            job1.AddParameter(timeout_date1);											// ExpireDate
+            DateTime expireDate = now.Add(timeout);
+            panelSendJob.AddParameter(expireDate);											// ExpireDate
 
 
-            job1.AddParameter(settings[8]);												// CallerName
-            job1.AddParameter(settings[11]);										// CallerPassword
+            panelSendJob.AddParameter(settings[8]);												// CallerName
+            panelSendJob.AddParameter(settings[11]);										// CallerPassword
 
-            job1.AddParameter(null);													// CallerInfo
-            job1.AddParameter(0);													// CallerType
+            panelSendJob.AddParameter(null);													// CallerInfo
+            panelSendJob.AddParameter(0);													// CallerType
 
-            job1.AddParameter(settings[32]);										// KeyGenMethod
+            panelSendJob.AddParameter(settings[32]);										// KeyGenMethod
 
 
-            job1.AddParameter(null);													// ApplyDate
-            job1.AddParameter(null);													// Description
+            panelSendJob.AddParameter(null);													// ApplyDate
+            panelSendJob.AddParameter(null);													// Description
 
-            job1.AddParameter(1);
-            job1.AddParameter(settings[35]);														// ModifiedByID
+            panelSendJob.AddParameter(1);
+            panelSendJob.AddParameter(settings[35]);														// ModifiedByID
             // settings[36] must be a boxed byte, because unboxing any other type throws.
-            job1.AddParameter((byte)(settings[36]));														// GroupPanelswapLimit
-            job1.AddParameter(0);													// ProvisionSpec
+            panelSendJob.AddParameter((byte)(settings[36]));														// GroupPanelswapLimit
+            panelSendJob.AddParameter(0);													// ProvisionSpec
 
-            job1.AddParameter(0);													// AesKey
+            panelSendJob.AddParameter(0);													// AesKey
 
             scConnect = Convert.ToString(settings[0]);
             if (settings[12] is int)
             {
                 baseModuleID = (int)settings[12];                              // modID
             }
-            byte u = 0;
+            byte jobType = 0;
             if (settings[16] is System.Byte)
             {
-                u = (byte)(settings[16]);
+                jobType = (byte)(settings[16]);
             }
             E3TransServer etrans = new E3TransServer();
             CPanelTypeInfo panelTypeInfo = new CPanelTypeInfo();
 
-            string ptid;
-            string Accountcode;
-            string jbdName;
-            string AccountTypeID;
-            ptid = settings[1].ToString(); 
-            Accountcode = settings[2].ToString();
-            jbdName = settings[12].ToString();
-            AccountTypeID = settings[5].ToString();
+            string panelTypeID;
+            string account;
+            string panelID;
+            string accountExt;
+            panelTypeID = settings[1].ToString(); 
+            account = settings[2].ToString();
+            panelID = settings[12].ToString();
+            accountExt = settings[5].ToString();
 
-            ptid = ptid != null ? ptid : ""; 
-            Accountcode = Accountcode != null ? Accountcode : "";
-            jbdName = jbdName != null ? jbdName : "";
-            AccountTypeID = AccountTypeID != null ? AccountTypeID : "";
+            panelTypeID = panelTypeID != null ? panelTypeID : ""; 
+            account = account != null ? account : "";
+            panelID = panelID != null ? panelID : "";
+            accountExt = accountExt != null ? accountExt : "";
 
             System.Diagnostics.Trace.WriteLine(string.Format("****** {0}.SavePanelData() START ******", GetType().ToString()));
             System.Diagnostics.Trace.WriteLine(string.Format("****** PanelTypeID = '{0}' PanelID = '{1}' ******",
-                ptid, jbdName));
+                panelTypeID, panelID));
             System.Diagnostics.Trace.WriteLine(string.Format("****** Account = '{0}' AccountExt = '{1}' ******",
-                Accountcode, AccountTypeID));
+                account, accountExt));
 
             int arraycnt = varJobData.Details.Length;
             for (int i = 0; i < arraycnt; i++) 
@@ -392,22 +392,22 @@ string serialNumber, out int plJobID, object[] pvPanelType, ref JobData pvData)
         /// </summary>
         private string GetModuleTypeID(string propID)
         {
-            int startIdx = 0, idx1 = 0, idx2 = 0;
+            int startIdx = 0, dotBeforeType = 0, typeEnd = 0;
             string moduleTypeStr = "";
 
             startIdx = propID.IndexOf(".5480(");
             if (startIdx > 0)
             {
-                idx1 = propID.IndexOf(".", startIdx + 1);
-                idx2 = propID.IndexOf(".", idx1 + 1);
+                dotBeforeType = propID.IndexOf(".", startIdx + 1);
+                typeEnd = propID.IndexOf(".", dotBeforeType + 1);
 
                 // no further dot found
-                if (idx2 < 1)
-                    idx2 = propID.Length;
+                if (typeEnd < 1)
+                    typeEnd = propID.Length;
 
-                if (idx1 > 0)
+                if (dotBeforeType > 0)
                 {
-                    moduleTypeStr = propID.Substring(idx1 + 1, idx2 - (idx1 + 1));
+                    moduleTypeStr = propID.Substring(dotBeforeType + 1, typeEnd - (dotBeforeType + 1));
                     // 5490 is for submodules and 5495 is for altered module properties so return empty string
                     if (moduleTypeStr == "5490" || moduleTypeStr == "5495" || moduleTypeStr == "5500")
                     {
