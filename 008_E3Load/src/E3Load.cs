@@ -322,7 +322,7 @@ namespace E3Load
 									  proptyName = (string)d.Attribute("PropName"),
 									  dataType = d.Element("SimpleValue").Attribute("dataType"),
 									  propertyValue = j.value == null ? "" : j.value.ToString(),
-									  savedValue = j.action == 2 ? j.value.ToString() : d.Element("SimpleValue").Value,
+									  savedValue = j.action == PROPERTYACTION_SET ? j.value.ToString() : d.Element("SimpleValue").Value,
 									  action = j.action
 								  };
 
@@ -772,7 +772,7 @@ namespace E3Load
 								if(dRow.ItemArray[1].ToString() == propId)
 								{
 									value = dRow.ItemArray[7].ToString();
-									action = 2;
+									action = PROPERTYACTION_SET;
 									isSecurityProp = true;
 								}
 							}
@@ -969,7 +969,7 @@ namespace E3Load
 							job.Details[k].action = Convert.ToInt32(ds.Tables[i].Rows[j][2]);
 							// IsNumeric and IsInteger parse invariantly. IsInteger uses
 							// NumberStyles.Integer, so "3.0" fails it.
-							if (IsNumeric(actionValue) && IsInteger(actionValue) && Convert.ToInt32(actionValue) == 1)
+							if (IsNumeric(actionValue) && IsInteger(actionValue) && Convert.ToInt32(actionValue) == PROPERTYACTION_GET)
 							{
 								job.Details[k].value = null;
 							}
@@ -1449,7 +1449,7 @@ namespace E3Load
 			// Action 2 is PROPERTYACTION_SET. Its SavedValue is always the uploaded value.
 			// Otherwise, with diff tracking on, the prior saved value is kept, except for ids
 			// starting with "310.60(", which always take the uploaded value.
-			if (action == 2)
+			if (action == PROPERTYACTION_SET)
 			{
 				xAttrSavedValue.Value = uploadValue == null ? "" : uploadValue.ToString();
 			}

@@ -240,7 +240,7 @@ string serialNumber, out int plJobID, object[] pvPanelType, ref JobData pvData)
                         object valueReplacingType = varJobData.Details[i].value;
                         // A value of "????", a non-string value or an action other than 1 leaves
                         // the detail untouched.
-                        if (valueReplacingType is string && (valueReplacingType as String) != "????" && varJobData.Details[i].action == 1)
+                        if (valueReplacingType is string && (valueReplacingType as String) != "????" && varJobData.Details[i].action == PROPERTYACTION_GET)
                         {
                             object[] pvData = new object[7];
                             string propID = varJobData.Details[i].id;
