@@ -43,15 +43,13 @@ namespace Upgrade2E3
 			double retNum;
 
 			// val must not be null, or ToString throws.
-			bool isNum = double.TryParse(val.ToString(), System.Globalization.NumberStyles.Number, null, out retNum );
-			return isNum;
+			return double.TryParse(val.ToString(), System.Globalization.NumberStyles.Number, null, out retNum );
 		} 
 		public static bool IsInteger(Object val)
 		{
 			double retNum;
 			// Parsing as double with integer style still accepts values beyond the int range.
-			bool isNum = double.TryParse(val.ToString(), NumberStyles.Integer, null, out retNum);
-			return isNum;
+			return double.TryParse(val.ToString(), NumberStyles.Integer, null, out retNum);
 		} 
 		/// <summary>
 		/// Returns 0 for any unmapped type, including TB_Simon3V5; callers must treat 0 as unknown.
