@@ -17,13 +17,13 @@ namespace Upgrade2E3
 
 		public void Add(string account, string accntpre, int Enterprise3AccountPKID, int E3PanelTypeID)
 		{
-			Account a = new Account();
-			a.AccountNumber = account;
-			a.AccountPre = accntpre;
-			a.Enterprise3AccountPkid = Enterprise3AccountPKID;
-			a.E3PanelTypeID = E3PanelTypeID;
+			Account entry = new Account();
+			entry.AccountNumber = account;
+			entry.AccountPre = accntpre;
+			entry.Enterprise3AccountPkid = Enterprise3AccountPKID;
+			entry.E3PanelTypeID = E3PanelTypeID;
 			// Hashtable.Add throws if the same account and prefix pair is added twice.
-			m_accounts.Add(Key(account, accntpre), a);
+			m_accounts.Add(Key(account, accntpre), entry);
 		}
 
 		private static string Key(string account, string accntpre)
@@ -61,9 +61,9 @@ namespace Upgrade2E3
 		{
 			if(m_accounts.ContainsKey(Key(account, accntpre)))
 			{		
-				Account a = (Account)m_accounts[Key(account, accntpre)];
-				a.SimonConverted=true;
-				m_accounts[Key(account, accntpre)] = a;
+				Account entry = (Account)m_accounts[Key(account, accntpre)];
+				entry.SimonConverted=true;
+				m_accounts[Key(account, accntpre)] = entry;
 			}
 			else
 				throw new Exception("Unable to find account: " + account + " " + accntpre);

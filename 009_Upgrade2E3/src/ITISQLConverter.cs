@@ -604,14 +604,14 @@ namespace Upgrade2E3
 		/// </summary>
 		private byte ByteValue(object o)
 		{
-			byte b = 0;
+			byte result = 0;
 			try {
-				b = System.Convert.ToByte(o);
+				result = System.Convert.ToByte(o);
 			}
 			catch
 			{
 			}
-			return b;
+			return result;
 		}
 
 		/// <summary>
@@ -825,11 +825,11 @@ namespace Upgrade2E3
 							// that share a name map to the same destination folder.
 							sqlStr = "SELECT PKID FROM TBLFOLDER WHERE FOLDERNAME = ?";
 
-							DataSet dsFolder2 = m_adoHelper.ExecuteDataset(sqlDestConnStr, CommandType.Text, sqlStr,
+							DataSet dsExistingFolder = m_adoHelper.ExecuteDataset(sqlDestConnStr, CommandType.Text, sqlStr,
 								m_adoHelper.GetParameter("@FOLDERNAME", drFolder["FOLDERNAME"].ToString()));
-							if (Common.IsValidDataSet(dsFolder2))
+							if (Common.IsValidDataSet(dsExistingFolder))
 							{
-								iNewFolderID = System.Convert.ToInt32(dsFolder2.Tables[0].Rows[0][0]);
+								iNewFolderID = System.Convert.ToInt32(dsExistingFolder.Tables[0].Rows[0][0]);
 							}
 						}
 					}

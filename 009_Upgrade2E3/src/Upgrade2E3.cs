@@ -455,7 +455,7 @@ namespace Upgrade2E3
         {
             string strSql;
             System.Data.DataSet dsPanel = null;
-            System.Data.DataSet dsPhonesCS1 = null;
+            System.Data.DataSet dsPremisesPhones = null;
 
             try
             {
@@ -475,7 +475,7 @@ namespace Upgrade2E3
                 // The Premises phone digits become the panel's site key.
                 strSql = "SELECT LOADSTATE, ACCOUNT, ACCNTPRE, ID, DIGITS FROM PHONES";
                 strSql = strSql + " WHERE LTRIM(RTRIM(ID)) = 'Premises' AND ACCOUNT IS NOT NULL AND DIGITS IS NOT NULL";
-                dsPhonesCS1 = m_adoSource.ExecuteDataset(m_sourceConnectionStr, System.Data.CommandType.Text, strSql);
+                dsPremisesPhones = m_adoSource.ExecuteDataset(m_sourceConnectionStr, System.Data.CommandType.Text, strSql);
             }
             catch (Exception ex)
             {
@@ -539,7 +539,7 @@ namespace Upgrade2E3
                         }
 
 
-                        if (Common.IsValidDataSet(dsPhonesCS1))
+                        if (Common.IsValidDataSet(dsPremisesPhones))
                         {
                             // The values are inserted into the DataTable filter without escaping,
                             // so a quote in ACCOUNT or ACCNTPRE makes Select throw. That throw is
@@ -552,7 +552,7 @@ namespace Upgrade2E3
 
                             // The filtered rows are sorted by LOADSTATE and the first non-null
                             // DIGITS value is used. If no row matches, siteKey stays empty.
-                            foreach (System.Data.DataRow dr in dsPhonesCS1.Tables[0].Select(filter, "LOADSTATE"))
+                            foreach (System.Data.DataRow dr in dsPremisesPhones.Tables[0].Select(filter, "LOADSTATE"))
                             {
                                 if (!dr.IsNull("DIGITS"))
                                 {
