@@ -851,7 +851,7 @@ namespace E4CommServer
 					portType = -1;
 				// The server fills m_dwCookie. The cookie identifies this communicator in later
 				// GetJob, CallinJob and logoff calls.
-				JobServer.EDCommLogon(this.Name, (int)portType, ref userStringArray, ref m_dwCookie );
+				JobServer.EDCommLogon(this.Name, portType, ref userStringArray, ref m_dwCookie );
 				m_CommInfo.LoggedIn = true;
 
 				if (m_JobSeverConnectedThread != null && m_JobSeverConnectedThread.IsAlive)
@@ -1998,7 +1998,7 @@ namespace E4CommServer
 			// this method names a fatal application error.
 			if (job == null && pvData != null)
 			{
-				((object[])pvData.Settings)[(int)JOBVALUES.STATUS] = nFatalApplicationError;
+				pvData.Settings[(int)JOBVALUES.STATUS] = nFatalApplicationError;
 			}
 			
 			//Update remote job server with completed job.
@@ -2131,7 +2131,7 @@ namespace E4CommServer
 				/// instance to unknown so we can notify the setup program to update its counters.
 				if (State == COMMUNICATOR_STATE.READY  || State == COMMUNICATOR_STATE.PORT_OPEN )
 				{
-					if ((int) m_pIDevSession.State == (int) CONN_STATE.ERROR_STATE)
+					if (m_pIDevSession.State == CONN_STATE.ERROR_STATE)
 					{
 						SetCurrentCommState();
 						if (m_CommInfo.LoggedIn == true)

@@ -309,7 +309,7 @@ namespace E4CommServer
 			{
 				if (serverSocket != null)
 				{
-					serverSocket.OnAcceptConnection -= (OnAcceptConnectionDelegate)serverSocket_OnAcceptConnection;
+					serverSocket.OnAcceptConnection -= serverSocket_OnAcceptConnection;
 				}
 				if (tcpServerPool.Contains(nServerPort.ToString()))
 				{
@@ -566,7 +566,7 @@ namespace E4CommServer
 			Trace.WriteLine("Disposing the server listener in port " + nServerPort.ToString());
 			if (tcpServerPool.Contains(nServerPort.ToString()))
 			{
-				ServerSocket serverSocket = (ServerSocket)tcpServerPool[nServerPort.ToString()];
+				ServerSocket serverSocket = tcpServerPool[nServerPort.ToString()];
 				serverSocket.OnAcceptConnection -= new OnAcceptConnectionDelegate(serverSocket_OnAcceptConnection);
 				serverSocket.Dispose();
 				tcpServerPool.Remove(nServerPort.ToString());
@@ -579,7 +579,7 @@ namespace E4CommServer
 		{
 			while (tcpServerPool.Count > 0)
 			{
-				RemoveServerListener((int)tcpServerPool[0].ServerSocketID);
+				RemoveServerListener(tcpServerPool[0].ServerSocketID);
 			}
 		}
 		public static bool SendKey(TcpClient tcpClient, ref byte[] secureKey)

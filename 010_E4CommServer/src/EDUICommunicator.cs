@@ -121,7 +121,7 @@ namespace E4CommServer
 			// leave m_ConnectSuccess unchanged.
 			if (IsConnecting)
 			{
-				System.Array sett = (object[])pvData.Settings;
+				System.Array sett = pvData.Settings;
 				// int.MinValue matches no job status, so with no settings array only the live
 				// session state can mark success.
 				int statusValue = int.MinValue;
