@@ -928,7 +928,7 @@ namespace E4CommServer
 			// The enum's zero value, the default before any state is assigned, is accepted too.
 			// From IN_USE, PENDING_JOB or LOGGING_ON nothing happens apart from the error log.
 			if (m_CommInfo.State == COMMUNICATOR_STATE.READY || m_CommInfo.State == COMMUNICATOR_STATE.PORT_OPEN
-				|| m_CommInfo.State == COMMUNICATOR_STATE.PORT_CLOSED || m_CommInfo.State == COMMUNICATOR_STATE.LOGGING_OFF || (int)m_CommInfo.State == 0)
+				|| m_CommInfo.State == COMMUNICATOR_STATE.PORT_CLOSED || m_CommInfo.State == COMMUNICATOR_STATE.LOGGING_OFF || m_CommInfo.State == COMMUNICATOR_STATE.UNKNOWN)
 			{
 				if (m_pIJobServer != null && m_CommInfo.LoggedIn == true)
 				{
@@ -1446,7 +1446,7 @@ namespace E4CommServer
 		{ 
 			// The job is skipped when the port is closed or the state is still the enum's zero
 			// value. In that case nothing is reported to the job server.
-			if (State != COMMUNICATOR_STATE.PORT_CLOSED && (int)State != 0)
+			if (State != COMMUNICATOR_STATE.PORT_CLOSED && State != COMMUNICATOR_STATE.UNKNOWN)
 			{
 				Trace.WriteLine(string.Format("Communicator  HandleEvCallout() Accepted Job"));
 				LogManager.Write( LogLevel.INFORMATION, string.Format("Communicator.HandleEvCallout(): Accepted Job.") );
