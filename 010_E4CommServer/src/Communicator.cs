@@ -1629,11 +1629,11 @@ namespace E4CommServer
 						}
 						else if (!m_bJobReported)
 						{
-							COMMRESULT cr = (COMMRESULT) ((byte) erResult);
+							COMMRESULT sessionResult = (COMMRESULT) ((byte) erResult);
 							RemotingJobServer.JOBSTATUS status = RemotingJobServer.JOBSTATUS.FAILED;
 							if (currentJob != null)
 							{
-								cr = currentJob.SessionInfo.Results.SessionResult;
+								sessionResult = currentJob.SessionInfo.Results.SessionResult;
 								status = currentJob.Status;
 							}
 
@@ -1645,10 +1645,10 @@ namespace E4CommServer
 							if (currentJob != null)
 							{
 								currentJob.Status = status;
-								currentJob.SessionInfo.Results.SessionResult = cr;
+								currentJob.SessionInfo.Results.SessionResult = sessionResult;
 							}
 							LogManager.Write( LogLevel.LOGERROR, 
-								string.Format("Communicator.HandleEvCallout(): Processor not created. Error : {0}, Status : {1} ",cr, status) );
+								string.Format("Communicator.HandleEvCallout(): Processor not created. Error : {0}, Status : {1} ",sessionResult, status) );
 							m_JobProcessor_PanelJobCompletedEvent(currentJob);
 						}
 						// This runs after the completion report. The completion handler may

@@ -14,7 +14,7 @@ namespace E4CommServer
 	public class EDUICommunicator : Communicator
 	{
 		private JobData m_jobData;
-		private BridaFen.Enterprise.Downloader.Jobs.Processor.CJobProcessorCallbacks	cb							= new BridaFen.Enterprise.Downloader.Jobs.Processor.CJobProcessorCallbacks();
+		private BridaFen.Enterprise.Downloader.Jobs.Processor.CJobProcessorCallbacks	jobProcessorCallbacks							= new BridaFen.Enterprise.Downloader.Jobs.Processor.CJobProcessorCallbacks();
 		private BridaFen.Enterprise.Downloader.Jobs.IJobSettings m_jobSettings;
 		private String m_accountPropID;
 		public EDUICommunicator(CDeviceMapLoader deviceMapLoader, string communicatorGuid) : base(deviceMapLoader, communicatorGuid)
@@ -121,14 +121,14 @@ namespace E4CommServer
 			// leave m_ConnectSuccess unchanged.
 			if (IsConnecting)
 			{
-				System.Array sett = pvData.Settings;
+				System.Array settings = pvData.Settings;
 				// int.MinValue matches no job status, so with no settings array only the live
 				// session state can mark success.
 				int statusValue = int.MinValue;
 				//for GUI
-				if (sett != null)
+				if (settings != null)
 				{
-					statusValue = (int)sett.GetValue((int)BridaFen.Enterprise.Downloader.Jobs.JOBSETTING_ID.JOBSETTING_STATUS);
+					statusValue = (int)settings.GetValue((int)BridaFen.Enterprise.Downloader.Jobs.JOBSETTING_ID.JOBSETTING_STATUS);
 				}
 
 				if (statusValue == (int) BridaFen.Enterprise.Downloader.Jobs.JOB_STATUS.JOB_STATUS_HANDSHAKE_CONNECTED)
@@ -221,7 +221,7 @@ namespace E4CommServer
 
 				if(settings.HowToCallID == (int)BridaFen.Enterprise.Downloader.Panels.Session.HOW_TO_CALL.SESSION_SERIAL_INTERNET)
 				{
-					System.Net.IWebProxy px = System.Net.WebRequest.GetSystemWebProxy();
+					System.Net.IWebProxy proxy = System.Net.WebRequest.GetSystemWebProxy();
 					
 					// The panel address is placed in an http URI only to ask the system proxy
 					// whether it would be bypassed; no request goes to the panel here.
@@ -230,7 +230,7 @@ namespace E4CommServer
 
 					// The bypass request is sent only when a system proxy exists and would not
 					// already bypass this host.
-					if(px != null && !px.IsBypassed(uri))
+					if(proxy != null && !proxy.IsBypassed(uri))
 						SendWebRequestToBypassProxy(uri.AbsoluteUri);
 				}
 					

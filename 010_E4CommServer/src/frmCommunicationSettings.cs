@@ -396,10 +396,10 @@ private System.Windows.Forms.Label lblInitString;
 		/// </summary>
 		private void ttipCommServ_Popup(object sender, System.Windows.Forms.PopupEventArgs e)
 		{
-			Control cond = e.AssociatedControl;
-			if( cond.Tag != null )
+			Control control = e.AssociatedControl;
+			if( control.Tag != null )
 			{
-				ttipCommServ.ToolTipTitle = cond.Tag.ToString();
+				ttipCommServ.ToolTipTitle = control.Tag.ToString();
 			}
 		}
 

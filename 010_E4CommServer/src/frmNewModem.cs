@@ -310,10 +310,10 @@ namespace E4CommServer
 
                 Response = myPort.ReadExisting();
                 // read until OK is found, time out after 5 seconds
-                DateTime TimeStart2 = DateTime.Now;
+                DateTime TimeNow = DateTime.Now;
                 // Reading stops at the first "OK" or after 5 seconds. A partial reply without "OK"
                 // is still shown and matched.
-                DateTime TimeEnd2 = TimeStart2.AddSeconds(5);
+                DateTime TimeEnd = TimeNow.AddSeconds(5);
                 while (true)
                 {
                     Response = Response + myPort.ReadExisting();
@@ -321,8 +321,8 @@ namespace E4CommServer
                     {
                         break;
                     }
-                    TimeStart2 = DateTime.Now;
-                    if (TimeStart2.CompareTo(TimeEnd2) > 0)
+                    TimeNow = DateTime.Now;
+                    if (TimeNow.CompareTo(TimeEnd) > 0)
                     {
                         break;
                     }
