@@ -164,15 +164,13 @@ namespace E4CommServer
             // add all of our modems to the drop down
             for (int i = 0; i < AllModems.Modems.Length; i++)
             {
-                Modem newModem1 = AllModems.Modems[i];
-                cboModemNames.Items.Add(newModem1);
+                cboModemNames.Items.Add(AllModems.Modems[i]);
             }
 
             // add user defineds
             for (int i = 0; i < AllModems.UserDefinedModems.Length; i++)
             {
-                Modem newModem = AllModems.UserDefinedModems[i];
-                cboModemNames.Items.Add(newModem);
+                cboModemNames.Items.Add(AllModems.UserDefinedModems[i]);
             }
             // Items are Modem objects. DisplayMember shows their Name, and SelectedItem returns
             // the Modem itself.
