@@ -271,7 +271,7 @@ namespace E4CommServer
                 // Parity or StopBits member throws, and the catch below reports it.
                 myPort.Parity = (System.IO.Ports.Parity)Enum.Parse(typeof(System.IO.Ports.Parity), m_SerialPortSettings.Parity, true);
                 myPort.StopBits = (System.IO.Ports.StopBits)Enum.Parse(typeof(System.IO.Ports.StopBits), m_SerialPortSettings.StopBits, true);
-                myPort.DataBits = (int)m_SerialPortSettings.ByteSize;
+                myPort.DataBits = m_SerialPortSettings.ByteSize;
                 myPort.Open();
                 // turn on the modem first without closing the port
                 {
