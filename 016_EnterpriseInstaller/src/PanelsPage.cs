@@ -105,14 +105,14 @@ namespace EnterpriseInstaller
                         // Keyed by directory name, so a directory holding two definition files
                         // makes Add throw.
                         htPanels.Add(panelDir.Name, panelDefinitionFile.Name);
-                        TreeNode treeNode2 = new TreeNode(panelDir.Name);
-                        treeNode2.Checked = true;
+                        TreeNode panelNode = new TreeNode(panelDir.Name);
+                        panelNode.Checked = true;
 
                         // This is to distinguish between XTable and NXTable at NX
                         if (!panelDir.Name.StartsWith("NX"))
-                            clbPanels.Nodes[0].Nodes[0].Nodes.Add(treeNode2);
+                            clbPanels.Nodes[0].Nodes[0].Nodes.Add(panelNode);
                         else
-                            clbPanels.Nodes[0].Nodes[1].Nodes.Add(treeNode2);
+                            clbPanels.Nodes[0].Nodes[1].Nodes.Add(panelNode);
                     }
                 }
 
@@ -383,7 +383,7 @@ namespace EnterpriseInstaller
             const int ALLWHITE = 4;
 
             byte result = 0;
-            byte val1 = 0, val2 = 0, val3 = 0;
+            byte uncheckedBit = 0, checkedBit = 0, greyBit = 0;
 
             //Evaluate check status
             bool boolPartialChecked = true;
@@ -406,19 +406,19 @@ namespace EnterpriseInstaller
             }
 
             if (!boolPartialChecked)
-                val1 = ALLUNCHECKED;
+                uncheckedBit = ALLUNCHECKED;
 
             if (!boolAllChecked)
-                val2 = PARTIALCHECKED;
+                checkedBit = PARTIALCHECKED;
 
             if (!boolAllLightGrey)
-                val3 = ALLWHITE;
+                greyBit = ALLWHITE;
 
             //Light grey values
             //PARENTALLUNCHECKED=1,
             //PARENTPARTIALCHECKED=2,
             //PARENTALLLIGHTGREY=4,
-            result = (byte)(val1 | val2 | val3);
+            result = (byte)(uncheckedBit | checkedBit | greyBit);
             return result;
         }
 

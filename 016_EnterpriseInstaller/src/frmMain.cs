@@ -1755,20 +1755,20 @@ namespace EnterpriseInstaller
                 // sp_who is read only to name a login in the error message. The first session on
                 // the database is taken, compared without regard to case. Nothing here stops the
                 // detach when a session is found.
-                SqlCommand cmd1 = new SqlCommand("sp_who", conn);
-                cmd1.CommandType = System.Data.CommandType.StoredProcedure;
-                SqlDataReader dr1 = cmd1.ExecuteReader();
-                while (dr1.Read())
+                SqlCommand cmdWho = new SqlCommand("sp_who", conn);
+                cmdWho.CommandType = System.Data.CommandType.StoredProcedure;
+                SqlDataReader reader = cmdWho.ExecuteReader();
+                while (reader.Read())
                 {
-                    if (Convert.ToString(dr1["dbname"]).ToLower() == dbName.ToLower())
+                    if (Convert.ToString(reader["dbname"]).ToLower() == dbName.ToLower())
                     {
-                        loggedInUser = Convert.ToString(dr1["loginame"]);
+                        loggedInUser = Convert.ToString(reader["loginame"]);
                         break;
                     }
                 }
-                dr1.Close();
-                dr1 = null;
-                cmd1.Dispose();
+                reader.Close();
+                reader = null;
+                cmdWho.Dispose();
 
                 // Detach the database
                 CommonUtils.DetachDatabase(dbName, conn);
@@ -1807,8 +1807,8 @@ namespace EnterpriseInstaller
                 {
                     cmdAttach.Parameters.AddWithValue("@filename" + Convert.ToString(i + 1), newSqlFiles[i]);
                 }
-                dr1 = cmdAttach.ExecuteReader();
-                dr1.Close();
+                reader = cmdAttach.ExecuteReader();
+                reader.Close();
                 cmdAttach.Dispose();
                 conn.Close();
 
