@@ -91,7 +91,7 @@ namespace ProcessMessaging {
             /* This class handles waiting on its own, so we have to cap the Timeout at -1 */
             if (timeout.Equals(TimeSpan.MaxValue) ||
                 timeout.TotalMilliseconds > Int32.MaxValue ||
-                timeout.TotalMilliseconds < (Double)(-1))
+                timeout.TotalMilliseconds < -1)
                 timeout = TimeSpan.FromMilliseconds(-1);
 
             if (!mutex.WaitOne(timeout)) {
@@ -127,7 +127,7 @@ namespace ProcessMessaging {
             /* This class handles waiting on its own, so we have to cap the Timeout at -1 */
             if (timeout.Equals(TimeSpan.MaxValue) ||
                 timeout.TotalMilliseconds > Int32.MaxValue ||
-                timeout.TotalMilliseconds < (Double)(-1))
+                timeout.TotalMilliseconds < -1)
                 timeout = TimeSpan.FromMilliseconds(-1);
 
             if (!WaitForStatus(timeout, ChannelStatus.Written)) {
