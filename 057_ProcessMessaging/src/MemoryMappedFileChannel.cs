@@ -101,9 +101,9 @@ namespace ProcessMessaging {
             try {
                 accessor.Write(0, (Byte)ChannelStatus.Writing);
 
-                BinaryFormatter b = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter();
                 MemoryStream ms = new MemoryStream();
-                b.Serialize(ms, item);
+                formatter.Serialize(ms, item);
 
                 ms.Seek(0, System.IO.SeekOrigin.Begin);
                 
@@ -112,8 +112,8 @@ namespace ProcessMessaging {
                 accessor.WriteArray(16, ms.ToArray(), 0, (int)ms.Length);
 
                 accessor.Write(0, (Byte)ChannelStatus.Written);
-            } catch (Exception eee) {
-                System.Diagnostics.Trace.WriteLine(eee.Message);
+            } catch (Exception ex) {
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             } finally {
                 mutex.ReleaseMutex();
             }
@@ -149,10 +149,10 @@ namespace ProcessMessaging {
                 accessor.Write(0, (Byte)ChannelStatus.Read);
 
                 MemoryStream ms = new MemoryStream(bytes);
-                BinaryFormatter b = new BinaryFormatter();
-                return b.Deserialize(ms);
-            } catch (Exception eee) {
-                System.Diagnostics.Trace.WriteLine(eee.Message);
+                BinaryFormatter formatter = new BinaryFormatter();
+                return formatter.Deserialize(ms);
+            } catch (Exception ex) {
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             } finally {
                 mutex.ReleaseMutex();
             }
