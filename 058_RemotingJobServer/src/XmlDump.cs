@@ -109,8 +109,7 @@ namespace RemotingJobServer
 
 		internal void DumpObjectToXml(string path, object val)
 		{
-			object var = val;
-			XMLObjectElement(var);
+			XMLObjectElement(val);
 			try
 			{
 				using (StreamWriter file = new StreamWriter(path, false))
