@@ -224,8 +224,7 @@ namespace EnterpriseInstaller
         /// </summary>
         private string GetDMAPFileForCPD(string cpdFileName)
         {
-            string retVal = "DMAP_" + cpdFileName + ".exml";
-            return retVal;
+            return "DMAP_" + cpdFileName + ".exml";
         }
 
         /// <summary>
@@ -382,7 +381,6 @@ namespace EnterpriseInstaller
             //All White
             const int ALLWHITE = 4;
 
-            byte result = 0;
             byte uncheckedBit = 0, checkedBit = 0, greyBit = 0;
 
             //Evaluate check status
@@ -418,8 +416,7 @@ namespace EnterpriseInstaller
             //PARENTALLUNCHECKED=1,
             //PARENTPARTIALCHECKED=2,
             //PARENTALLLIGHTGREY=4,
-            result = (byte)(uncheckedBit | checkedBit | greyBit);
-            return result;
+            return (byte)(uncheckedBit | checkedBit | greyBit);
         }
 
         /// <summary>

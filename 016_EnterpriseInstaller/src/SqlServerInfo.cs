@@ -72,9 +72,7 @@ namespace EnterpriseInstaller
         {
             get
             {
-                bool namedInstance = !string.IsNullOrEmpty(InstanceName);
-
-                return namedInstance;
+                return !string.IsNullOrEmpty(InstanceName);
             }
         }
 
