@@ -110,7 +110,7 @@ namespace PanelDefinition
 			while (true)
 			{
 				int count = 0;
-				foreach (IObjectType type in (System.Collections.IEnumerable)m_ObjectTypes)
+				foreach (IObjectType type in m_ObjectTypes)
 				{
 					if (type.IsResolved)
 						continue;
@@ -128,7 +128,7 @@ namespace PanelDefinition
 				unresolved = count;
 			}
 
-			foreach (CDeviceType deviceType in (System.Collections.IEnumerable)m_DeviceTypes)
+			foreach (CDeviceType deviceType in m_DeviceTypes)
 			{
 				deviceType.ResolveObjectGroups(m_ObjectTypes);
 			}
@@ -137,7 +137,7 @@ namespace PanelDefinition
 
 		protected void AddTypes(CObjectTypes types)
 		{
-			foreach (IObjectType type in (System.Collections.IEnumerable)types)
+			foreach (IObjectType type in types)
 			{
 				if (!((IObjectTypes)m_ObjectTypes).Contains(type.TypeName))
 					m_ObjectTypes.Add(type.TypeName, type);

@@ -108,7 +108,7 @@ namespace PanelDefinition
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return (IEnumerator) new CDynamicObjectDefs.CDynamicObjectDefEnumerator(this);
+			return new CDynamicObjectDefs.CDynamicObjectDefEnumerator(this);
 		}
 
 		#endregion

@@ -361,7 +361,7 @@ namespace PanelDefinition
         // Enumerator
         IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)(new CEnumPairEnumerator(this));
+            return new CEnumPairEnumerator(this);
         }
         /* ENUMERATOR*/
         protected class CEnumPairEnumerator : IEnumerator
@@ -625,7 +625,7 @@ namespace PanelDefinition
             // return the collection of public properties we want for each list item
             
             return System.ComponentModel.TypeDescriptor.GetProperties(
-                new CEnumeratedPair("TypedListName","TypedListEnumID","TypedListEnumName",false,(object)1,"int"));
+                new CEnumeratedPair("TypedListName","TypedListEnumID","TypedListEnumName",false,1,"int"));
         }
 
         public string GetListName(System.ComponentModel.PropertyDescriptor[] listAccessors)

@@ -230,9 +230,9 @@ namespace PanelDefinition {
             }
             return -1;
         }
-        public override object DefaultValue => (object)m_DefaultValue;
+        public override object DefaultValue => m_DefaultValue;
 
-        public override object NullValue => (object)m_NullValue;
+        public override object NullValue => m_NullValue;
 
         public override RESTRICTION_TYPE Type => RESTRICTION_TYPE.RESTRICTION_NUM_SEQUENCE;
 

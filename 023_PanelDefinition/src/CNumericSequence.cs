@@ -91,11 +91,11 @@ namespace PanelDefinition {
         public bool ContainsListCollection => true;
 
         public override object DefaultValue {
-            get { return (object)m_DefaultValue; }
+            get { return m_DefaultValue; }
         }
 
         public override object NullValue {
-            get { return (object)m_NullValue; }
+            get { return m_NullValue; }
         }
 
         public override RESTRICTION_TYPE Type => RESTRICTION_TYPE.RESTRICTION_NUM_SEQUENCE;

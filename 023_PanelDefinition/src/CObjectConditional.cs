@@ -39,7 +39,7 @@ namespace PanelDefinition
 			get
 			{
 				// Only the first definition is used; an empty list throws here.
-				return (IObjectDefinition)Definitions[0];
+				return Definitions[0];
 			}
 		}
 

@@ -109,7 +109,7 @@ namespace PanelDefinition
 				{
 					if(objDef.Attributes.Contains(attr))
 					{
-						if(!((IDefinitions)Definitions).Contains(objDef))
+						if(!Definitions.Contains(objDef))
 							((CObjectDefinitions)Definitions).Add(objDef.Keys.PrimaryKey, objDef);
 					}
 				}

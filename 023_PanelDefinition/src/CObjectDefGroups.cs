@@ -74,7 +74,7 @@ namespace PanelDefinition
 		#region Resolve With Types
 		public void ResolveWithTypes(CObjectTypes objTypes)
 		{
-			foreach(CObjectDefGroup member in (IEnumerable)this)
+			foreach(CObjectDefGroup member in this)
 			{
 				member.ResolveWithTypes(objTypes);
 			}
@@ -84,7 +84,7 @@ namespace PanelDefinition
 		{
 			get
 			{
-				foreach(CObjectDefGroup member in (IEnumerable)this)
+				foreach(CObjectDefGroup member in this)
 				{
 					if(!member.IsResolved)
 						return false;
@@ -190,7 +190,7 @@ namespace PanelDefinition
 			objDefGroups.Clear();
 		
 			CObjectDefGroup objDefGroup;
-			foreach(CObjectDefGroup obj in (IEnumerable)this)
+			foreach(CObjectDefGroup obj in this)
 			{
 				objDefGroup = (CObjectDefGroup)obj.Clone();
 				objDefGroups.Add(objDefGroup.Keys.PrimaryKey, objDefGroup); 

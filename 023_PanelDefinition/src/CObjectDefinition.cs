@@ -480,7 +480,7 @@ namespace PanelDefinition
 			{
 				//never create new Security here, infinite loop could result
 				//because CObjectDefinitionSecurity might access Security
-				return (IObjectSecurity)this;		//always return internal security
+				return this;		//always return internal security
 			}
 		}
 
@@ -692,7 +692,7 @@ namespace PanelDefinition
 					throw new CTraceException(string.Format("Array element {0} has null container property",this.FullName));
 				}
 				return IsArrayElement
-					? (IObjectDefinition) m_ContainingArray
+					? m_ContainingArray
 					: m_Parent;
 			}
 			set
@@ -1471,7 +1471,7 @@ namespace PanelDefinition
 
 			// Descendents are keyed by primary key (ID by default, FullObjectID). A repeated key
 			// anywhere in the subtree throws.
-			if (!((IDefinitions)m_Descendents).Contains(descendent.Keys.PrimaryKey))
+			if (!m_Descendents.Contains(descendent.Keys.PrimaryKey))
 			{
 				((CObjectDefinitions)m_Descendents).Add(descendent.Keys.PrimaryKey,descendent);
 
@@ -1492,7 +1492,7 @@ namespace PanelDefinition
 
 			if( m_SimpleDescendents == null )
 				m_SimpleDescendents   = new CObjectDefinitions();
-			if (!((IDefinitions)m_SimpleDescendents).Contains(descendent.Keys.PrimaryKey))
+			if (!m_SimpleDescendents.Contains(descendent.Keys.PrimaryKey))
 			{
 				((CObjectDefinitions)m_SimpleDescendents).Add(descendent.Keys.PrimaryKey,descendent);
 			}
@@ -1512,7 +1512,7 @@ namespace PanelDefinition
 			if( m_ComplexDescendents == null )
 				m_ComplexDescendents   = new CObjectDefinitions();
 			
-			if (!((IDefinitions)m_ComplexDescendents).Contains(descendent.Keys.PrimaryKey))
+			if (!m_ComplexDescendents.Contains(descendent.Keys.PrimaryKey))
 			{
 				((CObjectDefinitions)m_ComplexDescendents).Add(descendent.Keys.PrimaryKey,descendent);
 			}

@@ -78,7 +78,7 @@ namespace PanelDefinition
 		/// the cloned element is re-pointed at this array as its container.
 		/// </summary>
 		protected CObjectDefinitionArray(CObjectDefinitionArray cObjDefArray):
-			base((CObjectDefinition) cObjDefArray)
+			base(cObjDefArray)
 		{
 			this.m_LowerBound = cObjDefArray.LowerBound;
 			this.m_ElementsAreComponents = cObjDefArray.m_ElementsAreComponents;

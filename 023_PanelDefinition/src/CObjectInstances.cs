@@ -106,7 +106,7 @@ namespace PanelDefinition
 				// The code is stored before members are updated, so an instance added later keeps
 				// its own code until this setter runs again.
 				this.m_CultureCode = value;
-				foreach (IObjectInstance iObjInst in (IEnumerable)this)
+				foreach (IObjectInstance iObjInst in this)
 				{
 					iObjInst.CultureCode = value;
 				}
@@ -122,7 +122,7 @@ namespace PanelDefinition
 			get
 			{
 				int cnt = 0;
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					cnt += instance.ObjectCount;
 				}
@@ -135,7 +135,7 @@ namespace PanelDefinition
 			get
 			{
 				// Stops at the first dirty member; an empty collection is never dirty.
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					if (instance.IsDirty == true)
 						return (true);
@@ -145,7 +145,7 @@ namespace PanelDefinition
 		}
 		public void Clean()
 		{
-			foreach(IObjectInstance instance in (IEnumerable)this)
+			foreach(IObjectInstance instance in this)
 			{
 				instance.Clean();
 			}
@@ -164,7 +164,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Viewable = value;
 				}
@@ -178,7 +178,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Editable = value;
 				}
@@ -192,7 +192,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Uploadable = value;
 				}
@@ -206,7 +206,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Downloadable = value;
 				}
@@ -220,7 +220,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Persistable = value;
 				}
@@ -234,7 +234,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.Componential = value;
 				}
@@ -248,7 +248,7 @@ namespace PanelDefinition
 			}
 			set
 			{
-				foreach(IObjectInstance instance in (IEnumerable)this)
+				foreach(IObjectInstance instance in this)
 				{
 					instance.Security.IsDatabasePropertyOnly = value;
 				}
@@ -266,7 +266,7 @@ namespace PanelDefinition
 			int none = 0;
 			COMPONENT_SCOPE cs;
 
-			foreach(IObjectInstance instance in (IEnumerable)this)
+			foreach(IObjectInstance instance in this)
 			{
 				switch (propID)
 				{
@@ -324,7 +324,7 @@ namespace PanelDefinition
 		#region IResolver Members
 		bool IResolver.Resolve()
 		{
-			foreach (IObjectInstance iObjInst in (IEnumerable)this)
+			foreach (IObjectInstance iObjInst in this)
 			{
 				((IResolver)iObjInst).Resolve();
 			}
@@ -337,7 +337,7 @@ namespace PanelDefinition
 		{
 			get
 			{
-				foreach (IObjectInstance iObjInst in (IEnumerable)this)
+				foreach (IObjectInstance iObjInst in this)
 				{
 					if (((IResolver)iObjInst).IsResolved == false)
 						return(false);

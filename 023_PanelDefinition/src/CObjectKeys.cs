@@ -185,7 +185,7 @@ namespace PanelDefinition
 			// defaults after the base class has run.
 			this.Init();
 		}
-		protected CIndexedObjectKey(CIndexedObjectKey key) : base(key as CObjectKey)
+		protected CIndexedObjectKey(CIndexedObjectKey key) : base(key)
 		{
 			m_Format = key.m_Format;
 			m_IndexFormat = key.m_IndexFormat;
@@ -384,7 +384,7 @@ namespace PanelDefinition
 				// or indexed key can produce a value.
 				for (int i = 0; i < this.Count; i++)
 				{
-					(this.GetObjectKey(i) as CObjectKey).Object = value;
+					this.GetObjectKey(i).Object = value;
 				}
 			}
 		}

@@ -22,7 +22,7 @@ namespace PanelDefinition
             {
                 // assert that all object types are resolved
                 // Group types are always resolved because the group type list is built by the complex object type add method.
-                foreach (IObjectType o in (IEnumerable)this)
+                foreach (IObjectType o in this)
                     if ((o.MetaType != METATYPE.METATYPE_OBJECT_GROUP) &&
                         (o.IsResolved == false))
                         return false;
@@ -141,7 +141,7 @@ namespace PanelDefinition
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator) new CObjTypeEnumerator((IObjectTypes)this);
+            return new CObjTypeEnumerator(this);
         }
 
         #endregion

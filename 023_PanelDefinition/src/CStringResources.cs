@@ -206,7 +206,7 @@ namespace PanelDefinition
 
         public IEnumerator GetEnumerator()
         {
-            return (IEnumerator)new CStringResourceEnumerator((CStringResources)this);
+            return new CStringResourceEnumerator(this);
         }
 
         #endregion

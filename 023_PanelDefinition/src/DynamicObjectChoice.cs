@@ -441,7 +441,7 @@ namespace PanelDefinition
 			}
 			// Example: step 0.25 gives 2 places; 0.00001 prints in exponent form with no '.', so
 			// it gives 0.
-			return (int)Math.Min(iDecPlaces,MaxPrecision);
+			return Math.Min(iDecPlaces,MaxPrecision);
 		}
 		public override string ToString()
 		{

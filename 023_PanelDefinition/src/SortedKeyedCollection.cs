@@ -13,7 +13,7 @@ namespace PanelDefinition
       /// <summary>
       /// A null comparer falls back to Comparer&lt;TKey&gt;.Default in the other constructor.
       /// </summary>
-      protected SortedKeyedCollection() : this((IComparer<TKey>)null) { }
+      protected SortedKeyedCollection() : this(null) { }
       protected SortedKeyedCollection(IComparer<TKey> comparer)
       {
          if (comparer == null)
