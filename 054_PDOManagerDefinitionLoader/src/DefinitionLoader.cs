@@ -252,7 +252,7 @@ namespace PDOManager.DefinitionLoader
 				{
 					enumTypes = (objectDef.Restrictions.Restriction as PanelDefinition.IEnumeratedDefinitions);
 					// build an object definition for each enumerated type
-					((PanelDefinition.IDefinitions)device.SupportedSubDevices).Enumerate(enumTypes);
+					device.SupportedSubDevices.Enumerate(enumTypes);
 				}
 			}
 		}
@@ -440,7 +440,7 @@ namespace PDOManager.DefinitionLoader
 		{
 			// The panel collection is passed on as a device collection, so it must be an object
 			// that also implements that interface.
-			return this.GetDefinitions((PanelDefinition.IDeviceDefinitions)panelDefs, "Panel", true);
+			return this.GetDefinitions(panelDefs, "Panel", true);
 		}
 		/// <summary>
 		/// Find and retrieve all device definitions that have the given attribute.
