@@ -246,7 +246,7 @@ namespace PanelDefinition
 		#region Resolver
 		public IObjectInstance CreateObject()
 		{
-			DateTime	t1 = DateTime.Now;
+			DateTime	startTime = DateTime.Now;
 			// Definition is null when ShouldExist is false; callers are expected to check
 			// ShouldExist first.
 			CDeviceInstance myObj = new CDeviceInstance((IPanelDefinition)Definition, Parent);
@@ -257,7 +257,7 @@ namespace PanelDefinition
 			// references.
 			myObj.SetDefaultValues(true);
 
-			TimeSpan elapsed = DateTime.Now-t1;
+			TimeSpan elapsed = DateTime.Now-startTime;
 			Trace.WriteLine(string.Format("Time to Create Instance {0} : {1}", myObj.FullObjectName, elapsed.ToString()));
 			return myObj;
 		}

@@ -153,9 +153,9 @@ namespace PanelDefinition
 		{
 			if(this.Members.Contains(obj))
 				return true;
-			foreach(IObjectInstance obj2 in m_Members)
+			foreach(IObjectInstance member in m_Members)
 			{
-				if(obj2.Descendents != null && obj2.Descendents.Contains(obj))
+				if(member.Descendents != null && member.Descendents.Contains(obj))
 					return true;
 			}
 			return false;

@@ -89,8 +89,8 @@ namespace PanelDefinition
       private bool ContainsItem(TItem item)
       {
          TKey key = GetKeyForItem(item);
-         TItem item2;
-         return ((dict.TryGetValue(key, out item2) && EqualityComparer<TItem>.Default.Equals(item2, item)));
+         TItem storedItem;
+         return ((dict.TryGetValue(key, out storedItem) && EqualityComparer<TItem>.Default.Equals(storedItem, item)));
       }
 
 

@@ -97,17 +97,17 @@ namespace PanelDefinition
 
       protected void OnDeviceNameChanged()
       {
-         m_Dictionary = CreateResourceManager();
+         m_Dictionary = LoadResourceDictionary();
       }
 
       /// <summary>
       /// Builds a plain dictionary from the resource entries; for a repeated key the first entry
       /// wins, and every key and value must be a string or the cast throws.
       /// </summary>
-      protected IDictionary<string, string> CreateResourceManager()
+      protected IDictionary<string, string> LoadResourceDictionary()
       {
-         ResourceReader aX1 = new ResourceReader(EdsPanelsProxy.Instance.ResxDictionary[m_DeviceName]);
-         IDictionaryEnumerator iDE = aX1.GetEnumerator();
+         ResourceReader resourceReader = new ResourceReader(EdsPanelsProxy.Instance.ResxDictionary[m_DeviceName]);
+         IDictionaryEnumerator iDE = resourceReader.GetEnumerator();
 
          Dictionary<string, string> DictionaryFromResx = new Dictionary<string, string>();
          while (iDE.MoveNext())
