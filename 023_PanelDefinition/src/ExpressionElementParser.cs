@@ -157,13 +157,11 @@ namespace PanelDefinition {
                 string sArgName = xmlRdr.Name;
                 switch (sArgName) {
                     case "object-value-equals": {
-                            CExpression_SimpleValueEquals expr1 = new CExpression_SimpleValueEquals(xmlRdr);
-                            SubExpressions.Add(expr1);
+                            SubExpressions.Add(new CExpression_SimpleValueEquals(xmlRdr));
                             break;
                         }
                     case "or-all": {
-                            CExpression_OrAll expr2 = new CExpression_OrAll(xmlRdr);
-                            SubExpressions.Add(expr2);
+                            SubExpressions.Add(new CExpression_OrAll(xmlRdr));
                             break;
                         }
                     default: {
