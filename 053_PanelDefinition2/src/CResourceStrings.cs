@@ -24,23 +24,23 @@ namespace PanelDefinition2
         /// <param name="filename"></param>
         public CResourceStrings(string filename)
         {
-            IResourceReader a = null;
+            IResourceReader reader = null;
 
             try
             {
                 // The extension check ignores case. Any other extension leaves the reader null, so
                 // the Dispose in the finally block fails.
                 if (filename.ToLower().EndsWith(".resources"))
-                    a = new ResourceReader(filename);
+                    reader = new ResourceReader(filename);
                 else if (filename.ToLower().EndsWith(".resx"))
-                    a = new ResXResourceReader(filename);
+                    reader = new ResXResourceReader(filename);
 
-                ReadResources(a);
+                ReadResources(reader);
             }
             finally
             {
-                a.Dispose();
-                a = null;
+                reader.Dispose();
+                reader = null;
             }
         }
         #endregion
@@ -83,17 +83,17 @@ namespace PanelDefinition2
         /// <param name="value"></param>
         public void Add(string objectName, string attribute, string value)
         {
-            // An unknown attribute leaves k null. Debug.Fail only reports this in debug builds,
+            // An unknown attribute leaves key null. Debug.Fail only reports this in debug builds,
             // and base.Add then throws on the null key.
-            string k = null;
+            string key = null;
 
-            if (attribute == "resName") k = objectName + "_NAME";
-            if (attribute == "resDescription") k = objectName + "_DESC";
-            if (attribute == "resElementName") k = objectName + "_ELEMENTNAME";
+            if (attribute == "resName") key = objectName + "_NAME";
+            if (attribute == "resDescription") key = objectName + "_DESC";
+            if (attribute == "resElementName") key = objectName + "_ELEMENTNAME";
 
-            if (string.IsNullOrEmpty(k)) System.Diagnostics.Debug.Fail("Invalid add");
+            if (string.IsNullOrEmpty(key)) System.Diagnostics.Debug.Fail("Invalid add");
 
-            base.Add(k, value);
+            base.Add(key, value);
         }
 
         /// <summary>
@@ -116,27 +116,27 @@ namespace PanelDefinition2
         /// </summary>
         public string GetString(System.Xml.XmlNode xml, string objectName, string attribute)
         {
-            string r = null;
+            string text = null;
 
             // If there is a resource, get it
-            if (attribute == "resName") r = this[objectName + "_NAME"];
-            if (attribute == "resDescription") r = this[objectName + "_DESC"];
+            if (attribute == "resName") text = this[objectName + "_NAME"];
+            if (attribute == "resDescription") text = this[objectName + "_DESC"];
 
             if (attribute == "resElementName")
             {
-                r = this[objectName + "_ELEMENTNAME"];
+                text = this[objectName + "_ELEMENTNAME"];
 
-                if (string.IsNullOrEmpty(r))
-                    r = this[objectName + "_NAME"];
+                if (string.IsNullOrEmpty(text))
+                    text = this[objectName + "_NAME"];
             }
 
             // Otherwise, supply the default xml value
-            if (string.IsNullOrEmpty(r))
+            if (string.IsNullOrEmpty(text))
             {
-                r = xml.GetAttribute(attribute);
+                text = xml.GetAttribute(attribute);
             }
 
-            return r;
+            return text;
         }
 
         /// <summary>
@@ -145,25 +145,25 @@ namespace PanelDefinition2
         /// </summary>
         public string GetString(string objectName, string attribute, string attributeDefaultValue)
         {
-            string r = null;
+            string text = null;
 
             // If there is a resource, get it
-            if (attribute == "resName") r = this[objectName + "_NAME"];
-            if (attribute == "resDescription") r = this[objectName + "_DESC"];
+            if (attribute == "resName") text = this[objectName + "_NAME"];
+            if (attribute == "resDescription") text = this[objectName + "_DESC"];
 
             if (attribute == "resElementName")
             {
-                r = this[objectName + "_ELEMENTNAME"];
+                text = this[objectName + "_ELEMENTNAME"];
             }
 
-            // Otherwise, supply the default value if resource is not in list and `r` is empty
-            if (!Contains(objectName, attribute) && string.IsNullOrEmpty(r))
+            // Otherwise, supply the default value if resource is not in list and `text` is empty
+            if (!Contains(objectName, attribute) && string.IsNullOrEmpty(text))
             {
-                r = attributeDefaultValue;
-                Add(objectName, attribute, r);
+                text = attributeDefaultValue;
+                Add(objectName, attribute, text);
             }
 
-            return r;
+            return text;
         }
         #endregion
 

@@ -50,13 +50,13 @@ namespace PanelDefinition2
 				}
 				else if(node.Name == "EnumeratedNumList")
 				{
-					foreach(XmlNode node1 in node.SelectNodes("RestrictionNumRange"))
+					foreach(XmlNode rangeNode in node.SelectNodes("RestrictionNumRange"))
 					{
-						int min  = node1.GetAttributeInt("min",0);
+						int min  = rangeNode.GetAttributeInt("min",0);
 						// Leaving out "max" makes it -1. With the default min of 0 the loop then
 						// adds nothing.
-						int max  = node1.GetAttributeInt("max",-1);
-						int step = node1.GetAttributeInt("step",1);
+						int max  = rangeNode.GetAttributeInt("max",-1);
+						int step = rangeNode.GetAttributeInt("step",1);
 
 						// A step of zero or less never ends this loop. An inclusive range such as
 						// min=0, max=10, step=5 adds 0, 5 and 10, with the number as both ID and
