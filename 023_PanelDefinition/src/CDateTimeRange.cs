@@ -97,8 +97,7 @@ namespace PanelDefinition {
             int iStep = ( sValue == null )?1:Int32.Parse( sValue );
             sName = "stepUnits";
             sValue = xmlRdr.GetAttribute( sName );
-            DATETIME_UNITS eUnits = (DATETIME_UNITS)System.Enum.Parse( typeof( DATETIME_UNITS ), sValue );
-            SetRange( tMin, tMax, iStep, eUnits );
+            SetRange( tMin, tMax, iStep, (DATETIME_UNITS)System.Enum.Parse( typeof( DATETIME_UNITS ), sValue ) );
         }
 
         //----------------  IDateTimeRange  ------------------

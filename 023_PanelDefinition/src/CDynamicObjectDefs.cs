@@ -196,8 +196,7 @@ namespace PanelDefinition
 			foreach (CDynamicObjectDef def in this)
 			{
 				// Clone throws unless every item's type overrides it.
-				CDynamicObjectDef defClone = (CDynamicObjectDef)def.Clone();
-				clone.Add(defClone);
+				clone.Add((CDynamicObjectDef)def.Clone());
 			}
 			return clone;
 		}

@@ -457,8 +457,7 @@ namespace PanelDefinition
                 else
                 {
                     // Not set, return first item
-                    IEnumeratedPair encPair = (IEnumeratedPair)this[0];
-                    nullValue = encPair.Value;
+                    nullValue = ((IEnumeratedPair)this[0]).Value;
                 }
                 return nullValue;
             }

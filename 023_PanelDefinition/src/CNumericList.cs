@@ -238,8 +238,7 @@ namespace PanelDefinition {
 
         public override bool Validate(object val) {
             if (CDotNetDataType.IsIntegral(val)) {
-                int iVal = Int32.Parse(val.ToString());
-                return Contains(iVal);
+                return Contains(Int32.Parse(val.ToString()));
             }
             else {
                 // type is invalid.

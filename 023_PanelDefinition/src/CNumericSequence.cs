@@ -127,8 +127,7 @@ namespace PanelDefinition {
         /// </summary>
         public override bool Validate(object val) {
             if (CDotNetDataType.IsIntegral(val)) {
-                Int32 iNum = Int32.Parse(val.ToString());
-                return Contains(iNum);
+                return Contains(Int32.Parse(val.ToString()));
             }
             else {
                 // Invalid type

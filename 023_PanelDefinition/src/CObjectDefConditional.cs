@@ -114,14 +114,12 @@ namespace PanelDefinition
 
 		protected void LoadXmlExpressionOrAll(XmlTextReader xmlRdr)
 		{
-			CExpression_OrAll expOrAll = new CExpression_OrAll(xmlRdr);
-			m_CreationExpression = expOrAll;
+			m_CreationExpression = new CExpression_OrAll(xmlRdr);
 		}
 
 		protected void LoadXmlExpressionSimpleValueEquals(XmlTextReader xmlRdr)
 		{
-			CExpression_SimpleValueEquals expSimpleValEquals = new CExpression_SimpleValueEquals(xmlRdr);
-			m_CreationExpression = expSimpleValEquals;
+			m_CreationExpression = new CExpression_SimpleValueEquals(xmlRdr);
 		}
 		#endregion // XML
 		#region ICloneable

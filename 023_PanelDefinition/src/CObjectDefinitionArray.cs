@@ -323,8 +323,7 @@ namespace PanelDefinition
 			get{
 
 				if(this.IsSubArray == true){
-					CNumericRange range = new CNumericRange(this.LowerBound, this.UpperBound);
-					return range.ToString();
+					return new CNumericRange(this.LowerBound, this.UpperBound).ToString();
 				}
 				return "()";
 		}	}

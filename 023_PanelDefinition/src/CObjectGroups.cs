@@ -233,8 +233,7 @@ namespace PanelDefinition
 		/// </summary>
 		PropertyDescriptorCollection ITypedList.GetItemProperties(PropertyDescriptor[] listAccessors)
 		{
-			CObjectGroup objGroup = new CObjectGroup();
-			return TypeDescriptor.GetProperties(objGroup);
+			return TypeDescriptor.GetProperties(new CObjectGroup());
 
 		}
 

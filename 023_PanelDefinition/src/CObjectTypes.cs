@@ -186,8 +186,7 @@ namespace PanelDefinition
 
         int IList.IndexOf(object value)
         {
-            IObjectType sdt = (IObjectType) value;
-            return IndexOf(sdt);
+            return IndexOf((IObjectType) value);
         }
 
         void System.Collections.IList.Insert(int index, object value)

@@ -94,8 +94,7 @@ namespace PanelDefinition {
         /// <returns>the formatted value</returns>
         public string DateTimeToString( DateTime dateTime )
         {
-            string sFormat =  FormatString;
-            return dateTime.ToString( sFormat );
+            return dateTime.ToString( FormatString );
         }
 
                                     
@@ -127,8 +126,7 @@ namespace PanelDefinition {
             sValue = xmlRdr.GetAttribute( sName );
             // "members" is required: a missing attribute or a name not in DATETIME_MEMBERS makes
             // Enum.Parse throw.
-            DATETIME_MEMBERS enumMembers = (DATETIME_MEMBERS)System.Enum.Parse( typeof( DATETIME_MEMBERS ), sValue );
-            members = enumMembers;
+            members = (DATETIME_MEMBERS)System.Enum.Parse( typeof( DATETIME_MEMBERS ), sValue );
             sName = "nillable";
             sValue = xmlRdr.GetAttribute( sName );
             // "nillable" is optional and defaults to false; any value other than a boolean string

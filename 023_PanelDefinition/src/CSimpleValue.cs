@@ -153,8 +153,7 @@ namespace PanelDefinition
             m_IsNil = ((bSimpleValNil != null) && (bool.Parse(bSimpleValNil)));
 
             // The DataType is taken from the dataType attribute in the XML.
-            String dataType = xmlRdr.GetAttribute("dataType");
-            this.DataType = dataType;
+            this.DataType = xmlRdr.GetAttribute("dataType");
         }
 
         /// <summary>

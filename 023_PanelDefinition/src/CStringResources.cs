@@ -122,8 +122,7 @@ namespace PanelDefinition
 
         int IList.IndexOf(object value)
         {
-            IStringResource sdt = (IStringResource)value;
-            return IndexOf(sdt);
+            return IndexOf((IStringResource)value);
         }
 
         void System.Collections.IList.Insert(int index, object value)

@@ -141,8 +141,7 @@ namespace PanelDefinition
 			// hex?
 			attName = "hex";
 			strTemp = xmlRdr.GetAttribute(attName);
-			bool hex = (strTemp == null)? false : Boolean.Parse(strTemp);
-			m_Hex = hex;
+			m_Hex = (strTemp == null)? false : Boolean.Parse(strTemp);
 
 			// For a negative step the attributes are swapped so First is the larger end and the
 			// sequence counts down, e.g. min 0, max 10, step -2 runs 10, 8, ... 0.
@@ -302,8 +301,7 @@ namespace PanelDefinition
 			{
 				// Integral values of any width are parsed through their string form into an int,
 				// so a value outside the Int32 range throws instead of returning false.
-				int testVal = Int32.Parse(val.ToString());
-				return Contains(testVal);
+				return Contains(Int32.Parse(val.ToString()));
 			}
 			return false;
 		}
@@ -647,8 +645,7 @@ namespace PanelDefinition
 			if(  CDotNetDataType.IsFloatingPoint(val))
 			{
 				// Goes through the value's string form, so parsing depends on the current culture.
-				float testVal = float.Parse(val.ToString());
-				return Contains(testVal);
+				return Contains(float.Parse(val.ToString()));
 			}
 			return false;
 		}

@@ -249,8 +249,7 @@ namespace PanelDefinition
       {
          get
          {
-            TKey Key = GetKeyByIndex(index);
-            return dict[Key];
+            return dict[GetKeyByIndex(index)];
          }
          set
          {
