@@ -37,8 +37,7 @@ namespace PanelDefinition2
 		{
 			string maskedFormat = GetCustomFormat(format);
 			// For "HHMMSS" the custom format "HH:mm:ss" becomes the mask "00:00:00".
-			string mask = maskedFormat.ToLower().Replace("h", "0").Replace("m", "0").Replace("s", "0");
-			return mask;
+			return maskedFormat.ToLower().Replace("h", "0").Replace("m", "0").Replace("s", "0");
 		}
 
 		#region ICustomFormatter Members
