@@ -266,8 +266,7 @@ namespace Ace.Ats
 			// The frame is encrypted first and then SLIP-framed, so the framing bytes stay
 			// readable.
 			data = RpcCryptUtilities.EncryptFrame(this.cipher.Value, this.serialNumber, data);
-			byte[] frame = SlipFrame.Format(data, true);
-			return frame;
+			return SlipFrame.Format(data, true);
 		}
 
 		internal void StopKeepAlive()
