@@ -48,8 +48,7 @@ namespace Ace.CA
 			message.SetProperty("service", 0, service);
 			message.SetProperty("data", 0, data);
 
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		private void Completed(byte[] response)

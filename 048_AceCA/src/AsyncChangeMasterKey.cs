@@ -34,8 +34,7 @@ namespace Ace.CA
 		private static byte[] GetPacketToStartChangeKey()
 		{
 			var message = Utilities.CreateMessage("initKey.begin");
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		/// <summary>
@@ -67,8 +66,7 @@ namespace Ace.CA
 			message.SetProperty("key4", 0, ConvertKeyTo12Bytes(passwords.Length >= 4 ? passwords[3] : string.Empty));
 
 			// convert to package
-			var data = Utilities.GetPacket(message);
-			return data;
+			return Utilities.GetPacket(message);
 		}
 
 		/// <summary>

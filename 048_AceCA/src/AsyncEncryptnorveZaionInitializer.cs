@@ -59,15 +59,13 @@ namespace Ace.CA
 		{
 			var message = Utilities.CreateMessage("changeSessionKey.begin");
 			message.SetProperty("data", 0, sessionKey);
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		private static byte[] GetPacketToCommitKey()
 		{
 			var message = Utilities.CreateMessage("changeSessionKey.end");
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		private static int GetKeyLength(EncryptionMode encryptionMode)

@@ -32,8 +32,7 @@ namespace Ace.CA
 			message.SetProperty("diagnostics", 0, Test(loginPurpose, CALoginPurpose.Diagnostics));
 			message.SetProperty("logview", 0, Test(loginPurpose, CALoginPurpose.LogView));
 			message.SetProperty("pin", 0, pin);
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		/// <summary>

@@ -18,8 +18,7 @@ namespace Ace.CA
 		private static byte[] GetPacket()
 		{
 			var message = Utilities.CreateMessage("device.logoff");
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		/// <summary>

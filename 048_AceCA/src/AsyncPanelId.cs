@@ -71,8 +71,7 @@ namespace Ace.CA
 		private static byte[] GetPacket()
 		{
 			var message = Utilities.CreateMessage("device.panelId");
-			var packet = Utilities.GetPacket(message);
-			return packet;
+			return Utilities.GetPacket(message);
 		}
 
 		private static bool FakeNotifyEvent(byte[] frame)

@@ -332,8 +332,7 @@ namespace Ace.CA
     {
       // Encryption comes first, so SLIP escaping applies to the encrypted bytes.
       data = RpcCryptUtilities.EncryptFrame(this.cipher.Value, this.serialNumber, data);
-      var frame = SlipFrame.Format(data, true);
-      return frame;
+      return SlipFrame.Format(data, true);
     }
     
 
