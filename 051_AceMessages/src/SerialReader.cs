@@ -116,8 +116,7 @@ namespace Ace.Messages
           throw new InternalErrorException(12722704);
         }
       }
-      string text = Encoding.UTF8.GetString(this.data, startOffset, this.offset - startOffset);
-      return text;
+      return Encoding.UTF8.GetString(this.data, startOffset, this.offset - startOffset);
     }
 
     /// <summary>
