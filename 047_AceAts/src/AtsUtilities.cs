@@ -271,7 +271,7 @@ namespace Ace.Ats
 			buffer[0] |= DirectionBitMask;
 			buffer[0] |= (byte)(address << 6);
 			buffer[1] = (byte)(address >> 2);
-			int crc = (int)CrcCalc.Calculate(CrcPolynomian, buffer, 0, buffer.Length - 2);
+			int crc = CrcCalc.Calculate(CrcPolynomian, buffer, 0, buffer.Length - 2);
 			buffer[buffer.Length - 2] = (byte)(crc & 0xFF);
 			buffer[buffer.Length - 1] = (byte)((crc >> 8) & 0xFF);
 		}
@@ -288,7 +288,7 @@ namespace Ace.Ats
 			buffer[1] = (byte)((address >> 2) | ExtendedModeBitMask);
 			buffer[2] = (byte)(address >> 9);
 			buffer[3] = sequence;
-			int crc = (int)CrcCalc.Calculate(CrcPolynomian, buffer, 0, buffer.Length - 2);
+			int crc = CrcCalc.Calculate(CrcPolynomian, buffer, 0, buffer.Length - 2);
 			buffer[buffer.Length - 2] = (byte)(crc & 0xFF);
 			buffer[buffer.Length - 1] = (byte)((crc >> 8) & 0xFF);
 		}

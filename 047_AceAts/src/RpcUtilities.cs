@@ -312,7 +312,7 @@ namespace Ace.Ats
 
 		private static int CalculateCrc(byte[] buffer, int offset, int count)
 		{
-			return (int)CrcCalc.Calculate(0xA001, buffer, offset, count);
+			return CrcCalc.Calculate(0xA001, buffer, offset, count);
 		}
 
 		/// <summary>
