@@ -52,7 +52,7 @@ namespace Ace.Messages
             long minimum = 0;
             // The raw maximum is all ones for the width; 8 bits give 255. A 64-bit width is capped
             // at long.MaxValue.
-            long maximum = bits >= 64 ? long.MaxValue : (1L << (int)bits) - 1;
+            long maximum = bits >= 64 ? long.MaxValue : (1L << bits) - 1;
             if (rangesId != 0)
             {
                 // Table ranges are clipped to the raw width and then shifted by their offsets into

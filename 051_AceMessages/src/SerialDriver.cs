@@ -253,7 +253,7 @@ namespace Ace.Messages
                 {
                     ulong delta = identifier - from;
                     result += (int)delta;
-                    return (int)result;
+                    return result;
                 }
                 ulong count = to - from + 1;
                 result += (int)count;
