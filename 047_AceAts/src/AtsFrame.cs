@@ -43,7 +43,7 @@ namespace Ace.Ats
 				}
 
 				// If standard frame then packet is completed.
-				if ((buffer[0] & 0x0F) != 0)
+				if ((buffer[0] & AtsUtilities.PpppMask) != 0)
 				{
 					return true;
 				}
@@ -83,7 +83,7 @@ namespace Ace.Ats
 
 			// If frame synchronization byte then skip and find
 			// synchronization.
-			if (b == 0x5E)
+			if (b == AtsUtilities.SyncByte)
 			{
 				if (possibleSync)
 				{
@@ -105,10 +105,10 @@ namespace Ace.Ats
 				if (possibleSync)
 				{
 					// Check special combination.
-					if (b == 0xFF)
+					if (b == AtsUtilities.SyncFollower)
 					{
 						// This was synchronization.
-						b = 0x5E;
+						b = AtsUtilities.SyncByte;
 					}
 					else
 					{

@@ -290,7 +290,7 @@ namespace Ace.Ats
         {
             // Three sync bytes, then a 200 ms pause before completion lets the panel settle before
             // the open-connection command.
-            ArrayType txMsg = new Byte[] { 0x5E, 0x5E, 0x5E };
+            ArrayType txMsg = new Byte[] { AtsUtilities.SyncByte, AtsUtilities.SyncByte, AtsUtilities.SyncByte };
             ChannelWrite(txMsg, 0, txMsg.Length);
             new Ace.Utilities.AsyncDelay(completed).Schedule(200);
         }

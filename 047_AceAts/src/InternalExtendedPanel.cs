@@ -311,12 +311,12 @@ namespace Ace.Ats
             {
                 return;
             }
-            if ((data[1] & 0x80) == 0x00)
+            if ((data[1] & AtsUtilities.ExtendedModeBitMask) == 0x00)
             {
                 return;
             }
             Int32 crc = Ace.Utilities.CrcCalc.Calculate(
-                0xA001, data, 0, data.Length - 2);
+                AtsUtilities.CrcPolynomian, data, 0, data.Length - 2);
             // The CRC is stored little-endian in the last two bytes.
             Int32 actualCrc = data[data.Length - 1] * 0x100 + data[data.Length - 2];
             if (crc != actualCrc)

@@ -332,7 +332,7 @@ namespace Ace.Ats
                 return;
             }
             Int32 crc = Ace.Utilities.CrcCalc.Calculate(
-                0xA001, data, 0, data.Length - 2);
+                AtsUtilities.CrcPolynomian, data, 0, data.Length - 2);
             Int32 actualCrc = data[data.Length - 1] * 0x100 + data[data.Length - 2];
             if (crc != actualCrc)
             {

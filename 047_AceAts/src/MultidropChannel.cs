@@ -448,7 +448,7 @@ namespace Ace.Ats
 			}
 
 			// CRC checking
-			int valueOfCrc = CrcCalc.Calculate(0xA001, data, 0, data.Length - 2);
+			int valueOfCrc = CrcCalc.Calculate(AtsUtilities.CrcPolynomian, data, 0, data.Length - 2);
 			// CRC is transmitted low byte first, e.g. bytes 0x34 0x12 give 0x1234.
 			int actualCrc = data[data.Length - 1] * 256 + data[data.Length - 2];
 			if (valueOfCrc != actualCrc)
