@@ -6,18 +6,18 @@ namespace Ace.HomeAutomation
 {
 	internal class AsyncProgramData : AsyncSend
 	{
-		private readonly byte[] packet2;
+		private readonly byte[] secondPacket;
 
 		internal AsyncProgramData(Engine link, byte[] packet, int timeout, int retries, AsyncCallback callback, object state) : base(link, MakeFirstPacket(packet), timeout, retries, callback, state)
 		{
-			packet2 = new byte[13];
+			secondPacket = new byte[13];
 
 			// Copy command, ID, group and flags (5 bytes)
-			Buffer.BlockCopy(packet, 0, packet2, 0, 5);
+			Buffer.BlockCopy(packet, 0, secondPacket, 0, 5);
 			// Copy 8 bytes of user data
-			Buffer.BlockCopy(packet, 13, packet2, 5, 8);
+			Buffer.BlockCopy(packet, 13, secondPacket, 5, 8);
 
-			packet2[2] |= 0x40;
+			secondPacket[2] |= 0x40;
 		}
 
 		internal static bool IsPossible(byte[] packet)
@@ -119,7 +119,7 @@ namespace Ace.HomeAutomation
 				// First part accepted, send the second packet
 				try
 				{
-					Link.SendPacket(packet2, Timeout, Retries, new AsyncReturn<byte[]>(SecondPacketCompleted));
+					Link.SendPacket(secondPacket, Timeout, Retries, new AsyncReturn<byte[]>(SecondPacketCompleted));
 				}
 				catch (Exception ex)
 				{

@@ -6,12 +6,12 @@ namespace Ace.HomeAutomation
 {
 	internal class AsyncRequestData : AsyncSend
 	{
-		private readonly byte[] packet2;
+		private readonly byte[] secondPacket;
 
 		internal AsyncRequestData(Engine link, byte[] packet, int timeout, int retries, AsyncCallback callback, object state) : base(link, packet, timeout, retries, callback, state)
 		{
-			packet2 = (byte[])packet.Clone();
-			packet2[2] |= 0x40;
+			secondPacket = (byte[])packet.Clone();
+			secondPacket[2] |= 0x40;
 		}
 
 		internal static bool IsPossible(byte[] packet)
@@ -125,7 +125,7 @@ namespace Ace.HomeAutomation
 			{
 				try
 				{
-					Link.SendPacket(packet2, Timeout, Retries, new AsyncReturn<byte[]>(SecondPacketCompleted));
+					Link.SendPacket(secondPacket, Timeout, Retries, new AsyncReturn<byte[]>(SecondPacketCompleted));
 				}
 				catch (Exception ex)
 				{
@@ -192,7 +192,7 @@ namespace Ace.HomeAutomation
 			}
 			else
 			{
-				if (!IsValidProgramDataReply(packet2, response))
+				if (!IsValidProgramDataReply(secondPacket, response))
 				{
 					// Attempt to release the link
 					try
@@ -225,10 +225,10 @@ namespace Ace.HomeAutomation
 				}
 
 				// Combine the two parts of the message and release the link
-				var response1 = new byte[21];
-				Buffer.BlockCopy(Response, 0, response1, 0, 13);
-				Buffer.BlockCopy(response, 5, response1, 13, 8);
-				Response = response1;
+				var combinedResponse = new byte[21];
+				Buffer.BlockCopy(Response, 0, combinedResponse, 0, 13);
+				Buffer.BlockCopy(response, 5, combinedResponse, 13, 8);
+				Response = combinedResponse;
 				try
 				{
 					Link.AfterSendingPackets(new AsyncReturn(AfterSendingPacketsCompleted));

@@ -211,16 +211,16 @@ namespace Ace.HomeAutomation
 				return true;
 			}
 
-			int  index1 = Array.IndexOf<byte>(HexDigits, lastByte);
-			int  index2 = Array.IndexOf<byte>(HexDigits, value);
-			if (-1 == index2)
+			int  highDigit = Array.IndexOf<byte>(HexDigits, lastByte);
+			int  lowDigit = Array.IndexOf<byte>(HexDigits, value);
+			if (-1 == lowDigit)
 			{
 				Reset();
 				return false;
 			}
 			lastByte = 0;
 			// Pairs the pending high digit with this low digit into one decoded byte.
-			Append((byte)((index1 << 4) | index2));
+			Append((byte)((highDigit << 4) | lowDigit));
 			return true;
 		}
 
