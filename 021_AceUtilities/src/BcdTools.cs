@@ -21,9 +21,9 @@ namespace Ace.Utilities {
       // becomes 0x1234.
       for (int shift = PowersOfTen.Length - 1; shift >= 0; shift--) {
         ulong result = 0UL;
-        ulong cmp = PowersOfTen[shift]; 
-        while (value >= cmp) {
-          value -= cmp;
+        ulong powerOfTen = PowersOfTen[shift]; 
+        while (value >= powerOfTen) {
+          value -= powerOfTen;
           result++;
         }
         bcd += result << (shift * 4); 

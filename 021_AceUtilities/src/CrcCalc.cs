@@ -51,13 +51,13 @@ namespace Ace.Utilities {
     }
     public int Revert(int crc) {
       uint ucrc = (uint)crc;
-      // Entries 256 and 257 hold the initial value and the polynomial. msk is the register's top
+      // Entries 256 and 257 hold the initial value and the polynomial. topBit is the register's top
       // bit, and the loop runs once per register bit.
       uint init = coefficients[coefficients.Length - 2];
       uint polynomial = coefficients[coefficients.Length - 1];
-      uint msk = init ^ (init >> 1);
-      for (uint tmp = msk; tmp != 0; tmp >>= 1) {
-        if ((ucrc & msk) != 0) {
+      uint topBit = init ^ (init >> 1);
+      for (uint bit = topBit; bit != 0; bit >>= 1) {
+        if ((ucrc & topBit) != 0) {
           ucrc = ((ucrc ^ polynomial) << 1) + 1;
         } else {
           ucrc <<= 1;
@@ -81,13 +81,13 @@ namespace Ace.Utilities {
     private static uint[] CreateCoefficientsFor(uint polynomial) {    
       uint[] coefficients = InitializeCoefficiens(polynomial);
       WeakReference reference = new WeakReference(coefficients);
-      Dictionary<uint, WeakReference> tmp = cache;
+      Dictionary<uint, WeakReference> snapshot = cache;
       // Copy-on-write retry loop. If another thread swapped the cache first, the loop retries
       // against that version. A live table for the same polynomial wins, so callers share one
       // array. Entries whose tables were collected are dropped from the copy.
       while (true) {
         WeakReference existingReference;
-        if (tmp.TryGetValue(polynomial, out existingReference)) {
+        if (snapshot.TryGetValue(polynomial, out existingReference)) {
           uint[] existingCoefficients = existingReference.Target as uint[];
           if (existingCoefficients != null) {
             return existingCoefficients;
@@ -95,17 +95,17 @@ namespace Ace.Utilities {
         }
         Dictionary<uint, WeakReference> newCache = new Dictionary<uint, WeakReference>();
         newCache.Add(polynomial, reference); 
-        foreach (KeyValuePair<uint, WeakReference> pair in tmp) {
+        foreach (KeyValuePair<uint, WeakReference> pair in snapshot) {
           WeakReference value = pair.Value;
           if (value.Target != null) {
             newCache.Add(pair.Key, value);
           }
         }
-        Dictionary<uint, WeakReference> currentValue = Interlocked.CompareExchange(ref cache, newCache, tmp);
-        if (currentValue == tmp) {
+        Dictionary<uint, WeakReference> currentValue = Interlocked.CompareExchange(ref cache, newCache, snapshot);
+        if (currentValue == snapshot) {
           return coefficients; 
         }
-        tmp = currentValue;
+        snapshot = currentValue;
       }
     }
     private static uint[] InitializeCoefficiens(uint poly) {

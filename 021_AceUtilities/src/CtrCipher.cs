@@ -39,19 +39,19 @@ namespace Ace.Utilities {
 
       byte[] block = new byte[blockSize]; 
 
-      // i advances by whole blocks. Only intCount bytes of the last, possibly partial, block are
+      // i advances by whole blocks. Only bytesInBlock bytes of the last, possibly partial, block are
       // written.
       for (int i = 0; i < count; ) {  
         Buffer.BlockCopy(IV, 0, block, 0, blockSize);
         cipher.EncryptBlock(block);
       
-        int intCount = Math.Min(count - i, blockSize); 
-        for (int j = 0; j < intCount; j++) {
+        int bytesInBlock = Math.Min(count - i, blockSize); 
+        for (int j = 0; j < bytesInBlock; j++) {
           // Input for a block is read before that block is written, so input and output may be the
           // same buffer at the same offset.
           block[j] ^= inputBuffer[inputOffset + i + j];
         } 
-        Buffer.BlockCopy(block, 0, outputBuffer, outputOffset + i, intCount);
+        Buffer.BlockCopy(block, 0, outputBuffer, outputOffset + i, bytesInBlock);
 
         CalculateNextCounter();
 

@@ -42,12 +42,12 @@ namespace Ace.Utilities {
       // Stream.Read may return fewer bytes than asked, so this loops until the range is full. It
       // returns false if the stream ends first; bytes already read stay in the buffer.
       while (length > 0) { 
-        int intResult = inputStream.Read(buffer, offset, length); 
-        if (intResult == 0) { 
+        int bytesRead = inputStream.Read(buffer, offset, length); 
+        if (bytesRead == 0) { 
           return false;
         }
-        offset += intResult; 
-        length -= intResult;
+        offset += bytesRead; 
+        length -= bytesRead;
       }
       return true; 
     }

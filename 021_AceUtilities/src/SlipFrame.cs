@@ -72,18 +72,18 @@ namespace Ace.Utilities
 			if ( count == 0 )
 				return new[] { End };
 
-			int k = sync ? 1 : 0;
-			int n = 0;
+			int position = sync ? 1 : 0;
+			int escapedCount = 0;
 			for ( int i = 0; i < count; i++ )
 			{
 				var b = data[i + offset];
 				if ( b == Esc || b == End )
-					n++;
+					escapedCount++;
 			}
 
 			// Room for an optional leading End, one extra byte per escaped byte, and the trailing
 			// End. Example: {C0,01} with sync gives 1+1+2+1 = 5 bytes.
-			var frame = new Byte[k + n + count + 1];
+			var frame = new Byte[position + escapedCount + count + 1];
 			if ( sync )
 				frame[0] = End;
 
@@ -94,22 +94,22 @@ namespace Ace.Utilities
 				{
 				case End:
 					{
-						frame[k++] = Esc;
-						frame[k++] = EscEnd;
+						frame[position++] = Esc;
+						frame[position++] = EscEnd;
 					}
 					break;
 				case Esc:
 					{
-						frame[k++] = Esc;
-						frame[k++] = EscEsc;
+						frame[position++] = Esc;
+						frame[position++] = EscEsc;
 					}
 					break;
 				default:
-					frame[k++] = b;
+					frame[position++] = b;
 					break;
 				}
 			}
-			frame[k++] = End;
+			frame[position++] = End;
 
 			return frame;
 		}
