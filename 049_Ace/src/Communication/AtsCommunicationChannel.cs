@@ -115,8 +115,8 @@ namespace Ace.Communication
             {
                 try
                 {
-                    int tmp;
-                    communicationChannel.Send(count, data, out tmp);
+                    int written;
+                    communicationChannel.Send(count, data, out written);
                 }
                 catch (Exception exc)
                 {
@@ -129,10 +129,10 @@ namespace Ace.Communication
             if (exception != null)
             {
                 // Use internal method to preserve stack trace.
-                Delegate del = Delegate.CreateDelegate(typeof(ThreadStart), exception, "InternalPreserveStackTrace", false, false);
-                if (del != null)
+                Delegate preserveStackTrace = Delegate.CreateDelegate(typeof(ThreadStart), exception, "InternalPreserveStackTrace", false, false);
+                if (preserveStackTrace != null)
                 {
-                    del.DynamicInvoke();
+                    preserveStackTrace.DynamicInvoke();
                 }
 
                 throw exception;

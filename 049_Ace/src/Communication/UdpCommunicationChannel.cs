@@ -342,20 +342,20 @@ namespace Ace.Communication
 
                 if (wrapper != null)
                 {
-                    IPEndPoint riep = new IPEndPoint(IPAddress.Any, 0);
+                    IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
                     byte[] receivedBytes = null;
 
                     // For some reason data can arrive but the state of the client is not valid.
                     // The error is then forwarded to the listener of the remote end-point.
                     try
                     {
-                        // If EndReceive throws, riep may still hold IPAddress.Any, so the error is
+                        // If EndReceive throws, remoteEndPoint may still hold IPAddress.Any, so the error is
                         // only delivered if a listener is registered under that address.
-                        receivedBytes = wrapper.udpClient.EndReceive(ar, ref riep);
+                        receivedBytes = wrapper.udpClient.EndReceive(ar, ref remoteEndPoint);
                     }
                     catch (Exception exc)
                     {
-                        wrapper.ProcessError(riep, exc);
+                        wrapper.ProcessError(remoteEndPoint, exc);
                     }
 
                     // Look for incoming data again for infinity. This operation should be done first,
@@ -366,7 +366,7 @@ namespace Ace.Communication
 
                     if (receivedBytes != null)
                     {
-                        wrapper.ProcessData(riep, receivedBytes);
+                        wrapper.ProcessData(remoteEndPoint, receivedBytes);
                     }
                 }
             }
@@ -444,11 +444,11 @@ namespace Ace.Communication
             /// <summary>
             /// Processes data received from a sender.
             /// </summary>
-            /// <param name="riep">The remote end-point.</param>
+            /// <param name="remoteEndPoint">The remote end-point.</param>
             /// <param name="receivedBytes">The data received.</param>
-            private void ProcessData(IPEndPoint riep, byte[] receivedBytes)
+            private void ProcessData(IPEndPoint remoteEndPoint, byte[] receivedBytes)
             {
-                UdpCommunicationChannel listener = this.GetListener(riep);
+                UdpCommunicationChannel listener = this.GetListener(remoteEndPoint);
                 if (listener != null)
                 {
                     listener.OnRead(receivedBytes);
@@ -462,11 +462,11 @@ namespace Ace.Communication
             /// <summary>
             /// Processes an error received for a sender.
             /// </summary>
-            /// <param name="riep">The remote end-point.</param>
+            /// <param name="remoteEndPoint">The remote end-point.</param>
             /// <param name="error">The error that has hit the socket.</param>
-            private void ProcessError(IPEndPoint riep, Exception error)
+            private void ProcessError(IPEndPoint remoteEndPoint, Exception error)
             {
-                UdpCommunicationChannel listener = this.GetListener(riep);
+                UdpCommunicationChannel listener = this.GetListener(remoteEndPoint);
                 if (listener != null)
                 {
                     listener.ForwardException(error);
@@ -482,28 +482,28 @@ namespace Ace.Communication
             /// socket and this is the normal case. It can also be the own one in the case of loop-
             /// back sockets.
             /// </summary>
-            /// <param name="riep">
+            /// <param name="remoteEndPoint">
             /// The remote os loopback socket endpoint from where the message comes from. It can not
             /// be null.
             /// </param>
             /// <returns>An instance of the 'UdpCommunicationChannel' class or null.</returns>
-            private UdpCommunicationChannel GetListener(IPEndPoint riep)
+            private UdpCommunicationChannel GetListener(IPEndPoint remoteEndPoint)
             {
                 WeakReference weakReference;
 
                 lock (listeners)
                 {
-                    if (listeners.TryGetValue(riep.Address, out weakReference))
+                    if (listeners.TryGetValue(remoteEndPoint.Address, out weakReference))
                     {
-                        UdpCommunicationChannel tmp = weakReference.Target as UdpCommunicationChannel;
-                        if (tmp != null)
+                        UdpCommunicationChannel channel = weakReference.Target as UdpCommunicationChannel;
+                        if (channel != null)
                         {
-                            return tmp;
+                            return channel;
                         }
 
                         // The entry's channel has been collected, so it is pruned here. If that
                         // was the last entry, this also schedules the socket's cleanup.
-                        this.RemoveListener(riep.Address);
+                        this.RemoveListener(remoteEndPoint.Address);
                     }
                 }
 
