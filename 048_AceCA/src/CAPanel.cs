@@ -648,7 +648,7 @@ namespace Ace.CA
 
       // Fixed header bytes at 0, 1, 3 and 4. Byte 2 selects the service whose factory decodes the
       // body.
-      if (frame[0] != 0xC0 || frame[1] != 0xE0 || frame[3] != 0xE0 || frame[4] != 0x00)
+      if (frame[0] != Utilities.FirstByteInCall || frame[1] != 0xE0 || frame[3] != 0xE0 || frame[4] != 0x00)
         return false;
       
       IMessageFactory factory;

@@ -383,16 +383,16 @@ namespace Ace.CA
       // an acknowledgement.
       switch (frame[0])
       {
-        case 0xA0:
-        case 0xF0:
+        case Utilities.FirstByteInAnswer:
+        case Utilities.FirstByteInFault:
           this.ProcessFrame(frame);
           break;
 
-        case 0xC0:
+        case Utilities.FirstByteInCall:
           this.ProcessEvent(frame);
           break;
 
-        case 0xE0:
+        case Utilities.FirstByteInAsyncData:
           this.notifyEvent(frame);
           break;
           
