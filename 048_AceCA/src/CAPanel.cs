@@ -237,13 +237,13 @@ namespace Ace.CA
       // Order matters: swapping two stamps changes the hash.
       for (var i = 0; i < synchronizationStamps.Length; i++)
       {
-        var t = i * 4 + 4;
-        var v = synchronizationStamps[i];
+        var offset = i * 4 + 4;
+        var stamp = synchronizationStamps[i];
         // Negative stamps are written as their two's complement bytes, e.g. -1 gives FF FF FF FF.
-        total[t + 0] = (byte)(v >> 24);
-        total[t + 1] = (byte)(v >> 16);
-        total[t + 2] = (byte)(v >> 8);
-        total[t + 3] = (byte)(v >> 0);
+        total[offset + 0] = (byte)(stamp >> 24);
+        total[offset + 1] = (byte)(stamp >> 16);
+        total[offset + 2] = (byte)(stamp >> 8);
+        total[offset + 3] = (byte)(stamp >> 0);
       }
 
       var md5 = MD5.Create();
@@ -661,9 +661,9 @@ namespace Ace.CA
         if (result != null && result.Info.Id == "call")
         {
           var eventBody = (byte[])result.GetProperty("data", 0, typeof(byte[]));
-          var event_ = Utilities.AnalyseResult(factory, eventBody);
-          if (event_ != null)
-            return this.eventDispatcher.NotifyEvent(event_);
+          var eventMessage = Utilities.AnalyseResult(factory, eventBody);
+          if (eventMessage != null)
+            return this.eventDispatcher.NotifyEvent(eventMessage);
         }
       }
 

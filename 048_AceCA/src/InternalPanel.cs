@@ -236,24 +236,24 @@ namespace Ace.CA
     internal void Close()
     {
       var owe = this.channelOwner;
-      ICommunicationChannel ch = null;
+      ICommunicationChannel detachedChannel = null;
       try
       {
         // Atomic swap: only the first of several Close calls gets the channel, detaches from it
         // and may dispose it.
-        ch = this.channel.GetAndSet(null);
+        detachedChannel = this.channel.GetAndSet(null);
       }
       finally
       {
-        if (ch != null)
-          ch.RemoveListener(this);
+        if (detachedChannel != null)
+          detachedChannel.RemoveListener(this);
       }
 
       if (owe)
       {
-        var o = ch as IDisposable;
-        if (o != null)
-          o.Dispose();
+        var disposable = detachedChannel as IDisposable;
+        if (disposable != null)
+          disposable.Dispose();
       }
 
       var task = this.asyncSendTask.GetAndSet(null);

@@ -97,8 +97,8 @@ namespace Ace.CA
 			var item = new KeyValuePair<CAService, IMessageFactory>(CheckAndGetService(messageFactory), messageFactory);
 
 			// remove item
-			var isAddDone = false;
-			while (!isAddDone)
+			var isRemoveDone = false;
+			while (!isRemoveDone)
 			{
 				var prevValue = data;
 				if (prevValue == null)
@@ -114,7 +114,7 @@ namespace Ace.CA
 					newValue = null;
 
 				var actValue = Interlocked.CompareExchange(ref data, newValue, prevValue);
-				isAddDone = ReferenceEquals(prevValue, actValue);
+				isRemoveDone = ReferenceEquals(prevValue, actValue);
 			}
 
 			return true;
