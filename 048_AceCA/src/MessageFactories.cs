@@ -143,9 +143,9 @@ namespace Ace.CA
 			case CADeviceType.None:
 				return null;
 			case CADeviceType.AllInOne:
-				return new MessageFactories(unchecked((int)(0x43413031)));
+				return new MessageFactories(0x43413031);
 			case CADeviceType.Concord5:
-				return new MessageFactories(unchecked((int)(0x43413032)));
+				return new MessageFactories(0x43413032);
 			default:
 				return null;
 			}
