@@ -79,13 +79,13 @@ namespace Ace.Ats
 		{
 			// A call packet must start with 0xc0 and must not already be a call aggregate, so
 			// aggregates never nest.
-			return 0xc0 == packet[0] && false == RpcUtilities.CheckIfPacketStartsWith(packet, RpcUtilities.CallAgregateStub, RpcUtilities.CallAgregateStub.Length);
+			return RpcUtilities.FirstByteInCall == packet[0] && false == RpcUtilities.CheckIfPacketStartsWith(packet, RpcUtilities.CallAgregateStub, RpcUtilities.CallAgregateStub.Length);
 		}
 
 		static bool IsInputMessageAcceptable(byte[] packet)
 		{
 			// Accepts 0xa0 packets that are not return aggregates, or any five-byte 0xf0 packet.
-			return 0xa0 == packet[0] && false == RpcUtilities.CheckIfPacketStartsWith(packet, RpcUtilities.ReturnAgregateStub, RpcUtilities.ReturnAgregateStub.Length) || 0xf0 == packet[0] && packet.Length == 5;
+			return RpcUtilities.FirstByteInAnswer == packet[0] && false == RpcUtilities.CheckIfPacketStartsWith(packet, RpcUtilities.ReturnAgregateStub, RpcUtilities.ReturnAgregateStub.Length) || RpcUtilities.FirstByteInFault == packet[0] && packet.Length == 5;
 		}
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace Ace.Ats
 		static byte[] Join(byte[] joinedPackets, byte[] packet)
 		{
 			int totalSize = packet.Length - 1;
-			int remainder = packet[0] == 0xf0 ? 0 : totalSize;
+			int remainder = packet[0] == RpcUtilities.FirstByteInFault ? 0 : totalSize;
 			// Length bytes needed: one more than the count of full 0xff runs, so exactly 0xff
 			// writes 0xff then 0.
 			int sizeSize = 1+ remainder / 0xff;

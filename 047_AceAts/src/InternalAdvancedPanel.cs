@@ -365,16 +365,16 @@ namespace Ace.Ats
 				// acknowledgement. 0xE0 events get none and postpone the next ping.
 				switch (rpc[0])
 				{
-					case 0xA0:
-					case 0xF0:
+					case RpcUtilities.FirstByteInAnswer:
+					case RpcUtilities.FirstByteInFault:
 						this.ProcessFrame(rpc);
 						break;
 
-					case 0xC0:
+					case RpcUtilities.FirstByteInCall:
 						this.ProcessEvent(rpc);
 						break;
 
-					case 0xE0:
+					case RpcUtilities.FirstByteInAsyncData:
 						this.ProcessAsyncEvent(rpc);
 						break;
 

@@ -324,7 +324,7 @@ namespace Ace.Ats
 		{
 			// Preparing data to send.
 			byte[] returnValue = new byte[packet.Length + 9];
-			returnValue[0] = 0xC0;
+			returnValue[0] = FirstByteInCall;
 			returnValue[1] = (byte)(shellCommand >> 8);
 			returnValue[2] = (byte)(shellCommand >> 0);
 			returnValue[3] = 0xE0;
