@@ -154,8 +154,7 @@ namespace Ace.Ats
 				// dead slots, to avoid scanning on every call.
 				if (deadSlotsCount > cache.Capacity / 2)
 				{
-					Predicate<WeakReference> p = (WeakReference item) => item.Target == null;
-					cache.RemoveAll(p);
+					cache.RemoveAll((WeakReference item) => item.Target == null);
 				}
 
 				return newChannel;
@@ -259,8 +258,7 @@ namespace Ace.Ats
 					{
 						if (this.panels.Count == 0)
 						{
-							Predicate<WeakReference> p = (WeakReference item) => item.Target == this;
-							cache.RemoveAll(p);
+							cache.RemoveAll((WeakReference item) => item.Target == this);
 							this.channel.RemoveListener(this);
 						}
 					}
