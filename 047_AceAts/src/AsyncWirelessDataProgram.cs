@@ -11,17 +11,17 @@ namespace Ace.Ats
     internal sealed class AsyncWirelessDataProgram<S> : AsyncSend<S>
         where S : IPacketsSender
     {
-        private readonly byte[] packet2;
+        private readonly byte[] chunkPacket;
 
         internal AsyncWirelessDataProgram(S panel, byte[] packet, int timeout, int retries, AsyncCallback callback, object state)
             : base(panel, packet, timeout, retries, callback, state)
         {
             // The header bytes here differ from the ones IsPossible checks on the input packet.
             // Byte 2 starts at chunk 0.
-            packet2 = new byte[45];
-            packet2[0] = 142;
-            packet2[1] = 43;
-            packet2[2] = 0;
+            chunkPacket = new byte[45];
+            chunkPacket[0] = 142;
+            chunkPacket[1] = 43;
+            chunkPacket[2] = 0;
         }
 
         internal static bool IsPossible(byte[] packet)
@@ -77,7 +77,7 @@ namespace Ace.Ats
             {
                 try
                 {
-                    // The after hook gets the original Packet, not packet2, so cleanup sees the
+                    // The after hook gets the original Packet, not chunkPacket, so cleanup sees the
                     // request the caller passed in.
                     Panel.AfterSendingPackets(Packet, null, DummyAfterSendingPackets);
                 }
@@ -91,9 +91,9 @@ namespace Ace.Ats
 
             try
             {
-                // Chunk 0 is copied from source bytes 3 to 44 into packet2 bytes 3 to 44.
-                Buffer.BlockCopy(Packet, 3, packet2, 3, 42);
-                Panel.SendPacket(packet2, Timeout, Retries, SendingPacketCompleted);
+                // Chunk 0 is copied from source bytes 3 to 44 into chunkPacket bytes 3 to 44.
+                Buffer.BlockCopy(Packet, 3, chunkPacket, 3, 42);
+                Panel.SendPacket(chunkPacket, Timeout, Retries, SendingPacketCompleted);
             }
             catch (Exception exception)
             {
@@ -120,7 +120,7 @@ namespace Ace.Ats
 
             // The chain stops on a null or invalid reply, or after chunk 5 is accepted. That last
             // reply becomes the result.
-            if (response == null || !IsValidProgramDataReply(packet2, response) || (packet2[2] == 5))
+            if (response == null || !IsValidProgramDataReply(chunkPacket, response) || (chunkPacket[2] == 5))
             {
                 ResultBuffer = response;
 
@@ -138,15 +138,15 @@ namespace Ace.Ats
 
             // The index moves forward only after a valid reply, so no chunk is sent before the
             // previous one is acknowledged.
-            packet2[2]++;
+            chunkPacket[2]++;
 
             // Chunk n starts at 3 + n × 42. For chunk 5 that is 213, and the copy ends at byte
             // 255, the end of the packet.
-            Buffer.BlockCopy(Packet, 3 + packet2[2] * 42, packet2, 3, 42);
+            Buffer.BlockCopy(Packet, 3 + chunkPacket[2] * 42, chunkPacket, 3, 42);
 
             try
             {
-                Panel.SendPacket(packet2, Timeout, Retries, SendingPacketCompleted);
+                Panel.SendPacket(chunkPacket, Timeout, Retries, SendingPacketCompleted);
             }
             catch (Exception exception)
             {

@@ -11,7 +11,7 @@ namespace Ace.Ats
 		/// Per-instance copy because the last byte is the block index, incremented from 0 to 5 as
 		/// blocks arrive.
 		/// </summary>
-		private readonly byte[] packet2 = new byte[] { 0x25, 0x02, 0x8E, 0x00 };
+		private readonly byte[] blockRequest = new byte[] { 0x25, 0x02, 0x8E, 0x00 };
 
 		internal AsyncWirelessDataRequest(S panel, byte[] packet, int timeout, int retries, System.AsyncCallback callback, object state) : 
 			base (panel, packet, timeout, retries, callback, state)
@@ -29,7 +29,7 @@ namespace Ace.Ats
 
 		/// <summary>
 		/// Only this exact 4-byte request is served block by block; the request itself is never
-		/// sent, packet2 is sent instead.
+		/// sent, blockRequest is sent instead.
 		/// </summary>
 		internal static bool IsPossible(byte[] packet)
 		{
@@ -108,7 +108,7 @@ namespace Ace.Ats
 				// send
 				try
 				{
-					this.Panel.SendPacket(this.packet2, this.Timeout, this.Retries, this.SendingPacketCompleted);
+					this.Panel.SendPacket(this.blockRequest, this.Timeout, this.Retries, this.SendingPacketCompleted);
 				}
 				catch (System.Exception ex)
 				{
@@ -138,7 +138,7 @@ namespace Ace.Ats
 			{
 				// An unexpected or null reply ends the sequence, and the result becomes that reply
 				// instead of the assembled buffer.
-				if (response == null || !IsValidProgramDataReply(this.packet2, response))
+				if (response == null || !IsValidProgramDataReply(this.blockRequest, response))
 				{
 					// last packet => store and redirect
 					this.ResultBuffer = response;
@@ -154,8 +154,8 @@ namespace Ace.Ats
 				else
 				{
 					// copy
-					System.Buffer.BlockCopy(response, 3, this.ResultBuffer, 42 * packet2[3] + 3, 42);
-					if (packet2[3] == 5)
+					System.Buffer.BlockCopy(response, 3, this.ResultBuffer, 42 * blockRequest[3] + 3, 42);
+					if (blockRequest[3] == 5)
 					{
 						// done => redirect
 						try
@@ -172,10 +172,10 @@ namespace Ace.Ats
 					else
 					{
 						// next packet => send
-						this.packet2[3]++;
+						this.blockRequest[3]++;
 						try
 						{
-							this.Panel.SendPacket(this.packet2, this.Timeout, this.Retries, this.SendingPacketCompleted);
+							this.Panel.SendPacket(this.blockRequest, this.Timeout, this.Retries, this.SendingPacketCompleted);
 						}
 						catch (System.Exception ex)
 						{

@@ -162,9 +162,9 @@ namespace Ace.Ats
 		{
 			// Preparing new buffer.
 			int newSize = Math.Max(buffer.Length << 1, size);
-			var temp = new byte[newSize];
-			Buffer.BlockCopy(buffer, 0, temp, 0, Math.Min(buffer.Length, newSize));
-			buffer = temp;
+			var newBuffer = new byte[newSize];
+			Buffer.BlockCopy(buffer, 0, newBuffer, 0, Math.Min(buffer.Length, newSize));
+			buffer = newBuffer;
 		}
 	}
 }

@@ -71,20 +71,20 @@ namespace Ace.Ats
 			Buffer.BlockCopy(IV, 0, previousValue, 0, blockSize);
 
 			// Decrypting.
-			var temp = new byte[blockSize];
+			var block = new byte[blockSize];
 			int index = 0;
 			while (index < count)
 			{
-				Buffer.BlockCopy(inputBuffer, inputOffset + index, temp, 0, blockSize);
-				cipher.DecryptBlock(temp);
+				Buffer.BlockCopy(inputBuffer, inputOffset + index, block, 0, blockSize);
+				cipher.DecryptBlock(block);
 				for (int i = 0; i < blockSize; ++i)
 				{
-					temp[i] ^= previousValue[i];
+					block[i] ^= previousValue[i];
 				}
 				// The ciphertext is saved before the output is written, so decrypting in place
 				// works when the input and output overlap.
 				Buffer.BlockCopy(inputBuffer, inputOffset + index, previousValue, 0, blockSize);
-				Buffer.BlockCopy(temp, 0, outputBuffer, outputOffset + index, blockSize);
+				Buffer.BlockCopy(block, 0, outputBuffer, outputOffset + index, blockSize);
 				index += blockSize;
 			}
 

@@ -55,13 +55,13 @@ namespace Ace.Ats
 
 			set
 			{
-				PingSettings ps;
+				PingSettings oldSettings;
 				lock (this.pingSettings)
 				{
 					// The new value is stored before the period check. A timer restart that gets
 					// skipped here still picks up the new period at the next StartKeepAlive.
-					ps = new PingSettings(this.pingSettings.GetAndSet(value.GetCompressedValue()));
-					if (ps.Period != value.Period)
+					oldSettings = new PingSettings(this.pingSettings.GetAndSet(value.GetCompressedValue()));
+					if (oldSettings.Period != value.Period)
 					{
 						// The timer is restarted only if no command holds the sending lock. A
 						// command in progress has stopped the timer and restarts it itself when it
@@ -161,34 +161,34 @@ namespace Ace.Ats
 			// only when Open was given ownership of it.
 			bool owe = this.channelOwner;
 
-			ICommunicationChannel curChannel = null;
+			ICommunicationChannel detachedChannel = null;
 			try
 			{
-				curChannel = this.channel.GetAndSet(null);
+				detachedChannel = this.channel.GetAndSet(null);
 			}
 			finally
 			{
-				if (curChannel != null)
+				if (detachedChannel != null)
 				{
-					curChannel.RemoveListener(this);
+					detachedChannel.RemoveListener(this);
 				}
 			}
 
 			if (owe)
 			{
-				IDisposable d = curChannel as IDisposable;
-				if (d != null)
+				IDisposable disposable = detachedChannel as IDisposable;
+				if (disposable != null)
 				{
-					d.Dispose();
+					disposable.Dispose();
 				}
 			}
 
-			AsyncSendTask send = this.asyncSendTask.GetAndSet(null);
-			if (send != null)
+			AsyncSendTask pendingTask = this.asyncSendTask.GetAndSet(null);
+			if (pendingTask != null)
 			{
 				// The pending request is cancelled on the thread pool, so its completion callback
 				// never runs inside Close.
-				ThreadPool.QueueUserWorkItem(state => ((AsyncSendTask)state).Finish(new OperationCanceledException(Resources.NotConnectedException)), send);
+				ThreadPool.QueueUserWorkItem(state => ((AsyncSendTask)state).Finish(new OperationCanceledException(Resources.NotConnectedException)), pendingTask);
 			}
 		}
 
@@ -276,13 +276,13 @@ namespace Ace.Ats
 
 		internal void StartKeepAlive()
 		{
-			PingSettings ps = this.PingSettings;
-			if (ps.IsDisabled)
+			PingSettings settings = this.PingSettings;
+			if (settings.IsDisabled)
 			{
 				return;
 			}
 
-			int period = ps.PeriodMilliseconds;
+			int period = settings.PeriodMilliseconds;
 			int txTime = this.lastTxTime;
 			int dueTime = 0;
 			if (txTime != 0)
@@ -308,13 +308,13 @@ namespace Ace.Ats
 		/// </summary>
 		private void PostponeKeepAlive()
 		{
-			PingSettings ps = this.PingSettings;
-			if (ps.IsDisabled)
+			PingSettings settings = this.PingSettings;
+			if (settings.IsDisabled)
 			{
 				return;
 			}
 
-			int period = ps.PeriodMilliseconds;
+			int period = settings.PeriodMilliseconds;
 			Timer newTimer = new Timer(this.KeepAliveTrigger);
 			Utilities.Free(this.keepAliveTimer.GetAndSet(newTimer));
 			this.lastTxTime = GetNonZeroTickCount();
@@ -453,10 +453,10 @@ namespace Ace.Ats
 				this.sendingGuard = this.sendingCommand.TryAcquire();
 				if (this.sendingGuard != null)
 				{
-					PingSettings ps = this.PingSettings;
+					PingSettings settings = this.PingSettings;
 					this.keepAliveSendTask = new AsyncSendTask(
-						ps.TimeoutMilliseconds,
-						ps.Retries,
+						settings.TimeoutMilliseconds,
+						settings.Retries,
 						this.KeepAliveWriteCallback,
 						this.KeepAliveResultCallback,
 						null);
