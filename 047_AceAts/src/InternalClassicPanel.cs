@@ -204,12 +204,12 @@ namespace Ace.Ats
             {
                 // The pending send is failed on the thread pool so its completion callbacks do not
                 // run on the thread that is closing the panel.
-                WaitCallback fin = delegate(Object state)
+                WaitCallback cancelAsyncSendTask = delegate(Object state)
                 {
                     ((Ace.Utilities.AsyncSendTask)state).Finish(
                         new OperationCanceledException(Resources.NotConnectedException));
                 };
-                ThreadPool.QueueUserWorkItem(fin, task);
+                ThreadPool.QueueUserWorkItem(cancelAsyncSendTask, task);
             }
         }
 

@@ -127,17 +127,17 @@ namespace Ace.Ats
                 {
                     return;
                 }
-                Int32 clen = count - 0x10 - 2;
-                ArrayType payload = new Byte[clen];
+                Int32 cipherLength = count - 0x10 - 2;
+                ArrayType payload = new Byte[cipherLength];
 
                 ArrayType iv = new Byte[0x10];
                 Buffer.BlockCopy(buffer, offset, iv, 0, iv.Length);
-                ((ICipher)new CbcCipher(cipher, iv)).Decrypt(clen, buffer, offset + 0x10 + 2, payload, 0);
+                ((ICipher)new CbcCipher(cipher, iv)).Decrypt(cipherLength, buffer, offset + 0x10 + 2, payload, 0);
 
                 // Big-endian plain length; padding past it is cut off, and a length larger than
                 // the ciphertext drops the packet.
                 Int32 plainLength = buffer[offset + 0x10] * 0x100 + buffer[offset + 0x11];
-                if (plainLength > clen)
+                if (plainLength > cipherLength)
                 {
                     return;
                 }
@@ -176,29 +176,29 @@ namespace Ace.Ats
                 return data;
             }
 
-            Int32 llen = data.Length;
-            // Always pads, adding a whole block when already aligned: 20 bytes give plen 12 (32
-            // total), 32 bytes give plen 16 (48 total).
-            Int32 plen = 0x10 - llen % 0x10;
+            Int32 plainLength = data.Length;
+            // Always pads, adding a whole block when already aligned: 20 bytes give padding 12 (32
+            // total), 32 bytes give padding 16 (48 total).
+            Int32 paddingLength = 0x10 - plainLength % 0x10;
 
-            if (plen > 0)
+            if (paddingLength > 0)
             {
-                ArrayType dataLocal = data;
-                data = new Byte[llen + plen];
-                Buffer.BlockCopy(dataLocal, 0, data, 0, llen);
+                ArrayType unpadded = data;
+                data = new Byte[plainLength + paddingLength];
+                Buffer.BlockCopy(unpadded, 0, data, 0, plainLength);
             }
 
             // Layout: random IV, 2-byte big-endian plain length, then ciphertext. A new IV per
             // call makes each packet different.
-            ArrayType output = new Byte[0x10 + 2 + llen + plen];
+            ArrayType output = new Byte[0x10 + 2 + plainLength + paddingLength];
             ArrayType iv = new Byte[0x10];
             SysTools.FillRandom(iv);
 
             Buffer.BlockCopy(iv, 0, output, 0, iv.Length);
-            output[0x10] = (Byte)(llen >> 8);
-            output[0x11] = (Byte)(llen >> 0);
+            output[0x10] = (Byte)(plainLength >> 8);
+            output[0x11] = (Byte)(plainLength >> 0);
 
-            ((ICipher)new CbcCipher(cipher, iv)).Encrypt(llen + plen, data, 0, output, 0x10 + 2);
+            ((ICipher)new CbcCipher(cipher, iv)).Encrypt(plainLength + paddingLength, data, 0, output, 0x10 + 2);
 
             return output;
         }
