@@ -99,14 +99,14 @@ namespace Ace.Messages
         // Each text table entry is a 3-byte pointer to a string, and entries are sorted in the
         // order the reader's CompareTo uses. A text's id is the offset of its string.
         r = this.GetReader(table + i * 3).ReadReader();
-        int o = r.Offset;
+        int offset = r.Offset;
         int cmp = r.CompareTo(text);
         if (cmp < 0)
           first = i + 1;
         else if (cmp > 0)
           last = i - 1;
         else
-          return o;
+          return offset;
       }
       // 0 means not found; offset 0 holds the signature, so no real text id can be 0.
       return 0;
@@ -122,14 +122,14 @@ namespace Ace.Messages
         // Message entries are sorted by the text id stored first in each message record. The
         // result is the offset of that record, read before the text id is consumed.
         r = this.GetReader(table + i * 3).ReadReader();
-        int o = r.Offset;
+        int offset = r.Offset;
         int cmp = r.ReadInt() - textId;
         if (cmp < 0)
           first = i + 1;
         else if (cmp > 0)
           last = i - 1;
         else
-          return o;
+          return offset;
       }
       return 0;
     }
@@ -252,11 +252,11 @@ namespace Ace.Messages
 
     protected override int GetProtocol()
     {
-      int o = this.variant < 0 ? StubDriverFileSize : 4;
+      int offset = this.variant < 0 ? StubDriverFileSize : 4;
       // Reads the protocol as a big-endian 32-bit value. It sits at byte 12 in the stub variant,
       // after the size and the checksum, and at byte 4 in the newer variant, where bytes 8 to 15
       // hold the version, size and checksum.
-      return (this.data[o] << 24) + (this.data[o + 1] << 16) + (this.data[o + 2] << 8) + this.data[o + 3];
+      return (this.data[offset] << 24) + (this.data[offset + 1] << 16) + (this.data[offset + 2] << 8) + this.data[offset + 3];
     }
 
     protected override IAttributeCollection CreateFactoryAttributes()
@@ -345,17 +345,17 @@ namespace Ace.Messages
 
         // CRC test
         Ace.Utilities.CrcCalc c = new Ace.Utilities.CrcCalc(DriverFileCrcPolynomian);
-        int i, crc = c.Init;
+        int checksumOffset, crc = c.Init;
         if (version == -1)
         {
-          i = 8;
+          checksumOffset = 8;
           // Checksum rule for the stub variant: the checksum covers only bytes 12 to the end of
           // the file, and the stored value sits at bytes 8 to 11.
           crc = c.Update(crc, data, StubDriverFileSize, data.Length - StubDriverFileSize);
         }
         else // priority to new variant
         {
-          i = StubDriverFileSize;
+          checksumOffset = StubDriverFileSize;
           crc = c.Update(c.Init, data, 0, StubDriverFileSize);
           // Checksum rule for the newer variant: take bytes 0 to 11, then four zero bytes where
           // the stored checksum sits (bytes 12 to 15), then everything from byte 16 to the end.
@@ -367,7 +367,7 @@ namespace Ace.Messages
         // The stored checksum is read big-endian, and the cast to int wraps it to the same bit
         // pattern that the calculator produces, so a value with the high bit set still compares
         // equal.
-        if ((int)LoadValue(data, i, 4) != crc)
+        if ((int)LoadValue(data, checksumOffset, 4) != crc)
           throw new ArgumentException(Resources.InvalidDriverFileChecksum);
 
         BasicVerification(data);
@@ -467,11 +467,11 @@ namespace Ace.Messages
       {
         lock (this.decoder)
         {
-          object v = this.decoder.GetProperty(id, index, aux);
-          ClassicDecoder d = v as ClassicDecoder;
+          object value = this.decoder.GetProperty(id, index, aux);
+          ClassicDecoder nestedDecoder = value as ClassicDecoder;
           // A nested message value is wrapped again so that it shares this factory and its
           // locking; other values pass through as-is.
-          return d != null ? new ClassicMessage(this.messageFactory, d) : v;
+          return nestedDecoder != null ? new ClassicMessage(this.messageFactory, nestedDecoder) : value;
         }
       }
       catch (Exception ex)
@@ -749,9 +749,9 @@ namespace Ace.Messages
           // Example: a maximum packet size of 256, a header of 10, a footer of 6 and a data length
           // of 24 give (256 - 10 - 6) / 24 = 10. Multi-packet messages, a data length of 0, or no
           // room left all yield 0.
-          int mr = this.driver.MaxPacketSize - p.HLen - p.FLen;
-          if (mr > 0)
-            return mr / p.DLen;
+          int roomForItems = this.driver.MaxPacketSize - p.HLen - p.FLen;
+          if (roomForItems > 0)
+            return roomForItems / p.DLen;
         }
       }
       return 0;

@@ -45,7 +45,7 @@ namespace Ace.Messages
             this.Factory    = factory;
             this.packet     = packet;
             MetaMessage     mm  = null;
-            int             dic = 0;
+            int             itemCount = 0;
             // Check messageId
             if (messageId != 0)
             {
@@ -64,13 +64,13 @@ namespace Ace.Messages
                         // Example: length 20, HLen 4, FLen 2, DLen 3 gives 14 / 3 = 4 items.
                         int itemPartSize    = packet.Length - metaPacket0.HLen - metaPacket0.FLen;
                         if (0 < itemPartSize)
-                            dic = itemPartSize / metaPacket0.DLen;
+                            itemCount = itemPartSize / metaPacket0.DLen;
                     }
                 }
             }
             this.messageId      = messageId;
             this.metaMessage    = mm;
-            this.count          = dic;
+            this.count          = itemCount;
         }
 
         // Dynamic message portion support
@@ -354,7 +354,7 @@ namespace Ace.Messages
 
 		private long GetLongValueStatic(ClassicReader reader)
 		{               
-            int     fS  = 0;
+            int     bitShift  = 0;
             long    result  = 0L;
             // The reader yields field ids until zero; each field contributes its masked bits,
             // packed from the lowest result bit upward in list order.
@@ -374,17 +374,17 @@ namespace Ace.Messages
                     throw new InternalErrorException(0x92091f);
 				int			data    = src[off];
 				int			mask    = md.Mask;
-				// Example: mask 0x3C, byte 0xA4 gives (0xA4 & 0x3C) >> 2 = 9, placed at bit fS;
-				// the next field starts at fS + 4.
-				result |= (long)((data & mask) >> IntegerTools.NumberOfTrailingZeros(mask)) << fS;
-				fS += IntegerTools.BitCount(mask);
+				// Example: mask 0x3C, byte 0xA4 gives (0xA4 & 0x3C) >> 2 = 9, placed at bit bitShift;
+				// the next field starts at bitShift + 4.
+				result |= (long)((data & mask) >> IntegerTools.NumberOfTrailingZeros(mask)) << bitShift;
+				bitShift += IntegerTools.BitCount(mask);
 			}
 			return result;
 		}
 
         private long GetLongValueDynamic(ClassicReader reader, int index)
         {
-            int     fS  = 0;
+            int     bitShift  = 0;
             long    result  = 0L;
             for (int id = reader.ReadInt(); id != 0; id = reader.ReadInt())
             {
@@ -401,15 +401,15 @@ namespace Ace.Messages
                 off    += metaPacket0.DLen * (index - 1) + metaPacket0.HLen;
                 int		data= packet[off];
                 int		mask= md.Mask;
-                result |= (long)((data & mask) >> IntegerTools.NumberOfTrailingZeros(mask)) << fS;
-                fS += IntegerTools.BitCount(mask);
+                result |= (long)((data & mask) >> IntegerTools.NumberOfTrailingZeros(mask)) << bitShift;
+                bitShift += IntegerTools.BitCount(mask);
             }
             return result;
         }
 
 		private void SetLongValueStatic(ClassicReader reader, long value)
 		{               
-            int     fS  = 0;
+            int     bitShift  = 0;
             for (int id = reader.ReadInt(); id != 0; id = reader.ReadInt())
 			{
 				MetaData		md  = new MetaData(id);
@@ -426,16 +426,16 @@ namespace Ace.Messages
 				// The value is shifted down by the bits already written and up into the mask
 				// position; bits outside the mask are cut off, so an oversized value is truncated
 				// silently.
-				int				add = (int)(value >> fS << IntegerTools.NumberOfTrailingZeros(mask)) & mask;
+				int				add = (int)(value >> bitShift << IntegerTools.NumberOfTrailingZeros(mask)) & mask;
 				// Bits outside the mask in the target byte are preserved.
 				dst[off] = (byte)((dst[off] & ~mask) | add);
-				fS += IntegerTools.BitCount(mask);
+				bitShift += IntegerTools.BitCount(mask);
 			}
 		}
 
         private void SetLongValueDynamic(ClassicReader reader, int index, long value)
         {
-            int     fS  = 0;
+            int     bitShift  = 0;
             for (int id = reader.ReadInt(); id != 0; id = reader.ReadInt())
             {
                 MetaData		md  = new MetaData(id);
@@ -448,9 +448,9 @@ namespace Ace.Messages
                 off    += metaPacket0.DLen * (index - 1) + metaPacket0.HLen;
                 byte[]			dst = this.packet;
                 int				mask= md.Mask;
-                int				add = (int)(value >> fS << IntegerTools.NumberOfTrailingZeros(mask)) & mask;
+                int				add = (int)(value >> bitShift << IntegerTools.NumberOfTrailingZeros(mask)) & mask;
                 dst[off] = (byte)((dst[off] & ~mask) | add);
-                fS += IntegerTools.BitCount(mask);
+                bitShift += IntegerTools.BitCount(mask);
             }
         }
 
