@@ -191,20 +191,20 @@ namespace Ace.Messages
 			}
 			for (int i = 0; i < size; ++i)
 			{
-				int x = kind.Encode(value[i]);
+				int nibble = kind.Encode(value[i]);
 				// -1 means the character is not allowed for this kind.
-				if (x == -1)
+				if (nibble == -1)
 					throw new ArgumentException(
 						String.Format(CultureInfo.CurrentCulture, Resources.TheCharacterInTheDataIsInvalid, value[i]));
-				if (x < 0 || x > 15)
+				if (nibble < 0 || nibble > 15)
 					throw new InternalErrorException(9570826);
-				int key = offset + (i / 2);
+				int byteIndex = offset + (i / 2);
 				// Even indexes set the low nibble of a fresh byte. Odd indexes add the high nibble
 				// to it.
 				if ((i & 1) == 0)
-					data[key] = unchecked((byte)x);
+					data[byteIndex] = unchecked((byte)nibble);
 				else
-					data[key] |= unchecked((byte)(x << 4));
+					data[byteIndex] |= unchecked((byte)(nibble << 4));
 			}
 			SetDataBytes(reader, index, data);
 		}

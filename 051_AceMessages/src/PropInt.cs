@@ -123,14 +123,14 @@ namespace Ace.Messages
                 // through CheckValue.
                 if (enumId != 0)
                 {   // Maybe it's named somehow, let's try to lookup.
-                    MetaEnum re = new MetaEnum(Driver.GetReader(enumId));
+                    MetaEnum metaEnum = new MetaEnum(Driver.GetReader(enumId));
                     int nameId = Driver.GetTextId(text);
                     if (nameId != 0)
                     {
-                        int vid = Driver.FindEnumValue(re.NumberOfItems, re.ItemsSortedByName, nameId);
-                        if (vid != 0)
+                        int valueId = Driver.FindEnumValue(metaEnum.NumberOfItems, metaEnum.ItemsSortedByName, nameId);
+                        if (valueId != 0)
                         {
-                            return Driver.GetReader(vid).ReadLong();
+                            return Driver.GetReader(valueId).ReadLong();
                         }
                     }
                 }
@@ -248,11 +248,11 @@ namespace Ace.Messages
             // to numeric text.
             if (aux == typeof(string) && enumId != 0)
             {
-                var re = new MetaEnum(Driver.GetReader(enumId));
-                var t = Driver.FindEnumText(re.NumberOfItems, re.ItemsSortedByValue, value);
-                if (t != 0)
+                var metaEnum = new MetaEnum(Driver.GetReader(enumId));
+                var textId = Driver.FindEnumText(metaEnum.NumberOfItems, metaEnum.ItemsSortedByValue, value);
+                if (textId != 0)
                 {
-                    return Driver.GetReader(t).ReadString();
+                    return Driver.GetReader(textId).ReadString();
                 }
             }
             if (rangesId != 0)
@@ -281,10 +281,10 @@ namespace Ace.Messages
 
         private string LoadEnum()
         {
-            MetaEnum re = new MetaEnum(Driver.GetReader(enumId));
+            MetaEnum metaEnum = new MetaEnum(Driver.GetReader(enumId));
             var sb = new StringBuilder();
-            var enums = Driver.GetReader(re.ItemsSortedByValue);
-            for (var i = 0; i < re.NumberOfItems; ++i)
+            var enums = Driver.GetReader(metaEnum.ItemsSortedByValue);
+            for (var i = 0; i < metaEnum.NumberOfItems; ++i)
             {
                 if (i > 0)
                 {
