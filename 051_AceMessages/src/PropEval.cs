@@ -30,9 +30,9 @@ namespace Ace.Messages
         protected internal override void SetValue(ClassicReader reader, int index, long value)
         {
             long raw = GetLongValue(reader.Clone(), index);
-            long lb = raw % mul;
-            long hb = raw / mul;
-            SetLongValue(reader, index, ((hb - (hb % mod) + value) * mul) + lb);
+            long lowPart = raw % mul;
+            long highPart = raw / mul;
+            SetLongValue(reader, index, ((highPart - (highPart % mod) + value) * mul) + lowPart);
         }
     }
 }

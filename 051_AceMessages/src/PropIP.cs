@@ -16,27 +16,27 @@ namespace Ace.Messages
         }
         internal override object GetValue(ClassicReader reader, int index, object aux)
         {
-            long text = GetLongValue(reader, index);
-            if (IsNullValue(text))
+            long packedAddress = GetLongValue(reader, index);
+            if (IsNullValue(packedAddress))
             {
                 return null;
             }
             // Only values that fit in four octets are accepted.
-            if (text < 0 || text > 0xffffffff)
+            if (packedAddress < 0 || packedAddress > 0xffffffff)
             {
                 throw new Utilities.InternalErrorException(0x920B01);
             }
             if (aux == typeof(int))
             {
                 // Returns the raw packed value without splitting it into octets.
-                return (int)text;
+                return (int)packedAddress;
             }
             var address = new Byte[4];
             // The first octet is the most significant byte, so 0xC0A80001 becomes 192.168.0.1.
-            address[0] = (Byte)(text >> 24);
-            address[1] = (Byte)(text >> 16);
-            address[2] = (Byte)(text >> 8);
-            address[3] = (Byte)(text >> 0);
+            address[0] = (Byte)(packedAddress >> 24);
+            address[1] = (Byte)(packedAddress >> 16);
+            address[2] = (Byte)(packedAddress >> 8);
+            address[3] = (Byte)(packedAddress >> 0);
             if (aux == typeof(Byte[]))
             {
                 return address;

@@ -187,10 +187,10 @@ namespace Ace.Messages
             for (int i = 0; i < count; i++)
             {
                 var r = new MetaRange(reader);
-                var iv = value - r.Offset;
-                if (iv >= r.MinimumRawValue && iv <= r.MaximumRawValue)
+                var rawValue = value - r.Offset;
+                if (rawValue >= r.MinimumRawValue && rawValue <= r.MaximumRawValue)
                 {
-                    return iv;
+                    return rawValue;
                 }
             }
             throw new ArgumentOutOfRangeException("value", value, Resources.TheValueIsOutOfRange);
