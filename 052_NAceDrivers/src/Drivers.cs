@@ -9,30 +9,30 @@ namespace NAceDrivers
 	public static class Drivers
 	{
 		static Dictionary<string, System.WeakReference> drivers = new Dictionary<string, System.WeakReference>();
-		static Dictionary<string, string> nmp_versions = new Dictionary<string, string>();
+		static Dictionary<string, string> nmpVersions = new Dictionary<string, string>();
 
 		static Drivers()
 		{
-			nmp_versions.Add("RC_001.33", "RC_001.33");
-			nmp_versions.Add("RC_001.34", "RC_001.34");
-			nmp_versions.Add("RC_001.35", "RC_001.35");
-			nmp_versions.Add("RC_001.36", "RC_001.36");
+			nmpVersions.Add("RC_001.33", "RC_001.33");
+			nmpVersions.Add("RC_001.34", "RC_001.34");
+			nmpVersions.Add("RC_001.35", "RC_001.35");
+			nmpVersions.Add("RC_001.36", "RC_001.36");
 			// Releases without their own driver reuse an earlier one, so RC_001.37 loads the
 			// RC_001.36 driver.
-			nmp_versions.Add("RC_001.37", "RC_001.36");
-			nmp_versions.Add("RC_001.38", "RC_001.38");
-			nmp_versions.Add("RC_001.39", "RC_001.38");
-			nmp_versions.Add("RC_001.40", "RC_001.40");
-			nmp_versions.Add("RC_001.41", "RC_001.41");
-			nmp_versions.Add("RC_001.42", "RC_001.42");
-			nmp_versions.Add("RC_001.43", "RC_001.43");
-			nmp_versions.Add("RC_001.44", "RC_001.44");
-			nmp_versions.Add("RC_001.45", "RC_001.45");
-			nmp_versions.Add("RC_001.46", "RC_001.46");
-			nmp_versions.Add("RC_001.47", "RC_001.47");
-			nmp_versions.Add("RC_001.48", "RC_001.48");
-			nmp_versions.Add("RC_001.49", "RC_001.49");
-			nmp_versions.Add("RC_001.50", "RC_001.50");
+			nmpVersions.Add("RC_001.37", "RC_001.36");
+			nmpVersions.Add("RC_001.38", "RC_001.38");
+			nmpVersions.Add("RC_001.39", "RC_001.38");
+			nmpVersions.Add("RC_001.40", "RC_001.40");
+			nmpVersions.Add("RC_001.41", "RC_001.41");
+			nmpVersions.Add("RC_001.42", "RC_001.42");
+			nmpVersions.Add("RC_001.43", "RC_001.43");
+			nmpVersions.Add("RC_001.44", "RC_001.44");
+			nmpVersions.Add("RC_001.45", "RC_001.45");
+			nmpVersions.Add("RC_001.46", "RC_001.46");
+			nmpVersions.Add("RC_001.47", "RC_001.47");
+			nmpVersions.Add("RC_001.48", "RC_001.48");
+			nmpVersions.Add("RC_001.49", "RC_001.49");
+			nmpVersions.Add("RC_001.50", "RC_001.50");
 
 		}
 
@@ -40,18 +40,18 @@ namespace NAceDrivers
 		{
 			get
 			{
-				return nmp_versions.Keys.ToArray();
+				return nmpVersions.Keys.ToArray();
 			}
 		}
 
 		public static Ace.IMessageDriver LoadDriver(string name, string version)
 		{
-			foreach (string key in nmp_versions.Keys)
+			foreach (string key in nmpVersions.Keys)
 			{
 				// Prefix match, so a reported "RC_001.36.2" uses key "RC_001.36".
 				if (version.StartsWith(key))
 				{
-					return LoadDriver(nmp_versions[key] + "." + name);
+					return LoadDriver(nmpVersions[key] + "." + name);
 				}
 			}
 			// Null when no supported release prefixes the reported version.
