@@ -197,10 +197,10 @@ namespace Ace.Utilities
 				if ( printer != null && TryGetOutput( key, out output ) )
 				{
 					string text;
-					using ( var string_writer = new StringWriter() )
+					using ( var stringWriter = new StringWriter() )
 					{
-						printer( string_writer );
-						text = string_writer.ToString();
+						printer( stringWriter );
+						text = stringWriter.ToString();
 					}
 					var message = String.Format("[{0:HH:mm:ss.fff}] {1}\r\n", now, text);
 					var data = Encoding.Default.GetBytes(message);
