@@ -133,25 +133,25 @@ namespace Ace.Ats
 				throw new ArgumentException(Resources.OutputMessageRequired);
 			}
 
-			Log.Trace("TraceLog.AsyncSendTask", o =>
+			Log.Trace("TraceLog.AsyncSendTask", writer =>
 			{
 				int command = (returnValue[1] << 8) + returnValue[2];
 				switch (command)
 				{
 					case 0x0350:
-						o.Write("DISCOVERY");
+						writer.Write("DISCOVERY");
 						break;
 					case 0x0606:
-						o.Write("LOGIN");
+						writer.Write("LOGIN");
 						break;
 					case 0x0F06:
-						o.Write("LOGOUT");
+						writer.Write("LOGOUT");
 						break;
 					case 0x0668:
-						o.Write("PING");
+						writer.Write("PING");
 						break;
 					default:
-						o.Write("REQUEST");
+						writer.Write("REQUEST");
 						break;
 				}
 			});
