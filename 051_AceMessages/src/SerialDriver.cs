@@ -443,9 +443,7 @@ namespace Ace.Messages
         /// </summary>
         Regex CreateRegex(int offset)
         {
-            var driver = this;
-            var reader = driver.GetReader(offset);
-            var pattern = reader.ReadString();
+            var pattern = this.GetReader(offset).ReadString();
             if (pattern == null)
                 throw new InternalErrorException(0x00C3130C);
             try

@@ -40,13 +40,11 @@ namespace Ace.Messages
     /// </summary>
     internal static int GetActiveSize(SerialMessageFactory factory, int sizes)
     {
-      SerialDriver driver = factory.Driver;
-      SerialReader reader = driver.GetReader(sizes);
+      SerialReader reader = factory.Driver.GetReader(sizes);
       while (reader.IsNextValueZero() == false)
       {
         SerialMetaSize size = new SerialMetaSize(reader.ReadReader());
-        int when = size.when;
-        if (factory.CheckContexts(when))
+        if (factory.CheckContexts(size.when))
         {
           return SerialMetaType.GetActiveSize(factory, size.maxId);
         }
