@@ -1810,9 +1810,8 @@ namespace BridaFen.Enterprise.Downloader.Server
 					//To avoid timeout when query runs longer
 					//because of strange devices
 					m_adoHelper.CommandTimeout = 240; //4 min
-					DataSet ds = m_adoHelper.ExecuteDataset(GetConnectionString(scConnect, false), 
+					return m_adoHelper.ExecuteDataset(GetConnectionString(scConnect, false), 
 						CommandType.StoredProcedure, bstrSpName, parameters); 
-					return ds;
 				}
 				catch (Exception e)
 				{

@@ -136,7 +136,7 @@ namespace BridaFen.Enterprise.Downloader.Server
 
                     if (sData[index] != null)
                     {
-                        queryBuilder.Append(param + VariantValToString((object)sData[index]));
+                        queryBuilder.Append(param + VariantValToString(sData[index]));
                     }
                     else
                     {
