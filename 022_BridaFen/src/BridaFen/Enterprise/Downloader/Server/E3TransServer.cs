@@ -1715,14 +1715,14 @@ namespace BridaFen.Enterprise.Downloader.Server
 
 		public DataSet JobGet(string scConnect, JobOptionType icJobType, params object[] sData)
 		{
-			if((int)icJobType == 0	//hard-coded for Job get old..
+			if(icJobType == JobOptionType.JobFull	//hard-coded for Job get old..
 				|| icJobType == JobOptionType.PDO2Job)
 			{
 				//Job Data..
 				int iFormat = (int)sData[0];
 				int lPKID1 = (int)sData[1];
 				string bstrSpName=null;
-				if ((int)icJobType == 0)
+				if (icJobType == JobOptionType.JobFull)
 				{
 					// HARD-CODED..don't use this default, but we'll leave it the same for now..
 					if (iFormat == 1) // full format
