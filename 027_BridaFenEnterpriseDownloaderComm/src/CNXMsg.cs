@@ -732,7 +732,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol {
 		{
 			// PreParseMsg may swap in a stripped copy; the caller's array is left untouched except
 			// for trailing-garbage removal when no leading bytes are stripped.
-			IByteArray tmpMsg = msg as IByteArray;
+			IByteArray tmpMsg = msg;
 			MSG_RESULT ret = this.PreParseMsg(ref tmpMsg);
 
 			if (ret == MSG_RESULT.R_OK)

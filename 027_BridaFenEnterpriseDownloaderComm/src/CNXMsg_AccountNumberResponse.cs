@@ -116,7 +116,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 			MSG_RESULT ret = MSG_RESULT.R_OK;
 
 			// set default msg stuff
-			CommonTools.Collections.IByteArray parsMsg = msg as CommonTools.Collections.IByteArray;
+			CommonTools.Collections.IByteArray parsMsg = msg;
 			ret = this.PreParseMsg(ref parsMsg);
 			if(ret == MSG_RESULT.R_OK)
 			{

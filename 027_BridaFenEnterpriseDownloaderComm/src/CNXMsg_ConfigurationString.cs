@@ -198,7 +198,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 			int buffSizeLoc = -1;
 
 			// try saving this byte off incase it's a big string it needs to be adjusted
-			CommonTools.Collections.IByteArray parsMsg = msg as CommonTools.Collections.IByteArray;
+			CommonTools.Collections.IByteArray parsMsg = msg;
 			ret = this.PreParseMsg(ref parsMsg);
 			// The expected length is taken from the received size before validation, so a longer
 			// configuration string still gives a matching header and checksum index.
@@ -447,7 +447,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				{
 					// A single revision digit is widened to two digits. For example, "7" becomes
 					// "07".
-					int tmp = (int) (m_RevisionLevel[0] - CNXMsg_ConfigurationString.MIN_REVISION_BYTE);
+					int tmp = m_RevisionLevel[0] - CNXMsg_ConfigurationString.MIN_REVISION_BYTE;
 					m_RevisionLevel = tmp.ToString("D2");
 				}
 

@@ -66,7 +66,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				result = ParseMsg(msg);
 				if (result == MSG_RESULT.SUCCESS)
 				{
-					response =  new CNXProc_GlobalStatusResponse() as IProcedureResponse;
+					response =  new CNXProc_GlobalStatusResponse();
 					response.Add(Data);
 				}
 			}

@@ -65,7 +65,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				result = ParseMsg(msg);
 				if (result == MSG_RESULT.SUCCESS)
 				{
-					response =  new CNXProc_PhysicalOffsetReadResponse() as IProcedureResponse;
+					response =  new CNXProc_PhysicalOffsetReadResponse();
 					response.Add(Data);
 				}
 			}

@@ -36,7 +36,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 
             if (result == MSG_RESULT.SUCCESS)
             {
-                response = new CNXProc_PositiveAcknowledge() as IProcedureResponse;
+                response = new CNXProc_PositiveAcknowledge();
             }
 
             return result;

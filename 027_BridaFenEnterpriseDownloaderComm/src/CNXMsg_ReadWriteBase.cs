@@ -66,13 +66,13 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 
 		protected byte Data0
 		{
-			get {return (byte) MemoryAddress.Data0;}
+			get {return MemoryAddress.Data0;}
 			set {MemoryAddress.Data0 = value;}
 		}
 
 		protected byte Data1
 		{
-			get {return (byte) MemoryAddress.Data1;}
+			get {return MemoryAddress.Data1;}
 			set {MemoryAddress.Data1 = value;}
 		}
 

@@ -86,9 +86,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				temp_byte = (byte) (this.Data1 & DATA1_ADDRESS_BITS);
 				addr_lo = temp_byte;
 
-				int address = addr_lo | (addr_hi << 8);
-
-				return address;
+				return addr_lo | (addr_hi << 8);
 			}
 			set
 			{

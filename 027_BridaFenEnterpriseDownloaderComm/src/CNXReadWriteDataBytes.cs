@@ -158,9 +158,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 						break;
 				}
 
-				int address = temp_byte | (addr_hi << 8);
-
-				return address;
+				return temp_byte | (addr_hi << 8);
 			}
 			set
 			{
