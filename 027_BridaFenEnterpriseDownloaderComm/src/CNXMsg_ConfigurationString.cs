@@ -447,8 +447,8 @@ namespace BridaFen.Enterprise.Downloader.Communications.NX_Protocol
 				{
 					// A single revision digit is widened to two digits. For example, "7" becomes
 					// "07".
-					int tmp = m_RevisionLevel[0] - CNXMsg_ConfigurationString.MIN_REVISION_BYTE;
-					m_RevisionLevel = tmp.ToString("D2");
+					int revisionDigit = m_RevisionLevel[0] - CNXMsg_ConfigurationString.MIN_REVISION_BYTE;
+					m_RevisionLevel = revisionDigit.ToString("D2");
 				}
 
 				return MSG_RESULT.R_OK;
