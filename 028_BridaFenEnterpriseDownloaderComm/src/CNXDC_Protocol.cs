@@ -139,11 +139,11 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
     /// </summary>
     public int CreateMessage(IProcedureRequest procedureRequest, IByteArray msg)
     {
-      IMsgHandler m = null;        
-      m = MessageHandlers[procedureRequest.Name];
-      if (m != null)
+      IMsgHandler msgHandler = null;        
+      msgHandler = MessageHandlers[procedureRequest.Name];
+      if (msgHandler != null)
       {
-        if (m.CreateMsg(procedureRequest, msg) == false) return -1;
+        if (msgHandler.CreateMsg(procedureRequest, msg) == false) return -1;
       }
       else
       {
