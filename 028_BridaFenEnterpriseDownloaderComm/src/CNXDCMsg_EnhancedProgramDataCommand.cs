@@ -102,7 +102,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
                 iTmp--;
             }
             this.MsgBody[7] = (byte)iTmp; /* Data Length */
-            this.MsgBody[1] = (byte)this.BlockLength; /* Block Length */
+            this.MsgBody[1] = this.BlockLength; /* Block Length */
             this.MsgBody.SetRange(8, this.Data);
 
             return base.CreateMsg(req, msg);

@@ -166,7 +166,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
                 if (res == MSG_RESULT.VALID)
                 {
                     response = new CNXDCProc_EnhancedProgramDataReplyResponse();
-                    IByteArray zoneResponseList = (IByteArray)Data;
+                    IByteArray zoneResponseList = Data;
                     response.Add(zoneResponseList);
                 }
             }

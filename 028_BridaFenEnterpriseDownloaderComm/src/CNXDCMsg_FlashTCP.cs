@@ -39,7 +39,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
         {
             msg.Clear();
             const byte FlashWrite = 0x92;
-            msg.Add((byte)FlashWrite);
+            msg.Add(FlashWrite);
             msg.Add((byte)req[0]);
             // The second item, when present, is sent with a one-byte count, so it must be at most
             // 255 bytes long.

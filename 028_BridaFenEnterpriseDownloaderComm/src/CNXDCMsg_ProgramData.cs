@@ -232,10 +232,10 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
 			    switch(BitAddressing)
 			    {
 			        case 14:
-				        LSB |= (byte)(((byte)this.Data0) & 0x0F);
+				        LSB |= (byte)(this.Data0 & 0x0F);
 				        if(Action == ACTION.Read)
 				        {
-					        LSB |= (byte)((((byte)this.Data0) & 0x60) >> 1);
+					        LSB |= (byte)((this.Data0 & 0x60) >> 1);
 				        }
 				        else
 				        {
@@ -244,10 +244,10 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
 				        break;
 			        case 12:
 			        default:
-				        LSB |= (byte)((byte)Data0 & 0x0F);
+				        LSB |= (byte)(Data0 & 0x0F);
 				        break;
                 }
-			    return (int)((MSB) | (LSB << 0x08));
+			    return MSB | (LSB << 0x08);
 		    }
 		    set
 		    {
