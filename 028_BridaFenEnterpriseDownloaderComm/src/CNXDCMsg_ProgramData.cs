@@ -232,19 +232,19 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
 			    switch(BitAddressing)
 			    {
 			        case 14:
-				        LSB |= (byte)(this.Data0 & 0x0F);
+				        LSB |= (byte)(this.Data0 & DATA0_12BIT_ADDRESS_BITS);
 				        if(Action == ACTION.Read)
 				        {
-					        LSB |= (byte)((this.Data0 & 0x60) >> 1);
+					        LSB |= (byte)((this.Data0 & DATA0_14BIT_ADDRESS_BITS) >> 1);
 				        }
 				        else
 				        {
-					        LSB |= (byte)(this.Data2 & 0x30);
+					        LSB |= (byte)(this.Data2 & DATA2_14BIT_ADDRESS_BITS);
 				        }
 				        break;
 			        case 12:
 			        default:
-				        LSB |= (byte)(Data0 & 0x0F);
+				        LSB |= (byte)(Data0 & DATA0_12BIT_ADDRESS_BITS);
 				        break;
                 }
 			    return MSB | (LSB << 0x08);
@@ -285,7 +285,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
                         {
                             // On 14-bit reads, address bits 12 and 13 are moved into Data0 bits 5
                             // and 6, which the 0x60 mask keeps.
-                            AddressData |= (byte)((bNibblePosition  << (IsEnhancedProtocolCmd ? 5 : 1)) & 0x60);
+                            AddressData |= (byte)((bNibblePosition  << (IsEnhancedProtocolCmd ? 5 : 1)) & DATA0_14BIT_ADDRESS_BITS);
                         }
                         else
                         {
