@@ -22,17 +22,17 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 		/// <summary>
 		/// Request to regular ATS device to check it is online.
 		/// </summary>
-		internal static readonly byte[] PingRequest = FormatCommand(new Byte[] { 0xC0, 6, 104, 0, 0 });
+		internal static readonly byte[] PingRequest = FormatCommand(new Byte[] { FirstByteInCall, 6, 104, 0, 0 });
 
 		/// <summary>
 		/// Response if command was accepted and executed correctly.
 		/// </summary>
-		internal static readonly byte[] AckPositiveResponse = FormatCommand(new Byte[] { 0xA0, 0, 1, 1 });
+		internal static readonly byte[] AckPositiveResponse = FormatCommand(new Byte[] { FirstByteInAnswer, 0, 1, 1 });
 
 		/// <summary>
 		/// Response if error occured while executing.
 		/// </summary>
-		internal static readonly byte[] AckNegativeResponse = FormatCommand(new Byte[] { 0xA0, 0, 1, 0 });
+		internal static readonly byte[] AckNegativeResponse = FormatCommand(new Byte[] { FirstByteInAnswer, 0, 1, 0 });
 
 		/// <summary>
 		/// This is a stub (part of an aggregate that) should appear to stay on top of
@@ -199,7 +199,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 				{
 					len = 4;
 					payload = new byte[ len + 1 ];
-					payload[ 0 ] = 0xF0;
+					payload[ 0 ] = FirstByteInFault;
 				}
 				else
 				{

@@ -25,17 +25,17 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 		/// <summary>
 		/// Request to regular ATS device to check it is online.
 		/// </summary>
-		internal static readonly byte[] PingRequest = FormatCommand(new Byte[] { 0xC0, 6, 104, 0, 0 });
+		internal static readonly byte[] PingRequest = FormatCommand(new Byte[] { FirstByteInCall, 6, 104, 0, 0 });
 
 		/// <summary>
 		/// Response if command was accepted and executed correctly.
 		/// </summary>
-		internal static readonly byte[] AckPositiveResponse = FormatCommand(new Byte[] { 0xA0, 0, 1, 1 });
+		internal static readonly byte[] AckPositiveResponse = FormatCommand(new Byte[] { FirstByteInAnswer, 0, 1, 1 });
 
 		/// <summary>
 		/// Response if error occured while executing.
 		/// </summary>
-		internal static readonly byte[] AckNegativeResponse = FormatCommand(new Byte[] { 0xA0, 0, 1, 0 });
+		internal static readonly byte[] AckNegativeResponse = FormatCommand(new Byte[] { FirstByteInAnswer, 0, 1, 0 });
 		
 		/// <summary>
 		/// Formats a protocol Packet by appending CRC. 
