@@ -281,10 +281,10 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			// Layout: 0xC0, command high and low, 0xE0, 0, device high and low, payload, CRC high
 			// and low. That is seven header bytes plus two CRC bytes, hence the 9.
 			Byte[] result = new Byte[packet.Length + 9];
-			result[ 0 ] = (byte)FirstByteInCall;
+			result[ 0 ] = FirstByteInCall;
 			result[ 1 ] = (byte)(shellCommand >> 8);
 			result[ 2 ] = (byte)shellCommand;
-			result[ 3 ] = (byte)FirstByteInAsyncData;
+			result[ 3 ] = FirstByteInAsyncData;
 			result[ 4 ] = 0;
 			result[ 5 ] = (byte)(deviceId >> 8);
 			result[ 6 ] = (byte)deviceId;
