@@ -1750,7 +1750,7 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                         // half.
                         for (int currChar = 0; currChar < (itemBitSize >> 2); currChar++)
                         {
-                            tempChar = (byte)(memory[currChar/2]);
+                            tempChar = memory[currChar/2];
 
                             if ((currChar % 2) == 0)
                             {
@@ -2916,7 +2916,7 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
 
                         // Values outside 0..65535 make Convert.ToUInt16 throw. Bytes are added in
                         // BitConverter's platform byte order.
-                        byte[] memToWrite = BitConverter.GetBytes((UInt16)Convert.ToUInt16(val));
+                        byte[] memToWrite = BitConverter.GetBytes(Convert.ToUInt16(val));
                         memory.AddRange(memToWrite);
 
                         // The result is resized to itemBitSize / 8 bytes: short fields lose

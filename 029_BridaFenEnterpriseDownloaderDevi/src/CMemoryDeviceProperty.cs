@@ -150,7 +150,7 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
             m_MemoryBlocks = new CMemoryBlockActions();
             foreach (MemoryMap memMap in m_MapDefinition.MemoryMaps)
             {
-                m_MemoryBlocks.Add((IMemoryBlockAction)new CMemoryBlockAction((IMemoryAddress)memMap, memMap.BitSize, memMap.MemType.ToString(), memAction));
+                m_MemoryBlocks.Add(new CMemoryBlockAction(memMap, memMap.BitSize, memMap.MemType.ToString(), memAction));
             }
         }
 
