@@ -2792,16 +2792,16 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
 
                         // At least two bytes are needed; the first is the hour unless MH_FORMAT
                         // swaps the order.
-                        byte tempByte1 = memory[0];
-                        byte tempByte2 = memory[1];
+                        byte hourByte = memory[0];
+                        byte minuteByte = memory[1];
 
                         //
                         //Switch Byte1 and Byte2
                         //
                         if (timeFormat == TIME_FORMAT.MH_FORMAT)
                         {
-                            tempByte1 = memory[1];
-                            tempByte2 = memory[0];
+                            hourByte = memory[1];
+                            minuteByte = memory[0];
                         }
                         
                         // The result keeps today's date and sets seconds to 0; only hour and
@@ -2824,26 +2824,26 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                             {
                                 // Out-of-range values are adjusted rather than rejected: minutes
                                 // above 59 become 59, and hours above 23 become 0.
-                                if (tempByte2 > 0x59)
+                                if (minuteByte > 0x59)
                                 {
-                                    tempByte2 = 0x59;
+                                    minuteByte = 0x59;
                                 }
 
-                                if (tempByte1 > 0x23)
+                                if (hourByte > 0x23)
                                 {
-                                    tempByte1 = 0;
+                                    hourByte = 0;
                                 }
                             }
                             else if (timeStorage == TIME_STORAGE.HEX_FORMAT)
                             {
-                                if (tempByte2 > 59)
+                                if (minuteByte > 59)
                                 {
-                                    tempByte2 = 59;
+                                    minuteByte = 59;
                                 }
 
-                                if (tempByte1 > 23)
+                                if (hourByte > 23)
                                 {
-                                    tempByte1 = 0;
+                                    hourByte = 0;
                                 }
                             }
 
@@ -2857,8 +2857,8 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                                     myDateTime.Year,
                                     myDateTime.Month,
                                     myDateTime.Day,
-                                    Convert.ToInt32(tempByte1.ToString("X"), 10),
-                                    Convert.ToInt32(tempByte2.ToString("X"), 10),
+                                    Convert.ToInt32(hourByte.ToString("X"), 10),
+                                    Convert.ToInt32(minuteByte.ToString("X"), 10),
                                     0
                                     );
                             }
@@ -2868,8 +2868,8 @@ namespace BridaFen.Enterprise.Downloader.DeviceData
                                     myDateTime.Year,
                                     myDateTime.Month,
                                     myDateTime.Day,
-                                    tempByte1,
-                                    tempByte2,
+                                    hourByte,
+                                    minuteByte,
                                     0
                                     );
                             }
