@@ -55,9 +55,9 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
         {
             for (int i = index; i < Count; i++)
             {
-                IMemoryBlockAction block = new CMemoryBlockAction((this[i] as IMemoryBlock).Address
-                                                                , (this[i] as IMemoryBlock).BitSize
-                                                                , (this[i] as IMemoryBlock).MemoryType
+                IMemoryBlockAction block = new CMemoryBlockAction(this[i].Address
+                                                                , this[i].BitSize
+                                                                , this[i].MemoryType
                                                                 , this[i].Action);
                 block.SetRange(0, this[i]);
                 blockActions.Add(block);

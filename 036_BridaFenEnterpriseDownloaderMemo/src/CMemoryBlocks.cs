@@ -144,7 +144,7 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
             int index = GetIndexOfBlockContainingBitAddress(nBitAddress);
             if (index >= 0)
             {
-                return this[index] as IMemoryBlock;
+                return this[index];
             }
             return null;
         }
