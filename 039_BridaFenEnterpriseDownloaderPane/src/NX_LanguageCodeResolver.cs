@@ -51,7 +51,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 					m_NXtoISO.Add( (byte)LanguageCodes.de, LanguageCodes.de.ToString() ); 
 					m_NXtoISO.Add( (byte)LanguageCodes.no, LanguageCodes.no.ToString() ); 
 					m_NXtoISO.Add( (byte)LanguageCodes.sv, LanguageCodes.sv.ToString() ); 
-					m_NXtoISO.Add( (byte)INVARIANT_NX_LANGUAGECODE, INVARIANT_ISO_LANGUAGECODE );
+					m_NXtoISO.Add( INVARIANT_NX_LANGUAGECODE, INVARIANT_ISO_LANGUAGECODE );
 				}
 				return m_NXtoISO; 
 			}

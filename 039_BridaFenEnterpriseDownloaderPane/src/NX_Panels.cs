@@ -336,7 +336,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 				if (m_PanelValues == null)
 				{
 					m_PanelValues = new NX_PanelTypeValues();	//OEM
-					((INamedValues)m_PanelValues).NamedValueChangedEvent += new NamedValueChangedEventHandler(m_PanelValues_NamedValueChangedEvent);
+					m_PanelValues.NamedValueChangedEvent += new NamedValueChangedEventHandler(m_PanelValues_NamedValueChangedEvent);
 				}
 
 				return m_PanelValues;
@@ -447,7 +447,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 		public bool ValuesAreCompatible(IPanelTypeInfo panelType, IDeviceValues values)
 		{
 			string sTypeCodeRevision = (string)values["RevisionLevel"];
-			string sPanelTypeRevision = (string)panelType.Revision;
+			string sPanelTypeRevision = panelType.Revision;
 			if (sTypeCodeRevision != null && sPanelTypeRevision != null)
 			{
 				string sTypeCodeRevision_xxx;
