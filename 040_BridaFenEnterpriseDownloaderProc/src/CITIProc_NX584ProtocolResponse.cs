@@ -71,8 +71,7 @@ namespace BridaFen.Enterprise.Downloader.Procedures
         {
             get
             {
-                string strVal = "Byte NX 584 proto Response Command, IByteArray data";
-                return strVal;
+                return "Byte NX 584 proto Response Command, IByteArray data";
             }
         }
     }

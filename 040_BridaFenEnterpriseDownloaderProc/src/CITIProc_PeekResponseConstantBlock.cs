@@ -82,8 +82,7 @@ namespace BridaFen.Enterprise.Downloader.Procedures
         {
             get
             {
-                string strVal = "IByteArray startAddress, uint16 lengthOfBlock, byte valueOfConstantBlock";
-                return strVal;
+                return "IByteArray startAddress, uint16 lengthOfBlock, byte valueOfConstantBlock";
             }
         }
     }
