@@ -2,8 +2,8 @@
 // (POST rest/register, GET rest/login, POST rest/panels), the firmware server (GET of the firmware
 // list) and the ping relay (a panel-locate frame by serial number, a ping reply, then the socket is
 // a byte pipe to that panel). It is not the service: it is written from the client's calls (013
-// AdvisorSync, HttpWebRequestEx, FirmwareUpgradeSummary.2, frmCloudRegistration, frmAccountNew2.9/
-// .10; 031 CA_JobProcessor, PingMessage), over plain http and TCP on loopback, and answers from what
+// AdvisorSync, HttpWebRequestEx, FirmwareUpgradeSummary.2, frmCloudRegistration, frmAccountNew2.EventHandlers/
+// .RowIdsAndConnection; 031 CA_JobProcessor, PingMessage), over plain http and TCP on loopback, and answers from what
 // it is told: registrations, panels (given by address; their serial number and version come from
 // the panel's own discovery), touch screens, firmware entries and pushed upgrades.
 //
@@ -77,7 +77,7 @@ namespace CloudService
             using (var channel = new Ace.Communication.TcpCommunicationChannel(client.Client))
             {
                 Ace.CA.ICADeviceDiscovery discovery = Ace.CA.CAPanel.EndDiscover(Ace.CA.CAPanel.BeginDiscover(channel, 10000, 0, null, null));
-                // As EDUI's discovery shows it (frmAccountNew2.9 ShowDiscoveryResults).
+                // As EDUI's discovery shows it (frmAccountNew2.EventHandlers ShowDiscoveryResults).
                 string serial = discovery.GetVersion().CompareTo(new Version("1.43")) >= 0 ? discovery.DecodeSerialNumber() : discovery.SerialNumber;
                 lock (Panels)
                     Panels[serial] = new Panel { Address = address, Version = discovery.Version };
