@@ -2,7 +2,7 @@
 // (POST rest/register, GET rest/login, POST rest/panels), the firmware server (GET of the firmware
 // list) and the ping relay (a panel-locate frame by serial number, a ping reply, then the socket is
 // a byte pipe to that panel). It is not the service: it is written from the client's calls (013
-// AdvisorSync, HttpWebRequestEx, FirmwareUpgradeSummary.2, frmCloudRegistration, frmAccountNew2.EventHandlers/
+// AdvisorSync, HttpWebRequestEx, FirmwareUpgradeSummary.PanelsAndTouchPads, frmCloudRegistration, frmAccountNew2.EventHandlers/
 // .RowIdsAndConnection; 031 CA_JobProcessor, PingMessage), over plain http and TCP on loopback, and answers from what
 // it is told: registrations, panels (given by address; their serial number and version come from
 // the panel's own discovery), touch screens, firmware entries and pushed upgrades.
