@@ -68,26 +68,26 @@ namespace EDUI
 		public void WriteImportLog(string sLocation, string sAcctNo, string sDescription)
 		{
 			intErrLogCounter++;
-			int num = 20;
-			string format = "";
-			int num2 = 15;
-			string str2 = "";
+			int locationWidth = 20;
+			string locationPadding = "";
+			int accountWidth = 15;
+			string accountPadding = "";
 			string path = null;
-			if (sLocation.ToString().Length < num)
+			if (sLocation.ToString().Length < locationWidth)
 			{
-				format = new string(' ', num - sLocation.Length);
-				sLocation = sLocation + format;
+				locationPadding = new string(' ', locationWidth - sLocation.Length);
+				sLocation = sLocation + locationPadding;
 			}
-			if (sAcctNo.ToString().Length < num2)
+			if (sAcctNo.ToString().Length < accountWidth)
 			{
-				str2 = new string(' ', num2 - sAcctNo.Length);
-				sAcctNo = sAcctNo + str2;
+				accountPadding = new string(' ', accountWidth - sAcctNo.Length);
+				sAcctNo = sAcctNo + accountPadding;
 			}
 			string message = sLocation + sAcctNo + sDescription;
-			string str3 = string.Concat(new string[] { "Location ", "           ", "Account No.", "    ", "Description" });
+			string columnHeader = string.Concat(new string[] { "Location ", "           ", "Account No.", "    ", "Description" });
 			DateTime now = DateTime.Now;
-			string str4 = "  " + now.ToString();
-			string str5 = "=====================================================";
+			string dateLine = "  " + now.ToString();
+			string separatorLine = "=====================================================";
 			path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Example Vendor\EDUI\BatchImportlog.log");
 			try
 			{
@@ -103,10 +103,10 @@ namespace EDUI
 				if (intErrLogCounter == 1)
 				{
 					writer.WriteLine("");
-					writer.WriteLine(str5);
-					writer.WriteLine(str4);
-					writer.WriteLine(str5);
-					writer.WriteLine(str3);
+					writer.WriteLine(separatorLine);
+					writer.WriteLine(dateLine);
+					writer.WriteLine(separatorLine);
+					writer.WriteLine(columnHeader);
 					writer.WriteLine("-----------------------------------------------------------------------------------------------");
 					writer.WriteLine("");
 				}

@@ -1981,11 +1981,11 @@ namespace EDUI
                 {
                     if (item.Value.PanelSerialNo.Equals(panelSerialNumber))
                     {
-                        foreach (KeyValuePair<string, TouchPadInfo> item1 in item.Value.ConnectedTouchPadList)
+                        foreach (KeyValuePair<string, TouchPadInfo> touchPadEntry in item.Value.ConnectedTouchPadList)
                         {
                             // A null answer is stored too, because GetVersoinNodeText skips null
                             // documents.
-                            XmlDocument touchPadVersionDoc = ac.GetTouchSreenVersion(panelSerialNumber, item1.Value.TouchMAC);
+                            XmlDocument touchPadVersionDoc = ac.GetTouchSreenVersion(panelSerialNumber, touchPadEntry.Value.TouchMAC);
                             lock (touchPadVersionInfo)
                             {
                                 // All documents of one panel collect in one list. The version is
@@ -2026,11 +2026,11 @@ namespace EDUI
                     TouchPads touchpad = item.Value;
                     if (touchpad != null)
                     {
-                        foreach (KeyValuePair<string, TouchPadInfo> item1 in touchpad.ConnectedTouchPadList)
+                        foreach (KeyValuePair<string, TouchPadInfo> touchPadEntry in touchpad.ConnectedTouchPadList)
                         {
                             // The version is found by MAC among the documents
                             // GetTouchPadVersionAsync collected, and is null when none matches.
-                            string version = this.GetTouchPadVersion(panelNo, item1.Value.TouchMAC);
+                            string version = this.GetTouchPadVersion(panelNo, touchPadEntry.Value.TouchMAC);
                             string upgradevalue = this.GetTouchPadUpgradeValue(this.m_firmwareList
                                 , version, "UpgradeVersion");
                             string status = null;
@@ -2053,11 +2053,11 @@ namespace EDUI
                                 Upgrade = upgrade,
                                 Version = version,
                                 UpgradeVersion = upgradevalue,
-                                PanelType = item1.Value.DeviceType,
-                                TouchPadSerialNumber = item1.Value.TouchSerialNo,
-                                Name = item1.Value.Name,
-                                TouchPadMAC = item1.Value.TouchMAC,
-                                ConnectType = item1.Value.ConnectType,
+                                PanelType = touchPadEntry.Value.DeviceType,
+                                TouchPadSerialNumber = touchPadEntry.Value.TouchSerialNo,
+                                Name = touchPadEntry.Value.Name,
+                                TouchPadMAC = touchPadEntry.Value.TouchMAC,
+                                ConnectType = touchPadEntry.Value.ConnectType,
                                 Status = status,
                                 
                             };

@@ -590,57 +590,57 @@ namespace EDUI
 				if (sHeaderText == "Accessory Modules")
 				{
 					bool blnShowTableWidth = false;
-					int i2 = 0;
-					int j2 = 0;
-					int k2 = 0;
+					int tableIndex = 0;
+					int tableCount = 0;
+					int lastColumn = 0;
 
 					// Accessory Modules tables are split into chunks of 9 item columns. With 21,
-					// 21 % 9 = 3, so j2 = 3 and the chunks cover columns 1–9, 10–18 and 19–20.
+					// 21 % 9 = 3, so tableCount = 3 and the chunks cover columns 1–9, 10–18 and 19–20.
 					// With up to 9 items (iGroupItems <= 10), one table is built.
 					if (iGroupItems <= 10)
 					{
-						j2 = 1;
+						tableCount = 1;
 					}
 					else
 					{
 						if ((iGroupItems % 9 > 0))
 						{
-							j2 = (iGroupItems / 9) + 1;
+							tableCount = (iGroupItems / 9) + 1;
 						}
 						else
 						{
-							j2 = iGroupItems / 9;
+							tableCount = iGroupItems / 9;
 						}
 					}
 
-					i2 = 1;
-					for (; i2 <= j2; i2++)
+					tableIndex = 1;
+					for (; tableIndex <= tableCount; tableIndex++)
 					{
 						// The last chunk ends at iGroupItems - 1, which is the real item count, so
 						// the final slice never indexes past the items.
-						if ((i2 * 9) >= iGroupItems)
+						if ((tableIndex * 9) >= iGroupItems)
 						{
-							k2 = iGroupItems - 1;
+							lastColumn = iGroupItems - 1;
 						}
 						else
 						{
-							k2 = (i2 * 9);
+							lastColumn = (tableIndex * 9);
 						}
 						blnShowTableWidth = true;
 						// Only the last chunk omits fixed widths, so a short final chunk isn't
 						// stretched across 80% of the page.
-						if (j2 == i2)
+						if (tableCount == tableIndex)
 						{
 							blnShowTableWidth = false;
 						}
-						if (i2 == 1)
+						if (tableIndex == 1)
 						{
-							PrintFormatedTableData(subGroups, i, i2, k2, 9, blnShowTableWidth);
+							PrintFormatedTableData(subGroups, i, tableIndex, lastColumn, 9, blnShowTableWidth);
 							writer.Write("&nbsp;");
 						}
 						else
 						{
-							PrintFormatedTableData(subGroups, i, ((i2 - 1) * 9) + 1, k2, 9, blnShowTableWidth);
+							PrintFormatedTableData(subGroups, i, ((tableIndex - 1) * 9) + 1, lastColumn, 9, blnShowTableWidth);
 							writer.Write("&nbsp;");
 						}
 					}

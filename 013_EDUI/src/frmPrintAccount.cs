@@ -118,13 +118,13 @@ namespace EDUI
 						// One slot per sub-device; iModule rises once per device, so with 3
 						// devices slots 0 to 2 are filled.
 						nodes = new TreeNode[m_Account.Panel.PanelDetails.SubDevices.ObjectCount];
-						foreach (PanelDefinition.IDeviceInstance obj2 in m_Account.Panel.PanelDetails.SubDevices)
+						foreach (PanelDefinition.IDeviceInstance subDevice in m_Account.Panel.PanelDetails.SubDevices)
 						{
 							nodes[iModule] = new TreeNode();
-							nodes[iModule].Text = obj2.Name;
+							nodes[iModule].Text = subDevice.Name;
 							// Module nodes carry the device's FullObjectID in Tag, while category
 							// nodes carry the group key.
-							nodes[iModule].Tag = obj2.FullObjectID;
+							nodes[iModule].Tag = subDevice.FullObjectID;
 							// Nodes[iCat] is the category node just added, because iCat counts
 							// only the categories that made it into the tree.
 							tvwPrintItems.Nodes[iCat].Nodes.Add(nodes[iModule]);

@@ -51,25 +51,25 @@ namespace EDUI
 		private void PopulateNodesObject(TreeNode tn)
 		{
 			if (tn == null) {
-				foreach (TreeNode tmpNode in tvwPrintItems.Nodes) {
-					if (tmpNode.Checked) {
-						if (tmpNode.Nodes.Count > 0) {
-							PopulateNodesObject(tmpNode);
+				foreach (TreeNode tnChild in tvwPrintItems.Nodes) {
+					if (tnChild.Checked) {
+						if (tnChild.Nodes.Count > 0) {
+							PopulateNodesObject(tnChild);
 						} else {
-							NodesObject.Add(m_Account.Panel.PanelDetails2.ObjectGroups[tmpNode.Tag.ToString()]);
+							NodesObject.Add(m_Account.Panel.PanelDetails2.ObjectGroups[tnChild.Tag.ToString()]);
 						}
 					}
 				}
 			} else {
 				if (tn.Nodes.Count > 0) {
-					foreach (TreeNode tmpLO in tn.Nodes) {
-						if (tmpLO.Checked) {
-							if (tmpLO.Nodes.Count > 0) {
-								PopulateNodesObject(tmpLO);
-							} else if (tmpLO.Tag.ToString().IndexOf(".5480(") > 0) {
-								NodesObject.Add(m_Account.Panel.PanelDetails2.SubDevices[tmpLO.Tag.ToString()]);
+					foreach (TreeNode tnChild in tn.Nodes) {
+						if (tnChild.Checked) {
+							if (tnChild.Nodes.Count > 0) {
+								PopulateNodesObject(tnChild);
+							} else if (tnChild.Tag.ToString().IndexOf(".5480(") > 0) {
+								NodesObject.Add(m_Account.Panel.PanelDetails2.SubDevices[tnChild.Tag.ToString()]);
 							} else {
-								NodesObject.Add(m_Account.Panel.PanelDetails2.Children[tmpLO.Tag.ToString()]);
+								NodesObject.Add(m_Account.Panel.PanelDetails2.Children[tnChild.Tag.ToString()]);
 							}
 						}
 					}
@@ -551,53 +551,53 @@ namespace EDUI
 		{
 			int i = 0;
 			i = iHeaderLevel * 20;
-			int L1 = 0;
-			int L2 = 0;
-			int L3 = 0;
+			int iGroupItems = 0;
+			int lastColumn = 0;
+			int tableCount = 0;
 
 			if (subGroups.Count > 0) {
-				// L1 is the item count plus one and is used with 1-based column numbers; the
+				// iGroupItems is the item count plus one and is used with 1-based column numbers; the
 				// column names come from the first subgroup only.
-				L1 = subGroups[0].PrintItems.Count + 1;
-				L2 = subGroups.Count;
+				iGroupItems = subGroups[0].PrintItems.Count + 1;
+				lastColumn = subGroups.Count;
 				
 				// Accessory Modules and any array wider than 9 items are split into several tables
 				// of at most 9 columns.
 				if ((sHeaderText == "Accessory Modules") || (subGroups[0].PrintItems.Count > 9)) {
-					bool _bln = false;
+					bool blnShowTableWidth = false;
 					
-					// Example: 20 items gives L1 = 21, 21 % 9 = 3, so L3 = 3 tables with columns
-					// 1-9, 10-18 and 19-20. 10 items gives L1 = 11 and two tables, 1-9 and 10.
-					if (L1 <= 10) {
-						L3 = 1;
-					} else if (L1 % 9 > 0) {
-						L3 = L1 / 9 + 1;
+					// Example: 20 items gives iGroupItems = 21, 21 % 9 = 3, so tableCount = 3 tables with columns
+					// 1-9, 10-18 and 19-20. 10 items gives iGroupItems = 11 and two tables, 1-9 and 10.
+					if (iGroupItems <= 10) {
+						tableCount = 1;
+					} else if (iGroupItems % 9 > 0) {
+						tableCount = iGroupItems / 9 + 1;
 					} else {
-						L3 = L1 / 9;
+						tableCount = iGroupItems / 9;
 					}
 					
 					// Print in multi-tables, in groups of 9 columns
-					for (int intIndex = 1; intIndex <= L3; intIndex++) {
-						// The last table stops at the final item (L1 - 1) instead of a full block
+					for (int intIndex = 1; intIndex <= tableCount; intIndex++) {
+						// The last table stops at the final item (iGroupItems - 1) instead of a full block
 						// of 9.
-						if ((intIndex * 9) >= L1) {
-							L2 = L1 - 1;
+						if ((intIndex * 9) >= iGroupItems) {
+							lastColumn = iGroupItems - 1;
 						} else {
-							L2 = intIndex * 9;
+							lastColumn = intIndex * 9;
 						}
 						
 						// Only tables before the last get fixed percentage widths, so a short
 						// final table is not stretched.
-						_bln = true;
-						if (L3 == intIndex) {
-							_bln = false;
+						blnShowTableWidth = true;
+						if (tableCount == intIndex) {
+							blnShowTableWidth = false;
 						}
 
 						if (intIndex == 1) {
-							PrintFormatedTableData(subGroups, i, intIndex, L2, 9, _bln);
+							PrintFormatedTableData(subGroups, i, intIndex, lastColumn, 9, blnShowTableWidth);
 							writer.Write("&nbsp;");
 						} else {
-							PrintFormatedTableData(subGroups, i, ((intIndex - 1) * 9) + 1, L2, 9, _bln);
+							PrintFormatedTableData(subGroups, i, ((intIndex - 1) * 9) + 1, lastColumn, 9, blnShowTableWidth);
 							writer.Write("&nbsp;");
 						}
 					}

@@ -21,8 +21,8 @@ namespace EDUI
         private string DigitsOnly(string str)
         {
             StringBuilder builder = new StringBuilder();
-            int num2 = str.Length - 1;
-            for (int i = 0; i <= num2; i++)
+            int lastIndex = str.Length - 1;
+            for (int i = 0; i <= lastIndex; i++)
             {
                 if (char.IsDigit(str, i))
                 {
@@ -35,8 +35,8 @@ namespace EDUI
         private string NoDigits(string str)
         {
             StringBuilder builder = new StringBuilder();
-            int num2 = str.Length - 1;
-            for (int i = 0; i <= num2; i++)
+            int lastIndex = str.Length - 1;
+            for (int i = 0; i <= lastIndex; i++)
             {
                 if (!char.IsDigit(str, i))
                 {
