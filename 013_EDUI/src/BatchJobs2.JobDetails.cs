@@ -18,24 +18,24 @@ namespace EDUI
 		{
 			CPanelSecurity cpanelSecurity = new CPanelSecurity();
 			string newValue = null;
-			PROPERTY_ALIAS propAlias = (PROPERTY_ALIAS)0;
-			PROPERTYACTION propertyAction = (PROPERTYACTION)0;
+			PROPERTY_ALIAS propAlias = PROPERTY_ALIAS.PA_AccountNumber;
+			PROPERTYACTION propertyAction = PROPERTYACTION.NONE;
 			string value = "";
 			CRestriction restriction = null;
-			foreach (object obj in this.dgvPropOptions.Rows)
+			foreach (DataGridViewRow oRow in this.dgvPropOptions.Rows)
 			{
 				// Only ticked rows that download one of the four security aliases go here; uploads
 				// and plain properties are added to the job by RetrieveJobDetails.
-				if (Convert.ToBoolean(((DataGridViewRow)obj).Cells[0].Value) && (((DataGridViewRow)obj).Cells[2].Value == null || !(((DataGridViewRow)obj).Cells[2].Value.ToString() == "<UPLOAD>")) && this.IsSecurityProp(((DataGridViewRow)obj).Cells[1].Tag.ToString(), ref propAlias))
+				if (Convert.ToBoolean(oRow.Cells[0].Value) && (oRow.Cells[2].Value == null || !(oRow.Cells[2].Value.ToString() == "<UPLOAD>")) && this.IsSecurityProp(oRow.Cells[1].Tag.ToString(), ref propAlias))
 				{
 					if (this.m_ImportFields != null && this.m_ImportFields.Rows.Count > 0)
 					{
-						if (((DataGridViewRow)obj).Cells[3].Value != null)
+						if (oRow.Cells[3].Value != null)
 						{
 							// A row mapped to an import column (column 3) takes its value from the
 							// file for this account number and extension; other rows use the typed
 							// value or the restriction's null value.
-							newValue = this.GetNewValuefromFile(((DataGridViewRow)obj).Cells[3].Value.ToString(), objAccountDetails.AccountNumber.ToString(), objAccountDetails.AccountExtension.Extension).ToString();
+							newValue = this.GetNewValuefromFile(oRow.Cells[3].Value.ToString(), objAccountDetails.AccountNumber.ToString(), objAccountDetails.AccountExtension.Extension).ToString();
 							if (newValue != null)
 							{
 								value = newValue;
@@ -43,27 +43,27 @@ namespace EDUI
 						}
 						else
 						{
-							restriction = ((CObjectInstance)((DataGridViewRow)obj).Cells[2].Tag).Restriction;
-							value = this.GetNullValue(((DataGridViewRow)obj).Cells[2].Value, restriction).ToString();
+							restriction = ((CObjectInstance)oRow.Cells[2].Tag).Restriction;
+							value = this.GetNullValue(oRow.Cells[2].Value, restriction).ToString();
 						}
 					}
 					else
 					{
-						restriction = ((CObjectInstance)((DataGridViewRow)obj).Cells[2].Tag).Restriction;
-						value = this.GetNullValue(((DataGridViewRow)obj).Cells[2].Value, restriction).ToString();
+						restriction = ((CObjectInstance)oRow.Cells[2].Tag).Restriction;
+						value = this.GetNullValue(oRow.Cells[2].Value, restriction).ToString();
 					}
 					switch (propAlias)
 					{
-						case (PROPERTY_ALIAS)0:
-							propertyAction = (PROPERTYACTION)6;
+						case PROPERTY_ALIAS.PA_AccountNumber:
+							propertyAction = PROPERTYACTION.UPD_ACCOUNT;
 							cpanelSecurity.NewAccountNumber = value.ToUpper();
 							break;
-						case (PROPERTY_ALIAS)1:
+						case PROPERTY_ALIAS.PA_AccountExtension:
 							// Starts at -1, meaning no extension is assigned. A detail for the
 							// extension alias is only added further down when the action sets an
 							// ID of 0 or more.
 							cpanelSecurity.NewAccountExtensionID = -1;
-							propertyAction = (PROPERTYACTION)7;
+							propertyAction = PROPERTYACTION.UPD_EXTENSION;
 							switch (this.CurAcntExtAction)
 							{
 								case BatchJobs2.ChangeExtensionAction.ASSIGN_ACCT_TO_NEWEXT:
@@ -89,24 +89,24 @@ namespace EDUI
 							}
 							cpanelSecurity.NewAccountExtensionNumber = value;
 							break;
-						case (PROPERTY_ALIAS)2:
-							propertyAction = (PROPERTYACTION)8;
+						case PROPERTY_ALIAS.PA_Downloader:
+							propertyAction = PROPERTYACTION.UPD_DOWNLOADER;
 							cpanelSecurity.DownloaderCode = value;
 							break;
-						case (PROPERTY_ALIAS)3:
-							propertyAction = (PROPERTYACTION)9;
+						case PROPERTY_ALIAS.PA_Dealer:
+							propertyAction = PROPERTYACTION.UPD_DEALER;
 							cpanelSecurity.DealerCode = value;
 							break;
 					}
 					// The extension alias is added only when a real extension ID came out of
 					// CurAcntExtAction; the other security aliases are always added.
-					if (propAlias != (PROPERTY_ALIAS)1)
+					if (propAlias != PROPERTY_ALIAS.PA_AccountExtension)
 					{
-						this.CurrentJob.Details.Add(new CJobDetail(this.CurrentJob.ID, ((DataGridViewRow)obj).Cells[1].Tag.ToString(), propertyAction));
+						this.CurrentJob.Details.Add(new CJobDetail(this.CurrentJob.ID, oRow.Cells[1].Tag.ToString(), propertyAction));
 					}
-					else if (propAlias == (PROPERTY_ALIAS)1 && cpanelSecurity.NewAccountExtensionID > -1)
+					else if (propAlias == PROPERTY_ALIAS.PA_AccountExtension && cpanelSecurity.NewAccountExtensionID > -1)
 					{
-						this.CurrentJob.Details.Add(new CJobDetail(this.CurrentJob.ID, ((DataGridViewRow)obj).Cells[1].Tag.ToString(), propertyAction));
+						this.CurrentJob.Details.Add(new CJobDetail(this.CurrentJob.ID, oRow.Cells[1].Tag.ToString(), propertyAction));
 					}
 					// Any security download marks the job as a download (bit 2), even if no detail
 					// was added for the extension.
@@ -120,7 +120,7 @@ namespace EDUI
 
 		/// <summary>
 		/// Returns the cell value if there is one. If not, it returns the restriction's NullValue,
-		/// or "" for restriction type 1, or null for anything else.
+		/// or "" for a string pattern restriction, or null for anything else.
 		/// </summary>
 		public object GetNullValue(object obj, CRestriction iRestrict)
 		{
@@ -130,8 +130,7 @@ namespace EDUI
 			}
 			if (iRestrict.NullValue == null)
 			{
-				RESTRICTION_TYPE type = iRestrict.Type;
-				if (type == (RESTRICTION_TYPE)1)
+				if (iRestrict.Type == RESTRICTION_TYPE.RESTRICTION_STRINGPATTERN)
 				{
 					return "";
 				}
@@ -149,8 +148,7 @@ namespace EDUI
 			if (obj.Restriction != null)
 			{
 				restriction = obj.Restriction;
-				RESTRICTION_TYPE type = restriction.Type;
-				if (type == (RESTRICTION_TYPE)1)
+				if (restriction.Type == RESTRICTION_TYPE.RESTRICTION_STRINGPATTERN)
 				{
 					return ((IStringPattern)restriction).ValidateChar(keyChar);
 				}
@@ -342,48 +340,48 @@ namespace EDUI
 
 		private int RetrieveJobDetails(CPanelAccount objAccountDetails)
 		{
-			PROPERTYACTION propertyAction = (PROPERTYACTION)0;
-			PROPERTY_ALIAS propAlias = (PROPERTY_ALIAS)0;
+			PROPERTYACTION propertyAction = PROPERTYACTION.NONE;
+			PROPERTY_ALIAS propAlias = PROPERTY_ALIAS.PA_AccountNumber;
 			// Details and m_JobType are reset for each account before RetrieveSecurityValues adds
 			// to them. That call has to come first, because it also sets bits in m_JobType.
 			this.ClearJobDetails();
 			this.m_JobType = 0;
 			this.RetrieveSecurityValues(objAccountDetails);
-			foreach (object obj in this.dgvPropOptions.Rows)
+			foreach (DataGridViewRow oRow in this.dgvPropOptions.Rows)
 			{
-				if (Convert.ToBoolean(((DataGridViewRow)obj).Cells[0].Value))
+				if (Convert.ToBoolean(oRow.Cells[0].Value))
 				{
-					if (((DataGridViewRow)obj).Cells[2].Value != null && ((DataGridViewRow)obj).Cells[2].Value.ToString() == "<UPLOAD>")
+					if (oRow.Cells[2].Value != null && oRow.Cells[2].Value.ToString() == "<UPLOAD>")
 					{
-						propertyAction = (PROPERTYACTION)1;
+						propertyAction = PROPERTYACTION.UPD_UPLOAD;
 						this.m_JobType |= 1;
 					}
 					else
 					{
-						propertyAction = (PROPERTYACTION)2;
+						propertyAction = PROPERTYACTION.UPD_DOWNLOAD;
 						this.m_JobType |= 2;
 					}
 					// For the extension mapping, only IGNORE, DOWNLOAD_NEWACCOUNT and
 					// DOWNLOAD_CSPHONEVALUE add a plain detail. Every other action leaves this row
 					// to the security path, where its ID may apply.
-					if (this.IsAcntExtMap(((DataGridViewRow)obj).Cells[1].Tag.ToString()))
+					if (this.IsAcntExtMap(oRow.Cells[1].Tag.ToString()))
 					{
 						switch (this.CurAcntExtAction)
 						{
 							case BatchJobs2.ChangeExtensionAction.IGNORE:
 							case BatchJobs2.ChangeExtensionAction.DOWNLOAD_NEWACCOUNT:
 							case BatchJobs2.ChangeExtensionAction.DOWNLOAD_CSPHONEVALUE:
-								if (((DataGridViewRow)obj).Cells[2].Value != null && ((DataGridViewRow)obj).Cells[2].Value.ToString() == "<UPLOAD>")
+								if (oRow.Cells[2].Value != null && oRow.Cells[2].Value.ToString() == "<UPLOAD>")
 								{
-									propertyAction = (PROPERTYACTION)1;
+									propertyAction = PROPERTYACTION.UPD_UPLOAD;
 									this.m_JobType |= 1;
 								}
 								else
 								{
-									propertyAction = (PROPERTYACTION)2;
+									propertyAction = PROPERTYACTION.UPD_DOWNLOAD;
 									this.m_JobType |= 2;
 								}
-								this.CurrentJob.Details.Add(new CJobDetail(0, ((DataGridViewRow)obj).Cells[1].Tag.ToString(), propertyAction));
+								this.CurrentJob.Details.Add(new CJobDetail(0, oRow.Cells[1].Tag.ToString(), propertyAction));
 								continue;
 							default:
 								continue;
@@ -391,9 +389,9 @@ namespace EDUI
 					}
 					// Security aliases being downloaded were already added with their own action,
 					// so only uploads of them are added here, which avoids a second entry.
-					if (!this.IsSecurityProp(((DataGridViewRow)obj).Cells[1].Tag.ToString(), ref propAlias) || propertyAction == (PROPERTYACTION)1)
+					if (!this.IsSecurityProp(oRow.Cells[1].Tag.ToString(), ref propAlias) || propertyAction == PROPERTYACTION.UPD_UPLOAD)
 					{
-						this.CurrentJob.Details.Add(new CJobDetail(0, ((DataGridViewRow)obj).Cells[1].Tag.ToString(), propertyAction));
+						this.CurrentJob.Details.Add(new CJobDetail(0, oRow.Cells[1].Tag.ToString(), propertyAction));
 					}
 				}
 			}
@@ -426,31 +424,32 @@ namespace EDUI
 		}
 
 		/// <summary>
-		/// Checks the aliases for this panel type in the order 0, 3, 2, 1. propAlias is only set on
-		/// a match and is left unchanged when false is returned.
+		/// Checks the aliases for this panel type in the order account number, dealer code,
+		/// downloader code, extension. propAlias is only set on a match and is left unchanged when
+		/// false is returned.
 		/// </summary>
 		private bool IsSecurityProp(string propID, ref PROPERTY_ALIAS objPropSecurity)
 		{
 			CPanelType cpanelType = new CPanelType();
 			((CDeviceType)cpanelType).ID = this.tempOldPanelDef.BaseObjectID;
-			if (this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)0, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)0, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, (IPanelType)cpanelType].PropID)
 			{
-				objPropSecurity = (PROPERTY_ALIAS)0;
+				objPropSecurity = PROPERTY_ALIAS.PA_AccountNumber;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)3, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)3, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType].PropID)
 			{
-				objPropSecurity = (PROPERTY_ALIAS)3;
+				objPropSecurity = PROPERTY_ALIAS.PA_Dealer;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)2, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)2, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, (IPanelType)cpanelType].PropID)
 			{
-				objPropSecurity = (PROPERTY_ALIAS)2;
+				objPropSecurity = PROPERTY_ALIAS.PA_Downloader;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)1, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)1, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType].PropID)
 			{
-				objPropSecurity = (PROPERTY_ALIAS)1;
+				objPropSecurity = PROPERTY_ALIAS.PA_AccountExtension;
 				return true;
 			}
 			return false;
@@ -461,14 +460,13 @@ namespace EDUI
 			CPanelType cpanelType = new CPanelType();
 			((CDeviceType)cpanelType).ID = this.tempOldPanelDef.BaseObjectID;
 			// Unlike IsSecurityProp, this does not check the alias for null.
-			return propID == this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)1, (IPanelType)cpanelType].PropID;
+			return propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType].PropID;
 		}
 
 		private void tsbSelectAllAcc_Click(object sender, EventArgs e)
 		{
-			foreach (object obj in this.dgvAccounts.Rows)
+			foreach (DataGridViewRow dataGridViewRow in this.dgvAccounts.Rows)
 			{
-				DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 				// Rows whose check cell is read-only stay as they are.
 				if (!Convert.ToBoolean(this.dgvAccounts.Rows[dataGridViewRow.Index].Cells[0].ReadOnly))
 				{
@@ -480,17 +478,16 @@ namespace EDUI
 
 		private void tsbSelectNoneAcc_Click(object sender, EventArgs e)
 		{
-			foreach (object obj in this.dgvAccounts.Rows)
+			foreach (DataGridViewRow oRow in this.dgvAccounts.Rows)
 			{
-				((DataGridViewRow)obj).Cells[0].Value = false;
+				oRow.Cells[0].Value = false;
 			}
 		}
 
 		private void tsbSelectAllProp_Click(object sender, EventArgs e)
 		{
-			foreach (object obj in this.dgvPropOptions.Rows)
+			foreach (DataGridViewRow dataGridViewRow in this.dgvPropOptions.Rows)
 			{
-				DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 				if (!dataGridViewRow.Cells[0].ReadOnly)
 				{
 					dataGridViewRow.Cells[0].Value = true;
@@ -500,9 +497,9 @@ namespace EDUI
 
 		private void tsbSelectNoneProp_Click(object sender, EventArgs e)
 		{
-			foreach (object obj in this.dgvPropOptions.Rows)
+			foreach (DataGridViewRow oRow in this.dgvPropOptions.Rows)
 			{
-				((DataGridViewRow)obj).Cells[0].Value = false;
+				oRow.Cells[0].Value = false;
 			}
 		}
 
@@ -561,9 +558,8 @@ namespace EDUI
 			this.m_AllSelectedAccounts = new List<string>();
 			if (this.m_ImportFields != null)
 			{
-				foreach (object obj in this.dgvAccounts.Rows)
+				foreach (DataGridViewRow dataGridViewRow in this.dgvAccounts.Rows)
 				{
-					DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 					if (Convert.ToBoolean(this.dgvAccounts.Rows[dataGridViewRow.Index].Cells[0].Value))
 					{
 						this.m_AllSelectedAccounts.Add(dataGridViewRow.Cells[1].Value.ToString().Trim());
@@ -603,9 +599,8 @@ namespace EDUI
 			bool result;
 			try
 			{
-				foreach (object obj in this.dgvAccounts.Rows)
+				foreach (DataGridViewRow dataGridViewRow in this.dgvAccounts.Rows)
 				{
-					DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 					if (Convert.ToBoolean(this.dgvAccounts.Rows[dataGridViewRow.Index].Cells[0].Value))
 					{
 						return true;
@@ -630,9 +625,8 @@ namespace EDUI
 
 		private bool ValidatePropSelection()
 		{
-			foreach (object obj in this.dgvPropOptions.Rows)
+			foreach (DataGridViewRow dataGridViewRow in this.dgvPropOptions.Rows)
 			{
-				DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 				if (Convert.ToBoolean(((DataGridViewCheckBoxCell)dataGridViewRow.Cells[0]).Value))
 				{
 					return true;
@@ -657,10 +651,9 @@ namespace EDUI
 				return true;
 			}
 			this.GetAliasIDsForCodes(ref aliasIDsForCodes_DLR, ref aliasIDsForCodes_CST);
-			dealerCodePropID = this.m_Workflow.PropertyAliases[(PROPERTY_ALIAS)3, (IPanelType)cpanelType].PropID;
-			foreach (object obj in this.dgvPropOptions.Rows)
+			dealerCodePropID = this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType].PropID;
+			foreach (DataGridViewRow dataGridViewRow in this.dgvPropOptions.Rows)
 			{
-				DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 				if (!Convert.ToBoolean(dataGridViewRow.Cells[0].Value))
 				{
 					continue;
