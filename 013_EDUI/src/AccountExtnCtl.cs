@@ -392,7 +392,7 @@ namespace EDUI
 			}
 			if (e.KeyCode == Keys.F5)
 			{
-			    tsbRefresh_Click(sender, (EventArgs)e);
+			    tsbRefresh_Click(sender, e);
 			    return;
 			}
 		}

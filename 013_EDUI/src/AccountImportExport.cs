@@ -212,7 +212,7 @@ namespace EDUI
 
                 if (bIsPDO2)
                 {
-                    panelDefinition2 = __UIWorkFlow.__UIWorkFlow.Instance.PanelDefinitions2[curAcnt.Panel.PanelTypeID.ToString()] as CDeviceDefinition;
+                    panelDefinition2 = __UIWorkFlow.__UIWorkFlow.Instance.PanelDefinitions2[curAcnt.Panel.PanelTypeID.ToString()];
                 }
                 else
                 {
@@ -515,7 +515,7 @@ namespace EDUI
                         curInst.Value = CommonTools.DataTypes.CSimpleDataType.Parse(curProp.SavedValue, curInst.DataType, culture);
 
                         Trace.WriteLine(string.Format("********* BaseObjectName: {0}; Value: {1}",
-                            curInst.BaseObjectName, ((object)curInst.Value).ToString()));
+                            curInst.BaseObjectName, curInst.Value.ToString()));
                     }
                 }
                 catch (Exception exppp)

@@ -663,7 +663,7 @@ namespace EDUI
                                 // display text, which restores the previous choice.
                                 foreach (IAccountExtension iter in cboAcctExtension.Items)
                                 {
-                                    newAcctExtension = (IAccountExtension)(iter);
+                                    newAcctExtension = iter;
                                     if (newAcctExtension.ID == prevAcctExtn.ID)
                                     {
                                         cboAcctExtension.Text = prevAcctExtn.Description;    

@@ -740,7 +740,7 @@ namespace EDUI
 
 				gblWorkFlow.GetPanelTemplate(oAccount.Panel);
 
-				prAlias = (EDUIWorkflowInterfaces.IPropertyAlias)gblWorkFlow.PropertyAliases[EDUIWorkflowInterfaces.PROPERTY_ALIAS.ALIAS_VERSION, gblWorkFlow.PanelTypes[oPanelTemplate.PanelTypeID.ToString()]];
+				prAlias = gblWorkFlow.PropertyAliases[EDUIWorkflowInterfaces.PROPERTY_ALIAS.ALIAS_VERSION, gblWorkFlow.PanelTypes[oPanelTemplate.PanelTypeID.ToString()]];
 
 				if ((prAlias != null))
 				{
@@ -1118,7 +1118,7 @@ namespace EDUI
 
 					// A return of -1 counts as a failure and is listed in the grid with the
 					// FRMACCCREATOR_DBEXIST text. Any other return counts as a success.
-					if (((EDUIWorkflowInterfaces.IWFPanelAccount)gblWorkFlow).AddAccount(Panel_Template, m_Account) == -1)
+					if (gblWorkFlow.AddAccount(Panel_Template, m_Account) == -1)
 					{
 						// DoEvents lets the progress bar, title and grid repaint while the loop
 						// runs on the UI thread.
@@ -1184,7 +1184,7 @@ namespace EDUI
 		{
 			// Backspace (character 8) is always allowed. Other keys are ignored once the text is
 			// longer than 10 characters.
-			if ((eventArgs.KeyChar != (char)Strings.ChrW(8)))
+			if ((eventArgs.KeyChar != Strings.ChrW(8)))
 			{
 				if (Strings.Len(txtAccountCount.Text) > 10)
 				{

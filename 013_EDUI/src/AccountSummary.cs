@@ -949,7 +949,7 @@ namespace EDUI
                 int previousPos = MelraRio.DataGridViewUtilities.GetTopSelectedRowIndex(lvAccountSummary);
                 int previousFirstDisplayedRow = MelraRio.DataGridViewUtilities.GetFirstDisplayedRowIndex(lvAccountSummary);
 
-                if (Interaction.MsgBox(ResourceStrings.LoadString("FRMACCSUM_DELEACC"), (MsgBoxStyle)(MsgBoxStyle.OkCancel | MsgBoxStyle.Question), ResourceStrings.LoadString("FRMACCSUM_CAPTION")) == MsgBoxResult.Ok)
+                if (Interaction.MsgBox(ResourceStrings.LoadString("FRMACCSUM_DELEACC"), MsgBoxStyle.OkCancel | MsgBoxStyle.Question, ResourceStrings.LoadString("FRMACCSUM_CAPTION")) == MsgBoxResult.Ok)
                 {
                     Cursor.Current = Cursors.WaitCursor;
 

@@ -372,13 +372,13 @@ namespace EDUI
                         //Save 032J1 as Extension
                         if (strExtensionMapValue.EndsWith(objtempAcntExtension.PanelExtensionValue))
                         {
-                            ObjExtension = objtempAcntExtension as __UIWorkFlow.CAccountExtension;
+                            ObjExtension = objtempAcntExtension;
                             return true;
                         }
                     }
                     else if (objtempAcntExtension.PanelExtensionValue == strExtensionMapValue)
                     {
-                        ObjExtension = objtempAcntExtension as __UIWorkFlow.CAccountExtension;
+                        ObjExtension = objtempAcntExtension;
                         return true;
                     }
                 }
@@ -483,7 +483,7 @@ namespace EDUI
                                             // declared data type.
                                             objChangedPanelProperty[i].Value = objEnumType.GetValueFromName(GetNewValuefromFile(row.Cells[3].Value.ToString(), objAccount.AccountNumber.ToString(), objAccount.AccountExtension != null ? objAccount.AccountExtension.Extension : ""));
 
-                                            objChangedPanelProperty[i].Value = PanelDefinition.CSimpleDataType.Parse(objChangedPanelProperty[i].Value.ToString(), ((PanelDefinition.IObjectInfo)objPropRef).DataType.ToString());
+                                            objChangedPanelProperty[i].Value = PanelDefinition.CSimpleDataType.Parse(objChangedPanelProperty[i].Value.ToString(), objPropRef.DataType.ToString());
 
                                         }
                                         else
@@ -568,11 +568,11 @@ namespace EDUI
                             }
                         }
                     }
-                    else if (!ValidateValueInNonMappedColumns(objRow, GetNullValue(objRow.Cells[2].Value, ((PanelDefinition.IObjectInfo)(PanelDefinition.IObjectInstance)objRow.Cells[2].Tag).Restrictions.Restriction).ToString()))
+                    else if (!ValidateValueInNonMappedColumns(objRow, GetNullValue(objRow.Cells[2].Value, ((PanelDefinition.IObjectInstance)objRow.Cells[2].Tag).Restrictions.Restriction).ToString()))
                     {
                         if (m_LogImportData != null)
                         {
-                            m_LogImportData.WriteImportLog(CONST_PropertyValue, objRow.Cells[1].Value.ToString(), string.Format(CONST_InvalidValue, ((PanelDefinition.IObjectInfo)(PanelDefinition.IObjectInstance)objRow.Cells[2].Tag).Restrictions.Restriction));
+                            m_LogImportData.WriteImportLog(CONST_PropertyValue, objRow.Cells[1].Value.ToString(), string.Format(CONST_InvalidValue, ((PanelDefinition.IObjectInstance)objRow.Cells[2].Tag).Restrictions.Restriction));
                         }
                         m_blnLogIndicator = true;
                         objRow.Cells[0].Value = false;

@@ -242,7 +242,7 @@ namespace EDUI
                                 if (IsAcntExtMap(dr.Cells[1].Tag.ToString()))
                                 {
                                     Array.Resize(ref objChangedPanelProperty_Security, iCounter_Security + 1);
-                                    strDataType = ((IObjectInfo)(IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
+                                    strDataType = ((IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
                                     objChangedPanelProperty_Security[iCounter_Security].Value = CSimpleDataType.Parse(dr.Cells[2].Value.ToString(), strDataType);
                                     objChangedPanelProperty_Security[iCounter_Security].PropertyID = dr.Cells[1].Tag.ToString();
                                     objChangedPanelProperty_Security[iCounter_Security].PropertyType = PanelDataType.PROPERTY;
@@ -250,8 +250,8 @@ namespace EDUI
                                 }
                                 Array.Resize(ref objChangedPanelProperty, iCounter + 1);
                                 //Check if for restrictions present for this property value
-                                objRestriction = ((IObjectInfo)(IObjectInstance)dr.Cells[2].Tag).Restrictions.Restriction;
-                                strDataType = ((IObjectInfo)(IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
+                                objRestriction = ((IObjectInstance)dr.Cells[2].Tag).Restrictions.Restriction;
+                                strDataType = ((IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
                                 // An enumerated property shows its name in the grid, but the panel
                                 // needs the underlying value. The name is converted first, then
                                 // parsed to the property's data type.
@@ -280,7 +280,7 @@ namespace EDUI
                             // A row with no value still gets an entry. GetNullValue chooses its
                             // value from the property's restriction.
                             Array.Resize(ref objChangedPanelProperty, iCounter + 1);
-                            objRestriction = ((IObjectInfo)(IObjectInstance)dr.Cells[2].Tag).Restrictions.Restriction;
+                            objRestriction = ((IObjectInstance)dr.Cells[2].Tag).Restrictions.Restriction;
                             objChangedPanelProperty[iCounter].Value = GetNullValue(dr.Cells[2].Value, objRestriction).ToString();
                             objChangedPanelProperty[iCounter].PropertyID = dr.Cells[1].Tag.ToString();
                             objChangedPanelProperty[iCounter].PropertyType = PanelDataType.PROPERTY;
@@ -314,7 +314,7 @@ namespace EDUI
                             //Copy all the Property values to be changed along with the Property Names to another array
 
                             Array.Resize(ref objChangedPanelProperty_Security, iCounter_Security + 1);
-                            strDataType = ((IObjectInfo)(IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
+                            strDataType = ((IObjectInstance)dr.Cells[2].Tag).DataType.ToString();
                             objChangedPanelProperty_Security[iCounter_Security].Value = CSimpleDataType.Parse(dr.Cells[2].Value.ToString(), strDataType);
                             objChangedPanelProperty_Security[iCounter_Security].PropertyID = dr.Cells[1].Tag.ToString();
                             objChangedPanelProperty_Security[iCounter_Security].PropertyType = PanelDataType.PROPERTY;
@@ -346,8 +346,8 @@ namespace EDUI
                     if (objCPanelAccount.JobID > 0)
                     {
                         CurrentJob.ID = objCPanelAccount.JobID;
-                        CurrentJob.Status = ((IDictionaryList<string, ILookupString>)((IWFSystem)m_Workflow).JobStatuses)[System.Convert.ToString((int)jobStatus)];
-                        ((IWFJob)m_Workflow).ChangeJobStatus(CurrentJob);
+                        CurrentJob.Status = ((IDictionaryList<string, ILookupString>)m_Workflow.JobStatuses)[System.Convert.ToString((int)jobStatus)];
+                        m_Workflow.ChangeJobStatus(CurrentJob);
                     }
                 }
             }
@@ -761,7 +761,7 @@ namespace EDUI
                                     }
                                     else
                                     {
-                                        objRestriction = ((IObjectInfo)(IObjectInstance)dgvPropOptions.Rows[drProps.Index].Cells[2].Tag).Restrictions.Restriction;
+                                        objRestriction = ((IObjectInstance)dgvPropOptions.Rows[drProps.Index].Cells[2].Tag).Restrictions.Restriction;
                                         if (CheckIfAcntExtExists(GetNullValue(dgvPropOptions.Rows[drProps.Index].Cells[2].Value, objRestriction).ToString(), ref objCurrAcctExtension))
                                         {
                                             oAccountsSlatedForChange[lngAcctCount].NewExtension = objCurrAcctExtension.Extension;
@@ -774,7 +774,7 @@ namespace EDUI
                                 }
                                 else
                                 {
-                                    objRestriction = ((IObjectInfo)(IObjectInstance)dgvPropOptions.Rows[drProps.Index].Cells[2].Tag).Restrictions.Restriction;
+                                    objRestriction = ((IObjectInstance)dgvPropOptions.Rows[drProps.Index].Cells[2].Tag).Restrictions.Restriction;
                                     if (CheckIfAcntExtExists(GetNullValue(dgvPropOptions.Rows[drProps.Index].Cells[2].Value, objRestriction).ToString(), ref objCurrAcctExtension))
                                     {
                                         oAccountsSlatedForChange[lngAcctCount].NewExtension = objCurrAcctExtension.Extension;

@@ -192,11 +192,11 @@ namespace EDUI {
 
                     // Add account extension if new extension property, do not save that property ID
                     if (ePropertyAlais != Workflow.PROPERTY_ALIAS.PA_AccountExtension) {
-                        CurrentJob.Details.Add((Workflow.IJobDetail)
+                        CurrentJob.Details.Add(
                             new __UIWorkFlow.CJobDetail(CurrentJob.ID, row.Cells[1].Tag.ToString(), eAction));
                     }
                     else if (ePropertyAlais == Workflow.PROPERTY_ALIAS.PA_AccountExtension && objPanelSecurity.NewAccountExtensionID > -1) {
-                        CurrentJob.Details.Add((Workflow.IJobDetail)
+                        CurrentJob.Details.Add(
                             new __UIWorkFlow.CJobDetail(CurrentJob.ID, row.Cells[1].Tag.ToString(), eAction));
                     }
                     // Every checked security row that is not mapped to upload marks the job as a
@@ -382,7 +382,7 @@ namespace EDUI {
                         eAction = Workflow.PROPERTYACTION.UPD_DOWNLOAD;
                         m_JobType |= 0x02;
                     }
-                    CurrentJob.Details.Add((Workflow.IJobDetail)new __UIWorkFlow.CJobDetail(0, row.Cells[1].Tag.ToString(), eAction));
+                    CurrentJob.Details.Add(new __UIWorkFlow.CJobDetail(0, row.Cells[1].Tag.ToString(), eAction));
                 }
 
                 // Not Security but Account Extension Property
@@ -402,7 +402,7 @@ namespace EDUI {
                         eAction = Workflow.PROPERTYACTION.UPD_DOWNLOAD;
                         m_JobType |= 0x02;
                     }
-                    CurrentJob.Details.Add((Workflow.IJobDetail)
+                    CurrentJob.Details.Add(
                         new __UIWorkFlow.CJobDetail(0, row.Cells[1].Tag.ToString(), eAction));
                 }
             }

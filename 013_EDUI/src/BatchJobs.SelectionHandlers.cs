@@ -73,7 +73,7 @@ namespace EDUI
                         // sub-device. Its tag then starts with the panel type ID followed by
                         // ".5480(", for example "12.5480(" when the type ID is 12, and the index
                         // inside it picks the sub-device.
-                        if (CurrentRow.Cells[1].Tag.ToString().StartsWith(string.Format("{0}.5480(", ((EDUIWorkflowInterfaces.IDeviceType)objTemplateAccount.Panel.Type).ID)))
+                        if (CurrentRow.Cells[1].Tag.ToString().StartsWith(string.Format("{0}.5480(", objTemplateAccount.Panel.Type.ID)))
 						{
 							ModIndex = CommonTools.StringHelper.ReturnModPropertyIndex(CurrentRow.Cells[1].Tag.ToString());
 							// Convert.ToInt32 throws if the extracted index text is not numeric,
@@ -121,9 +121,9 @@ namespace EDUI
 			ReleasePanelDetails();
 			CreatePanelDetails();
 			ILoadAccount.Panel.PanelDetails = iPanelDetails;
-			((EDUIWorkflowInterfaces.IDeviceType)ILoadAccount.Panel.Type).ID = iPanelDetails.BaseObjectID;
-			((EDUIWorkflowInterfaces.IDevice)ILoadAccount.Panel).ID = panelID;
-			((EDUIWorkflowInterfaces.IWFPanelTemplate)m_Workflow).GetPanelTemplate(ILoadAccount.Panel);
+            ILoadAccount.Panel.Type.ID = iPanelDetails.BaseObjectID;
+            ILoadAccount.Panel.ID = panelID;
+            m_Workflow.GetPanelTemplate(ILoadAccount.Panel);
 			return ILoadAccount;
 		}
 
@@ -318,7 +318,7 @@ namespace EDUI
 
 				if (tsCboJobTemplate.SelectedItem != null) {
 					SelJobTemplate = (EDUIWorkflowInterfaces.IJobTemplate)tsCboJobTemplate.SelectedItem;
-					((EDUIWorkflowInterfaces.IWFJobTemplate)m_Workflow).GetJobTemplate(SelJobTemplate, false);
+                    m_Workflow.GetJobTemplate(SelJobTemplate, false);
 
 					CurrentJob.Details = SelJobTemplate.Details;
 					CurrentJob.OEMState = SelJobTemplate.OEMState;

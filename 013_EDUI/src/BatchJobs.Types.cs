@@ -53,9 +53,8 @@ namespace EDUI
                     ExtMappingValue = objAcct.AccountExtension.PanelExtensionValue;
                 }
 
-                // Casts Panel.Type to IDeviceType without a check; a Panel or Type that is null or
-                // of another type throws here and the row is not built.
-                PanelType = ((IDeviceType)objAcct.Panel.Type).Name;
+                // A Panel or Type that is null throws here and the row is not built.
+                PanelType = objAcct.Panel.Type.Name;
                 PhoneNumber = objAcct.PanelPhone;
                 // JobStatus keeps the text form for display while JobStatusID keeps the numeric
                 // value for comparisons.

@@ -332,7 +332,7 @@ namespace EDUI
                     else if (!bIsAccountNumberSelected & bIsExtSelected)
                     {
                         
-                        if ((int)CurAcntExtAction == 0)
+                        if (CurAcntExtAction == ChangeExtensionAction.DROPCURRENT_EXT_AND_ASSIGN_NEWEXT)
                         {
                             if (CheckIfDuplicateAcntWithNewCSPhoneExt(objAcnt.AccountNumber, CurrentExt.Extension, objAcnt))
                             {
@@ -866,7 +866,7 @@ namespace EDUI
                     }
                     else
                     {
-                        CDeviceInstance panelInstance = (CDeviceInstance)oProp.Device;
+                        CDeviceInstance panelInstance = oProp.Device;
                         // Extra panel-level validation runs only for devices whose BaseObjectID is
                         // 310.
                         if (panelInstance.BaseObjectID == 310)

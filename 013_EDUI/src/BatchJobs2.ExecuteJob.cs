@@ -70,7 +70,7 @@ namespace EDUI
 
                     // Finished jobs get their checkbox cleared and locked, and the row is greyed
                     // out, so they cannot be selected again.
-                    case ((int)(int)JOBSTATUS.COMPLETED):
+                    case (int)JOBSTATUS.COMPLETED:
                     case ((int)JOBSTATUS.COMPLETEDWITHERRORS):
                         ConfigureAccountDGCells(row, false, true, System.Drawing.Color.LightGreen, null, System.Drawing.Color.LightGray);
                         break;
@@ -123,7 +123,7 @@ namespace EDUI
                     default:
                         // Sets the status cell to the colour of the account cell, which resets any
                         // earlier status colour.
-                        ConfigureAccountDGCells(dgvRow, null, false, (System.Drawing.Color)dgvRow.Cells[1].Style.BackColor);
+                        ConfigureAccountDGCells(dgvRow, null, false, dgvRow.Cells[1].Style.BackColor);
                         break;
                 }
             }

@@ -431,23 +431,23 @@ namespace EDUI
 		private bool IsSecurityProp(string propID, ref PROPERTY_ALIAS objPropSecurity)
 		{
 			CPanelType cpanelType = new CPanelType();
-			((CDeviceType)cpanelType).ID = this.tempOldPanelDef.BaseObjectID;
-			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, (IPanelType)cpanelType].PropID)
+            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, cpanelType].PropID)
 			{
 				objPropSecurity = PROPERTY_ALIAS.PA_AccountNumber;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, cpanelType].PropID)
 			{
 				objPropSecurity = PROPERTY_ALIAS.PA_Dealer;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Downloader, cpanelType].PropID)
 			{
 				objPropSecurity = PROPERTY_ALIAS.PA_Downloader;
 				return true;
 			}
-			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType].PropID)
+			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, cpanelType].PropID)
 			{
 				objPropSecurity = PROPERTY_ALIAS.PA_AccountExtension;
 				return true;
@@ -458,9 +458,9 @@ namespace EDUI
 		private bool IsAcntExtMap(string propID)
 		{
 			CPanelType cpanelType = new CPanelType();
-			((CDeviceType)cpanelType).ID = this.tempOldPanelDef.BaseObjectID;
+            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
 			// Unlike IsSecurityProp, this does not check the alias for null.
-			return propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, (IPanelType)cpanelType].PropID;
+			return propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, cpanelType].PropID;
 		}
 
 		private void tsbSelectAllAcc_Click(object sender, EventArgs e)
@@ -641,7 +641,7 @@ namespace EDUI
 			string aliasIDsForCodes_DLR = "";
 			string aliasIDsForCodes_CST = "";
 			CPanelType cpanelType = new CPanelType();
-			((CDeviceType)cpanelType).ID = this.tempOldPanelDef.BaseObjectID;
+            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
 			this.iAccessCodePropSelection = 0;
 			int panelTypeID = ((CDeviceDefinition)this.tsCboPanelType.SelectedItem).BaseObjectID;
 			// Panel types other than 50, 51, 65 and 90 skip the access-code rule, and
@@ -651,7 +651,7 @@ namespace EDUI
 				return true;
 			}
 			this.GetAliasIDsForCodes(ref aliasIDsForCodes_DLR, ref aliasIDsForCodes_CST);
-			dealerCodePropID = this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, (IPanelType)cpanelType].PropID;
+			dealerCodePropID = this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_Dealer, cpanelType].PropID;
 			foreach (DataGridViewRow dataGridViewRow in this.dgvPropOptions.Rows)
 			{
 				if (!Convert.ToBoolean(dataGridViewRow.Cells[0].Value))

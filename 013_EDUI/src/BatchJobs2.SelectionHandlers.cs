@@ -31,9 +31,9 @@ namespace EDUI
             ReleasePanelDetails();
             CreatePanelDetails();
             account.Panel.PanelDetails2 = iPanelDetails;
-            ((IDeviceType)account.Panel.Type).ID = iPanelDetails.BaseObjectID;
-            ((IDevice)account.Panel).ID = panelID;
-            ((IWFPanelTemplate)m_Workflow).GetPanelTemplate(account.Panel);
+            account.Panel.Type.ID = iPanelDetails.BaseObjectID;
+            account.Panel.ID = panelID;
+            m_Workflow.GetPanelTemplate(account.Panel);
             return account;
         }
 
@@ -214,7 +214,7 @@ namespace EDUI
                 {
                     IJobTemplate SelJobTemplate = (IJobTemplate)tsCboJobTemplate.SelectedItem;
                     // A new-model template, as the new-model job editors read it (045).
-                    ((IWFJobTemplate)m_Workflow).GetJobTemplate(SelJobTemplate, true);
+                    m_Workflow.GetJobTemplate(SelJobTemplate, true);
 
                     CurrentJob.Details = SelJobTemplate.Details;
                     CurrentJob.OEMState = SelJobTemplate.OEMState;
@@ -276,7 +276,7 @@ namespace EDUI
                 // A property missing from the panel's own details may belong to a sub-device: its
                 // tag starts with the panel type ID followed by ".5480(", and the index inside it
                 // picks the sub-device.
-                if (objTemplateDetail == null && propID.StartsWith(string.Format("{0}.5480(", ((IDeviceType)objTemplateAccount.Panel.Type).ID)))
+                if (objTemplateDetail == null && propID.StartsWith(string.Format("{0}.5480(", objTemplateAccount.Panel.Type.ID)))
                 {
                     objDevice = objTemplateAccount.Panel.SubDevices[Convert.ToInt32(StringHelper.ReturnModPropertyIndex(propID))];
                     if (objDevice != null && objDevice.Details2 != null)

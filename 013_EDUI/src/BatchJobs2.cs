@@ -298,7 +298,7 @@ namespace EDUI
 			get
 			{
 				if (m_defTemplate == null) {
-					IPanelTemplate defTemplate = ((IWFPanelTemplate)m_Workflow).GetDefaultPanelTemplate(tempOldPanelDef.BaseObjectID);
+					IPanelTemplate defTemplate = m_Workflow.GetDefaultPanelTemplate(tempOldPanelDef.BaseObjectID);
 					int AcntID = defTemplate != null ? defTemplate.PanelID : 0;
 					m_defTemplate = LoadAccount(AcntID);
 				}

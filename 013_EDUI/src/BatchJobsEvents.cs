@@ -515,7 +515,7 @@ namespace EDUI
 								}
 								{
 									// Checking if m_objValidAcnts has CPanelAccount object.
-									if ((m_objValidAcnts[(string)strValidate] != null) && ((m_objValidAcnts[(string)strValidate].Panel.Type.ID) == (((PanelDefinition.IPanelDefinition) this.tsCboPanelType.SelectedItem).BaseObjectID)))
+									if ((m_objValidAcnts[strValidate] != null) && ((m_objValidAcnts[strValidate].Panel.Type.ID) == (((PanelDefinition.IPanelDefinition) this.tsCboPanelType.SelectedItem).BaseObjectID)))
 									{
 										// Single quotes are doubled so that an account number such
 										// as O'NEIL stays inside the DataView filter literal
@@ -819,7 +819,7 @@ namespace EDUI
 			if (dgvAccounts.Rows.Count > 0)
 			{
 				tsCboJobTemplate.ComboBox.DisplayMember = CONST_DISPLAYITEM_NAME;
-				IJobTemplates collJobTemplates = m_Workflow.GetJobTemplates(Convert.ToInt32(((PanelDefinition.IObjectInfo)(tempOldPanelDef)).BaseObjectID));
+				IJobTemplates collJobTemplates = m_Workflow.GetJobTemplates(Convert.ToInt32(tempOldPanelDef.BaseObjectID));
 			    this.tsCboJobTemplate.Items.Clear();
 				foreach (IJobTemplate jobTemplate in collJobTemplates)
 				{

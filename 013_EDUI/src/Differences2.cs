@@ -341,7 +341,7 @@ namespace EDUI
 
             if (PanelAccount == null)
             {
-                MessageBox.Show(ResourceStrings.LoadString("FRMDIFFERENCES_NOPAN"), ResourceStrings.LoadString("FRMDIFFERENCES_CAPTION"), (MessageBoxButtons)MessageBoxButtons.OK, (MessageBoxIcon)MessageBoxIcon.Warning);
+                MessageBox.Show(ResourceStrings.LoadString("FRMDIFFERENCES_NOPAN"), ResourceStrings.LoadString("FRMDIFFERENCES_CAPTION"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 // Closing from Load ends the dialog before any grid work runs.
                 this.Close();
             }
@@ -569,7 +569,7 @@ namespace EDUI
             } 
             catch
             {
-                MessageBox.Show(ResourceStrings.LoadString("FRMDIFFERENCES_NODET"), ResourceStrings.LoadString("FRMDIFFERENCES_CAPTION"), (MessageBoxButtons)MessageBoxButtons.OK);
+                MessageBox.Show(ResourceStrings.LoadString("FRMDIFFERENCES_NODET"), ResourceStrings.LoadString("FRMDIFFERENCES_CAPTION"), MessageBoxButtons.OK);
             }
         }
 
@@ -615,12 +615,12 @@ namespace EDUI
             if ((PanelAccount != null) && (PanelAccount.Panel != null) && (PanelAccount.Panel.PanelDetails2 != null))
             {
                 //Clear the memory for the old panel details object.
-                (((CObjectInstance)this.PanelAccount.Panel.PanelDetails2).Children).Clear();
+                (PanelAccount.Panel.PanelDetails2.Children).Clear();
                 this.PanelAccount.Panel.PanelDetails2.ObjectGroups.Clear();
-                (((CObjectInstance)this.PanelAccount.Panel.PanelDetails2).Descendents).Clear();
-                (((CObjectInstance)this.PanelAccount.Panel.PanelDetails2).SimpleDescendents).Clear();
-                (((CObjectInstance)this.PanelAccount.Panel.PanelDetails2).ComplexDescendents).Clear();
-                (((CObjectInstance)this.PanelAccount.Panel.PanelDetails2).DynamicChildren).Clear();
+                (PanelAccount.Panel.PanelDetails2.Descendents).Clear();
+                (PanelAccount.Panel.PanelDetails2.SimpleDescendents).Clear();
+                (PanelAccount.Panel.PanelDetails2.ComplexDescendents).Clear();
+                (PanelAccount.Panel.PanelDetails2.DynamicChildren).Clear();
                 (this.PanelAccount.Panel.PanelDetails2.SubDevices).Clear();
                 this.PanelAccount.Panel.PanelDetails2 = null;
                 System.GC.Collect();

@@ -1571,7 +1571,7 @@ namespace EDUI
 			RemotingJobServer.JobDetail[] details = null;
 			details = GetJobDetails(GETJOBTYPE.READ_PROPERTY, this.m_PanelTabs.CurrentSpread);
 
-			RemotingJobServer.JobData jd = new RemotingJobServer.JobData((object[])js.RawData, details);
+			RemotingJobServer.JobData jd = new RemotingJobServer.JobData(js.RawData, details);
 			modMain.gbl_Communicator.DumpObject(jd);
 		}
 
@@ -1877,18 +1877,18 @@ namespace EDUI
 				int iStatus = 4;
 				if (pvData.Settings != null)
 				{
-					iStatus = Convert.ToInt32(((Array)pvData.Settings).GetValue(11));
+					iStatus = Convert.ToInt32(pvData.Settings.GetValue(11));
 				}
 
 				ILookupString oLookupStatus = null;
 				if (Workflow.JobStatuses.ContainsKey(iStatus.ToString()))
 				{
-					oLookupStatus = (ILookupString)(Workflow.JobStatuses[iStatus.ToString()]);
+					oLookupStatus = Workflow.JobStatuses[iStatus.ToString()];
 				}
 				string sExtraDesc = null;
 				if (pvData.Settings != null)
 				{
-					sExtraDesc = Convert.ToString(((Array)pvData.Settings).GetValue(29));
+					sExtraDesc = Convert.ToString(pvData.Settings.GetValue(29));
 				}
 				if ((sExtraDesc != null && sExtraDesc.Length > 0))
 				{
@@ -1927,7 +1927,7 @@ namespace EDUI
 					string sTypRev = null;
 					if (pvData.Settings != null)
 					{
-						sTypRev = Convert.ToString(((Array)pvData.Settings).GetValue(37));
+						sTypRev = Convert.ToString(pvData.Settings.GetValue(37));
 					}
 					// The panel revision is applied before the returned values, because
 					// ValidateAccount runs against the new revision.
@@ -1953,10 +1953,10 @@ namespace EDUI
 					}
 					// When settings entries 2 and 23 match (case-insensitive), entry 2 becomes the
 					// account number. It is written to the database after the properties.
-					if (pvData.Settings != null && Convert.ToString(((Array)pvData.Settings).GetValue(2)).ToLower() == Convert.ToString(((Array)pvData.Settings).GetValue(23)).ToLower())
+					if (pvData.Settings != null && Convert.ToString(pvData.Settings.GetValue(2)).ToLower() == Convert.ToString(pvData.Settings.GetValue(23)).ToLower())
 					{
 						bAccountNumberChanged = true;
-						m_CurrentAccount.AccountNumber = Convert.ToString(((Array)pvData.Settings).GetValue(2));
+						m_CurrentAccount.AccountNumber = Convert.ToString(pvData.Settings.GetValue(2));
 					}
 
 					if (pvData.Details != null)
@@ -2565,7 +2565,7 @@ namespace EDUI
 					// An empty job is not sent. The user sees the not-allowed status instead.
 					if (iSize > 0)
 					{
-						RemotingJobServer.JobData pvData = new RemotingJobServer.JobData((object[])js.RawData, details);
+						RemotingJobServer.JobData pvData = new RemotingJobServer.JobData(js.RawData, details);
 						modMain.gbl_Communicator.DoJob(pvData);
 					}
 					else
@@ -2748,7 +2748,7 @@ namespace EDUI
 				details = frmAdvanced.JobDetails;
 				if (details != null && details.Length > 0)
 				{
-					RemotingJobServer.JobData jd = new RemotingJobServer.JobData((object[])js.RawData, details);
+					RemotingJobServer.JobData jd = new RemotingJobServer.JobData(js.RawData, details);
 					UpdateStatus("", 1, true);
 					modMain.gbl_Communicator.DoJob(jd);
 				}
@@ -2808,7 +2808,7 @@ namespace EDUI
 					details = GetSafeArrayFromDetails(JobDetails);
 					if (details != null && details.Length > 0)
 					{
-						RemotingJobServer.JobData jd = new RemotingJobServer.JobData((object[])js.RawData, details);
+						RemotingJobServer.JobData jd = new RemotingJobServer.JobData(js.RawData, details);
 						UpdateStatus("", 1, true);
 						modMain.gbl_Communicator.DoJob(jd);
 					}
@@ -3014,7 +3014,7 @@ namespace EDUI
 			this.tsmModemSettings,
 			this.tsmRingHangRing
 		});
-			this.tsdbOptions.Image = (System.Drawing.Image)EDUI.Properties.Resources.Properties;
+			this.tsdbOptions.Image = Properties.Resources.Properties;
             this.tsdbOptions.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.tsdbOptions.Name = "tsdbOptions";
 			this.tsdbOptions.Size = new System.Drawing.Size(29, 22);
@@ -3022,7 +3022,7 @@ namespace EDUI
 			//
 			//tsmModemSettings
 			//
-			this.tsmModemSettings.Image = (System.Drawing.Image)EDUI.Properties.Resources.EDMODEM;
+			this.tsmModemSettings.Image = Properties.Resources.EDMODEM;
 			this.tsmModemSettings.Name = "tsmModemSettings";
 			this.tsmModemSettings.Size = new System.Drawing.Size(161, 22);
 			this.tsmModemSettings.Text = "Modem Settings";

@@ -394,7 +394,7 @@ namespace EDUI
 				// This takes the newest-first path only on the first subgroup of this group, only
 				// for an array named "Events", and only when its first element is complex and its
 				// first child parses as a date.
-				if (_subGroups == null && Item.Name == "Events" && ((PanelDefinition.IObjectInstanceArray)Item).Count > 0 && ((PanelDefinition.IObjectInstanceArray)Item)[0].IsComplex && Microsoft.VisualBasic.Information.IsDate(((PanelDefinition.IObjectInstanceInfo)((PanelDefinition.IObjectInstanceArray)Item)[0]).Children[0].Value))
+				if (_subGroups == null && Item.Name == "Events" && ((PanelDefinition.IObjectInstanceArray)Item).Count > 0 && ((PanelDefinition.IObjectInstanceArray)Item)[0].IsComplex && Microsoft.VisualBasic.Information.IsDate(((PanelDefinition.IObjectInstanceArray)Item)[0].Children[0].Value))
 				{
 					// Events are rebuilt in a group that does not sort its subgroups, because
 					// sorting would undo the newest-first order built below.
@@ -443,7 +443,7 @@ namespace EDUI
 				newGroup = new PrintItemGroup(this);
 
 				newGroup.Header = Item.Name;
-				foreach (PanelDefinition.IObjectInstance child in ((PanelDefinition.IObjectInstanceInfo)Item).Children)
+				foreach (PanelDefinition.IObjectInstance child in Item.Children)
 					newGroup.Add(child);
 
 				SubGroups.Add(newGroup);
@@ -677,10 +677,10 @@ namespace EDUI
 			indexOfLatest = 0;
 			for (int idx = 0; idx <= ((PanelDefinition.IObjectInstanceArray)Item).Count - 1; idx++)
 			{
-				if (Microsoft.VisualBasic.Information.IsDate(((PanelDefinition.IObjectInstanceInfo)((PanelDefinition.IObjectInstanceArray)Item)[idx]).Children[0].Value))
+				if (Microsoft.VisualBasic.Information.IsDate(((PanelDefinition.IObjectInstanceArray)Item)[idx].Children[0].Value))
 				{
 					DateTime newDateTime;
-					newDateTime = Convert.ToDateTime(((PanelDefinition.IObjectInstanceInfo)((PanelDefinition.IObjectInstanceArray)Item)[idx]).Children[0].Value);
+					newDateTime = Convert.ToDateTime(((PanelDefinition.IObjectInstanceArray)Item)[idx].Children[0].Value);
 					// Ties go to the later index. This overload casts every element to
 					// IObjectInstanceInfo without checking IsComplex first.
 					if (timeLatest.CompareTo(newDateTime) <= 0)

@@ -448,9 +448,9 @@ public partial class ctlOperator : UserControl {
             // The three built-in groups are rejected before the confirmation prompt. Every other
             // group ID goes to the confirm-and-delete path.
             switch (objUserGroup.ID) {
-                case (int)eUserGroup.Administrators:
-                case (int)eUserGroup.Everyone:
-                case (int)eUserGroup.Users:
+                case eUserGroup.Administrators:
+                case eUserGroup.Everyone:
+                case eUserGroup.Users:
                     MessageBox.Show(m_Workflow.LoadString("2510"), m_Workflow.LoadString("2512"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     break;
                 default:

@@ -223,7 +223,7 @@ namespace EDUI
 		{
 			IPanel panel = this.CurrentAccount.Panel;
 		  
-			using (PanelTemplateCtl.frmTemplates frm = new PanelTemplateCtl.frmTemplates(panel, (IPanelAccountWorkflow)__UIWorkFlow.__UIWorkFlow.Instance))
+			using (PanelTemplateCtl.frmTemplates frm = new PanelTemplateCtl.frmTemplates(panel, __UIWorkFlow.__UIWorkFlow.Instance))
 			{
 				if (frm.ShowDialog(this) == DialogResult.OK)
 				{
@@ -376,7 +376,7 @@ namespace EDUI
 
 			if (e != null && e.GridObject != null)
 			{
-				(treeView_DeviceEditor.Control1 as AccountInfoControl2).PanelValueChanged(e.GridObject.ObjectInstance as CObjectInstance);
+				(treeView_DeviceEditor.Control1 as AccountInfoControl2).PanelValueChanged(e.GridObject.ObjectInstance);
 			}
 		}
 
@@ -1191,7 +1191,7 @@ namespace EDUI
 				int statusID = (int)RemotingJobServer.JOBSTATUS.COMPLETED;
 				if(pvData.Settings != null)
 				{
-					statusID = System.Convert.ToInt32((pvData.Settings as object[])[11]);
+					statusID = System.Convert.ToInt32(pvData.Settings[11]);
 				}
 				ILookupString jobStatus = null;
 				if (Workflow.JobStatuses.ContainsKey(statusID.ToString()))
@@ -1201,7 +1201,7 @@ namespace EDUI
 				string statusDetail = null;
 				if(pvData.Settings != null)
 				{
-					statusDetail = System.Convert.ToString((pvData.Settings as object[])[29]);
+					statusDetail = System.Convert.ToString(pvData.Settings[29]);
 				}
 				if (statusDetail != null && statusDetail.Length > 0)
 				{
@@ -1235,7 +1235,7 @@ namespace EDUI
 					string panelRevision = null;					
 					if(pvData.Settings != null)
 					{
-						panelRevision = System.Convert.ToString((pvData.Settings as object[])[37]);
+						panelRevision = System.Convert.ToString(pvData.Settings[37]);
 					}
 					if (!string.IsNullOrEmpty(panelRevision))
 					{
@@ -1259,16 +1259,16 @@ namespace EDUI
 					
 					if(pvData.Settings != null)
 					{
-						if (Convert.ToString((pvData.Settings as object[])[2]).ToLower() == Convert.ToString((pvData.Settings as object[])[23]).ToLower())
+						if (Convert.ToString(pvData.Settings[2]).ToLower() == Convert.ToString(pvData.Settings[23]).ToLower())
 						{
 							bUpdateToFile = true;
-							CurrentAccount.AccountNumber = Convert.ToString((pvData.Settings as object[])[2]);
+							CurrentAccount.AccountNumber = Convert.ToString(pvData.Settings[2]);
 						}
 						
 						string panelSerialNumber = string.Empty;
-						if(((object[])pvData.Settings).Length >= 40)
+						if(pvData.Settings.Length >= 40)
 						{
-							panelSerialNumber = Convert.ToString((pvData.Settings as object[])[39]).ToUpper();
+							panelSerialNumber = Convert.ToString(pvData.Settings[39]).ToUpper();
 						}
 						if(panelSerialNumber != CurrentAccount.SerialNumber.ToUpper())
 						{

@@ -111,7 +111,7 @@ namespace EDUI
                 {
                     // A bad version is replaced by the revision of the current panel type, looked
                     // up by its id in the workflow's panel type table.
-                    txtVersion.Text = ((IDeviceType)modMain.gbl_Workflow.PanelTypes[NewAccount.Panel.Type.ID.ToString()]).Revision;
+                    txtVersion.Text = modMain.gbl_Workflow.PanelTypes[NewAccount.Panel.Type.ID.ToString()].Revision;
                     e.Cancel = false;
                     return;
                 }

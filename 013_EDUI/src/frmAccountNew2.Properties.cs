@@ -105,9 +105,9 @@ namespace EDUI
             // CDeviceInstance stays in m_PanelDetails.
             if (m_PanelDetails != null && m_PanelDetails is PanelDefinition.IPanelInstance)
             {
-                // The dynamic cast picks the ReleasePanelDetails overload from the runtime type,
+                // The dynamic field picks the ReleasePanelDetails overload from the runtime type,
                 // which needs Microsoft.CSharp.
-                Workflow.ReleasePanelDetails((dynamic)m_PanelDetails);
+                Workflow.ReleasePanelDetails(m_PanelDetails);
                 m_PanelDetails = null;
             }
         }

@@ -42,7 +42,7 @@ namespace EDUI
 						// restriction type, or an object of neither type, leaves the text
 						// accepted.
 						if (objP is PanelDefinition.IObjectInstance) {
-							objCR = ((PanelDefinition.IObjectInfo)(objP as PanelDefinition.IObjectInstance)).Restrictions;
+							objCR = (objP as PanelDefinition.IObjectInstance).Restrictions;
 							// validate length: maxLength
 							if (objCR.Restriction.Type == PanelDefinition.RESTRICTION_TYPE.STRING_PATTERN) {
 								PanelDefinition.IStringPattern sp;
@@ -70,7 +70,7 @@ namespace EDUI
 					case ROWIDS.ROWID_PANEL_DOWNLOADER_CODE:
 						objP = PanelDetails(Workflow.PropertyAliases[PROPERTY_ALIAS.PROP_ALIAS_DOWNLOADER,NewAccount.Panel.Type].PropID);
 						if (objP is PanelDefinition.IObjectInstance) {
-							objCR = ((PanelDefinition.IObjectInfo)(objP as PanelDefinition.IObjectInstance)).Restrictions;
+							objCR = (objP as PanelDefinition.IObjectInstance).Restrictions;
 							// validate length: maxLength
 							if (objCR.Restriction.Type == PanelDefinition.RESTRICTION_TYPE.STRING_PATTERN) {
 								PanelDefinition.IStringPattern sp;
@@ -91,7 +91,7 @@ namespace EDUI
 					case ROWIDS.ROWID_PANEL_DEALER_CODE:
 						objP = PanelDetails(Workflow.PropertyAliases[PROPERTY_ALIAS.PROP_ALIAS_DEALER,NewAccount.Panel.Type].PropID);
 						if (objP is PanelDefinition.IObjectInstance) {
-							objCR = ((PanelDefinition.IObjectInfo)(objP as PanelDefinition.IObjectInstance)).Restrictions;
+							objCR = (objP as PanelDefinition.IObjectInstance).Restrictions;
 							// validate length: maxLength
 							if (objCR.Restriction.Type == PanelDefinition.RESTRICTION_TYPE.STRING_PATTERN) {
 								PanelDefinition.IStringPattern sp;

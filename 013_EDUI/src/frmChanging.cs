@@ -171,11 +171,11 @@ namespace EDUI
                 // the first overload.
                 if (IsPDO2(m_Panel))
                 {
-                    ShowChangedObjectInstances(((PanelDefinition2.CObjectInstance)(m_Panel.PanelDetails2)).SimpleDescendents);
+                    ShowChangedObjectInstances(m_Panel.PanelDetails2.SimpleDescendents);
                 }
                 else
                 {
-                    ShowChangedObjectInstances(((PanelDefinition.IObjectInstanceInfo)(m_Panel.PanelDetails)).SimpleDescendents);
+                    ShowChangedObjectInstances(m_Panel.PanelDetails.SimpleDescendents);
                 }
 
                 foreach (IDevice aDevice in m_Panel.SubDevices)
@@ -184,7 +184,7 @@ namespace EDUI
                     // whole list.
                     if (aDevice != null && aDevice.Details != null)
                     {
-                        ShowChangedObjectInstances(((PanelDefinition.IObjectInstanceInfo)(aDevice.Details)).SimpleDescendents);
+                        ShowChangedObjectInstances(aDevice.Details.SimpleDescendents);
                     }
                 }
             }

@@ -243,10 +243,10 @@ namespace EDUI
 
             // The default template supplies the panel and type IDs that CreatePanelDetails needs
             // to build the object definitions used by GetDisplayValues.
-            IPanelTemplate pt = ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).GetDefaultPanelTemplate(imp1.Type.ID);
+            IPanelTemplate pt = __UIWorkFlow.__UIWorkFlow.Instance.GetDefaultPanelTemplate(imp1.Type.ID);
             m_PanelAccount.Panel.ID = pt.PanelID;
             m_PanelAccount.Panel.Type.ID = pt.PanelTypeID;
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).CreatePanelDetails(m_PanelAccount.Panel);
+            __UIWorkFlow.__UIWorkFlow.Instance.CreatePanelDetails(m_PanelAccount.Panel);
 
             Dictionary<string, CompareItem> panel1DisplayVals = GetDisplayValues(m_PanelAccount, imp1);
             Dictionary<string, CompareItem> panel2DisplayVals = GetDisplayValues(m_PanelAccount, imp2);
@@ -265,13 +265,13 @@ namespace EDUI
             m_Panel2Properties.LastModifiedDate =
                 panel2Doc.DocumentElement.SelectSingleNode("LastModifiedDate").InnerText;
 
-            CXmlPanelTemplate defaultTemplate = ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).GetXmlDefaultPanelTemplate(m_PanelAccount.Panel.Type.ID);
+            CXmlPanelTemplate defaultTemplate = __UIWorkFlow.__UIWorkFlow.Instance.GetXmlDefaultPanelTemplate(m_PanelAccount.Panel.Type.ID);
 
             // This must run before ReleasePanelDetails, because the default display values are
             // resolved through m_PanelAccount's panel details.
             LoadXmlCompare(m_PanelAccount.Panel.Type.ID, panel1DisplayVals, panel2DisplayVals, defaultTemplate);
 
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).ReleasePanelDetails(m_PanelAccount.Panel);
+            __UIWorkFlow.__UIWorkFlow.Instance.ReleasePanelDetails(m_PanelAccount.Panel);
 
             // Resets any wait cursor the caller set. This constructor never sets one itself.
             Cursor.Current = Cursors.Default;
@@ -290,19 +290,19 @@ namespace EDUI
             SetGridColor();
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-            CXmlPanelTemplate defaultTemplate = ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).GetXmlDefaultPanelTemplate(oAccount1.Panel.Type.ID);
+            CXmlPanelTemplate defaultTemplate = __UIWorkFlow.__UIWorkFlow.Instance.GetXmlDefaultPanelTemplate(oAccount1.Panel.Type.ID);
 
             //Must load the Panel's definitions from the Database.
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).GetAccount(oAccount1);
-            CXmlPanelValues panel1Vals = new __UIWorkFlow.CXmlPanelValues(oAccount1, (CXmlPanelTemplate)null);
+            __UIWorkFlow.__UIWorkFlow.Instance.GetAccount(oAccount1);
+            CXmlPanelValues panel1Vals = new __UIWorkFlow.CXmlPanelValues(oAccount1, null);
 
             // Account 1's display values are captured before its details are released, so that
             // only one account's details are held while account 2 loads.
             Dictionary<string, CompareItem> panel1DisplayVals = GetDisplayValues(oAccount1, panel1Vals);
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).ReleasePanelDetails(oAccount1.Panel);
+            __UIWorkFlow.__UIWorkFlow.Instance.ReleasePanelDetails(oAccount1.Panel);
 
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).GetAccount(oAccount2);
-            CXmlPanelValues panel2Vals = new __UIWorkFlow.CXmlPanelValues(oAccount2, (CXmlPanelTemplate)null);
+            __UIWorkFlow.__UIWorkFlow.Instance.GetAccount(oAccount2);
+            CXmlPanelValues panel2Vals = new __UIWorkFlow.CXmlPanelValues(oAccount2, null);
             Dictionary<string, CompareItem> panel2DisplayVals = GetDisplayValues(oAccount2, panel2Vals);
 
             // Defaults are later resolved through account 2's panel details, which therefore stay
@@ -318,7 +318,7 @@ namespace EDUI
             m_Panel2Properties.LastModifiedDate = oAccount2.LastModifiedDate.ToString();
 
             LoadXmlCompare(oAccount1.Panel.Type.ID, panel1DisplayVals, panel2DisplayVals, defaultTemplate);
-            ((__UIWorkFlow.__UIWorkFlow)(__UIWorkFlow.__UIWorkFlow.Instance)).ReleasePanelDetails(oAccount2.Panel);
+            __UIWorkFlow.__UIWorkFlow.Instance.ReleasePanelDetails(oAccount2.Panel);
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
         }
@@ -1001,7 +1001,7 @@ namespace EDUI
                 r = iObj.Restrictions.Restriction;
                 if (!object.ReferenceEquals(r, null))  //i.e. Nothing Is Not r
                 {
-                    RESTRICTION_TYPE rt = (RESTRICTION_TYPE)(r.Type);
+                    RESTRICTION_TYPE rt = r.Type;
                     switch (rt)
                     {
                         case RESTRICTION_TYPE.rtBYTE:
@@ -1030,7 +1030,7 @@ namespace EDUI
                         case RESTRICTION_TYPE.rtDATETIME_RANGE:
 
                             PanelDefinition.IDateTimeRange dtRange = (PanelDefinition.IDateTimeRange)r;
-                            functionReturnValue = System.Convert.ToDateTime(oObj).ToString(((PanelDefinition.IDateTimeRestriction)dtRange).FormatString);
+                            functionReturnValue = System.Convert.ToDateTime(oObj).ToString(dtRange.FormatString);
                             break;
                     }
                 }

@@ -116,7 +116,7 @@ namespace EDUI
             {
                 // Panels of type ID 1 keep the OEM checkboxes visible but greyed, so OEM codes can
                 // never be set or cleared on them.
-                if (((IDeviceType)m_Account.Panel.Type).ID == 1){
+                if (m_Account.Panel.Type.ID == 1){
                     // Moving forward, we have a hard check on the Firmware and GUI, so we can not let a FW1 panel apply the OEM codes.
                     // Instead of just hiding them, we ghost them so they know, and realize they need to upgrade their FW accordingly
                     // The way the system works is it applies the codes (only for FW 1.5).  The problem is that it NEVER uses the OEM codes
@@ -150,7 +150,7 @@ namespace EDUI
 			}
 
 			// Setup the encryption key mask field validation
-			CObjectInstance enckey = m_Account.Panel.PanelDetails2[string.Format("{0}.30100", ((IDeviceType)m_Account.Panel.Type).ID)];
+			CObjectInstance enckey = m_Account.Panel.PanelDetails2[string.Format("{0}.30100", m_Account.Panel.Type.ID)];
 			
 			// If the panel has no encryption-key property, the checkbox stays disabled. This means
 			// btnOK_Click never builds an encryption-key step for such a panel.
@@ -190,10 +190,10 @@ namespace EDUI
 			propID = m_Workflow.PropertyAliases[PROPERTY_ALIAS.PANEL_ACCOUNT_NUM, m_Account.Panel.Type].PropID;
 			SetCellValidation(txtChangeAccount, propID);
 
-			if (isLexIIConnection && ((EDUIWorkflowInterfaces.IDevice)m_Account.Panel).SubDevices != null) {
+			if (isLexIIConnection && m_Account.Panel.SubDevices != null) {
 				//search through subdevices for E4Comm
-				for (int i = 0; i <= ((EDUIWorkflowInterfaces.IDevice)m_Account.Panel).SubDevices.Count - 1; i++) {
-					EDUIWorkflowInterfaces.IDevice subDev = ((EDUIWorkflowInterfaces.IDevice)m_Account.Panel).SubDevices[i];
+				for (int i = 0; i <= m_Account.Panel.SubDevices.Count - 1; i++) {
+					EDUIWorkflowInterfaces.IDevice subDev = m_Account.Panel.SubDevices[i];
 					// Only the first matching sub device is used.
 					if (subDev.Type.ID == 211) {
 						propID = string.Format("{0}.4090.4080", subDev.FullObjectID);
@@ -223,7 +223,7 @@ namespace EDUI
 
 			// Disable the time of day offset if Time Zone exists on the panel.
 			DeviceMap.DeviceMaps dms = modMain.gbl_MapLoader.DeviceMapDefinitions;
-			DeviceMap.DeviceMap oPanelMap = dms[((IDeviceType)m_Account.Panel.Type).ID.ToString()];
+			DeviceMap.DeviceMap oPanelMap = dms[m_Account.Panel.Type.ID.ToString()];
 			// When the panel map defines a TimeZone alias, the offset control is disabled. The
 			// control's value, which defaults to 0, is still sent if Set Panel Time is checked.
 			if (oPanelMap != null && oPanelMap.Aliases["TimeZone"]!= null) {
@@ -633,10 +633,10 @@ namespace EDUI
 			// positions must stay aligned. For example, extension "A", account "1234" and type
 			// name "T" give "A,1234,T,".
 			tmpCriteria.Filter = "Account Extension,Account Number,Panel Type,";
-			tmpCriteria.LookFor = (strExt.ToUpper() + "," + strAcnt.ToUpper() + "," + ((IDeviceType)oAccount.Panel.Type).Name + ",");
+			tmpCriteria.LookFor = (strExt.ToUpper() + "," + strAcnt.ToUpper() + "," + oAccount.Panel.Type.Name + ",");
 			tmpCriteria.MaxRecords = 20000;
 			tmpCriteria.SearchIDs = "2,3,6,";
-			((IWFSystem) modMain.gbl_Workflow).SearchAccounts(out tmpPanelAccounts, tmpCriteria);
+            modMain.gbl_Workflow.SearchAccounts(out tmpPanelAccounts, tmpCriteria);
 			if (tmpPanelAccounts.Count > 0) {
 				foreach (CPanelAccount tmpAcnt in tmpPanelAccounts) {
 					// The comparison ignores case, matching the upper-cased search text.

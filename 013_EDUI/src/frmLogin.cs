@@ -443,7 +443,7 @@ namespace EDUI
                             modMain.fMainForm.sbStatusBar.Panels[2].Text = modMain.fMainForm.sbStatusBar.Panels[2].Text + " " + txtServer.Text;
                             // The row id returned here is kept in gbl_Log.PKID, so it is set only
                             // once per session.
-                            modMain.gbl_Log.PKID = (long)modMain.gbl_Workflow.SetLoginTime(DateTime.Now, modMain.gbl_Log.UserName, modMain.gbl_Log.Computer, modMain.gbl_Log.Description);
+                            modMain.gbl_Log.PKID = modMain.gbl_Workflow.SetLoginTime(DateTime.Now, modMain.gbl_Log.UserName, modMain.gbl_Log.Computer, modMain.gbl_Log.Description);
                         }
 
                         // Setup Security

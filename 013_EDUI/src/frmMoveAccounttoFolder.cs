@@ -281,7 +281,7 @@ namespace EDUI
                 }
 
                 m_PanelDetails = m_Workflow.CreatePanelDetails(objAcnt.Panel.Type.ID.ToString());
-                objAcnt.Panel.Details = (PanelDefinition.IDeviceInstance)m_PanelDetails;
+                objAcnt.Panel.Details = m_PanelDetails;
 
                 m_Workflow.ChangeAccount(objAcnt);
                 if (m_PanelDetails != null)

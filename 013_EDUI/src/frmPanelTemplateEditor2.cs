@@ -202,7 +202,7 @@ namespace EDUI
 			if (ive.GridObject.ObjectInstance != null) {
 				// A null value is shown as "<Nothing>" so the format string still gets its second
 				// argument.
-				string strValue = (ive.InvalidValue == null) ? "<Nothing>" : ((object)ive.InvalidValue).ToString();
+				string strValue = (ive.InvalidValue == null) ? "<Nothing>" : ive.InvalidValue.ToString();
 				System.Windows.Forms.MessageBox.Show(string.Format(EDUIRes.ResourceStrings.LoadString("FRMPANELTEMPCTL_INVALID"), ive.GridObject.ObjectInstance.FullName, strValue), System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 		}

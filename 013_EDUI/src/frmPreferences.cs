@@ -176,7 +176,7 @@ namespace EDUI
 			try
 			{
 				EDUIConfig.EDUIConfigManager.EDUIConfig.MaxCreateAccounts = (int)numAccountCreator.Value;
-				EDUIConfig.EDUIConfigManager.EDUIConfig.JobCreatedByOption = (int)cboJobOwnerOption.SelectedIndex;
+				EDUIConfig.EDUIConfigManager.EDUIConfig.JobCreatedByOption = cboJobOwnerOption.SelectedIndex;
                 EDUIConfig.EDUIConfigManager.EDUIConfig.MaxDisplayAccounts = (int)numAccountsDisplay.Value;
 				EDUIConfig.EDUIConfigManager.EDUIConfig.CommMonitorDuration = (int)numCommMonitorDuration.Value;
                 EDUIConfig.EDUIConfigManager.EDUIConfig.JobExpiryDays = (int)numJobExpiryDays.Value;

@@ -97,7 +97,7 @@ namespace EDUI
 							// Root-level checked leaves are always looked up in ObjectGroups by
 							// their tag. A missing key there throws, and that is reported later by
 							// the export.
-							NodesObject.Add((m_Account.Panel.PanelDetails as IDeviceInstance).ObjectGroups[tnChild.Tag.ToString()]);
+							NodesObject.Add(m_Account.Panel.PanelDetails.ObjectGroups[tnChild.Tag.ToString()]);
 						}
 					}
 				}
@@ -122,11 +122,11 @@ namespace EDUI
 								// Top-level leaves at the root never take this path.
 								if (tnChild.Tag.ToString().IndexOf(".5480(") > 0)
 								{
-									NodesObject.Add((m_Account.Panel.PanelDetails as IDeviceInstance).SubDevices[tnChild.Tag.ToString()]);
+									NodesObject.Add(m_Account.Panel.PanelDetails.SubDevices[tnChild.Tag.ToString()]);
 								}
 								else
 								{
-									NodesObject.Add((m_Account.Panel.PanelDetails as IDeviceInstance).ObjectGroups[tnChild.Tag.ToString()]);
+									NodesObject.Add(m_Account.Panel.PanelDetails.ObjectGroups[tnChild.Tag.ToString()]);
 								}
 								
 							}
@@ -135,7 +135,7 @@ namespace EDUI
 				}
 				else
 				{
-					NodesObject.Add((m_Account.Panel.PanelDetails as IDeviceInstance).ObjectGroups[tn.Tag.ToString()]);
+					NodesObject.Add(m_Account.Panel.PanelDetails.ObjectGroups[tn.Tag.ToString()]);
 				}
 			}
 		}
@@ -184,9 +184,9 @@ namespace EDUI
 		{
 			if (m_bOwnsPanelDetails == true)
 			{
-				((IWFSystem)m_Workflow).ReleasePanelDetails(m_Account.Panel.PanelDetails);
+                m_Workflow.ReleasePanelDetails(m_Account.Panel.PanelDetails);
 				m_Account.Panel.PanelDetails = null;
-				((IDevice)m_Account.Panel).ClearDetails();
+                m_Account.Panel.ClearDetails();
 			}
 		}
 		#endregion

@@ -436,7 +436,7 @@ namespace EDUI
                 // The panel type's ID picks which column holds the timestamp. For an ID not
                 // listed, strColToSort stays "", no column gets the DateTime type, and the view is
                 // left unsorted.
-                intType = ((IDeviceType)m_Account.Panel.Type).ID;
+                intType = m_Account.Panel.Type.ID;
 
                 // Column to sort by, depending on the panel type
                 switch (intType)

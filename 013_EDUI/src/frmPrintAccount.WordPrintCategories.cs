@@ -25,7 +25,7 @@ namespace EDUI
             a.Format.SpaceAfter = 0;
             // Borders(-1) with LineStyle 1 rules a border on the new heading paragraph.
             a.Borders(-1).LineStyle = 1;
-            a.LeftIndent = ((dynamic)wordApp).InchesToPoints(System.Convert.ToDouble(0));
+            a.LeftIndent = wordApp.InchesToPoints(System.Convert.ToDouble(0));
             WordPrintItems(grp.PrintItems,1);
             for(int i = 0; i <= grp.SubGroups.Count - 1 ; i++) {
                 WordPrintSubGroup(grp.SubGroups[i],1);

@@ -76,9 +76,8 @@ namespace EDUI
 			}
 
 			EDUIWorkflowInterfaces.IWFSystem wfSys;
-			// The workflow passed in must also implement IWFSystem, or this cast throws
-			// InvalidCastException.
-			wfSys = (EDUIWorkflowInterfaces.IWFSystem) workflow;
+			// IPanelAccountWorkflow is an IWFSystem (through IWorkflow), so no cast is needed.
+			wfSys = workflow;
 			IPanelDefinition panelDef;
 			// Definitions are keyed by the panel type ID as a string; details are created below
 			// only when a definition is found.

@@ -72,10 +72,10 @@ namespace EDUI
                 newParaRange.Range.InsertParagraphAfter();
 
                 var tempStr = new StringBuilder();
-                tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_PANTYPE") + ((EDUIWorkflowInterfaces.IDeviceType)m_Account.Panel.Type).Name + Environment.NewLine);
+                tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_PANTYPE") + m_Account.Panel.Type.Name + Environment.NewLine);
                 tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_ACCEXTN") + m_Account.AccountExtension.Extension + Environment.NewLine);
                 tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_PANACC") + m_Account.AccountNumber + Environment.NewLine);
-                tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_PANVER") + ((EDUIWorkflowInterfaces.IDeviceType)m_Account.Panel.Type).Revision + Environment.NewLine);
+                tempStr.Append(EDUIRes.ResourceStrings.LoadString("FRMPRNT_PANVER") + m_Account.Panel.Type.Revision + Environment.NewLine);
 
                 WordAppendNormalText(tempStr.ToString(), 1);
 

@@ -293,7 +293,7 @@ namespace EDUI
 											// otherwise continue moves on to the next child, as
 											// continue inside a switch applies to the enclosing
 											// for loop.
-											if (string.IsNullOrEmpty(((CObjectInstance)((CObjectInstance)objInstance.Children[5]).Children[1]).Value.ToString())) {
+											if (string.IsNullOrEmpty(objInstance.Children[5].Children[1].Value.ToString())) {
 												continue;
 											}
 											printItemGroup.Add(objInstance);
@@ -306,7 +306,7 @@ namespace EDUI
 											// For these kinds the first child's value decides
 											// whether the entry is in use; an empty value drops
 											// it.
-											if (string.IsNullOrEmpty(((CObjectInstance)(objInstance.Children[0])).Value.ToString())) {
+											if (string.IsNullOrEmpty(objInstance.Children[0].Value.ToString())) {
 												continue;
 											}
 											printItemGroup.Add(objInstance);

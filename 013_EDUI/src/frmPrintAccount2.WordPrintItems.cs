@@ -18,8 +18,8 @@ public	partial class frmPrintAccount2	:	System.Windows.Forms.Form
 		if (items.Count > 0) {
 			dynamic aTable = null;
 			dynamic entireRange = null;
-			Int32 numRows = (Int32)0;
-			Int32 numCols = (Int32)0;
+			Int32 numRows = 0;
+			Int32 numCols = 0;
 			numCols = 2;
 			numRows = items.Count;
 			dynamic tableRange = null;

@@ -60,8 +60,8 @@ public partial class frmSearch2 : Form
             switch (item.ID)
             {
                 case 1:
-                    if (((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("4") |
-                        ((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("41"))
+                    if (m_Workflow.GetLoginOperator().UserRights.Contains("4") |
+                        m_Workflow.GetLoginOperator().UserRights.Contains("41"))
                     {
                         cboSearchIn.Items.Add(item);
                     }
@@ -69,8 +69,8 @@ public partial class frmSearch2 : Form
                     break;
                 case 2:
                     // Type 2 is the only type that bOverrideRights can unlock.
-                    if (((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("1") |
-                        ((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("11") |
+                    if (m_Workflow.GetLoginOperator().UserRights.Contains("1") |
+                        m_Workflow.GetLoginOperator().UserRights.Contains("11") |
                         bOverrideRights)
                     {
                         cboSearchIn.Items.Add(item);
@@ -102,7 +102,7 @@ public partial class frmSearch2 : Form
 
                     break;
                 case 6:
-                    if (((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("4") | ((EDUIWorkflowInterfaces.IWFSystem)m_Workflow).GetLoginOperator().UserRights.Contains("11"))
+                    if (m_Workflow.GetLoginOperator().UserRights.Contains("4") | m_Workflow.GetLoginOperator().UserRights.Contains("11"))
                     {
                         cboSearchIn.Items.Add(item);
                     }

@@ -59,7 +59,7 @@ namespace EDUI
 			this.m_MemberOfGroups = this.m_Operator.UserGroups;
 			this.lstMemberOf.DisplayMember = "Name";
 			this.lstAvailableGroups.DisplayMember = "Name";
-			IWFSystem wfSystem = (IWFSystem)this.m_Workflow;
+			IWFSystem wfSystem = m_Workflow;
 			if (wfSystem.UserGroups != null)
 			{
 				// Each system group goes into exactly one list, matched by ID. The list items are
@@ -383,7 +383,7 @@ namespace EDUI
 		/// </summary>
 		private void btnOk_Click(object sender, EventArgs e)
 		{
-			IWFSystem wfSystem = (IWFSystem)this.m_Workflow;
+			IWFSystem wfSystem = m_Workflow;
 			if (string.IsNullOrEmpty(this.txtUserName.Text.Trim()))
 			{
 				MessageBox.Show(wfSystem.LoadString("2530"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -423,7 +423,7 @@ namespace EDUI
 			for (int index = 0; index <= this.lstMemberOf.Items.Count - 1; index++)
 			{
 				group = (IUserGroup)this.lstMemberOf.Items[index];
-				((ICollection<IUserGroup>)this.m_MemberOfGroups).Add(group);
+                m_MemberOfGroups.Add(group);
 			}
 			this.m_Operator.UserGroups = this.m_MemberOfGroups;
 			this.DialogResult = DialogResult.OK;
@@ -458,7 +458,7 @@ namespace EDUI
 		{
 			if (this.lstAvailableGroups.SelectedItems.Count <= 0)
 			{
-				MessageBox.Show(((IWFSystem)this.m_Workflow).LoadString("2522"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(m_Workflow.LoadString("2522"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			// Only the first selected item moves. Double-click routes here too, and the Enabled
@@ -474,7 +474,7 @@ namespace EDUI
 		{
 			if (this.lstMemberOf.SelectedItems.Count <= 0)
 			{
-				MessageBox.Show(((IWFSystem)this.m_Workflow).LoadString("2519"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(m_Workflow.LoadString("2519"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			if (this.btnRemove.Enabled)
@@ -532,7 +532,7 @@ namespace EDUI
 		/// </summary>
 		private void frmUserProperties_Load(object sender, EventArgs e)
 		{
-			IWFSystem wfSystem = (IWFSystem)this.m_Workflow;
+			IWFSystem wfSystem = m_Workflow;
 			this.txtUserName.Enabled = false;
 			this.txtFullName.Enabled = false;
 			this.lstMemberOf.Enabled = false;
@@ -545,7 +545,7 @@ namespace EDUI
 			this.txtConfirmPassword.Enabled = false;
 			if (wfSystem.GetLoginOperator().ID == this.m_Operator.ID)
 			{
-				if (((IDictionaryList<string, IUserRight>)wfSystem.GetLoginOperator().UserRights).Contains("1"))
+				if (wfSystem.GetLoginOperator().UserRights.Contains("1"))
 				{
 					this.txtUserName.Enabled = true;
 					this.txtFullName.Enabled = true;
@@ -559,7 +559,7 @@ namespace EDUI
 					this.txtConfirmPassword.Enabled = true;
 					return;
 				}
-				if (((IDictionaryList<string, IUserRight>)wfSystem.GetLoginOperator().UserRights).Contains("11"))
+				if (wfSystem.GetLoginOperator().UserRights.Contains("11"))
 				{
 					this.txtUserName.Enabled = true;
 					this.txtFullName.Enabled = true;
@@ -571,7 +571,7 @@ namespace EDUI
 					}
 				}
 			}
-			else if (((IDictionaryList<string, IUserRight>)wfSystem.GetLoginOperator().UserRights).Contains("1"))
+			else if (wfSystem.GetLoginOperator().UserRights.Contains("1"))
 			{
 				this.txtUserName.Enabled = true;
 				this.txtDescription.Enabled = true;
