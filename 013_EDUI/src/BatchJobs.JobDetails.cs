@@ -59,8 +59,7 @@ namespace EDUI {
                 switch (obj.Restrictions.Restriction.Type) {
                     case RESTRICTION_TYPE.RESTRICTION_ENUMERATED:
                         IEnumeratedType objEnumType = (IEnumeratedType)obj.Restrictions.Restriction;
-                        int iIndex = Convert.ToInt32(objEnumType.GetValueFromName(cell.EditedFormattedValue.ToString()));
-                        return iIndex;
+                        return Convert.ToInt32(objEnumType.GetValueFromName(cell.EditedFormattedValue.ToString()));
                     case RESTRICTION_TYPE.RESTRICTION_DOUBLE:
                         if (cell.Value != null) {
                             return Double.Parse(Convert.ToString(cell.Value));
