@@ -274,10 +274,10 @@ namespace EDUI
                     // inner text is parsed again as the real document.
                     if (nd.Name.Equals("string"))
                     {
-                        XmlDocument xmlDoc1 = new XmlDocument();
-                        xmlDoc1.XmlResolver = null;
-                        xmlDoc1.LoadXml(nd.InnerText);
-                        return xmlDoc1;
+                        XmlDocument innerDoc = new XmlDocument();
+                        innerDoc.XmlResolver = null;
+                        innerDoc.LoadXml(nd.InnerText);
+                        return innerDoc;
                     }
                     else
                         return xmlDoc;
@@ -362,10 +362,10 @@ namespace EDUI
                 XmlNode nd = xmlDoc.FirstChild;
                 if (nd.Name.Equals("string"))
                 {
-                    XmlDocument xmlDoc1 = new XmlDocument();
-                    xmlDoc1.XmlResolver = null;
-                    xmlDoc1.LoadXml(nd.InnerText);
-                    return xmlDoc1;
+                    XmlDocument innerDoc = new XmlDocument();
+                    innerDoc.XmlResolver = null;
+                    innerDoc.LoadXml(nd.InnerText);
+                    return innerDoc;
                 }
                 else
                     return xmlDoc;
@@ -457,10 +457,10 @@ namespace EDUI
                 XmlNode nd = xmlDoc.FirstChild;
                 if (nd.Name.Equals("string"))
                 {
-                    XmlDocument xmlDoc1 = new XmlDocument();
-                    xmlDoc1.XmlResolver = null;
-                    xmlDoc1.LoadXml(nd.InnerText);
-                    return xmlDoc1;
+                    XmlDocument innerDoc = new XmlDocument();
+                    innerDoc.XmlResolver = null;
+                    innerDoc.LoadXml(nd.InnerText);
+                    return innerDoc;
                 }
                 else
                     return xmlDoc;
@@ -490,10 +490,10 @@ namespace EDUI
                 XmlNode nd = xmlDoc.FirstChild;
                 if (nd.Name.Equals("string"))
                 {
-                    XmlDocument xmlDoc1 = new XmlDocument();
-                    xmlDoc1.XmlResolver = null;
-                    xmlDoc1.LoadXml(nd.InnerText);
-                    return xmlDoc1;
+                    XmlDocument innerDoc = new XmlDocument();
+                    innerDoc.XmlResolver = null;
+                    innerDoc.LoadXml(nd.InnerText);
+                    return innerDoc;
                 }
                 else
                     return xmlDoc;
@@ -573,10 +573,10 @@ namespace EDUI
                     XmlNode nd = xmlDoc.FirstChild;
                     if (nd.Name.Equals("string"))
                     {
-                        XmlDocument xmlDoc1 = new XmlDocument();
-                        xmlDoc1.XmlResolver = null;
-                        xmlDoc1.LoadXml(nd.InnerText);
-                        return xmlDoc1;
+                        XmlDocument innerDoc = new XmlDocument();
+                        innerDoc.XmlResolver = null;
+                        innerDoc.LoadXml(nd.InnerText);
+                        return innerDoc;
                     }
                     else
                         return xmlDoc;

@@ -686,24 +686,24 @@ namespace EDUI
                             // its security forbids download.
                             if ((iNewProp == null) || (iNewProp.Security != null && iNewProp.Security.Downloadable == COMPONENT_SCOPE.NO))
                                 continue;
-                            DataGridViewRow oRow1 = new DataGridViewRow();
-                            oRow1.CreateCells(dgvPropOptions);
-                            oRow1 = dgvPropOptions.Rows[dgvPropOptions.Rows.Add(oRow1)];
-                            oRow1.Cells[1].Value = iNewProp.FullName;
+                            DataGridViewRow oDownloadRow = new DataGridViewRow();
+                            oDownloadRow.CreateCells(dgvPropOptions);
+                            oDownloadRow = dgvPropOptions.Rows[dgvPropOptions.Rows.Add(oDownloadRow)];
+                            oDownloadRow.Cells[1].Value = iNewProp.FullName;
                             if ((curJobDetail.PropertyID.Contains(".5480(")))
                             {
-                                oRow1.Cells[1].Value = strProp + iNewProp.FullName;
+                                oDownloadRow.Cells[1].Value = strProp + iNewProp.FullName;
                             }
-                            oRow1.Cells[1].ReadOnly = true;
-                            oRow1.Cells[1].Tag = curJobDetail.PropertyID.ToString();
-                            DataGridViewCell theCell = oRow1.Cells[2];
+                            oDownloadRow.Cells[1].ReadOnly = true;
+                            oDownloadRow.Cells[1].Tag = curJobDetail.PropertyID.ToString();
+                            DataGridViewCell theCell = oDownloadRow.Cells[2];
                             // The value cell is replaced with an editor built for the property's
                             // type, so it is passed by ref and then assigned back to the row.
                             CPDOCell.InitializeWithObject(ref theCell, iNewProp);
-                            oRow1.Cells[2] = theCell;
-                            oRow1.Cells[2].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-                            oRow1.Cells[2].ReadOnly = false;
-                            oRow1.Cells[0].ReadOnly = false;
+                            oDownloadRow.Cells[2] = theCell;
+                            oDownloadRow.Cells[2].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+                            oDownloadRow.Cells[2].ReadOnly = false;
+                            oDownloadRow.Cells[0].ReadOnly = false;
                             break;
                         default:
                             Interaction.MsgBox(EDUIRes.ResourceStrings.LoadString("FRMJOBSETTING_JOBACT"), MsgBoxStyle.Critical, EDUIRes.ResourceStrings.LoadString("FRMJOBSETTING_JOBACT"));

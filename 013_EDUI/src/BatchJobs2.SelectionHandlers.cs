@@ -575,17 +575,17 @@ namespace EDUI
                     case PROPERTYACTION.DOWNLOAD:
                         if (iNewProp == null || (iNewProp.Security != null && iNewProp.Security.Downloadable == COMPONENT_SCOPE.NONE))
                             continue;
-                        DataGridViewRow oRow1 = dgvPropOptions.Rows[dgvPropOptions.Rows.Add()];
-                        oRow1.Cells[1].Value = strProp + iNewProp.FullName;
-                        oRow1.Cells[1].ReadOnly = true;
-                        oRow1.Cells[1].Tag = curJobDetail.PropertyID;
+                        DataGridViewRow oDownloadRow = dgvPropOptions.Rows[dgvPropOptions.Rows.Add()];
+                        oDownloadRow.Cells[1].Value = strProp + iNewProp.FullName;
+                        oDownloadRow.Cells[1].ReadOnly = true;
+                        oDownloadRow.Cells[1].Tag = curJobDetail.PropertyID;
                         // The value cell is replaced with an editor built for the property's type.
-                        DataGridViewCell theCell = oRow1.Cells[2];
+                        DataGridViewCell theCell = oDownloadRow.Cells[2];
                         CPDOCell.InitializeWithObject(ref theCell, iNewProp);
-                        oRow1.Cells[2] = theCell;
-                        oRow1.Cells[2].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-                        oRow1.Cells[2].ReadOnly = false;
-                        oRow1.Cells[0].ReadOnly = false;
+                        oDownloadRow.Cells[2] = theCell;
+                        oDownloadRow.Cells[2].Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+                        oDownloadRow.Cells[2].ReadOnly = false;
+                        oDownloadRow.Cells[0].ReadOnly = false;
                         break;
                     default:
                         Interaction.MsgBox(ResourceStrings.LoadString("FRMJOBSETTING_JOBACT"), MsgBoxStyle.Critical, ResourceStrings.LoadString("FRMJOBSETTING_JOBACT"));

@@ -615,11 +615,11 @@ namespace EDUI
 					writer.Write("&nbsp;");
 					writer.RenderEndTag();
 					
-					for (int intIndex1 = 0; intIndex1 < subGroups[0].PrintItems.Count; intIndex1++) {
+					for (int itemIndex = 0; itemIndex < subGroups[0].PrintItems.Count; itemIndex++) {
 						writer.AddStyleAttribute(HtmlTextWriterStyle.FontWeight, "Bold");
 						writer.AddAttribute("align", "center");
 						writer.RenderBeginTag(HtmlTextWriterTag.Td);
-						writer.Write(subGroups[0].PrintItems[intIndex1].Name);
+						writer.Write(subGroups[0].PrintItems[itemIndex].Name);
 						writer.RenderEndTag();
 					}
 					
@@ -632,12 +632,12 @@ namespace EDUI
 						writer.Write(subGroups[intIndex].Header);
 						writer.RenderEndTag();
 						
-						for (int intIndex1 = 0; intIndex1 < subGroups[intIndex].PrintItems.Count; intIndex1++) {
+						for (int itemIndex = 0; itemIndex < subGroups[intIndex].PrintItems.Count; itemIndex++) {
 							m_frmStatus.PerformStep();
 							writer.AddAttribute("align", "center");
 							writer.RenderBeginTag(HtmlTextWriterTag.Td);
-							writer.Write(string.IsNullOrEmpty(subGroups[intIndex].PrintItems[intIndex1].Value) ? "&nbsp;" :
-							             subGroups[intIndex].PrintItems[intIndex1].Value.ToString().Replace("<", "&lt;").Replace(">", "&gt;"));
+							writer.Write(string.IsNullOrEmpty(subGroups[intIndex].PrintItems[itemIndex].Value) ? "&nbsp;" :
+							             subGroups[intIndex].PrintItems[itemIndex].Value.ToString().Replace("<", "&lt;").Replace(">", "&gt;"));
 							writer.RenderEndTag();
 						}
 						writer.RenderEndTag();
@@ -648,8 +648,8 @@ namespace EDUI
 				
 				// Recursive calls for subgroups
 				for (int intIndex = 0; intIndex < subGroups.Count; intIndex++) {
-					for (int intIndex1 = 0; intIndex1 < subGroups[intIndex].SubGroups.Count; intIndex1++) {
-						WordPrintSubGroup(subGroups[intIndex].SubGroups[intIndex1], iHeaderLevel + 1);
+					for (int itemIndex = 0; itemIndex < subGroups[intIndex].SubGroups.Count; itemIndex++) {
+						WordPrintSubGroup(subGroups[intIndex].SubGroups[itemIndex], iHeaderLevel + 1);
 					}
 				}
 			}
@@ -739,15 +739,15 @@ namespace EDUI
 				writer.RenderEndTag();
 				
 				// The loop is converted back to 0-based indices to read the item values.
-				for (int intIndex1 = intColumnCountStart - 1; intIndex1 <= intColumnCountEnd - 1; intIndex1++) {
+				for (int itemIndex = intColumnCountStart - 1; itemIndex <= intColumnCountEnd - 1; itemIndex++) {
 					m_frmStatus.PerformStep();
 					writer.AddAttribute("align", "center");
 					if (blnWidthSetting) {
 						writer.AddAttribute(HtmlTextWriterAttribute.Width, tdWidth.ToString() + "%");
 					}
 					writer.RenderBeginTag(HtmlTextWriterTag.Td);
-					writer.Write(string.IsNullOrEmpty(subGroups[intIndex].PrintItems[intIndex1].Value.ToString()) ? "&nbsp;" :
-					             subGroups[intIndex].PrintItems[intIndex1].Value.ToString().Replace("<", "&lt;").Replace(">", "&gt;"));
+					writer.Write(string.IsNullOrEmpty(subGroups[intIndex].PrintItems[itemIndex].Value.ToString()) ? "&nbsp;" :
+					             subGroups[intIndex].PrintItems[itemIndex].Value.ToString().Replace("<", "&lt;").Replace(">", "&gt;"));
 					writer.RenderEndTag();
 				}
 				writer.RenderEndTag();

@@ -1356,7 +1356,7 @@ public partial class frmSearch2 : Form
     protected bool ValidateFullString(string strVal, string FullText)
     {
         bool bResult = false;
-        var bResult1 = default(bool);
+        var bRuleResult = default(bool);
         try
         {
             if (FullText is null)
@@ -1368,235 +1368,235 @@ public partial class frmSearch2 : Form
             {
                 case "1":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "2":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "3":
                     {
                         // Alpha, Numeric  String;LenB Text:10
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9A-Za-z]{0,9}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9A-Za-z]{0,9}$");
                         break;
                     }
 
                 case "4":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "5":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "6":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "7":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "8":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "9":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "10":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "11":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "12":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "13":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "14":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "15":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "16":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "17":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "18":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,9}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,9}$");
                         break;
                     }
 
                 case "19":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,59}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,59}$");
                         break;
                     }
 
                 case "20":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,29}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,29}$");
                         break;
                     }
 
                 case "21":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,14}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,14}$");
                         break;
                     }
 
                 case "22":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,14}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,14}$");
                         break;
                     }
 
                 case "23":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,29}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,29}$");
                         break;
                     }
 
                 case "24":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,23}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,23}$");
                         break;
                     }
 
                 case "25":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,23}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,23}$");
                         break;
                     }
 
                 case "26":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "27":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "28":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "29":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "30":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "31":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,24}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,24}$");
                         break;
                     }
 
                 case "33":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "34":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "35":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "36":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,10}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,10}$");
                         break;
                     }
 
                 case "37":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,25}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,25}$");
                         break;
                     }
 
                 case "38":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,49}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,49}$");
                         break;
                     }
 
                 case "39":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,254}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,254}$");
                         break;
                     }
             }
 
-            bResult = bResult1;
+            bResult = bRuleResult;
         }
         catch (ArgumentNullException ex)
         {
@@ -1614,7 +1614,7 @@ public partial class frmSearch2 : Form
     protected bool ValidateAfterUpdate(string strVal, string FullText)
     {
         bool bResult = false;
-        var bResult1 = default(bool);
+        var bRuleResult = default(bool);
         try
         {
             if (FullText is null)
@@ -1626,235 +1626,235 @@ public partial class frmSearch2 : Form
             {
                 case "1":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "2":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "3":
                     {
                         // Alpha, Numeric  String;LenB Text:10
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9A-Za-z]{0,10}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9A-Za-z]{0,10}$");
                         break;
                     }
 
                 case "4":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "5":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "6":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "7":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "8":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "9":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "10":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "11":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "12":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "13":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "14":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "15":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "16":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "17":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "18":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,10}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,10}$");
                         break;
                     }
 
                 case "19":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,60}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,60}$");
                         break;
                     }
 
                 case "20":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,30}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,30}$");
                         break;
                     }
 
                 case "21":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,15}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,15}$");
                         break;
                     }
 
                 case "22":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,15}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,15}$");
                         break;
                     }
 
                 case "23":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,30}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,30}$");
                         break;
                     }
 
                 case "24":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,24}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,24}$");
                         break;
                     }
 
                 case "25":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,24}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^[0-9\\-\\#\\,\\*]{0,24}$");
                         break;
                     }
 
                 case "26":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "27":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "28":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "29":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "30":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "31":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,25}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,25}$");
                         break;
                     }
 
                 case "33":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "34":
                     {
-                        bResult1 = true;
+                        bRuleResult = true;
                         break;
                     }
 
                 case "35":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "36":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,11}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,11}$");
                         break;
                     }
 
                 case "37":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,26}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,26}$");
                         break;
                     }
 
                 case "38":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,50}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,50}$");
                         break;
                     }
 
                 case "39":
                     {
-                        bResult1 = Regex.IsMatch(FullText, "^.{0,255}$");
+                        bRuleResult = Regex.IsMatch(FullText, "^.{0,255}$");
                         break;
                     }
             }
 
-            bResult = bResult1;
+            bResult = bRuleResult;
         }
         catch (ArgumentNullException ex)
         {
