@@ -286,7 +286,7 @@ namespace EDUI
 		/// </summary>
 		private void ReleasePanelDetails()
 		{
-			bool flag = false;
+			bool released = false;
 			if (this.iPanelDetails != null)
 			{
 				this.iPanelDetails.Children.Clear();
@@ -297,9 +297,9 @@ namespace EDUI
 				this.iPanelDetails.DynamicChildren.Clear();
 				this.iPanelDetails.SubDevices.Clear();
 				this.iPanelDetails = null;
-				flag = true;
+				released = true;
 			}
-			if (flag)
+			if (released)
 			{
 				GC.Collect();
 			}
@@ -307,7 +307,7 @@ namespace EDUI
 
 		private void ReleasePanelTemplateDetails()
 		{
-			bool flag = false;
+			bool released = false;
 			if (this.m_DefaultPanelTemplateDetails != null)
 			{
 				this.m_DefaultPanelTemplateDetails.Children.Clear();
@@ -318,7 +318,7 @@ namespace EDUI
 				this.m_DefaultPanelTemplateDetails.DynamicChildren.Clear();
 				this.m_DefaultPanelTemplateDetails.SubDevices.Clear();
 				this.m_DefaultPanelTemplateDetails = null;
-				flag = true;
+				released = true;
 			}
 			if (this.iPanelTemplateDetails != null)
 			{
@@ -330,9 +330,9 @@ namespace EDUI
 				this.iPanelTemplateDetails.DynamicChildren.Clear();
 				this.iPanelTemplateDetails.SubDevices.Clear();
 				this.iPanelTemplateDetails = null;
-				flag = true;
+				released = true;
 			}
-			if (flag)
+			if (released)
 			{
 				GC.Collect();
 			}

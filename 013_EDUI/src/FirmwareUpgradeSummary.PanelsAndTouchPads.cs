@@ -872,15 +872,15 @@ namespace EDUI
             string panelSerialNumber = m_panelUpgradeGridDataSrc[e.RowIndex].SerialNumber;
             var panelList = GetPanelUpgrade(panelSerialNumber);
 
-            var flag = (bool)checkBox.Value; 
+            var isChecked = (bool)checkBox.Value; 
             // Mono raises this handler again on every write to the cell, also of the same value.
-            if (!flag.Equals(dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
-                dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
+            if (!isChecked.Equals(dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
+                dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = isChecked;
             // Both writes usually reach the same PanelUpgrade object, the list entry and the match
             // found by serial (none when two rows share it).
-            m_panelUpgradeGridDataSrc[e.RowIndex].Upgrade = flag;
+            m_panelUpgradeGridDataSrc[e.RowIndex].Upgrade = isChecked;
             if (panelList != null)
-                panelList.Upgrade = flag;
+                panelList.Upgrade = isChecked;
             dataGridViewPanel.Refresh();
         }
 
@@ -909,8 +909,8 @@ namespace EDUI
             selectedPanelRow = e.RowIndex;
             string panelSerialNumber = m_panelUpgradeGridDataSrc[selectedPanelRow].SerialNumber;
             var panelList = GetPanelUpgrade(panelSerialNumber);
-            var flag = IsPanelUpgradable(panelList);
-            if (!flag && e.ColumnIndex == 0)
+            var isUpgradable = IsPanelUpgradable(panelList);
+            if (!isUpgradable && e.ColumnIndex == 0)
             {
                 DataGridViewCheckBoxCell chkboxCell = (DataGridViewCheckBoxCell)dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 chkboxCell.ReadOnly = true;
@@ -919,7 +919,7 @@ namespace EDUI
                 if (panelList != null)
                     panelList.Upgrade = false;
             }
-            else if (flag && e.ColumnIndex == 0)
+            else if (isUpgradable && e.ColumnIndex == 0)
             {
                 DataGridViewCheckBoxCell chkboxCell = (DataGridViewCheckBoxCell)dataGridViewPanel.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 chkboxCell.ReadOnly = false;
@@ -950,8 +950,8 @@ namespace EDUI
             // as an index into its Children.
             string panelSerialNumber = m_panelUpgradeGridDataSrc[selectedPanelRow].SerialNumber;
             var panelList = GetTouchPadUpgradeList(panelSerialNumber);
-            var flag = IsTouchPadUpgradable(panelList[e.RowIndex]);
-            if (!flag && e.ColumnIndex == 0)
+            var isUpgradable = IsTouchPadUpgradable(panelList[e.RowIndex]);
+            if (!isUpgradable && e.ColumnIndex == 0)
             {
                 DataGridViewCheckBoxCell chkboxCell = (DataGridViewCheckBoxCell)dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 chkboxCell.ReadOnly = true;
@@ -959,7 +959,7 @@ namespace EDUI
                 m_touchPadGridDataSrc[e.RowIndex].Upgrade = false;
                 panelList[e.RowIndex].Upgrade = false;
             }
-            else if (flag && e.ColumnIndex == 0)
+            else if (isUpgradable && e.ColumnIndex == 0)
             {
                 DataGridViewCheckBoxCell chkboxCell = (DataGridViewCheckBoxCell)dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex];
                 chkboxCell.ReadOnly = false;
@@ -977,11 +977,11 @@ namespace EDUI
             var panelList = GetTouchPadUpgradeList(panelSerialNumber);
             IsTouchPadUpgradable(panelList[e.RowIndex]);
 
-            var flag = (bool)checkBox.Value;
-            if (!flag.Equals(dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
-                dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = flag;
-            m_touchPadGridDataSrc[e.RowIndex].Upgrade = flag;
-            panelList[e.RowIndex].Upgrade = flag;
+            var isChecked = (bool)checkBox.Value;
+            if (!isChecked.Equals(dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value))
+                dataGridViewTouch.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = isChecked;
+            m_touchPadGridDataSrc[e.RowIndex].Upgrade = isChecked;
+            panelList[e.RowIndex].Upgrade = isChecked;
             dataGridViewTouch.Refresh();
         }
 

@@ -87,7 +87,7 @@ namespace EDUI
 		/// </summary>
 		private int LoadAccounts()
 		{
-			int num = 0;
+			int maxRecords = 0;
 			try
 			{
 				if (this.objAccounts != null)
@@ -126,13 +126,13 @@ namespace EDUI
 				}
 				else
 				{
-					num = EDUIConfigManager.EDUIConfig.MaxDisplayAccounts;
+					maxRecords = EDUIConfigManager.EDUIConfig.MaxDisplayAccounts;
 					// These values replace the caller's criteria, and they persist on
 					// SearchCriteria for later calls.
 					this.SearchCriteria.SearchIDs = "1";
 					this.SearchCriteria.Filter = "";
 					this.SearchCriteria.LookFor = "";
-					this.SearchCriteria.MaxRecords = num;
+					this.SearchCriteria.MaxRecords = maxRecords;
 					this.m_Workflow.SearchAccounts(out this.objAccounts, this.SearchCriteria);
 				}
 				if (this.objAccounts != null)
@@ -153,7 +153,7 @@ namespace EDUI
 		/// </summary>
 		public bool ImportAccountfromExcel()
 		{
-			bool flag = false;
+			bool result = false;
 			string strSelectedPath = "";
 			DataTable table;
 			try
@@ -188,7 +188,7 @@ namespace EDUI
 						}
 					}
 				}
-				return flag;
+				return result;
 			}
 			catch (Exception exception)
 			{
@@ -196,7 +196,7 @@ namespace EDUI
 				Trace.WriteLine("Error in frmSelectImportFileds.cs_ImportAccountfromExcel: " + exception.Message);
 				this.ClearScreen();
 			}
-			return flag;
+			return result;
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace EDUI
 		/// </summary>
 		private bool GetPanelTypeForBatchProcess()
 		{
-			string str = null;
+			string strPanelTypeName = null;
 			try
 			{
 				if (this.m_dtMainTable != null)
@@ -237,18 +237,18 @@ namespace EDUI
 							{
 								// Rows are compared after trimming, and the match on type.Name is
 								// case-sensitive.
-								str = row["PANEL TYPE"].ToString();
+								strPanelTypeName = row["PANEL TYPE"].ToString();
 							}
 							else
 							{
-								str = this.m_PanelType;
+								strPanelTypeName = this.m_PanelType;
 							}
-							str = str.Trim();
+							strPanelTypeName = strPanelTypeName.Trim();
 							foreach (IPanelType type in modMain.gbl_Workflow.PanelTypes)
 							{
-								if (type.Name == str)
+								if (type.Name == strPanelTypeName)
 								{
-									this.m_PanelType = str;
+									this.m_PanelType = strPanelTypeName;
 									this.m_PanelTypeWithRev = type.ID.ToString();
 									this.m_SelectedPanelType = type.ID;
 									return true;
@@ -296,7 +296,7 @@ namespace EDUI
 		/// </summary>
 		private bool CheckforBlankValuesInKeyFields(string strPanelType, ImportBatchLog objLogAcnt, ref DataTable dtInvalidAcvnt)
 		{
-			bool flag = false;
+			bool result = false;
 			DataTable table = null;
 			try
 			{
@@ -315,7 +315,7 @@ namespace EDUI
 			{
 				return false;
 			}
-			return flag;
+			return result;
 		}
 
 		/// <summary>
@@ -323,7 +323,7 @@ namespace EDUI
 		/// </summary>
 		private bool CheckforDuplicateAccounts(string strPanelType, ImportBatchLog objLogAcnt, ref DataTable dbInvalidAcnts)
 		{
-			bool flag = false;
+			bool result = false;
 			DataTable table = null;
 			try
 			{
@@ -342,7 +342,7 @@ namespace EDUI
 			{
 				return false;
 			}
-			return flag;
+			return result;
 		}
 
 		/// <summary>
@@ -351,7 +351,7 @@ namespace EDUI
 		/// </summary>
 		public bool VerifyKeyFieldsExistsInFile()
 		{
-			int num = 0;
+			int foundCount = 0;
 			try
 			{
 				ArrayList list = new ArrayList();
@@ -366,10 +366,10 @@ namespace EDUI
 						// upper-case to the same name; "Account" and "ACCOUNT" would count twice.
 						if (list.Contains(column.ColumnName.ToUpper()))
 						{
-							num++;
+							foundCount++;
 						}
 					}
-					if (num < list.Count)
+					if (foundCount < list.Count)
 					{
 						MessageBox.Show(ResourceStrings.LoadString("BATCH_IMPORT_REQUIREDFIELDSNOTEXITS"), ResourceStrings.LoadString("BATCH_IMPORT_TITLE"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return false;
@@ -391,7 +391,7 @@ namespace EDUI
 		/// </summary>
 		private DataTable GetSelectedFields(string strPanelType, string strFolderName = "")
 		{
-			string str = "";
+			string strColumnList = "";
 			try
 			{
 				DataTable dtMappedFields = new DataTable();
@@ -400,7 +400,7 @@ namespace EDUI
 				{
 					if (((column.ColumnName.ToUpper() != "ACCOUNT") & (column.ColumnName.ToUpper() != "EXT")) & (column.ColumnName.ToUpper() != "PANEL TYPE"))
 					{
-						str = str + "[" + column.ColumnName.ToUpper() + "],";
+						strColumnList = strColumnList + "[" + column.ColumnName.ToUpper() + "],";
 					}
 				}
 				return dtMappedFields;
@@ -418,7 +418,7 @@ namespace EDUI
 		private IAccountFolder CreateFolder(string strFolderName)
 		{
 			IAccountFolder folder = null;
-			int num = 0;
+			int folderID = 0;
 			try
 			{
 				folder = new CAccountFolder();
@@ -429,10 +429,10 @@ namespace EDUI
 				}
 				folder.Name = Strings.Trim(strFolderName);
 				folder.Description = ResourceStrings.LoadString("BATCH_IMPORT_FOLDER_CREATEDFROMBATCH");
-				num = this.m_Workflow.AddAccountFolder(folder);
-				if (num > 0)
+				folderID = this.m_Workflow.AddAccountFolder(folder);
+				if (folderID > 0)
 				{
-					folder.ID = num;
+					folder.ID = folderID;
 					return folder;
 				}
 				return null;
@@ -451,7 +451,7 @@ namespace EDUI
 		private bool VerifyAccountsExistInSystem(int intPanelType, ref ImportBatchLog objLocAcnt)
 		{
 			IPanelAccount Acnt = null;
-			bool flag = true;
+			bool allAccountsFound = true;
 			string strLocation = "";
 			string strAcnt = "";
 			try
@@ -489,7 +489,7 @@ namespace EDUI
 							}
 							continue;
 						}
-						flag = false;
+						allAccountsFound = false;
 						string strAcctNo = null;
 						strAcctNo = row["PANEL TYPE"].ToString() + "  " + strExt + row["ACCOUNT"].ToString();
 						objLocAcnt.WriteImportLog(this.CONST_SelectedFile, strAcctNo, ResourceStrings.LoadString("BATCH_IMPORT_NO_MATCHINGACNT"));
@@ -511,7 +511,7 @@ namespace EDUI
 						new DataView(this.m_dtMainTable, filterExpression, "ACCOUNT", DataViewRowState.CurrentRows);
 					}
 				}
-				return flag;
+				return allAccountsFound;
 			}
 			catch (Exception exception)
 			{
@@ -662,7 +662,7 @@ namespace EDUI
 		/// </summary>
 		private DataTable Execute_BatchImport(string strSelectedPath)
 		{
-			bool flag = false;
+			bool blnLogExists = false;
 			this.m_blnLogExits = false;
 			try
 			{
@@ -670,7 +670,7 @@ namespace EDUI
 				{
 					this.m_LogImportBatch.LogCounter = 0;
 				}
-				if (this.ValidateImportFile(this.m_SelectedPanelType, ref this.m_LogImportBatch, ref flag))
+				if (this.ValidateImportFile(this.m_SelectedPanelType, ref this.m_LogImportBatch, ref blnLogExists))
 				{
 					DataTable selectedFields = this.GetSelectedFields(this.m_PanelType, null);
 					if (selectedFields != null)
@@ -681,7 +681,7 @@ namespace EDUI
 					{
 						if (selectedFields.Rows.Count > 0)
 						{
-							flag = false;
+							blnLogExists = false;
 						}
 						else
 						{

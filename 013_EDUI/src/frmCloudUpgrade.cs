@@ -975,11 +975,11 @@ namespace EDUI
                     {
                         if (this.m_PanelInfo.ContainsKey(serialNumber))
                         {
-                            var obj = this.m_PanelInfo[item.SerialNumber];
-                            var panelNode = obj.SelectSingleNode("/panel");
+                            var panelDoc = this.m_PanelInfo[item.SerialNumber];
+                            var panelNode = panelDoc.SelectSingleNode("/panel");
                             if (panelNode != null)
                             {
-                                item.Version = this.GetElementText(obj, ".//CurrentVersions/Package[Name = \"aio-advisor\"]", "Version");
+                                item.Version = this.GetElementText(panelDoc, ".//CurrentVersions/Package[Name = \"aio-advisor\"]", "Version");
                                 item.Online = panelNode.FindChild("status").InnerText;
                                 // Looked up by the current version. An empty string comes back
                                 // when the firmware list is not loaded yet or has no entry for
@@ -1006,7 +1006,7 @@ namespace EDUI
                             }
                             else
                             {
-                                panelNode = obj.SelectSingleNode("//Status");
+                                panelNode = panelDoc.SelectSingleNode("//Status");
                                 if (panelNode != null)
                                 {
                                     item.Status = panelNode.FindChild("Message").InnerText;
@@ -1063,11 +1063,11 @@ namespace EDUI
                         }
                         else if (this.m_PanelInfo.ContainsKey(item.SerialNumber))
                         {
-                            var obj = this.m_PanelInfo[item.SerialNumber];
-                            var panelNode = obj.SelectSingleNode("/panel");
+                            var panelDoc = this.m_PanelInfo[item.SerialNumber];
+                            var panelNode = panelDoc.SelectSingleNode("/panel");
                             if (panelNode != null)
                             {
-                                item.Version = this.GetElementText(obj, ".//CurrentVersions/Package[Name = \"aio-advisor\"]", "Version");
+                                item.Version = this.GetElementText(panelDoc, ".//CurrentVersions/Package[Name = \"aio-advisor\"]", "Version");
                                 item.Online = panelNode.FindChild("status").InnerText;
                                 item.UpgradeVersion = this.GetFirmwareValue(this.m_firmwareList, item.Version, "UpgradeVersion");
                                 item.UpgradeFirmware = this.GetFirmwareValue(this.m_firmwareList, item.Version, "Name");
@@ -1086,7 +1086,7 @@ namespace EDUI
                             }
                             else
                             {
-                                panelNode = obj.SelectSingleNode("//Status");
+                                panelNode = panelDoc.SelectSingleNode("//Status");
                                 if (panelNode != null)
                                 {
                                     item.Status = panelNode.FindChild("Message").InnerText;

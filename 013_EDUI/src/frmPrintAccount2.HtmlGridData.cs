@@ -539,7 +539,7 @@ namespace EDUI
             // entry.
             string[] arrPrintItemValue = new string[1];
             int intpos = 0;
-            bool flag = false;
+            bool isFound = false;
 
             //Loop for the Sub groups of the sub group and get the unique print item names to make a match with the values; take out only atleast one Parent as all parents have the same print item names.
             for (int i = 0; i <= subGrp.SubGroups.Count - 1; i++)
@@ -560,17 +560,17 @@ namespace EDUI
             for (int i = 0; i <= arrPrintItemName.Length - 1; i++)
             {
                 System.Array.Resize(ref arrPrintItemValue, intpos + 1);
-                flag = false;
+                isFound = false;
                 for (int j = 0; j <= subPrintItem.PrintItems.Count - 1; j++)
                 {
                     if (arrPrintItemName[i].Trim() == subPrintItem.PrintItems[j].Name.Trim())
                     {
                         arrPrintItemValue[intpos] = string.IsNullOrEmpty(subPrintItem.PrintItems[j].Value.ToString().Trim()) ? "&nbsp;" : subPrintItem.PrintItems[j].Value.ToString().Replace("<", "&lt;").Replace(">", "&gt;");
-                        flag = true;
+                        isFound = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!isFound)
                 {
                     arrPrintItemValue[intpos] = "&nbsp;";
                 }
