@@ -20,7 +20,7 @@ namespace EDUI
         /// Decides whether the checked account-number and CS phone rows for this account can be
         /// applied. It returns "Proceed Job" or a resource key naming the kind of duplicate. As a
         /// side effect it sets CurrentExt and CurAcntExtAction, which
-        /// ChangeAllPropertiesForThisAccount and ChanbridaFenProperties later pass to
+        /// ChangeAllPropertiesForThisAccount and ChangeSecurityProperties later pass to
         /// ChangeBatchJobProps, so this must run first for each account.
         /// </summary>
         private string CheckAcntCSPhoneCanChange(EDUIWorkflowInterfaces.IPanelAccount objAcnt)
@@ -724,7 +724,7 @@ namespace EDUI
         /// Uses the same extension action as the normal properties. A failure is logged but not
         /// returned, so the caller cannot tell that the security changes failed.
         /// </summary>
-        private void ChanbridaFenProperties(BridaFen.Enterprise.Downloader.Server.ChangePanelProperty[] objChangedPanelProperty_Security, PanelDefinition.IPanelDefinition SelectedPanelType, EDUIWorkflowInterfaces.IPanelAccount mAccount)
+        private void ChangeSecurityProperties(BridaFen.Enterprise.Downloader.Server.ChangePanelProperty[] objChangedPanelProperty_Security, PanelDefinition.IPanelDefinition SelectedPanelType, EDUIWorkflowInterfaces.IPanelAccount mAccount)
         {
             try
             {

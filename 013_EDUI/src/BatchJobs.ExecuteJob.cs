@@ -560,7 +560,7 @@ namespace EDUI
                             // Security properties are sent only in update-only mode, and only when
                             // the panel was not contacted.
                             if (objChangedPanelProperty_Security.Length > 0 && !objCurrAccount.PanelContacted && blnSaveOnlySelected)
-                                ChanbridaFenProperties(objChangedPanelProperty_Security, tempOldPanelDef, objCurrAccount);
+                                ChangeSecurityProperties(objChangedPanelProperty_Security, tempOldPanelDef, objCurrAccount);
                             if (!blnSaveOnlySelected)
                             {
                                 // If PrepareJob fails, the loop continues before the progress bar

@@ -807,7 +807,7 @@ namespace EDUI
         /// <remarks>
         /// This method changes the security attributes of a given account
         /// </remarks>
-        private void ChanbridaFenProperties(ChangePanelProperty[] objChangedPanelProperty_Security, CDeviceDefinition SelectedPanelType, IPanelAccount mAccount)
+        private void ChangeSecurityProperties(ChangePanelProperty[] objChangedPanelProperty_Security, CDeviceDefinition SelectedPanelType, IPanelAccount mAccount)
         {
             // logging import failure
             try

@@ -842,7 +842,7 @@ namespace EDUI
                                 // upload properties associated with security server.
                                 if (objChangedPanelProperty_Security.Length != 0 && CurrentAccount.PanelContacted == false && blnSaveOnlySelected == true)
                                 {
-                                    ChanbridaFenProperties(objChangedPanelProperty_Security, tempOldPanelDef, CurrentAccount);
+                                    ChangeSecurityProperties(objChangedPanelProperty_Security, tempOldPanelDef, CurrentAccount);
                                 }
 
                                 if (!blnSaveOnlySelected)
