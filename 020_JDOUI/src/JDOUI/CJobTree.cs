@@ -52,8 +52,7 @@ namespace JDOUI.JDOUI
     public bool Clear()
     {
       this.RootNode.Action = JOBACTION.JOBACTION_NONE;
-      bool flag = false;
-      return flag;
+      return false;
     }
 
     /// <summary>

@@ -75,8 +75,7 @@ namespace JDOUI.JDOUI
 			// manager event passes through this class's JobNodeChanged.
 			get
 			{
-				bool flag = Information.IsNothing(this.m_SheetManager);
-				if (flag)
+				if (Information.IsNothing(this.m_SheetManager))
 				{
 					this.m_SheetManager = new JDOSheetManager();
 					this.m_SheetManager.JobNodeChanged += new JobNodeChanged_EventHandler(this.JobNodeChangedEventHandler);
@@ -239,8 +238,7 @@ namespace JDOUI.JDOUI
 			try
 			{
 				e.ToolTipText = "";
-				bool flag = !Information.IsNothing(RuntimeHelpers.GetObjectValue(spread[e.ColumnIndex, e.RowIndex].Tag));
-				if (flag)
+				if (!Information.IsNothing(RuntimeHelpers.GetObjectValue(spread[e.ColumnIndex, e.RowIndex].Tag)))
 				{
 					IJobTreeNode jobTreeNode = (IJobTreeNode)spread[e.ColumnIndex, e.RowIndex].Tag;
 					e.ToolTipText = jobTreeNode.Description;
@@ -262,13 +260,11 @@ namespace JDOUI.JDOUI
 			width = checked(width - 2 * SystemInformation.Border3DSize.Width);
 			// Caps visible row headers at 250 pixels so they cannot take most of the width away
 			// from the data columns.
-			bool flag = spread.RowHeadersVisible & spread.RowHeadersWidth > 250;
-			if (flag)
+			if (spread.RowHeadersVisible & spread.RowHeadersWidth > 250)
 			{
 				spread.RowHeadersWidth = 250;
 			}
-			bool rowHeadersVisible = spread.RowHeadersVisible;
-			if (rowHeadersVisible)
+			if (spread.RowHeadersVisible)
 			{
 				width = checked(width - spread.RowHeadersWidth);
 			}
@@ -310,8 +306,7 @@ namespace JDOUI.JDOUI
 		{
 			JDOSheetManager gridObject = null;
 			object objectValue = ((DataGridView)sender).CurrentCell == null ? null : RuntimeHelpers.GetObjectValue(((DataGridView)sender).CurrentCell.OwningRow.Tag);
-			bool flag = !Information.IsNothing(RuntimeHelpers.GetObjectValue(objectValue)) && objectValue is CJobTreeNode;
-			if (flag)
+			if (!Information.IsNothing(RuntimeHelpers.GetObjectValue(objectValue)) && objectValue is CJobTreeNode)
 			{
 				this.OnHelpRequestedEvent(gridObject, RuntimeHelpers.GetObjectValue(sender));
 			}

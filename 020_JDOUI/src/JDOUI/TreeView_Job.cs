@@ -30,11 +30,9 @@ namespace JDOUI.JDOUI
 		
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
-				bool flag2 = !Information.IsNothing(this.components);
-				if (flag2)
+				if (!Information.IsNothing(this.components))
 				{
 					this.components.Dispose();
 				}
@@ -75,8 +73,7 @@ namespace JDOUI.JDOUI
 		{
 			get
 			{
-				bool flag = Information.IsNothing(this.m_TreeViewGraphics);
-				if (flag)
+				if (Information.IsNothing(this.m_TreeViewGraphics))
 				{
 					this.m_TreeViewGraphics = this.CreateGraphics();
 				}
@@ -84,8 +81,7 @@ namespace JDOUI.JDOUI
 			}
 			set
 			{
-				bool flag = Information.IsNothing(value) & !Information.IsNothing(this.m_TreeViewGraphics);
-				if (flag)
+				if (Information.IsNothing(value) & !Information.IsNothing(this.m_TreeViewGraphics))
 				{
 					this.m_TreeViewGraphics.Dispose();
 				}
@@ -97,8 +93,7 @@ namespace JDOUI.JDOUI
 		{
 			get
 			{
-				bool flag = Information.IsNothing(this.m_SubDeviceList);
-				if (flag)
+				if (Information.IsNothing(this.m_SubDeviceList))
 				{
 					this.m_SubDeviceList = new CSubDeviceList();
 				}
@@ -209,8 +204,7 @@ namespace JDOUI.JDOUI
 			TreeNode treeNode = null;
 			this.Nodes.Clear();
 			this.SubDeviceList.Clear();
-			bool flag = !Information.IsNothing(panel) && !Information.IsNothing(panel.SubDevices);
-			if (flag)
+			if (!Information.IsNothing(panel) && !Information.IsNothing(panel.SubDevices))
 			{
 				foreach (object obj in ((IEnumerable)panel.SubDevices))
 				{
@@ -219,8 +213,7 @@ namespace JDOUI.JDOUI
 					this.SubDeviceList.Add(fullObjectID, deviceInstance);
 				}
 			}
-			bool flag3 = !Information.IsNothing(panel);
-			if (flag3)
+			if (!Information.IsNothing(panel))
 			{
 				treeNode = this.Nodes.Add(panel.Name);
 				treeNode.Tag = panel;
@@ -228,8 +221,7 @@ namespace JDOUI.JDOUI
 				treeNode.Expand();
 			}
 			this.Width = this.DefaultWidth;
-			bool flag4 = !Information.IsNothing(treeNode);
-			if (flag4)
+			if (!Information.IsNothing(treeNode))
 			{
 				this.SelectedNode = treeNode;
 			}
@@ -241,8 +233,7 @@ namespace JDOUI.JDOUI
 			{
 				IObjectGroup iObjGroup = (IObjectGroup)obj;
 				// Only groups of type "category" that are viewable in some scope are shown.
-				bool flag = Operators.CompareString(iObjGroup.GroupType, "category", false) == 0 && iObjGroup.Members.Security.Viewable != COMPONENT_SCOPE.OBJECT_SCOPE_NONE;
-				if (flag)
+				if (Operators.CompareString(iObjGroup.GroupType, "category", false) == 0 && iObjGroup.Members.Security.Viewable != COMPONENT_SCOPE.OBJECT_SCOPE_NONE)
 				{
 					this.AddObjectGroupTreeViewNode(tnParentNode, iObjGroup);
 				}
@@ -256,8 +247,7 @@ namespace JDOUI.JDOUI
 			foreach (object obj in ((IEnumerable)iObjGroup.Members))
 			{
 				IObjectInstance iObj = (IObjectInstance)obj;
-				bool flag = iObj.Security.Viewable != COMPONENT_SCOPE.OBJECT_SCOPE_NONE;
-				if (flag)
+				if (iObj.Security.Viewable != COMPONENT_SCOPE.OBJECT_SCOPE_NONE)
 				{
 					this.AddObjectTreeViewNode(treeNode, iObj);
 				}
@@ -272,16 +262,13 @@ namespace JDOUI.JDOUI
 		{
 			TreeNode treeNode = null;
 			IDeviceInstance deviceInstance = null;
-			bool flag = !iObj.IsSimple;
-			if (flag)
+			if (!iObj.IsSimple)
 			{
 				treeNode = tnParentNode.Nodes.Add(iObj.Name);
 				treeNode.Tag = iObj;
-				bool isComplex = iObj.IsComplex;
-				if (isComplex)
+				if (iObj.IsComplex)
 				{
-					bool flag2 = !iObj.IsComponent;
-					if (flag2)
+					if (!iObj.IsComponent)
 					{
 						foreach (object obj in ((IEnumerable)iObj.Children))
 						{
@@ -289,8 +276,7 @@ namespace JDOUI.JDOUI
 							this.AddObjectTreeViewNode(treeNode, iObj2);
 						}
 						deviceInstance = this.SubDeviceList[iObj.FullObjectID];
-						bool flag4 = !Information.IsNothing(deviceInstance);
-						if (flag4)
+						if (!Information.IsNothing(deviceInstance))
 						{
 							// A node backed by a sub-device shows the device's name in place of
 							// the object's name.
@@ -301,8 +287,7 @@ namespace JDOUI.JDOUI
 				}
 				else
 				{
-					bool flag5 = iObj.IsArray && !iObj.IsComponent;
-					if (flag5)
+					if (iObj.IsArray && !iObj.IsComponent)
 					{
 						IObjectInstanceArray objectInstanceArray = (IObjectInstanceArray)iObj;
 						foreach (object obj2 in ((IEnumerable)objectInstanceArray))
@@ -320,19 +305,16 @@ namespace JDOUI.JDOUI
 		{
 			// A group node reports its members. A Tag that is neither an object nor a group still
 			// raises the event, but with null arguments.
-			bool flag = !Information.IsNothing(e.Node) && !Information.IsNothing(RuntimeHelpers.GetObjectValue(e.Node.Tag));
-			if (flag)
+			if (!Information.IsNothing(e.Node) && !Information.IsNothing(RuntimeHelpers.GetObjectValue(e.Node.Tag)))
 			{
 				CObjectSelectedEventArgs cObjectSelectedEventArgs = null;
-				bool flag2 = e.Node.Tag is IObjectInstance;
-				if (flag2)
+				if (e.Node.Tag is IObjectInstance)
 				{
 					cObjectSelectedEventArgs = new CObjectSelectedEventArgs((IObjectInstance)e.Node.Tag);
 				}
 				else
 				{
-					bool flag3 = e.Node.Tag is IObjectGroup;
-					if (flag3)
+					if (e.Node.Tag is IObjectGroup)
 					{
 						cObjectSelectedEventArgs = new CObjectSelectedEventArgs(((IObjectGroup)e.Node.Tag).Members);
 					}
