@@ -435,7 +435,7 @@ namespace JDOUI.JDOUI
     public void GenerateTree(IJobTreeNode parent)
     {
       this.JobNode = parent;
-      IDeviceInstance deviceInstance1 = (IDeviceInstance) null;
+      IDeviceInstance subDevice = (IDeviceInstance) null;
       IJobTreeCreationMgr jobTreeCreationMgr = (IJobTreeCreationMgr) null;
       // Without a node there is no tree, so sub-device lookup is skipped.
       if (!Information.IsNothing((object) this.JobNode))
@@ -465,10 +465,10 @@ namespace JDOUI.JDOUI
           // child after its own children.
           if (jobTreeCreationMgr != null)
           {
-            deviceInstance1 = jobTreeCreationMgr.SubDeviceList[this.ID];
-            if (!Information.IsNothing((object) deviceInstance1))
+            subDevice = jobTreeCreationMgr.SubDeviceList[this.ID];
+            if (!Information.IsNothing((object) subDevice))
             {
-              IJobTreeNode jobTreeNode = (IJobTreeNode) new CJobTreeNode(parent, (IObjectInstance) deviceInstance1);
+              IJobTreeNode jobTreeNode = (IJobTreeNode) new CJobTreeNode(parent, (IObjectInstance) subDevice);
               parent.Nodes.Add(jobTreeNode);
               return;
             }

@@ -95,23 +95,23 @@ namespace JDOUI.JDOUI
     /// </summary>
     public bool NodesContainModules(IJobTreeNodes nodes)
     {
-      IEnumerator enumerator1 = (IEnumerator) null;
+      IEnumerator nodeEnumerator = (IEnumerator) null;
       bool flag;
       try
       {
-        enumerator1 = nodes.GetEnumerator();
-        while (enumerator1.MoveNext())
+        nodeEnumerator = nodes.GetEnumerator();
+        while (nodeEnumerator.MoveNext())
         {
-          IJobTreeNode jobTreeNode = (IJobTreeNode) enumerator1.Current;
+          IJobTreeNode jobTreeNode = (IJobTreeNode) nodeEnumerator.Current;
           if (Operators.CompareString(jobTreeNode.FullPath, this.RootNode.FullPath, false) == 0)
           {
-            IEnumerator enumerator2 = (IEnumerator) null;
+            IEnumerator childEnumerator = (IEnumerator) null;
             try
             {
-              enumerator2 = jobTreeNode.Nodes.GetEnumerator();
-              while (enumerator2.MoveNext())
+              childEnumerator = jobTreeNode.Nodes.GetEnumerator();
+              while (childEnumerator.MoveNext())
               {
-                if (Operators.CompareString(((IJobTreeNode) enumerator2.Current).FullPath, "Modules", false) == 0)
+                if (Operators.CompareString(((IJobTreeNode) childEnumerator.Current).FullPath, "Modules", false) == 0)
                 {
                   flag = true;
                   return flag;
@@ -120,16 +120,16 @@ namespace JDOUI.JDOUI
             }
             finally
             {
-              if (enumerator2 is IDisposable)
-                (enumerator2 as IDisposable).Dispose();
+              if (childEnumerator is IDisposable)
+                (childEnumerator as IDisposable).Dispose();
             }
           }
         }
       }
       finally
       {
-        if (enumerator1 is IDisposable)
-          (enumerator1 as IDisposable).Dispose();
+        if (nodeEnumerator is IDisposable)
+          (nodeEnumerator as IDisposable).Dispose();
       }
       flag = false;
       return flag;

@@ -137,10 +137,10 @@ namespace JDOUI.JDOUI
                     while (enumerator.MoveNext())
                     {
                         IObjectInstance instance = (IObjectInstance)RuntimeHelpers.GetObjectValue(enumerator.Current);
-                        IJobTreeNode node2 = this.JobTree.AllNodes[instance.FullObjectID];
-                        if (!Information.IsNothing(node2))
+                        IJobTreeNode elementNode = this.JobTree.AllNodes[instance.FullObjectID];
+                        if (!Information.IsNothing(elementNode))
                         {
-                            this.SpreadMgr.JobSpread_AddObject(this.Spread, node2, false);
+                            this.SpreadMgr.JobSpread_AddObject(this.Spread, elementNode, false);
                         }
                     }
                 }

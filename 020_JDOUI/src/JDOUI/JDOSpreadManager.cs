@@ -256,7 +256,7 @@ namespace JDOUI.JDOUI
 			int startColNo = 20;
 			int width = spread.Width;
 			// With no columns there is nothing to size, so the handler returns before dividing.
-			int num = spread.Columns.Count;
+			int columnCount = spread.Columns.Count;
 			width = checked(width - 2 * SystemInformation.Border3DSize.Width);
 			// Caps visible row headers at 250 pixels so they cannot take most of the width away
 			// from the data columns.
@@ -273,19 +273,19 @@ namespace JDOUI.JDOUI
 			// evenly and less one pixel per column. Example: 600 wide, 2-pixel borders, 40-pixel
 			// headers, 17-pixel scroll bar and 4 columns give 539 / 4, rounded to 135, then 134
 			// each.
-			if (num == 0)
+			if (columnCount == 0)
 			{
 				return;
 			}
-			int num2 = checked((int)Math.Round((double)width / (double)num));
-			num2 = checked(num2 - 1);
-			int num3 = checked(num - 1);
+			int columnWidth = checked((int)Math.Round((double)width / (double)columnCount));
+			columnWidth = checked(columnWidth - 1);
+			int lastColumn = checked(columnCount - 1);
 			int i = 0;
-			while (i <= num3)
+			while (i <= lastColumn)
 			{
 				// Never narrower than 20 pixels, so on a narrow grid the columns can together
 				// exceed the visible width.
-				spread.Columns[i].Width = Math.Max(num2, startColNo);
+				spread.Columns[i].Width = Math.Max(columnWidth, startColNo);
 				i = checked(i + 1);
 			}
 		}

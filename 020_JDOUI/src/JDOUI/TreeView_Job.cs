@@ -152,14 +152,14 @@ namespace JDOUI.JDOUI
 			}
 			else
 			{
-				int num = 0;
-				num = Math.Max(num, this.NodeTextWidth(node));
+				int widest = 0;
+				widest = Math.Max(widest, this.NodeTextWidth(node));
 				foreach (object obj in node.Nodes)
 				{
-					TreeNode node2 = (TreeNode)obj;
-					num = Math.Max(num, this.WidestNodeText(node2, checked(depth - 1)));
+					TreeNode childNode = (TreeNode)obj;
+					widest = Math.Max(widest, this.WidestNodeText(childNode, checked(depth - 1)));
 				}
-				result = num;
+				result = widest;
 			}
 			return result;
 		}
@@ -173,11 +173,11 @@ namespace JDOUI.JDOUI
 		{
 			get
 			{
-				int num = 3;
+				int depth = 3;
 				// Measures the text of the top four levels (depths 0 to 3) and adds one indent per
 				// level, both 3D borders and the scroll bar. Example: widest text 120, Indent 19,
 				// borders 2, scroll bar 17 give 120 + 76 + 4 + 17 = 217.
-				int result = checked(this.WidestNodeText(num) + (num + 1) * this.Indent + 2 * SystemInformation.Border3DSize.Width + SystemInformation.VerticalScrollBarWidth);
+				int result = checked(this.WidestNodeText(depth) + (depth + 1) * this.Indent + 2 * SystemInformation.Border3DSize.Width + SystemInformation.VerticalScrollBarWidth);
 				// Releases the measuring Graphics once the width has been taken, so no device
 				// context stays held between loads.
 				this.TreeViewGraphics = null;
@@ -272,8 +272,8 @@ namespace JDOUI.JDOUI
 					{
 						foreach (object obj in ((IEnumerable)iObj.Children))
 						{
-							IObjectInstance iObj2 = (IObjectInstance)obj;
-							this.AddObjectTreeViewNode(treeNode, iObj2);
+							IObjectInstance childObj = (IObjectInstance)obj;
+							this.AddObjectTreeViewNode(treeNode, childObj);
 						}
 						deviceInstance = this.SubDeviceList[iObj.FullObjectID];
 						if (!Information.IsNothing(deviceInstance))
@@ -290,10 +290,10 @@ namespace JDOUI.JDOUI
 					if (iObj.IsArray && !iObj.IsComponent)
 					{
 						IObjectInstanceArray objectInstanceArray = (IObjectInstanceArray)iObj;
-						foreach (object obj2 in ((IEnumerable)objectInstanceArray))
+						foreach (object element in ((IEnumerable)objectInstanceArray))
 						{
-							IObjectInstance iObj3 = (IObjectInstance)obj2;
-							this.AddObjectTreeViewNode(treeNode, iObj3);
+							IObjectInstance elementObj = (IObjectInstance)element;
+							this.AddObjectTreeViewNode(treeNode, elementObj);
 						}
 					}
 				}
