@@ -22,7 +22,7 @@ namespace JDOUI.JDOUI
     /// </summary>
     public CJobItem(IJobTreeNode node, IObjectInstance obj)
     {
-      if (!Information.IsNothing((object) obj))
+      if (!Information.IsNothing(obj))
       {
         this.m_Object = obj;
         this.m_ObjectGroup = (IObjectGroup) null;
@@ -38,7 +38,7 @@ namespace JDOUI.JDOUI
     /// </summary>
     public CJobItem(IJobTreeNode node, IObjectGroup grp)
     {
-      if (!Information.IsNothing((object) grp))
+      if (!Information.IsNothing(grp))
       {
         this.m_Object = (IObjectInstance) null;
         this.m_ObjectGroup = grp;
@@ -65,7 +65,7 @@ namespace JDOUI.JDOUI
       get
       {
         string str;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           str = this.m_Object.Description;
         else
           str = this.m_ObjectGroup.Description;
@@ -81,7 +81,7 @@ namespace JDOUI.JDOUI
       get
       {
         string str;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           str = this.m_Object.FullName;
         else
           str = this.m_ObjectGroup.Name;
@@ -98,7 +98,7 @@ namespace JDOUI.JDOUI
       get
       {
         string str;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           str = this.m_Object.FullObjectID;
         else
           str = this.m_ObjectGroup.Key;
@@ -111,7 +111,7 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           flag = this.m_Object.IsArray;
         else
           flag = false;
@@ -124,7 +124,7 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           flag = this.m_Object.IsComplex;
         else
           flag = false;
@@ -142,15 +142,15 @@ namespace JDOUI.JDOUI
       {
         // The non-short-circuit & evaluates both null checks; the && then keeps IsComponentMember
         // from being read on a null object.
-        if (!Information.IsNothing((object) this.m_Object) & !Information.IsNothing((object) this.JobNode) && this.m_Object.IsComponentMember)
+        if (!Information.IsNothing(this.m_Object) & !Information.IsNothing(this.JobNode) && this.m_Object.IsComponentMember)
         {
           IObjectInstance componentRoot = this.m_Object.ComponentRoot;
-          if (!Information.IsNothing((object) componentRoot))
+          if (!Information.IsNothing(componentRoot))
           {
             // Reading AllNodes builds the full node index on first use, so this call can walk the
             // whole tree once.
             IJobTreeNode jobTreeNode = this.JobNode.JobTree.AllNodes[componentRoot.FullObjectID];
-            if (!Information.IsNothing((object) jobTreeNode))
+            if (!Information.IsNothing(jobTreeNode))
               return (IJobItem) ((CJobTreeNode) jobTreeNode).JobItem;
           }
         }
@@ -163,7 +163,7 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           flag = this.m_Object.IsComponentMember;
         else
           flag = false;
@@ -194,13 +194,13 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
         {
           flag = this.m_Object.Security.Downloadable > COMPONENT_SCOPE.COMPONENT_SCOPE_NONE;
         }
         else
         {
-          IEnumerator enumerator = (IEnumerator) null;
+          IEnumerator enumerator = null;
           try
           {
             enumerator = this.m_ObjectGroup.Members.GetEnumerator();
@@ -233,13 +233,13 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
         {
           flag = this.m_Object.Security.Editable > COMPONENT_SCOPE.COMPONENT_SCOPE_NONE;
         }
         else
         {
-          IEnumerator enumerator = (IEnumerator) null;
+          IEnumerator enumerator = null;
           try
           {
             enumerator = this.m_ObjectGroup.Members.GetEnumerator();
@@ -271,13 +271,13 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
         {
           flag = this.m_Object.Security.Viewable > COMPONENT_SCOPE.COMPONENT_SCOPE_NONE;
         }
         else
         {
-          IEnumerator enumerator = (IEnumerator) null;
+          IEnumerator enumerator = null;
           try
           {
             enumerator = this.m_ObjectGroup.Members.GetEnumerator();
@@ -310,13 +310,13 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
         {
           flag = this.m_Object.Security.IsDatabasePropertyOnly == COMPONENT_SCOPE.COMPONENT_SCOPE_NONE;
         }
         else
         {
-          IEnumerator enumerator = (IEnumerator) null;
+          IEnumerator enumerator = null;
           try
           {
             enumerator = this.m_ObjectGroup.Members.GetEnumerator();
@@ -345,7 +345,7 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           flag = false;
         else
           flag = true;
@@ -358,7 +358,7 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           flag = this.m_Object.IsSimple;
         else
           flag = false;
@@ -371,13 +371,13 @@ namespace JDOUI.JDOUI
       get
       {
         bool flag;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
         {
           flag = this.m_Object.Security.Uploadable > COMPONENT_SCOPE.COMPONENT_SCOPE_NONE;
         }
         else
         {
-          IEnumerator enumerator = (IEnumerator) null;
+          IEnumerator enumerator = null;
           try
           {
             enumerator = this.m_ObjectGroup.Members.GetEnumerator();
@@ -406,7 +406,7 @@ namespace JDOUI.JDOUI
       get
       {
         object obj;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           obj = (object) this.m_Object;
         else
           obj = (object) this.m_ObjectGroup;
@@ -419,7 +419,7 @@ namespace JDOUI.JDOUI
       get
       {
         string str;
-        if (!Information.IsNothing((object) this.m_Object))
+        if (!Information.IsNothing(this.m_Object))
           str = this.m_Object.Name;
         else
           str = this.m_ObjectGroup.Name;
@@ -435,10 +435,10 @@ namespace JDOUI.JDOUI
     public void GenerateTree(IJobTreeNode parent)
     {
       this.JobNode = parent;
-      IDeviceInstance subDevice = (IDeviceInstance) null;
-      IJobTreeCreationMgr jobTreeCreationMgr = (IJobTreeCreationMgr) null;
+      IDeviceInstance subDevice = null;
+      IJobTreeCreationMgr jobTreeCreationMgr = null;
       // Without a node there is no tree, so sub-device lookup is skipped.
-      if (!Information.IsNothing((object) this.JobNode))
+      if (!Information.IsNothing(this.JobNode))
         jobTreeCreationMgr = (IJobTreeCreationMgr) this.JobNode.JobTree;
       if (this.IsGroup)
       {
@@ -466,7 +466,7 @@ namespace JDOUI.JDOUI
           if (jobTreeCreationMgr != null)
           {
             subDevice = jobTreeCreationMgr.SubDeviceList[this.ID];
-            if (!Information.IsNothing((object) subDevice))
+            if (!Information.IsNothing(subDevice))
             {
               IJobTreeNode jobTreeNode = (IJobTreeNode) new CJobTreeNode(parent, (IObjectInstance) subDevice);
               parent.Nodes.Add(jobTreeNode);

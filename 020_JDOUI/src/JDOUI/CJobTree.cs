@@ -24,9 +24,9 @@ namespace JDOUI.JDOUI
     /// </summary>
     public CJobTree(PanelDefinition.IPanelInstance panel)
     {
-      if (!Information.IsNothing((object) panel) && !Information.IsNothing((object) panel.SubDevices))
+      if (!Information.IsNothing(panel) && !Information.IsNothing(panel.SubDevices))
       {
-        IEnumerator enumerator = (IEnumerator) null;
+        IEnumerator enumerator = null;
         try
         {
           enumerator = panel.SubDevices.GetEnumerator();
@@ -63,7 +63,7 @@ namespace JDOUI.JDOUI
     {
       get
       {
-        if (Information.IsNothing((object) this.m_AllNodes))
+        if (Information.IsNothing(this.m_AllNodes))
         {
           this.m_AllNodes = (IJobTreeNodes) new CJobTreeNodes((IJobTree) this);
           this.m_AllNodes.Add(this.RootNode);
@@ -95,7 +95,7 @@ namespace JDOUI.JDOUI
     /// </summary>
     public bool NodesContainModules(IJobTreeNodes nodes)
     {
-      IEnumerator nodeEnumerator = (IEnumerator) null;
+      IEnumerator nodeEnumerator = null;
       bool flag;
       try
       {
@@ -105,7 +105,7 @@ namespace JDOUI.JDOUI
           IJobTreeNode jobTreeNode = (IJobTreeNode) nodeEnumerator.Current;
           if (Operators.CompareString(jobTreeNode.FullPath, this.RootNode.FullPath, false) == 0)
           {
-            IEnumerator childEnumerator = (IEnumerator) null;
+            IEnumerator childEnumerator = null;
             try
             {
               childEnumerator = jobTreeNode.Nodes.GetEnumerator();
@@ -150,7 +150,7 @@ namespace JDOUI.JDOUI
     {
       get
       {
-        if (Information.IsNothing((object) this.m_Nodes))
+        if (Information.IsNothing(this.m_Nodes))
         {
           this.m_Nodes = (IJobTreeNodes) new CJobTreeNodes((IJobTree) this);
           this.m_Nodes.Add(this.RootNode);
@@ -171,7 +171,7 @@ namespace JDOUI.JDOUI
     {
       get
       {
-        if (Information.IsNothing((object) this.m_SubDeviceList))
+        if (Information.IsNothing(this.m_SubDeviceList))
           this.m_SubDeviceList = new CSubDeviceList();
         return this.m_SubDeviceList;
       }
