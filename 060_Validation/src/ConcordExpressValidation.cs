@@ -326,28 +326,28 @@ namespace Validation
 
 		private static bool IsRegularUserCodeValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
 		{
-			IObjectInstance obj2;
+			IObjectInstance userCode;
 			int nUserCodes = 0;
 			// Here the count is read from the UserCode template name rather than the
 			// RegularCodes() array used elsewhere.
-			obj2 = panel["ConcordExpress.RegularCodes().UserCode"];
-			if ((obj2 != null) && (obj2.IsArray))
+			userCode = panel["ConcordExpress.RegularCodes().UserCode"];
+			if ((userCode != null) && (userCode.IsArray))
 			{
-				nUserCodes = obj2.ObjectCount;	
+				nUserCodes = userCode.ObjectCount;	
 			}
 
 			for (int nIndex = 0; nIndex < nUserCodes; nIndex++)
 			{
                 string testObjectName = "ConcordExpress.RegularCodes().UserCode";
-				obj2 = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
+				userCode = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
 
-				if ((obj.FullObjectID != obj2.FullObjectID) && CommonValidation.StringValuesEqual(obj, obj2))
+				if ((obj.FullObjectID != userCode.FullObjectID) && CommonValidation.StringValuesEqual(obj, userCode))
 				{
                     if (showErrors)
                     {
                         ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"),
                             obj.Parent.Name,
-                            obj2.Parent.Name));
+                            userCode.Parent.Name));
                     }                
 					return false;
 				}
@@ -361,30 +361,30 @@ namespace Validation
 
 		private static bool IsBusDeviceValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
 		{
-			IObjectInstance obj2;
+			IObjectInstance busDevice;
 			int nBusDevices = 0;
             string strText;
 			// With no bus device array the loop does not run and the ID is accepted.
-			obj2 = panel["ConcordExpress.BusDevices()"];
-			if ((obj2 != null) && (obj2.IsArray))
+			busDevice = panel["ConcordExpress.BusDevices()"];
+			if ((busDevice != null) && (busDevice.IsArray))
 			{
-				nBusDevices = obj2.ObjectCount;	
+				nBusDevices = busDevice.ObjectCount;	
 			}
 
 			for (int nIndex = 0; nIndex < nBusDevices; nIndex++)
 			{
 				string testObjectName = "ConcordExpress.BusDevices().BusDevID";
-				obj2 = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
+				busDevice = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
 
 				// The extra true argument is passed only for bus device and sensor IDs, not for
 				// codes.
-				if ((obj.FullObjectID != obj2.FullObjectID) && CommonValidation.StringValuesEqual(obj, obj2, true))
+				if ((obj.FullObjectID != busDevice.FullObjectID) && CommonValidation.StringValuesEqual(obj, busDevice, true))
 				{
                     if (showErrors)
                     {
                         strText = ResourceStrings.LoadString("CANNOT_SAME_AS");
                         ShowErrorMessage(string.Format(strText      , obj.Parent.Name
-                                                                    , obj2.Parent.Name));
+                                                                    , busDevice.Parent.Name));
                     }
 					return false;
 				}
@@ -395,42 +395,42 @@ namespace Validation
 
         private static bool IsSensorValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
         {
-            IObjectInstance obj2;
+            IObjectInstance sensor;
             int nSensors = 0;
             int nEncryptedSensors = 0;
             string strText;
 
             // With no sensor array the loop does not run, no encryption flags change and the ID is
             // accepted.
-            obj2 = panel["ConcordExpress.Sensors()"];
-            if ((obj2 != null) && (obj2.IsArray))
+            sensor = panel["ConcordExpress.Sensors()"];
+            if ((sensor != null) && (sensor.IsArray))
             {
-                nSensors = obj2.ObjectCount;
+                nSensors = sensor.ObjectCount;
             }
 
             for (int nIndex = 0; nIndex < nSensors; nIndex++)
             {
                 string testObjectName = "ConcordExpress.Sensors().SensorID";
-                obj2 = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
+                sensor = panel[testObjectName.Replace("()", "(" + nIndex.ToString() + ")")];
 
                 // A duplicate sensor ID stops the loop at once, so flags of later sensors are not
                 // refreshed on that pass.
-                if ((obj.FullObjectID != obj2.FullObjectID) && CommonValidation.StringValuesEqual(obj, obj2, true))
+                if ((obj.FullObjectID != sensor.FullObjectID) && CommonValidation.StringValuesEqual(obj, sensor, true))
                 {
                     if (showErrors)
                     {
                         strText = ResourceStrings.LoadString("CANNOT_SAME_AS");
                         ShowErrorMessage(string.Format(strText, obj.Parent.Name
-                                                              , obj2.Parent.Name));
+                                                              , sensor.Parent.Name));
                     }
                     return false;
                 }
 
 				// Updated for Message Encryption.
-				if (obj2.Value != null && Convert.ToString(obj2.Value).Length > 11)
+				if (sensor.Value != null && Convert.ToString(sensor.Value).Length > 11)
 				{
 					// The Nth Sensors Encrypted Status is:
-					((IObjectInstance)obj2.Parent).Children["20196"].Value = true;
+					((IObjectInstance)sensor.Parent).Children["20196"].Value = true;
 					nEncryptedSensors ++;
 					// The count runs in index order across the whole sensor array, so the
 					// seventeenth encrypted sensor found is the one that reaches this check,
@@ -446,7 +446,7 @@ namespace Validation
 				}
 				else
 				{
-					((IObjectInstance)obj2.Parent).Children["20196"].Value = false;
+					((IObjectInstance)sensor.Parent).Children["20196"].Value = false;
 				}
 
             }

@@ -61,9 +61,9 @@ namespace Validation
 					// Moves the edit onto the code of the same record. For example
 					// "EuroConcord.RegularCodes(4).UserCodePartition" becomes
 					// "EuroConcord.RegularCodes(4).UserCodeCode".
-					int num2 = obj.FullObjectName.IndexOf("UserCodePartition");
-					string fullObjectName2 = obj.FullObjectName.Substring(0, num2) + "UserCodeCode";
-					return EuroConcordValidation.IsRegularUserCodeValid(panel[fullObjectName2], panel, showErrors);
+					int partitionPos = obj.FullObjectName.IndexOf("UserCodePartition");
+					string codeName = obj.FullObjectName.Substring(0, partitionPos) + "UserCodeCode";
+					return EuroConcordValidation.IsRegularUserCodeValid(panel[codeName], panel, showErrors);
 				}
 			}
 			if (obj.Parent != null && obj.Parent.FullObjectID.StartsWith("83.20158(") && obj.FullObjectName.StartsWith("EuroConcord.BusDevices(") && obj.FullObjectName.EndsWith(").BusDevID"))
@@ -136,15 +136,15 @@ namespace Validation
 			}
 			else if (panelAccount.PanelContacted)
 			{
-				string[] array2 = new string[]
+				string[] readOnlyIds = new string[]
 				{
 					"83.20200.20035",
 					"83.20200.20037",
 					"83.20039(0).20040"
 				};
-				for (int j = 0; j < array2.Length; j++)
+				for (int j = 0; j < readOnlyIds.Length; j++)
 				{
-					objectInstance = panelAccount.Panel.PanelDetails[array2[j]];
+					objectInstance = panelAccount.Panel.PanelDetails[readOnlyIds[j]];
 					if (objectInstance != null)
 					{
 						objectInstance.Security.Editable = COMPONENT_SCOPE.NONE;
@@ -322,19 +322,19 @@ namespace Validation
 			IObjectInstance objectInstance = CommonValidation.FindEqualObjectInstance(obj, array, panel);
 			if (objectInstance != null)
 			{
-				string text = string.Empty;
-				string text2 = obj.Name;
+				string otherName = string.Empty;
+				string thisName = obj.Name;
 				if (obj.Name == "Code")
 				{
-					text2 = obj.Parent.Name;
+					thisName = obj.Parent.Name;
 				}
 				if (objectInstance.Name == "Code")
 				{
-					text = ((IObjectInstanceInfo)objectInstance.Parent).Name;
+					otherName = ((IObjectInstanceInfo)objectInstance.Parent).Name;
 				}
 				else
 				{
-					text = objectInstance.Name;
+					otherName = objectInstance.Name;
 				}
 				// A clash is reported only between different objects whose values are equal. The
 				// two partition master codes may match each other, and so may the two duress
@@ -343,7 +343,7 @@ namespace Validation
 				{
 					if (showErrors)
 					{
-						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), text2, text));
+						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), thisName, otherName));
 					}
 					return false;
 				}
@@ -424,32 +424,32 @@ namespace Validation
 		/// </summary>
 		private static bool IsSensorValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
 		{
-			int num = 0;
-			int num2 = 0;
+			int sensorCount = 0;
+			int longIdCount = 0;
 			IObjectInstance objectInstance = panel["EuroConcord.Sensors()"];
 			if (objectInstance != null && objectInstance.IsArray)
 			{
-				num = objectInstance.ObjectCount;
+				sensorCount = objectInstance.ObjectCount;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < sensorCount; i++)
 			{
 				string name = "EuroConcord.Sensors().SensorID";
-				IObjectInstance objectInstance2 = panel[name.Replace("()", "(" + i.ToString() + ")")];
-				if (obj.FullObjectID != objectInstance2.FullObjectID && CommonValidation.StringValuesEqual(obj, objectInstance2, true))
+				IObjectInstance sensorId = panel[name.Replace("()", "(" + i.ToString() + ")")];
+				if (obj.FullObjectID != sensorId.FullObjectID && CommonValidation.StringValuesEqual(obj, sensorId, true))
 				{
 					if (showErrors)
 					{
-						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), ((IObjectInstanceInfo)obj.Parent).Name, ((IObjectInstanceInfo)objectInstance2.Parent).Name));
+						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), ((IObjectInstanceInfo)obj.Parent).Name, ((IObjectInstanceInfo)sensorId.Parent).Name));
 					}
 					return false;
 				}
 				// An ID longer than 11 characters counts as long. Seventeen or more long IDs
 				// exceed the limit of 16.
-				if (objectInstance2.Value != null && Convert.ToString(objectInstance2.Value).Length > 11)
+				if (sensorId.Value != null && Convert.ToString(sensorId.Value).Length > 11)
 				{
-					((IObjectInstanceInfo)objectInstance2.Parent).Children["20196"].Value = true;
-					num2++;
-					if (num2 > 16)
+					((IObjectInstanceInfo)sensorId.Parent).Children["20196"].Value = true;
+					longIdCount++;
+					if (longIdCount > 16)
 					{
 						if (showErrors)
 						{
@@ -460,7 +460,7 @@ namespace Validation
 				}
 				else
 				{
-					((IObjectInstanceInfo)objectInstance2.Parent).Children["20196"].Value = false;
+					((IObjectInstanceInfo)sensorId.Parent).Children["20196"].Value = false;
 				}
 			}
 			return true;
@@ -474,53 +474,53 @@ namespace Validation
 		{
 			string fullObjectName = obj.FullObjectName;
 			// The first "(" and ")" enclose the partition index. For
-			// "...Assignments(0).SchedAssignUsesSchedule(3)", num4 is 0.
-			int num = obj.FullObjectName.IndexOf("(");
-			fullObjectName = obj.FullObjectName.Substring(0, num) + "()";
-			int num2 = 0;
+			// "...Assignments(0).SchedAssignUsesSchedule(3)", partitionIndex is 0.
+			int firstOpen = obj.FullObjectName.IndexOf("(");
+			fullObjectName = obj.FullObjectName.Substring(0, firstOpen) + "()";
+			int partitionCount = 0;
 			IObjectInstance objectInstance = panel[fullObjectName];
 			if (objectInstance != null && objectInstance.IsArray)
 			{
-				num2 = objectInstance.ObjectCount;
+				partitionCount = objectInstance.ObjectCount;
 			}
-			int num3 = obj.FullObjectName.IndexOf(")");
-			int num4 = Convert.ToInt32(obj.FullObjectName.Substring(num + 1, num3 - num - 1));
-			for (int i = 0; i < num2; i++)
+			int firstClose = obj.FullObjectName.IndexOf(")");
+			int partitionIndex = Convert.ToInt32(obj.FullObjectName.Substring(firstOpen + 1, firstClose - firstOpen - 1));
+			for (int i = 0; i < partitionCount; i++)
 			{
-				if (i != num4)
+				if (i != partitionIndex)
 				{
-					int num5 = obj.FullObjectName.Substring(num3 + 1).IndexOf("(");
-					int num6 = obj.FullObjectName.Substring(num3 + 1).IndexOf(")");
-					int num8 = Convert.ToInt32(obj.FullObjectName.Substring(num3 + 1 + num5 + 1, num6 - num5 - 1));
+					int secondOpen = obj.FullObjectName.Substring(firstClose + 1).IndexOf("(");
+					int secondClose = obj.FullObjectName.Substring(firstClose + 1).IndexOf(")");
+					int scheduleIndex = Convert.ToInt32(obj.FullObjectName.Substring(firstClose + 1 + secondOpen + 1, secondClose - secondOpen - 1));
 					// Builds the other partition's array name. With i = 1 this gives
 					// "...Assignments(1).SchedAssignUsesSchedule()".
 					fullObjectName = string.Concat(new string[]
 					{
-						obj.FullObjectName.Substring(0, num + 1),
+						obj.FullObjectName.Substring(0, firstOpen + 1),
 						i.ToString(),
-						obj.FullObjectName.Substring(num3, num5 + 1 + 1),
+						obj.FullObjectName.Substring(firstClose, secondOpen + 1 + 1),
 						")"
 					});
-					int num7 = 0;
+					int scheduleCount = 0;
 					objectInstance = panel[fullObjectName];
 					if (objectInstance != null && objectInstance.IsArray)
 					{
-						num7 = objectInstance.ObjectCount;
+						scheduleCount = objectInstance.ObjectCount;
 					}
-					for (int j = 0; j < num7; j++)
+					for (int j = 0; j < scheduleCount; j++)
 					{
 						fullObjectName = string.Concat(new string[]
 						{
-							obj.FullObjectName.Substring(0, num + 1),
+							obj.FullObjectName.Substring(0, firstOpen + 1),
 							i.ToString(),
-							obj.FullObjectName.Substring(num3, num5 + 1 + 1)
+							obj.FullObjectName.Substring(firstClose, secondOpen + 1 + 1)
 						});
 						// Builds the element name. With j = 3 this gives
 						// "...Assignments(1).SchedAssignUsesSchedule(3)", plus any text after the
 						// second ")".
-						fullObjectName = fullObjectName + j.ToString() + obj.FullObjectName.Substring(num3 + 1 + num6);
+						fullObjectName = fullObjectName + j.ToString() + obj.FullObjectName.Substring(firstClose + 1 + secondClose);
 						objectInstance = panel[fullObjectName];
-						if (j == num8 && objectInstance != null && obj.FullObjectID != objectInstance.FullObjectID && CommonValidation.BoolValuesTrue(obj, objectInstance))
+						if (j == scheduleIndex && objectInstance != null && obj.FullObjectID != objectInstance.FullObjectID && CommonValidation.BoolValuesTrue(obj, objectInstance))
 						{
 							if (showErrors)
 							{

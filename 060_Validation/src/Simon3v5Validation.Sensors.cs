@@ -28,15 +28,15 @@ namespace Validation
                 string item = "Simon3V5.Sensors().SensorID";
                 // Turns "Sensors()" into an indexed path, e.g. i = 2 gives
                 // "Simon3V5.Sensors(2).SensorID".
-                var obj1 = panel[item.Replace("()", "(" + i.ToString() + ")")];
+                var sensor = panel[item.Replace("()", "(" + i.ToString() + ")")];
                 
                 // Skips the sensor's own entry by comparing full IDs, so a sensor never clashes
                 // with itself; the first other sensor with an equal ID string fails the check.
-                if (obj.FullObjectID != obj1.FullObjectID && CommonValidation.StringValuesEqual(obj, obj1, true))
+                if (obj.FullObjectID != sensor.FullObjectID && CommonValidation.StringValuesEqual(obj, sensor, true))
                 {
                     if (showErrors)
                     {
-                        ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, obj1.Parent.Name));
+                        ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, sensor.Parent.Name));
                     }
                     return false;
                 }

@@ -9,7 +9,7 @@ namespace Validation
         /// the revision; other out-of-range settings are clamped in place and still return true.
         /// </summary>
         static bool VerifyRanges(IObjectInstance obj, IPanelInstance panel) {
-            IObjectInstance obj1;
+            IObjectInstance setting;
             switch (obj.FullObjectName)
             {
                 // per RFC SIM3XTOUCH-421
@@ -76,26 +76,26 @@ namespace Validation
 					// the same result.
 					if (Convert.ToBoolean(obj.Value) == true)	
 					{
-						obj1 = panel["Simon3x.EntryDelay"];
-						if (Convert.ToByte(obj1.Value) < 30)
+						setting = panel["Simon3x.EntryDelay"];
+						if (Convert.ToByte(setting.Value) < 30)
 						{
-							obj1.Value = Convert.ToByte(30);
+							setting.Value = Convert.ToByte(30);
 						}
 						
-						obj1 = panel["Simon3x.ExitDelay"];
-						if (Convert.ToByte(obj1.Value) < 45)
+						setting = panel["Simon3x.ExitDelay"];
+						if (Convert.ToByte(setting.Value) < 45)
 						{
-							obj1.Value = Convert.ToByte(45);
+							setting.Value = Convert.ToByte(45);
 						}
 						
-						obj1 = panel["Simon3x.DialerDelay"];
-						if (Convert.ToByte(obj1.Value) < 15)
+						setting = panel["Simon3x.DialerDelay"];
+						if (Convert.ToByte(setting.Value) < 15)
 						{
-							obj1.Value = Convert.ToByte(15);
+							setting.Value = Convert.ToByte(15);
 						}
-						else if (Convert.ToByte(obj1.Value) > 45)
+						else if (Convert.ToByte(setting.Value) > 45)
 						{
-							obj1.Value = Convert.ToByte(45);
+							setting.Value = Convert.ToByte(45);
 						}
 					}
                 break;
@@ -104,8 +104,8 @@ namespace Validation
                 case "Simon3x.ExitDelay":
 					// Exit delay is only forced up to 45 while SIA limits are on; with them off
 					// any value passes.
-					obj1 = panel["Simon3x.SIALimits"];
-					if (Convert.ToBoolean(obj1.Value) == true && Convert.ToByte(obj.Value) < 45)
+					setting = panel["Simon3x.SIALimits"];
+					if (Convert.ToBoolean(setting.Value) == true && Convert.ToByte(obj.Value) < 45)
 					{
 						obj.Value = Convert.ToByte(45);
 					}
@@ -113,8 +113,8 @@ namespace Validation
 
                 // per RFCs SIM3XTOUCH-190 and SIM3XTOUCH-274
                 case "Simon3x.EntryDelay":
-					obj1 = panel["Simon3x.SIALimits"];
-					if (Convert.ToBoolean(obj1.Value) == true)
+					setting = panel["Simon3x.SIALimits"];
+					if (Convert.ToBoolean(setting.Value) == true)
 					{
 						if (Convert.ToByte(obj.Value) < 30)
 						{
@@ -125,8 +125,8 @@ namespace Validation
 
                 // per RFCs SIM3XTOUCH-190 and SIM3XTOUCH-274
                 case "Simon3x.DialerDelay":
-					obj1 = panel["Simon3x.SIALimits"];
-					if (Convert.ToBoolean(obj1.Value) == true)
+					setting = panel["Simon3x.SIALimits"];
+					if (Convert.ToBoolean(setting.Value) == true)
 					{
 						if (Convert.ToByte(obj.Value) < 15)
 						{
@@ -142,20 +142,20 @@ namespace Validation
                 // per RFC SIM3XTOUCH-333, validate and change Siren Timeout if needed
                 case "Simon3x.EuropeanCompliance":
                     // test for European but siren timeout too high
-					obj1 = panel["Simon3x.SirenTimeout"];
+					setting = panel["Simon3x.SirenTimeout"];
                     // Any timeout above 15 is reset to 4, not clamped to 15; e.g. 20 becomes 4
                     // while 15 stays 15.
-                    if ((Convert.ToBoolean(obj.Value) == true) && (Convert.ToByte(obj1.Value) > 15))
+                    if ((Convert.ToBoolean(obj.Value) == true) && (Convert.ToByte(setting.Value) > 15))
                     {
-						obj1.Value = Convert.ToByte(4);
+						setting.Value = Convert.ToByte(4);
                     }
                 
                 break;
 
                 // per RFC SIM3XTOUCH-333, validate and change Siren Timeout if needed
                 case "Simon3x.SirenTimeout":
-					obj1 = panel["Simon3x.EuropeanCompliance"];
-					if (Convert.ToBoolean(obj1.Value) == true) 
+					setting = panel["Simon3x.EuropeanCompliance"];
+					if (Convert.ToBoolean(setting.Value) == true) 
 					{
 						// test for European but siren timeout too high
 						if (Convert.ToByte(obj.Value) > 15)

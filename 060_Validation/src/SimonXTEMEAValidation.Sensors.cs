@@ -8,19 +8,19 @@ namespace Validation
             int count = 0;
             // When the sensor list is missing or is not an array, count stays 0, the loop is
             // skipped and the sensor is accepted.
-            PanelDefinition.IObjectInstance instance1 = panel["SimonXTEMEA.Sensors()"];
-            if (instance1 != null && instance1.IsArray)
+            PanelDefinition.IObjectInstance sensorList = panel["SimonXTEMEA.Sensors()"];
+            if (sensorList != null && sensorList.IsArray)
             {
 
-                count = instance1.ObjectCount;
+                count = sensorList.ObjectCount;
             }
-            for (int num1 = 0; num1 < count; num1++)
+            for (int index = 0; index < count; index++)
             {
 
                 string name = "SimonXTEMEA.Sensors().SensorID";
                 // Replaces "()" with the index, so index 2 reads
                 // "SimonXTEMEA.Sensors(2).SensorID".
-                PanelDefinition.IObjectInstance instance = panel[name.Replace("()", "(" + num1.ToString() + ")")];
+                PanelDefinition.IObjectInstance instance = panel[name.Replace("()", "(" + index.ToString() + ")")];
                 // FullObjectID comparison skips the sensor being checked; the check stops at the
                 // first other sensor with an equal ID.
                 if ((obj.FullObjectID != instance.FullObjectID) && CommonValidation.StringValuesEqual(obj, instance, true ) && panel["51.38.295"].StringValue == "False")

@@ -336,9 +336,9 @@ namespace Validation
                     items.Add(item);
                 }
 
-                foreach (string item2 in items)
+                foreach (string itemName in items)
                 {
-                    objOemOnly = panelAccount.Panel.PanelDetails[item2];
+                    objOemOnly = panelAccount.Panel.PanelDetails[itemName];
                     objOemOnly.Security.Editable = COMPONENT_SCOPE.NONE;
                     objOemOnly.Security.Viewable = COMPONENT_SCOPE.NONE;
                 }
