@@ -96,7 +96,6 @@ namespace JDOUI.JDOUI
     public bool NodesContainModules(IJobTreeNodes nodes)
     {
       IEnumerator nodeEnumerator = null;
-      bool flag;
       try
       {
         nodeEnumerator = nodes.GetEnumerator();
@@ -113,8 +112,7 @@ namespace JDOUI.JDOUI
               {
                 if (Operators.CompareString(((IJobTreeNode) childEnumerator.Current).FullPath, "Modules", false) == 0)
                 {
-                  flag = true;
-                  return flag;
+                  return true;
                 }
               }
             }
@@ -131,8 +129,7 @@ namespace JDOUI.JDOUI
         if (nodeEnumerator is IDisposable)
           (nodeEnumerator as IDisposable).Dispose();
       }
-      flag = false;
-      return flag;
+      return false;
     }
 
     public IJobTreeNode RootNode
