@@ -96,16 +96,13 @@ namespace PanelTemplateCtl
 		// Methods
 		private bool LoadTemplateInfoTab()
 		{
-            bool flag;
             if (!Information.IsNothing(this.TemplateInfoSpread))
             {
                 this.TemplateInfoSpread.Dock = DockStyle.Fill;
                 this.TemplateInfoTab.Controls.Add(this.TemplateInfoSpread);
-                flag = true;
-                return flag;
+                return true;
             }
-            flag = false;
-            return flag;
+            return false;
         
 		}
 
@@ -180,7 +177,6 @@ namespace PanelTemplateCtl
 
 		protected bool ShouldAddTab(TabPage tab)
 		{
-            bool flag;
             switch (tab.Name)
             {
                 // The template info tab is excluded here so the sequence and fallback loops never
@@ -236,11 +232,9 @@ namespace PanelTemplateCtl
                 case "SimonXTEMEA.grpC_Diagnostics":
                 case "SimonXT.grpEvents":
                 case "SimonXT.grpSensors":
-                    flag = false;
-                    return flag;
+                    return false;
             }
-            flag = true;
-            return flag;
+            return true;
 		}
 	}
 }
