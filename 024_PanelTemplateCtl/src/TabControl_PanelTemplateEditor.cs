@@ -124,7 +124,7 @@ namespace PanelTemplateCtl
 
         public override void SortTabPages()
         {
-            int num = 0;
+            int tabIndex = 0;
             this.ClearSortedTabs();
             try
             {
@@ -135,20 +135,20 @@ namespace PanelTemplateCtl
                     if (Operators.CompareString(current.Name, TABNAME_TEMPLATEINFO, false) == 0)
                     {
                         this.TabPages.Add(current);
-                        num++;
+                        tabIndex++;
                         break;
                     }
                 }
                 if (!Information.IsNothing(this.TabSequence))
                 {
-                    foreach (string str2 in this.TabSequence)
+                    foreach (string tabName in this.TabSequence)
                     {
-                        // num is reused as an index into UnSortedTabPages here; the count from the
+                        // tabIndex is reused as an index into UnSortedTabPages here; the count from the
                         // first loop is overwritten and a negative result skips the name.
-                        num = this.GetTabPositionFromTabName(str2);
-                        if ((num >= 0) && this.ShouldAddTab(this.UnSortedTabPages[num]))
+                        tabIndex = this.GetTabPositionFromTabName(tabName);
+                        if ((tabIndex >= 0) && this.ShouldAddTab(this.UnSortedTabPages[tabIndex]))
                         {
-                            this.TabPages.Add(this.UnSortedTabPages[num]);
+                            this.TabPages.Add(this.UnSortedTabPages[tabIndex]);
                         }
                     }
                 }
@@ -166,11 +166,11 @@ namespace PanelTemplateCtl
                 this.SelectedIndex = -1;
                 this.SelectedIndex = 0;
             }
-            catch (IndexOutOfRangeException exception1)
+            catch (IndexOutOfRangeException exception)
             {
-                ProjectData.SetProjectError(exception1);
+                ProjectData.SetProjectError(exception);
                 Cursor.Current = Cursors.Default;
-                MessageBox.Show(exception1.Message);
+                MessageBox.Show(exception.Message);
                 ProjectData.ClearProjectError();
             }
         }
