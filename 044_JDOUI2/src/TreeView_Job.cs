@@ -388,23 +388,23 @@ namespace JDOUI2
             {
                 if (e.Node.Tag != null)
                 {
-                    CObjectSelectedEventArgs e1 = null;
+                    CObjectSelectedEventArgs selectedArgs = null;
                     // Object nodes pass the single instance, group nodes pass the member
                     // collection; the device root has a Tag that is neither, so it passes null
                     // args.
                     if (e.Node.Tag is CObjectInstance)
                     {
-                        e1 = new CObjectSelectedEventArgs((CObjectInstance)e.Node.Tag); 
+                        selectedArgs = new CObjectSelectedEventArgs((CObjectInstance)e.Node.Tag); 
                     }
                     else if (e.Node.Tag is CObjectGroup)
                     {
-                        e1 = new CObjectSelectedEventArgs(((CObjectGroup)e.Node.Tag).Members); 
+                        selectedArgs = new CObjectSelectedEventArgs(((CObjectGroup)e.Node.Tag).Members); 
                     }
                     // base.OnAfterSelect is not called, so the public AfterSelect event never
                     // fires for this tree.
                     if (ObjectSelected != null)
                     {
-                        ObjectSelected(this, e1);
+                        ObjectSelected(this, selectedArgs);
                     }
                 }
             }
