@@ -112,10 +112,10 @@ public static class CPDOCell
     string dataType = obj.DataType;
 
     DataGridViewCell C = null;
-    DataGridViewComboBoxCell c2 = null;
-    DataGridViewTextBoxCell c3 = null;
-    DataGridViewNumericUpDownCell c4 = null;
-    DataGridViewCalendarCell c5 = null;
+    DataGridViewComboBoxCell comboCell = null;
+    DataGridViewTextBoxCell textCell = null;
+    DataGridViewNumericUpDownCell numericCell = null;
+    DataGridViewCalendarCell calendarCell = null;
     DateTimePickerFormat format = DateTimePickerFormat.Custom;
     string strRange = String.Empty;
 
@@ -141,25 +141,25 @@ public static class CPDOCell
           {
             case RESTRICTION_TYPE.RST_ENUM:
               CRestrictionNumList num = Restriction as CRestrictionNumList;
-              c2 = new DataGridViewComboBoxCell();
+              comboCell = new DataGridViewComboBoxCell();
               foreach (int val in num.Values)
-                c2.Items.Add(val);
-              c2.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-              c2.ValueType = typeof(int);
+                comboCell.Items.Add(val);
+              comboCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
+              comboCell.ValueType = typeof(int);
               
-              C = c2;
+              C = comboCell;
               break;
 
             case RESTRICTION_TYPE.RST_RANGE:
-              c4 = new DataGridViewNumericUpDownCell();
+              numericCell = new DataGridViewNumericUpDownCell();
 
               CRestrictionNumRange range = Restriction as CRestrictionNumRange;
 
-              c4.Maximum = range.Last;
-              c4.Minimum = range.First;
-              c4.Increment = range.Step;
-              c4.DecimalPlaces = 0;
-              c4.Hexadecimal = range.Hex;
+              numericCell.Maximum = range.Last;
+              numericCell.Minimum = range.First;
+              numericCell.Increment = range.Step;
+              numericCell.DecimalPlaces = 0;
+              numericCell.Hexadecimal = range.Hex;
 
               // Tooltip range suffix, e.g. First 0 and Last 100 give "(Range: 0 - 100)".
               strRange = String.Format("(Range: {0} - {1})", range.First, range.Last);
@@ -172,58 +172,58 @@ public static class CPDOCell
               // spinner is then left unused.
               if (TimeSpanFormatProvider.IsFormatSupported(strFormat))
               {
-                MelraRio.DataGridViewMaskedTextBoxCell c6 = new DataGridViewMaskedTextBoxCell();
+                MelraRio.DataGridViewMaskedTextBoxCell maskedCell = new DataGridViewMaskedTextBoxCell();
                 // Past 3600 the value no longer fits in minutes and seconds, so hours are added:
                 // 3600 shown as MMSS would need 60 minutes.
                 if (strFormat == "MMSS" && range.Last >= 3600) {
                   strFormat = "HHMMSS";
                 }
-                c6.Mask = TimeSpanFormatProvider.GetMaskFromFormat(strFormat);
+                maskedCell.Mask = TimeSpanFormatProvider.GetMaskFromFormat(strFormat);
 
                 TimeSpanFormatProvider formatProvider = new TimeSpanFormatProvider();
 
-                c6.Style.FormatProvider = formatProvider;
-                c6.Style.Format = strFormat;
+                maskedCell.Style.FormatProvider = formatProvider;
+                maskedCell.Style.Format = strFormat;
 
                 strRange = String.Format("[Format: ({2}); Range: {0} - {1}]",
                   formatProvider.Format(strFormat, range.First, formatProvider),
                   formatProvider.Format(strFormat, range.Last, formatProvider),
                   TimeSpanFormatProvider.GetCustomFormat(strFormat).ToUpper());
 
-                C = c6;
+                C = maskedCell;
                 break;
               }
 
-              C = c4;
+              C = numericCell;
               break;
 
             case RESTRICTION_TYPE.RST_PATTERN:
-              c3 = new DataGridViewTextBoxCell();
+              textCell = new DataGridViewTextBoxCell();
 
               CRestrictionPattern pattern = Restriction as CRestrictionPattern;
-              c3.MaxInputLength = pattern.maxLength;
+              textCell.MaxInputLength = pattern.maxLength;
 
               if (!string.IsNullOrWhiteSpace(pattern.format))
               {
-                c3.Style.FormatProvider = new CharacterCasingFormatProvider();
-                c3.Style.Format = pattern.format;
+                textCell.Style.FormatProvider = new CharacterCasingFormatProvider();
+                textCell.Style.Format = pattern.format;
               }
               
-              C = c3;
+              C = textCell;
               // Clearing the local keeps the cell referenced only through C.
-              c3 = null;
+              textCell = null;
               break;
 
             case RESTRICTION_TYPE.RST_TYPE:
               CRestrictionEnum types = Restriction as CRestrictionEnum;
-              c2 = new DataGridViewComboBoxCell();
-              c2.Items.AddRange(types.GetNames());
-              C = c2;
-              c2 = null;
+              comboCell = new DataGridViewComboBoxCell();
+              comboCell.Items.AddRange(types.GetNames());
+              C = comboCell;
+              comboCell = null;
               break;
 
             case RESTRICTION_TYPE.RST_DATETIME:
-              c5 = new DataGridViewCalendarCell();
+              calendarCell = new DataGridViewCalendarCell();
               CRestrictionDateTime dateTimeRestriction = Restriction as CRestrictionDateTime;
 
               // Read-only dates get a plain text cell, with no picker or format.
@@ -233,7 +233,7 @@ public static class CPDOCell
                 break;
               }
 
-              c5.CustomFormat = dateTimeRestriction.FormatString;
+              calendarCell.CustomFormat = dateTimeRestriction.FormatString;
               if (!dateTimeRestriction.HasDateMembers ||
                 dateTimeRestriction.FormatString == Thread.CurrentThread.CurrentUICulture.DateTimeFormat.ShortTimePattern)
               {
@@ -247,45 +247,45 @@ public static class CPDOCell
                 {
                   timeFormat = timeFormat.Replace(":ss", "");
                 }
-                c5.CustomFormat = timeFormat;
-                c5.ShowUpDown = true;
+                calendarCell.CustomFormat = timeFormat;
+                calendarCell.ShowUpDown = true;
               }
               else
               {
                 format = DateTimePickerFormat.Custom;
-                c5.ShowUpDown = false;
+                calendarCell.ShowUpDown = false;
               }
               // A nillable value gets a check box so the user can leave it empty.
-              if (dateTimeRestriction.Nillable) c5.ShowCheckBox = true;
+              if (dateTimeRestriction.Nillable) calendarCell.ShowCheckBox = true;
 
-              c5.Format = format;
-              C = c5;
-              c5 = null;
+              calendarCell.Format = format;
+              C = calendarCell;
+              calendarCell = null;
               break;
 
             case RESTRICTION_TYPE.RST_TIME_RANGE:
-              c5 = new DataGridViewCalendarCell();
+              calendarCell = new DataGridViewCalendarCell();
               CDateTimeRange dateTimeRange = Restriction as CDateTimeRange;
 
-              c5.CustomFormat = dateTimeRange.FormatString;
+              calendarCell.CustomFormat = dateTimeRange.FormatString;
 
               if (!dateTimeRange.HasDateMembers ||
                 dateTimeRange.FormatString == Thread.CurrentThread.CurrentUICulture.DateTimeFormat.ShortTimePattern)
               {
                 format = DateTimePickerFormat.Time;
-                c5.ShowUpDown = true;
+                calendarCell.ShowUpDown = true;
               }
               else
               {
                 format = DateTimePickerFormat.Custom;
-                c5.ShowUpDown = false;
+                calendarCell.ShowUpDown = false;
               }
 
-              if (dateTimeRange.Nillable) c5.ShowCheckBox = true;
+              if (dateTimeRange.Nillable) calendarCell.ShowCheckBox = true;
 
-              c5.Format = format;
-              C = c5;
-              c5 = null;
+              calendarCell.Format = format;
+              C = calendarCell;
+              calendarCell = null;
               break;
 
             case RESTRICTION_TYPE.RST_DATATYPE:
@@ -301,30 +301,30 @@ public static class CPDOCell
                   break;
 
                 case "dateTime":
-                  c5 = new DataGridViewCalendarCell();
-                  c5.Format = DateTimePickerFormat.Short;
-                  C = c5;
-                  c5 = null;
+                  calendarCell = new DataGridViewCalendarCell();
+                  calendarCell.Format = DateTimePickerFormat.Short;
+                  C = calendarCell;
+                  calendarCell = null;
                   break;
 
                 case "int":
-                  c4 = new DataGridViewNumericUpDownCell();
-                  c4.Maximum = Int32.MaxValue;
-                  c4.Minimum = Int32.MinValue;
-                  c4.Increment = 1;
-                  c4.DecimalPlaces = 0;
-                  C = c4;
+                  numericCell = new DataGridViewNumericUpDownCell();
+                  numericCell.Maximum = Int32.MaxValue;
+                  numericCell.Minimum = Int32.MinValue;
+                  numericCell.Increment = 1;
+                  numericCell.DecimalPlaces = 0;
+                  C = numericCell;
                   // Read-only numbers get a text cell instead of a spinner.
                   if (obj.Security.Editable == COMPONENT_SCOPE.CMP_NEVER) C = new DataGridViewTextBoxCell();
                   break;
 
                 case "long":
-                  c4 = new DataGridViewNumericUpDownCell();
-                  c4.Maximum = Int64.MaxValue;
-                  c4.Minimum = Int64.MinValue;
-                  c4.Increment = 1;
-                  c4.DecimalPlaces = 0;
-                  C = c4;
+                  numericCell = new DataGridViewNumericUpDownCell();
+                  numericCell.Maximum = Int64.MaxValue;
+                  numericCell.Minimum = Int64.MinValue;
+                  numericCell.Increment = 1;
+                  numericCell.DecimalPlaces = 0;
+                  C = numericCell;
                   if (obj.Security.Editable == COMPONENT_SCOPE.CMP_NEVER) C = new DataGridViewTextBoxCell();
                   break;
               }

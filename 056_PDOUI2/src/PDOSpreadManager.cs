@@ -81,18 +81,18 @@ namespace PDOUI2
                     }
 
                     var count = 0;
-                    CObjectInstance parent1 = obj.Parent;
+                    CObjectInstance ancestor = obj.Parent;
                     if (commonParent != null)
                     {
                         // Counts the levels from the parent up to the first ancestor whose name is
                         // duplicated, or up to commonParent. If commonParent is not an ancestor,
                         // the walk reaches a null Parent and throws.
-                        while (parent1 != commonParent)
+                        while (ancestor != commonParent)
                         {
                             ++count;
-                            if (duplicateParentNames.Contains(parent1.Name)) break;
+                            if (duplicateParentNames.Contains(ancestor.Name)) break;
 
-                            parent1 = parent1.Parent;
+                            ancestor = ancestor.Parent;
                         }
                     }
                     // The same condition must guard the raise and the matching lowering below, so

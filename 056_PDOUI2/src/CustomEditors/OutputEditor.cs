@@ -926,23 +926,23 @@ namespace PDOUI2.CustomEditors
 
         private void chkInverted_CheckedChanged(object sender, EventArgs e)
         {
-            CObjectInstance obj1 = obj.Children[m_prefix + chkInverted.Tag.ToString()];
-            if (obj1 == null)
+            CObjectInstance setting = obj.Children[m_prefix + chkInverted.Tag.ToString()];
+            if (setting == null)
             {
                 return;
             }
             if (!bInitializing)
             {
-                obj1.Value = Convert.ToBoolean(chkInverted.Checked);
+                setting.Value = Convert.ToBoolean(chkInverted.Checked);
             }
         }
 
         private void chkManualEnabled_CheckedChanged(object sender, EventArgs e)
         {
-            CObjectInstance obj1 = obj.Children[m_prefix + chkManualEnabled.Tag.ToString()];
+            CObjectInstance setting = obj.Children[m_prefix + chkManualEnabled.Tag.ToString()];
             if (!bInitializing)
             {
-                obj1.Value = Convert.ToBoolean(chkManualEnabled.Checked);
+                setting.Value = Convert.ToBoolean(chkManualEnabled.Checked);
             }
         }
 
@@ -955,8 +955,8 @@ namespace PDOUI2.CustomEditors
         /// </summary>
         private void cbCFltNum_SelectedIndexChanged(object sender, EventArgs e)
         {
-            CObjectInstance obj1 = obj.Children[m_prefix + cbCFltNum.Tag.ToString()];
-            if (obj1 == null)
+            CObjectInstance setting = obj.Children[m_prefix + cbCFltNum.Tag.ToString()];
+            if (setting == null)
             {
                 return;
             }
@@ -967,7 +967,7 @@ namespace PDOUI2.CustomEditors
                 {
                     cbCFltNum.SelectedIndex = 0;
                 }                
-                obj1.Value = Convert.ToInt32(((DeviceData)cbCFltNum.SelectedItem).index);
+                setting.Value = Convert.ToInt32(((DeviceData)cbCFltNum.SelectedItem).index);
             }
         }
 
@@ -977,8 +977,8 @@ namespace PDOUI2.CustomEditors
         /// </summary>
         private void cbCFltIntNum_SelectedIndexChanged(object sender, EventArgs e)
         {
-            CObjectInstance obj1 = obj.Children[m_prefix + cbCFltIntNum.Tag.ToString()];
-            if (obj1 == null)
+            CObjectInstance setting = obj.Children[m_prefix + cbCFltIntNum.Tag.ToString()];
+            if (setting == null)
             {
                 return;
             }
@@ -989,7 +989,7 @@ namespace PDOUI2.CustomEditors
                 {
                     cbCFltIntNum.SelectedIndex = 0;
                 }                
-                obj1.Value = Convert.ToInt32(((DeviceData)cbCFltIntNum.SelectedItem).index);
+                setting.Value = Convert.ToInt32(((DeviceData)cbCFltIntNum.SelectedItem).index);
             }
         }
 
