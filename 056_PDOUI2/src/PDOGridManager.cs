@@ -56,10 +56,9 @@ namespace PDOUI2
         {
             PDOGridManager.CommonGrid_Initialize(grid);
             grid.ColumnHeadersVisible = false;
-            DataGridViewColumn newVar2 = new DataGridViewColumn();
-            newVar2.CellTemplate = new DataGridViewTextBoxCell();
-            newVar2.Resizable = DataGridViewTriState.True;
-            DataGridViewColumn column = newVar2;
+            DataGridViewColumn column = new DataGridViewColumn();
+            column.CellTemplate = new DataGridViewTextBoxCell();
+            column.Resizable = DataGridViewTriState.True;
             grid.Columns.Add(column);
         }
 
@@ -154,18 +153,18 @@ namespace PDOUI2
             {
                 caption = iObj.Name;
                 var lastIndex = PDOGridManager.IndentLevel;
-                CObjectInstance parent1 = iObj.Parent;
+                CObjectInstance ancestor = iObj.Parent;
                 // Walks up IndentLevel - 1 levels above the direct parent. For example,
                 // IndentLevel 2 uses the grandparent's name. This needs that many ancestors to
                 // exist; a null Parent on the way would throw.
                 while (lastIndex > 1)
                 {
-                    parent1 = parent1.Parent;
+                    ancestor = ancestor.Parent;
                     lastIndex = lastIndex - 1;
                 }
                 if (PDOGridManager.IndentLevel > 0)
                 {
-                    caption = "[" + parent1.Name + "] " + iObj.Name;
+                    caption = "[" + ancestor.Name + "] " + iObj.Name;
                 }
             }
             if ((iObj.Restriction != null) && (iObj.Restriction.Type == RESTRICTION_TYPE.eRESTRICTION_NUM_RANGE))
