@@ -89,7 +89,7 @@ namespace PDOUI
 		            cbc = (DataGridViewComboBoxCell) ((DataGridView)m_dgSpread.ActiveSheet)[1, e.RowIndex];
 		            objSelect = (CGridObject) cbc.Tag;
 		            // The type tables come from the device of the root object's definition.
-		            var objDef = ((IObjectInstanceInfo) ((IObjectInstanceInfo) objSelect.ObjectInstance).Root).ObjectDefinition;
+		            var objDef = objSelect.ObjectInstance.Root.ObjectDefinition;
 
 		            // Matches the category's display text exactly. Categories without their own
 		            // element list use tBlankElement.

@@ -120,7 +120,7 @@ namespace PDOUI
       // Only non-group items with a simple object instance are subscribed. The removal paths use
       // the same test, so each subscription is matched by one unsubscription.
       if (!item.IsGroup && item.ObjectInstance != null && item.ObjectInstance.IsSimple)
-        ((IObjectInstanceInfo)item.ObjectInstance).ValueChangedEvent += new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
+        item.ObjectInstance.ValueChangedEvent += new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
     }
 
     protected override void SetItem (int index, CGridObject item) 
@@ -129,10 +129,10 @@ namespace PDOUI
       // this[index] refers to the new item. A fresh delegate removes the earlier one since
       // delegates compare equal by target and method.
       if (this[index] != null && !this[index].IsGroup && (this[index] as CGridObject).ObjectInstance != null && (this[index] as CGridObject).ObjectInstance.IsSimple)
-        ((IObjectInstanceInfo)this[index].ObjectInstance).ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
+        this[index].ObjectInstance.ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
       base.SetItem(index, item);
       if (!item.IsGroup && item.ObjectInstance != null && item.ObjectInstance.IsSimple)
-        ((IObjectInstanceInfo)item.ObjectInstance).ValueChangedEvent += new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
+        item.ObjectInstance.ValueChangedEvent += new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
     }
 
     protected override void ClearItems()
@@ -142,7 +142,7 @@ namespace PDOUI
       foreach (CGridObject iContent in this)
       {
         if (!iContent.IsGroup && iContent.ObjectInstance != null && iContent.ObjectInstance.IsSimple)
-          ((IObjectInstanceInfo)iContent.ObjectInstance).ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
+          iContent.ObjectInstance.ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
       }
       base.ClearItems();
     }
@@ -151,7 +151,7 @@ namespace PDOUI
     {
       // The handler is detached before removal, while this[index] still refers to the item.
       if (this[index] != null && !this[index].IsGroup && (this[index] as CGridObject).ObjectInstance != null && (this[index] as CGridObject).ObjectInstance.IsSimple)
-        ((IObjectInstanceInfo)this[index].ObjectInstance).ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
+        this[index].ObjectInstance.ValueChangedEvent -= new PanelDefinition.ValueChangedEventHandler(ValueChangedEventHandler);
       base.RemoveItem(index);
     }
 

@@ -44,7 +44,7 @@ namespace PDOUI
             }
             else if (iObj.IsComplex)
             {
-                NVSheet_AddRowsFromObjects(sheet, location, ((IObjectInstanceInfo)iObj).Children);
+                NVSheet_AddRowsFromObjects(sheet, location, iObj.Children);
             }
             else if (iObj.IsSimple)
             {
