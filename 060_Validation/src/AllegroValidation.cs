@@ -227,8 +227,8 @@ namespace Validation
 				if (showErrors)
 				{
 					CommonValidation.ShowMessage(ResourceStrings.LoadString("ALLEGRO_UNIQUEUSERCODE"), 
-						((IObjectInstanceInfo)obj).Parent.Name, 
-						((IObjectInstanceInfo)panelDetails).Parent.Name);
+						obj.Parent.Name, 
+						panelDetails.Parent.Name);
 				}
 				return false;
 			}

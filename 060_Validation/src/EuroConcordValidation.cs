@@ -330,7 +330,7 @@ namespace Validation
 				}
 				if (objectInstance.Name == "Code")
 				{
-					otherName = ((IObjectInstanceInfo)objectInstance.Parent).Name;
+					otherName = objectInstance.Parent.Name;
 				}
 				else
 				{
@@ -374,10 +374,10 @@ namespace Validation
 			if (objectInstance != null)
 			{
 				string text = string.Empty;
-				string name = ((IObjectInstanceInfo)obj.Parent).Name;
+				string name = obj.Parent.Name;
 				if (objectInstance.Name == "Code")
 				{
-					text = ((IObjectInstanceInfo)objectInstance.Parent).Name;
+					text = objectInstance.Parent.Name;
 				}
 				else
 				{
@@ -397,7 +397,7 @@ namespace Validation
 			{
 				if (showErrors)
 				{
-					EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("SAME_PARTITION"), ((IObjectInstanceInfo)obj.Parent).Name, objectInstance.Parent.Name));
+					EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("SAME_PARTITION"), obj.Parent.Name, objectInstance.Parent.Name));
 				}
 				return false;
 			}
@@ -411,7 +411,7 @@ namespace Validation
 			{
 				if (showErrors)
 				{
-					EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), ((IObjectInstanceInfo)obj.Parent).Name, ((IObjectInstanceInfo)objectInstance.Parent).Name));
+					EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, objectInstance.Parent.Name));
 				}
 				return false;
 			}
@@ -439,7 +439,7 @@ namespace Validation
 				{
 					if (showErrors)
 					{
-						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), ((IObjectInstanceInfo)obj.Parent).Name, ((IObjectInstanceInfo)sensorId.Parent).Name));
+						EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, sensorId.Parent.Name));
 					}
 					return false;
 				}
@@ -447,7 +447,7 @@ namespace Validation
 				// exceed the limit of 16.
 				if (sensorId.Value != null && Convert.ToString(sensorId.Value).Length > 11)
 				{
-					((IObjectInstanceInfo)sensorId.Parent).Children["20196"].Value = true;
+					sensorId.Parent.Children["20196"].Value = true;
 					longIdCount++;
 					if (longIdCount > 16)
 					{
@@ -460,7 +460,7 @@ namespace Validation
 				}
 				else
 				{
-					((IObjectInstanceInfo)sensorId.Parent).Children["20196"].Value = false;
+					sensorId.Parent.Children["20196"].Value = false;
 				}
 			}
 			return true;
@@ -524,7 +524,7 @@ namespace Validation
 						{
 							if (showErrors)
 							{
-								EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("PARTITION_ASSIGNMENT"), obj.Name.Trim(), ((IObjectInstanceInfo)((IObjectInstanceInfo)objectInstance.Parent).Parent).Name));
+								EuroConcordValidation.ShowErrorMessage(string.Format(ResourceStrings.LoadString("PARTITION_ASSIGNMENT"), obj.Name.Trim(), objectInstance.Parent.Parent.Name));
 							}
 							return false;
 						}
