@@ -407,9 +407,9 @@ namespace JDOUI.JDOUI
       {
         object obj;
         if (!Information.IsNothing(this.m_Object))
-          obj = (object) this.m_Object;
+          obj = this.m_Object;
         else
-          obj = (object) this.m_ObjectGroup;
+          obj = this.m_ObjectGroup;
         return obj;
       }
     }
@@ -443,7 +443,7 @@ namespace JDOUI.JDOUI
       if (this.IsGroup)
       {
         foreach (IObjectInstance objectInstance in this.m_ObjectGroup.Members)
-          parent.Nodes.Add((IJobTreeNode) new CJobTreeNode(parent, objectInstance));
+          parent.Nodes.Add(new CJobTreeNode(parent, objectInstance));
       }
       else if (this.JobObject is IDeviceInstance)
       {
@@ -452,7 +452,7 @@ namespace JDOUI.JDOUI
           // Only groups whose type is exactly "category" (ordinal, case-sensitive) become children
           // of a device; other group types are left out.
           if (Operators.CompareString(objectGroup.GroupType, "category", false) == 0)
-            parent.Nodes.Add((IJobTreeNode) new CJobTreeNode(parent, objectGroup));
+            parent.Nodes.Add(new CJobTreeNode(parent, objectGroup));
         }
       }
       else if (!this.IsSimple)
@@ -460,7 +460,7 @@ namespace JDOUI.JDOUI
         if (this.IsComplex)
         {
           foreach (IObjectInstance objectInstance in ((IObjectInstance) this.JobObject).Children)
-            parent.Nodes.Add((IJobTreeNode) new CJobTreeNode(parent, objectInstance));
+            parent.Nodes.Add(new CJobTreeNode(parent, objectInstance));
           // A complex object whose ID has an attached sub-device gets that device as one more
           // child after its own children.
           if (jobTreeCreationMgr != null)
@@ -468,7 +468,7 @@ namespace JDOUI.JDOUI
             subDevice = jobTreeCreationMgr.SubDeviceList[this.ID];
             if (!Information.IsNothing(subDevice))
             {
-              IJobTreeNode jobTreeNode = (IJobTreeNode) new CJobTreeNode(parent, (IObjectInstance) subDevice);
+              IJobTreeNode jobTreeNode = new CJobTreeNode(parent, (IObjectInstance) subDevice);
               parent.Nodes.Add(jobTreeNode);
               return;
             }
@@ -477,7 +477,7 @@ namespace JDOUI.JDOUI
         else if (this.IsArray)
         {
           foreach (IObjectInstance objectInstance in (IObjectInstanceArray) this.JobObject)
-            parent.Nodes.Add((IJobTreeNode) new CJobTreeNode(parent, objectInstance));
+            parent.Nodes.Add(new CJobTreeNode(parent, objectInstance));
         }
       }
     }

@@ -36,7 +36,7 @@ namespace JDOUI.JDOUI
             // Each sub-device is keyed by its parent's FullObjectID, which matches CJobItem.ID for
             // that parent, so GenerateTree can find it.
             string key = deviceInstance.Parent.FullObjectID;
-            this.SubDeviceList.Add((object) key, (object) deviceInstance);
+            this.SubDeviceList.Add(key, deviceInstance);
           }
         }
         finally
@@ -45,7 +45,7 @@ namespace JDOUI.JDOUI
             (enumerator as IDisposable).Dispose();
         }
       }
-      this.m_RootNode = (IJobTreeNode) new CJobTreeNode((IJobTree) this, (IObjectInstance) panel);
+      this.m_RootNode = new CJobTreeNode((IJobTree) this, (IObjectInstance) panel);
       this.m_IsPopulating = false;
     }
 
@@ -65,7 +65,7 @@ namespace JDOUI.JDOUI
       {
         if (Information.IsNothing(this.m_AllNodes))
         {
-          this.m_AllNodes = (IJobTreeNodes) new CJobTreeNodes((IJobTree) this);
+          this.m_AllNodes = new CJobTreeNodes((IJobTree) this);
           this.m_AllNodes.Add(this.RootNode);
           this.RootNode.GetAllNodes(this.m_AllNodes);
         }
@@ -149,7 +149,7 @@ namespace JDOUI.JDOUI
       {
         if (Information.IsNothing(this.m_Nodes))
         {
-          this.m_Nodes = (IJobTreeNodes) new CJobTreeNodes((IJobTree) this);
+          this.m_Nodes = new CJobTreeNodes((IJobTree) this);
           this.m_Nodes.Add(this.RootNode);
         }
         return this.m_Nodes;
