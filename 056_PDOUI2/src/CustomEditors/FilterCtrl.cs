@@ -246,13 +246,13 @@ namespace PDOUI2.CustomEditors
 
             Caption = "";
 
-            var a = 0;
+            var objClassValue = 0;
 
-            int.TryParse(data[0], out a);
+            int.TryParse(data[0], out objClassValue);
 
             // data[0] must name a defined ObjClass value. Selecting it loads the item and flag
             // lists, and those lists pick up the stored item and flag.
-            if (a > 0)
+            if (objClassValue > 0)
                 cmb_ObjectClass.SelectedItem = Enum.Parse(typeMaker.GetDefType("ObjClass"), Enum.GetName(typeMaker.GetDefType("ObjClass"), Convert.ToInt32(data[0])));
 
             checkBox1.Checked = ((Convert.ToInt32(data[3]) == 1) ? true : false);

@@ -563,22 +563,22 @@ namespace PDOUI2.CustomEditors
             Array enums = Enum.GetValues(typeMaker.GetDefType("OutVariants"));
             if (m_OutType != Siren)
             {
-                foreach (object a in enums)
+                foreach (object variant in enums)
                 {
-                    if ((int)a != Siren)
+                    if ((int)variant != Siren)
                     {
-                        cbMainOptions.Items.Add(a);
+                        cbMainOptions.Items.Add(variant);
                     }
                 }
                 return;
             }
             else
             {
-                foreach (object a in enums)
+                foreach (object variant in enums)
                 {
-                    if ((int)a == Siren)
+                    if ((int)variant == Siren)
                     {
-                        cbMainOptions.Items.Add(a);
+                        cbMainOptions.Items.Add(variant);
                         return;
                     }
                 }
@@ -595,32 +595,32 @@ namespace PDOUI2.CustomEditors
             cbOutputType.DataSource = null;
             cbOutputType.Items.Clear();
             ValidateOutputList();
-            foreach (object a in Enum.GetValues(typeMaker.GetDefType(type)))
+            foreach (object typeValue in Enum.GetValues(typeMaker.GetDefType(type)))
             {
-                if ((int)a == (int)OutputTypes.Relay)
+                if ((int)typeValue == (int)OutputTypes.Relay)
                 {
                     if (bRelayReserved == false)
                     {
-                        cbOutputType.Items.Add(a);
+                        cbOutputType.Items.Add(typeValue);
                     }
                 }
-                else if ((int)a == (int)OutputTypes.OUT1)
+                else if ((int)typeValue == (int)OutputTypes.OUT1)
                 {
                     if (bOUT1Reserved == false)
                     {
-                        cbOutputType.Items.Add(a);
+                        cbOutputType.Items.Add(typeValue);
                     }
                 }
-                else if ((int)a == (int)OutputTypes.OUT2)
+                else if ((int)typeValue == (int)OutputTypes.OUT2)
                 {
                     if (bOUT2Reserved == false)
                     {
-                        cbOutputType.Items.Add(a);
+                        cbOutputType.Items.Add(typeValue);
                     }
                 }
                 else
                 {
-                    cbOutputType.Items.Add(a);                    
+                    cbOutputType.Items.Add(typeValue);                    
                 }
             }
         }
