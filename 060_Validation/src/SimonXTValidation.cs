@@ -668,18 +668,18 @@ namespace Validation
             {
                 for (int i = 0; i < (obj as IObjectInstanceArray).Count; i++)
                 {
-                    bool b = ValidateSensorText(panel, (obj as IObjectInstanceArray)[i], showErrors);
-                    if (!b)
-                        return b;
+                    bool valid = ValidateSensorText(panel, (obj as IObjectInstanceArray)[i], showErrors);
+                    if (!valid)
+                        return valid;
                 }
             }
             if (obj.IsComplex)
             {
                 foreach (IObjectInstance o in obj.Descendents)
                 {
-                    bool b = ValidateSensorText(panel, o, showErrors);
-                    if (!b)
-                        return b;
+                    bool valid = ValidateSensorText(panel, o, showErrors);
+                    if (!valid)
+                        return valid;
                 }
             }
 
