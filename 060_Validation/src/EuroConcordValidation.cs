@@ -236,8 +236,7 @@ namespace Validation
 			{
 				while (enumerator.MoveNext())
 				{
-					object obj = enumerator.Current;
-					string fullObjectName = (string)obj;
+					string fullObjectName = (string)enumerator.Current;
 					objectInstance = panelDetails[fullObjectName];
 					if (objectInstance != null)
 					{
