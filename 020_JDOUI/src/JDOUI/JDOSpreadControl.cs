@@ -210,29 +210,29 @@ namespace JDOUI.JDOUI
         {
             add
             {
-                JobChanged_EventHandler handler2;
-                JobChanged_EventHandler jobChangedEvent = this.JobChangedEvent;
+                JobChanged_EventHandler prevHandler;
+                JobChanged_EventHandler handler = this.JobChangedEvent;
                 // Lock-free subscribe. If another thread replaced the field between the read and
                 // the swap, CompareExchange returns that newer value and the loop retries.
                 do
                 {
-                    handler2 = jobChangedEvent;
-                    JobChanged_EventHandler handler3 = (JobChanged_EventHandler)Delegate.Combine(handler2, value);
-                    jobChangedEvent = Interlocked.CompareExchange<JobChanged_EventHandler>(ref this.JobChangedEvent, handler3, handler2);
+                    prevHandler = handler;
+                    JobChanged_EventHandler newHandler = (JobChanged_EventHandler)Delegate.Combine(prevHandler, value);
+                    handler = Interlocked.CompareExchange<JobChanged_EventHandler>(ref this.JobChangedEvent, newHandler, prevHandler);
                 }
-                while (jobChangedEvent != handler2);
+                while (handler != prevHandler);
             }
             remove
             {
-                JobChanged_EventHandler handler2;
-                JobChanged_EventHandler jobChangedEvent = this.JobChangedEvent;
+                JobChanged_EventHandler prevHandler;
+                JobChanged_EventHandler handler = this.JobChangedEvent;
                 do
                 {
-                    handler2 = jobChangedEvent;
-                    JobChanged_EventHandler handler3 = (JobChanged_EventHandler)Delegate.Remove(handler2, value);
-                    jobChangedEvent = Interlocked.CompareExchange<JobChanged_EventHandler>(ref this.JobChangedEvent, handler3, handler2);
+                    prevHandler = handler;
+                    JobChanged_EventHandler newHandler = (JobChanged_EventHandler)Delegate.Remove(prevHandler, value);
+                    handler = Interlocked.CompareExchange<JobChanged_EventHandler>(ref this.JobChangedEvent, newHandler, prevHandler);
                 }
-                while (jobChangedEvent != handler2);
+                while (handler != prevHandler);
             }
         }
 

@@ -89,27 +89,27 @@ namespace JDOUI.JDOUI
 		{
 			add
 			{
-				JobNodeChanged_EventHandler jobNodeChanged_EventHandler = this.JobNodeChangedEvent;
-				JobNodeChanged_EventHandler jobNodeChanged_EventHandler2;
+				JobNodeChanged_EventHandler handler = this.JobNodeChangedEvent;
+				JobNodeChanged_EventHandler prevHandler;
 				do
 				{
-					jobNodeChanged_EventHandler2 = jobNodeChanged_EventHandler;
-					JobNodeChanged_EventHandler value2 = (JobNodeChanged_EventHandler)Delegate.Combine(jobNodeChanged_EventHandler2, value);
-					jobNodeChanged_EventHandler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, value2, jobNodeChanged_EventHandler2);
+					prevHandler = handler;
+					JobNodeChanged_EventHandler newHandler = (JobNodeChanged_EventHandler)Delegate.Combine(prevHandler, value);
+					handler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, newHandler, prevHandler);
 				}
-				while (jobNodeChanged_EventHandler != jobNodeChanged_EventHandler2);
+				while (handler != prevHandler);
 			}
 			remove
 			{
-				JobNodeChanged_EventHandler jobNodeChanged_EventHandler = this.JobNodeChangedEvent;
-				JobNodeChanged_EventHandler jobNodeChanged_EventHandler2;
+				JobNodeChanged_EventHandler handler = this.JobNodeChangedEvent;
+				JobNodeChanged_EventHandler prevHandler;
 				do
 				{
-					jobNodeChanged_EventHandler2 = jobNodeChanged_EventHandler;
-					JobNodeChanged_EventHandler value2 = (JobNodeChanged_EventHandler)Delegate.Remove(jobNodeChanged_EventHandler2, value);
-					jobNodeChanged_EventHandler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, value2, jobNodeChanged_EventHandler2);
+					prevHandler = handler;
+					JobNodeChanged_EventHandler newHandler = (JobNodeChanged_EventHandler)Delegate.Remove(prevHandler, value);
+					handler = Interlocked.CompareExchange<JobNodeChanged_EventHandler>(ref this.JobNodeChangedEvent, newHandler, prevHandler);
 				}
-				while (jobNodeChanged_EventHandler != jobNodeChanged_EventHandler2);
+				while (handler != prevHandler);
 			}
 		}
 		
@@ -119,27 +119,27 @@ namespace JDOUI.JDOUI
 		{
 			add
 			{
-				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread = this.HelpRequestedEventEvent;
-				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread2;
+				JDOSpreadManager.JDOHelpRequestedOnSpread handler = this.HelpRequestedEventEvent;
+				JDOSpreadManager.JDOHelpRequestedOnSpread prevHandler;
 				do
 				{
-					jDOHelpRequestedOnSpread2 = jDOHelpRequestedOnSpread;
-					JDOSpreadManager.JDOHelpRequestedOnSpread value2 = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Combine(jDOHelpRequestedOnSpread2, value);
-					jDOHelpRequestedOnSpread = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, value2, jDOHelpRequestedOnSpread2);
+					prevHandler = handler;
+					JDOSpreadManager.JDOHelpRequestedOnSpread newHandler = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Combine(prevHandler, value);
+					handler = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, newHandler, prevHandler);
 				}
-				while (jDOHelpRequestedOnSpread != jDOHelpRequestedOnSpread2);
+				while (handler != prevHandler);
 			}
 			remove
 			{
-				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread = this.HelpRequestedEventEvent;
-				JDOSpreadManager.JDOHelpRequestedOnSpread jDOHelpRequestedOnSpread2;
+				JDOSpreadManager.JDOHelpRequestedOnSpread handler = this.HelpRequestedEventEvent;
+				JDOSpreadManager.JDOHelpRequestedOnSpread prevHandler;
 				do
 				{
-					jDOHelpRequestedOnSpread2 = jDOHelpRequestedOnSpread;
-					JDOSpreadManager.JDOHelpRequestedOnSpread value2 = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Remove(jDOHelpRequestedOnSpread2, value);
-					jDOHelpRequestedOnSpread = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, value2, jDOHelpRequestedOnSpread2);
+					prevHandler = handler;
+					JDOSpreadManager.JDOHelpRequestedOnSpread newHandler = (JDOSpreadManager.JDOHelpRequestedOnSpread)Delegate.Remove(prevHandler, value);
+					handler = Interlocked.CompareExchange<JDOSpreadManager.JDOHelpRequestedOnSpread>(ref this.HelpRequestedEventEvent, newHandler, prevHandler);
 				}
-				while (jDOHelpRequestedOnSpread != jDOHelpRequestedOnSpread2);
+				while (handler != prevHandler);
 			}
 		}
 		

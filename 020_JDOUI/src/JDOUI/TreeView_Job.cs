@@ -106,27 +106,27 @@ namespace JDOUI.JDOUI
 		{
 			add
 			{
-				ObjectSelected_EventHandler objectSelected_EventHandler = this.ObjectSelectedEvent;
-				ObjectSelected_EventHandler objectSelected_EventHandler2;
+				ObjectSelected_EventHandler handler = this.ObjectSelectedEvent;
+				ObjectSelected_EventHandler prevHandler;
 				do
 				{
-					objectSelected_EventHandler2 = objectSelected_EventHandler;
-					ObjectSelected_EventHandler value2 = (ObjectSelected_EventHandler)Delegate.Combine(objectSelected_EventHandler2, value);
-					objectSelected_EventHandler = Interlocked.CompareExchange<ObjectSelected_EventHandler>(ref this.ObjectSelectedEvent, value2, objectSelected_EventHandler2);
+					prevHandler = handler;
+					ObjectSelected_EventHandler newHandler = (ObjectSelected_EventHandler)Delegate.Combine(prevHandler, value);
+					handler = Interlocked.CompareExchange<ObjectSelected_EventHandler>(ref this.ObjectSelectedEvent, newHandler, prevHandler);
 				}
-				while (objectSelected_EventHandler != objectSelected_EventHandler2);
+				while (handler != prevHandler);
 			}
 			remove
 			{
-				ObjectSelected_EventHandler objectSelected_EventHandler = this.ObjectSelectedEvent;
-				ObjectSelected_EventHandler objectSelected_EventHandler2;
+				ObjectSelected_EventHandler handler = this.ObjectSelectedEvent;
+				ObjectSelected_EventHandler prevHandler;
 				do
 				{
-					objectSelected_EventHandler2 = objectSelected_EventHandler;
-					ObjectSelected_EventHandler value2 = (ObjectSelected_EventHandler)Delegate.Remove(objectSelected_EventHandler2, value);
-					objectSelected_EventHandler = Interlocked.CompareExchange<ObjectSelected_EventHandler>(ref this.ObjectSelectedEvent, value2, objectSelected_EventHandler2);
+					prevHandler = handler;
+					ObjectSelected_EventHandler newHandler = (ObjectSelected_EventHandler)Delegate.Remove(prevHandler, value);
+					handler = Interlocked.CompareExchange<ObjectSelected_EventHandler>(ref this.ObjectSelectedEvent, newHandler, prevHandler);
 				}
-				while (objectSelected_EventHandler != objectSelected_EventHandler2);
+				while (handler != prevHandler);
 			}
 		}
 		
