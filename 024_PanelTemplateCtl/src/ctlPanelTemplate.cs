@@ -526,32 +526,32 @@ namespace PanelTemplateCtl
         {
             add
             {
-                CloseEventHandler EventHandler = CloseEvent;
-                CloseEventHandler tmpEventHandler;
+                CloseEventHandler handler = CloseEvent;
+                CloseEventHandler prevHandler;
                 do
                 {
-                    tmpEventHandler = EventHandler;
+                    prevHandler = handler;
                     // CompareExchange installs the combined delegate only if CloseEvent still
                     // holds the value read. Otherwise the loop retries, so a subscription made at
                     // the same time is not lost.
-                    CloseEventHandler combinedEventHandler = (CloseEventHandler)System.Delegate.Combine(tmpEventHandler, value);
-                    EventHandler = System.Threading.Interlocked.CompareExchange(ref CloseEvent, combinedEventHandler, tmpEventHandler);
+                    CloseEventHandler combinedEventHandler = (CloseEventHandler)System.Delegate.Combine(prevHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref CloseEvent, combinedEventHandler, prevHandler);
                 }
-                while (EventHandler != tmpEventHandler);
+                while (handler != prevHandler);
             }
             remove
             {
-                CloseEventHandler EventHandler = CloseEvent;
-                CloseEventHandler tmpEventHandler;
+                CloseEventHandler handler = CloseEvent;
+                CloseEventHandler prevHandler;
                 do
                 {
-                    tmpEventHandler = EventHandler;
+                    prevHandler = handler;
                     // Removal uses the same retry, so a concurrent add or remove is not
                     // overwritten.
-                    CloseEventHandler removedEventHandler = (CloseEventHandler)System.Delegate.Remove(tmpEventHandler, value);
-                    EventHandler = System.Threading.Interlocked.CompareExchange(ref CloseEvent, removedEventHandler, tmpEventHandler);
+                    CloseEventHandler removedEventHandler = (CloseEventHandler)System.Delegate.Remove(prevHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange(ref CloseEvent, removedEventHandler, prevHandler);
                 }
-                while (EventHandler != tmpEventHandler);
+                while (handler != prevHandler);
             }
         }
 
