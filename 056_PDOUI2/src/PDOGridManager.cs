@@ -169,8 +169,8 @@ namespace PDOUI2
             }
             if ((iObj.Restriction != null) && (iObj.Restriction.Type == RESTRICTION_TYPE.eRESTRICTION_NUM_RANGE))
             {
-                var rang = iObj.Restriction as CRestrictionNumRange;
-                var format = rang.format;
+                var numRange = iObj.Restriction as CRestrictionNumRange;
+                var format = numRange.format;
                 if (!string.IsNullOrEmpty(iObj.Format))
                 {
                     format = iObj.Format;
@@ -179,7 +179,7 @@ namespace PDOUI2
                 {
                     // A range ending at 3600 or more seconds would pass an hour, so
                     // minutes:seconds is widened to include hours.
-                    if (format == "MMSS" && rang.Last >= 3600)
+                    if (format == "MMSS" && numRange.Last >= 3600)
                     {
                         format = "HHMMSS";
                     }
@@ -240,10 +240,10 @@ namespace PDOUI2
         {
             if (!(sender is DataGridView)) return;
 
-            var dgv = (sender as DataGridView).EditingControl;
-            if (dgv != null)
+            var editingControl = (sender as DataGridView).EditingControl;
+            if (editingControl != null)
             {
-                dgv.KeyPress -= dgvDelegate_KeyPress;
+                editingControl.KeyPress -= dgvDelegate_KeyPress;
             }
         }
 
