@@ -616,8 +616,8 @@ namespace PDOUI2
             var caption = obj.Name;
             if ((obj.Restriction != null) && (obj.Restriction.Type == RESTRICTION_TYPE.eRESTRICTION_NUM_RANGE))
             {
-                var rang = obj.Restriction as CRestrictionNumRange;
-                var format = rang.format;
+                var numRange = obj.Restriction as CRestrictionNumRange;
+                var format = numRange.format;
                 if (!string.IsNullOrEmpty(obj.Format))
                 {
                     format = obj.Format;
@@ -627,7 +627,7 @@ namespace PDOUI2
                 {
                     // Same widening as for row captions: a range that reaches one hour needs an
                     // hours field.
-                    if (format == "MMSS" && rang.Last >= 3600)
+                    if (format == "MMSS" && numRange.Last >= 3600)
                     {
                         format = "HHMMSS";
                     }
