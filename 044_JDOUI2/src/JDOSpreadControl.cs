@@ -12,7 +12,7 @@ namespace JDOUI2
         protected DataGridView m_Spread;
         protected IJobTree m_JobTree;
         protected CDeviceInstance m_Panel;
-        private JDOSpreadManager withEventsField_m_SpreadMgr;
+        private JDOSpreadManager _spreadMgr;
 
         public JDOSpreadControl()
             : base()
@@ -76,21 +76,21 @@ namespace JDOUI2
         {
             get
             {
-                return withEventsField_m_SpreadMgr;
+                return _spreadMgr;
             }
             set
             {
                 // Unhook the old manager before replacing it, so a swapped-out manager no longer
                 // calls back into this control. Only the help event is moved here; JobNodeChanged
                 // is hooked only when SpreadMgr creates the manager.
-                if (withEventsField_m_SpreadMgr != null)
+                if (_spreadMgr != null)
                 {
-                    withEventsField_m_SpreadMgr.HelpRequestedEvent -= m_SpreadMgr_HelpRequestedEvent;
+                    _spreadMgr.HelpRequestedEvent -= m_SpreadMgr_HelpRequestedEvent;
                 }
-                withEventsField_m_SpreadMgr = value;
-                if (withEventsField_m_SpreadMgr != null)
+                _spreadMgr = value;
+                if (_spreadMgr != null)
                 {
-                    withEventsField_m_SpreadMgr.HelpRequestedEvent += m_SpreadMgr_HelpRequestedEvent;
+                    _spreadMgr.HelpRequestedEvent += m_SpreadMgr_HelpRequestedEvent;
                 }
             }
         }

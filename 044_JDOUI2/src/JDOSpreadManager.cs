@@ -193,7 +193,7 @@ namespace JDOUI2
         protected void fpDelegate_TextTipFetch(object sender, DataGridViewCellToolTipTextNeededEventArgs e)
         {
             DataGridView dgv = null;
-            IJobTreeNode wundef = null;
+            IJobTreeNode jobNode = null;
 
             dgv = (DataGridView)sender;
             string strTip = "";
@@ -205,8 +205,8 @@ namespace JDOUI2
                 // but it holds special JDO types
                 if (dgv[e.ColumnIndex, e.RowIndex].Tag != null)
                 {
-                    wundef = (IJobTreeNode)dgv[e.ColumnIndex, e.RowIndex].Tag;
-                    e.ToolTipText = wundef.Description;
+                    jobNode = (IJobTreeNode)dgv[e.ColumnIndex, e.RowIndex].Tag;
+                    e.ToolTipText = jobNode.Description;
                 }
 
             }

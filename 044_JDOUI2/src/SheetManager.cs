@@ -454,12 +454,12 @@ namespace JDOUI2
                 else
                 {
                     // Assumes every item row has a non-null Tag, and throws otherwise.
-                    IJobTreeNode tr = (IJobTreeNode)(sheet.Rows[nIndex].Tag);
-                    if (tr.IsDownloadable)
+                    IJobTreeNode jobNode = (IJobTreeNode)(sheet.Rows[nIndex].Tag);
+                    if (jobNode.IsDownloadable)
                     {
                         bDownloadable = true;
                     }
-                    if (tr.IsUploadable )
+                    if (jobNode.IsUploadable )
                     {
                         bUploadable = true;
                     }
