@@ -20,33 +20,33 @@ public class TabControl_PDODeviceEditor : TabControl
     protected TabPageList m_UnSortedTabPages;
     protected string[] m_TabSequence;
 
-    private PDOSpreadManager withEventsField_m_DeviceSpreads;
+    private PDOSpreadManager _deviceSpreads;
 
     protected PDOSpreadManager m_DeviceSpreads
     {
-        get { return withEventsField_m_DeviceSpreads; }
+        get { return _deviceSpreads; }
         // Detaches every handler from the old manager before attaching to the new one, so a
         // replaced manager no longer raises events through this control.
         set
         {
-            if (withEventsField_m_DeviceSpreads != null)
+            if (_deviceSpreads != null)
             {
-                withEventsField_m_DeviceSpreads.InvalidValueEvent -= InvalidPDOValueEventHandler;
-                withEventsField_m_DeviceSpreads.ValueChangedEvent -= ValueChangedEventHandler;
-                withEventsField_m_DeviceSpreads.HelpRequestedEvent -= HelpEventHandler;
-                withEventsField_m_DeviceSpreads.ReadWritePropertiesEvent -= m_DeviceSpreads_ReadWritePropertiesEvent;
-                withEventsField_m_DeviceSpreads.PopupSpreadOpenedEvent -= m_DeviceSpreads_PopupSpreadOpenedEvent;
-                withEventsField_m_DeviceSpreads.PopupSpreadClosedEvent -= m_DeviceSpreads_PopupSpreadClosedEvent;
+                _deviceSpreads.InvalidValueEvent -= InvalidPDOValueEventHandler;
+                _deviceSpreads.ValueChangedEvent -= ValueChangedEventHandler;
+                _deviceSpreads.HelpRequestedEvent -= HelpEventHandler;
+                _deviceSpreads.ReadWritePropertiesEvent -= m_DeviceSpreads_ReadWritePropertiesEvent;
+                _deviceSpreads.PopupSpreadOpenedEvent -= m_DeviceSpreads_PopupSpreadOpenedEvent;
+                _deviceSpreads.PopupSpreadClosedEvent -= m_DeviceSpreads_PopupSpreadClosedEvent;
             }
-            withEventsField_m_DeviceSpreads = value;
-            if (withEventsField_m_DeviceSpreads != null)
+            _deviceSpreads = value;
+            if (_deviceSpreads != null)
             {
-                withEventsField_m_DeviceSpreads.InvalidValueEvent += InvalidPDOValueEventHandler;
-                withEventsField_m_DeviceSpreads.ValueChangedEvent += ValueChangedEventHandler;
-                withEventsField_m_DeviceSpreads.HelpRequestedEvent += HelpEventHandler;
-                withEventsField_m_DeviceSpreads.ReadWritePropertiesEvent += m_DeviceSpreads_ReadWritePropertiesEvent;
-                withEventsField_m_DeviceSpreads.PopupSpreadOpenedEvent += m_DeviceSpreads_PopupSpreadOpenedEvent;
-                withEventsField_m_DeviceSpreads.PopupSpreadClosedEvent += m_DeviceSpreads_PopupSpreadClosedEvent;
+                _deviceSpreads.InvalidValueEvent += InvalidPDOValueEventHandler;
+                _deviceSpreads.ValueChangedEvent += ValueChangedEventHandler;
+                _deviceSpreads.HelpRequestedEvent += HelpEventHandler;
+                _deviceSpreads.ReadWritePropertiesEvent += m_DeviceSpreads_ReadWritePropertiesEvent;
+                _deviceSpreads.PopupSpreadOpenedEvent += m_DeviceSpreads_PopupSpreadOpenedEvent;
+                _deviceSpreads.PopupSpreadClosedEvent += m_DeviceSpreads_PopupSpreadClosedEvent;
             }
         }
     }
