@@ -157,10 +157,9 @@ namespace JobEdit
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                var withEventsField_btnOK = _btnOK;
-                if (withEventsField_btnOK != null)
+                if (_btnOK != null)
                 {
-                    withEventsField_btnOK.Click -= btnOK_Click;
+                    _btnOK.Click -= btnOK_Click;
                 }
 
                 _btnOK = value;
@@ -182,10 +181,9 @@ namespace JobEdit
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                var withEventsField_btnCancel = _btnCancel;
-                if (withEventsField_btnCancel != null)
+                if (_btnCancel != null)
                 {
-                    withEventsField_btnCancel.Click -= btnCancel_Click;
+                    _btnCancel.Click -= btnCancel_Click;
                 }
 
                 _btnCancel = value;
