@@ -149,16 +149,14 @@ namespace PanelTemplateCtl
 				// The setter moves the Click handler from the old button to the new one, so only
 				// the current button raises btnOK_Click.
 				System.EventHandler handler = btnOK_Click;
-				var withEventsField = _btnOK;
-				if (withEventsField != null)
+				if (_btnOK != null)
 				{
-					withEventsField.Click -= handler;
+					_btnOK.Click -= handler;
 				}
 				_btnOK = value;
-				withEventsField = _btnOK;
-				if (withEventsField != null)
+				if (_btnOK != null)
 				{
-					withEventsField.Click += handler;
+					_btnOK.Click += handler;
 				}
 			}
 		}
@@ -174,16 +172,14 @@ namespace PanelTemplateCtl
 			set
 			{
 				System.EventHandler handler = btnCancel_Click;
-				var withEventsField = _btnCancel;
-				if (withEventsField != null)
+				if (_btnCancel != null)
 				{
-					withEventsField.Click -= handler;
+					_btnCancel.Click -= handler;
 				}
 				_btnCancel = value;
-				withEventsField = _btnCancel;
-				if (withEventsField != null)
+				if (_btnCancel != null)
 				{
-					withEventsField.Click += handler;
+					_btnCancel.Click += handler;
 				}
 			}
 		}
