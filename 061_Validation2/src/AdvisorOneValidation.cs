@@ -696,13 +696,13 @@ namespace Validation2
 
 		public static bool ValidateTrigger(CObjectInstance obj, CDeviceInstance panel, bool showErrors)
 			{
-			string i = "";
-			string p = "";
+			string stationIndex = "";
+			string propName = "";
 
-			i = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
-			p = string.Format("AdvisorOne.CentralStations({0}).MainOptions.MaxAttempts", i);
+			stationIndex = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
+			propName = string.Format("AdvisorOne.CentralStations({0}).MainOptions.MaxAttempts", stationIndex);
 
-			CObjectInstance maxattempts = panel[p];
+			CObjectInstance maxattempts = panel[propName];
 
 			// Clamps the trigger down to the maximum number of attempts. For example, with a
 			// maximum of 3, a trigger of 5 becomes 3. Both values must be boxed ints or the cast
@@ -715,13 +715,13 @@ namespace Validation2
 
 		public static bool ValidateMaxAttempts(CObjectInstance obj, CDeviceInstance panel, bool showErrors)
 			{
-			string i = "";
-			string p = "";
+			string stationIndex = "";
+			string propName = "";
 
-			i = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
-			p = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupUsageTrigger", i);
+			stationIndex = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
+			propName = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupUsageTrigger", stationIndex);
 
-			CObjectInstance trigger = panel[p];
+			CObjectInstance trigger = panel[propName];
 
 			// Lowering the maximum pulls the trigger down with it. For example, a new maximum of 2
 			// with a trigger of 4 sets the trigger to 2.
