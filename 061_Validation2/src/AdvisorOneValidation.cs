@@ -749,18 +749,18 @@ namespace Validation2
 		public static bool ValidateCSMode(CObjectInstance obj, CDeviceInstance panel, bool showErrors)
 			{
 			// get the parent index
-			string i = "";
+			string stationIndex = "";
 			CObjectInstance BackupCSPhone;
 			string Phoneobj = "";
 			int BackupObjectID = 0;
 
 			try
 				{
-				i = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
+				stationIndex = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
 				if (((byte)obj.Value) == 0)
 					{
 					//private - main CS
-					if (i == "0")
+					if (stationIndex == "0")
 						return false; //main CS cannot be private
 					else
 						return true; //private CS
@@ -768,13 +768,13 @@ namespace Validation2
 				if (((byte)obj.Value) == 1)
 					{
 					//main
-					if (i == "1")
+					if (stationIndex == "1")
 						return false; //backup CS cannot be main
 					else
 						{
 						for (int y = 0; y < panel.Children["AdvisorOne.CentralStations()"].ObjectCount; y++)
 							{
-							if (y.ToString() != i)
+							if (y.ToString() != stationIndex)
 								{
 								Phoneobj = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupCsNum", y.ToString());
 								BackupCSPhone = panel[Phoneobj];
@@ -783,7 +783,7 @@ namespace Validation2
 								// becomes -1 and never matches.
 								BackupObjectID = (int)BackupCSPhone.Value - 1;
 
-								if (i == BackupObjectID.ToString())
+								if (stationIndex == BackupObjectID.ToString())
 									return false; //this is already a backup CS
 								}
 							}
@@ -801,7 +801,7 @@ namespace Validation2
 		public static bool ValidateCSBackupPhone(CObjectInstance obj, CDeviceInstance panel, bool showErrors)
 			{
 			// get the parent index
-			string i = "";
+			string stationIndex = "";
 			CObjectInstance BackupCSMode;
 			CObjectInstance BackupCSPhone;
 			string Modeobj = "";
@@ -809,18 +809,18 @@ namespace Validation2
 
 			try
 				{
-				i = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
+				stationIndex = StringHelper.ReturnFirstIndexID(obj.FullObjectID);
 				// A null value throws here, and the exception accepts the edit.
-				string j = obj.Value.ToString();
+				string chosenIndex = obj.Value.ToString();
 
-				if (j == "0")
+				if (chosenIndex == "0")
 					return true; //private
 				// For example, a user choice of 2 refers to station index 1.
-				j = (Convert.ToInt32(j) - 1).ToString(); // subtract 1 because user perspective starts with 1 while switch is using 0
-				if (j == i)
+				chosenIndex = (Convert.ToInt32(chosenIndex) - 1).ToString(); // subtract 1 because user perspective starts with 1 while switch is using 0
+				if (chosenIndex == stationIndex)
 					return false; //cannot choose self
 
-				Modeobj = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupMode", j); //CS that this CS is backing up
+				Modeobj = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupMode", chosenIndex); //CS that this CS is backing up
 				BackupCSMode = panel[Modeobj];
 
 				// The chosen station must be in mode 0. A station in main mode cannot be chosen.
@@ -831,13 +831,13 @@ namespace Validation2
 					return false;
 					}
 
-				if (i == j)
+				if (stationIndex == chosenIndex)
 					return false; //no circular CS
 
 				//loop through children elements to see if this CS is already a backup for another CS
 				for (int x = 0; x < panel.Children["AdvisorOne.CentralStations()"].ObjectCount; x++)
 					{
-					if (x.ToString() != i)
+					if (x.ToString() != stationIndex)
 						{
 						Phoneobj = string.Format("AdvisorOne.CentralStations({0}).MainOptions.BackupCsNum", x.ToString());
 						BackupCSPhone = panel.Children[Phoneobj];
