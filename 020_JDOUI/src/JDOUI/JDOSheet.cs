@@ -134,16 +134,16 @@ namespace JDOUI.JDOUI
 			sheet.RowHeadersDefaultCellStyle.WrapMode = DataGridViewTriState.False;
 			sheet.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
 
-			sheet.Columns[0].HeaderText = "Upload";
-			sheet.Columns[0].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			sheet.Columns[0].Width = sheet.Columns[0].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
-			sheet.Columns[1].HeaderText = "Download";
-			sheet.Columns[1].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			sheet.Columns[1].Width = sheet.Columns[1].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
+			sheet.Columns[UPLOAD_COLUMN_ID].HeaderText = "Upload";
+			sheet.Columns[UPLOAD_COLUMN_ID].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			sheet.Columns[UPLOAD_COLUMN_ID].Width = sheet.Columns[UPLOAD_COLUMN_ID].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
+			sheet.Columns[DOWNLOAD_COLUMN_ID].HeaderText = "Download";
+			sheet.Columns[DOWNLOAD_COLUMN_ID].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			sheet.Columns[DOWNLOAD_COLUMN_ID].Width = sheet.Columns[DOWNLOAD_COLUMN_ID].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
 
 			sheet.RowCount = 1;
 			string labelText = "All";
-			sheet.Rows[0].HeaderCell.Value = labelText;
+			sheet.Rows[MASTER_ROW_ID].HeaderCell.Value = labelText;
 			sheet.RowHeadersWidth = 100;
 			JobSheet_ReSizeColumns(sheet);
 			SheetGraphics = null;
