@@ -169,7 +169,7 @@ namespace JDOUI2
             sheet.Columns[UPLOAD_COLUMN_ID].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
             // The column width is its preferred width plus COLUMNPADDING. For example, a preferred
             // width of 60 gives 80.
-            sheet.Columns[UPLOAD_COLUMN_ID].Width = sheet.Columns[0].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
+            sheet.Columns[UPLOAD_COLUMN_ID].Width = sheet.Columns[UPLOAD_COLUMN_ID].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, false) + COLUMNPADDING;
 
             sheet.Columns[DOWNLOAD_COLUMN_ID].HeaderText = "Download";
             sheet.Columns[DOWNLOAD_COLUMN_ID].CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
@@ -179,7 +179,7 @@ namespace JDOUI2
             sheet.RowCount = 1;
 
             String strHeaderCaption = "All";
-            sheet.Rows[0].HeaderCell.Value = strHeaderCaption;
+            sheet.Rows[MASTER_ROW_ID].HeaderCell.Value = strHeaderCaption;
             sheet.RowHeadersWidth = 100;
 
 
