@@ -527,7 +527,7 @@ namespace PDOUI2.CustomEditors
                 byte selectedOutputType = Convert.ToByte(objData.Children[strMode + "." + strType].StringValue);
                 switch (selectedOutputType)
                 {
-                    case 0:
+                    case (byte)OutputTypes.Relay:
                         // Compared as strings, so this matches only when the first index ID reads
                         // exactly like index.ToString().
                         if (index.ToString() != StringHelper.ReturnFirstIndexID(objData.FullObjectID))
@@ -535,13 +535,13 @@ namespace PDOUI2.CustomEditors
                             bRelayReserved = true;
                         }
                         break;
-                    case 3:
+                    case (byte)OutputTypes.OUT1:
                         if (index.ToString() != StringHelper.ReturnFirstIndexID(objData.FullObjectID))
                         {
                             bOUT1Reserved = true;
                         }
                         break;
-                    case 4:
+                    case (byte)OutputTypes.OUT2:
                         if (index.ToString() != StringHelper.ReturnFirstIndexID(objData.FullObjectID))
                         {
                             bOUT2Reserved = true;
