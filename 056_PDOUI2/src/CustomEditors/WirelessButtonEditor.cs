@@ -606,7 +606,7 @@ namespace PDOUI2.CustomEditors
 			foreach (var item in armFlags)
 			{
 				// Values 1 to 3 become radio buttons, so only one of these modes can be picked.
-				if ((int)item == (int)1 || (int)item == (int)2 || (int)item == 3)
+				if ((int)item == 1 || (int)item == 2 || (int)item == 3)
 				{
 					var tmp = AddRadioButton(item.ToString());
 					if (firstButton == null) firstButton = tmp;
