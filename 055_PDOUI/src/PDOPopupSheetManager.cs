@@ -114,7 +114,7 @@ namespace PDOUI
             }
             else
             {
-                if (obj.Count > 0 && obj.Count <= 16 && obj[0].IsSimple)
+                if (obj.Count > 0 && obj.Count <= MAX_ARRAY_ELEMENT_COLUMNCOUNT && obj[0].IsSimple)
                 {
                     return true;
                 }
