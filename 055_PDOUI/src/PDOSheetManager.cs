@@ -95,8 +95,7 @@ namespace PDOUI
         {
             if (iObj.IsArray)
             {
-                IObjectInstanceArray arr = null;
-                arr = (IObjectInstanceArray)iObj;
+                IObjectInstanceArray arr = (IObjectInstanceArray)iObj;
                 if (arr.Count <= MAX_ARRAY_ELEMENT_COLUMNCOUNT)
                 {
                     foreach (IObjectInstance item in arr)
@@ -285,8 +284,7 @@ namespace PDOUI
             DataGridViewCell cell = null;
             if (iObj.IsArray)
             {
-                IObjectInstanceArray arr = null;
-                arr = (IObjectInstanceArray)iObj;
+                IObjectInstanceArray arr = (IObjectInstanceArray)iObj;
                 // The same count limit as MCSheet_AddColumnsFromObject must apply here. Arrays
                 // over 16 elements get a single column and a single cell, and arrays of 16 or
                 // fewer get one of each per element.
