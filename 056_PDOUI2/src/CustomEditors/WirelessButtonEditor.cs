@@ -76,11 +76,11 @@ namespace PDOUI2.CustomEditors
 
 				if (data.Length == 0) return string.Empty;
 
-				string rezult = "";
-				rezult = string.Concat(rezult, typeMaker.GetEnumValue("Switch", Convert.ToInt32(data[0])), " ; ");
-				rezult = string.Concat(rezult, typeMaker.GetEnumValue("KFActionEnum", Convert.ToInt32(data[1])), " ; ");
+				string result = "";
+				result = string.Concat(result, typeMaker.GetEnumValue("Switch", Convert.ToInt32(data[0])), " ; ");
+				result = string.Concat(result, typeMaker.GetEnumValue("KFActionEnum", Convert.ToInt32(data[1])), " ; ");
 
-				if (data.Length < 3) return rezult;
+				if (data.Length < 3) return result;
 
 				// Parsed as long so all 64 bits can be walked below.
 				var mask = long.Parse(data[2]);
@@ -103,12 +103,12 @@ namespace PDOUI2.CustomEditors
 							{
 								if (startWith == false)
 								{
-									rezult += "Part " + ct + "; ";
+									result += "Part " + ct + "; ";
 									startWith = true;
 								}
 								else
 							{
-									rezult += ct + "; ";
+									result += ct + "; ";
 								}
 							}
 						}
@@ -126,13 +126,13 @@ namespace PDOUI2.CustomEditors
 							{
 								conName = String.Format("Connection {0} (", mask.ToString());
 								var objCon = devInst[string.Format("AdvisorOne.Connections({0}).ConnectionName", ctr)];
-								rezult += conName + objCon.Value + ") ; ";
+								result += conName + objCon.Value + ") ; ";
 							}
 						}
 						break;
 				}
 
-				if (data.Length < 4) return rezult;
+				if (data.Length < 4) return result;
 
 				switch (data[1])
 				{
@@ -145,7 +145,7 @@ namespace PDOUI2.CustomEditors
 							// writes.
 							if (((val >> Convert.ToInt32(flag)) & 1) == 1)
 							{
-								rezult += flag.ToString() + " ; ";
+								result += flag.ToString() + " ; ";
 							}
 						}
 						break;
@@ -158,20 +158,20 @@ namespace PDOUI2.CustomEditors
 						{
 							if (flags[ct])
 							{
-								rezult += ("Output " + ct + " ; ");
+								result += ("Output " + ct + " ; ");
 							}
 						}
 
 						var modeFlag = Enum.GetValues(typeMaker.GetDefType("LightActionEnum"));
 
-						if (data.Length < 5) return rezult;
+						if (data.Length < 5) return result;
 
 						var lightFlag = Convert.ToInt32(data[4]);
 						foreach (var flag in modeFlag)
 						{
 							if (lightFlag == Convert.ToInt32(flag))
 							{
-								rezult += (flag.ToString() + " ; ");
+								result += (flag.ToString() + " ; ");
 							}
 						}
 						break;
@@ -182,27 +182,27 @@ namespace PDOUI2.CustomEditors
 						{
 							if (tag == Convert.ToInt32(flag))
 							{
-								rezult += flag.ToString() + " ; ";
+								result += flag.ToString() + " ; ";
 							}
 						}
 
-						if (data.Length < 5) return rezult;
+						if (data.Length < 5) return result;
 						var silentAlarm = Enum.GetValues(typeMaker.GetDefType("Switch"));
 
 						var silTag = Convert.ToInt32(data[4]);
-						rezult+="Silent Alarm: ";
+						result+="Silent Alarm: ";
 						foreach (var flag in silentAlarm)
 						{
 							if (silTag == Convert.ToInt32(flag))
 							{
-								rezult += flag.ToString() + " ; ";
+								result += flag.ToString() + " ; ";
 							}
 						}
 
 						break;
 				}
 
-				return rezult;
+				return result;
 			}
 			catch (Exception ex)
 			{
@@ -288,32 +288,32 @@ namespace PDOUI2.CustomEditors
 		{
 			var modeFlag = Enum.GetValues(typeMaker.GetDefType("PartArmModeType"));
 			var flags = (CheckedListBox)this.FindControlItem("ArmFlag");
-			int flag = 0;
+			int armBits = 0;
 			foreach (var item in modeFlag)
 			{
 				if (this.FindControlItem(item.ToString()) != null)
 				{
-					var tmp = (RadioButton)this.FindControlItem(item.ToString());
-					if (tmp != null && tmp.Checked)
+					var radioButton = (RadioButton)this.FindControlItem(item.ToString());
+					if (radioButton != null && radioButton.Checked)
 					{
 						// Radio buttons pick one mode bit by assignment; the checked list then ORs
 						// extra bits, e.g. mode 2 plus item 4 gives 20.
-						flag = (1 << Convert.ToInt32(item));
+						armBits = (1 << Convert.ToInt32(item));
 					}
 				}
 			}
 			// Written before the list check so the mode bit is stored even when no flag list
 			// exists.
-			this.Data[3] = flag.ToString();
+			this.Data[3] = armBits.ToString();
 
 			if (flags == null) return;
 
 			for (int ct = 0; ct < flags.Items.Count; ct++)
 			{
 				var item = flags.Items[ct];
-				if (flags.GetItemChecked(ct)) flag |= 1 << Convert.ToInt32(item);
+				if (flags.GetItemChecked(ct)) armBits |= 1 << Convert.ToInt32(item);
 			}
-			this.Data[3] = flag.ToString();
+			this.Data[3] = armBits.ToString();
 		}
 
 		private void SaveLightFlags()
@@ -447,11 +447,11 @@ namespace PDOUI2.CustomEditors
 			{
 				if (this.FindControlItem(item.ToString()) != null)
 				{
-					var tmp = (RadioButton)this.FindControlItem(item.ToString());
-					if (tmp != null)
+					var radioButton = (RadioButton)this.FindControlItem(item.ToString());
+					if (radioButton != null)
 					{
 						bool check = ((val >> Convert.ToInt32(item) & 1) == 1);
-						tmp.Checked = check;
+						radioButton.Checked = check;
 					}
 				}
 			}
@@ -608,8 +608,8 @@ namespace PDOUI2.CustomEditors
 				// Values 1 to 3 become radio buttons, so only one of these modes can be picked.
 				if ((int)item == 1 || (int)item == 2 || (int)item == 3)
 				{
-					var tmp = AddRadioButton(item.ToString());
-					if (firstButton == null) firstButton = tmp;
+					var button = AddRadioButton(item.ToString());
+					if (firstButton == null) firstButton = button;
 				}
 			}
 
