@@ -375,7 +375,7 @@ namespace Validation
                 oTemp.Restrictions = (IValueRestrictions)(oTemp.Restrictions.Clone()); 
                 if (oTemp.Restrictions != null)
                 {
-                    ((IStringPattern)(object)oTemp.Restrictions.Restriction).nillable = true;
+                    ((IStringPattern)oTemp.Restrictions.Restriction).nillable = true;
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Validation
         {
             var count = 0;
 
-            var memberObj = panel["Simon3V5.Sensors()"] as IObjectInstance;
+            var memberObj = panel["Simon3V5.Sensors()"];
             // When the sensor list is missing or not an array, count stays 0 and the sensor is
             // accepted.
             if (memberObj != null && memberObj.IsArray)

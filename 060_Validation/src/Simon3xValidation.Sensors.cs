@@ -16,9 +16,9 @@ namespace Validation
         private static bool IsSensorValid(IObjectInstance obj, IPanelInstance panel, bool showErrors)
         {
             int sensorCount = 0;
-            IObjectInstance sensorArray = (IObjectInstance)panel["Simon3x.Sensors()"];
+            IObjectInstance sensorArray = panel["Simon3x.Sensors()"];
 
-            if (((object)(sensorArray)) != null && sensorArray.IsArray)
+            if (sensorArray != null && sensorArray.IsArray)
             {
                 sensorCount = sensorArray.ObjectCount;
             }
@@ -29,7 +29,7 @@ namespace Validation
 
                 // Each pass swaps the empty "()" for the index, giving paths like
                 // "Simon3x.Sensors(2).SensorID".
-                IObjectInstance o = (IObjectInstance)panel[link.Replace("()", "(" + i.ToString() + ")")];
+                IObjectInstance o = panel[link.Replace("()", "(" + i.ToString() + ")")];
 
                 // The FullObjectID test skips the sensor being checked, so its own ID never counts
                 // as a duplicate.
