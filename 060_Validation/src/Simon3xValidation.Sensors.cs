@@ -29,17 +29,17 @@ namespace Validation
 
                 // Each pass swaps the empty "()" for the index, giving paths like
                 // "Simon3x.Sensors(2).SensorID".
-                IObjectInstance o = panel[link.Replace("()", "(" + i.ToString() + ")")];
+                IObjectInstance sensor = panel[link.Replace("()", "(" + i.ToString() + ")")];
 
                 // The FullObjectID test skips the sensor being checked, so its own ID never counts
                 // as a duplicate.
-                if (obj.FullObjectID != o.FullObjectID &&
-                    CommonValidation.StringValuesEqual(obj, o, true))
+                if (obj.FullObjectID != sensor.FullObjectID &&
+                    CommonValidation.StringValuesEqual(obj, sensor, true))
                 {
                     if (showErrors)
                     {
                         ShowErrorMessage(
-                            string.Format(EDUIRes.ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, o.Parent.Name));
+                            string.Format(EDUIRes.ResourceStrings.LoadString("CANNOT_SAME_AS"), obj.Parent.Name, sensor.Parent.Name));
                     }
                     return false;
                 }
