@@ -33,37 +33,37 @@ namespace Validation
 
 				// Special codes
 				IObjectInstance o = null;
-				o = (panel as IDeviceInstance)["Simon3V5.InstallerCode"];
+				o = panel["Simon3V5.InstallerCode"];
 				// Null codes are left unset; only a set code of the wrong length is replaced.
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = specialcode;
-				o = (panel as IDeviceInstance)["Simon3V5.DealerCode"];
+				o = panel["Simon3V5.DealerCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = specialcode;
 
 				// Regular codes
-				o = (panel as IDeviceInstance)["Simon3V5.RegularCodes(0).UserCodeCode"];
+				o = panel["Simon3V5.RegularCodes(0).UserCodeCode"];
 				// Regular user codes have no default, so a code of the wrong length is cleared.
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
-				o = (panel as IDeviceInstance)["Simon3V5.RegularCodes(1).UserCodeCode"];
+				o = panel["Simon3V5.RegularCodes(1).UserCodeCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
-				o = (panel as IDeviceInstance)["Simon3V5.RegularCodes(2).UserCodeCode"];
+				o = panel["Simon3V5.RegularCodes(2).UserCodeCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
-				o = (panel as IDeviceInstance)["Simon3V5.RegularCodes(3).UserCodeCode"];
+				o = panel["Simon3V5.RegularCodes(3).UserCodeCode"];
 				if(o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
-				o = (panel as IDeviceInstance)["Simon3V5.RegularCodes(4).UserCodeCode"];
+				o = panel["Simon3V5.RegularCodes(4).UserCodeCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
 
 				// Other Code
-				o = (panel as IDeviceInstance)["Simon3V5.SpecificCodes.PanicCode"];
+				o = panel["Simon3V5.SpecificCodes.PanicCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = null;
-				o = (panel as IDeviceInstance)["Simon3V5.SpecificCodes.SystemMasterCode"];
+				o = panel["Simon3V5.SpecificCodes.SystemMasterCode"];
 				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
 					o.Value = regcode;
 			}
