@@ -32,40 +32,40 @@ namespace Validation
 				specialcode = specialcode.Substring(specialcode.Length - numcodedigits);
 
 				// Special codes
-				IObjectInstance o = null;
-				o = panel["Simon3V5.InstallerCode"];
+				IObjectInstance code = null;
+				code = panel["Simon3V5.InstallerCode"];
 				// Null codes are left unset; only a set code of the wrong length is replaced.
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = specialcode;
-				o = panel["Simon3V5.DealerCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = specialcode;
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = specialcode;
+				code = panel["Simon3V5.DealerCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = specialcode;
 
 				// Regular codes
-				o = panel["Simon3V5.RegularCodes(0).UserCodeCode"];
+				code = panel["Simon3V5.RegularCodes(0).UserCodeCode"];
 				// Regular user codes have no default, so a code of the wrong length is cleared.
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
-				o = panel["Simon3V5.RegularCodes(1).UserCodeCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
-				o = panel["Simon3V5.RegularCodes(2).UserCodeCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
-				o = panel["Simon3V5.RegularCodes(3).UserCodeCode"];
-				if(o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
-				o = panel["Simon3V5.RegularCodes(4).UserCodeCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
+				code = panel["Simon3V5.RegularCodes(1).UserCodeCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
+				code = panel["Simon3V5.RegularCodes(2).UserCodeCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
+				code = panel["Simon3V5.RegularCodes(3).UserCodeCode"];
+				if(code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
+				code = panel["Simon3V5.RegularCodes(4).UserCodeCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
 
 				// Other Code
-				o = panel["Simon3V5.SpecificCodes.PanicCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = null;
-				o = panel["Simon3V5.SpecificCodes.SystemMasterCode"];
-				if (o.Value != null && o.Value.ToString().Length != numcodedigits)
-					o.Value = regcode;
+				code = panel["Simon3V5.SpecificCodes.PanicCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = null;
+				code = panel["Simon3V5.SpecificCodes.SystemMasterCode"];
+				if (code.Value != null && code.Value.ToString().Length != numcodedigits)
+					code.Value = regcode;
 			}
 			// canceled - so recover the saved value
 			else
