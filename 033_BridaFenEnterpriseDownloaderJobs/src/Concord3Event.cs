@@ -193,12 +193,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         if ((sensorAction & 0x0008) > 0)
                         {
                             // 11 1000
-                            sensorAction = 56;
+                            sensorAction = EVENT_SENSOR_ACTION_UNBYPASS;
                         }
                         else
                         {
                             // 11 0000
-                            sensorAction = 48;
+                            sensorAction = EVENT_SENSOR_ACTION_BYPASS;
                         }
                     }
                     else if ((sensorAction & 0x0001) > 0)
@@ -206,18 +206,18 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         if ((sensorAction & 0x40) > 0)
                         {
                             // 101 0001
-                            sensorAction = 81;
+                            sensorAction = EVENT_SENSOR_ACTION_TAMPER;
                         }
                         else
                         {
                             // 1 0001
-                            sensorAction = 17;
+                            sensorAction = EVENT_SENSOR_ACTION_ALARM;
                         }
                     }
                     else if ((sensorAction & 0x0040) > 0)
                     {
                         // 101 0001
-                        sensorAction = 81;
+                        sensorAction = EVENT_SENSOR_ACTION_TAMPER;
                     }
                     else if ((sensorAction & 0x0004) > 0)
                     {
@@ -225,38 +225,38 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         if ((sensorAction & 0x0002) > 0)
                         {
                             // 1 0110
-                            sensorAction = 22;
+                            sensorAction = EVENT_SENSOR_ACTION_TROUBLE;
                         }
                         else
                         {
                             // 1 0100
-                            sensorAction = 20;
+                            sensorAction = EVENT_SENSOR_ACTION_LOWBATT;
                         }
                     }
                     else if ((sensorAction & 0x0002) > 0)
                     {
                         // 1 0010
-                        sensorAction = 18;
+                        sensorAction = EVENT_SENSOR_ACTION_SUPERVISORY;
                     }
                     else if ((sensorAction & 0x2000) > 0)
                     {
                         // 1 0000
-                        sensorAction = 16;
+                        sensorAction = EVENT_SENSOR_ACTION_RESTORALS;
                     }
                     else if ((sensorAction & 0x0400) > 0)
                     {
                         // 1 1000
-                        sensorAction = 24;
+                        sensorAction = EVENT_SENSOR_ACTION_CANCEL;
                     }
                     else if ((sensorAction & 0x0100) > 0)
                     {
                         // 111 0000
-                        sensorAction = 112;
+                        sensorAction = EVENT_SENSOR_ACTION_LOWBATTRESTORALS;
                     }
                     else
                     {
                         // No tested bit set, so the default action 96 is stored.
-                        sensorAction = 96;
+                        sensorAction = EVENT_SENSOR_ACTION_TROUBLERESTORALS;
                     }
                 }
                 else

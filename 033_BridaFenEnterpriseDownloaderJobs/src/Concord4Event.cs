@@ -183,47 +183,47 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     if ((sensorAction & 0x0020) > 0)
                     {
                         if ((sensorAction & 0x0008) > 0)
-                            sensorAction = 56;
+                            sensorAction = EVENT_SENSOR_ACTION_UNBYPASS;
                         else
-                            sensorAction = 48;
+                            sensorAction = EVENT_SENSOR_ACTION_BYPASS;
                     }
                     else if ((sensorAction & 0x0001) > 0)
                     {
                         if ((sensorAction & 0x0040) > 0)
-                            sensorAction = 81;
+                            sensorAction = EVENT_SENSOR_ACTION_TAMPER;
                         else
-                            sensorAction = 17;
+                            sensorAction = EVENT_SENSOR_ACTION_ALARM;
                     }
                     else if ((sensorAction & 0x0040) > 0)
                     {
-                        sensorAction = 81;
+                        sensorAction = EVENT_SENSOR_ACTION_TAMPER;
                     }
                     else if ((sensorAction & 0x0004) > 0)
                     {
                         if ((sensorAction & 0x0002) > 0)
-                            sensorAction = 22;
+                            sensorAction = EVENT_SENSOR_ACTION_TROUBLE;
                         else
-                            sensorAction = 20;
+                            sensorAction = EVENT_SENSOR_ACTION_LOWBATT;
                     }
                     else if ((sensorAction & 0x0002) > 0)
                     {
-                        sensorAction = 18;
+                        sensorAction = EVENT_SENSOR_ACTION_SUPERVISORY;
                     }
                     else if ((sensorAction & 0x2000) > 0)
                     {
-                        sensorAction = 16;
+                        sensorAction = EVENT_SENSOR_ACTION_RESTORALS;
                     }
                     else if ((sensorAction & 0x0400) > 0)
                     {
-                        sensorAction = 24;
+                        sensorAction = EVENT_SENSOR_ACTION_CANCEL;
                     }
                     else if ((sensorAction & 0x0100) > 0)
                     {
-                        sensorAction = 112;
+                        sensorAction = EVENT_SENSOR_ACTION_LOWBATTRESTORALS;
                     }
                     else
                     {
-                        sensorAction = 96;
+                        sensorAction = EVENT_SENSOR_ACTION_TROUBLERESTORALS;
                     }
                 }
                 else

@@ -372,7 +372,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             string temp1 = "";
 
             // if we are TO properties
-            if (actionToProp == 1)
+            if (actionToProp == CONCORD4_UPLOADPROPACTION)
             {
                 for (int index = 0; index < 96; index++)
                 {

@@ -166,40 +166,40 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     if ((sensorAction & 0x20) > 0)
                     {
                         if ((sensorAction & 0x8) > 0)
-                            sensorAction = 0x38;
+                            sensorAction = EVENT_SENSOR_ACTION_UNBYPASS;
                         else
-                            sensorAction = 0x30;
+                            sensorAction = EVENT_SENSOR_ACTION_BYPASS;
                     }
                     else if ((sensorAction & 0x1) > 0)
                     {
                         if ((sensorAction & 0x40) > 0)
-                            sensorAction = 0x51;
+                            sensorAction = EVENT_SENSOR_ACTION_TAMPER;
                         else
-                            sensorAction = 0x11;
+                            sensorAction = EVENT_SENSOR_ACTION_ALARM;
                     }
                     else if ((sensorAction & 0x4) > 0)
                     {
                         if ((sensorAction & 0x2) > 0)
-                            sensorAction = 0x16;
+                            sensorAction = EVENT_SENSOR_ACTION_TROUBLE;
                         else
-                            sensorAction = 0x14;
+                            sensorAction = EVENT_SENSOR_ACTION_LOWBATT;
                     }
                     else if ((sensorAction & 0x2) > 0)
                     {
-                        sensorAction = 0x12;
+                        sensorAction = EVENT_SENSOR_ACTION_SUPERVISORY;
                     }
                     else if ((sensorAction & 0x2000) > 0)
                     {
-                        sensorAction = 0x10;
+                        sensorAction = EVENT_SENSOR_ACTION_RESTORALS;
                     }
                     else if ((sensorAction & 0x400) > 0)
                     {
-                        sensorAction = 0x18;
+                        sensorAction = EVENT_SENSOR_ACTION_CANCEL;
                     }
                     else if ((sensorAction & 0x100) > 0)
-                        sensorAction = 0x70;
+                        sensorAction = EVENT_SENSOR_ACTION_LOWBATTRESTORALS;
                     else
-                        sensorAction = 0x60;
+                        sensorAction = EVENT_SENSOR_ACTION_TROUBLERESTORALS;
                 }
                 else
                     EventDescr = CurrEvent.Substring(0, 6);
