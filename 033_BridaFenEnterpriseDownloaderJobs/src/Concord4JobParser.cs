@@ -368,8 +368,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
         /// </summary>
         private void RemoveOrChangeMiscItems(int actionToProp)
         {
-            string temp = "";
-            string temp1 = "";
+            string sensorGroupKey = "";
+            string sensorPrefix = "";
 
             // if we are TO properties
             if (actionToProp == CONCORD4_UPLOADPROPACTION)
@@ -377,15 +377,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 for (int index = 0; index < 96; index++)
                 {
                     // check to see if BRARANIXReservedSensorsLogical sensors exists
-                    temp = PanelType.ID + "." + DBID_CONCORD4_SENSORS + "(" + index.ToString() + ")" + "." + DBID_CONCORD4_SENSORGROUP;
+                    sensorGroupKey = PanelType.ID + "." + DBID_CONCORD4_SENSORS + "(" + index.ToString() + ")" + "." + DBID_CONCORD4_SENSORGROUP;
 
                     // Group 43 marks a sensor that must not be downloaded. Its group property
                     // becomes Remove with a null value, and the sensor is flagged for
                     // CheckIfAddingError.
-                    if (JobProperties.Contains(temp) && Convert.ToByte(JobProperties[temp].Value) == 43)
+                    if (JobProperties.Contains(sensorGroupKey) && Convert.ToByte(JobProperties[sensorGroupKey].Value) == 43)
                     {
-                        JobProperties[temp].Action = PROPERTYACTION.Remove;
-                        JobProperties[temp].Value = null;
+                        JobProperties[sensorGroupKey].Action = PROPERTYACTION.Remove;
+                        JobProperties[sensorGroupKey].Value = null;
                         m_ErrorSensorProps[index] = true;
 
                         //Remove all other sensor info
@@ -393,9 +393,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         {
                             // The prefix ends with ")." so that only this sensor's sub-properties
                             // match. For example, "20142(1)." does not match "20142(10).".
-                            temp1 = PanelType.ID + "." + DBID_CONCORD4_SENSORS + "(" + index.ToString() + ")" + ".";
+                            sensorPrefix = PanelType.ID + "." + DBID_CONCORD4_SENSORS + "(" + index.ToString() + ")" + ".";
 
-                            if (JobProperties[secondindex].Key.StartsWith(temp1))
+                            if (JobProperties[secondindex].Key.StartsWith(sensorPrefix))
                             {
                                 JobProperties[secondindex].Action = PROPERTYACTION.Remove;
                                 JobProperties[secondindex].Value = null;

@@ -1007,13 +1007,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (prop.Value is string && !VariantTools.VariantIsBlankString(prop.Value))
 				{
-					string temp3 = prop.Value.ToString();
+					string busDeviceId = prop.Value.ToString();
 
 					// Stored decimal digits are shown as a 6-digit uppercase hex string. Example:
 					// "12346" becomes "00303A".
-					temp3 = Convert.ToUInt32(temp3, CONCORD_MAXACCTLENGTH).ToString("X6");
+					busDeviceId = Convert.ToUInt32(busDeviceId, CONCORD_MAXACCTLENGTH).ToString("X6");
 
-					prop.Value = temp3;
+					prop.Value = busDeviceId;
 				}
 			}
 			
@@ -1124,11 +1124,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 						{
 							// The device id held as hex text is written back as 8-digit decimal.
 							// Example: "00303A" = 12346 becomes "00012346".
-							uint temp4 = Convert.ToUInt32(prop.Value.ToString(), 16);
+							uint busDeviceId = Convert.ToUInt32(prop.Value.ToString(), 16);
 
-							string temp5 = temp4.ToString("D8");
-
-							prop.Value = temp5;
+							prop.Value = busDeviceId.ToString("D8");
 						}
 						else if (hiderr)
 						{
@@ -1429,18 +1427,18 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				if (ZoneOpenTrigger is byte)
 				{
-					uint temp0 = Convert.ToUInt16(OutputTrigger);
-					byte temp1 = Convert.ToByte(ZoneOpenTrigger);
+					uint triggerValue = Convert.ToUInt16(OutputTrigger);
+					byte zoneOpenFlag = Convert.ToByte(ZoneOpenTrigger);
 
 					// Inverse of CalculateTriggersForPanel: 128 is added back only when the
 					// zone-open flag is 1 and the trigger is not 255. Example: 172 with zone
 					// trigger 1 gives 300.
-					if (temp0 != 255 && temp1 == 1)
+					if (triggerValue != 255 && zoneOpenFlag == 1)
 					{
-						temp0 += 128;
+						triggerValue += 128;
 					}
 
-					OutputTrigger = temp0;
+					OutputTrigger = triggerValue;
 				}
 				else
 				{
