@@ -460,10 +460,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
                     this.StayOnlineAfterJob();
                 }
 
-                long tmp1 = m_DevSession != null ? m_DevSession.BytesReceived : 0;
-                long tmp2 = m_DevSession != null ? m_DevSession.BytesSent : 0;
+                long bytesReceived = m_DevSession != null ? m_DevSession.BytesReceived : 0;
+                long bytesSent = m_DevSession != null ? m_DevSession.BytesSent : 0;
                 Trace.WriteLine(String.Format("JobProcessor.DoJobFinished(): " +
-                    "Communication statistics [Rx: {0}] [Tx: {1}]", tmp1, tmp2));
+                    "Communication statistics [Rx: {0}] [Tx: {1}]", bytesReceived, bytesSent));
 
                 Trace.WriteLine(String.Format("JobProcessor.DoJobFinished() " +
                     "Before OnPanelJobCompleted."));
