@@ -25,7 +25,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs
       /// </summary>
       protected override string GetKeyForItem(IJobProperty item)
       {
-         return ((IJobProperty)item).Key;
+         return item.Key;
       }
 
       /// <summary>
