@@ -609,8 +609,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 return;
             }
             
-            m_ActualPanelVersion = VersionTryParse(((IDeviceTypeInfo)PanelType).Revision);
-            m_UIPanelVersion = VersionTryParse(((IDeviceTypeInfo)UIPanelType).Revision);
+            m_ActualPanelVersion = VersionTryParse(PanelType.Revision);
+            m_UIPanelVersion = VersionTryParse(UIPanelType.Revision);
 
             if (ActualPanelVersion.CompareTo(new Version(2, 0)) < 0)
             {
@@ -663,29 +663,29 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 return;
             }
             // The PIM FAnswercall is irrelevant now and should only be uploaded
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE))
             {       
                 if(actionToProp == CAREGARD_REMOVEPROPACTION)
                 {
-                    JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE);
+                    JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE);
                 }
                 else if(actionToProp == CAREGARD_UPLOADPROPACTION)
                 {
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE].Value = null; 
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_PHONEOPTCPCENABLE].Value = null; 
                 }
             }
 
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." +  DBID_CAREGARD_RPTALARMCLEAR))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." +  DBID_CAREGARD_RPTALARMCLEAR))
             {
                 if(actionToProp == CAREGARD_REMOVEPROPACTION)
                 {
-                    JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR);
+                    JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR);
                 }
                 else if(actionToProp == CAREGARD_UPLOADPROPACTION)
                 {
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR].Value = null; 
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTALARMCLEAR].Value = null; 
                 }
             }            
         }
@@ -696,16 +696,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             {
                 return;
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." +  DBID_CAREGARD_RPTOPENCLOSE))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." +  DBID_CAREGARD_RPTOPENCLOSE))
             {  
                 if(actionToProp == CAREGARD_REMOVEPROPACTION)
                 {
-                    JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE);
+                    JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE);
                 }
                 else if(actionToProp == CAREGARD_UPLOADPROPACTION)
                 {
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE].Value = null; 
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE].Action = PROPERTYACTION.PROPERTYACTION_UPLOAD;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTMAIN + "." + DBID_CAREGARD_RPTOPENCLOSE].Value = null; 
                 }
             }            
         }
@@ -721,38 +721,38 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             {
                 return;
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_DLCODE))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_DLCODE))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_DLCODE);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_DLCODE);
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_DEALERCODE))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_DEALERCODE))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_DEALERCODE);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_DEALERCODE);
             }            
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PANELACCOUNT))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_PANELACCOUNT))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PANELACCOUNT);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_PANELACCOUNT);
             }
 
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONELOCK))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_PHONELOCK))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PHONELOCK);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_PHONELOCK);
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_CSPHONE1))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_CSPHONE1))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_CSPHONE1);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_CSPHONE1);
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_CSPHONE2))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_CSPHONE2))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_CSPHONE2);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_CSPHONE2);
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1);
             }
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2))
             {
-                JobProperties.Remove(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2);
+                JobProperties.Remove(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2);
             }
         }
 
@@ -771,9 +771,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             for (int pillNum = 0; pillNum < CAREGARD_PILLTIMERCOUNT; pillNum++)
             {
                 IJobProperty jobProperty = null;
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")"))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")"))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")"];
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")"];
                     if (jobProperty.Value is DateTime)
                     {
                         if (DateTools.IsNullDateTime(jobProperty.Value))
@@ -792,7 +792,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     
                     // The new key is added before the old one is removed, so the value and action
                     // are never lost. The old key is removed through the saved jobProperty.Key.
-                    IJobProperty pillProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING, jobProperty.Value, jobProperty.Action);
+                    IJobProperty pillProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(pillProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
@@ -814,9 +814,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             for (int pillNum = 0; pillNum < CAREGARD_PILLTIMERCOUNT; pillNum++)
             {
                 IJobProperty jobProperty = null;
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING];
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")" + "." + DBID_CAREGARD_PILLTIMERSTRING];
                     if (jobProperty.Value is short || jobProperty.Value is int)
                     {
                         // The value is narrowed to 16 bits before formatting. This keeps the hex
@@ -851,7 +851,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         jobProperty.Value = nullValue;
                     }
                     
-                    IJobProperty pillProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")", jobProperty.Value, jobProperty.Action);
+                    IJobProperty pillProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_PILLTIMER + "(" + pillNum.ToString() + ")", jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(pillProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
@@ -870,24 +870,24 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if(ActualPanelVersion.CompareTo(new Version(2, 0)) < 0)
             {
                 IJobProperty jobProperty = null;
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
@@ -908,24 +908,24 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if(ActualPanelVersion.CompareTo(new Version(2, 0)) < 0)
             {
                 IJobProperty jobProperty = null;
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD1STRING];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD1, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD2STRING];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD2, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING))
                 {
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING];
-                    IJobProperty objProp = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3, jobProperty.Value, jobProperty.Action);
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_RPTCHANNELSTRING + "." + DBID_CAREGARD_RPTCHANNELMOD3STRING];
+                    IJobProperty objProp = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_RPTCHANNEL + "." + DBID_CAREGARD_RPTCHANNELMOD3, jobProperty.Value, jobProperty.Action);
                     JobProperties.Add(objProp);
                     JobProperties.Remove(jobProperty.Key);
                 }
@@ -970,19 +970,19 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
             // SensorData(SensorIndex).25.SensorID
             CCareGardSensor Sensor = CareGardSensors[senIndex];
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID))
             {
                 bool bSaveGroupMask = false;
                 bool bSavDeviceType = false;
-                jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID];
+                jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID];
                 Sensor.SensorID = jobProperty.Value;
                 PROPERTYACTION propAction = jobProperty.Action;
                 
                 // SensorData(SensorIndex).22.Programmed
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED))
                 {
 
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED];
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED];
                     Sensor.Programmed = jobProperty.Value;
                     JobProperties.Remove(jobProperty.Key);
                 }
@@ -991,16 +991,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 // never added here.
                 if (propAction == PROPERTYACTION.PROPERTYACTION_DOWNLOAD)
                 {
-                    if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP))
+                    if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP))
                     {
                         bSaveGroupMask = true;
-                        jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP];
+                        jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP];
                         Sensor.DBGroup = jobProperty.Value;
                     }
-                    if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE))
+                    if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE))
                     {
                         bSavDeviceType = true;
-                        jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE];
+                        jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE];
                         Sensor.DeviceType = jobProperty.Value;
                     }
                     
@@ -1009,16 +1009,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     Sensor.ConvertSensorDatabaseValuesToPanelValues();
 
                     // Put the ID back in the properties after converting type and ID (re-insertion of Suffix etc..)
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID].Value = Sensor.SensorID;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID].Value = Sensor.SensorID;
 
                     // Put back the mask and type if we gathered it earlier
                     if (bSaveGroupMask)
                     {
-                        JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP].Value = Sensor.PanelGroupMask;
+                        JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP].Value = Sensor.PanelGroupMask;
                     }
                     if (bSavDeviceType)
                     {
-                        JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE].Value = Sensor.DeviceType; 
+                        JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE].Value = Sensor.DeviceType; 
                     }
                 }
 
@@ -1047,24 +1047,24 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             CCareGardSensor Sensor = CareGardSensors[senIndex];
             PROPERTYACTION propAction = PROPERTYACTION.PROPERTYACTION_UPLOAD;
             
-            if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID))
             {
                 bool bSaveGroupMask = false;
                 bool bSavDeviceType = false;
-                jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID];
+                jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID];
                 Sensor.SensorID = jobProperty.Value;
                 propAction = jobProperty.Action;
 
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP))
                 {
                     bSaveGroupMask = true;
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP];
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP];
                     Sensor.PanelGroupMask = jobProperty.Value;
                 }
-                if (JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE))
+                if (JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE))
                 {
                     bSavDeviceType = true;
-                    jobProperty = JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE];
+                    jobProperty = JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE];
                     Sensor.DeviceType = jobProperty.Value;
                 }
 
@@ -1073,25 +1073,25 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 // The database always needs a Programmed item, so it is added with the ID's action
                 // when the earlier database-to-panel pass removed it. An existing item is left
                 // untouched and is not updated here.
-                if (!JobProperties.Contains(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED))
+                if (!JobProperties.Contains(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED))
                 {
                     // Add the programmed element
 
-                    jobProperty = new JobProperty(((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED, Sensor.Programmed, propAction);
+                    jobProperty = new JobProperty(PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_PROGRAMMED, Sensor.Programmed, propAction);
                     JobProperties.Add(jobProperty);
                 }
 
                 // Put the ID back in the properties after converting type and ID (re-insertion of Suffix etc..)
-                JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID].Value = Sensor.SensorID;
+                JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_ID].Value = Sensor.SensorID;
                 // Group and type are written back only if they were present. On error they receive
                 // the error value from AssignErrorCode.
                 if (bSaveGroupMask)
                 {
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP].Value = Sensor.DBGroup;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_DEVICEGROUP].Value = Sensor.DBGroup;
                 }
                 if (bSavDeviceType)
                 {
-                    JobProperties[((IDeviceTypeInfo)PanelType).ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE].Value = Sensor.DeviceType;
+                    JobProperties[PanelType.ID + "." + DBID_CAREGARD_SENSORS + "(" + senIndex.ToString() + ")" + "." + DBID_CAREGARD_SENSOR_TYPE].Value = Sensor.DeviceType;
                 }
                 
                 // Clear old and add new cached items

@@ -300,7 +300,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME))
 			{ //FDTPAGETIME
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME];
 
 				if (prop.Value is byte)
 				{
@@ -317,7 +317,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME))
 			{ //MICROBURSTACKTIME
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME];
 
 				if (prop.Value is byte)
 				{
@@ -333,7 +333,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY))
 			{ //Access Control Vestibule Beep Delay
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY];
 
 				if (prop.Value is int)
 				{
@@ -349,7 +349,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT))
 			{ //Access Control Vestibule Access Timeout
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT];
 
 				if (prop.Value is int)
 				{
@@ -363,7 +363,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES))
 			{ //Latchkey Zone Number
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES];
 
 				if (prop.Value is byte)
 				{
@@ -389,7 +389,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT))
 			{ //No Activity Test Timeout
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT];
 
 				if (prop.Value is byte)
 				{
@@ -406,28 +406,28 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_FACTORYCODE))
 			{ //Systemversion Types
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_FACTORYCODE];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_FACTORYCODE];
 
 				ConvertSystemVersionDBValues(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SYSTEMNUMBER))
 			{ //Systemversion Types
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMNUMBER];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMNUMBER];
 
 				ConvertSystemVersionDBValues(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SYSTEMLEVEL))
 			{ //Systemversion Types
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMLEVEL];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMLEVEL];
 
 				ConvertSystemVersionDBValues(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SWREVISION))
 			{ //Software Revision
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SWREVISION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SWREVISION];
 
 				ConvertSystemVersionDBValues(prop);
 			}
@@ -442,7 +442,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME))
 			{ //FDTPAGETIME
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_FDTPAGETIME];
 
 				if (prop.Value is byte)
 				{
@@ -456,7 +456,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME))
 			{ //MICROBURSTACKTIME
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_MICROBURSTACKTIME];
 
 				if (prop.Value is byte)
 				{
@@ -470,7 +470,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY))
 			{ //Access Control Vestibule Beep Delay
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_BEEPDELAY];
 
 				if (prop.Value is int)
 				{
@@ -484,7 +484,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT))
 			{ //Access Control Vestibule Access Timeout
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTAV + "." + DBID_CONCORD_PARTAV_ACCESSTIMEOUT];
 
 				if (prop.Value is int)
 				{
@@ -498,7 +498,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES))
 			{ //Latchkey Zone Number
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTPOPTIONS + "." + DBID_CONCORD_GLOBALTPOPTIONS_LATCHKEYZONES];
 
 				if (prop.Value is byte)
 				{
@@ -520,7 +520,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT))
 			{ //No Activity Test Timeout
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_GLOBALTIMERS + "." + DBID_CONCORD_GLOBALTIMER_NOACTIVITYTIMEOUT];
 
 				if (prop.Value is byte)
 				{
@@ -585,7 +585,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			// indexed key of partition 0, with DBNull written as 0.
 			if (partition == 0 && JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAYSTRING))
 			{  //Phone Option line fault delay
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAYSTRING];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAYSTRING];
 				
 				if (prop.Value is DBNull)
 				{
@@ -613,7 +613,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPTIONS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAY))
 			{ //Phone Option line fault delay
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPTIONS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAY];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_PHONEOPTIONS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_PHONEOPT_LINEFAILDELAY];
 
 				// Only partition 0 maps to the flat property name. The key for any other partition
 				// is dropped.
@@ -651,28 +651,28 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT))
 			{ //Minimum Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT];
 
 				MultiplyEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT))
 			{ //Maximum Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT];
 
 				MultiplyEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP))
 			{ //Freezing Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP];
 
 				MultiplyEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP))
 			{ //Temperature Display
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP];
 
 				if (prop.Value is byte)
 				{
@@ -702,28 +702,28 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT))
 			{ //Minimum Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_LOWSETPOINT];
 
 			DivideEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT))
 			{ //Maximum Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_HISETPOINT];
 
 			DivideEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP))
 			{ //Freezing Temp
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_FREEZETEMP];
 
 			DivideEnergySaverPropVal(prop);
 			}
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP))
 			{ //Temperature Display
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTENERGYSAVER + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTENERGYSAV_TEMP];
 
 			DivideEnergySaverPropVal(prop);
 		}
@@ -767,7 +767,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME))
 			{ //Sleep Time
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME];
 
 				if (prop.Value is DateTime)
 				{
@@ -806,7 +806,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME))
 			{ //Sleep Time
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTTIMERS + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTTIMERS_SLEEPTIME];
 
 				if (prop.Value is byte)
 				{
@@ -842,7 +842,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM))
 			{ //Keyswitch Zonenumber
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM];
 
 				if (prop.Value is byte)
 				{
@@ -863,7 +863,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT))
 			{ //Partition Account Length
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT];
 
 				object prop2 = null;
 
@@ -896,7 +896,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM))
 			{ //Keyswitch Zonenumber
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_KEYSWITCHZONENUM];
 
 				if (prop.Value is byte)
 				{
@@ -915,11 +915,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT))
 			{ //Partition Account Length
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ")." + DBID_CONCORD_PARTSEC_ACCOUNT];
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ").PanelAccountDigitCount"))
 				{
-					IJobProperty prop0 = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ").PanelAccountDigitCount"];
+					IJobProperty prop0 = JobProperties[PanelType.ID + "." + DBID_CONCORD_PARTSECURITY + "(" + partition.ToString() + ").PanelAccountDigitCount"];
 
 					byte structure = 0;
 
@@ -1003,7 +1003,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSDEVICEID))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSDEVICEID];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSDEVICEID];
 
 				if (prop.Value is string && !VariantTools.VariantIsBlankString(prop.Value))
 				{
@@ -1019,7 +1019,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1035,7 +1035,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION];
 
 					if (prop.Value is byte)
 					{
@@ -1061,7 +1061,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 					// Both refs start as the raw trigger. CalculateTriggersForPanel overwrites
 					// both when the value is an int, and otherwise leaves them as they were.
@@ -1101,7 +1101,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_PROGRAMMED))
 				{
-					prop2 = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_PROGRAMMED];
+					prop2 = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_PROGRAMMED];
 
 					if (prop2.Value is bool)
 					{
@@ -1113,7 +1113,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 					}
 				}
 
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSDEVICEID];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSDEVICEID];
 
 				if (prop.Value is string)
 				{
@@ -1151,7 +1151,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_BUSPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1167,7 +1167,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			{
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_RELAYPARTSTRING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_RELAYPARTSTRING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_RELAYPARTSTRING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTPARTITION];
 
 					if (prop.Value is byte)
 					{
@@ -1193,7 +1193,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
 
 					object zonetrigger = prop.Value;
 
@@ -1203,7 +1203,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 					if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 					{
-						prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+						prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_BUSDEVICES + "(" + iDeviceNum.ToString() + ")." + DBID_CONCORD_BUSDEVICES_OUTPUTPROGRAMMING + "(" + index2.ToString() + ")." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 						object trigger = prop.Value;
 
@@ -1241,7 +1241,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1255,7 +1255,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 				object zonetrigger = prop.Value;
 				object trigger = prop.Value;
@@ -1285,7 +1285,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1299,7 +1299,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
 
 				object zonetrigger = prop.Value;
 
@@ -1307,7 +1307,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_ONBOARDOUTPUTOPTIONS + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 					object trigger = prop.Value;
 
@@ -1343,7 +1343,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1357,7 +1357,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 				object zonetrigger = prop.Value;
 				object trigger = prop.Value;
@@ -1388,7 +1388,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTPARTITION];
 
 				if (prop.Value is byte)
 				{
@@ -1402,7 +1402,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_ZONETRIGGERSTRING];
 
 				object zonetrigger = prop.Value;
 
@@ -1410,7 +1410,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 				if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER))
 				{
-					prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
+					prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_SNAPCARD + "." + DBID_CONCORD_SNAPCARDOUTPUT + "(" + ioutput.ToString() + ")." + DBID_CONCORD_OUTPUTPROGRAMMING + "." + DBID_CONCORD_OUTPUTCONFIG + "." + DBID_CONCORD_OUTPUTCONFIG_TRIGGER];
 
 					object trigger = prop.Value;
 
@@ -1521,7 +1521,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_EVENT + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTION + "(" + iaction.ToString() + ")"))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_EVENT + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTION + "(" + iaction.ToString() + ")"];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_EVENT + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTION + "(" + iaction.ToString() + ")"];
 
 				JobProperties.Remove(prop.Key);
 				
@@ -1564,7 +1564,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 			if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "." + DBID_CONCORD_PART_ATTSCHED_DIVIDEDSCHEDSTRING + "(" + dividedsched + ")." + DBID_CONCORD_PARTITIONSTRING + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_SCHEDULESTRING + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTIONSTRING + "(" + iaction.ToString() + ")"))
 			{
-				prop = (IJobProperty)JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "." + DBID_CONCORD_PART_ATTSCHED_DIVIDEDSCHEDSTRING + "(" + dividedsched + ")." + DBID_CONCORD_PARTITIONSTRING + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_SCHEDULESTRING + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTIONSTRING + "(" + iaction.ToString() + ")"];
+				prop = JobProperties[PanelType.ID + "." + DBID_CONCORD_PART_ATTACHEDSCHEDULEEVENTS + "." + DBID_CONCORD_PART_ATTSCHED_DIVIDEDSCHEDSTRING + "(" + dividedsched + ")." + DBID_CONCORD_PARTITIONSTRING + "(" + partition.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_SCHEDULESTRING + "(" + schedule.ToString() + ")." + DBID_CONCORD_PART_ATTSCHED_ACTIONSTRING + "(" + iaction.ToString() + ")"];
 
 				JobProperties.Remove(prop.Key);
 				

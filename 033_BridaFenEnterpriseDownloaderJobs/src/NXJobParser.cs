@@ -429,7 +429,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			string panelID = PanelType.ID;
 			string Key = panelID + ".20240(0).6010";
 			IJobProperties moduleProperty = null;
-			moduleProperty = (IJobProperties)m_deviceJobProperties[panelID];
+			moduleProperty = m_deviceJobProperties[panelID];
 
             if (moduleProperty != null && moduleProperty.Contains(Key))
             {
@@ -452,8 +452,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     Key = panelID + strEventGroup + i.ToString() + strEventDate;
                     if (moduleProperty.Contains(Key))
                     {
-                        object objtemp = ((IJobProperty)(moduleProperty[Key])).Value;
-                        PROPERTYACTION ptemp = ((IJobProperty)(moduleProperty[Key])).Action;
+                        object objtemp = moduleProperty[Key].Value;
+                        PROPERTYACTION ptemp = moduleProperty[Key].Action;
                         moduleProperty.Add(new JobProperty(panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthLo", objtemp, ptemp));
                         moduleProperty.Add(new JobProperty(panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthHi", objtemp, ptemp));
                         moduleProperty.Add(new JobProperty(panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay", objtemp, ptemp));
@@ -463,8 +463,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     Key = panelID + strEventGroup + i.ToString() + strEventPart;
                     if (moduleProperty.Contains(Key))
                     {
-                        object objtemp = ((IJobProperty)(moduleProperty[Key])).Value;
-                        PROPERTYACTION ptemp = ((IJobProperty)(moduleProperty[Key])).Action;
+                        object objtemp = moduleProperty[Key].Value;
+                        PROPERTYACTION ptemp = moduleProperty[Key].Action;
                         moduleProperty.Add(new JobProperty(panelID + strEventGroup + i.ToString() + ").Event_Partition2", objtemp, ptemp));
                     }
                     Key = panelID + strEventGroup + i.ToString() + strEventDevice;
@@ -501,7 +501,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 			string panelID = PanelType.ID;
 			string Key = panelID + ".20240(0).6020";
 			IJobProperties moduleProperty = null;
-			moduleProperty = (IJobProperties)m_deviceJobProperties[panelID];
+			moduleProperty = m_deviceJobProperties[panelID];
 
             if (moduleProperty != null && moduleProperty.Contains(Key))
             {
@@ -514,11 +514,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                     {
                         int eventDescInt = 0;
                         int EventIDInt = -1;
-                        if (!VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[Key])).Value))
+                        if (!VariantTools.VariantIsSerializableError(moduleProperty[Key].Value))
                         {
                             // A description that is a serialisable error leaves the flags at 0, so
                             // every numbered field of that event is zeroed.
-                            EventIDInt = System.Convert.ToInt16(((IJobProperty)(moduleProperty[Key])).Value);
+                            EventIDInt = System.Convert.ToInt16(moduleProperty[Key].Value);
                             eventDescInt = EventDescFlagsNX[EventIDInt];
                         }
 
@@ -526,8 +526,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         if (moduleProperty.Contains(Key))
                         {
                             object objValue;
-                            objValue = ((IJobProperty)(moduleProperty[Key])).Value; //zone value
-                            PROPERTYACTION ptemp = ((IJobProperty)(moduleProperty[Key])).Action;
+                            objValue = moduleProperty[Key].Value; //zone value
+                            PROPERTYACTION ptemp = moduleProperty[Key].Action;
                             if (!VariantTools.VariantIsSerializableError(objValue))
                             {
 
@@ -537,11 +537,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                 {
                                     int tempint = System.Convert.ToInt16(objValue);
                                     tempint++;
-                                    ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(tempint);
+                                    moduleProperty[Key].Value = System.Convert.ToByte(tempint);
                                 }
                                 else
                                 {
-                                    ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(0);
+                                    moduleProperty[Key].Value = System.Convert.ToByte(0);
                                 }
                             }
                             Key = panelID + strEventGroup + i.ToString() + strEventUser;
@@ -555,15 +555,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                 {
                                     if (((byte)(eventDescInt & LOG_USER_NUMBER)) > 0)
                                     {
-                                        byte tempbyte = System.Convert.ToByte(((IJobProperty)(moduleProperty[Key])).Value);
+                                        byte tempbyte = System.Convert.ToByte(moduleProperty[Key].Value);
                                         // A raw user byte of 255 overflows to 0 here, because byte
                                         // arithmetic wraps in an unchecked context.
                                         tempbyte++;
-                                        ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(tempbyte);
+                                        moduleProperty[Key].Value = System.Convert.ToByte(tempbyte);
                                     }
                                     else
                                     {
-                                        ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(0);
+                                        moduleProperty[Key].Value = System.Convert.ToByte(0);
                                     }
                                 }
                             }
@@ -575,12 +575,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                 {
                                     if (((byte)(eventDescInt & LOG_DEVICE_NUMBER)) > 0)
                                     {
-                                        byte tempbyte = System.Convert.ToByte(((IJobProperty)(moduleProperty[Key])).Value);
-                                        ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(tempbyte);
+                                        byte tempbyte = System.Convert.ToByte(moduleProperty[Key].Value);
+                                        moduleProperty[Key].Value = System.Convert.ToByte(tempbyte);
                                     }
                                     else
                                     {
-                                        ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(0);
+                                        moduleProperty[Key].Value = System.Convert.ToByte(0);
                                     }
                                 }
                             }
@@ -589,22 +589,22 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         Key = panelID + strEventGroup + i.ToString() + strEventPart;
                         if (moduleProperty.Contains(Key) && (moduleProperty.Contains(panelID + strEventGroup + i.ToString() + ").Event_Partition2")))
                         {
-                            if (!VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[Key])).Value))
+                            if (!VariantTools.VariantIsSerializableError(moduleProperty[Key].Value))
                             {
                                 if (((byte)(eventDescInt & LOG_PARTITION_NUMBER)) > 0)
                                 {
-                                    int tempint = System.Convert.ToByte(((IJobProperty)(moduleProperty[Key])).Value);
+                                    int tempint = System.Convert.ToByte(moduleProperty[Key].Value);
                                     // The partition value is the low field plus Event_Partition2
                                     // shifted left 2 bits, then made 1-based. For example, low 1
                                     // and hi 2 give 1 + 8 + 1 = 10. A result over 255 makes
                                     // Convert.ToByte throw.
-                                    tempint = tempint + (System.Convert.ToByte(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_Partition2"])).Value) << 2);
+                                    tempint = tempint + (System.Convert.ToByte(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_Partition2"].Value) << 2);
                                     tempint++;
-                                    ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(tempint);
+                                    moduleProperty[Key].Value = System.Convert.ToByte(tempint);
                                 }
                                 else
                                 {
-                                    ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToByte(0);
+                                    moduleProperty[Key].Value = System.Convert.ToByte(0);
                                 }
                             }
                             // The helper key is removed so that it never reaches the stored job
@@ -616,13 +616,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         Key = panelID + strEventGroup + i.ToString() + strEventReported;
                         if (moduleProperty.Contains(Key))
                         {
-                            if (!VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[Key])).Value))
+                            if (!VariantTools.VariantIsSerializableError(moduleProperty[Key].Value))
                             {
-                                bool bytemp = System.Convert.ToBoolean(((IJobProperty)(moduleProperty[Key])).Value);
+                                bool bytemp = System.Convert.ToBoolean(moduleProperty[Key].Value);
                                 // The stored flag means not-reported, so it is inverted to give
                                 // the acknowledge state.
                                 if (bytemp) bytemp = false; else bytemp = true;
-                                ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToBoolean(bytemp);
+                                moduleProperty[Key].Value = System.Convert.ToBoolean(bytemp);
                             }
                         }
                         string m_Error = "";
@@ -633,23 +633,23 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                             // The date key holds the hour. The day, month-low, month-high and
                             // minute helpers hold the other parts. All five must be free of
                             // errors, or the slot keeps its raw value.
-                            if (!VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[Key])).Value) && 
-                                    !VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay"])).Value) &&
-                                    !VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthLo"])).Value) &&
-                                    !VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthHi"])).Value) &&
-                                    !VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMinute"])).Value))
+                            if (!VariantTools.VariantIsSerializableError(moduleProperty[Key].Value) && 
+                                    !VariantTools.VariantIsSerializableError(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay"].Value) &&
+                                    !VariantTools.VariantIsSerializableError(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthLo"].Value) &&
+                                    !VariantTools.VariantIsSerializableError(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthHi"].Value) &&
+                                    !VariantTools.VariantIsSerializableError(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMinute"].Value))
                             {
-                                int hour = System.Convert.ToInt16(((IJobProperty)(moduleProperty[Key])).Value);
-                                int day = System.Convert.ToInt16(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay"])).Value);
+                                int hour = System.Convert.ToInt16(moduleProperty[Key].Value);
+                                int day = System.Convert.ToInt16(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay"].Value);
                                 if (day < 1) day = 1;
-                                int low_month = System.Convert.ToInt16(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthLo"])).Value);
-                                int hi_month = System.Convert.ToInt16(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthHi"])).Value);
+                                int low_month = System.Convert.ToInt16(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthLo"].Value);
+                                int hi_month = System.Convert.ToInt16(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMonthHi"].Value);
                                 // A nonzero high part adds 8 to the month. For example, low 3 with
                                 // high set gives November.
                                 if (hi_month > 0)
                                     low_month += 8;
                                 if (low_month < 1) low_month = 1;
-                                int minutes = System.Convert.ToInt16(((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMinute"])).Value);
+                                int minutes = System.Convert.ToInt16(moduleProperty[panelID + strEventGroup + i.ToString() + ").Event_DateTimeMinute"].Value);
 
                                 // Out-of-range parts are clamped to the nearest valid value, and
                                 // the original is noted in m_Error. The event still gets a date,
@@ -686,7 +686,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                                     dtMessage = dtMessage.AddYears(-1);
                                 }
 
-                                ((IJobProperty)(moduleProperty[Key])).Value = Convert.ToDateTime(dtMessage);
+                                moduleProperty[Key].Value = Convert.ToDateTime(dtMessage);
 
                             }
                             moduleProperty.Remove(panelID + strEventGroup + i.ToString() + ").Event_DateTimeDay");
@@ -700,13 +700,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                         // The error entry is made from the description value, so it shares that
                         // value's error state. When it is valid, it is replaced by the clamping
                         // notes, which are an empty string if nothing was clamped.
-                        object objTempErrorString = ((IJobProperty)(moduleProperty[panelID + strEventGroup + i.ToString() + strEventDesc])).Value;
+                        object objTempErrorString = moduleProperty[panelID + strEventGroup + i.ToString() + strEventDesc].Value;
                         moduleProperty.Add(new JobProperty(Key, objTempErrorString, PROPERTYACTION.ACTION_GET));
-                        if (!VariantTools.VariantIsSerializableError(((IJobProperty)(moduleProperty[Key])).Value))
+                        if (!VariantTools.VariantIsSerializableError(moduleProperty[Key].Value))
                         {
                             if (moduleProperty.Contains(Key))
                             {
-                                ((IJobProperty)(moduleProperty[Key])).Value = System.Convert.ToString(m_Error);
+                                moduleProperty[Key].Value = System.Convert.ToString(m_Error);
                             }
                         }
                     }

@@ -159,17 +159,17 @@ public class Simon2JobParser : JobParser
 					}
 
 					an_Obj.ConvertSensorDatabaseValuesToPanelValues();
-					IKeyValuePair cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_ID]);
+					IKeyValuePair cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_ID];
 					cpv.Value = an_Obj.SensorID;
 
 					if(true == bHaveDM)
 					{
-						cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_DEVICEGROUP]);
+						cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_DEVICEGROUP];
 						cpv.Value = an_Obj.PanelGroupMask;
 					}
 					if(true == bHaveGroup)
 					{
-						cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_X10UNIT]);
+						cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_X10UNIT];
 						cpv.Value = an_Obj.X10Unit;
 					}
 				}
@@ -228,16 +228,16 @@ public class Simon2JobParser : JobParser
 					JobProperties.Add(pv_Tester);
 				}
 
-				IKeyValuePair cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_ID]);
+				IKeyValuePair cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_ID];
 				cpv.Value = an_Obj.SensorID;
 				if(true == bHaveDM)
 				{
-					cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_DEVICEGROUP]);
+					cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_DEVICEGROUP];
 					cpv.Value = an_Obj.DBGroup;
 				}
 				if(true == bHaveGroup)
 				{
-					cpv = ((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_X10UNIT]);
+					cpv = JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_SENSORS+"("+i+")."+DBID_SIMON2_SENSOR_X10UNIT];
 					cpv.Value = an_Obj.X10Unit;
 				}
 
@@ -326,26 +326,26 @@ public class Simon2JobParser : JobParser
 				// present keys are written back afterward, including EventDesc.
 				an_Evt.ConvertEventPanelValuesToDatabaseValues();
 
-				((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_DESC]).Value = an_Evt.EventDesc;
+				JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_DESC].Value = an_Evt.EventDesc;
 				if(true == bHaveSensorAction)
 				{
-					((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_SENSORACTION]).Value = an_Evt.SensorAction;
+					JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_SENSORACTION].Value = an_Evt.SensorAction;
 				}
 				if(true == bHaveDayOfWeek)
 				{
-					((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_DAYOFWEEK]).Value = an_Evt.DayOfWeek;
+					JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_DAYOFWEEK].Value = an_Evt.DayOfWeek;
 				}
 				if(true == bHaveUserNumber)
 				{
-					((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_USERNUMBER]).Value = an_Evt.UserNumber;
+					JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_USERNUMBER].Value = an_Evt.UserNumber;
 				}
 				if(true == bHaveCSReported)
 				{
-					((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_CS_REPORTED]).Value = an_Evt.CSReport;
+					JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_CS_REPORTED].Value = an_Evt.CSReport;
 				}
 				if(true == bHaveTime)
 				{
-					((IKeyValuePair)JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_TIME]).Value = an_Evt.Time;
+					JobProperties[PanelType.ID.ToString()+"."+DBID_SIMON2_EVENTS+"("+i+")."+DBID_SIMON2_EVENT_TIME].Value = an_Evt.Time;
 				}
 
 

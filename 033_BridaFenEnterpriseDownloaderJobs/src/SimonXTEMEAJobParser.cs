@@ -275,17 +275,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				byte bDayOfWeek = 255;
 				byte bWeek		= 255;
 				
-				object value = ((IKeyValuePair)JobProperties[keys[0]]).Value;
+				object value = JobProperties[keys[0]].Value;
 				if (value is byte)
 				{ //  start month
 					bMonth = Convert.ToByte(value);
 				}
-				value = ((IKeyValuePair)JobProperties[keys[1]]).Value;
+				value = JobProperties[keys[1]].Value;
 				if (value is byte)
 				{ // start dayofweek
 					bDayOfWeek = Convert.ToByte(value);
 				}
-				value = ((IKeyValuePair)JobProperties[keys[2]]).Value;
+				value = JobProperties[keys[2]].Value;
 				if (value is byte)
 				{ // start week
 					bWeek = Convert.ToByte(value);
@@ -294,10 +294,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				// whole rule at its initialized state.
 				if ((bMonth != 255) && (bDayOfWeek != 255) && (bWeek != 255))
 				{
-					value = ((IKeyValuePair)JobProperties[keys[3]]).Value;
+					value = JobProperties[keys[3]].Value;
 					if (value is DateTime)
 					{	// start time of day & HH:MM offset
-						object value1 = ((IKeyValuePair)JobProperties[keys[4]]).Value;
+						object value1 = JobProperties[keys[4]].Value;
 						if (value1 is string)
 						{
 							DaylightSavingsTimeStart = CSimonXTEvent.GetDstInfo(bMonth, bWeek, bDayOfWeek, Convert.ToDateTime(value), Convert.ToString(value1));
@@ -309,27 +309,27 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				bDayOfWeek = 255;
 				bWeek = 255;
 
-				value = ((IKeyValuePair)JobProperties[keys[5]]).Value;
+				value = JobProperties[keys[5]].Value;
 				if (value is byte)
 				{ //  end month
 					bMonth = Convert.ToByte(value);
 				}
-				value = ((IKeyValuePair)JobProperties[keys[6]]).Value;
+				value = JobProperties[keys[6]].Value;
 				if (value is byte)
 				{ // end dayofweek
 					bDayOfWeek = Convert.ToByte(value);
 				}
-				value = ((IKeyValuePair)JobProperties[keys[7]]).Value;
+				value = JobProperties[keys[7]].Value;
 				if (value is byte)
 				{ // end week
 					bWeek = Convert.ToByte(value);
 				}
 				if ((bMonth != 255) && (bDayOfWeek != 255) && (bWeek != 255))
 				{
-					value = ((IKeyValuePair)JobProperties[keys[8]]).Value;
+					value = JobProperties[keys[8]].Value;
 					if (value is DateTime)
 					{	// end time of day & HH:MM offset
-						object value1 = ((IKeyValuePair)JobProperties[keys[9]]).Value;
+						object value1 = JobProperties[keys[9]].Value;
 						if (value1 is string)
 						{
 							DaylightSavingsTimeEnd = CSimonXTEvent.GetDstInfo(bMonth, bWeek, bDayOfWeek, Convert.ToDateTime(value), Convert.ToString(value1));
@@ -469,42 +469,42 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 bool bChannelDataExists = false;
             
                 j = JobProperties[key];
-                e.EventDesc = ((IKeyValuePair)j).Value;
+                e.EventDesc = j.Value;
                 
                 key = PanelType.ID + ".Events_250(" + eventnum + ").ChannelData_250";
                 if (JobProperties.Contains(key))
                 {
                     bChannelDataExists = true;
                     j = JobProperties[key];
-                    e.ChannelData = ((IKeyValuePair)j).Value;
+                    e.ChannelData = j.Value;
                 }
                 key = PanelType.ID + ".Events_250(" + eventnum + ").Date_250";
                 if (JobProperties.Contains(key))
                 {
                     bDateExists = true;
                     j = JobProperties[key];
-                    e.Date = ((IKeyValuePair)j).Value;
+                    e.Date = j.Value;
                 }
                 key = PanelType.ID + ".Events_250(" + eventnum + ").UserNumber_250";
                 if (JobProperties.Contains(key))
                 {
                     bUserNumberExists = true;
                     j = JobProperties[key];
-                    e.UserNumber = ((IKeyValuePair)j).Value;
+                    e.UserNumber = j.Value;
                 }
                 key = PanelType.ID + ".Events_250(" + eventnum + ").Report_250";
                 if (JobProperties.Contains(key))
                 {
                     bReportExists = true;
                     j = JobProperties[key];
-                    e.CSReport = ((IKeyValuePair)j).Value;
+                    e.CSReport = j.Value;
                 }
                 key = PanelType.ID + ".Events_250(" + eventnum + ").Date_HiBits250";
                 if (JobProperties.Contains(key))
                 {
                     j = JobProperties[key];
-                    e.DateHighDays = ((IKeyValuePair)j).Value;
-                    JobProperties.Remove(((IKeyValuePair)j).Key);
+                    e.DateHighDays = j.Value;
+                    JobProperties.Remove(j.Key);
                 }
 
 				// Rules are attached to the event only when both the start and the end were

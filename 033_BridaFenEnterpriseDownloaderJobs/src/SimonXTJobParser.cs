@@ -1053,7 +1053,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                // but only in one direction
                if (prop.Action == PROPERTYACTION.ADD)
                {
-                  if (((IKeyValuePair)prop).Value is object && !int.TryParse(((IKeyValuePair)prop).Value.ToString(), out codeLen))
+                  if (prop.Value is object && !int.TryParse(prop.Value.ToString(), out codeLen))
                      codeLen = 0;
                }
             }
@@ -1073,9 +1073,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                prop = JobProperties[dlcodekey];
                // Need to double check the type for databound parsers since conversion could already have happened
                // but only in one direction
-               if (prop.Action == PROPERTYACTION.ADD && ((IKeyValuePair)prop).Value is object)
+               if (prop.Action == PROPERTYACTION.ADD && prop.Value is object)
                {
-                  val = ((IKeyValuePair)prop).Value.ToString();
+                  val = prop.Value.ToString();
                }
             }
             if (val == "")
@@ -1115,7 +1115,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                // but only in one direction
                if (prop.Action != PROPERTYACTION.ADD)
                {
-                  ((IKeyValuePair)prop).Value = val;
+                  prop.Value = val;
                   prop.Action = PROPERTYACTION.ADD;
                }
             }
@@ -1215,11 +1215,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                   temp = (PanelType.ID + "." + DBID_SIMONXT_SENSORTEXT) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_TEXTTOKEN + "(" + j.ToString() + ")";
                   // Text tokens above 0x8F are removed, except 0xFF, which is kept. The sensor is
                   // then flagged so the job reports WrongVerifyVal_SENSORS.
-                  if (JobProperties.Contains(temp) && (Convert.ToByte(((IKeyValuePair)JobProperties[temp]).Value) > (byte)0x8F
-                     && Convert.ToByte(((IKeyValuePair)JobProperties[temp]).Value) != (byte)0xFF))
+                  if (JobProperties.Contains(temp) && (Convert.ToByte(JobProperties[temp].Value) > (byte)0x8F
+                     && Convert.ToByte(JobProperties[temp].Value) != (byte)0xFF))
                   {
                      JobProperties[temp].Action = PROPERTYACTION.REMOVE;
-                     ((IKeyValuePair)JobProperties[temp]).Value = null;
+                     JobProperties[temp].Value = null;
 
                      m_ErrorSensorProps[i] = true;
                   }
@@ -1229,11 +1229,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             temp = PanelType.ID + "." + DBID_SIMONXT_SYSTEMOPTHWIN1FUNCTION;
             // Hardwire input 1 function values above 5 are removed, except 0xFF. The property key
             // is recorded, which makes CheckIfAddingError NACK the job.
-            if (JobProperties.Contains(temp) && (Convert.ToByte(((IKeyValuePair)JobProperties[temp]).Value) > (byte)0x05
-               && Convert.ToByte(((IKeyValuePair)JobProperties[temp]).Value) != (byte)0xFF))
+            if (JobProperties.Contains(temp) && (Convert.ToByte(JobProperties[temp].Value) > (byte)0x05
+               && Convert.ToByte(JobProperties[temp].Value) != (byte)0xFF))
             {
                JobProperties[temp].Action = PROPERTYACTION.REMOVE;
-               ((IKeyValuePair)JobProperties[temp]).Value = null;
+               JobProperties[temp].Value = null;
 
                PropertyErrors.Add(temp);
             }
@@ -1259,11 +1259,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             prop = JobProperties[PanelType.ID + "." + DBID_SIMONXT_ARMCOMMANDMAIN + "." + DBID_SIMONXT_ARMCOMMAND];
 
             // if its zero, PrimaryExitStatus can't happen. remove the DBID to avoid an error
-            if (((IKeyValuePair)prop).Value is byte)
+            if (prop.Value is byte)
             {
-               if (Convert.ToByte(((IKeyValuePair)prop).Value) == Convert.ToByte(0))
+               if (Convert.ToByte(prop.Value) == Convert.ToByte(0))
                {
-                  JobProperties.Remove(((IKeyValuePair)prop).Key);
+                  JobProperties.Remove(prop.Key);
                   isToRemoveItem = false;
                }
             }
@@ -1376,11 +1376,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                prop = JobProperties[PanelType.ID + "." + DBID_SIMONXT_ZONEBYPASSCMDMAIN + "(" + i.ToString() + ")." + DBID_SIMONXT_ZONEBYPASSCMD];
 
                // if its is 2, ZoneStatus.BYPASSED can't happen. remove the DBID to avoid an error
-               if (((IKeyValuePair)prop).Value is byte)
+               if (prop.Value is byte)
                {
-                  if (Convert.ToByte(((IKeyValuePair)prop).Value) == Convert.ToByte(2))
+                  if (Convert.ToByte(prop.Value) == Convert.ToByte(2))
                   {
-                     JobProperties.Remove(((IKeyValuePair)prop).Key);
+                     JobProperties.Remove(prop.Key);
                      isToRemoveItem = false;
                   }
                }
@@ -1445,16 +1445,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if (JobProperties.Contains(PanelType.ID + "." + DBID_SIMONXT_DAYLIGHTSAVINGSMAIN + "(" + i.ToString() + ")." + DBID_SIMONXT_DAYLIGHTSAVINGSTIMEADJUSTMENT))
             {
                IJobProperty prop = JobProperties[PanelType.ID + "." + DBID_SIMONXT_DAYLIGHTSAVINGSMAIN + "(" + i.ToString() + ")." + DBID_SIMONXT_DAYLIGHTSAVINGSTIMEADJUSTMENT];
-               if (((IKeyValuePair)prop).Value is string)
+               if (prop.Value is string)
                {
                   DateTime val = DateTools.ConvertToNullDateTime();
-                  if (!VariantTools.VariantIsBlankString(((IKeyValuePair)prop).Value))
+                  if (!VariantTools.VariantIsBlankString(prop.Value))
                   {
                      // The adjustment string has the form "+H:MM" or "-H:MM". The hour is one
                      // digit at index 1 and the minutes are at index 3. The stored clock hour is
                      // the signed shift plus 2: "+1:00" gives 03:00, "-2:00" gives 00:00, "-0:30"
                      // gives 02:30. A "-1" stays as 1.
-                     string dstTimeValue = ((object)((IKeyValuePair)prop).Value).ToString();
+                     string dstTimeValue = ((object)prop.Value).ToString();
                      string signalDST = dstTimeValue.Substring(0, 1);
                      int hours = Convert.ToInt32(dstTimeValue.Substring(1, 1));
                      int minutes = Convert.ToInt32(dstTimeValue.Substring(3, 2));
@@ -1474,7 +1474,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                      val = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, minutes, 0);
                   }
 
-                  ((IKeyValuePair)prop).Value = val;
+                  prop.Value = val;
                }
             }
          }
@@ -1490,12 +1490,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if (JobProperties.Contains(PanelType.ID + "." + DBID_SIMONXT_DAYLIGHTSAVINGSMAIN + "(" + i.ToString() + ")." + DBID_SIMONXT_DAYLIGHTSAVINGSTIMEADJUSTMENT))
             {
                IJobProperty prop = JobProperties[PanelType.ID + "." + DBID_SIMONXT_DAYLIGHTSAVINGSMAIN + "(" + i.ToString() + ")." + DBID_SIMONXT_DAYLIGHTSAVINGSTIMEADJUSTMENT];
-               if (((IKeyValuePair)prop).Value is DateTime)
+               if (prop.Value is DateTime)
                {
                   string val = "";
-                  if (!DateTools.IsNullDateTime(((IKeyValuePair)prop).Value))
+                  if (!DateTools.IsNullDateTime(prop.Value))
                   {
-                     DateTime dstTimeValue = Convert.ToDateTime(((IKeyValuePair)prop).Value);
+                     DateTime dstTimeValue = Convert.ToDateTime(prop.Value);
 
                      int hours = dstTimeValue.Hour;
                      int minutes = dstTimeValue.Minute;
@@ -1527,7 +1527,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                      }
                   }
 
-                  ((IKeyValuePair)prop).Value = val;
+                  prop.Value = val;
                }
             }
          }
@@ -1584,11 +1584,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
          {
             IJobProperty prop = JobProperties[PanelType.ID + "." + DBID_SIMONXT_ETHCONFIG_GENMAIN + "." + DBID_SIMONXT_ETHCONFIG_GENMACADDR];
 
-            if (((IKeyValuePair)prop).Value is string && prop.Action == PROPERTYACTION.ADD)
+            if (prop.Value is string && prop.Action == PROPERTYACTION.ADD)
             {
-               string val = ((IKeyValuePair)prop).Value as string;
+               string val = prop.Value as string;
                val = val.Replace("-", "");
-               ((IKeyValuePair)prop).Value = val;
+               prop.Value = val;
             }
          }
       }
@@ -1647,11 +1647,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
       private void ConcatenateIPAddresses(IJobProperty prop)
       {
-         if (((IKeyValuePair)prop).Value is string)
+         if (prop.Value is string)
          {
-            string val = ((object)((IKeyValuePair)prop).Value).ToString();
+            string val = ((object)prop.Value).ToString();
 
-           if (!VariantTools.VariantIsBlankString(((IKeyValuePair)prop).Value))
+           if (!VariantTools.VariantIsBlankString(prop.Value))
             {
                IByteArray scrambled = new CByteArray();
                scrambled.Clear();
@@ -1673,17 +1673,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                }
             }
 
-            ((IKeyValuePair)prop).Value = val;
+            prop.Value = val;
          } 
       }
 
       private void SplitIPAddresses(IJobProperty prop)
       {
-         if (prop.Action == PROPERTYACTION.ADD && ((IKeyValuePair)prop).Value is string)
+         if (prop.Action == PROPERTYACTION.ADD && prop.Value is string)
          {
-            string val = ((object)((IKeyValuePair)prop).Value).ToString();
+            string val = ((object)prop.Value).ToString();
 
-            if (!VariantTools.VariantIsBlankString(((IKeyValuePair)prop).Value))
+            if (!VariantTools.VariantIsBlankString(prop.Value))
             {
                string[] split = val.Split('.');
 
@@ -1698,17 +1698,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                }
             }
 
-            ((IKeyValuePair)prop).Value = val;
+            prop.Value = val;
          }
       }
 
       private void ConcatenateMACAddress(IJobProperty prop)
       {
-         if (((IKeyValuePair)prop).Value is string)
+         if (prop.Value is string)
          {
-            string val = ((object)((IKeyValuePair)prop).Value).ToString();
+            string val = ((object)prop.Value).ToString();
 
-            if (!VariantTools.VariantIsBlankString(((IKeyValuePair)prop).Value))
+            if (!VariantTools.VariantIsBlankString(prop.Value))
             {
                string newval = "";
 
@@ -1723,7 +1723,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
                val = newval;
             }
-            ((IKeyValuePair)prop).Value = val;
+            prop.Value = val;
          }
       }
 
@@ -1745,11 +1745,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
          foreach (IJobProperty prop in JobProperties)
          {
-            if (prop.Action == PROPERTYACTION.ADD && Regex.IsMatch(((IKeyValuePair)prop).Key, PanelType.ID + "\\.36\\(\\d{1,}?\\)\\.301"))
+            if (prop.Action == PROPERTYACTION.ADD && Regex.IsMatch(prop.Key, PanelType.ID + "\\.36\\(\\d{1,}?\\)\\.301"))
             {
                foundSensorGroup = true;
             }
-            if (prop.Action == PROPERTYACTION.ADD && Regex.IsMatch(((IKeyValuePair)prop).Key, PanelType.ID + "\\.37\\(\\d{1,}?\\)\\.310\\(\\d{1,}?\\)"))
+            if (prop.Action == PROPERTYACTION.ADD && Regex.IsMatch(prop.Key, PanelType.ID + "\\.37\\(\\d{1,}?\\)\\.310\\(\\d{1,}?\\)"))
             {
                foundSensMisc = true;
             }
@@ -1784,7 +1784,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             PROPERTYACTION action = PROPERTYACTION.REMOVE;
             // Sensor ID
             prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID];
-            sensor.SensorID = ((IKeyValuePair)prop).Value;
+            sensor.SensorID = prop.Value;
             action = prop.Action;
 
             //SimonsXT Only attributes
@@ -1792,15 +1792,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_PROGRAMMED))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_PROGRAMMED];
-               sensor.Programmed = ((IKeyValuePair)prop).Value;
+               sensor.Programmed = prop.Value;
                // this data is not handled by the panel.
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               JobProperties.Remove(prop.Key);
             }
             // AI Sensor Scrambled ID
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT];
-               sensor.AlarmInput = ((IKeyValuePair)prop).Value;
+               sensor.AlarmInput = prop.Value;
                hasai = true;
             }
 
@@ -1811,13 +1811,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                {
                   hasgroup = true;
                   prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP];
-                  sensor.DBGroup = ((IKeyValuePair)prop).Value;
+                  sensor.DBGroup = prop.Value;
                }
                if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT))
                {
                   hasx10 = true;
                   prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT];
-                  sensor.X10Unit = ((IKeyValuePair)prop).Value;
+                  sensor.X10Unit = prop.Value;
                }
 
                if (!sensor.ConvertSensorDatabaseValuesToPanelValues(VersionToDouble(UIPanelVersion), VersionToDouble(ActualPanelVersion),PanelType.ID))
@@ -1832,17 +1832,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                      JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT].Action = action;
                }
 
-               ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID]).Value = sensor.SensorID;
+               JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID].Value = sensor.SensorID;
                if (hasgroup)
-                  ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP]).Value = sensor.PanelGroupMask;
+                  JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP].Value = sensor.PanelGroupMask;
                if (hasx10)
-                  ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT]).Value = sensor.X10Unit;
+                  JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT].Value = sensor.X10Unit;
                if (hasai)
-                  ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT]).Value = sensor.AlarmInput;
+                  JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT].Value = sensor.AlarmInput;
 
                if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_QUICKSUPERVISION))
                {
-                  ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_QUICKSUPERVISION]).Value = false;
+                  JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_QUICKSUPERVISION].Value = false;
                }
             }
 
@@ -1889,7 +1889,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
             // Sensor ID
             prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID];
-            sensor.SensorID = ((IKeyValuePair)prop).Value;
+            sensor.SensorID = prop.Value;
             // The device-type and encryption-key properties from the panel are folded back into
             // SensorID by the sensor conversion and then removed. The trigger value is removed
             // without being read.
@@ -1899,14 +1899,14 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             {
                hasgroup = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP];
-               sensor.PanelGroupMask = ((IKeyValuePair)prop).Value;
+               sensor.PanelGroupMask = prop.Value;
             }
             // X10 Unit
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT))
             {
                hasx10 = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT];
-               sensor.X10Unit = ((IKeyValuePair)prop).Value;
+               sensor.X10Unit = prop.Value;
             }
 
             // AI Sensor
@@ -1914,7 +1914,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             {
                hasai = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT];
-               sensor.AlarmInput = ((IKeyValuePair)prop).Value;
+               sensor.AlarmInput = prop.Value;
             }
 
             // DeviceTypeOur legacy behavior is to send the both the device group and devicetype, as this will always yield the same result in the JobParser
@@ -1924,21 +1924,21 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_TRIGGERVALUE))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_TRIGGERVALUE];
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               JobProperties.Remove(prop.Key);
             }
             // Device type
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_DEVICETYPE))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_DEVICETYPE];
-               sensor.DeviceType = ((IKeyValuePair)prop).Value;
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               sensor.DeviceType = prop.Value;
+               JobProperties.Remove(prop.Key);
             }
             // Encryption Key            
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_ENCRYPTIONKEY))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_ENCRYPTIONKEY];
-               sensor.EncryptionKey = ((IKeyValuePair)prop).Value;
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               sensor.EncryptionKey = prop.Value;
+               JobProperties.Remove(prop.Key);
             }
 
             sensor.ConvertSensorPanelValuesToDatabaseValues();
@@ -1950,13 +1950,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                JobProperties.Add(prop);
             }
 
-            ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID]).Value = sensor.SensorID;
+            JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ID].Value = sensor.SensorID;
             if (hasgroup)
-               ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP]).Value = sensor.DBGroup;
+               JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_DEVICEGROUP].Value = sensor.DBGroup;
             if (hasx10)
-               ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT]).Value = sensor.X10Unit;
+               JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_X10UNIT].Value = sensor.X10Unit;
             if (hasai)
-               ((IKeyValuePair)JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT]).Value = sensor.AlarmInput;
+               JobProperties[(PanelType.ID + "." + DBID_SIMONXT_SENSORS) + "(" + i.ToString() + ")." + DBID_SIMONXT_SENSOR_ALARMINPUT].Value = sensor.AlarmInput;
 
             SimonSensors.RemoveAt(i);
             SimonSensors.Insert(i, sensor);
@@ -2096,59 +2096,59 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
             // Event and Sensor id
             prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_EVENTDESC];
-            oldEvent.EventDesc = ((IKeyValuePair)prop).Value;
+            oldEvent.EventDesc = prop.Value;
             // ChannelData
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_CHANNELDATA))
             {
                hasChanneldata = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_CHANNELDATA];
-               oldEvent.ChannelData = ((IKeyValuePair)prop).Value;
+               oldEvent.ChannelData = prop.Value;
             }
             // Date
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_DATE))
             {
                hasDate = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_DATE];
-               oldEvent.Date = ((IKeyValuePair)prop).Value;
+               oldEvent.Date = prop.Value;
             }
             // Use Code
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_USERNUM))
             {
                hasUserNum = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_USERNUM];
-               oldEvent.UserNumber = ((IKeyValuePair)prop).Value;
+               oldEvent.UserNumber = prop.Value;
             }
             // CSReport
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_REPORT))
             {
                hasCSReport = true;
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_REPORT];
-               oldEvent.CSReport = ((IKeyValuePair)prop).Value;
+               oldEvent.CSReport = prop.Value;
             }
 
             // Num Days
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_DATEHIBYTE))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_DATEHIBYTE];
-               oldEvent.DateHighDays = ((IKeyValuePair)prop).Value;
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               oldEvent.DateHighDays = prop.Value;
+               JobProperties.Remove(prop.Key);
             }
 
             // Event Time
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_TIME))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_100) + "(" + eventnum.ToString() + ")." + DBID_SIMONXT_EVENT_100_TIME];
-               oldEvent.Time = ((IKeyValuePair)prop).Value;
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               oldEvent.Time = prop.Value;
+               JobProperties.Remove(prop.Key);
             }
 
             // Days since power up
             if (JobProperties.Contains((PanelType.ID + "." + DBID_SIMONXT_EVENT_DAYSSINCEPOWERUPSTRING)))
             {
                prop = JobProperties[(PanelType.ID + "." + DBID_SIMONXT_EVENT_DAYSSINCEPOWERUPSTRING)];
-               oldEvent.DaysSincePowerUp = ((IKeyValuePair)prop).Value;
-               dayssincepower = ((IKeyValuePair)prop).Value;
-               JobProperties.Remove(((IKeyValuePair)prop).Key);
+               oldEvent.DaysSincePowerUp = prop.Value;
+               dayssincepower = prop.Value;
+               JobProperties.Remove(prop.Key);
             }
             else
             {
