@@ -220,9 +220,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 								if (i < m_discovery.SerialNumber.Length)
 								{
 									string digitString = m_discovery.SerialNumber.Substring(i, 1);
-									int num1;
+									int hexDigit;
 
-									if (int.TryParse(digitString, NumberStyles.HexNumber, null, out num1))
+									if (int.TryParse(digitString, NumberStyles.HexNumber, null, out hexDigit))
 									{
 										allDigits.Append(digitString);
 									}
@@ -749,23 +749,23 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 		protected void GetObjId(Ace.IMessage record, ref byte objId, ref int index)
 		{
 			// Collect ObjId & Index value
-			string[] str = new string[] {
+			string[] objNames = new string[] {
 				"SN", "PART", "WRLD", "BC", "USER", "OUT", "CFLT", "UG", "SYS", "SES", "CS", "EV", "DL", "CONN", "AUDIO", "SECDEV", "HA", "ZW", "ZB", "DEVS" 
 			};
 
-			// Each number pairs with the name at the same position in str, so both arrays must be
+			// Each number pairs with the name at the same position in objNames, so both arrays must be
 			// edited together.
-			byte[] num = new byte[] {
+			byte[] objClasses = new byte[] {
 				1, 2, 3, 4, 6, 7, 8, 9, 10, 14, 15, 16, 17, 21, 33, 34, 36, 37, 38, 100
 			};
 
-			for (int i = 0; i < str.Length; i++)
+			for (int i = 0; i < objNames.Length; i++)
 			{
-				object obj = NAceExtensions.GetProperty(record, str[i]);
-				if (obj != null)
+				object indexValue = NAceExtensions.GetProperty(record, objNames[i]);
+				if (indexValue != null)
 				{
-					objId = num[i];
-					index = Convert.ToInt32(obj);	//index is 0-based
+					objId = objClasses[i];
+					index = Convert.ToInt32(indexValue);	//index is 0-based
 					return;
 				}
 			}
@@ -2311,12 +2311,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 		{
 			string key = "";
 			RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-			byte[] b = new byte[24];
-			rng.GetBytes(b);
+			byte[] randomBytes = new byte[24];
+			rng.GetBytes(randomBytes);
 
 			for (int i = 0; i < 24; i++)
 			{
-				key += b[i] % 10;	//NetAceDrv.dll only encrypt key in [0-9][A-F]
+				key += randomBytes[i] % 10;	//NetAceDrv.dll only encrypt key in [0-9][A-F]
 			}
 
 			return key;
@@ -2385,8 +2385,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 			if (this.SupportsSystemInfo(PanelSession.Results.PanelID.Type.Revision))
 			{
 				IMessage message = Send(NAceExtensions.CreateMessage(panel, "getSystemInfo"));
-				object obj2 = message.GetProperty("FirmwareVersion", 0, typeof(string));
-				PanelSession.Results.PanelID.Type.Revision = obj2.ToString();
+				object firmwareVersion = message.GetProperty("FirmwareVersion", 0, typeof(string));
+				PanelSession.Results.PanelID.Type.Revision = firmwareVersion.ToString();
 			}
 
 			// Call-in sessions take whatever account the panel has. Outgoing calls must match the

@@ -822,9 +822,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                     // large UInt32.
                     panelTime = (UInt32)response.GetProperty("ParamOut.TIME_DATE_CTRL.GET", 0);                    
                 }
-                String str = "Panel time: ";
-                DateTime x = Jan1_1970.AddSeconds((double)panelTime).ToLocalTime();
-                Trace.WriteLine(str + x.ToString());
+                DateTime panelLocalTime = Jan1_1970.AddSeconds((double)panelTime).ToLocalTime();
+                Trace.WriteLine("Panel time: " + panelLocalTime.ToString());
                 // Returns 0 when the panel does not answer with ccFuncResult or the call throws.
                 return panelTime;
             }
@@ -870,12 +869,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             {
                 // The high nibbles, less 0x20, of each character pair add up to one extra digit.
                 // Sums of 10 or more produce no digit.
-                int d = ((data[i] - 32) >> 4);
-                d += ((data[i + 1] - 32) >> 4);
+                int digitSum = ((data[i] - 32) >> 4);
+                digitSum += ((data[i + 1] - 32) >> 4);
 
-                if (d < 10)
+                if (digitSum < 10)
                 {
-                    res.Add((byte)(d + '0'));
+                    res.Add((byte)(digitSum + '0'));
                 }
             }
 
@@ -918,18 +917,18 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             {
                 // Each leading digit beyond 16 is spread across the high nibbles of one pair among
                 // the last 16 bytes.
-                int num = i * 2 + data.Length - (data.Length - 16) * 2;
-                byte b = (byte)(data[i] & 0xF);
+                int pairIndex = i * 2 + data.Length - (data.Length - 16) * 2;
+                byte digit = (byte)(data[i] & 0xF);
 
-                if (b <= 5)
+                if (digit <= 5)
                 {
-                    data[num + 1] = (byte)((b << 4) + 0x20 | (data[num + 1] & 0xF));
-                    data[num] = (byte)(0x20 | (data[num] & 0xF));
+                    data[pairIndex + 1] = (byte)((digit << 4) + 0x20 | (data[pairIndex + 1] & 0xF));
+                    data[pairIndex] = (byte)(0x20 | (data[pairIndex] & 0xF));
                 }
                 else
                 {
-                    data[num] = (byte)(((b - 5) << 4) + 0x20 | (data[num] & 0xF));
-                    data[num + 1] = (byte)(0x70 | (data[num + 1] & 0xF));
+                    data[pairIndex] = (byte)(((digit - 5) << 4) + 0x20 | (data[pairIndex] & 0xF));
+                    data[pairIndex + 1] = (byte)(0x70 | (data[pairIndex + 1] & 0xF));
                 }
             }
 
@@ -952,29 +951,29 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
             for (int i = 16; i < 24; i++)
             {
-                int p = (i - 16) * 2;
+                int pairIndex = (i - 16) * 2;
                 if (i < data.Length)
                 {
-                    byte b = (byte)(data[i] - '0');
+                    byte digit = (byte)(data[i] - '0');
 
-                    if (b <= 5)
+                    if (digit <= 5)
                     {
-                        data[p] += (byte)(b << 4);
+                        data[pairIndex] += (byte)(digit << 4);
                     }
                     else
                     {
                         // Digits 6 to 9 are split as 5 in the first byte of the pair and the
                         // remainder in the second.
-                        data[p] += 0x50;
-                        data[p + 1] += (byte)((b - 5) << 4);
+                        data[pairIndex] += 0x50;
+                        data[pairIndex + 1] += (byte)((digit - 5) << 4);
                     }
                 }
                 else
                 {
                     // A missing extra digit fills the pair with 5+5, a sum of 10 or more, so
                     // DecodeSerialNumber emits no digit for it.
-                    data[p] += 0x50;
-                    data[p + 1] += 0x50;
+                    data[pairIndex] += 0x50;
+                    data[pairIndex + 1] += 0x50;
                 }
             }
 
