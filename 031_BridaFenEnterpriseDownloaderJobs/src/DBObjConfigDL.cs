@@ -40,7 +40,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // falls through every case and the record carries only DataLinkName. A missing ".2.0" key
       // throws KeyNotFoundException from the dictionary lookup, unlike the SafeSetRecordProperty
       // calls.
-      switch (System.Convert.ToByte(((IDeviceDataProperty)props[string.Format("310.30({0}).2.0", this.Index)]).Value))
+      switch (System.Convert.ToByte(props[string.Format("310.30({0}).2.0", this.Index)].Value))
       {
         // Phone line variant: its fields sit under ".2.4".
         case 1:
@@ -123,7 +123,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     {
       // An empty or whitespace-only name marks the link as deleted. The ".1" key must exist, or
       // the indexer throws before IsDelete is set.
-      DataLinkName = System.Convert.ToString(((IDeviceDataProperty)properties[string.Format("310.30({0}).1", this.Index)]).Value);
+      DataLinkName = System.Convert.ToString(properties[string.Format("310.30({0}).1", this.Index)].Value);
       IsDelete = string.IsNullOrWhiteSpace(DataLinkName);
 
       // IsDelete and DataLinkName are set before the base parse runs.
@@ -141,7 +141,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // which ParseDmapProperties later reads as a deleted link.
       Ace.IMessage configMsg = Response;
 
-      ((IDeviceDataProperty)properties[string.Format("310.30({0}).1", this.Index)]).Value = configMsg.GetProperty("DataLinkName", "");
+      properties[string.Format("310.30({0}).1", this.Index)].Value = configMsg.GetProperty("DataLinkName", "");
 
       // Zero is written back when the response carries no variant sub-message, so ".2.0" then
       // matches none of the cases that SaveToRecord handles.
@@ -214,7 +214,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // write.
       foreach (string k in properties.Keys)
       {
-        ((IDeviceDataProperty)properties[k]).ActionResult = ACTIONRESULT.SUCCESS;
+        properties[k].ActionResult = ACTIONRESULT.SUCCESS;
       }
     }
   }

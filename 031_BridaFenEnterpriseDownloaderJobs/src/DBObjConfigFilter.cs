@@ -19,7 +19,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     {
       // An empty or whitespace name marks the entry for delete or as a placeholder. Property 1
       // must exist in the map or the indexer throws.
-      this.IsDelete = string.IsNullOrWhiteSpace(Convert.ToString(((IDeviceDataProperty)properties[string.Format("310.40({0}).1", this.Index)]).Value));
+      this.IsDelete = string.IsNullOrWhiteSpace(Convert.ToString(properties[string.Format("310.40({0}).1", this.Index)].Value));
       base.ParseDmapProperties(properties);
     }
 
@@ -30,13 +30,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     public override void SaveToRecord(IMessage record)
     {
       Dictionary<string, IProcedureDeviceProperty> dMapProperties = this.DmapProperties;
-      record.SetProperty("CFltName", ((IDeviceDataProperty)dMapProperties[string.Format("310.40({0}).1", this.Index)]).Value);
-      record.SetProperty("CFltNeg", ((IDeviceDataProperty)dMapProperties[string.Format("310.40({0}).2", this.Index)]).Value);
+      record.SetProperty("CFltName", dMapProperties[string.Format("310.40({0}).1", this.Index)].Value);
+      record.SetProperty("CFltNeg", dMapProperties[string.Format("310.40({0}).2", this.Index)].Value);
 
       // Property 3 holds up to four condition groups of five colon-separated integers each: object
       // type, object number, flag, flag negation, operator. Empty entries are dropped, so a
       // trailing colon is harmless, and any non-numeric part makes int.Parse throw.
-      int[] numArray = ((IDeviceDataProperty)dMapProperties[string.Format("310.40({0}).3", this.Index)]).Value.ToString().Split(new string[1]
+      int[] conditionValues = dMapProperties[string.Format("310.40({0}).3", this.Index)].Value.ToString().Split(new string[1]
       {
         ":"
       }, StringSplitOptions.RemoveEmptyEntries).Select(n => int.Parse(n)).ToArray();
@@ -49,9 +49,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
         // A group is copied only if all five values are present. A short or truncated string
         // leaves that slot and every later one at the default; for example, 12 numbers fill slots
         // 0 and 1 and leave slots 2 and 3 empty.
-        if (sourceIndex + data.Length <= numArray.Length)
+        if (sourceIndex + data.Length <= conditionValues.Length)
         {
-          Array.Copy((Array)numArray, sourceIndex, (Array)data, 0, 5);
+          Array.Copy(conditionValues, sourceIndex, data, 0, 5);
         }
 
         this.SetKeyStruct(record, iIndex, data);
@@ -72,7 +72,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     /// </summary>
     private void SetKeyStruct(IMessage record, int iIndex, int[] data)
     {
-      string prefix = string.Format("CFltObjFlagId({0}).", (object)iIndex);
+      string prefix = string.Format("CFltObjFlagId({0}).", iIndex);
       switch (data[0])
       {
         case 1:
@@ -150,14 +150,14 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     /// </summary>
     public override void SaveToDmapProperties(Dictionary<string, IProcedureDeviceProperty> properties)
     {
-      IMessage @record = this.Response;
-      @record.TraceProperties();
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).1", this.Index)]).Value = (@record.GetProperty("CFltName", ""));
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).2", this.Index)]).Value = (@record.GetProperty("CFltNeg", false));
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).3", this.Index)]).Value = (this.GetFlagIds(@record));
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).1", this.Index)]).ActionResult = this.ActionResult;
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).2", this.Index)]).ActionResult = this.ActionResult;
-      ((IDeviceDataProperty)properties[string.Format("310.40({0}).3", this.Index)]).ActionResult = this.ActionResult;
+      IMessage record = this.Response;
+      record.TraceProperties();
+      properties[string.Format("310.40({0}).1", this.Index)].Value = (record.GetProperty("CFltName", ""));
+      properties[string.Format("310.40({0}).2", this.Index)].Value = (record.GetProperty("CFltNeg", false));
+      properties[string.Format("310.40({0}).3", this.Index)].Value = (this.GetFlagIds(record));
+      properties[string.Format("310.40({0}).1", this.Index)].ActionResult = this.ActionResult;
+      properties[string.Format("310.40({0}).2", this.Index)].ActionResult = this.ActionResult;
+      properties[string.Format("310.40({0}).3", this.Index)].ActionResult = this.ActionResult;
     }
 
     /// <summary>
@@ -167,18 +167,18 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     /// </summary>
     private string GetFlagIds(IMessage record)
     {
-      string[] strArray = new string[4];
-      strArray[0] = this.GetFlagID((IMessage)record.GetMessage("CFltObjFlagId(0)"), (string)record.GetProperty("CFltOperators(0)", "3"));
-      strArray[1] = this.GetFlagID((IMessage)record.GetMessage("CFltObjFlagId(1)"), (string)record.GetProperty("CFltOperators(1)", "3"));
-      strArray[2] = this.GetFlagID((IMessage)record.GetMessage("CFltObjFlagId(2)"), (string)record.GetProperty("CFltOperators(2)", "3"));
+      string[] slotFlagIds = new string[4];
+      slotFlagIds[0] = this.GetFlagID(record.GetMessage("CFltObjFlagId(0)"), record.GetProperty("CFltOperators(0)", "3"));
+      slotFlagIds[1] = this.GetFlagID(record.GetMessage("CFltObjFlagId(1)"), record.GetProperty("CFltOperators(1)", "3"));
+      slotFlagIds[2] = this.GetFlagID(record.GetMessage("CFltObjFlagId(2)"), record.GetProperty("CFltOperators(2)", "3"));
       // The last slot has no following operator in the record, so its operator is fixed at 3, the
       // same default SaveToRecord starts from.
-      strArray[3] = this.GetFlagID((IMessage)record.GetMessage("CFltObjFlagId(3)"), "3");
-      if (strArray[0] == "0:0:0:0:3" && strArray[1] == "0:0:0:0:3" && (strArray[2] == "0:0:0:0:3" && strArray[3] == "0:0:0:0:3"))
+      slotFlagIds[3] = this.GetFlagID(record.GetMessage("CFltObjFlagId(3)"), "3");
+      if (slotFlagIds[0] == "0:0:0:0:3" && slotFlagIds[1] == "0:0:0:0:3" && (slotFlagIds[2] == "0:0:0:0:3" && slotFlagIds[3] == "0:0:0:0:3"))
       {
         return "";
       }
-      return string.Format("{0}:{1}:{2}:{3}:", (object[])strArray);
+      return string.Format("{0}:{1}:{2}:{3}:", (object[])slotFlagIds);
     }
 
     /// <summary>
@@ -187,46 +187,46 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     /// </summary>
     private string GetFlagID(IMessage record, string strOperator)
     {
-      string[] strArray = new string[5];
+      string[] fields = new string[5];
       if (record.GetMessage("SN") != null)
       {
-        strArray[0] = "1";
+        fields[0] = "1";
       }
       else if (record.GetMessage("PART") != null)
       {
-        strArray[0] = "2";
+        fields[0] = "2";
       }
       else if (record.GetMessage("WRLD") != null)
       {
-        strArray[0] = "3";
+        fields[0] = "3";
       }
       else if (record.GetMessage("USER") != null)
       {
-        strArray[0] = "6";
+        fields[0] = "6";
       }
       else if (record.GetMessage("OUT") != null)
       {
-        strArray[0] = "7";
+        fields[0] = "7";
       }
       else if (record.GetMessage("CFLT") != null)
       {
-        strArray[0] = "8";
+        fields[0] = "8";
       }
       else if (record.GetMessage("UG") != null)
       {
-        strArray[0] = "9";
+        fields[0] = "9";
       }
       else if (record.GetMessage("CS") != null)
       {
-        strArray[0] = "15";
+        fields[0] = "15";
       }
       else if (record.GetMessage("DL") != null)
       {
-        strArray[0] = "17";
+        fields[0] = "17";
       }
       else if (record.GetMessage("CONN") != null)
       {
-        strArray[0] = "21";
+        fields[0] = "21";
       }
       else
       {
@@ -234,84 +234,84 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
         // still differ from 3 for the first three slots.
         if (record.GetMessage("SECDEV") == null)
         {
-          strArray[0] = "0";
-          strArray[1] = "0";
-          strArray[2] = "0";
-          strArray[3] = "0";
-          strArray[4] = strOperator;
-          return string.Format("{0}:{1}:{2}:{3}:{4}", (object[])strArray);
+          fields[0] = "0";
+          fields[1] = "0";
+          fields[2] = "0";
+          fields[3] = "0";
+          fields[4] = strOperator;
+          return string.Format("{0}:{1}:{2}:{3}:{4}", (object[])fields);
         }
 
-        strArray[0] = "34";
+        fields[0] = "34";
       }
 
-      switch (strArray[0])
+      switch (fields[0])
       {
         case "1":
-          strArray[1] = (string)record.GetProperty("SN.CFltSnNr", "0");
-          strArray[2] = (string)record.GetProperty("SN.CFltSnFlag", "0");
-          strArray[3] = (string)record.GetProperty("SN.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("SN.CFltSnNr", "0");
+          fields[2] = record.GetProperty("SN.CFltSnFlag", "0");
+          fields[3] = record.GetProperty("SN.CFltFlagNeg", "0");
           break;
         case "2":
-          strArray[1] = (string)record.GetProperty("PART.CFltPartNr", "0");
-          strArray[2] = (string)record.GetProperty("PART.CFltPartFlag", "0");
-          strArray[3] = (string)record.GetProperty("PART.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("PART.CFltPartNr", "0");
+          fields[2] = record.GetProperty("PART.CFltPartFlag", "0");
+          fields[3] = record.GetProperty("PART.CFltFlagNeg", "0");
           break;
         case "3":
-          strArray[1] = (string)record.GetProperty("WRLD.CFltWrldNr", "0");
-          strArray[2] = (string)record.GetProperty("WRLD.CFltWrldFlag", "0");
-          strArray[3] = (string)record.GetProperty("WRLD.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("WRLD.CFltWrldNr", "0");
+          fields[2] = record.GetProperty("WRLD.CFltWrldFlag", "0");
+          fields[3] = record.GetProperty("WRLD.CFltFlagNeg", "0");
           break;
         case "6":
-          strArray[1] = (string)record.GetProperty("USER.CFltUserNr", "0");
-          strArray[2] = (string)record.GetProperty("USER.CFltUserFlag", "0");
-          strArray[3] = (string)record.GetProperty("USER.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("USER.CFltUserNr", "0");
+          fields[2] = record.GetProperty("USER.CFltUserFlag", "0");
+          fields[3] = record.GetProperty("USER.CFltFlagNeg", "0");
           break;
         case "7":
-          strArray[1] = (string)record.GetProperty("OUT.CFltOutNr", "0");
-          strArray[2] = (string)record.GetProperty("OUT.CFltOutFlag", "0");
-          strArray[3] = (string)record.GetProperty("OUT.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("OUT.CFltOutNr", "0");
+          fields[2] = record.GetProperty("OUT.CFltOutFlag", "0");
+          fields[3] = record.GetProperty("OUT.CFltFlagNeg", "0");
           break;
         case "8":
-          strArray[1] = (string)record.GetProperty("CFLT.CFltCFltNr", "0");
-          strArray[2] = (string)record.GetProperty("CFLT.CFltCFltFlag", "0");
-          strArray[3] = (string)record.GetProperty("CFLT.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("CFLT.CFltCFltNr", "0");
+          fields[2] = record.GetProperty("CFLT.CFltCFltFlag", "0");
+          fields[3] = record.GetProperty("CFLT.CFltFlagNeg", "0");
           break;
         case "9":
-          strArray[1] = (string)record.GetProperty("UG.CFltUGNr", "0");
-          strArray[2] = (string)record.GetProperty("UG.CFltUGFlag", "0");
-          strArray[3] = (string)record.GetProperty("UG.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("UG.CFltUGNr", "0");
+          fields[2] = record.GetProperty("UG.CFltUGFlag", "0");
+          fields[3] = record.GetProperty("UG.CFltFlagNeg", "0");
           break;
         case "15":
-          strArray[1] = (string)record.GetProperty("CS.CFltCsNr", "0");
-          strArray[2] = (string)record.GetProperty("CS.CFltCsFlag", "0");
-          strArray[3] = (string)record.GetProperty("CS.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("CS.CFltCsNr", "0");
+          fields[2] = record.GetProperty("CS.CFltCsFlag", "0");
+          fields[3] = record.GetProperty("CS.CFltFlagNeg", "0");
           break;
         case "17":
-          strArray[1] = (string)record.GetProperty("DL.CFltDLNr", "0");
-          strArray[2] = (string)record.GetProperty("DL.CFltDLFlag", "0");
-          strArray[3] = (string)record.GetProperty("DL.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("DL.CFltDLNr", "0");
+          fields[2] = record.GetProperty("DL.CFltDLFlag", "0");
+          fields[3] = record.GetProperty("DL.CFltFlagNeg", "0");
           break;
         case "21":
-          strArray[1] = (string)record.GetProperty("CONN.CFltConnNr", "0");
-          strArray[2] = (string)record.GetProperty("CONN.CFltConnFlag", "0");
-          strArray[3] = (string)record.GetProperty("CONN.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("CONN.CFltConnNr", "0");
+          fields[2] = record.GetProperty("CONN.CFltConnFlag", "0");
+          fields[3] = record.GetProperty("CONN.CFltFlagNeg", "0");
           break;
         case "34":
-          strArray[1] = (string)record.GetProperty("SECDEV.CFltSecDevNr", "0");
-          strArray[2] = (string)record.GetProperty("SECDEV.CFltSecDevFlag", "0");
-          strArray[3] = (string)record.GetProperty("SECDEV.CFltFlagNeg", "0");
+          fields[1] = record.GetProperty("SECDEV.CFltSecDevNr", "0");
+          fields[2] = record.GetProperty("SECDEV.CFltSecDevFlag", "0");
+          fields[3] = record.GetProperty("SECDEV.CFltFlagNeg", "0");
           break;
-        // Not reachable, because strArray[0] is always one of the codes above by this point.
+        // Not reachable, because fields[0] is always one of the codes above by this point.
         default:
-          strArray[1] = "0";
-          strArray[2] = "0";
-          strArray[3] = "0";
+          fields[1] = "0";
+          fields[2] = "0";
+          fields[3] = "0";
           break;
       }
 
-      strArray[4] = strOperator;
-      return string.Format("{0}:{1}:{2}:{3}:{4}", (object[])strArray);
+      fields[4] = strOperator;
+      return string.Format("{0}:{1}:{2}:{3}:{4}", (object[])fields);
     }
   }
 }

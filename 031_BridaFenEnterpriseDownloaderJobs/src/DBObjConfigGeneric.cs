@@ -53,7 +53,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       record.TraceProperties();
       foreach (IProcedureDeviceProperty dmapProperty in this.DmapProperties.Values)
       {
-        record.SetPropertyRecursive(((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyName, ((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyIndex, ((IDeviceDataProperty)dmapProperty).Value);
+        record.SetPropertyRecursive(dmapProperty.DeviceMapProperty.ProcPropertyName, dmapProperty.DeviceMapProperty.ProcPropertyIndex, dmapProperty.Value);
       }
     }
 
@@ -69,22 +69,22 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       {
         // Properties already marked SUCCESS are left untouched, so a value set earlier in this
         // pass is not overwritten by the response.
-        if (((IDeviceDataProperty)dmapProperty).ActionResult != ACTIONRESULT.SUCCESS)
+        if (dmapProperty.ActionResult != ACTIONRESULT.SUCCESS)
         {
-          object propertyRecursive = response?.GetPropertyRecursive(((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyName, ((IDeviceDataProperty)dmapProperty).DeviceMapProperty.ProcPropertyIndex);
+          object propertyRecursive = response?.GetPropertyRecursive(dmapProperty.DeviceMapProperty.ProcPropertyName, dmapProperty.DeviceMapProperty.ProcPropertyIndex);
           // A property missing from the response is set to null rather than cast, so the stale
           // value is not kept.
           if (propertyRecursive != null)
           {
-            IDeviceDataProperty deviceDataProperty = (IDeviceDataProperty)dmapProperty;
+            IDeviceDataProperty deviceDataProperty = dmapProperty;
             deviceDataProperty.Value = CDataFormats.CastValue(propertyRecursive, deviceDataProperty.DeviceMapProperty.Attributes, deviceDataProperty.DeviceMapProperty.DataType, deviceDataProperty.DeviceMapProperty.ExternalDataType);
           }
           else
           {
-              ((IDeviceDataProperty)dmapProperty).Value = propertyRecursive;
+              dmapProperty.Value = propertyRecursive;
           }
 
-          ((IDeviceDataProperty)dmapProperty).ActionResult = this.ActionResult;
+          dmapProperty.ActionResult = this.ActionResult;
         }
       }
     }
@@ -108,8 +108,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     {
       if (this.DmapProperties.ContainsKey(propStringID))
       {
-        ((IDeviceDataProperty)this.DmapProperties[propStringID]).Value = val;
-        ((IDeviceDataProperty)this.DmapProperties[propStringID]).ActionResult = this.ActionResult;
+        this.DmapProperties[propStringID].Value = val;
+        this.DmapProperties[propStringID].ActionResult = this.ActionResult;
       }
     }
 
@@ -117,7 +117,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     {
       if (this.DmapProperties.ContainsKey(propStringID))
       {
-        record.SetProperty(recordProperty, ((IDeviceDataProperty)this.DmapProperties[propStringID]).Value);
+        record.SetProperty(recordProperty, this.DmapProperties[propStringID].Value);
       }
     }
   }

@@ -69,25 +69,25 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 
       // Every map key follows "310.25(<Index>).<path>"; for Index 3 the device name key is
       // "310.25(3).1" and the first PANEL audio key is "310.25(3).4.1.1.2.1.1".
-      record.SetProperty ("SecuredDeviceName", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).1", Index)]).Value);
-      record.SetProperty ("Isolate", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).2", Index)]).Value);
+      record.SetProperty ("SecuredDeviceName", dmap[string.Format ("310.25({0}).1", Index)].Value);
+      record.SetProperty ("Isolate", dmap[string.Format ("310.25({0}).2", Index)].Value);
       // Partitions are indexed 1 to 8 in the record and map to the last key digit 3.1 to 3.8;
       // adding a partition means extending both this list and the matching writes in
       // SaveToDmapProperties.
-      record.SetProperty ("Partitions[1]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.1", Index)]).Value);
-      record.SetProperty ("Partitions[2]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.2", Index)]).Value);
-      record.SetProperty ("Partitions[3]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.3", Index)]).Value);
-      record.SetProperty ("Partitions[4]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.4", Index)]).Value);
-      record.SetProperty ("Partitions[5]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.5", Index)]).Value);
-      record.SetProperty ("Partitions[6]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.6", Index)]).Value);
-      record.SetProperty ("Partitions[7]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.7", Index)]).Value);
-      record.SetProperty ("Partitions[8]", ((IDeviceDataProperty)dmap[string.Format ("310.25({0}).3.8", Index)]).Value);
+      record.SetProperty ("Partitions[1]", dmap[string.Format ("310.25({0}).3.1", Index)].Value);
+      record.SetProperty ("Partitions[2]", dmap[string.Format ("310.25({0}).3.2", Index)].Value);
+      record.SetProperty ("Partitions[3]", dmap[string.Format ("310.25({0}).3.3", Index)].Value);
+      record.SetProperty ("Partitions[4]", dmap[string.Format ("310.25({0}).3.4", Index)].Value);
+      record.SetProperty ("Partitions[5]", dmap[string.Format ("310.25({0}).3.5", Index)].Value);
+      record.SetProperty ("Partitions[6]", dmap[string.Format ("310.25({0}).3.6", Index)].Value);
+      record.SetProperty ("Partitions[7]", dmap[string.Format ("310.25({0}).3.7", Index)].Value);
+      record.SetProperty ("Partitions[8]", dmap[string.Format ("310.25({0}).3.8", Index)].Value);
 
       // The byte at ".4.0" selects which variant branch is copied, and only that branch reaches
       // the record; the other variants' keys in the map are not read. A value outside 1 to 6
       // matches no case and leaves the record with only the common fields. Convert.ToByte throws
       // if the stored value is null-free but outside 0 to 255 or not numeric.
-      switch (Convert.ToByte (((IDeviceDataProperty)dmap[string.Format ("310.25({0}).4.0", Index)]).Value))
+      switch (Convert.ToByte (dmap[string.Format ("310.25({0}).4.0", Index)].Value))
       {
         case 1: // PANEL
 
@@ -301,7 +301,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
     {
       // The name is read straight from the dictionary indexer, so a map without the ".1" key for
       // this Index throws KeyNotFoundException rather than leaving the name empty.
-      SecuredDeviceName = Convert.ToString (((IDeviceDataProperty)properties[string.Format ("310.25({0}).1", Index)]).Value);
+      SecuredDeviceName = Convert.ToString (properties[string.Format ("310.25({0}).1", Index)].Value);
       // A name that is null, empty or only white space marks this device slot for deletion; this
       // flag is set before the base parsing runs so the base sees the device name state first.
       IsDelete = string.IsNullOrWhiteSpace (SecuredDeviceName);
@@ -359,7 +359,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       if (null != record.GetMessage ("Variant.WL_TV_IP_CAMERA"))
         variant = (byte)6;
 
-      ((IDeviceDataProperty)properties[string.Format ("310.25({0}).4.0", Index)]).Value = variant;
+      properties[string.Format ("310.25({0}).4.0", Index)].Value = variant;
 
       // Panel 
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.1.1", Index), record.GetProperty ("Variant.PANEL.Config.CtrlPartitions[1]", false));
@@ -557,7 +557,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // never set, so the result flag does not show which values were written.
       foreach (string key in properties.Keys)
       {
-        ((IDeviceDataProperty)properties[key]).ActionResult = BridaFen.Enterprise.Downloader.DeviceData.ACTIONRESULT.SUCCESS;
+        properties[key].ActionResult = BridaFen.Enterprise.Downloader.DeviceData.ACTIONRESULT.SUCCESS;
       }
     }
   }
