@@ -123,15 +123,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 			{
 				if (recProc.Name == "ACCT_RESPONSE")
 				{
-					m_AccountInfo.PanelType = (byte)((IProcedureResponse)recProc)[0];
-					m_AccountInfo.PanelVersion = (byte)((IProcedureResponse)recProc)[1];
-					m_AccountInfo.JobType = (CITIProc_AccountResponse.ACCOUNTACTION)((IProcedureResponse)recProc)[2];
-					m_AccountInfo.AccountNumber = (string)((IProcedureResponse)recProc)[3];
+					m_AccountInfo.PanelType = (byte)recProc[0];
+					m_AccountInfo.PanelVersion = (byte)recProc[1];
+					m_AccountInfo.JobType = (CITIProc_AccountResponse.ACCOUNTACTION)recProc[2];
+					m_AccountInfo.AccountNumber = (string)recProc[3];
 					return (int)COMMRESULT.COMMRESULT_NOERROR; // Response is fine
 				}
 				else if (recProc.Name == "GOODBYE_FROM_PANEL")
 				{
-					int nGoodByeCode = (int)((IProcedureResponse)recProc)[0];
+					int nGoodByeCode = (int)recProc[0];
 
 					return ErrorForGoodByeCode(nGoodByeCode);
 				}
@@ -368,7 +368,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
 								CMemoryDeviceProperty memProp = new CMemoryDeviceProperty(mapProp);
 								CByteArray memory = new CByteArray();
-								memory.AddRange((IByteArray)((IProcedureResponse)recProc)[0]); // the arraydata
+								memory.AddRange((IByteArray)recProc[0]); // the arraydata
 								object value = "";
 								// Decodes the extension out of the CS phone payload using the map
 								// property's layout. If decoding fails, the account stays
@@ -384,7 +384,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 					}
 					else if ((recProc != null) && (recProc.Name == "GOODBYE_FROM_PANEL"))
 					{
-						int nGoodByeCode = (int)((IProcedureResponse)recProc)[0];
+						int nGoodByeCode = (int)recProc[0];
 						return ErrorForGoodByeCode(nGoodByeCode);
 					}
 					else
@@ -645,7 +645,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
 				if (recProc.Name == "DL_ACCESS_RESULT")
 				{
-					rc = (CITIProc_DLAccessResult.DLRESULTCODES)((IProcedureResponse)recProc)[0];
+					rc = (CITIProc_DLAccessResult.DLRESULTCODES)recProc[0];
 					if (rc != CITIProc_DLAccessResult.DLRESULTCODES.DL_NOACCESS) 
 					{
 						break;
@@ -657,7 +657,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 				}
 				else if (recProc.Name == "GOODBYE_FROM_PANEL")
 				{
-					int nGoodByeCode = (int)((IProcedureResponse)recProc)[0];
+					int nGoodByeCode = (int)recProc[0];
 					return ErrorForGoodByeCode(nGoodByeCode);
 				}
 				else
@@ -800,7 +800,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 					{
 						if (recProc.Count > 0)
 						{
-							nOemCodeOrMinVer = (byte)((IProcedureResponse)recProc)[0];
+							nOemCodeOrMinVer = (byte)recProc[0];
 						}
 						else
 						{
@@ -811,7 +811,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 								nOemCodeOrMinVer = 0x01;
 							}
 						}
-						IByteArray byteArray = (recProc.Count > 1) ? (IByteArray)((IProcedureResponse)recProc)[1] : null;
+						IByteArray byteArray = (recProc.Count > 1) ? (IByteArray)recProc[1] : null;
 						// A 9-byte or longer block gives the patch revision at index 8 and the
 						// minor version at index 2. Shorter blocks store 0xFF for both, and 0xFF
 						// marks the values as invalid.
@@ -842,7 +842,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 					}
 					else if (recProc.Name == "GOODBYE_FROM_PANEL")
 					{
-						int nGoodByeCode = (int)((IProcedureResponse)recProc)[0];
+						int nGoodByeCode = (int)recProc[0];
 						return ErrorForGoodByeCode(nGoodByeCode);
 					}
 					else if (recProc.Name != "HUNH")
