@@ -415,7 +415,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             IProcedureResponse response = null;
 
 
-            response = CallProcedure((IProcedureRequest)request, responseName);
+            response = CallProcedure(request, responseName);
             // If the call itself failed, the connection is treated as lost. A reply that arrives
             // but has the wrong name only leaves result at its failure value.
             if (response.Succeeded)
@@ -573,7 +573,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 
 			// Every write variant, whatever the connection, counts as successful only when the
 			// reply is a PositiveAcknowledge.
-			response = CallProcedure((IProcedureRequest)request, "PositiveAcknowledge");
+			response = CallProcedure(request, "PositiveAcknowledge");
 
 			if (response.Succeeded)
 			{
@@ -734,7 +734,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             //
             IProcedureResponse response = null;
 
-            response = CallProcedure((IProcedureRequest)request);
+            response = CallProcedure(request);
 
             if (response.Succeeded)
             {
@@ -815,7 +815,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             //
             IProcedureResponse response = null;
 
-            response = CallProcedure((IProcedureRequest)request);
+            response = CallProcedure(request);
 
             if (response.Succeeded)
             {
@@ -879,7 +879,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             IProcedureResponse response = null;
 
 
-            response = CallProcedure((IProcedureRequest)request);
+            response = CallProcedure(request);
             if (response.Succeeded)
             {
                 if (response.Name == responseName)

@@ -532,7 +532,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 					// The buffer size is taken from the resolved values and overrides the sizes
 					// set above, so it needs to be stored as a boxed int.
 					NXPanelInfo.MessageBufferSize = (int)((INamedValues)PanelTypeResolver.PanelValues)["BufferSize"];
-					OnPanelRevisionResolved(((IDeviceTypeInfo)PanelTypeResolver.PanelTypeInfo).Revision);
+					OnPanelRevisionResolved(PanelTypeResolver.PanelTypeInfo.Revision);
 					PanelSession.Results.PanelID.Type = PanelTypeResolver.PanelTypeInfo;  
 					OnPanelTypeResolved(PanelSession.Results.PanelID.Type);
 					NXPanelInfo.PanelType = PanelSession.Results.PanelID.Type;
