@@ -440,21 +440,21 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
                 }
             }
 
-            if (JobProperties.Contains(PanelType.ID + "." + "20032"))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_FACTORYCODE))
             {
-                tProp = JobProperties[PanelType.ID + "." + "20032"];
+                tProp = JobProperties[PanelType.ID + "." + DBID_CONCORD_FACTORYCODE];
                 ConvertSystemVersionDBValues(tProp);
             }
 
-            if (JobProperties.Contains(PanelType.ID + "." + "20033"))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SYSTEMNUMBER))
             {
-                tProp = JobProperties[PanelType.ID + "." + "20033"];
+                tProp = JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMNUMBER];
                 ConvertSystemVersionDBValues(tProp);
             }
 
-            if (JobProperties.Contains(PanelType.ID + "." + "20034"))
+            if (JobProperties.Contains(PanelType.ID + "." + DBID_CONCORD_SYSTEMLEVEL))
             {
-                tProp = JobProperties[PanelType.ID + "." + "20034"];
+                tProp = JobProperties[PanelType.ID + "." + DBID_CONCORD_SYSTEMLEVEL];
                 ConvertSystemVersionDBValues(tProp);
             }
         }

@@ -779,10 +779,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 						return;
 					}
 
-					DateTime prop2 = Convert.ToDateTime(prop.Value);
+					DateTime timeValue = Convert.ToDateTime(prop.Value);
 
-					byte hour_w = Convert.ToByte(prop2.Hour);
-					byte minute_w = Convert.ToByte(prop2.Minute);
+					byte hour_w = Convert.ToByte(timeValue.Hour);
+					byte minute_w = Convert.ToByte(timeValue.Minute);
 
 					// Inverse of the packing in ConvertPartitionTimersPropertiesToDatabaseValues.
 					// Minutes are truncated to tens, so 14:37 is stored as 14:30 = (3 << 5) | 14 =
