@@ -149,7 +149,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 // precedence. The partition-specific key is tried only when that property is
                 // absent.
                 devicemap = this.m_DeviceMapLoader.DeviceMapDefinitions[this.PanelSession.Results.PanelID.Type.ID];
-                string key = this.PanelSession.Results.PanelID.Type.ID + "." + "50000.100006";
+                string key = this.PanelSession.Results.PanelID.Type.ID + "." + PROPID_MAIN_ARMDISARMSTATUS;
                 if (null == (prop = devicemap.ExternalProperties[key]))
                 {
                     key = this.PanelSession.Results.PanelID.Type.ID + "." + string.Format(PROPID_PART_ARMDISARMSTATUS, partition);
