@@ -513,10 +513,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 							// Commands and status use different numbers, so this pairs them
 							// explicitly: stay is command 3 and status 2, away is command 2 and
 							// status 4, night is command 4 and status 3.
-							if ((ArmingStatus == 1 && armCommand == 1) ||
-								(ArmingStatus == 2 && armCommand == 3) ||
-								(ArmingStatus == 4 && armCommand == 2) ||
-								(ArmingStatus == 3 && armCommand == 4))
+							if ((ArmingStatus == ARMDISARMSTATUS_DISARM && armCommand == ARMDISARMCMD_DISARM) ||
+								(ArmingStatus == ARMDISARMSTATUS_ARMSTAY && armCommand == ARMDISARMCMD_ARMSTAY) ||
+								(ArmingStatus == ARMDISARMSTATUS_ARMAWAY && armCommand == ARMDISARMCMD_ARMAWAY) ||
+								(ArmingStatus == ARMDISARMSTATUS_ARMMOTIONSONLY && armCommand == ARMDISARMCMD_ARMMOTIONSONLY))
 							{
 								System.Diagnostics.Trace.WriteLine(
 									string.Format("SetArmDisarmCommand After Last Status Read Matches Command() : ProcedureProp {0} Value {1} ActionResult {2} \n",
@@ -724,7 +724,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
 			// Command 0 and a command equal to the current status both succeed with nothing sent
 			// to the panel.
-			if (ArmingStatus == armCommand || armCommand == 0)	// 0 = do nothing
+			if (ArmingStatus == armCommand || armCommand == ARMDISARM_NONE)	// 0 = do nothing
 			{
 				prop.Value = Convert.ToByte(armCommand);
 				prop.ActionResult = ACTIONRESULT.SUCCESS;
@@ -843,7 +843,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 			lBytes.Add((byte)0);
 
 			// Send panel command (arm/disarm with no pin)
-			int lErrCode = SendNXExtendedCommand(189, lBytes);
+			int lErrCode = SendNXExtendedCommand(NXEXTENDEDCMD_ARMWITHNOPIN, lBytes);
 
 			// Results from 1 to 999 pass through unchanged as the return value; zero means the
 			// command was sent.

@@ -370,7 +370,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 bData.Clear();
                 bData.Add((byte)i);
 
-                IProcedureResponse procedureResponse = SendNXExtendedCommandForRead(38, bData);
+                IProcedureResponse procedureResponse = SendNXExtendedCommandForRead(NXEXTENDEDCMD_PARTITIONSTATUSREAD, bData);
 
 
                 // No response at all is treated as a command failure.
@@ -406,7 +406,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 if (procedureResponse.Name == ProtocolNames.NX_EXTENDED_PROTOCOL_RESPONSE)
                 {
                     // The Procedure Name looked like a valid one
-                    if (Convert.ToByte(((IList)procedureResponse)[0]) == 6)
+                    if (Convert.ToByte(((IList)procedureResponse)[0]) == NXEXTENDEDCMD_PARTSTATUSREADRESPONSE)
                     {
                         IByteArray partitionData = (IByteArray)((IList)procedureResponse)[1];
                         if (SetPartitionStatuses(partitionData))

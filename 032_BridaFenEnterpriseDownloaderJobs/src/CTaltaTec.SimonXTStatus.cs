@@ -27,7 +27,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             mydata.Clear(); // nothing else needed
 
             IProcedureResponse myResponse;
-            myResponse = this.SendNXExtendedCommandForRead(0x28, mydata);
+            myResponse = this.SendNXExtendedCommandForRead(NXEXTENDEDCMD_SYSTEMSTATUSREAD, mydata);
             // Every failure path records the termination code and ends the connection, and returns
             // that code so the caller sees the same value as JobTerminationCode.
             if (myResponse == null)
@@ -57,7 +57,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             {  //good response
                 // The first response field is the echoed reply type; anything other than 0x08
                 // fails without ending the connection.
-                if (Convert.ToByte(myResponse[0]) == 0x08) // should always be true
+                if (Convert.ToByte(myResponse[0]) == NXEXTENDEDCMD_SYSTEMSTATUSREADRESPONSE) // should always be true
                 {
                     IByteArray statuses = (IByteArray)myResponse[1];
 
