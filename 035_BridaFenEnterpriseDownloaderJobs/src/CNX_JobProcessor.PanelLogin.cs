@@ -40,7 +40,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 			bool result = true;
 			byte directConnectArmType = 0;
 			int msgOffset = 0;
-			if ( armCommand != 4 )
+			if ( armCommand != ARMDISARM_DISARMPANEL )
 			{
 				// Major revision above 8 or an enhanced panel takes the enhanced message layout,
 				// where the arm type sits at offset 4.
@@ -51,20 +51,20 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 				}
 				switch ( armCommand )
 				{
-					case 0:
+					case ARMDISARM_NONE:
 						return ( result );
-					case 1:
+					case ARMDISARM_ARMSTAYPANEL:
 						if ( IsDirectConnect )
-							directConnectArmType = 0x03;
+							directConnectArmType = ARMDISARM_ARMSTAY_DC_CMD;
 						else
-							directConnectArmType = 0x12;
+							directConnectArmType = ARMDISARM_ARMSTAY_CMD;
 						break;
-					case 2:
-					case 3:
+					case ARMDISARM_ARMAWAYPANEL:
+					case ARMDISARM_ARMNIGHTPANEL:
 						if ( IsDirectConnect )
-							directConnectArmType = 0x02;
+							directConnectArmType = ARMDISARM_ARMAWAY_DC_CMD;
 						else
-							directConnectArmType = 0x11;
+							directConnectArmType = ARMDISARM_ARMAWAY_CMD;
 						break;
 					default:
 						break;
@@ -73,9 +73,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 			else
 			{
 				if ( IsDirectConnect )
-					directConnectArmType = 0x01;
+					directConnectArmType = ARMDISARM_DISARM_DC_CMD;
 				else
-					directConnectArmType = 0x10;
+					directConnectArmType = ARMDISARM_DISARM_CMD;
 			}
 
 			IByteArray data = new CByteArray();
@@ -85,7 +85,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 			{
 				data.Add( directConnectArmType );
 				data.Add( partition );
-				data.Add( 0x60 );
+				data.Add( ARMDISARM_AUTHORITYMASK );
 				data.Add( 0x00 );
 				// The direct connect message carries the arm type at offset 0, so the offset
 				// chosen above is overridden here.
@@ -94,17 +94,17 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 			else if ( enhancedArmDisarm )
 			{
 				data.Add( 0x08 );
-				data.Add( 0x50 );
-				data.Add( 0x02 );
+				data.Add( ARMDISARM_ENHANCEDBUSSCAN_NUM50 );
+				data.Add( ARMDISARM_ENHANCED_BUS );
 				data.Add( partition );
 				data.Add( directConnectArmType );
-				data.Add( 0x08 );
-				data.Add( 0x60 );
+				data.Add( ARMDISARM_USERNUMBER );
+				data.Add( ARMDISARM_AUTHORITYMASK );
 			}
 			else
 			{
 				data.Add( 0x08 );
-				data.Add( 0x51 );
+				data.Add( ARMDISARM_BUSSCAN_NUM51 );
 				data.Add( directConnectArmType );
 				data.Add( partition );
 			}
@@ -117,7 +117,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 				{
 					switch ( armCommand )
 					{
-						case 2:
+						case ARMDISARM_ARMAWAYPANEL:
 							if ( IsDirectConnect )
 							{
 								data[ msgOffset ] = 0x12;	//arm away
@@ -129,15 +129,15 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 							}
 							WriteNetworxBusFunctionMemory( data );
 							break;
-						case 3:
+						case ARMDISARM_ARMNIGHTPANEL:
 							if ( IsDirectConnect )
 							{
-								data[ msgOffset ] = 0x13;
+								data[ msgOffset ] = ARMDISARM_ARMNIGHT_DC_CMD;
 								data[ 3 ] = 0x01;			//force arm
 							}
 							else
 							{
-								data[ msgOffset ] = 0x1D;
+								data[ msgOffset ] = ARMDISARM_ARMNIGHT_CMD;
 							}
 							WriteNetworxBusFunctionMemory( data );
 							break;

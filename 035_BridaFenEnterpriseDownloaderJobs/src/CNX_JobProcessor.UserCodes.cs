@@ -347,31 +347,31 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
                 switch (type)
                 {
                     case ZoneFaultCondition.Faulted:
-                        currbitChecked = 0x11; //mask:0x11, 17
+                        currbitChecked = ZONESTATUS_SNAPSHOT_FAULTED; //mask:0x11, 17
                         break;
                     case ZoneFaultCondition.Inhibited: //Bypass
-                        currbitChecked = 0x22;    //mask:0x22, 34. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_INHIBITED;    //mask:0x22, 34. 
                         break;
                     case ZoneFaultCondition.Shunted: //Bypass
-                        currbitChecked = 0x22;    //mask:0x22, 34. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_SHUNTED;    //mask:0x22, 34. 
                         break;
                     case ZoneFaultCondition.Tamper:
-                        currbitChecked = 0x44;    //mask:0x44, 68. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_TAMPER;    //mask:0x44, 68. 
                         break;
                     case ZoneFaultCondition.Trouble:
-                        currbitChecked = 0x44;    //mask:0x44, 68. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_TROUBLE;    //mask:0x44, 68. 
                         break;
                     case ZoneFaultCondition.LowBattery:
-                        currbitChecked = 0x44;    //mask:0x44, 68.
+                        currbitChecked = ZONESTATUS_SNAPSHOT_LOWBATTERY;    //mask:0x44, 68.
                         break;
                     case ZoneFaultCondition.Lost:
-                        currbitChecked = 0x44;    //mask:0x44, 68. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_LOST;    //mask:0x44, 68. 
                         break;
                     case ZoneFaultCondition.AlarmMemoryShunted:
-                        currbitChecked = 0x88;    //mask:0x88, 136. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_ALARMMEMSHUNTED;    //mask:0x88, 136. 
                         break;
                     case ZoneFaultCondition.AlarmMemoryFaulted:
-                        currbitChecked = 0x88;    //mask:0x88, 136. 
+                        currbitChecked = ZONESTATUS_SNAPSHOT_ALARMMEMFAULTED;    //mask:0x88, 136. 
                         break;
                 }
 
@@ -403,32 +403,32 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
                 switch (type)
                 {
                     case ZoneFaultCondition.Faulted:
-                        maskbits = 0x01;
+                        maskbits = ZONESTATUS_FAULTED;
                         break;
                     case ZoneFaultCondition.Inhibited: //Bypass
-                        maskbits = 0x10;
+                        maskbits = ZONESTATUS_INHIBITED;
                         break;
                     case ZoneFaultCondition.Shunted: //Bypass
-                        maskbits = 0x08;
+                        maskbits = ZONESTATUS_SHUNTED;
                         break;
                     case ZoneFaultCondition.Tamper:
-                        maskbits = 0x02;
+                        maskbits = ZONESTATUS_TAMPER;
                         break;
                     case ZoneFaultCondition.Trouble:
-                        maskbits = 0x04;
+                        maskbits = ZONESTATUS_TROUBLE;
                         break;
                     case ZoneFaultCondition.LowBattery:
-                        maskbits = 0x20;
+                        maskbits = ZONESTATUS_LOWBATTERY;
                         break;
                     case ZoneFaultCondition.Lost:
-                        maskbits = 0x40;
+                        maskbits = ZONESTATUS_LOST;
                         break;
                     case ZoneFaultCondition.AlarmMemoryFaulted:
-                        maskbits = 0x01;
+                        maskbits = ZONESTATUS_ALARMMEMFAULTED;
                         selectedByteIndex = 1;
                         break;
                     case ZoneFaultCondition.AlarmMemoryShunted:
-                        maskbits = 0x02;
+                        maskbits = ZONESTATUS_ALARMMEMSHUNTED;
                         selectedByteIndex = 1;
                         break;
                 }
