@@ -370,8 +370,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
         {
             IEnumerator memMapEnum = prop.ProcMemory.GetEnumerator();
             memMapEnum.MoveNext();
-            MemoryMap propMemMap = (MemoryMap)memMapEnum.Current;
-            return propMemMap;
+            return (MemoryMap)memMapEnum.Current;
         }
 
         public IPanelSession PanelSession
