@@ -608,8 +608,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             try
             {
                 IAsyncResult ar = panel.BeginSend(message, timeout, retries, null, null);
-                IMessage resp = panel.EndSend(ar);   
-                return resp;
+                return panel.EndSend(ar);
             }
             catch (Ace.CA.CAFaultException caex)
             {

@@ -35,9 +35,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 // failure.
                 var ia = panel.BeginSend(msg, TIMEOUT, 0, null, panel);
 
-                IMessage result = panel.EndSend(ia);
-
-                return result;
+                return panel.EndSend(ia);
             
             }
             catch (CAFaultException ae)
