@@ -48,8 +48,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Processor
                     StringCollection l_SC = l_Type.InvokeMember("SupportedProtocolIDs", BindingFlags.GetProperty, null, null, null) as StringCollection;
                     if (l_SC.Contains(protocol.ID))
 					{
-						IJobProcessor jobProcessor = (IJobProcessor) Activator.CreateInstance(l_Type, new object[] { devSession, protocol, callbacks, DeviceMapLoader});
-						return jobProcessor;
+						return (IJobProcessor) Activator.CreateInstance(l_Type, new object[] { devSession, protocol, callbacks, DeviceMapLoader});
 					}
 				}
 			}
