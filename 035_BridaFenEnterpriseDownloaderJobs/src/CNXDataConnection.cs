@@ -354,8 +354,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
             int nCodeAddress = UserCodeStartBitAddress(nCodeIndex);
             // A code only counts as present when a queued block starts at its exact address with
             // the current code size.
-            IMemoryBlockAction found = MemoryActions.GetBlockStartingAt(nCodeAddress, CodeBitSize);
-            return found;
+            return MemoryActions.GetBlockStartingAt(nCodeAddress, CodeBitSize);
         }
         protected bool ContainsUserCodeAt(int nCodeIndex)
         {
