@@ -131,7 +131,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
             // other value, including 0, writes no DynDns settings sub-message at all. The entry
             // must exist in DmapProperties, and its value must convert to a byte (0..255), or
             // Convert.ToByte throws.
-            var ddnsSettings = Convert.ToByte(((BridaFen.Enterprise.Downloader.DeviceData.IDeviceDataProperty)DmapProperties["310.10.7.3.5.0"]).Value);
+            var ddnsSettings = Convert.ToByte(DmapProperties["310.10.7.3.5.0"].Value);
             if (ddnsSettings == DDNSSETTINGS_DYNDNS2)
             {
                 // The sub-message is created before its child fields are set, because the paths
