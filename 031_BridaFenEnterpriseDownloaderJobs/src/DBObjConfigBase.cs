@@ -177,10 +177,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     return defaultValue;
                 }
-                object owert = msg.GetProperty(property, 0);
-                if (owert != null)
+                object rawValue = msg.GetProperty(property, 0);
+                if (rawValue != null)
                 {
-                    return Convert.ToBoolean(owert);
+                    return Convert.ToBoolean(rawValue);
                 }
             }
             catch (Exception)
@@ -209,10 +209,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     return defaultValue;
                 }
-                object owert = msg.GetProperty(property, 0);
-                if (owert != null)
+                object rawValue = msg.GetProperty(property, 0);
+                if (rawValue != null)
                 {
-                    return Convert.ToByte(owert);
+                    return Convert.ToByte(rawValue);
                 }
             }
             catch (Exception)
@@ -239,10 +239,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     return defaultValue;
                 }
-                object owert = msg.GetProperty(property, 0);
-                if (owert != null)
+                object rawValue = msg.GetProperty(property, 0);
+                if (rawValue != null)
                 {
-                    return Convert.ToInt32(owert);
+                    return Convert.ToInt32(rawValue);
                     
                 }
             }
@@ -271,10 +271,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
                 {
                     return defaultValue;
                 }
-                object owert = msg.GetProperty(property, 0);
-                if (owert != null)
+                object rawValue = msg.GetProperty(property, 0);
+                if (rawValue != null)
                 {
-                    return Convert.ToString(owert);
+                    return Convert.ToString(rawValue);
                 }
             }
             catch (Exception)
