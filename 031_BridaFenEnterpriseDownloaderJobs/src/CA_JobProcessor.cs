@@ -2397,7 +2397,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 			}
 			else if (!PanelAccountResolved)
 			{
-				PanelSession.Results.PanelID.AccountNumber = ((CommonTools.Collections.Interfaces.INamedValues)PanelTypeResolver.PanelValues)["name"].ToString();
+				PanelSession.Results.PanelID.AccountNumber = PanelTypeResolver.PanelValues["name"].ToString();
 
 				// An empty panel name is accepted as a match. A mismatch fails with
 				// INVALID_ACCOUNT_NO, and the panel's account can be returned through
