@@ -417,8 +417,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 					//We can populate the PanelValues here because ProductID is part of
 					//the TargetID calculation.  The TargetID will be validated in 
 					//LoginToPanel()
-					((INamedValues)PanelTypeResolver.PanelValues )["ProductBusID"] = productID;
-					((INamedValues)PanelTypeResolver.PanelValues )["RevisionLevel"] = "0.00";
+					PanelTypeResolver.PanelValues["ProductBusID"] = productID;
+					PanelTypeResolver.PanelValues["RevisionLevel"] = "0.00";
 					PanelSession.Results.PanelID.Type = PanelTypeResolver.PanelTypeInfo;
 					NXPanelInfo.PanelType = PanelTypeResolver.PanelTypeInfo;
 
@@ -445,11 +445,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 						//Get the revision level
 						if ( getRevisionLevel( ref revisionLevel ))
 						{
-							((INamedValues)PanelTypeResolver.PanelValues )["ManufacturersCode"] = "";
-							((INamedValues)PanelTypeResolver.PanelValues )["RevisionLevel"] = revisionLevel;
-							((INamedValues)PanelTypeResolver.PanelValues )["BufferSize"] = NXPanelInfo.MessageBufferSize;
-							((INamedValues)PanelTypeResolver.PanelValues )["OEMCode"] = "";
-							((INamedValues)PanelTypeResolver.PanelValues )["CountryCode"] = "";
+							PanelTypeResolver.PanelValues["ManufacturersCode"] = "";
+							PanelTypeResolver.PanelValues["RevisionLevel"] = revisionLevel;
+							PanelTypeResolver.PanelValues["BufferSize"] = NXPanelInfo.MessageBufferSize;
+							PanelTypeResolver.PanelValues["OEMCode"] = "";
+							PanelTypeResolver.PanelValues["CountryCode"] = "";
 							success = true;
 						}
 					}
@@ -472,12 +472,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 				if ( response != null && response.Succeeded 
 					&& response.Name == "ConfigurationString" )
 				{
-					((INamedValues)PanelTypeResolver.PanelValues )["ManufacturersCode"] = response[0];
-					((INamedValues)PanelTypeResolver.PanelValues )["ProductCode"] = response[1];
-					((INamedValues)PanelTypeResolver.PanelValues )["RevisionLevel"] = response[2];
-					((INamedValues)PanelTypeResolver.PanelValues )["BufferSize"] = response[3];
-					((INamedValues)PanelTypeResolver.PanelValues )["OEMCode"] = response[4];
-					((INamedValues)PanelTypeResolver.PanelValues )["CountryCode"] = response[5];
+					PanelTypeResolver.PanelValues["ManufacturersCode"] = response[0];
+					PanelTypeResolver.PanelValues["ProductCode"] = response[1];
+					PanelTypeResolver.PanelValues["RevisionLevel"] = response[2];
+					PanelTypeResolver.PanelValues["BufferSize"] = response[3];
+					PanelTypeResolver.PanelValues["OEMCode"] = response[4];
+					PanelTypeResolver.PanelValues["CountryCode"] = response[5];
 					success = response.Succeeded;
 				}
 
@@ -531,7 +531,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 				{
 					// The buffer size is taken from the resolved values and overrides the sizes
 					// set above, so it needs to be stored as a boxed int.
-					NXPanelInfo.MessageBufferSize = (int)((INamedValues)PanelTypeResolver.PanelValues)["BufferSize"];
+					NXPanelInfo.MessageBufferSize = (int)PanelTypeResolver.PanelValues["BufferSize"];
 					OnPanelRevisionResolved(PanelTypeResolver.PanelTypeInfo.Revision);
 					PanelSession.Results.PanelID.Type = PanelTypeResolver.PanelTypeInfo;  
 					OnPanelTypeResolved(PanelSession.Results.PanelID.Type);
@@ -540,13 +540,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 					Trace.WriteLine( String.Format( "\tName : {0}", NXPanelInfo.PanelType.Name ));
 					Trace.WriteLine( String.Format( "\tID : {0}", NXPanelInfo.PanelType.ID ));
 					Trace.WriteLine( String.Format( "\tRevision : {0}", NXPanelInfo.PanelType.Revision ));
-					Trace.WriteLine( String.Format( "\tManufCode : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["ManufacturersCode"] ));
-					Trace.WriteLine( String.Format( "\tProductCode : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["ProductCode"] ));
-					Trace.WriteLine( String.Format( "\tRevisionLevel : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["RevisionLevel"] ));
-					Trace.WriteLine( String.Format( "\tBufferSize : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["BufferSize"] ));
-					Trace.WriteLine( String.Format( "\tOEMCode : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["OEMCode"] ));
-					Trace.WriteLine( String.Format( "\tCountryCode : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["CountryCode"] ));
-					Trace.WriteLine( String.Format( "\tProductBusID : {0}", ((INamedValues)PanelTypeResolver.PanelValues)["ProductBusID"] ));
+					Trace.WriteLine( String.Format( "\tManufCode : {0}", PanelTypeResolver.PanelValues["ManufacturersCode"] ));
+					Trace.WriteLine( String.Format( "\tProductCode : {0}", PanelTypeResolver.PanelValues["ProductCode"] ));
+					Trace.WriteLine( String.Format( "\tRevisionLevel : {0}", PanelTypeResolver.PanelValues["RevisionLevel"] ));
+					Trace.WriteLine( String.Format( "\tBufferSize : {0}", PanelTypeResolver.PanelValues["BufferSize"] ));
+					Trace.WriteLine( String.Format( "\tOEMCode : {0}", PanelTypeResolver.PanelValues["OEMCode"] ));
+					Trace.WriteLine( String.Format( "\tCountryCode : {0}", PanelTypeResolver.PanelValues["CountryCode"] ));
+					Trace.WriteLine( String.Format( "\tProductBusID : {0}", PanelTypeResolver.PanelValues["ProductBusID"] ));
 					Trace.WriteLine( "" );
 					m_PanelTypeResolved = true;
 
