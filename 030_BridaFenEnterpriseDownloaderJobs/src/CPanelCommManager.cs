@@ -468,7 +468,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs
                         numberOfTries = NumberOfTries;
 
                     int bytesWritten = 0;
-                    for (i = 0;i < (int)numberOfTries;i++)
+                    for (i = 0;i < numberOfTries;i++)
                     {
                         // determine if we are still connect to the port...
                         if (ObjectArray[0] == null || ObjectArray[1] == null || ObjectArray[0].SafeWaitHandle.IsClosed || ObjectArray[1].SafeWaitHandle.IsClosed)
