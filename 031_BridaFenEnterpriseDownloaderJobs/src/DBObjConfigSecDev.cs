@@ -378,7 +378,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.1.5", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Audio.MicGain", 0));
       // ChimeEnable is a flag while the five audio values before it are numbers, so the default
       // type differs; the same holds for each variant's audio block.
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.1.6", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Audio.ChimeEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.1.6", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Audio.ChimeEnable", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.Contrast", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.Brightness", 0));
@@ -389,26 +389,26 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // ScreenSaverTime defaults to 60 when the record lacks it, not 0; the same default is used
       // for each touchscreen variant below.
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.4", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ScreenSaverTime", 60));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.5.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ScreenOnOff.Enabled", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.5.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ScreenOnOff.Enabled", false));
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.5.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ScreenOnOff.StartTime", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.5.3", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ScreenOnOff.StopTime", 0));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.6", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ExpertMode", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.2.6", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Display.ExpertMode", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.3.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.TimeDate.TimeDateFormat", (byte)0));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.3.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.TimeDate.TimeDate24h", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.3.3", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.TimeDate.DateEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.3.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.TimeDate.TimeDate24h", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.3.3", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.TimeDate.DateEnable", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.4.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Access.CodeAccessRequired", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.4.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Access.CodeAccessRequired", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.5.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Tts.TtsEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.5.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Tts.TtsEnable", false));
       SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.5.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Tts.TtsGender", (byte)0));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[1]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[2]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.3", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[3]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.SilentPanic", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[1]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[2]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.1.3", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.EmergencyActions[3]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.6.2", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.Emergency.SilentPanic", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.7.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.PanelSupervision.SirenSVision", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.1.1.2.7.1", Index), record.GetProperty ("Variant.PANEL.Config.LocalSettings.PanelSupervision.SirenSVision", false));
 
       // UniqueKey is the last Config field; the map path ".4.1.1.3" sits beside the partitions
       // ".4.1.1.1" and the local settings ".4.1.1.2".
@@ -429,32 +429,32 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.1.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Audio.SecurityVolume", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.1.4", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Audio.TTSVolume", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.1.5", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Audio.MicGain", 0));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.1.6", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Audio.ChimeEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.1.6", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Audio.ChimeEnable", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.Contrast", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.Brightness", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenSaver", (byte)0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.4", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenSaverTime", 60));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.5.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.Enabled", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.5.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.Enabled", false));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.5.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.StartTime", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.5.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.StopTime", 0));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.6", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ExpertMode", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.2.6", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Display.ExpertMode", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.3.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.TimeDate.TimeDateFormat", (byte)0));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.3.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.TimeDate.TimeDate24h", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.3.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.TimeDate.DateEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.3.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.TimeDate.TimeDate24h", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.3.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.TimeDate.DateEnable", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.4.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Access.CodeAccessRequired", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.4.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Access.CodeAccessRequired", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.5.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Tts.TtsEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.5.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Tts.TtsEnable", false));
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.5.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Tts.TtsGender", (byte)0));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[1]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[2]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[3]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.SilentPanic", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[1]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[2]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.1.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[3]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.6.2", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.Emergency.SilentPanic", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.7.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.PanelSupervision.SirenSVision", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.2.1.2.7.1", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.LocalSettings.PanelSupervision.SirenSVision", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.2.1.3", Index), record.GetProperty ("Variant.WIRED_CPX_TS.Config.UniqueKey", ""));
 
@@ -479,32 +479,32 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.1.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Audio.SecurityVolume", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.1.4", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Audio.TTSVolume", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.1.5", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Audio.MicGain", 0));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.1.6", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Audio.ChimeEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.1.6", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Audio.ChimeEnable", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.Contrast", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.Brightness", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenSaver", (byte)0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.4", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenSaverTime", 60));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.5.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.Enabled", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.5.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.Enabled", false));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.5.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.StartTime", 0));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.5.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ScreenOnOff.StopTime", 0));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.6", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ExpertMode", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.2.6", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Display.ExpertMode", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.3.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.TimeDate.TimeDateFormat", (byte)0));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.3.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.TimeDate.TimeDate24h", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.3.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.TimeDate.DateEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.3.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.TimeDate.TimeDate24h", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.3.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.TimeDate.DateEnable", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.4.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Access.CodeAccessRequired", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.4.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Access.CodeAccessRequired", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.5.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Tts.TtsEnable", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.5.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Tts.TtsEnable", false));
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.5.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Tts.TtsGender", (byte)0));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[1]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[2]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[3]", (bool)false));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.SilentPanic", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[1]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[2]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.1.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.EmergencyActions[3]", false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.6.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.Emergency.SilentPanic", false));
 
-      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.7.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.PanelSupervision.SirenSVision", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.1.2.7.1", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.LocalSettings.PanelSupervision.SirenSVision", false));
 
       SafeSetProperty (string.Format ("310.25({0}).4.3.1.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.Config.UniqueKey", ""));
 
@@ -516,7 +516,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       SafeSetProperty (string.Format ("310.25({0}).4.3.2.1.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.WirelessNet.WiredIface.WiredIfaceIpAddr", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.3.2.2", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.WirelessNet.WirelessIfaceMAC", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.3.2.3", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.WirelessNet.WirelessIfaceIpAddr", ""));
-      SafeSetProperty (string.Format ("310.25({0}).4.3.2.4", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.WirelessNet.WiFiConnectionAllowed", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.3.2.4", Index), record.GetProperty ("Variant.WIRELESS_CPX_TS.WirelessNet.WiFiConnectionAllowed", false));
 
       // Exp  Unit
       SafeSetProperty (string.Format ("310.25({0}).4.4.1.1", Index), record.GetProperty ("Variant.EXP_UNIT.WiredNet.Hostname", ""));
@@ -533,23 +533,23 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
       // CmdCtrl.Model is written to the map here, while SaveToRecord copies only Type, Password
       // and Username for this variant.
       SafeSetProperty (string.Format ("310.25({0}).4.5.2.4", Index), record.GetProperty ("Variant.IP_CAMERA.CmdCtrl.Model", ""));
-      SafeSetProperty (string.Format ("310.25({0}).4.5.3.1", Index), record.GetProperty ("Variant.IP_CAMERA.VideoConf.Recording", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.5.3.1", Index), record.GetProperty ("Variant.IP_CAMERA.VideoConf.Recording", false));
       // RecordingTime defaults to 1 for the IP camera when the record lacks it.
       SafeSetProperty (string.Format ("310.25({0}).4.5.3.2", Index), record.GetProperty ("Variant.IP_CAMERA.VideoConf.RecordingTime", 1));
-      SafeSetProperty (string.Format ("310.25({0}).4.5.4", Index), record.GetProperty ("Variant.IP_CAMERA.WiFiConnectionAllowed", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.5.4", Index), record.GetProperty ("Variant.IP_CAMERA.WiFiConnectionAllowed", false));
 
       // Wireless TV IP Camera
       SafeSetProperty (string.Format ("310.25({0}).4.6.1.1.2", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WiredIface.WiredIfaceMAC", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.6.1.1.3", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WiredIface.WiredIfaceIpAddr", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.6.1.2", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WirelessIfaceMAC", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.6.1.3", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WirelessIfaceIpAddr", ""));
-      SafeSetProperty (string.Format ("310.25({0}).4.6.1.4", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WiFiConnectionAllowed", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.6.1.4", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.WirelessNet.WiFiConnectionAllowed", false));
       SafeSetProperty (string.Format ("310.25({0}).4.6.2.1", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.CmdCtrl.Type", (byte)0));
       SafeSetProperty (string.Format ("310.25({0}).4.6.2.2", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.CmdCtrl.Password", ""));
       SafeSetProperty (string.Format ("310.25({0}).4.6.2.3", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.CmdCtrl.Username", ""));
       // Model is written to the map for this variant too, and SaveToRecord does not read it back.
       SafeSetProperty (string.Format ("310.25({0}).4.6.2.4", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.CmdCtrl.Model", ""));
-      SafeSetProperty (string.Format ("310.25({0}).4.6.3.1", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.VideoConf.Recording", (bool)false));
+      SafeSetProperty (string.Format ("310.25({0}).4.6.3.1", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.VideoConf.Recording", false));
       // RecordingTime defaults to 0 for the wireless TV camera.
       SafeSetProperty (string.Format ("310.25({0}).4.6.3.2", Index), record.GetProperty ("Variant.WL_TV_IP_CAMERA.VideoConf.RecordingTime", 0));
 
