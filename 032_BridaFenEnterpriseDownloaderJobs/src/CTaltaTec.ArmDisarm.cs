@@ -837,8 +837,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 
 			// Load Data buffer with command info		
 			lBytes.Add((byte)0);
-			lBytes.Add((byte)armCommand);
-			lBytes.Add((byte)partition);
+			lBytes.Add(armCommand);
+			lBytes.Add(partition);
 			lBytes.Add((byte)0);
 			lBytes.Add((byte)0);
 

@@ -852,7 +852,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 																		recProc.Name));
 						return (int)COMMRESULT.COMMRESULT_BADMSG;
 					}
-					PanelSession.Results.OEMCode = (int)nOemCodeOrMinVer;
+					PanelSession.Results.OEMCode = nOemCodeOrMinVer;
 				}
 				OEMCodeInPanelRetrieved = true;
 				return (int)COMMRESULT.COMMRESULT_NOERROR;
