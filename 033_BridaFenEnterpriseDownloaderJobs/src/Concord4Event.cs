@@ -239,7 +239,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             this.PrevArmLevel = prevArmLevel;
             this.UserNumber = usrNum;
             this.SensorAction = sensorAction;
-            this.SensorNumber = (Byte) sensorNumber;
+            this.SensorNumber = sensorNumber;
             return (true);
         }
 
