@@ -69,8 +69,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 ushort crc;
                 int initial_address;
 
-                crc = BitConverter.ToUInt16((bytesFromFile as IByteArray).InternalByteArray, 0); // 1st 2-bytes are CRC.
-                initial_address = BitConverter.ToUInt16((bytesFromFile as IByteArray).InternalByteArray, 2); // 2nd 2-bytes are starting address.
+                crc = BitConverter.ToUInt16(bytesFromFile.InternalByteArray, 0); // 1st 2-bytes are CRC.
+                initial_address = BitConverter.ToUInt16(bytesFromFile.InternalByteArray, 2); // 2nd 2-bytes are starting address.
                 bytesFromFile.RemoveRange(0, 2); // Remove the CRC.
 
                 CDLMsg dlmsg = new CDLMsg();
@@ -135,7 +135,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
 #if TRACE
                                     Trace.WriteLine(string.Format("\nSimon3x JamDetect patch sent SUCCESSFUL."));
 #endif
-                                    (prop as IDeviceDataProperty).ActionResult = ACTIONRESULT.SUCCESS; // Success!
+                                    prop.ActionResult = ACTIONRESULT.SUCCESS; // Success!
                                 }
                             }
                             if (m_AccountInfo.PanelPatchRevision == 9)
@@ -161,12 +161,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             }
 #if TRACE
 
-			if ((prop as IDeviceDataProperty).ActionResult != ACTIONRESULT.SUCCESS)
+			if (prop.ActionResult != ACTIONRESULT.SUCCESS)
 			{
 				Trace.WriteLine(string.Format("\n >>>>>>> Simon3x JamDetect patch FAILED. <<<<<<<\n"));
 			}
 #endif
-            return ((prop as IDeviceDataProperty).ActionResult == ACTIONRESULT.SUCCESS);
+            return (prop.ActionResult == ACTIONRESULT.SUCCESS);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             if (this.TransferMemory(memAction))
             {
                 //Patch the panel
-                (prop as IDeviceDataProperty).ActionResult = ACTIONRESULT.SUCCESS;
+                prop.ActionResult = ACTIONRESULT.SUCCESS;
                 return true;
             }
             //Something happened, just continue
