@@ -224,13 +224,13 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                 RNGCryptoServiceProvider rngCryptoServiceProvider = new RNGCryptoServiceProvider();
                 rngCryptoServiceProvider.GetNonZeroBytes(keyMessage);
 
-                IByteArray ecryptedKeyVar = new CByteArray();
+                IByteArray wireBytes = new CByteArray();
                 byte[] encryptedKey = new byte[keyMessage.Length];
                 byte[] data = new byte[255];
                 EncryptionWrapper.EncodeRandomKey(keyMessage, encryptedKey, 1);
 
-                ecryptedKeyVar.AddRange(encryptedKey); // Added for Trace only 
-                Trace.WriteLine(string.Format("Encoded key-- {0} bytes", ecryptedKeyVar.Count));
+                wireBytes.AddRange(encryptedKey); // Added for Trace only 
+                Trace.WriteLine(string.Format("Encoded key-- {0} bytes", wireBytes.Count));
 
                 int writtenBytes = 0;
 
@@ -243,10 +243,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                         Trace.WriteLine("Reading ACK...");
                         // Read the 5 ACK Bytes
                         int readBytes = this.m_DevSession.Read(10000, data, 0, data.Length, ref writtenBytes);
-                        ecryptedKeyVar.Clear();
-                        ecryptedKeyVar.AddRange(readBytes, data); // Added for Trace only 
-                        Trace.WriteLine(string.Format("ACK-- {0}", ecryptedKeyVar.ToString()));
-                        if (ecryptedKeyVar.ToString() != "[03][07][41][32]")
+                        wireBytes.Clear();
+                        wireBytes.AddRange(readBytes, data); // Added for Trace only 
+                        Trace.WriteLine(string.Format("ACK-- {0}", wireBytes.ToString()));
+                        if (wireBytes.ToString() != "[03][07][41][32]")
                         {
                             return false;
                         }
