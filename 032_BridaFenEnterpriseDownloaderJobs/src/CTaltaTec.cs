@@ -427,7 +427,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             if (response == null)
             {
                 data.Clear();
-                (new CNakCommand()).CreateMsg((IProcedureRequest)(new CITIProc_AccountRequest()), (CByteArray)data);
+                (new CNakCommand()).CreateMsg(new CITIProc_AccountRequest(), data);
                 this.m_DevSession.Write(timeout, data.InternalByteArray, 0, data.Count, ref bytesWritten);
                 this.AbortJob();
                 this.OnConnectionTerminated();
@@ -437,7 +437,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
             {
                 data.Clear();
 
-                (new CAckCommand()).CreateMsg((IProcedureRequest)(new CITIProc_AccountRequest()), (CByteArray)data);
+                (new CAckCommand()).CreateMsg(new CITIProc_AccountRequest(), data);
                 this.m_DevSession.Write(timeout, data.InternalByteArray, 0, data.Count, ref bytesWritten);  
 
                 foreach (param parameter in response.properties)
