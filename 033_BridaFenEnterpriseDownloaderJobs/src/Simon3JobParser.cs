@@ -31,7 +31,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 		/// Phone mode error flags. Index 0 is CS1, 1 is CS2 and 2 is the pager. CheckIfAddingErr
 		/// reads them.
 		/// </summary>
-		protected bool[] m_ErrorPhoneModeProps = new bool[3];
+		protected bool[] m_ErrorPhoneModeProps = new bool[SIMON3_PHONECOUNT];
 
 		protected Version m_ActualPanelVersion = new Version();
 		protected Version m_UIPanelVersion = new Version();
@@ -182,7 +182,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 		protected void InitErrorPhoneModeprops()
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < SIMON3_PHONECOUNT; i++)
 			{
 				m_ErrorPhoneModeProps[i] = false;
 			}

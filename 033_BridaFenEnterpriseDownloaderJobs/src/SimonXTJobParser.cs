@@ -1156,7 +1156,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
             JobProperties.Remove(PanelType.ID + "." + SIMONXT_PHONELOCK);
 
          // Remove CS numbers and types for all 4 private CS Numbers
-         for (int i = 0; i < 4; i++)
+         for (int i = 0; i < SIMONXT_CSPHONECOUNT; i++)
          {
             // All four central-station slots are cleared: number, type, and the combined reporting
             // mode.
