@@ -2272,12 +2272,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.Ats_JobProcessor
 						// timeout.
 						int timeout = Math.Max(20000, TIMEOUT);
 
-						IAsyncResult iarEncryption = panel.BeginInitializeEncryptnorveZaion(m_discovery.EncryptionMode, buffer, timeout, 0, null, null);
+						IAsyncResult iarEncryption = panel.BeginInitializeEncryption(m_discovery.EncryptionMode, buffer, timeout, 0, null, null);
 						try
 						{
-							Trace.WriteLine("***************** Begin panel.EndInitializeEncryptnorveZaion: " + DateTime.Now.ToString());
-							panel.EndInitializeEncryptnorveZaion(iarEncryption);
-							Trace.WriteLine("***************** End panel.EndInitializeEncryptnorveZaion: " + DateTime.Now.ToString());
+							Trace.WriteLine("***************** Begin panel.EndInitializeEncryption: " + DateTime.Now.ToString());
+							panel.EndInitializeEncryption(iarEncryption);
+							Trace.WriteLine("***************** End panel.EndInitializeEncryption: " + DateTime.Now.ToString());
 						}
 						catch (Exception)
 						{

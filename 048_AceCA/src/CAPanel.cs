@@ -344,21 +344,21 @@ namespace Ace.CA
     /// <param name="timeout">Timeout measured in miliseconds.</param>
     /// <param name="retries">Retry counter.</param>
     /// <param name="callback">Callback function invoked by .NET Framework after operation is completed.</param>
-    /// <param name="state">User-defined data associated with AsyncEncryptnorveZaionInitializer.</param>
+    /// <param name="state">User-defined data associated with AsyncEncryptionInitializer.</param>
     /// <returns>An System.IAsyncResult object that references the asynchronous operation.</returns>
-    public IAsyncResult BeginInitializeEncryptnorveZaion(EncryptionMode encryptionMode, byte[] masterEncryptionKey, int timeout, int retries, AsyncCallback callback, object state)
+    public IAsyncResult BeginInitializeEncryption(EncryptionMode encryptionMode, byte[] masterEncryptionKey, int timeout, int retries, AsyncCallback callback, object state)
     {
-      return new AsyncEncryptnorveZaionInitializer(this.panel, encryptionMode, masterEncryptionKey, timeout, retries, callback, state).Begin();
+      return new AsyncEncryptionInitializer(this.panel, encryptionMode, masterEncryptionKey, timeout, retries, callback, state).Begin();
     }
     
 
     /// <summary>
     /// Waits for the pending asynchronous operation to complete.
     /// </summary>
-    /// <param name="asyncResult">The System.IAsyncResult object returned by a call to <see cref="CAPanel.BeginInitializeEncryptnorveZaion"/>.</param>
-    public void EndInitializeEncryptnorveZaion(IAsyncResult asyncResult)
+    /// <param name="asyncResult">The System.IAsyncResult object returned by a call to <see cref="CAPanel.BeginInitializeEncryption"/>.</param>
+    public void EndInitializeEncryption(IAsyncResult asyncResult)
     {
-      ((AsyncEncryptnorveZaionInitializer)asyncResult).End(this.panel);
+      ((AsyncEncryptionInitializer)asyncResult).End(this.panel);
     }
     
 

@@ -104,9 +104,9 @@ namespace Ace.CA {
         /// <summary>
         ///   Looks up a localized string similar to CA Server should use an encrypted channel with authentication..
         /// </summary>
-        internal static string NonEncryptnorveZaion {
+        internal static string NonEncryption {
             get {
-                return ResourceManager.GetString("NonEncryptnorveZaion", resourceCulture);
+                return ResourceManager.GetString("NonEncryption", resourceCulture);
             }
         }
         

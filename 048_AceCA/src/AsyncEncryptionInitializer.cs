@@ -4,7 +4,7 @@ using Ace.Utilities;
 namespace Ace.CA
 {
 	/// <summary>Prepares and manages asynchronous calls to set connection encryption.</summary>
-	internal sealed class AsyncEncryptnorveZaionInitializer : AsyncSend
+	internal sealed class AsyncEncryptionInitializer : AsyncSend
 	{
 		private const int SizeOfRandomData = 16;
 
@@ -14,7 +14,7 @@ namespace Ace.CA
 
 		private byte[] deviceSessionKey;
 
-		internal AsyncEncryptnorveZaionInitializer(InternalPanel panel, EncryptionMode encryptionMode, byte[] masterEncryptionKey, int timeout, int retries, AsyncCallback callback, object state)
+		internal AsyncEncryptionInitializer(InternalPanel panel, EncryptionMode encryptionMode, byte[] masterEncryptionKey, int timeout, int retries, AsyncCallback callback, object state)
 			: base(panel, timeout, retries, callback, state)
 		{
 			this.panel = panel;
@@ -29,7 +29,7 @@ namespace Ace.CA
 			// The key exchange itself must travel encrypted, so a connection without a master key
 			// is refused.
 			if (!panel.IsEncrypted())
-				throw new InvalidOperationException(Resources.NonEncryptnorveZaion);
+				throw new InvalidOperationException(Resources.NonEncryption);
 		}
 
 		protected internal override void Cleanup(bool succeeded)
