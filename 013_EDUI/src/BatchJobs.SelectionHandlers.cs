@@ -121,9 +121,9 @@ namespace EDUI
 			ReleasePanelDetails();
 			CreatePanelDetails();
 			ILoadAccount.Panel.PanelDetails = iPanelDetails;
-            ILoadAccount.Panel.Type.ID = iPanelDetails.BaseObjectID;
-            ILoadAccount.Panel.ID = panelID;
-            m_Workflow.GetPanelTemplate(ILoadAccount.Panel);
+			ILoadAccount.Panel.Type.ID = iPanelDetails.BaseObjectID;
+			ILoadAccount.Panel.ID = panelID;
+			m_Workflow.GetPanelTemplate(ILoadAccount.Panel);
 			return ILoadAccount;
 		}
 
@@ -318,7 +318,7 @@ namespace EDUI
 
 				if (tsCboJobTemplate.SelectedItem != null) {
 					SelJobTemplate = (EDUIWorkflowInterfaces.IJobTemplate)tsCboJobTemplate.SelectedItem;
-                    m_Workflow.GetJobTemplate(SelJobTemplate, false);
+					m_Workflow.GetJobTemplate(SelJobTemplate, false);
 
 					CurrentJob.Details = SelJobTemplate.Details;
 					CurrentJob.OEMState = SelJobTemplate.OEMState;

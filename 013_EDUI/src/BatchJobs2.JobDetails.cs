@@ -431,7 +431,7 @@ namespace EDUI
 		private bool IsSecurityProp(string propID, ref PROPERTY_ALIAS objPropSecurity)
 		{
 			CPanelType cpanelType = new CPanelType();
-            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
+			cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
 			if (this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, cpanelType] != null && propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountNumber, cpanelType].PropID)
 			{
 				objPropSecurity = PROPERTY_ALIAS.PA_AccountNumber;
@@ -458,7 +458,7 @@ namespace EDUI
 		private bool IsAcntExtMap(string propID)
 		{
 			CPanelType cpanelType = new CPanelType();
-            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
+			cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
 			// Unlike IsSecurityProp, this does not check the alias for null.
 			return propID == this.m_Workflow.PropertyAliases[PROPERTY_ALIAS.PA_AccountExtension, cpanelType].PropID;
 		}
@@ -641,7 +641,7 @@ namespace EDUI
 			string aliasIDsForCodes_DLR = "";
 			string aliasIDsForCodes_CST = "";
 			CPanelType cpanelType = new CPanelType();
-            cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
+			cpanelType.ID = this.tempOldPanelDef.BaseObjectID;
 			this.iAccessCodePropSelection = 0;
 			int panelTypeID = ((CDeviceDefinition)this.tsCboPanelType.SelectedItem).BaseObjectID;
 			// Panel types other than 50, 51, 65 and 90 skip the access-code rule, and

@@ -469,7 +469,7 @@ namespace EDUI
             // it does not blink. Clear removes every error this provider shows.
             if (string.IsNullOrEmpty((this.txtLast.Text.Trim())))
             {
-                errorProvider1.SetError(lblLastName, EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_CUSTOMER"));
+                errorProvider1.SetError(this.lblLastName, EDUIRes.ResourceStrings.LoadString("STR_CANTSAVE_CUSTOMER"));
                 errorProvider1.BlinkStyle = ErrorBlinkStyle.NeverBlink;
                 errorProvider1.SetIconAlignment(this.lblLastName, ErrorIconAlignment.BottomLeft);
             }
@@ -728,7 +728,7 @@ namespace EDUI
         {
             // Linking is refused when the workflow holds no customers. The actual selection is
             // left to the LinkCustomer subscriber.
-            if (Workflow.Customers.Count <= 0)
+            if (this.Workflow.Customers.Count <= 0)
             {
                 MessageBox.Show(this.Workflow.LoadString("1330"), Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return;

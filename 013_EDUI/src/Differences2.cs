@@ -615,12 +615,12 @@ namespace EDUI
             if ((PanelAccount != null) && (PanelAccount.Panel != null) && (PanelAccount.Panel.PanelDetails2 != null))
             {
                 //Clear the memory for the old panel details object.
-                (PanelAccount.Panel.PanelDetails2.Children).Clear();
+                this.PanelAccount.Panel.PanelDetails2.Children.Clear();
                 this.PanelAccount.Panel.PanelDetails2.ObjectGroups.Clear();
-                (PanelAccount.Panel.PanelDetails2.Descendents).Clear();
-                (PanelAccount.Panel.PanelDetails2.SimpleDescendents).Clear();
-                (PanelAccount.Panel.PanelDetails2.ComplexDescendents).Clear();
-                (PanelAccount.Panel.PanelDetails2.DynamicChildren).Clear();
+                this.PanelAccount.Panel.PanelDetails2.Descendents.Clear();
+                this.PanelAccount.Panel.PanelDetails2.SimpleDescendents.Clear();
+                this.PanelAccount.Panel.PanelDetails2.ComplexDescendents.Clear();
+                this.PanelAccount.Panel.PanelDetails2.DynamicChildren.Clear();
                 (this.PanelAccount.Panel.PanelDetails2.SubDevices).Clear();
                 this.PanelAccount.Panel.PanelDetails2 = null;
                 System.GC.Collect();

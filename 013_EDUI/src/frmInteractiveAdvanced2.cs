@@ -636,7 +636,7 @@ namespace EDUI
 			tmpCriteria.LookFor = (strExt.ToUpper() + "," + strAcnt.ToUpper() + "," + oAccount.Panel.Type.Name + ",");
 			tmpCriteria.MaxRecords = 20000;
 			tmpCriteria.SearchIDs = "2,3,6,";
-            modMain.gbl_Workflow.SearchAccounts(out tmpPanelAccounts, tmpCriteria);
+			modMain.gbl_Workflow.SearchAccounts(out tmpPanelAccounts, tmpCriteria);
 			if (tmpPanelAccounts.Count > 0) {
 				foreach (CPanelAccount tmpAcnt in tmpPanelAccounts) {
 					// The comparison ignores case, matching the upper-cased search text.

@@ -184,9 +184,9 @@ namespace EDUI
 		{
 			if (m_bOwnsPanelDetails == true)
 			{
-                m_Workflow.ReleasePanelDetails(m_Account.Panel.PanelDetails);
+				m_Workflow.ReleasePanelDetails(m_Account.Panel.PanelDetails);
 				m_Account.Panel.PanelDetails = null;
-                m_Account.Panel.ClearDetails();
+				m_Account.Panel.ClearDetails();
 			}
 		}
 		#endregion

@@ -598,7 +598,7 @@ namespace EDUI
             try
             {
                 //getting panel type of the account
-                panelType = m_Account.Panel.Type.ID;
+                panelType = this.m_Account.Panel.Type.ID;
 
                 switch (panelType)
                 {

@@ -90,7 +90,7 @@ namespace EDUI
                 // Records that this dialog, not the caller, created the panel details.
                 m_bOwnsPanelDetails = true;
                 m_Account.Panel.PanelDetails2 = Workflow.CreatePanelDetails2(m_Account.Panel.Type.ID.ToString());
-                m_Workflow.GetAccount(m_Account);
+                this.m_Workflow.GetAccount(m_Account);
             }
             tvwPrintItems.CheckBoxes = true;
             if (m_Account.Panel.PanelDetails2 != null)

@@ -59,7 +59,7 @@ namespace EDUI
 			this.m_MemberOfGroups = this.m_Operator.UserGroups;
 			this.lstMemberOf.DisplayMember = "Name";
 			this.lstAvailableGroups.DisplayMember = "Name";
-			IWFSystem wfSystem = m_Workflow;
+			IWFSystem wfSystem = this.m_Workflow;
 			if (wfSystem.UserGroups != null)
 			{
 				// Each system group goes into exactly one list, matched by ID. The list items are
@@ -383,7 +383,7 @@ namespace EDUI
 		/// </summary>
 		private void btnOk_Click(object sender, EventArgs e)
 		{
-			IWFSystem wfSystem = m_Workflow;
+			IWFSystem wfSystem = this.m_Workflow;
 			if (string.IsNullOrEmpty(this.txtUserName.Text.Trim()))
 			{
 				MessageBox.Show(wfSystem.LoadString("2530"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -423,7 +423,7 @@ namespace EDUI
 			for (int index = 0; index <= this.lstMemberOf.Items.Count - 1; index++)
 			{
 				group = (IUserGroup)this.lstMemberOf.Items[index];
-                m_MemberOfGroups.Add(group);
+				this.m_MemberOfGroups.Add(group);
 			}
 			this.m_Operator.UserGroups = this.m_MemberOfGroups;
 			this.DialogResult = DialogResult.OK;
@@ -458,7 +458,7 @@ namespace EDUI
 		{
 			if (this.lstAvailableGroups.SelectedItems.Count <= 0)
 			{
-				MessageBox.Show(m_Workflow.LoadString("2522"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(this.m_Workflow.LoadString("2522"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			// Only the first selected item moves. Double-click routes here too, and the Enabled
@@ -474,7 +474,7 @@ namespace EDUI
 		{
 			if (this.lstMemberOf.SelectedItems.Count <= 0)
 			{
-				MessageBox.Show(m_Workflow.LoadString("2519"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(this.m_Workflow.LoadString("2519"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			if (this.btnRemove.Enabled)
@@ -532,7 +532,7 @@ namespace EDUI
 		/// </summary>
 		private void frmUserProperties_Load(object sender, EventArgs e)
 		{
-			IWFSystem wfSystem = m_Workflow;
+			IWFSystem wfSystem = this.m_Workflow;
 			this.txtUserName.Enabled = false;
 			this.txtFullName.Enabled = false;
 			this.lstMemberOf.Enabled = false;
