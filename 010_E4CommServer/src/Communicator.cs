@@ -252,7 +252,8 @@ namespace E4CommServer
 								m_context.Abort();
 							}
 							Trace.WriteLine(string.Format("Communicator.Dispose() Logging off JobServer...[{0}]", System.DateTime.Now.ToLongTimeString()));
-							JobServer.EDCommLogoff(m_dwCookie);
+							lock (m_oJobServerCall)
+								JobServer.EDCommLogoff(m_dwCookie);
 							Trace.WriteLine(string.Format("Communicator.Dispose() DONE Logging off JobServer...[{0}]", System.DateTime.Now.ToLongTimeString()));
 						}
 					}
@@ -851,7 +852,8 @@ namespace E4CommServer
 					portType = -1;
 				// The server fills m_dwCookie. The cookie identifies this communicator in later
 				// GetJob, CallinJob and logoff calls.
-				JobServer.EDCommLogon(this.Name, portType, ref userStringArray, ref m_dwCookie );
+				lock (m_oJobServerCall)
+					JobServer.EDCommLogon(this.Name, portType, ref userStringArray, ref m_dwCookie );
 				m_CommInfo.LoggedIn = true;
 
 				if (m_JobSeverConnectedThread != null && m_JobSeverConnectedThread.IsAlive)
@@ -941,7 +943,8 @@ namespace E4CommServer
 						// The keep-alive is cleared before logoff so an earlier OnActive is not
 						// counted toward the next logon.
 						m_evtOnActiveCalledByJobServer.Reset();
-						JobServer.EDCommLogoff(m_dwCookie);
+						lock (m_oJobServerCall)
+							JobServer.EDCommLogoff(m_dwCookie);
 					}
 					catch (System.Exception e)
 					{
@@ -1290,7 +1293,8 @@ namespace E4CommServer
 				// is set to an empty string.
 				if (JobServer != null)
 				{
-					value = JobServer.GetDBOption( key);
+					lock (m_oJobServerCall)
+						value = JobServer.GetDBOption( key);
 				}
 			}
 			catch (Exception e)
@@ -1382,7 +1386,8 @@ namespace E4CommServer
 				// Uses the database name, panel type and job ID from the last GetJob or CallinJob.
 				if (JobServer != null)
 				{
-					JobServer.JobStatusReport( m_sDBName, m_lPanelTypeID, m_lJobID, (int) status, progress);
+					lock (m_oJobServerCall)
+						JobServer.JobStatusReport( m_sDBName, m_lPanelTypeID, m_lJobID, (int) status, progress);
 				}
 			}
 			catch(Exception e)
@@ -1401,7 +1406,8 @@ namespace E4CommServer
 			{
 				if (JobServer != null)
 				{
-					JobServer.JobStatusReport( dbName, panelTypeID, jobID, (int) status, progress);
+					lock (m_oJobServerCall)
+						JobServer.JobStatusReport( dbName, panelTypeID, jobID, (int) status, progress);
 				}
 			}
 			catch(Exception e)
@@ -1428,7 +1434,8 @@ namespace E4CommServer
 				Trace.WriteLine("Communicator.GetJobData() calling JobServer.GetJob(...)");
 				// The server fills the database name, panel type and job ID. Later status reports
 				// without explicit IDs reuse these fields.
-				JobServer.GetJob(m_dwCookie, out m_sDBName, out m_lPanelTypeID, out m_lJobID, ref jobData);
+				lock (m_oJobServerCall)
+					JobServer.GetJob(m_dwCookie, out m_sDBName, out m_lPanelTypeID, out m_lJobID, ref jobData);
 				LogData("r", jobData);	
 				return jobData;
 			}
@@ -1697,7 +1704,8 @@ namespace E4CommServer
 				{
 					if (JobServer != null)
 					{
-						JobServer.GetSecurityKeys(Convert.ToInt32(panelID.Type.ID), panelID.AccountNumber, panelID.SerialNumber, ref codes);
+						lock (m_oJobServerCall)
+							JobServer.GetSecurityKeys(Convert.ToInt32(panelID.Type.ID), panelID.AccountNumber, panelID.SerialNumber, ref codes);
 					}
 				}
 				catch(Exception e)
@@ -1714,7 +1722,8 @@ namespace E4CommServer
 			{
 				if (JobServer != null)
 				{
-					JobServer.GetEncryptionKey( panelTypeId, serialNumber, ref encryptionKey);
+					lock (m_oJobServerCall)
+						JobServer.GetEncryptionKey( panelTypeId, serialNumber, ref encryptionKey);
 				}
 			}
 			catch(Exception e)
@@ -1742,7 +1751,8 @@ namespace E4CommServer
 			{
 				if (JobServer != null)
 				{
-					JobServer.CallinJob(m_dwCookie, m_lPanelTypeID, PanelID.AccountNumber, PanelID.AccountExtension, PanelID.SerialNumber, out m_sDBName, out m_lJobID, ref pvData);
+					lock (m_oJobServerCall)
+						JobServer.CallinJob(m_dwCookie, m_lPanelTypeID, PanelID.AccountNumber, PanelID.AccountExtension, PanelID.SerialNumber, out m_sDBName, out m_lJobID, ref pvData);
 				}
 				else
 				{
@@ -2044,7 +2054,8 @@ namespace E4CommServer
 
 		protected virtual void SendCompletedJob(RemotingJobServer.JobData pvData)
 		{
-			JobServer.CompletedJob(pvData);
+			lock (m_oJobServerCall)
+				JobServer.CompletedJob(pvData);
 		}
 
 		/// <summary>
@@ -2310,5 +2321,8 @@ namespace E4CommServer
 		}
 
 		private static object m_oLock = new object(); // used inside bindToJobServer - called from x thread
+		// Mono's duplex channel does not match replies to concurrent calls (a progress report from the thread
+		// pool could take the reply of a CallinJob): the calls to the job server go one at a time.
+		private readonly object m_oJobServerCall = new object();
 	}
 }
