@@ -87,7 +87,7 @@ namespace Enterprise.Tests
 			m_Panel.Dispose();
 		}
 
-		private static int FreePort()
+		internal static int FreePort()
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();

@@ -220,6 +220,8 @@ namespace Enterprise.Tests
 		public void CallinOfAnUnknownPanelMakesItsAccountInTheCallinFolder(int panelTypeId, string template)
 		{
 			string folder = NewName(), account = new Random().Next(100000, 999999).ToString();
+			// A port of its own: Mono lists the previous case's closed connections (TIME_WAIT) among the listeners.
+			int listenerPort = CommServerTests.FreePort();
 			E3TransServer db = new E3TransServer();
 			db.ExecuteDataset(Server, "INSERT INTO tblFolders (Name) VALUES (@name)", new[] { "name" }, folder);
 			string[] names = { @"Callin\Folder", @"Callin\JobTypeNew", @"Callin\JobTypeExist", @"Callin\NewAcctPnlTemplate", @"DefaultKeys\NX-8", @"DefaultKeys\AdvisorOne" };
@@ -228,7 +230,7 @@ namespace Enterprise.Tests
 			string savedSettings = File.Exists(file) ? File.ReadAllText(file) : null;
 			CommServerSettings settings = new CommServerSettings();
 			settings.TcpListeners = new TcpListenerSettings();
-			settings.TcpListeners.PortNumber = (m_service.Port + 1).ToString();
+			settings.TcpListeners.PortNumber = listenerPort.ToString();
 			settings.TcpListeners.JobServerName = "localhost";
 			settings.TcpListeners.JobServerPort = m_service.Port;
 			CommServerSettings.SaveSettings(settings);
@@ -237,7 +239,7 @@ namespace Enterprise.Tests
 			try
 			{
 				commServer.Init(@"Software\BRIVIREN Enterprise\E4CommServer");
-				for (int i = 0; i < 100 && !Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), e => e.Port == m_service.Port + 1); i++)
+				for (int i = 0; i < 100 && !Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), e => e.Port == listenerPort); i++)
 					Thread.Sleep(100);
 				using (NXPanelStandIn nx = panelTypeId == 125 ? new NXPanelStandIn(0) : null)
 				using (AdvisorOneStandIn a1 = panelTypeId == 310 ? new AdvisorOneStandIn(0) : null)
@@ -247,13 +249,13 @@ namespace Enterprise.Tests
 						nx.AccountNumber = account;
 						nx.DownloaderCode = "24681357";
 						nx.Start();
-						nx.CallIn(m_service.Port + 1);
+						nx.CallIn(listenerPort);
 					}
 					else
 					{
 						a1.AccountNumber = account;
 						a1.Pin = "4322";
-						a1.CallIn("127.0.0.1", m_service.Port + 1);
+						a1.CallIn("127.0.0.1", listenerPort);
 					}
 					string query = "SELECT P.PanelID, F.Name, J.JobStatusID, V.UploadedValue FROM tblPanels P JOIN tblPanelAccountInfo A ON A.PKID = P.AccountInfoID"
 						+ " JOIN tblFolders F ON F.PKID = A.FolderID JOIN tblJob J ON J.PanelID = P.PanelID"
