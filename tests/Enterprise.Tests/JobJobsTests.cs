@@ -376,19 +376,7 @@ namespace Enterprise.Tests
 				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
 				foreach (DataGridViewRow row in grid.Rows)
 					row.Cells[0].Value = row.Index > 0;
-				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
-				Thread run = (Thread)Field(batch, "JobThread");
-				while (run.IsAlive)
-				{
-					// Each job warns that no comm server takes it (none runs here); OK goes on.
-					try
-					{
-						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-							box.BeginInvoke((Action)box.Close);
-					}
-					catch (InvalidOperationException) { }	// the run's thread opened one meanwhile
-					Application.DoEvents();
-				}
+				RunBatch(batch);
 
 				// What the job service stores once each job is done.
 				foreach (IJob job in accounts.Skip(1).Select(a => SearchJobs(a).Single()))
@@ -457,18 +445,7 @@ namespace Enterprise.Tests
 				delay.Cells[2].Value = 45;
 				foreach (DataGridViewRow row in grid.Rows)
 					row.Cells[0].Value = true;
-				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
-				Thread run = (Thread)Field(batch, "JobThread");
-				while (run.IsAlive)
-				{
-					try
-					{
-						foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-							box.BeginInvoke((Action)box.Close);
-					}
-					catch (InvalidOperationException) { }
-					Application.DoEvents();
-				}
+				RunBatch(batch);
 			}
 
 			foreach (IPanelAccount account in accounts)
@@ -629,6 +606,29 @@ namespace Enterprise.Tests
 			return templateID;
 		}
 
+		/// <summary>
+		/// The batch jobs tab's Run, as its button runs it, until the run's thread ends. Meanwhile a
+		/// comm server whose network channel takes anyone's jobs is registered, as one registers at its
+		/// logon, so the first job (on an unassigned channel, the tab's default) shows no "will not
+		/// process" warning on the run's thread (Mono's forms on two threads race).
+		/// </summary>
+		private static void RunBatch(UserControl batch)
+		{
+			E3Load.GlobalLoad load = new E3Load.GlobalLoad();
+			load.RegisterCommServer("localhost", "JobJobsTests", "JobJobsTests", 2, "AnyOne");
+			try
+			{
+				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
+				Thread run = (Thread)Field(batch, "JobThread");
+				for (DateTime end = DateTime.Now.AddSeconds(60); run.IsAlive; Application.DoEvents())
+					Assert.True(DateTime.Now < end, "The run still waits (a message box on its thread?)");
+			}
+			finally
+			{
+				load.UnregisterCommServer("localhost", "JobJobsTests", "JobJobsTests");
+			}
+		}
+
 		private static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
@@ -746,6 +746,9 @@ namespace Enterprise.Tests
 				Assert.True(completedEvent.WaitOne(60000));
 				Assert.Equal("30", Convert.ToString(completed.Details.Single(d => d.id == EntryTime).value));
 
+				// The user writes once the read value shows: the read's thread has ended by then (a job
+				// sent while it ends has that thread report its job a second time).
+				Thread.Sleep(500);
 				communicator.DoJob(new RemotingJobServer.JobData(new JobSettings(session).RawData,
 					new[] { new RemotingJobServer.JobDetail(EntryTime, RemotingJobServer.PROPERTYACTION.SET, (byte)45) }));
 				Assert.True(completedEvent.WaitOne(60000));
