@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.ServiceProcess;
 using BridaFen.Enterprise.Downloader.Server;
+using CommonTools;
 
 namespace E3JobServerUI
 {
@@ -798,7 +799,7 @@ namespace E3JobServerUI
             if (useSqlAuthentication)
             {
                 strConn = @"Persist Security Info=True;Pooling=false;" 
-                    + "User ID=E3User;Password=YOUR_DB_PASSWORD;Initial Catalog=" 
+                    + "User ID=E3User;Password=" + EncryptFile.GetDecryptedText(EncryptFile.EncryptedDbPassword) + ";Initial Catalog=" 
                     + databaseName + ";Data Source=" + serverName;
             }
             else

@@ -44,7 +44,7 @@ namespace ProcessMessaging {
 
             MemoryMappedFileSecurity security = new MemoryMappedFileSecurity();
             security.AddAccessRule(new AccessRule<System.IO.MemoryMappedFiles.MemoryMappedFileRights>(new
-                System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid,null), MemoryMappedFileRights.FullControl,
+                System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid,null), MemoryMappedFileRights.FullControl,
                 System.Security.AccessControl.AccessControlType.Allow));
 
             if (Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX) {
@@ -58,6 +58,8 @@ namespace ProcessMessaging {
             } else if (invokerAdmin) {
                 file = MemoryMappedFile.CreateOrOpen("Global\\" + FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);
             } else {
+                // A user who is not an administrator keeps the map in the session's own namespace, open to that user and the administrators.
+                security.AddAccessRule(new AccessRule<MemoryMappedFileRights>(WindowsIdentity.GetCurrent().User, MemoryMappedFileRights.FullControl, AccessControlType.Allow));
                 file = MemoryMappedFile.CreateOrOpen(FileName, size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, security, HandleInheritability.Inheritable);
             }
 
