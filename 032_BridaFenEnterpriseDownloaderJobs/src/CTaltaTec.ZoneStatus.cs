@@ -68,11 +68,11 @@ namespace BridaFen.Enterprise.Downloader.Jobs.TaltaTec
                     CMemoryBlockAction action = new CMemoryBlockAction(map, map.BitSize, "EEPROM", MemoryAction.READ);
                     bRetrieve = (ReadMemory(action) == 1);
                     object data = null;
-                    bRetrieve = prop.ValueFromMemory(action, ref data);
+                    bRetrieve &= prop.ValueFromMemory(action, ref data);
                     prop.Value = data;
                     prop.ActionResult = action.ActionResult;
 
-                    return true;
+                    return bRetrieve;
                 }
                 catch (Exception)
                 {
