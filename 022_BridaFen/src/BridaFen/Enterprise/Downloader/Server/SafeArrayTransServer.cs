@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 namespace BridaFen.Enterprise.Downloader.Server
 {
 	[ObjectPooling(Enabled=true, MinPoolSize=2, MaxPoolSize=20),JustInTimeActivation(true),Transaction(TransactionOption.Supported),ClassInterface(ClassInterfaceType.None),ComVisible(true),Guid("73807D2E-1079-457d-880D-DD374473C232")]
-	public class SafeArrayTransServer : ISafeArrayTransServer
+	public class SafeArrayTransServer : ServicedComponent, ISafeArrayTransServer
 	{
 		private string m_bstrErrorLog = @"C:\ERRLOG_SATRANSERVER.xml";
 
