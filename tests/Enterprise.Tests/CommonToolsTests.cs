@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Xml.Serialization;
 using CommonTools;
 using CommonTools.Collections;
+using CommonTools.DataTypes;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -38,6 +39,13 @@ namespace Enterprise.Tests
             a.ByteShiftTowardLSB(2);
             Assert.Equal(new byte[] { 9, 2, 5, 0, 0 }, a.ToArray());
             Assert.Throws<ArgumentOutOfRangeException>(() => a.RemoveRange(4, 2));
+        }
+
+        [Fact]
+        public void CastValueConvertsAFractionalNumberToIntAndUnsignedByte()
+        {
+            Assert.Equal((object)4, CSimpleDataType.CastValue(3.5, "int"));
+            Assert.Equal((object)(byte)4, CSimpleDataType.CastValue(3.5f, "unsignedByte"));
         }
 
         [Fact]

@@ -483,11 +483,11 @@ namespace CommonTools.DataTypes
 						// does not parse back under that culture throws FormatException.
 						return float.Parse(val.ToString());
 					case "int":
-						return int.Parse(val.ToString());
+						return Convert.ToInt32(val);
 					case "long":
 						return Convert.ToInt64(val);
 					case "unsignedByte":
-						return byte.Parse(val.ToString());
+						return Convert.ToByte(val);
 					case "unsignedByteHex":
 						// Reads the value's text as base 16, so a numeric 10 becomes byte 16; text
 						// over FF throws OverflowException.
@@ -515,7 +515,7 @@ namespace CommonTools.DataTypes
 				double numericVal = 0d;
 
 				// When either side is not numeric, numericVal stays 0, so a string passes the
-				// "int" check and then int.Parse may throw in CastValue.
+				// "int" check and then Convert.ToInt32 may throw in CastValue.
 				if (IsNumeric(dataType) && CDotNetDataType.IsNumeric(val))
 				{
 					if (valType == typeof(float))
