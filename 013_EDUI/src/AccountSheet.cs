@@ -903,6 +903,7 @@ namespace EDUI
 
 			EDUIWorkflowInterfaces.IPanelTemplate oPanelTemplate = null;
 			PanelDefinition.IObjectInstance oObj = null;
+			PanelDefinition2.CObjectInstance oObj2 = null;
 			PanelDefinition.IValueRestrictions oTemp = null;
 
 			char chrTemp = default(char);
@@ -1019,7 +1020,7 @@ namespace EDUI
 
 					if (IsPDO2)
 					{
-						var oTemp2 = PanelDetails2[gblWorkFlow.PropertyAliases[EDUIWorkflowInterfaces.PROPERTY_ALIAS.ALIAS_DEFAULT_PASSWORD, m_Account.Panel.Type].PropID];
+						oObj2 = PanelDetails2[gblWorkFlow.PropertyAliases[EDUIWorkflowInterfaces.PROPERTY_ALIAS.ALIAS_DEFAULT_PASSWORD, m_Account.Panel.Type].PropID];
 					}
 					else
 					{
@@ -1078,6 +1079,17 @@ namespace EDUI
 							Cursor.Current = System.Windows.Forms.Cursors.Default;
 							return;
 						}
+					}
+
+					// The new model's property is checked the same way, by its own restriction.
+					if (oObj2 != null && !oObj2.Validate(Strings.Trim(strLeadZerosHex + strAccNum)))
+					{
+						pgbAccount.Value = 0;
+						txtStartAccountNumber.Focus();
+						System.Windows.Forms.MessageBox.Show(string.Format(EDUIRes.ResourceStrings.LoadString("NEWACCNT_PANRESTRICT_LENGTH"), Strings.Trim(strLeadZerosHex + strAccNum), (oObj2.Restriction as PanelDefinition2.CRestrictionPattern).maxLength.ToString()), EDUIRes.ResourceStrings.LoadString("NEWACCNT_CREATENEWACC"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+						btnRefresh_Click(this, new System.EventArgs());
+						Cursor.Current = System.Windows.Forms.Cursors.Default;
+						return;
 					}
 
 					m_Account.Customer.CustomerAccount = "";

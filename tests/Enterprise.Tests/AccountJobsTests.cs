@@ -982,5 +982,26 @@ namespace Enterprise.Tests
 				wf.DeleteAccount(created.Panel.ID);
 			}
 		}
+
+		/// <summary>The account creator with an AdvisorOne start number longer than its account number property allows (16) says so and adds no account.</summary>
+		[Fact]
+		public void AccountCreator_AdvisorOneNumberTooLong_AddsNoAccount()
+		{
+			string start = new Random().Next(10000000, 99999999) + "000000000", shown;
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			using (EDUI.AccountSheet sheet = new EDUI.AccountSheet(wf))
+			{
+				sheet.Show();
+				ComboBox types = (ComboBox)sheet.Controls.Find("cboPanelTypes", true).Single();
+				types.SelectedItem = types.Items.Cast<object>().Single(d => d is PanelDefinition2.CDeviceDefinition && ((PanelDefinition2.CDeviceDefinition)d).BaseObjectID == AdvisorOne);
+				ComboBox templates = (ComboBox)sheet.Controls.Find("cmbPanelTemplates", true).Single();
+				templates.SelectedItem = templates.Items.Cast<IPanelTemplate>().Single(t => t.IsDefault);
+				sheet.Controls.Find("txtStartAccountNumber", true).Single().Text = start;
+				((NumericUpDown)sheet.Controls.Find("txtAccountCount", true).Single()).Value = 1;
+				shown = AccountWindowTests.BoxShownBy(() => Invoke(sheet, "btnCreate_Click", null, EventArgs.Empty));
+			}
+			Assert.Equal(string.Format("The account number {0} must be 16 characters long.", start), shown);
+			Assert.Null(Find(start));
+		}
 	}
 }
