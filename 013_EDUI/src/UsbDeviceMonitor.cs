@@ -380,7 +380,9 @@ namespace EDUI
 							   Marshal.PtrToStructure(broadcastInfo, typeof (NativeMethods.DEV_BROADCAST_HANDLE));
 
 			// Broadcasts belonging to a handle that has no channel in the list are ignored.
-			var channel = usbDevices.Find(u => u.NotifyHandle == deviceHandle.dbch_hdevnotify);
+			// The list is also changed by recognition on the thread pool, so each use takes its lock.
+			UsbChannel channel;
+			lock(usbDevices) channel = usbDevices.Find(u => u.NotifyHandle == deviceHandle.dbch_hdevnotify);
 
 			if(channel == null)
 			{
@@ -398,13 +400,13 @@ namespace EDUI
 				case DbtDeviceRemoveComplete: // remove after close
 					channel.Unregister();
 					channel.Close();
-					usbDevices.Remove(channel);
+					lock(usbDevices) usbDevices.Remove(channel);
 					Notify(Removed, channel);
 					break;
 
 				case DbtDeviceRemovePending: // remove
 					channel.Unregister();
-					usbDevices.Remove(channel);
+					lock(usbDevices) usbDevices.Remove(channel);
 					Notify(Removed, channel);
 					break;
 
@@ -412,11 +414,11 @@ namespace EDUI
 				// on the same path and announced as removed and then arrived again.
 				case DbtDeviceQueryRemoveFailed: // reopen
 					channel.Unregister();
-					usbDevices.Remove(channel);
+					lock(usbDevices) usbDevices.Remove(channel);
 					Notify(Removed, channel);
 					channel = new UsbChannel(this, channel.Path);
 					channel.Register();
-					usbDevices.Add(channel);
+					lock(usbDevices) usbDevices.Add(channel);
 					Notify(Arrived, channel);
 					break;
 
@@ -472,7 +474,7 @@ namespace EDUI
 					}
 					else
 					{
-						usbDevices.Add(channel);
+						lock(usbDevices) usbDevices.Add(channel);
 
 						Notify(Arrived, channel);
 					}
@@ -503,13 +505,16 @@ namespace EDUI
 				// teardown is in progress.
 				disposed = true;
 
-				foreach(var channel in usbDevices)
+				lock(usbDevices)
 				{
-					channel.Close();
-					channel.Unregister();
-				}
+					foreach(var channel in usbDevices)
+					{
+						channel.Close();
+						channel.Unregister();
+					}
 
-				usbDevices.Clear();
+					usbDevices.Clear();
+				}
 
 				Unregister(ref deviceClassNotificationHandle);
 			}
@@ -643,8 +648,9 @@ namespace EDUI
 
 						// The Removed event fires only when this call actually took the channel
 						// out of the list, so a removal already reported does not fire twice.
-						if (monitor.usbDevices.Remove(this))
-						    monitor.Notify(monitor.Removed, this);
+						lock (monitor.usbDevices)
+							if (monitor.usbDevices.Remove(this))
+							    monitor.Notify(monitor.Removed, this);
 					}
 				}
 				finally
