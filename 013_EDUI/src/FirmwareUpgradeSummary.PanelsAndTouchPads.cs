@@ -358,7 +358,7 @@ namespace EDUI
                 ReadOnly = true,
                 AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells
             });
-            dataGridViewTouch.Columns.Add(new DataGridViewTextBoxColumn
+            dataGridViewTouch.Columns.Add(new MelraRio.TextAndImageColumn
             {
                 DataPropertyName = "Status",
                 Name = "Status",

@@ -562,7 +562,7 @@ namespace EDUI
                 Width = 150,
                 ReadOnly = true
             });
-            this.dataGridViewTouch.Columns.Add(new DataGridViewTextBoxColumn()
+            this.dataGridViewTouch.Columns.Add(new TextAndImageColumn()
             {
                 DataPropertyName = "Status",
                 Name = "Status",

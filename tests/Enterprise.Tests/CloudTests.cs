@@ -311,6 +311,30 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>The Upgrade tab's touch screen grid refreshed with a completed touch screen upgrade marks the row's Status cell with the completed image.</summary>
+		[Fact]
+		public void UpgradeSummary_CompletedTouchScreen_ShowsTheCompletedImage()
+		{
+			WithOptions(() =>
+			{
+				using (Form host = new Form())
+				{
+					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+					EDUI.modMain.ctlUpgradeSummary = summary;
+					host.Controls.Add(summary);
+					host.Show();
+					IList touchScreens = (IList)Field(summary, "m_touchPadGridDataSrc");
+					object touchScreen = Activator.CreateInstance(touchScreens.GetType().GetGenericArguments()[0], true);
+					PropertyInfo status = touchScreen.GetType().GetProperty("UpgradeStatus");
+					status.SetValue(touchScreen, Enum.Parse(status.PropertyType, "Completed"));
+					touchScreens.Add(touchScreen);
+					Call(summary, "RefreshTouchPadDataGrid");
+					DataGridViewRow row = Assert.Single(((DataGridView)Field(summary, "dataGridViewTouch")).Rows.Cast<DataGridViewRow>());
+					Assert.NotNull(((MelraRio.TextAndImageCell)row.Cells[row.Cells.Count - 1]).Image);
+				}
+			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+		}
+
 		private int AddAccount(string accountNumber, string serial)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
