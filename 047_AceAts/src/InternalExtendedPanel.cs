@@ -92,17 +92,15 @@ namespace Ace.Ats
             ArrayType result,
             Ace.Utilities.AsyncReturn completed)
         {
-            // The keep-alive restarts only after a reply; without one it stays stopped.
-            if (result != null)
-            {
-                StartKeepAlive();
-            }
             IDisposable releaser = commandGuard;
             commandGuard = null;
             if (releaser != null)
             {
                 releaser.Dispose();
             }
+            // The keep-alive restarts whether or not the command got a reply, once the lock is
+            // free, so that a ping due at once is not skipped as if a command still held it.
+            StartKeepAlive();
             completed(null);
         }
 

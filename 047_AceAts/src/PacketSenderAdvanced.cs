@@ -5,7 +5,7 @@ namespace Ace.Ats
 
 	/// <summary>
 	/// Runs one command sequence. Before takes the sending lock and stops pings, SendPacket sends
-	/// each packet, and After restarts pings and releases the lock.
+	/// each packet, and After releases the lock and restarts pings.
 	/// </summary>
 	internal class PacketSenderAdvanced : IPacketsSender, IDisposable
 	{
@@ -47,14 +47,11 @@ namespace Ace.Ats
 		void IPacketsSender.AfterSendingPackets(byte[] packet, byte[] result, AsyncReturn completed)
 		{
 			Utilities.Free(ref this.callbacks);
-			// Keep-alive resumes only after a reply. After a failure the pings stay stopped until
-			// some later StartKeepAlive.
-			if (result != null)
-			{
-				this.panel.StartKeepAlive();
-			}
-
 			Utilities.Free(ref this.commandGuard);
+
+			// Keep-alive restarts whether or not the sequence got a response, once the lock is
+			// free, so that a ping due at once is not skipped as if a command still held it.
+			this.panel.StartKeepAlive();
 			completed(null);
 		}
 

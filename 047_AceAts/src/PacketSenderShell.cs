@@ -63,9 +63,10 @@ namespace Ace.Ats
 		{
 			Utilities.Free(ref this.callbacks);
 
-			// Keep-alive restarts whether or not the sequence got a response.
-			this.panel.StartKeepAlive();
+			// Keep-alive restarts whether or not the sequence got a response, once the lock is
+			// free, so that a ping due at once is not skipped as if a command still held it.
 			Utilities.Free(ref this.commandGuard);
+			this.panel.StartKeepAlive();
 			completed(null);
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Threading;
 using Ace;
 using Ace.Messages;
 using Ace.Utilities;
@@ -100,10 +101,46 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
+        /// A command that gets no reply ends with the keep-alive pings running again, with the
+        /// ping settings given while it held the sending lock (advanced and extended panels).
+        /// </summary>
+        [Fact]
+        public void PanelsPingAgainAfterACommandWithNoReply()
+        {
+            using (Ace.Ats.AtsAdvancedPanel panel = new Ace.Ats.AtsAdvancedPanel())
+                PingsAfterACommandWithNoReply(0x41545335, panel.Open, panel, s => panel.PingSettings = s);
+            Ace.Ats.AtsClassicPanel extended = new Ace.Ats.AtsClassicPanel(Ace.Ats.ClassicAddressingMode.Extended, 1);
+            PingsAfterACommandWithNoReply(0x41545334, extended.Open, extended, s => extended.PingSettings = s);
+            extended.Close();
+        }
+
+        private static void PingsAfterACommandWithNoReply(int protocol, Action<ICommunicationChannel, bool> open, ISender panel, Action<PingSettings> setPings)
+        {
+            IMessage message = MessageDriverLoader.LoadDriver(new MemoryStream(SerialDriverImage(protocol: protocol))).CreateFactory().CreateMessage("ping");
+            message.SetProperty("value", 0, 1);
+            CountingChannel channel = new CountingChannel();
+            open(channel, false);
+            IAsyncResult send = panel.BeginSend(message, 200, 0, null, null);
+            setPings(new PingSettings(100, 100, 0));
+            Assert.Throws<TimeoutException>(() => panel.EndSend(send));
+            int writes = channel.Writes;
+            Thread.Sleep(500);
+            Assert.True(channel.Writes > writes, "no ping after the command");
+        }
+
+        private class CountingChannel : ICommunicationChannel
+        {
+            public int Writes;
+            public bool AddListener(ICommunicationChannelListener listener) { return true; }
+            public bool RemoveListener(ICommunicationChannelListener listener) { return true; }
+            public void Write(byte[] buffer, int offset, int count) { Interlocked.Increment(ref Writes); }
+        }
+
+        /// <summary>
         /// A serial ("ACES") driver with one message "ping" (serialization id 7): a record with the
         /// integer field "value" (id 1, range -100000..100000). Offsets are written as 3-byte numbers.
         /// </summary>
-        private static byte[] SerialDriverImage(long messageId = 7, long fieldId = 1)
+        private static byte[] SerialDriverImage(long messageId = 7, long fieldId = 1, int protocol = 0x54455354)
         {
             var d = new List<byte>(new byte[16]);
             Action<long> num = v => { var s = new MemoryStream(); WriteNumber(s, v); d.AddRange(s.ToArray()); };
@@ -129,7 +166,7 @@ namespace Enterprise.Tests
             patch(root + 12, here()); num(1); off(messageIndex); off(ranges); off(messageIndex);
 
             int size = d.Count + 4;
-            byte[] stub = { (byte)'A', (byte)'C', (byte)'E', (byte)'S', 0x54, 0x45, 0x53, 0x54,
+            byte[] stub = { (byte)'A', (byte)'C', (byte)'E', (byte)'S', (byte)(protocol >> 24), (byte)(protocol >> 16), (byte)(protocol >> 8), (byte)protocol,
                 (byte)(size >> 24), (byte)(size >> 16), (byte)(size >> 8), (byte)size, 0, (byte)root, 0, 0 };
             stub[15] = (byte)CrcCalc.Calculate(0xE0, stub, 0, 15);
             for (int i = 0; i < 16; i++)
