@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Ace;
@@ -134,6 +135,23 @@ namespace Enterprise.Tests
             public bool AddListener(ICommunicationChannelListener listener) { return true; }
             public bool RemoveListener(ICommunicationChannelListener listener) { return true; }
             public void Write(byte[] buffer, int offset, int count) { Interlocked.Increment(ref Writes); }
+        }
+
+        /// <summary>A second Open to another host fails and leaves the channel as it was, so Close frees its address.</summary>
+        [Fact]
+        public void UdpChannelKeepsItsHostWhenASecondOpenFails()
+        {
+            UdpClient free = new UdpClient(0);
+            int port = ((System.Net.IPEndPoint)free.Client.LocalEndPoint).Port;
+            free.Close();
+            Ace.Communication.UdpCommunicationChannel channel = new Ace.Communication.UdpCommunicationChannel();
+            channel.Open("127.0.0.1", 5999, port);
+            Assert.Throws<InvalidOperationException>(() => channel.Open("127.0.0.2", 5999, port));
+            channel.Close();
+
+            Ace.Communication.UdpCommunicationChannel again = new Ace.Communication.UdpCommunicationChannel();
+            again.Open("127.0.0.1", 5999, port);
+            again.Close();
         }
 
         /// <summary>

@@ -92,10 +92,9 @@ namespace Ace.Communication
         {
             // Only the first address that DNS returns is used; an empty result throws
             // IndexOutOfRangeException and a lookup failure throws SocketException. The end point
-            // is set before the lock and before the already-open check, so a second Open call that
-            // then fails has still replaced the destination used by Write.
+            // is set only after the already-open check, so a second Open call that fails leaves
+            // the destination used by Write and Close as it was.
             System.Net.IPAddress destination = Dns.GetHostAddresses(hostName)[0];
-            endPoint = new IPEndPoint(destination, destinationPort);
 
             lock (locker)
             {
@@ -103,6 +102,8 @@ namespace Ace.Communication
                 {
                     throw new InvalidOperationException(Resources.AlreadyOpen);
                 }
+
+                endPoint = new IPEndPoint(destination, destinationPort);
 
                 // The socket is keyed by the receive port, so channels opened on the same
                 // receivePort share one UdpClient. Within that socket each channel is keyed by its
