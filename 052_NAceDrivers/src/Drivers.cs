@@ -61,13 +61,16 @@ namespace NAceDrivers
 		public static Ace.IMessageDriver LoadDriver(string name)
 		{
 			WeakReference reference = null;
-			if (drivers.ContainsKey(name))
+			lock (drivers)
 			{
-				reference = drivers[name];
-			}
-			else
-			{
-				reference = new WeakReference(null);
+				if (drivers.ContainsKey(name))
+				{
+					reference = drivers[name];
+				}
+				else
+				{
+					reference = new WeakReference(null);
+				}
 			}
 			// The target may have been collected, in which case the driver is loaded again.
 			Ace.IMessageDriver driver = reference.Target as Ace.IMessageDriver;
@@ -94,9 +97,12 @@ namespace NAceDrivers
 					}
 				}
 			}
-			if (!drivers.ContainsKey(name))
+			lock (drivers)
 			{
-				drivers.Add(name, reference);
+				if (!drivers.ContainsKey(name))
+				{
+					drivers.Add(name, reference);
+				}
 			}
 			return driver;
 		}

@@ -154,6 +154,28 @@ namespace Enterprise.Tests
             again.Close();
         }
 
+        /// <summary>Threads that load the same uncached driver at once all get it.</summary>
+        [Fact]
+        public void DriverLoadedByManyThreadsAtOnceReachesThemAll()
+        {
+            Barrier start = new Barrier(16);
+            Exception error = null;
+            Thread[] threads = new Thread[16];
+            for (int i = 0; i < threads.Length; i++)
+            {
+                threads[i] = new Thread(() =>
+                {
+                    start.SignalAndWait();
+                    try { Assert.NotNull(NAceDrivers.Drivers.LoadDriver("ca.aious.nmp.drv", "RC_001.50")); }
+                    catch (Exception x) { error = x; }
+                });
+                threads[i].Start();
+            }
+            foreach (Thread thread in threads)
+                thread.Join();
+            Assert.Null(error);
+        }
+
         /// <summary>
         /// A serial ("ACES") driver with one message "ping" (serialization id 7): a record with the
         /// integer field "value" (id 1, range -100000..100000). Offsets are written as 3-byte numbers.
