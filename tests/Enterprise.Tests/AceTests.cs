@@ -125,7 +125,8 @@ namespace Enterprise.Tests
             setPings(new PingSettings(100, 100, 0));
             Assert.Throws<TimeoutException>(() => panel.EndSend(send));
             int writes = channel.Writes;
-            Thread.Sleep(500);
+            for (int i = 0; i < 100 && channel.Writes == writes; i++)
+                Thread.Sleep(50);
             Assert.True(channel.Writes > writes, "no ping after the command");
         }
 
