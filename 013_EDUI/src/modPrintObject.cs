@@ -33,14 +33,31 @@ namespace EDUI
             }
         }
 
+        /// <summary>
+        /// NoCompare never reports a match, so the name is sought among the keys in order: the
+        /// first item of that name is read or replaced, and a name not there is appended.
+        /// </summary>
         public PrintItem this[object key]
         {
             get
             {
-                return (PrintItem)base[key];
+                for (int i = 0; i < this.Count; i++)
+                {
+                    if (object.Equals(this.GetKey(i), key))
+                        return (PrintItem)this.GetByIndex(i);
+                }
+                return null;
             }
             set
             {
+                for (int i = 0; i < this.Count; i++)
+                {
+                    if (object.Equals(this.GetKey(i), key))
+                    {
+                        this.SetByIndex(i, value);
+                        return;
+                    }
+                }
                 base[key] = value;
             }
         }

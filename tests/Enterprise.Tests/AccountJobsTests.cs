@@ -613,6 +613,20 @@ namespace Enterprise.Tests
 			wf.DeleteAccount(account.Panel.ID);
 		}
 
+		/// <summary>A print sheet's item is read and replaced by its name; the order and a repeated name stay.</summary>
+		[Fact]
+		public void PrintItems_ByName_ReadsAndReplacesTheItem()
+		{
+			EDUI.PrintObject sheet = new EDUI.PrintObject();
+			sheet.PrintItems.Add(new EDUI.PrintItem("Code", "1234"));
+			sheet.PrintItems.Add(new EDUI.PrintItem("Name", "Front door"));
+			sheet.PrintItems.Add(new EDUI.PrintItem("Code", "5678"));
+			Assert.Equal("Front door", sheet.PrintItems["Name"].Value);
+			sheet.PrintItems["Name"] = new EDUI.PrintItem("Name", "Back door");
+			Assert.Equal(3, sheet.PrintItems.Count);
+			Assert.Equal(new[] { "1234", "Back door", "5678" }, Enumerable.Range(0, 3).Select(i => sheet.PrintItems[i].Value));
+		}
+
 		[Fact]
 		public void NewAccountFromTemplate_TakesTheTemplatesSavedValues()
 		{
