@@ -447,10 +447,10 @@ namespace EDUI
 		/// </summary>
 		private void RecognizeArrivedDevice(string path, int arrivalTime)
 		{
+			UsbChannel channel = null;
+
 			try
 			{
-				UsbChannel channel;
-
 				if(RecognizeATS1000A(path))
 				{
 					channel = new UsbChannel(this, path);
@@ -460,7 +460,8 @@ namespace EDUI
 					DetectEventArgs e = new DetectEventArgs();
 					e.Channel = channel;
 					// Subscribers fill in e.Info; DetectDevice is called without a null check, so
-					// when it has no subscriber the resulting exception is swallowed below.
+					// when it has no subscriber the resulting exception is caught below, where the
+					// channel is released.
 					DetectDevice(this, e);
 
 					channel.Info = e.Info;
@@ -483,7 +484,13 @@ namespace EDUI
 			}
 			catch(Exception)
 			{
-
+				// A channel that failed before it was listed (Info is still null) keeps the file
+				// and the notification, so both are released here.
+				if(channel != null && channel.Info == null)
+				{
+					channel.Unregister();
+					channel.Close();
+				}
 			}
 		}
 
