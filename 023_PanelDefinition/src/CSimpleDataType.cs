@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace PanelDefinition
 {
@@ -147,8 +148,8 @@ namespace PanelDefinition
         }
 
         /// <summary>
-        /// Numbers are converted through their text form, so an int 300 passed as unsignedByte
-        /// fails the range check and is returned unchanged rather than converted.
+        /// A value that ValueCanBeCast refuses, such as an int 300 passed as unsignedByte or a bool
+        /// passed as int, is returned unchanged rather than converted.
         /// </summary>
         public static object CastValue(object val, string dataType)
         {
@@ -161,7 +162,7 @@ namespace PanelDefinition
                     case "int":
                         return Convert.ToInt32(val);
                     case "unsignedByte":
-                        return Byte.Parse(val.ToString());
+                        return Convert.ToByte(val);
                     case "unsignedByteHex":
                         return Convert.ToByte(val.ToString(), 16);
                     case "boolean":
@@ -185,8 +186,9 @@ namespace PanelDefinition
             {
                 Type dotNetType = val.GetType();
                 double dVal = 0.0;
-                // A value of another .NET type, or a non-numeric data type, leaves dVal at 0.0.
-                // For example, a string passed with int passes the range check.
+                // A numeric .NET type not listed below leaves dVal at 0.0. For a decimal numeric
+                // data type, a string is range-checked by the number it reads as (a whole number
+                // but for float), and any other value, such as a bool or a DateTime, cannot be cast.
                 if (IsNumeric(dataType) && CDotNetDataType.IsNumeric(val))
                 {
                     if (dotNetType == typeof(float)) dVal = (float)val;
@@ -196,6 +198,9 @@ namespace PanelDefinition
                     if (dotNetType == typeof(short)) dVal = (short)val;
                     if (dotNetType == typeof(long)) dVal = (long)val;
                 }
+                else if (IsNumeric(dataType) && (dataType != "unsignedByteHex") && !(val is string && Double.TryParse((string)val,
+                    (dataType == "float") ? NumberStyles.Float | NumberStyles.AllowThousands : NumberStyles.Integer, null, out dVal)))
+                    return false;
                 switch (dataType)
                 {
                     case "float":

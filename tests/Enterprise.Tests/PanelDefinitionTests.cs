@@ -58,6 +58,24 @@ namespace Enterprise.Tests
             Assert.True(entryTime.Validate((byte)45));
         }
 
+        /// <summary>
+        /// A value typed or loaded for the entry time (unsignedByte) is cast before it is validated: one
+        /// that does not fit comes back unchanged, for the validation to refuse, and a fraction is rounded.
+        /// </summary>
+        [Fact]
+        public void OldModel_CastValueLeavesAValueThatDoesNotFitTheDataType()
+        {
+            PanelDefinition.IObjectInstance entryTime = CreateNX8()["125.1.1.1"];
+
+            Assert.Equal((byte)45, PanelDefinition.CSimpleDataType.CastValue("45", entryTime));
+            Assert.Equal("300", PanelDefinition.CSimpleDataType.CastValue("300", entryTime));
+            Assert.False(entryTime.Validate(PanelDefinition.CSimpleDataType.CastValue("300", entryTime)));
+            Assert.Equal(true, PanelDefinition.CSimpleDataType.CastValue(true, entryTime));
+            Assert.Equal((byte)4, PanelDefinition.CSimpleDataType.CastValue(3.5f, entryTime));
+            Assert.False(PanelDefinition.CSimpleDataType.ValueCanBeCast(new DateTime(2020, 1, 1), "int"));
+            Assert.False(PanelDefinition.CSimpleDataType.ValueCanBeCast(true, "float"));
+        }
+
         // CNumericFloatRange is internal, so it is built through reflection.
         static PanelDefinition.INumFloatSequence FloatRange(float first, float last, float step)
         {
