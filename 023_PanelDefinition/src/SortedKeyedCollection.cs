@@ -258,12 +258,11 @@ namespace PanelDefinition
       }
 
       /// <summary>
-      /// The non-generic enumerator yields KeyValuePair entries from dict, whereas the generic one
-      /// yields items.
+      /// The non-generic enumerator yields the items in key order, as the generic one does.
       /// </summary>
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
       {
-         return dict.GetEnumerator();
+         return GetEnumerator();
       }
 
       #region IList<TItem> Members

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Xunit;
 
@@ -74,6 +75,24 @@ namespace Enterprise.Tests
             Assert.Equal((byte)4, PanelDefinition.CSimpleDataType.CastValue(3.5f, entryTime));
             Assert.False(PanelDefinition.CSimpleDataType.ValueCanBeCast(new DateTime(2020, 1, 1), "int"));
             Assert.False(PanelDefinition.CSimpleDataType.ValueCanBeCast(true, "float"));
+        }
+
+        class ObjectsByID : PanelDefinition.SortedKeyedCollection<string, PanelDefinition.IObjectInstance>
+        {
+            protected override string GetKeyForItem(PanelDefinition.IObjectInstance item) { return item.FullObjectID; }
+        }
+
+        [Fact]
+        public void OldModel_SortedKeyedCollectionListsItsItemsThroughIEnumerable()
+        {
+            PanelDefinition.IPanelInstance panel = CreateNX8();
+            ObjectsByID objects = new ObjectsByID { panel["125.1.1.2"], panel["125.1.1.1"] };
+
+            // The non-generic enumerator, as data binding uses it.
+            System.Collections.ArrayList listed = new System.Collections.ArrayList();
+            foreach (object o in (System.Collections.IEnumerable)objects)
+                listed.Add(o);
+            Assert.Equal(new[] { "125.1.1.1", "125.1.1.2" }, listed.Cast<PanelDefinition.IObjectInstance>().Select(o => o.FullObjectID));
         }
 
         // CNumericFloatRange is internal, so it is built through reflection.
