@@ -161,7 +161,7 @@ namespace PDOUI
                 gridObject = m_GridObjects[objGroup.Key];
                 // Unlike the instance binding, a location mismatch here shows an error box to the
                 // user, but the cell is still tagged with the existing grid object.
-                if (!location.Equals(gridObject))
+                if (!location.Equals(gridObject.Location))
                 {
                     MessageBox.Show(ResourceStrings.LoadString("PDOUI_CELLMANAGER_CANNOTBIND"),
                                 System.Windows.Forms.Application.ProductName,

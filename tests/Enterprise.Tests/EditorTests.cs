@@ -94,6 +94,37 @@ namespace Enterprise.Tests
                 sheet.Rows.Cast<DataGridViewRow>().Skip(2).Select(r => r.HeaderCell.Value));
         }
 
+        /// <summary>
+        /// A group's button cell bound again at the place where it is bound already shows no error box.
+        /// </summary>
+        [Fact]
+        public void OldModelCell_AGroupBoundAgainAtItsPlaceShowsNoError()
+        {
+            PanelDefinition.IObjectGroup timers = CreateNX8().ObjectGroups.Cast<PanelDefinition.IObjectGroup>().First(g => g.Members.Count > 0);
+            PDOUI.PDOCellManager cells = (PDOUI.PDOCellManager)new PDOUI.PDOSpreadManager(new PDOUI.CGridObjects()).PDOCell;
+            MelraRio.DataGridViewSheet sheet = new MelraRio.DataGridViewSheet();
+            sheet.Columns.Add("Value", "Value");
+            sheet.Rows.Add();
+            int boxes = 0;
+            System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
+            close.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    boxes++;
+                    box.Close();
+                }
+            };
+            close.Start();
+
+            cells.Cell_CreateFromObjectGroup(sheet, new PDOUI.CGridLocation("1", 0, 0, 0), timers);
+            cells.Cell_CreateFromObjectGroup(sheet, new PDOUI.CGridLocation("1", 0, 0, 0), timers);
+            close.Stop();
+
+            Assert.Equal(0, boxes);
+            Assert.Same(timers, ((PDOUI.CGridObject)sheet[0, 0].Tag).ObjectGroup);
+        }
+
         [Fact]
         public void NewModelEditor_ShowsValueAndWritesEditBack()
         {
