@@ -288,13 +288,13 @@ namespace BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol
 
         /// <summary>
         /// Whole unstuffed frame size. For example, block length 11 gives 15 bytes, with the
-        /// checksum at 13 and 14.
+        /// checksum at 13 and 14. Block lengths 252 and 253 give 256 and 257, more than a byte holds.
         /// </summary>
-        protected byte FullLength
+        protected int FullLength
         {
             get
             {
-                return (byte)(this.BlockLength + this.OverheadLength);
+                return this.BlockLength + this.OverheadLength;
             }
         }
         #endregion // Public Peroperties

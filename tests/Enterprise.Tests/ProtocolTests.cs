@@ -95,6 +95,21 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void DirectConnectReadsTheLongestBlocks()
+        {
+            // Enhanced program data replies of block length 252 and 253 (246 and 247 data bytes after
+            // the device, address and length bytes), the longest the length byte may give.
+            foreach (int count in new[] { 246, 247 })
+            {
+                byte[] data = Enumerable.Range(0, count).Select(i => (byte)i).ToArray();
+                IProcedureResponse response;
+                Assert.Equal(PROTOCOL_MATCH.MATCH_RESPONSE, new CNXDC_Protocol().CreateResponse(
+                    Bytes(Dc(64, new byte[] { 8, 0, 0, 0, (byte)count }.Concat(data).ToArray())), new CNXDCProc_EnhancedProgramDataRequest(), out response));
+                Assert.Equal(data, ((IByteArray)response[0]).ToArray());
+            }
+        }
+
+        [Fact]
         public void RecognizerTellsNxFromDownloaderAndRefusesNoise()
         {
             byte[] configurationString = new byte[] { 0x55, 0x55 }.Concat(Nx(0x40, "COM0CP1234R10B40".Select(c => (byte)c).ToArray())).ToArray();
@@ -161,6 +176,25 @@ namespace Enterprise.Tests
             frame.Add((byte)s0);
             frame.Add((byte)s1);
             return frame.ToArray();
+        }
+
+        // Direct-connect frame: start byte, then the length, message number, block and Fletcher
+        // sums, with 0x7E and 0x7D escaped.
+        private static byte[] Dc(byte number, params byte[] block)
+        {
+            List<byte> frame = new List<byte> { (byte)(block.Length + 1), number };
+            frame.AddRange(block);
+            int s0 = 0, s1 = 0;
+            foreach (byte b in frame)
+            {
+                s0 = (s0 + b) % 255;
+                s1 = (s1 + s0) % 255;
+            }
+            frame.Add((byte)s0);
+            frame.Add((byte)s1);
+            IByteArray stuffed = new CByteArray(frame.ToArray());
+            CNXDCMsg.ByteStuff(stuffed);
+            return new byte[] { 0x7E }.Concat(stuffed.ToArray()).ToArray();
         }
 
         private static IByteArray Bytes(params byte[] bytes)
