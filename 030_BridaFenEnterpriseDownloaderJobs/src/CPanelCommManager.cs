@@ -757,14 +757,16 @@ namespace BridaFen.Enterprise.Downloader.Jobs
                 pRespMsgDataOrig.Clear();
 
                 // The message runs past the end of the loop buffer, so it is rebuilt as tail then
-                // head. Example: start 250, size 10, ToEndBuffer 4. Bytes from 250 to the end come
-                // first, then the first 6 bytes from index 0 are inserted at position 4.
+                // head. Reads after the write position wrapped went in at the front, up to the write
+                // position, and moved the tail up by as many bytes. Example: start 0, reads of 200
+                // and 60 bytes wrap the write position to 0, and a read of 14 goes in at index 0: the
+                // 260 bytes from index 14 come first, then the 14 from index 0.
                 if (ToEndBuffer < m_MessageSize)
                 {
                     Trace.WriteLine(ToEndBuffer, "Data Message OverLimit");
 
-                    pRespMsgDataOrig.AddRange(m_LoopBuffer.GetRange(m_MessageStartPos, (m_LoopBuffer.Count - m_MessageStartPos)));
-                    pRespMsgDataOrig.InsertRange(ToEndBuffer, m_LoopBuffer.GetRange(0,(m_MessageSize - ToEndBuffer)));
+                    pRespMsgDataOrig.AddRange(m_LoopBuffer.GetRange(m_MessageStartPos + m_CurrentWritingPosition, (m_LoopBuffer.Count - m_MessageStartPos - m_CurrentWritingPosition)));
+                    pRespMsgDataOrig.AddRange(m_LoopBuffer.GetRange(0, m_CurrentWritingPosition));
                 }
                 else
                 {

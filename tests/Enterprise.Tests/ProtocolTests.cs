@@ -9,6 +9,7 @@ using BridaFen.Enterprise.Downloader.Communications.DL_Protocol;
 using BridaFen.Enterprise.Downloader.Communications.NX_Protocol;
 using BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol;
 using BridaFen.Enterprise.Downloader.Communications.RemoteCommunications;
+using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Procedures;
 using BridaFen.Enterprise.Downloader.Procedures.NX_Procedures;
 using BridaFen.Enterprise.Downloader.Procedures.NXDC_Procedures;
@@ -107,6 +108,56 @@ namespace Enterprise.Tests
                     Bytes(Dc(64, new byte[] { 8, 0, 0, 0, (byte)count }.Concat(data).ToArray())), new CNXDCProc_EnhancedProgramDataRequest(), out response));
                 Assert.Equal(data, ((IByteArray)response[0]).ToArray());
             }
+        }
+
+        [Fact]
+        public void CommManagerJoinsAReplyLongerThanItsLoopBuffer()
+        {
+            // 240 data bytes, every tenth one 0x7E: 274 bytes once stuffed, more than the comm
+            // manager's 254-byte loop buffer. The panel sends them in three writes, the last one after
+            // the buffer's write position has wrapped.
+            byte[] data = Enumerable.Range(0, 240).Select(i => (byte)(i % 10 == 0 ? 0x7E : i)).ToArray();
+            byte[] reply = Dc(64, new byte[] { 8, 0, 0, 0, 240 }.Concat(data).ToArray());
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ManualResetEvent done = new ManualResetEvent(false);
+            Thread panel = new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.Read(new byte[64], 0, 64);
+                    stream.Write(reply, 0, 200);
+                    Thread.Sleep(300);
+                    stream.Write(reply, 200, 60);
+                    Thread.Sleep(300);
+                    stream.Write(reply, 260, reply.Length - 260);
+                    done.WaitOne(10000);
+                }
+            });
+            panel.Start();
+
+            DevTCPSession session = new DevTCPSession();
+            session.Init(0);
+            session.Connect("127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "");
+            IProcedureResponse response;
+            using (CPanelCommManager manager = new CPanelCommManager(session, new CNXDC_Protocol()))
+            {
+                IProcedureRequest request = new CNXDCProc_EnhancedProgramDataRequest();
+                request.Add((byte)12);
+                request.Add((byte)8);
+                request.Add(0);
+                request.Add("EEPROM");
+                request.Add((byte)240);
+                response = manager.CallProcedure(request, "EnhancedProgramDataReply", 1);
+            }
+
+            done.Set();
+            session.Disconnect();
+            panel.Join();
+            listener.Stop();
+            Assert.True(response.Succeeded);
+            Assert.Equal(data, ((IByteArray)response[0]).ToArray());
         }
 
         [Fact]
