@@ -160,9 +160,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 		public void Clear()
 		{
 			m_jobSettings = new JobSettings();
-			// DeviceJobProperties is null after this, so the property must be assigned again
-			// before a database conversion or ConvertPanelValuesToProperties.
-			m_deviceJobProperties = null;
+			// An empty device list, as a new parser starts with; the cached panel list goes with
+			// the old one.
+			m_deviceJobProperties = new CDeviceJobProperties();
+			m_JobProperties = null;
 			m_TotalPropCount = 0;
 		}
 

@@ -1,6 +1,7 @@
 using BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
+using System.Linq;
 using BridaFen.Enterprise.Downloader.Panels;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 using DeviceLib;
@@ -90,6 +91,35 @@ namespace Enterprise.Tests
                 Assert.Equal(COMMRESULT.SUCCESS, job.SessionInfo.Results.SessionResult);
                 Assert.Equal("4321", panel.AccountNumber);
             }
+        }
+
+        [Fact]
+        public void ClearedParserTakesTheNextJob()
+        {
+            CDeviceMapLoader loader = new CDeviceMapLoader();
+            IJobParser parser = null;
+            foreach (JobDetail detail in new[] { new JobDetail(Account, PROPERTYACTION.GET, null), new JobDetail(DownloaderCode, PROPERTYACTION.GET, null) })
+            {
+                // Communicator.ParseJobFromDatabase and the processor's ParseJobData; the parser of
+                // the first job is cleared and given the second.
+                CPanelSessionSettings settings = new CPanelSessionSettings();
+                settings.PanelID.Type = new CPanelTypeInfo("125", "1.07", null);
+                settings.PanelID.AccountNumber = "1234";
+                settings.SupportedOEMCodes = new int[] { 0 };
+                JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { detail });
+                if (parser == null)
+                    parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
+                else
+                    parser.Clear();
+                parser.DeviceMapLoader = loader;
+                parser.UpdateJobSettings(null, jobData);
+                parser.ConvertDatabaseValuesToProperties(jobData);
+                parser.OverwriteDefaultAccountNumber(loader);
+            }
+
+            string[] ids = parser.ConvertPropertiesToDatabaseValues().Details.Select(d => d.id).ToArray();
+            Assert.Contains(DownloaderCode, ids);
+            Assert.Contains(Account, ids);
         }
 
         [Fact]
