@@ -130,9 +130,10 @@ namespace BridaFen.Enterprise.Downloader.MemoryTools
 
         public override bool Equals(Object o)
         {
-            // o must implement IMemoryAddress. Equality goes through CompareAddresses, so only
-            // BitAddress counts and the widths must match.
-            return (this == (IMemoryAddress)o);
+            // Anything but an address of the same width is unequal. Equality then goes through
+            // CompareAddresses, so only BitAddress counts.
+            IMemoryAddress addr = o as IMemoryAddress;
+            return ((addr != null) && CompareBitAddressing(this, addr) && (this == addr));
         }
 
         /// <summary>

@@ -74,6 +74,18 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void AddressEqualsOnlyTheSameAddress()
+        {
+            CMemoryAddress address = new CMemoryAddress(16, 8);
+            Assert.True(address.Equals(new CMemoryAddress(16, 8)));
+            Assert.False(address.Equals(new CMemoryAddress(16, 16)));
+            // Anything else is unequal: no address, another kind of object, another width.
+            Assert.False(address.Equals(null));
+            Assert.False(address.Equals("8"));
+            Assert.False(address.Equals(new CMemoryAddress(24, 8)));
+        }
+
+        [Fact]
         public void OptimizerMergesNeighboursAndSplitsAtMaxSize()
         {
             IMemoryBlockActions blocks = new CMemoryBlockActions();
