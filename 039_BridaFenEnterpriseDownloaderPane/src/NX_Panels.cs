@@ -604,7 +604,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 			}
 		}
 
-		public bool AnyFaultConditions	{ get { return m_AnyFaultConditions; } }
+		public bool AnyFaultConditions	{ get { return this.Exists(p => p.AnyFaultConditions); } }
 
 		public int ActionResult	{ get { return m_ActionResult; } set { m_ActionResult = value; } }
 	}
@@ -618,7 +618,10 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 			m_AnyFaultConditions = false;
 		}
 
-		public	bool	AnyFaultConditions	{ get { return m_AnyFaultConditions; } }
+		/// <summary>
+		/// True when a fire or fire trouble flag is set; the other flags are states, not faults.
+		/// </summary>
+		public	bool	AnyFaultConditions	{ get { return (this.Fire || this.FireTrouble); } }
 		public	bool	Armed { get; set; }
 		public	bool	Instant { get; set; }
 		public	bool	Ready { get; set; }
@@ -649,7 +652,7 @@ namespace BridaFen.Enterprise.Downloader.Panels.NX_Panels
 			}
 		}
 
-		public bool AnyFaultConditions	{ get { return m_AnyFaultConditions; } }
+		public bool AnyFaultConditions	{ get { return this.Exists(z => z.AnyFaultConditions); } }
 
 		public int ActionResult	{ get { return m_ActionResult; } set { m_ActionResult = value; } }
 	}

@@ -3,6 +3,7 @@ using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
 using System.Linq;
 using BridaFen.Enterprise.Downloader.Panels;
+using BridaFen.Enterprise.Downloader.Panels.NX_Panels;
 using BridaFen.Enterprise.Downloader.Panels.Session;
 using DeviceLib;
 using DeviceMap.Loader;
@@ -120,6 +121,20 @@ namespace Enterprise.Tests
             string[] ids = parser.ConvertPropertiesToDatabaseValues().Details.Select(d => d.id).ToArray();
             Assert.Contains(DownloaderCode, ids);
             Assert.Contains(Account, ids);
+        }
+
+        [Fact]
+        public void StatusListsReportTheirFaults()
+        {
+            NX_PartitionStatusList partitions = new NX_PartitionStatusList(2);
+            Assert.False(partitions.AnyFaultConditions);
+            partitions[1].FireTrouble = true;
+            Assert.True(partitions.AnyFaultConditions);
+
+            NX_ZoneStatusList zones = new NX_ZoneStatusList(3);
+            Assert.False(zones.AnyFaultConditions);
+            zones[2].Tamper = true;
+            Assert.True(zones.AnyFaultConditions);
         }
 
         [Fact]
