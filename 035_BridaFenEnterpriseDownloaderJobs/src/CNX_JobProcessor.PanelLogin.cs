@@ -348,8 +348,8 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 					UseOldEncryption = false;
 				}
 
-				// enchHWResponse is dereferenced here without the null test used above.
-				if ( enchHWResponse.Succeeded && enchHWResponse.Name == "EnhancedInterfaceConfigurationResponse" )
+				// A null response (the call hit an exception) leaves the settings as they are.
+				if ( enchHWResponse != null && enchHWResponse.Succeeded && enchHWResponse.Name == "EnhancedInterfaceConfigurationResponse" )
 				{
 					int panelID = Convert.ToInt32( enchHWResponse[0] );
 					string panelSWVer = (string)enchHWResponse[1];
@@ -390,7 +390,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 						NXPanelInfo.MessageBufferSize = Math.Min( 249, minSendRead + 6 );
 					}
 				}
-				else if ( enchHWResponse.Succeeded && enchHWResponse.Name == "MessageRejected" )
+				else if ( enchHWResponse != null && enchHWResponse.Succeeded && enchHWResponse.Name == "MessageRejected" )
 				{
 					IsEnhancedReadWrite = false;
 					IsAllowModuleToVerifyAccess = false;
@@ -576,9 +576,9 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 				IProcedureRequest		request = new CNXProc_AccountNumberRequest();
 				response = null;
 				response = CallProcedure( request, "AccountNumberResponse" );
-				// response is never null here because CallProcedure returns a NONE response when
-				// no reply arrives; it is only null after an exception.
-				if ( response.Succeeded && response.Name == "AccountNumberResponse" )
+				// CallProcedure returns a NONE response when no reply arrives, and null after an
+				// exception.
+				if ( response != null && response.Succeeded && response.Name == "AccountNumberResponse" )
 				{
 					panelAccount = (string)response[0];
 					success = true;
@@ -759,7 +759,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.NX_JobProcessor
 						request[ request.Count - 1 ] = accessCodeList[i];
 						response = null;
 						response = CallProcedure( request );
-						if ( response.Succeeded )
+						if ( response != null && response.Succeeded )
 						{
 							if ( response.Name == "PositiveAcknowledge" )
 							{

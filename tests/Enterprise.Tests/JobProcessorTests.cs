@@ -1,3 +1,5 @@
+using BridaFen.Enterprise.Downloader.Communications;
+using BridaFen.Enterprise.Downloader.Communications.NX_Protocol;
 using BridaFen.Enterprise.Downloader.Communications.NXDC_Protocol;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Jobs.Processor;
@@ -24,6 +26,11 @@ namespace Enterprise.Tests
 
         private static JobDetail[] RunJob(NXPanelStandIn panel, string accessCode, out IPanelJob job, params JobDetail[] details)
         {
+            return RunJob(panel, accessCode, new CNXDC_Protocol(), out job, details);
+        }
+
+        private static JobDetail[] RunJob(NXPanelStandIn panel, string accessCode, IProtocol protocol, out IPanelJob job, params JobDetail[] details)
+        {
             CPanelSessionSettings settings = new CPanelSessionSettings();
             settings.PanelID.Type = new CPanelTypeInfo("125", "1.07", null);
             settings.PanelID.AccountNumber = "1234";
@@ -42,7 +49,7 @@ namespace Enterprise.Tests
             session.Init(0);
             Assert.Equal(ERROR_RESULTS.ERROR_SUCCESS, session.Connect(settings.PhoneNumber, ""));
             CJobProcessor processor = (CJobProcessor)new CJobProcessorFactory().CreateInstance(
-                session, new CNXDC_Protocol(), new CJobProcessorCallbacks(), loader);
+                session, protocol, new CJobProcessorCallbacks(), loader);
             try
             {
                 processor.DoJob(job, jobData);
@@ -149,6 +156,79 @@ namespace Enterprise.Tests
                 Assert.Equal(COMMRESULT.FAILED_NO_USER_KEYPAD_CODE, job.SessionInfo.Results.SessionResult);
                 Assert.IsType<SerializableErrorWrapper>(Value(result, Account));
                 Assert.Equal("1234", panel.AccountNumber);
+            }
+        }
+
+        /// <summary>
+        /// The NXDC protocol without the handlers of these requests: building one of them throws, so
+        /// the processor's call of it fails with an exception (and gives no response).
+        /// </summary>
+        private class ProtocolWithout : CNXDC_Protocol
+        {
+            public ProtocolWithout(params string[] requests)
+            {
+                foreach (string request in requests)
+                    MessageHandlers.Remove(request);
+            }
+        }
+
+        /// <summary>
+        /// A failed enhanced interface configuration call leaves the network module to check the
+        /// downloader code (which the stand-in refuses); the job ends with that failed login.
+        /// </summary>
+        [Fact]
+        public void FailedEnhancedInterfaceCallGoesOnToTheModulesLogin()
+        {
+            using (NXPanelStandIn panel = new NXPanelStandIn(0))
+            {
+                panel.Start();
+                IPanelJob job;
+                RunJob(panel, "12345678", new ProtocolWithout("EnhancedInterfaceConfigurationRequest"), out job, new JobDetail(Account, PROPERTYACTION.GET, null));
+
+                Assert.Equal(COMMRESULT.FAILED_NO_USER_KEYPAD_CODE, job.SessionInfo.Results.SessionResult);
+            }
+        }
+
+        /// <summary>A failed login call fails the login.</summary>
+        [Fact]
+        public void FailedLoginCallFailsTheLogin()
+        {
+            using (NXPanelStandIn panel = new NXPanelStandIn(0))
+            {
+                panel.Start();
+                IPanelJob job;
+                RunJob(panel, "12345678", new ProtocolWithout("EnhancedInterfaceConfigurationRequest", "DownloadAccessValidation"), out job,
+                    new JobDetail(Account, PROPERTYACTION.GET, null));
+
+                Assert.Equal(COMMRESULT.FAILED_TIMEOUT, job.SessionInfo.Results.SessionResult);
+            }
+        }
+
+        /// <summary>The NX protocol without the account number request's handler.</summary>
+        private class NxProtocolWithoutAccountRequest : CNX_Protocol
+        {
+            public NxProtocolWithoutAccountRequest()
+            {
+                MessageHandlers.Remove("AccountNumberRequest");
+            }
+        }
+
+        /// <summary>A failed account number call (NX protocol) fails the account's resolution.</summary>
+        [Fact]
+        public void FailedAccountNumberCallFailsTheAccountsResolution()
+        {
+            DevTCPSession session = new DevTCPSession();
+            session.Init(0);
+            CJobProcessor processor = (CJobProcessor)new CJobProcessorFactory().CreateInstance(
+                session, new NxProtocolWithoutAccountRequest(), new CJobProcessorCallbacks(), new CDeviceMapLoader());
+            try
+            {
+                Assert.Equal(false, processor.GetType().GetMethod("ResolvePanelAccount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(processor, null));
+                Assert.Equal(COMMRESULT.FAILED_COND_UNABLE_TO_DETERMINE_PANEL_IDENTITY, processor.PanelSession.Results.SessionResult);
+            }
+            finally
+            {
+                processor.Dispose();
             }
         }
     }
