@@ -163,7 +163,7 @@ namespace BridaFen.Enterprise.Downloader.Communications.ATS_Protocol
 			}
 			else if( CheckIfPacketStartsWith( data, EventAgregateStub, EventAgregateStub.Length ) )
 			{
-				firstByte = FirstByteInAnswer;
+				firstByte = FirstByteInAsyncData;
 				offset = 5;
 			}
 			else if( CheckIfPacketStartsWith( data, ReturnAgregateStub, ReturnAgregateStub.Length ) )

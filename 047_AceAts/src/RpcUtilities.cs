@@ -235,7 +235,7 @@ namespace Ace.Ats
 			}
 			else if (CheckIfPacketStartsWith(data, EventAgregateStub, EventAgregateStub.Length))
 			{
-				headByte = FirstByteInAnswer;
+				headByte = FirstByteInAsyncData;
 				index = 5;
 			}
 			else if (CheckIfPacketStartsWith(data, ReturnAgregateStub, ReturnAgregateStub.Length))

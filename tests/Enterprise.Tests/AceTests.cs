@@ -155,6 +155,38 @@ namespace Enterprise.Tests
             again.Close();
         }
 
+        /// <summary>
+        /// An event (broadcast) aggregate's entries are split off as events (async data, 0xE0), in
+        /// both copies of RpcUtilities (Ace.Ats and the ATS protocol).
+        /// </summary>
+        [Fact]
+        public void EventAggregateIsSplitIntoEvents()
+        {
+            Type[] copies = { typeof(Ace.Ats.AtsAdvancedPanel).Assembly.GetType("Ace.Ats.RpcUtilities"),
+                typeof(BridaFen.Enterprise.Downloader.Communications.ATS_Protocol.CAtsAdvanced_Protocol).Assembly.GetType("BridaFen.Enterprise.Downloader.Communications.ATS_Protocol.RpcUtilities") };
+            foreach (Type rpc in copies)
+            {
+                PacketKeepingFactory factory = new PacketKeepingFactory();
+                // The event stub, then two entries of two bytes, each after its length.
+                byte[] aggregate = { 0xE0, 0x01, 0x01, 0x00, 0x00, 2, 0x11, 0x12, 2, 0x21, 0x22 };
+                rpc.GetMethod("Split", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { factory, aggregate, new List<IMessage>() });
+                Assert.Equal(new[] { new byte[] { 0xE0, 0x11, 0x12 }, new byte[] { 0xE0, 0x21, 0x22 } }, factory.Packets);
+            }
+        }
+
+        /// <summary>A message factory that keeps the packets it is given to load, and loads none.</summary>
+        private class PacketKeepingFactory : IMessageFactory
+        {
+            public readonly List<byte[]> Packets = new List<byte[]>();
+            public IMessageDriver Driver { get; } = MessageDriverLoader.LoadDriver(new MemoryStream(SerialDriverImage()));
+            public Encoding Encoding { get; set; }
+            public IMessage LoadMessage(Stream inputStream) { Packets.Add(DataStreamer.Load(inputStream, Driver.ProtocolType)); return null; }
+            public IMessage CreateMessage(string id) { throw new NotSupportedException(); }
+            public void StoreMessage(Stream outputStream, IMessage message) { throw new NotSupportedException(); }
+            public object GetProperty(string id, int index, object aux) { throw new NotSupportedException(); }
+            public void SetProperty(string id, int index, object value) { throw new NotSupportedException(); }
+        }
+
         /// <summary>Threads that load the same uncached driver at once all get it.</summary>
         [Fact]
         public void DriverLoadedByManyThreadsAtOnceReachesThemAll()
