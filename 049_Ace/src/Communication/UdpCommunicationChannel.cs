@@ -360,10 +360,17 @@ namespace Ace.Communication
                     }
 
                     // Look for incoming data again for infinity. This operation should be done first,
-                    // as it would not leave any packages unread.
-                    wrapper.udpClient.BeginReceive(
-                        new AsyncCallback(ReceiveCallback),
-                        weakReference);
+                    // as it would not leave any packages unread. If Cleanup closed the client while
+                    // this callback ran, receiving ends here.
+                    try
+                    {
+                        wrapper.udpClient.BeginReceive(
+                            new AsyncCallback(ReceiveCallback),
+                            weakReference);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
 
                     if (receivedBytes != null)
                     {
