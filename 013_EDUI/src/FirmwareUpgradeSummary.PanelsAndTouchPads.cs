@@ -1509,7 +1509,7 @@ namespace EDUI
                     XmlNode node = doc.SelectSingleNode("/string");
                     if (node != null)
                     {
-                        node = node.SelectSingleNode("/panel");
+                        node = node.SelectSingleNode("panel");
                     }
                     else
                     {

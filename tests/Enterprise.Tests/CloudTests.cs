@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using AdvisorOnePanel;
 using BridaFen.Enterprise.Downloader.Jobs;
 using BridaFen.Enterprise.Downloader.Panels;
@@ -331,6 +332,41 @@ namespace Enterprise.Tests
 					Call(summary, "RefreshTouchPadDataGrid");
 					DataGridViewRow row = Assert.Single(((DataGridView)Field(summary, "dataGridViewTouch")).Rows.Cast<DataGridViewRow>());
 					Assert.NotNull(((MelraRio.TextAndImageCell)row.Cells[row.Cells.Count - 1]).Image);
+				}
+			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+		}
+
+		/// <summary>
+		/// A panel reply wrapped in a string element after an XML declaration (AdvisorSync.GetAccount
+		/// keeps such a reply whole) fills the row's version, online state and upgrade like a bare one.
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_PanelReplyWrappedInString_ShowsVersionAndUpgrade()
+		{
+			WithOptions(() =>
+			{
+				using (Form host = new Form())
+				{
+					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+					EDUI.modMain.ctlUpgradeSummary = summary;
+					host.Controls.Add(summary);
+					host.Show();
+					IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
+					object row = Activator.CreateInstance(rows.GetType().GetGenericArguments()[0], true);
+					row.GetType().GetProperty("SerialNumber").SetValue(row, "1234");
+					rows.Add(row);
+					XmlDocument reply = new XmlDocument(), firmware = new XmlDocument();
+					reply.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><string><panel><serial>1234</serial><status>Online</status>"
+						+ "<version_info><CurrentVersions><Package><Name>aio-advisor</Name><Version>RC_001.50</Version></Package></CurrentVersions></version_info></panel></string>");
+					firmware.LoadXml("<FirmwareList><Firmware><Name>aio-advisor-RC_001.51</Name><Package>aio-advisor</Package><Version>RC_001.50</Version>"
+						+ "<UpgradeVersion>RC_001.51</UpgradeVersion><Description>test firmware</Description></Firmware></FirmwareList>");
+					((IDictionary)Field(summary, "m_PanelXmlInfo"))["1234"] = reply;
+					summary.GetType().GetField("m_firmwareList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(summary, firmware);
+					Call(summary, "GetPanelStatusCompleted");
+					Assert.Equal("RC_001.50", Value(row, "Version"));
+					Assert.Equal("Online", Value(row, "Online"));
+					Assert.Equal("RC_001.51", Value(row, "UpgradeVersion"));
+					Assert.Equal("Upgrade available: test firmware", Value(row, "Status"));
 				}
 			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
 		}
