@@ -1210,9 +1210,10 @@ namespace EDUI
             // Start Async get Panel Status
             bgWorker.RunWorkerAsync();
 
-            // RunWorkerAsync returns at once, so Find Upgrade is usable again while the fetch
-            // runs. Upgrade stays disabled until GetPanelStatusCompleted enables it.
-            tsbFindUpgrade.Enabled = true;
+            // RunWorkerAsync returns at once. Find Upgrade and Upgrade stay disabled until
+            // GetPanelStatusCompleted enables them, so a second fetch cannot clear and refill the
+            // caches while this one fills them.
+            tsbFindUpgrade.Enabled = false;
             tsbUpgrade.Enabled = false;
         }
 

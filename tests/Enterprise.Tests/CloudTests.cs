@@ -371,6 +371,28 @@ namespace Enterprise.Tests
 			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
 		}
 
+		/// <summary>Find Upgrade stays disabled while its fetch runs (a second fetch cleared and refilled the same caches) and is enabled again at its end.</summary>
+		[Fact]
+		public void UpgradeSummary_FindUpgrade_IsDisabledUntilItsFetchEnds()
+		{
+			WithOptions(() =>
+			{
+				using (Form host = new Form())
+				{
+					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+					EDUI.modMain.ctlUpgradeSummary = summary;
+					host.Controls.Add(summary);
+					host.Show();
+					ToolStripItem findUpgrade = (ToolStripItem)Field(summary, "tsbFindUpgrade");
+					Assert.True(findUpgrade.Enabled);
+					Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+					Assert.False(findUpgrade.Enabled);
+					Pump(() => findUpgrade.Enabled);
+					Assert.False(((System.ComponentModel.BackgroundWorker)Field(summary, "bgWorker")).IsBusy);
+				}
+			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+		}
+
 		private int AddAccount(string accountNumber, string serial)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
