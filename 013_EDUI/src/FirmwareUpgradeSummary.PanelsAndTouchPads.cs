@@ -165,7 +165,8 @@ namespace EDUI
         private BindingList<TouchPadUpgrade> m_touchPadGridDataSrc = new BindingList<TouchPadUpgrade>();
         /// <summary>
         /// Shared between the UI thread, the touch-screen send thread and the touch-screen poller.
-        /// GetAllUpgradalbleTouchPadList refills this same instance.
+        /// GetAllUpgradalbleTouchPadList replaces it with a newly filled list and never changes a
+        /// list already published, so the poller can read it while a new one is built.
         /// </summary>
         private List<TouchPadUpgrade> m_upgradableTouchList = new List<TouchPadUpgrade>();
         /// <summary>
@@ -1888,17 +1889,18 @@ namespace EDUI
 
         private List<TouchPadUpgrade> GetAllUpgradalbleTouchPadList()
         {
-            m_upgradableTouchList.Clear();
+            List<TouchPadUpgrade> upgradableTouchList = new List<TouchPadUpgrade>();
             foreach (PanelUpgrade panel in m_panelUpgradeGridDataSrc)
             {
                 foreach (TouchPadUpgrade touchPad in panel.Children)
                 {
                     if (touchPad.Upgrade)
                     {
-                        m_upgradableTouchList.Add(touchPad);
+                        upgradableTouchList.Add(touchPad);
                     }
                 }
             }
+            m_upgradableTouchList = upgradableTouchList;
             return m_upgradableTouchList;
         }
 
@@ -1907,9 +1909,9 @@ namespace EDUI
             try
             {
                 Thread.Sleep(500);
-                // This reads the shared m_upgradableTouchList. Any later call to
-                // GetAllUpgradalbleTouchPadList clears and refills that same list while this loop
-                // runs.
+                // This reads the shared m_upgradableTouchList afresh each round. A later call to
+                // GetAllUpgradalbleTouchPadList puts a new list there and leaves the one being read
+                // unchanged.
                 while (m_upgradableTouchList.Count(i => i.UpgradeStatus == UpgradeStatus.InProgress) > 0)
                 {
                     AdvisorSync sync = new AdvisorSync(ProductKey, InstallationId);

@@ -393,6 +393,70 @@ namespace Enterprise.Tests
 			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
 		}
 
+		/// <summary>
+		/// A pushed touch screen upgrade is still polled after the window thread rebuilt the list of
+		/// ticked touch screens (as Upgrade clicked again does first) while the poller was inside its
+		/// round over that list (the poller threw on the changed list and stopped).
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_TouchScreenPoller_KeepsPollingWhenTheListIsRebuilt()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel.Start();
+				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
+				CloudStandIn.TouchScreen screen = new CloudStandIn.TouchScreen { Mac = "00:11:22:33:44:55", Version = "CPX_001.10" };
+				cloud.Panels[serial].TouchScreens.Add(screen);
+				cloud.FirmwareList.Add(new CloudStandIn.Firmware { Package = "cpx-advisor", Version = "CPX_001.10", UpgradeVersion = "CPX_001.11", Description = "touch firmware" });
+				cloud.Start();
+				string accountNumber = "C" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+				int id = AddAccount(accountNumber, serial);
+				try
+				{
+					WithOptions(() =>
+					{
+						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
+						{
+							registration.txtUsername.Text = "installer";
+							registration.txtPassword.Text = "secret";
+							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
+						}
+						using (Form host = new Form())
+						{
+							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+							EDUI.modMain.ctlUpgradeSummary = summary;
+							host.Controls.Add(summary);
+							host.Show();
+							summary.tstxAccount.Text = accountNumber;
+							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());
+							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
+							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							IList touchScreens = (IList)Value(row, "Children");
+							Pump(() => touchScreens.Count == 1 && Value(touchScreens[0], "Upgrade").Equals(true));
+							object touch = touchScreens[0];
+
+							Call(summary, "tsbUpgrade_Click", null, EventArgs.Empty);
+							Pump(() => Value(touch, "UpgradeStatus").ToString() == "InProgress");
+							lock (cloud.Panels)	// the stand-in answers nothing meanwhile: the poller waits inside its round
+							{
+								Thread.Sleep(1500);
+								Call(summary, "GetAllUpgradalbleTouchPadList");
+							}
+							Pump(() => "Upgrade to CPX_001.11 completed".Equals(Value(touch, "Status")));	// the next round's answer
+							summary.GetType().GetField("IsFormClosing", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(summary, true);
+							Pump(() => !((Thread)Field(summary, "m_panelStatusThread")).IsAlive);	// the poller ends
+						}
+					}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+				}
+				finally
+				{
+					wf.DeleteAccount(id);
+				}
+			}
+		}
+
 		private int AddAccount(string accountNumber, string serial)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
