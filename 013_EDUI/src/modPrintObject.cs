@@ -41,25 +41,27 @@ namespace EDUI
         {
             get
             {
-                for (int i = 0; i < this.Count; i++)
-                {
-                    if (object.Equals(this.GetKey(i), key))
-                        return (PrintItem)this.GetByIndex(i);
-                }
-                return null;
+                int index = IndexOfName(key);
+                return (index < 0) ? null : (PrintItem)this.GetByIndex(index);
             }
             set
             {
-                for (int i = 0; i < this.Count; i++)
-                {
-                    if (object.Equals(this.GetKey(i), key))
-                    {
-                        this.SetByIndex(i, value);
-                        return;
-                    }
-                }
-                base[key] = value;
+                int index = IndexOfName(key);
+                if (index < 0)
+                    base[key] = value;
+                else
+                    this.SetByIndex(index, value);
             }
+        }
+
+        private int IndexOfName(object key)
+        {
+            for (int i = 0; i < this.Count; i++)
+            {
+                if (object.Equals(this.GetKey(i), key))
+                    return i;
+            }
+            return -1;
         }
     }
 
