@@ -60,6 +60,27 @@ namespace Enterprise.Tests
 			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
+		/// <summary>Registers with the cloud as Setup > Cloud Registration does (it registers the product key too).</summary>
+		private static void RegisterWithCloud()
+		{
+			using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
+			{
+				registration.txtUsername.Text = "installer";
+				registration.txtPassword.Text = "secret";
+				Call(registration, "btnRegister_Click", null, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Shows the upgrade summary in the host as FirmwareUpgradeMod opens it.</summary>
+		private static EDUI.FirmwareUpgradeSummary ShowUpgradeSummary(Form host)
+		{
+			EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
+			EDUI.modMain.ctlUpgradeSummary = summary;
+			host.Controls.Add(summary);
+			host.Show();
+			return summary;
+		}
+
 		/// <summary>Runs the test with DB options set, and puts them back after.</summary>
 		private void WithOptions(Action test, params string[] keysAndValues)
 		{
@@ -197,18 +218,10 @@ namespace Enterprise.Tests
 				{
 					WithOptions(() =>
 					{
-						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
-						{
-							registration.txtUsername.Text = "installer";
-							registration.txtPassword.Text = "secret";
-							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
-						}
+						RegisterWithCloud();
 						using (Form host = new Form())
 						{
-							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
-							EDUI.modMain.ctlUpgradeSummary = summary;	// as FirmwareUpgradeMod opens it
-							host.Controls.Add(summary);
-							host.Show();
+							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
 							summary.tstxAccount.Text = account.Panel.AccountNumber;
 							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
 							IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
@@ -261,12 +274,7 @@ namespace Enterprise.Tests
 				{
 					WithOptions(() =>
 					{
-						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
-						{
-							registration.txtUsername.Text = "installer";
-							registration.txtPassword.Text = "secret";
-							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
-						}
+						RegisterWithCloud();
 						using (Form host = new Form { Width = 1000, Height = 600 })
 						{
 							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary { Dock = DockStyle.Fill };
@@ -320,10 +328,7 @@ namespace Enterprise.Tests
 			{
 				using (Form host = new Form())
 				{
-					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
-					EDUI.modMain.ctlUpgradeSummary = summary;
-					host.Controls.Add(summary);
-					host.Show();
+					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
 					IList touchScreens = (IList)Field(summary, "m_touchPadGridDataSrc");
 					object touchScreen = Activator.CreateInstance(touchScreens.GetType().GetGenericArguments()[0], true);
 					PropertyInfo status = touchScreen.GetType().GetProperty("UpgradeStatus");
@@ -347,10 +352,7 @@ namespace Enterprise.Tests
 			{
 				using (Form host = new Form())
 				{
-					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
-					EDUI.modMain.ctlUpgradeSummary = summary;
-					host.Controls.Add(summary);
-					host.Show();
+					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
 					IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
 					object row = Activator.CreateInstance(rows.GetType().GetGenericArguments()[0], true);
 					row.GetType().GetProperty("SerialNumber").SetValue(row, "1234");
@@ -379,10 +381,7 @@ namespace Enterprise.Tests
 			{
 				using (Form host = new Form())
 				{
-					EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
-					EDUI.modMain.ctlUpgradeSummary = summary;
-					host.Controls.Add(summary);
-					host.Show();
+					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
 					ToolStripItem findUpgrade = (ToolStripItem)Field(summary, "tsbFindUpgrade");
 					Assert.True(findUpgrade.Enabled);
 					Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
@@ -416,18 +415,10 @@ namespace Enterprise.Tests
 				{
 					WithOptions(() =>
 					{
-						using (EDUI.frmCloudRegistration registration = new EDUI.frmCloudRegistration())
-						{
-							registration.txtUsername.Text = "installer";
-							registration.txtPassword.Text = "secret";
-							Call(registration, "btnRegister_Click", null, EventArgs.Empty);	// registers the product key
-						}
+						RegisterWithCloud();
 						using (Form host = new Form())
 						{
-							EDUI.FirmwareUpgradeSummary summary = new EDUI.FirmwareUpgradeSummary();
-							EDUI.modMain.ctlUpgradeSummary = summary;
-							host.Controls.Add(summary);
-							host.Show();
+							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
 							summary.tstxAccount.Text = accountNumber;
 							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
 							object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());

@@ -218,14 +218,7 @@ namespace Enterprise.Tests
         {
             List<byte> frame = new List<byte> { (byte)(0xC0 | block.Length), sia };
             frame.AddRange(block);
-            int s0 = 0, s1 = 0;
-            foreach (byte b in frame)
-            {
-                s0 = (s0 + b) % 255;
-                s1 = (s1 + s0) % 255;
-            }
-            frame.Add((byte)s0);
-            frame.Add((byte)s1);
+            AddFletcherSums(frame);
             return frame.ToArray();
         }
 
@@ -235,6 +228,15 @@ namespace Enterprise.Tests
         {
             List<byte> frame = new List<byte> { (byte)(block.Length + 1), number };
             frame.AddRange(block);
+            AddFletcherSums(frame);
+            IByteArray stuffed = new CByteArray(frame.ToArray());
+            CNXDCMsg.ByteStuff(stuffed);
+            return new byte[] { 0x7E }.Concat(stuffed.ToArray()).ToArray();
+        }
+
+        // The two Fletcher sums (mod 255) of the frame, appended to it.
+        private static void AddFletcherSums(List<byte> frame)
+        {
             int s0 = 0, s1 = 0;
             foreach (byte b in frame)
             {
@@ -243,9 +245,6 @@ namespace Enterprise.Tests
             }
             frame.Add((byte)s0);
             frame.Add((byte)s1);
-            IByteArray stuffed = new CByteArray(frame.ToArray());
-            CNXDCMsg.ByteStuff(stuffed);
-            return new byte[] { 0x7E }.Concat(stuffed.ToArray()).ToArray();
         }
 
         private static IByteArray Bytes(params byte[] bytes)
