@@ -1465,7 +1465,12 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 					}
 
 					// More than 34 minutes gives over 255 steps, for example 35 minutes gives 263.
-					// Convert.ToByte then throws an OverflowException.
+					// Such a delay is lowered to 255 steps, the panel's largest value.
+					if (currentvalue > 255)
+					{
+						currentvalue = 255;
+					}
+
 					prop.Value = System.Convert.ToByte(currentvalue);
 				}
 			}

@@ -130,6 +130,24 @@ namespace Enterprise.Tests
             Assert.Contains(Account, ids);
         }
 
+        /// <summary>
+        /// A Concord 3 job whose partition extended delay is longer than the panel holds (35
+        /// minutes) is parsed as the processor parses it, with the panel's largest delay (255 steps).
+        /// </summary>
+        [Fact]
+        public void Concord3LongExtendedDelayIsParsedAsThePanelsLargest()
+        {
+            CPanelSessionSettings settings = new CPanelSessionSettings();
+            settings.PanelID.Type = new CPanelTypeInfo("6", "1.0", null);
+            settings.SupportedOEMCodes = new int[] { 0 };
+            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { new JobDetail("6.20092(0).20095", PROPERTYACTION.SET, (byte)35) });
+            IJobParser parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
+            parser.UpdateJobSettings(null, jobData);
+            parser.ConvertDatabaseValuesToProperties(jobData);
+
+            Assert.Equal((byte)255, parser.DeviceJobProperties["6"]["6.20092(0).20095"].Value);
+        }
+
         [Fact]
         public void StatusListsReportTheirFaults()
         {
