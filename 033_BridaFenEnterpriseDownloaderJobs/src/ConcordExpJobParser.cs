@@ -1080,19 +1080,19 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
         {
             EncryptedSensorIndex = 0;
 
-            // The base per-sensor conversion runs only inside this branch. When no encrypted
-            // sensors were created, nothing here is converted.
+            // Encrypted slots are converted only when the load pass created them; the 24
+            // sensors are always converted, as the load pass always reads them.
             if (EncryptedSensorsCreated == true)
             {
                 for (int i = 0; i < 16; i++)
                 {
                     base.ConvertEncryptedSensorSpecificPropertiesToDBValues(i, 24);
                 }
+            }
 
-                for (int i = 0; i < 24; i++)
-                {
-                    base.ConvertSensorSpecificPropertiesToDBValues(i, 1);
-                }
+            for (int i = 0; i < 24; i++)
+            {
+                base.ConvertSensorSpecificPropertiesToDBValues(i, 1);
             }
         }
 
