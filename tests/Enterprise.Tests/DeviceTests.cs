@@ -1,6 +1,8 @@
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using BridaFen.Enterprise.Downloader.MemoryTools;
 using DeviceLib;
 using DeviceMap.Loader;
@@ -51,6 +53,47 @@ namespace Enterprise.Tests
 
             session.Disconnect();
             echo.Join();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void SslSessionOnAcceptedClientExchangesBytesAfterAccept()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            // The caller trusts the session's self-signed certificate, sends three bytes and
+            // reads back three.
+            Task<byte[]> caller = Task.Run(() =>
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 10000 })
+                using (SslStream ssl = new SslStream(client.GetStream(), false, (sender, cert, chain, errors) => true))
+                {
+                    ssl.AuthenticateAsClient("E4CommServer");
+                    ssl.Write(new byte[] { 0x10, 0x20, 0x30 });
+                    byte[] reply = new byte[3];
+                    for (int n = 0; n < reply.Length; )
+                        n += ssl.Read(reply, n, reply.Length - n);
+                    return reply;
+                }
+            });
+
+            DevTCPSession session = new DevTCPSession(listener.AcceptTcpClient(), true);
+            session.Init(0);
+            session.Accept();
+
+            int result = -1;
+            byte[] buffer = new byte[16];
+            int received = 0;
+            for (int tries = 0; received < 3 && tries < 10; tries++)
+                received += session.Read(1000, buffer, received, buffer.Length - received, ref result);
+            Assert.Equal(new byte[] { 0x10, 0x20, 0x30 }, new[] { buffer[0], buffer[1], buffer[2] });
+            session.Write(2000, new byte[] { 0x11, 0x21, 0x31 }, 0, 3, ref result);
+            Assert.Equal(0, result);
+
+            Assert.True(caller.Wait(10000));
+            Assert.Equal(new byte[] { 0x11, 0x21, 0x31 }, caller.Result);
+            session.Disconnect();
             listener.Stop();
         }
 

@@ -550,7 +550,10 @@ namespace DeviceLib
 		}
 
 		public  void Accept()
-		{ }
+		{
+			if (m_UseSSL && (m_sslStream != null) && !m_sslStream.IsAuthenticated)
+				m_sslStream.AuthenticateAsServer(GetServerCertificate(), false, SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12, true);
+		}
 
 		#endregion
 	}
