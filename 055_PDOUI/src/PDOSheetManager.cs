@@ -113,14 +113,22 @@ namespace PDOUI
             }
             else if (iObj.IsComplex)
             {
-                // Expansion decides whether this object adds one column or one column per child.
-                // MCSheet_InitializeRowWithObject makes the same test so that the cells line up
-                // with these columns.
+                // Expansion decides whether this object adds one column or one column per child
+                // (children a dynamic generator created share one "Additional Settings" column
+                // after the others). MCSheet_InitializeRowWithObject makes the same test so that
+                // the cells line up with these columns.
                 if(ShouldExpandColumnComplex(iObj))
                 {
                     foreach (IObjectInstance child in iObj.Children)
                     {
-                        MCSheet_AddColumnFromObject(sheet, child);
+                        if (iObj.DynamicChildGenerators == null || !iObj.DynamicChildGenerators.CreatedObject(child))
+                        {
+                            MCSheet_AddColumnFromObject(sheet, child);
+                        }
+                    }
+                    if (iObj.DynamicChildGenerators != null)
+                    {
+                        MCSheet_AddColumn(sheet, "Additional Settings");
                     }
                 }
                 else
@@ -332,6 +340,36 @@ namespace PDOUI
 
                             location.ColID = location.ColID + 1;
                         }
+                    }
+
+                    // The "Additional Settings" cell, chosen as MCSheet_InitializeWithArray chooses
+                    // it for an array element.
+                    if (iObj.DynamicChildGenerators != null)
+                    {
+                        bool isGroup = (iObj.DynamicChildren != null && iObj.DynamicChildren.Count > 0);
+                        bool isDevice = false;
+                        IDeviceInstance SDev = null;
+                        if (!isGroup && (iObj.Device.SubDevices != null) && iObj.Device.SubDevices.Count > 0)
+                        {
+                            foreach (IDynamicObjectManager man in iObj.DynamicChildGenerators)
+                            {
+                                if (man.Type == DEFTYPE.Device && man.FullObjectID != null)
+                                {
+                                    SDev = iObj.Device.SubDevices[man.FullObjectID];
+                                    if (SDev != null)
+                                        isDevice = true;
+                                }
+                            }
+                        }
+
+                        if (isGroup)
+                            MCSheet_InitializeCellWithObjectGroup(sheet, location, iObj.DynamicChildren.Group(iObj, "dynamic"));
+                        else if (isDevice)
+                            MCSheet_InitializeCellWithDevice(sheet, location, SDev);
+                        else
+                            MCSheet_InitializeCellWithObjectGroup(sheet, location, null);
+
+                        location.ColID = location.ColID + 1;
                     }
                 }
                 else

@@ -125,6 +125,41 @@ namespace Enterprise.Tests
             Assert.Same(timers, ((PDOUI.CGridObject)sheet[0, 0].Tag).ObjectGroup);
         }
 
+        /// <summary>
+        /// A zone's nested Options object makes a Chime time child when Chime is set: the zones sheet
+        /// shows it behind that zone's "Additional Settings" button, as it does for a zone's own
+        /// dynamic children.
+        /// </summary>
+        [Fact]
+        public void OldModelSheet_NestedDynamicChildIsInAdditionalSettings()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "EnterpriseTests" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "CPD125.xml"), File.ReadAllText(Path.Combine(DefinitionDir("NX8"), "CPD125.xml"))
+                .Replace("<ComplexObjectType typeName=\"Account\">", "<ComplexObjectType typeName=\"ZoneOptions\">"
+                    + "<ObjectDefinition objectName=\"Chime\" baseID=\"1\" objectTypeName=\"Flag\" resName=\"Chime\" resDescription=\"Chime\"/>"
+                    + "<DynamicObjectDef><ObjectDefinition objectName=\"ChimeTime\" baseID=\"2\" objectTypeName=\"Timer\" resName=\"Chime time\" resDescription=\"Chime time\"/>"
+                    + "<object-value-equals objectName=\"./Chime\" value=\"true\"/></DynamicObjectDef></ComplexObjectType><ComplexObjectType typeName=\"Account\">")
+                .Replace("resDescription=\"Zone may be bypassed\"/>", "resDescription=\"Zone may be bypassed\"/>"
+                    + "<ObjectDefinition objectName=\"ZoneOptions\" baseID=\"4\" objectTypeName=\"ZoneOptions\" resName=\"Options\" resDescription=\"Zone options\"/>"));
+            PanelDefinition.CDeviceDefinitions defs = new PanelDefinition.CDeviceDefinitions("en-US");
+            defs.LoadFromDirectory(dir);
+            Directory.Delete(dir, true);
+            PanelDefinition.IPanelInstance panel = (PanelDefinition.IPanelInstance)((PanelDefinition.IDeviceDefinition)((PanelDefinition.IDefinitions)defs)["125"]).CreateObject();
+            panel["125.2(1).4.1"].Value = true;
+
+            PDOUI.PDOSpreadManager spreads = new PDOUI.PDOSpreadManager(new PDOUI.CGridObjects());
+            string id = spreads.AddNewSpread();
+            MelraRio.DataGridViewSpread spread = spreads.Spreads[id];
+            int count = 0;
+            spreads.Spread_AddObject(ref spread, ref count, new PDOUI.CGridLocation(id), panel["125.2()"]);
+
+            MelraRio.DataGridViewSheet sheet = spread.Sheets[0];
+            int col = sheet.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Additional Settings").Index;
+            Assert.Equal(new[] { "Chime time" }, ((PDOUI.CGridObject)sheet[col, 1].Tag).ObjectGroup.Members
+                .Cast<PanelDefinition.IObjectInstance>().Select(m => m.Name));
+        }
+
         [Fact]
         public void NewModelEditor_ShowsValueAndWritesEditBack()
         {
