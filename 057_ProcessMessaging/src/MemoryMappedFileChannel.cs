@@ -67,7 +67,8 @@ namespace ProcessMessaging {
         }
 
         void ensureSize(int length) {
-            if (length > size) {
+            // The message is written after the 16-byte header.
+            if (length + 16 > size) {
                 size = length + 1024 * 4;
                 initializeFile();
             }

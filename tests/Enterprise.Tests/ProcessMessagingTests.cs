@@ -62,5 +62,26 @@ namespace Enterprise.Tests
                 DeleteChannelFile(name);
             }
         }
+
+        [Fact]
+        public void MessageJustUnderTheMapSizeIsReceived()
+        {
+            string name = "EnterpriseTests" + Guid.NewGuid().ToString("N");
+            try
+            {
+                var empty = new System.IO.MemoryStream();
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(empty, new byte[0]);
+                // Serialized, the message is 8 bytes under the 1 MB map, less than the 16-byte header leaves.
+                byte[] message = new byte[1024 * 1024 - 8 - (int)empty.Length];
+                message[message.Length - 1] = 7;
+                new MemoryMappedFileChannel(name).Send(message);
+                byte[] got = (byte[])new MemoryMappedFileChannel(name).Receive(TimeSpan.FromSeconds(10));
+                Assert.Equal(7, got[got.Length - 1]);
+            }
+            finally
+            {
+                DeleteChannelFile(name);
+            }
+        }
     }
 }
