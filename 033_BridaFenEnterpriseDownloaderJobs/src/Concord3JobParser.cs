@@ -484,7 +484,7 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 
 		/// <summary>
 		/// Builds one sensor from its stored values and adds its derived panel keys. A sensor
-		/// without an ID key is skipped and is not added to the list.
+		/// without an ID key gets a blank entry, so that the list index stays the sensor number.
 		/// </summary>
 		protected virtual void ConvertSensorSpecificDBValuesToProperties(int sensorNum, int partitioncount, int sensorCount)
 		{
@@ -713,6 +713,10 @@ namespace BridaFen.Enterprise.Downloader.Jobs.JobParser
 				}
 
 				Concord3Sensors.Add(sensor);
+			}
+			else
+			{
+				Concord3Sensors.Add(new Concord3Sensor());
 			}
 		}
 

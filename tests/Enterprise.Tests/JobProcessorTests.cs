@@ -149,8 +149,8 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
-        /// A Concord Express job of a sensor without encryption, loaded and saved as the processor
-        /// does, is saved without the panel-only sensor keys that the load added.
+        /// A Concord Express job of one sensor (not the first) without encryption, loaded and saved
+        /// as the processor does, is saved without the panel-only sensor keys that the load added.
         /// </summary>
         [Fact]
         public void ConcordExpressSensorIsSavedInDatabaseForm()
@@ -158,13 +158,13 @@ namespace Enterprise.Tests
             CPanelSessionSettings settings = new CPanelSessionSettings();
             settings.PanelID.Type = new CPanelTypeInfo("2", "1.0", null);
             settings.SupportedOEMCodes = new int[] { 0 };
-            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { new JobDetail("2.20142(0).20147", PROPERTYACTION.GET, null) });
+            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { new JobDetail("2.20142(3).20147", PROPERTYACTION.GET, null) });
             IJobParser parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
             parser.UpdateJobSettings(null, jobData);
             parser.ConvertDatabaseValuesToProperties(jobData);
 
             string[] ids = parser.ConvertPropertiesToDatabaseValues().Details.Select(d => d.id).ToArray();
-            Assert.DoesNotContain("2.20142(0).RForHWZone", ids);
+            Assert.DoesNotContain("2.20142(3).RForHWZone", ids);
         }
 
         [Fact]
