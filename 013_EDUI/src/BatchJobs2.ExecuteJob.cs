@@ -692,10 +692,10 @@ namespace EDUI
                 CommitCellValue(dgvAccounts);
                 CommitCellValue(dgvPropOptions);
 
-                // intSelectedAcctCnt is always 0 here, so each array starts with one slot.
-                // PackageJobDetails then resizes both to the entries it adds.
+                // intSelectedAcctCnt is always 0 here, so the standard array starts with one slot
+                // and the security array empty. PackageJobDetails then resizes both to the entries it adds.
                 objChangedPanelProperty = new ChangePanelProperty[intSelectedAcctCnt + 1];
-                objChangedPanelProperty_Security = new ChangePanelProperty[intSelectedAcctCnt + 1];
+                objChangedPanelProperty_Security = new ChangePanelProperty[intSelectedAcctCnt];
                 PackageJobDetails(ref objChangedPanelProperty, ref objChangedPanelProperty_Security);
 
                 // Existing jobs are reset to INITIALIZED before the new run begins.

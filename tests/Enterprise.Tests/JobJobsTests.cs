@@ -464,6 +464,71 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Save Only on the BatchJobs2 tab for an AdvisorOne account with only a plain property ticked
+		/// (no security property): the workflow is asked to save that property alone, and no empty
+		/// entry goes through the security upload.
+		/// </summary>
+		[Fact]
+		public void BatchJobs2_SaveOnlyWithoutSecurityProperties_SavesOnlyTheTypedProperty()
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = AdvisorOne;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, "310.1.2", PROPERTYACTION.SET));
+			int templateID = wf.AddJobTemplate(template);
+			IPanelAccount account = AddAccount(AdvisorOne);
+			IPanelAccounts listed;
+			wf.SearchAccounts(out listed, ByAccount(account));
+
+			EDUI.modMain.LoadWorkflow("localhost", "en-US");
+			EDUI.modMain.gbl_AcctSearchCriteria = ByAccount(account);
+			Recorder workflow = new Recorder(wf);
+			using (Form form = new Form())
+			{
+				EDUI.BatchJobs2 batch = new EDUI.BatchJobs2((IPanelAccountWorkflow)workflow.GetTransparentProxy()) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = AdvisorOne };
+				form.Controls.Add(batch);
+				form.Show();
+				ToolStripComboBox templates = (ToolStripComboBox)Field(batch, "tsCboJobTemplate");
+				templates.SelectedItem = templates.Items.Cast<IJobTemplate>().Single(t => t.ID == templateID);
+				((DataGridView)Field(batch, "dgvPropOptions")).Rows[0].Cells[2].Value = 45;
+				((DataGridView)Field(batch, "dgvAccounts")).Rows[0].Cells[0].Value = true;
+				RunBatch(batch, "tsbUpdateOnly_Click");
+			}
+			wf.DeleteAccount(account.Panel.ID);
+			wf.DeleteJobTemplate(templateID);
+			Assert.Equal(new[] { new[] { "310.1.2" } }, workflow.Changes);
+		}
+
+		/// <summary>The workflow as a screen holds it: each call goes to the workflow; ChangeBatchJobProps's property IDs are noted.</summary>
+		private class Recorder : System.Runtime.Remoting.Proxies.RealProxy
+		{
+			private readonly object target;
+			public readonly System.Collections.Generic.List<string[]> Changes = new System.Collections.Generic.List<string[]>();
+
+			public Recorder(object target) : base(typeof(IPanelAccountWorkflow))
+			{
+				this.target = target;
+			}
+
+			public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+			{
+				System.Runtime.Remoting.Messaging.IMethodCallMessage call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+				object[] args = call.Args;
+				if (call.MethodName == "ChangeBatchJobProps")
+					Changes.Add(((ChangePanelProperty[])args[1]).Select(p => p.PropertyID).ToArray());
+				try
+				{
+					return new System.Runtime.Remoting.Messaging.ReturnMessage(call.MethodBase.Invoke(target, args), args, args.Length, call.LogicalCallContext, call);
+				}
+				catch (TargetInvocationException e)
+				{
+					return new System.Runtime.Remoting.Messaging.ReturnMessage(e.InnerException, call);
+				}
+			}
+		}
+
+		/// <summary>
 		/// The batch jobs tab as frmMain's Batch Jobs handler opens it for the accounts selected in
 		/// the account summary, in each model: Close, with the focus in the tab, leaves the main
 		/// window with the summary's tab, and Batch Jobs opens and closes again.
@@ -612,13 +677,13 @@ namespace Enterprise.Tests
 		/// logon, so the first job (on an unassigned channel, the tab's default) shows no "will not
 		/// process" warning on the run's thread (Mono's forms on two threads race).
 		/// </summary>
-		private static void RunBatch(UserControl batch)
+		private static void RunBatch(UserControl batch, string button = "tsbRun_Click")
 		{
 			E3Load.GlobalLoad load = new E3Load.GlobalLoad();
 			load.RegisterCommServer("localhost", "JobJobsTests", "JobJobsTests", 2, "AnyOne");
 			try
 			{
-				batch.GetType().GetMethod("tsbRun_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
+				batch.GetType().GetMethod(button, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { null, EventArgs.Empty });
 				Thread run = (Thread)Field(batch, "JobThread");
 				for (DateTime end = DateTime.Now.AddSeconds(60); run.IsAlive; Application.DoEvents())
 					Assert.True(DateTime.Now < end, "The run still waits (a message box on its thread?)");
