@@ -1682,7 +1682,7 @@ namespace EDUI
 
 		private void tsbConnect_Click(object sender, System.EventArgs e)
 		{
-			if (!connectViaCloud && !CommonTools.NumeralHelper.IsIPAddress(CurrentAccount.PanelPhone))
+			if (EDUIConfigManager.EDUIConfig.CommunicatorSetting == null || (!connectViaCloud && !CommonTools.NumeralHelper.IsIPAddress(CurrentAccount.PanelPhone)))
 			{
 				if (EDUIConfigManager.EDUIConfig.CommunicatorSetting == null || EDUIConfigManager.EDUIConfig.CommunicatorSetting.ModemName.Length == 0)
 				{

@@ -719,6 +719,35 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Connect on the AdvisorOne account window to a panel at an IP address before any communicator
+		/// settings exist: as with a modem, the window says to configure them first and stays ready to
+		/// connect.
+		/// </summary>
+		[Fact]
+		public void Connect_ToAnIPAddressWithoutCommunicatorSettings_AsksForThemFirst()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(0))
+				InWindow(panel, 54037, (account, window) =>
+				{
+					EDUIConfig.EDUIConfig config = EDUIConfig.EDUIConfigManager.EDUIConfig;
+					DevSessionSettings settings = config.CommunicatorSetting;
+					Current(window).PanelPhone = "127.0.0.1:54038";
+					string shown;
+					config.CommunicatorSetting = null;
+					try
+					{
+						shown = BoxShownBy(() => Invoke(window, "tsbConnect_Click", null, EventArgs.Empty));
+					}
+					finally
+					{
+						config.CommunicatorSetting = settings;
+					}
+					Assert.Equal("Configure a modem first.", shown);
+					Assert.True(Field<ToolStripItem>(window, "tsbConnect").Enabled);
+				});
+		}
+
+		/// <summary>
 		/// Arm/Disarm on the Concord 4 account window connected live to the stand-in: the button shows,
 		/// the dialog's partition command (arm away, then disarm) reaches the stand-in's partition and
 		/// each job completes.
