@@ -417,7 +417,7 @@ namespace EDUI
                 //---------------------------------------
 
                 objChangedPanelProperty = new ChangePanelProperty[iCount + 1];
-                objChangedPanelProperty_Security = new ChangePanelProperty[iCount + 1];
+                objChangedPanelProperty_Security = new ChangePanelProperty[iCount];
                 // The property arrays are built once and reused for every account.
                 PackageJobDetails(ref objChangedPanelProperty, ref objChangedPanelProperty_Security);
 

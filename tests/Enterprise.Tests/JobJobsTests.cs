@@ -464,20 +464,22 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// Save Only on the BatchJobs2 tab for an AdvisorOne account with only a plain property ticked
-		/// (no security property): the workflow is asked to save that property alone, and no empty
-		/// entry goes through the security upload.
+		/// Save Only on the batch jobs tab of each model for an account with only a plain property
+		/// ticked (no security property): the workflow is asked to save that property alone, and no
+		/// empty entry goes through the security upload.
 		/// </summary>
-		[Fact]
-		public void BatchJobs2_SaveOnlyWithoutSecurityProperties_SavesOnlyTheTypedProperty()
+		[Theory]
+		[InlineData(NX8, EntryTime)]
+		[InlineData(AdvisorOne, "310.1.2")]
+		public void BatchJobs_SaveOnlyWithoutSecurityProperties_SavesOnlyTheTypedProperty(int panelTypeID, string property)
 		{
 			IJobTemplate template = new WF.CJobTemplate();
 			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = AdvisorOne;
+			template.PanelTypeID = panelTypeID;
 			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, "310.1.2", PROPERTYACTION.SET));
+			template.Details.Add(new WF.CJobDetail(0, property, PROPERTYACTION.SET));
 			int templateID = wf.AddJobTemplate(template);
-			IPanelAccount account = AddAccount(AdvisorOne);
+			IPanelAccount account = AddAccount(panelTypeID);
 			IPanelAccounts listed;
 			wf.SearchAccounts(out listed, ByAccount(account));
 
@@ -486,7 +488,10 @@ namespace Enterprise.Tests
 			Recorder workflow = new Recorder(wf);
 			using (Form form = new Form())
 			{
-				EDUI.BatchJobs2 batch = new EDUI.BatchJobs2((IPanelAccountWorkflow)workflow.GetTransparentProxy()) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = AdvisorOne };
+				IPanelAccountWorkflow proxy = (IPanelAccountWorkflow)workflow.GetTransparentProxy();
+				UserControl batch = panelTypeID == NX8
+					? (UserControl)new EDUI.BatchJobs(proxy) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = NX8 }
+					: new EDUI.BatchJobs2(proxy) { Accounts = listed, m_blnLoadFromAcntSum = true, m_DefaultPanelTypeIDFromAcntSum = AdvisorOne };
 				form.Controls.Add(batch);
 				form.Show();
 				ToolStripComboBox templates = (ToolStripComboBox)Field(batch, "tsCboJobTemplate");
@@ -497,7 +502,7 @@ namespace Enterprise.Tests
 			}
 			wf.DeleteAccount(account.Panel.ID);
 			wf.DeleteJobTemplate(templateID);
-			Assert.Equal(new[] { new[] { "310.1.2" } }, workflow.Changes);
+			Assert.Equal(new[] { new[] { property } }, workflow.Changes);
 		}
 
 		/// <summary>The workflow as a screen holds it: each call goes to the workflow; ChangeBatchJobProps's property IDs are noted.</summary>
