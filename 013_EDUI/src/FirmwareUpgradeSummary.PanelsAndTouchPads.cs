@@ -1032,13 +1032,12 @@ namespace EDUI
         }
 
         /// <summary>
-        /// Dashes are dropped and the digits read as one number, for example "1-9" gives 19 and
-        /// "1-10" gives 110. Convert.ToInt16 throws for text that is not a number or is above
-        /// 32767.
+        /// Dashes are read as dots, so the parts compare in order: "1-9" gives 1.9, below "1-10"
+        /// (1.10) and "2-0" (2.0). It throws for text that is not two to four whole numbers.
         /// </summary>
-        private int ConvertVersionToInt(string version)
+        private Version ConvertVersion(string version)
         {
-            return Convert.ToInt16(version.Replace("-", ""));
+            return new Version(version.Replace("-", "."));
         }
 
         /// <summary>
@@ -2084,16 +2083,16 @@ namespace EDUI
         }
 
         /// <summary>
-        /// This is true only when both versions are present and the upgrade number is larger. For
-        /// example, "1-9" (19) against "1-10" (110) is upgradable.
+        /// This is true only when both versions are present and the upgrade version is later. For
+        /// example, "1-10" against "2-0" is upgradable.
         /// </summary>
         private bool IsTouchPadUpgradable(TouchPadUpgrade touchPadRowDataSrc)
         {
             bool isUpgradable = false;
             if (!string.IsNullOrEmpty(touchPadRowDataSrc.Version) && !string.IsNullOrEmpty(touchPadRowDataSrc.UpgradeVersion))
             {
-                int version = ConvertVersionToInt(touchPadRowDataSrc.Version);
-                int upgradeVersion = ConvertVersionToInt(touchPadRowDataSrc.UpgradeVersion);
+                Version version = ConvertVersion(touchPadRowDataSrc.Version);
+                Version upgradeVersion = ConvertVersion(touchPadRowDataSrc.UpgradeVersion);
                 if (upgradeVersion > version)
                 {
                     isUpgradable = true;

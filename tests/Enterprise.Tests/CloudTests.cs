@@ -448,6 +448,50 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>
+		/// A ticked touch screen at 1-10 with 2-0 offered stays ticked when its Upgrade box is clicked
+		/// (the digits were read as one number, 110 against 20, and the box was unticked and locked).
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_TouchScreenClick_KeepsAnUpgradeToALaterMajorVersion()
+		{
+			WithOptions(() =>
+			{
+				using (Form host = new Form())
+				{
+					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
+					object touch = AddTouchScreen(AddPanelRow(summary, "1234"), "1-10", "2-0");
+					Call(summary, "ShowTouchScreenStatus", "1234");
+					Call(summary, "dataGridViewTouch_CellClick", null, new DataGridViewCellEventArgs(0, 0));
+					Assert.Equal(true, Value(touch, "Upgrade"));
+					Assert.False(((DataGridView)Field(summary, "dataGridViewTouch")).Rows[0].Cells[0].ReadOnly);
+				}
+			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+		}
+
+		/// <summary>Adds a panel row with the serial number to the upgrade summary's panel list.</summary>
+		private static object AddPanelRow(EDUI.FirmwareUpgradeSummary summary, string serial)
+		{
+			IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
+			object row = Activator.CreateInstance(rows.GetType().GetGenericArguments()[0], true);
+			row.GetType().GetProperty("SerialNumber").SetValue(row, serial);
+			rows.Add(row);
+			return row;
+		}
+
+		/// <summary>Adds a ticked touch screen at the version, with the upgrade version offered, to the panel row.</summary>
+		private static object AddTouchScreen(object row, string version, string upgradeVersion)
+		{
+			IList children = (IList)Value(row, "Children");
+			object touch = Activator.CreateInstance(children.GetType().GetGenericArguments()[0], true);
+			touch.GetType().GetProperty("SerialNumber").SetValue(touch, Value(row, "SerialNumber"));
+			touch.GetType().GetProperty("Version").SetValue(touch, version);
+			touch.GetType().GetProperty("UpgradeVersion").SetValue(touch, upgradeVersion);
+			touch.GetType().GetProperty("Upgrade").SetValue(touch, true);
+			children.Add(touch);
+			return touch;
+		}
+
 		private int AddAccount(string accountNumber, string serial)
 		{
 			IPanelAccount account = new WF.CPanelAccount();
