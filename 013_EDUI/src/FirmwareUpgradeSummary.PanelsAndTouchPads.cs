@@ -947,7 +947,7 @@ namespace EDUI
                 return;
             }
 
-            // The panel is the one last clicked in the panel grid, and the touch row index is used
+            // The panel is the one whose touch screens are showing, and the touch row index is used
             // as an index into its Children.
             string panelSerialNumber = m_panelUpgradeGridDataSrc[selectedPanelRow].SerialNumber;
             var panelList = GetTouchPadUpgradeList(panelSerialNumber);
@@ -1242,9 +1242,11 @@ namespace EDUI
                 ReadPanelConnectedPads(row.SerialNumber);
             }
             // With several selected panels, each call rebinds the touch grid, so the last selected
-            // key is the one left showing.
+            // key is the one left showing, and selectedPanelRow is set to its row for the touch
+            // grid's handlers.
             foreach (var item in m_SelectedAccountKey)
             {
+                selectedPanelRow = m_panelUpgradeGridDataSrc.IndexOf(GetPanelUpgrade(item));
                 ShowTouchScreenStatus(item);
             }
             GetPanelStatusCompleted();

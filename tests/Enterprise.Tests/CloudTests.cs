@@ -469,6 +469,30 @@ namespace Enterprise.Tests
 			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
 		}
 
+		/// <summary>
+		/// After Find Upgrade shows the selected second panel's touch screens, a click on its ticked
+		/// Upgrade box keeps it ticked (the click was read against the first row's panel, whose touch
+		/// screen has no upgrade, and unticked and locked the box).
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_TouchScreenClick_AfterFindUpgrade_ActsOnTheShownPanel()
+		{
+			WithOptions(() =>
+			{
+				using (Form host = new Form())
+				{
+					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
+					AddTouchScreen(AddPanelRow(summary, "1111"), "1-10", "");
+					object touch = AddTouchScreen(AddPanelRow(summary, "2222"), "1-9", "1-10");
+					((System.Collections.Generic.List<string>)Field(summary, "m_SelectedAccountKey")).Add("2222");
+					Call(summary, "RunWorkerCompleted", null, null);	// the end of Find Upgrade
+					Call(summary, "dataGridViewTouch_CellClick", null, new DataGridViewCellEventArgs(0, 0));
+					Assert.Equal(true, Value(touch, "Upgrade"));
+					Assert.False(((DataGridView)Field(summary, "dataGridViewTouch")).Rows[0].Cells[0].ReadOnly);
+				}
+			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+		}
+
 		/// <summary>Adds a panel row with the serial number to the upgrade summary's panel list.</summary>
 		private static object AddPanelRow(EDUI.FirmwareUpgradeSummary summary, string serial)
 		{
