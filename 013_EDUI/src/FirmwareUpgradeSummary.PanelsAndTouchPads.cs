@@ -239,8 +239,8 @@ namespace EDUI
             dataGridViewPanel.AutoGenerateColumns = false;
             dataGridViewPanel.Columns.Clear();
             dataGridViewPanel.ReadOnly = false;
-            // The grid binds to the same list LoadAccounts fills. That list is cleared and
-            // refilled, never replaced, so both bindings show the same rows.
+            // The grid binds to the list LoadAccounts filled. Each later LoadAccounts replaces
+            // that list and binds the grid to the new one.
             dataGridViewPanel.DataSource = m_panelUpgradeGridDataSrc;
 
             // Column order fixes the cell indexes used elsewhere. The check box is 0 and Serial
@@ -673,16 +673,18 @@ namespace EDUI
 
                 if (m_Accounts != null)
                 {
-                    // The list is refilled in place so every binding to it stays valid.
-                    m_panelUpgradeGridDataSrc.Clear();
+                    // A new list is filled and then replaces the shared one, which a status
+                    // poller may still be reading. The grid is bound to the new list below.
+                    BindingList<PanelUpgrade> panelUpgradeGridDataSrc = new BindingList<PanelUpgrade>();
                     foreach (IPanelAccount account in m_Accounts)
                     {
                         // Only AdvisorOne supports upgrade firmware
                         if (account.Panel.Type.Name == "AdvisorOne")
                         {
-                            m_panelUpgradeGridDataSrc.Add(new PanelUpgrade(account));
+                            panelUpgradeGridDataSrc.Add(new PanelUpgrade(account));
                         }
                     }
+                    m_panelUpgradeGridDataSrc = panelUpgradeGridDataSrc;
                     BindingSource bdSource = new BindingSource(m_panelUpgradeGridDataSrc, null);
                     dataGridViewPanel.DataSource = bdSource;
                     bdSource.ResetBindings(false);
@@ -1752,19 +1754,22 @@ namespace EDUI
         {
             try
             {
+                // The rows pushed are polled, also after an account search has put a new list in
+                // m_panelUpgradeGridDataSrc.
+                BindingList<PanelUpgrade> panels = m_panelUpgradeGridDataSrc;
                 // The short delay gives the cloud time to register the pushed requests before the
                 // first status query.
                 Thread.Sleep(500);
                 // The loop runs while at least one row is InProgress. Every other state is final
                 // for this thread, so a row must reach Completed or Failed for the thread to end
                 // on its own.
-                while (m_panelUpgradeGridDataSrc.Count(i => i.UpgradeStatus == UpgradeStatus.InProgress) > 0)
+                while (panels.Count(i => i.UpgradeStatus == UpgradeStatus.InProgress) > 0)
                 {
                     // A fresh AdvisorSync is made each round, so LastStatusCode and LastMessage
                     // describe only this round's calls.
                     AdvisorSync sync = new AdvisorSync(ProductKey, InstallationId);
 
-                    foreach (PanelUpgrade panel in m_panelUpgradeGridDataSrc.Where(i => i.UpgradeStatus == UpgradeStatus.InProgress))
+                    foreach (PanelUpgrade panel in panels.Where(i => i.UpgradeStatus == UpgradeStatus.InProgress))
                     {
                         Trace.WriteLine(string.Format("^^^^^^^^ Get Status on Panel {0} ", panel.SerialNumber));
                         XmlDocument result = sync.GetUpgradeStatus(panel.SerialNumber);

@@ -493,6 +493,57 @@ namespace Enterprise.Tests
 			}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
 		}
 
+		/// <summary>
+		/// A pushed panel upgrade is still polled to Completed, and removed from the cloud, after an
+		/// account search while the poller was inside its round over the panel rows (the search cleared
+		/// and refilled the list the poller was reading; it threw and stopped polling).
+		/// </summary>
+		[Fact]
+		public void UpgradeSummary_PanelPoller_KeepsPollingAfterAnAccountSearch()
+		{
+			using (AdvisorOneStandIn panel = new AdvisorOneStandIn(PanelPort))
+			using (CloudStandIn cloud = new CloudStandIn(HttpPort, RelayPort))
+			{
+				panel.Start();
+				string serial = cloud.AddPanel("127.0.0.1:" + PanelPort);
+				cloud.FirmwareList.Add(new CloudStandIn.Firmware { Package = "aio-advisor", Version = panel.Version, UpgradeVersion = "RC_001.51", Description = "test firmware" });
+				cloud.Start();
+				string accountNumber = "C" + Guid.NewGuid().ToString("N").Substring(0, 9).ToUpper();
+				int id = AddAccount(accountNumber, serial);
+				try
+				{
+					WithOptions(() =>
+					{
+						RegisterWithCloud();
+						using (Form host = new Form())
+						{
+							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
+							summary.tstxAccount.Text = accountNumber;
+							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());
+							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
+							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							Pump(() => Value(row, "Upgrade").Equals(true));
+
+							Call(summary, "tsbUpgrade_Click", null, EventArgs.Empty);
+							lock (cloud.Panels)	// the stand-in answers nothing meanwhile: the poller waits inside its round
+							{
+								Thread.Sleep(1500);
+								Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+							}
+							Pump(() => Value(row, "UpgradeStatus").ToString() == "Completed");	// the next round's answer
+							Assert.Null(cloud.Panels[serial].UpgradeTo);
+							Pump(() => !((Thread)Field(summary, "m_panelStatusThread")).IsAlive);
+						}
+					}, "CloudRegistered", "1", "ProductKey", "TESTKEY");
+				}
+				finally
+				{
+					wf.DeleteAccount(id);
+				}
+			}
+		}
+
 		/// <summary>Adds a panel row with the serial number to the upgrade summary's panel list.</summary>
 		private static object AddPanelRow(EDUI.FirmwareUpgradeSummary summary, string serial)
 		{
