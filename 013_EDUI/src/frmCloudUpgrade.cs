@@ -665,11 +665,10 @@ namespace EDUI
             if (!string.IsNullOrEmpty(touchPadRowDataSrc.Version) && 
                     !string.IsNullOrEmpty(touchPadRowDataSrc.UpgradeVersion))
             {
-                int intVersion = ConvertVersionToInt(touchPadRowDataSrc.Version);
-                int intUpgradeVersion = ConvertVersionToInt(touchPadRowDataSrc.UpgradeVersion);
-                // Compared as numbers after the dashes are dropped: "1-9" gives 19 and "2-0" gives
-                // 20, so 2-0 is an upgrade over 1-9.
-                if (intUpgradeVersion > intVersion)
+                Version version = ConvertVersion(touchPadRowDataSrc.Version);
+                Version upgradeVersion = ConvertVersion(touchPadRowDataSrc.UpgradeVersion);
+                // Compared part by part: "1-10" is 1.10, so 2-0 is an upgrade over it.
+                if (upgradeVersion > version)
                 {
                     isUpgradable = true;  
                 }
@@ -677,15 +676,13 @@ namespace EDUI
             return isUpgradable;
         }
         /// <summary>
-        /// Convert old version String To Integer
+        /// Convert old version String To Version
         /// </summary>
         /// <param name="version">String version, 2.6-14252</param>
-        /// <returns>Integer version of </returns>
-        private int ConvertVersionToInt(string version)
+        /// <returns>Version of it, the dashes read as dots: 2.6.14252</returns>
+        private Version ConvertVersion(string version)
         {
-            // The dashes are removed, and the rest must parse as a whole number within the range
-            // of a short: "12-345" gives 12345.
-            return Convert.ToInt16(version.Replace("-",""));
+            return new Version(version.Replace("-","."));
         }
 
         /// <summary>
