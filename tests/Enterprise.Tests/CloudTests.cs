@@ -222,12 +222,7 @@ namespace Enterprise.Tests
 						using (Form host = new Form())
 						{
 							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
-							summary.tstxAccount.Text = account.Panel.AccountNumber;
-							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
-							IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
-							object row = Assert.Single(rows.Cast<object>());
-							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
-							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							object row = FindUpgrades(summary, account.Panel.AccountNumber);
 							Pump(() => Value(row, "Upgrade").Equals(true));
 							Assert.Equal("Upgrade available: test firmware", Value(row, "Status"));
 							Assert.Equal("RC_001.51", Value(row, "UpgradeVersion"));
@@ -353,10 +348,7 @@ namespace Enterprise.Tests
 				using (Form host = new Form())
 				{
 					EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
-					IList rows = (IList)Field(summary, "m_panelUpgradeGridDataSrc");
-					object row = Activator.CreateInstance(rows.GetType().GetGenericArguments()[0], true);
-					row.GetType().GetProperty("SerialNumber").SetValue(row, "1234");
-					rows.Add(row);
+					object row = AddPanelRow(summary, "1234");
 					XmlDocument reply = new XmlDocument(), firmware = new XmlDocument();
 					reply.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><string><panel><serial>1234</serial><status>Online</status>"
 						+ "<version_info><CurrentVersions><Package><Name>aio-advisor</Name><Version>RC_001.50</Version></Package></CurrentVersions></version_info></panel></string>");
@@ -419,11 +411,7 @@ namespace Enterprise.Tests
 						using (Form host = new Form())
 						{
 							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
-							summary.tstxAccount.Text = accountNumber;
-							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
-							object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());
-							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
-							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							object row = FindUpgrades(summary, accountNumber);
 							IList touchScreens = (IList)Value(row, "Children");
 							Pump(() => touchScreens.Count == 1 && Value(touchScreens[0], "Upgrade").Equals(true));
 							object touch = touchScreens[0];
@@ -518,11 +506,7 @@ namespace Enterprise.Tests
 						using (Form host = new Form())
 						{
 							EDUI.FirmwareUpgradeSummary summary = ShowUpgradeSummary(host);
-							summary.tstxAccount.Text = accountNumber;
-							Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
-							object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());
-							((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
-							Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+							object row = FindUpgrades(summary, accountNumber);
 							Pump(() => Value(row, "Upgrade").Equals(true));
 
 							Call(summary, "tsbUpgrade_Click", null, EventArgs.Empty);
@@ -542,6 +526,17 @@ namespace Enterprise.Tests
 					wf.DeleteAccount(id);
 				}
 			}
+		}
+
+		/// <summary>Finds the account on the upgrade summary, selects its one row and presses Find Upgrade; returns the row.</summary>
+		private static object FindUpgrades(EDUI.FirmwareUpgradeSummary summary, string accountNumber)
+		{
+			summary.tstxAccount.Text = accountNumber;
+			Call(summary, "tsbFindAccount_Click", null, EventArgs.Empty);
+			object row = Assert.Single(((IList)Field(summary, "m_panelUpgradeGridDataSrc")).Cast<object>());
+			((DataGridView)Field(summary, "dataGridViewPanel")).Rows[0].Selected = true;
+			Call(summary, "tsbFindUpgrade_Click", null, EventArgs.Empty);
+			return row;
 		}
 
 		/// <summary>Adds a panel row with the serial number to the upgrade summary's panel list.</summary>

@@ -116,12 +116,7 @@ namespace Enterprise.Tests
 		[Fact]
 		public void JobFromTemplate_IsAddedForTheAccountAsUpload()
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = NX8;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, CSPhone, PROPERTYACTION.GET));
-			int templateID = wf.AddJobTemplate(template);
+			int templateID = AddTemplate(NX8, CSPhone, PROPERTYACTION.GET);
 			IPanelAccount account = AddAccount(NX8);
 
 			using (JobEdit.frmJobEdit form = new JobEdit.frmJobEdit(wf, account, null))
@@ -348,12 +343,7 @@ namespace Enterprise.Tests
 		[Fact]
 		public void BatchJobs_RunMakesAJobForEachTickedAccount()
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = NX8;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, EntryTime, PROPERTYACTION.GET));
-			int templateID = wf.AddJobTemplate(template);
+			int templateID = AddTemplate(NX8, EntryTime, PROPERTYACTION.GET);
 			IPanelAccount[] accounts = { AddAccount(NX8), AddAccount(NX8), AddAccount(NX8) };
 			IPanelAccounts listed = new WF.CPanelAccounts();
 			foreach (IPanelAccount account in accounts)
@@ -413,12 +403,7 @@ namespace Enterprise.Tests
 		[Fact]
 		public void BatchJobs2_RunOnAdvisorOneAccounts_SavesTheTypedValue()
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = AdvisorOne;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, "310.1.2", PROPERTYACTION.SET));
-			int templateID = wf.AddJobTemplate(template);
+			int templateID = AddTemplate(AdvisorOne, "310.1.2", PROPERTYACTION.SET);
 			IPanelAccount[] accounts = { AddAccount(AdvisorOne), AddAccount(AdvisorOne) };
 			IPanelAccounts listed = new WF.CPanelAccounts();
 			foreach (IPanelAccount account in accounts)
@@ -473,12 +458,7 @@ namespace Enterprise.Tests
 		[InlineData(AdvisorOne, "310.1.2")]
 		public void BatchJobs_SaveOnlyWithoutSecurityProperties_SavesOnlyTheTypedProperty(int panelTypeID, string property)
 		{
-			IJobTemplate template = new WF.CJobTemplate();
-			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
-			template.PanelTypeID = panelTypeID;
-			template.Details = new WF.CJobDetails();
-			template.Details.Add(new WF.CJobDetail(0, property, PROPERTYACTION.SET));
-			int templateID = wf.AddJobTemplate(template);
+			int templateID = AddTemplate(panelTypeID, property, PROPERTYACTION.SET);
 			IPanelAccount account = AddAccount(panelTypeID);
 			IPanelAccounts listed;
 			wf.SearchAccounts(out listed, ByAccount(account));
@@ -625,6 +605,17 @@ namespace Enterprise.Tests
 			});
 			Assert.Equal("after", wf.GetJobTemplates(panelTypeID).Single(t => t.ID == templateID).Description);
 			wf.DeleteJobTemplate(templateID);
+		}
+
+		/// <summary>Adds a job template of the panel type under a new name, with the one property and action; returns its ID.</summary>
+		private int AddTemplate(int panelTypeID, string property, PROPERTYACTION action)
+		{
+			IJobTemplate template = new WF.CJobTemplate();
+			template.Name = "J" + Guid.NewGuid().ToString("N").Substring(0, 9);
+			template.PanelTypeID = panelTypeID;
+			template.Details = new WF.CJobDetails();
+			template.Details.Add(new WF.CJobDetail(0, property, action));
+			return wf.AddJobTemplate(template);
 		}
 
 		/// <summary>

@@ -137,13 +137,7 @@ namespace Enterprise.Tests
         [Fact]
         public void Concord3LongExtendedDelayIsParsedAsThePanelsLargest()
         {
-            CPanelSessionSettings settings = new CPanelSessionSettings();
-            settings.PanelID.Type = new CPanelTypeInfo("6", "1.0", null);
-            settings.SupportedOEMCodes = new int[] { 0 };
-            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { new JobDetail("6.20092(0).20095", PROPERTYACTION.SET, (byte)35) });
-            IJobParser parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
-            parser.UpdateJobSettings(null, jobData);
-            parser.ConvertDatabaseValuesToProperties(jobData);
+            IJobParser parser = LoadedParser("6", new JobDetail("6.20092(0).20095", PROPERTYACTION.SET, (byte)35));
 
             Assert.Equal((byte)255, parser.DeviceJobProperties["6"]["6.20092(0).20095"].Value);
         }
@@ -155,16 +149,23 @@ namespace Enterprise.Tests
         [Fact]
         public void ConcordExpressSensorIsSavedInDatabaseForm()
         {
-            CPanelSessionSettings settings = new CPanelSessionSettings();
-            settings.PanelID.Type = new CPanelTypeInfo("2", "1.0", null);
-            settings.SupportedOEMCodes = new int[] { 0 };
-            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { new JobDetail("2.20142(3).20147", PROPERTYACTION.GET, null) });
-            IJobParser parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
-            parser.UpdateJobSettings(null, jobData);
-            parser.ConvertDatabaseValuesToProperties(jobData);
+            IJobParser parser = LoadedParser("2", new JobDetail("2.20142(3).20147", PROPERTYACTION.GET, null));
 
             string[] ids = parser.ConvertPropertiesToDatabaseValues().Details.Select(d => d.id).ToArray();
             Assert.DoesNotContain("2.20142(3).RForHWZone", ids);
+        }
+
+        /// <summary>A parser of a one-detail job of the panel type, its stored values loaded as the processor loads them.</summary>
+        private static IJobParser LoadedParser(string panelTypeID, JobDetail detail)
+        {
+            CPanelSessionSettings settings = new CPanelSessionSettings();
+            settings.PanelID.Type = new CPanelTypeInfo(panelTypeID, "1.0", null);
+            settings.SupportedOEMCodes = new int[] { 0 };
+            JobData jobData = new JobData(new JobSettings(settings).RawData, new[] { detail });
+            IJobParser parser = BridaFen.Enterprise.Downloader.Jobs.JobParser.JobParserFactory.CreateJobParser(jobData);
+            parser.UpdateJobSettings(null, jobData);
+            parser.ConvertDatabaseValuesToProperties(jobData);
+            return parser;
         }
 
         [Fact]
